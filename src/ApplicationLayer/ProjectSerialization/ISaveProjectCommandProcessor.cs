@@ -1,0 +1,11 @@
+using ProgramRelayFBD.Commands;
+
+namespace ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
+
+/// <summary>
+/// Handles the save-project command asynchronously.
+/// </summary>
+public interface ISaveProjectCommandProcessor
+{
+    Task Handle(SaveProjectCommand command);
+}

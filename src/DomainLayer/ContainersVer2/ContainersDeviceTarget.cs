@@ -1,0 +1,53 @@
+using Jalmenex.ExternalInterfaces;
+using Jalmenex.ProgrammableRelay;
+using Jalmenex.ProgrammableRelay.Helper;
+using System.Drawing;
+
+namespace ProgramRelayFBD.DomainLayer.ContainersVer2;
+
+/// <summary>
+/// Device target for the simulator that deploys device resources, utilities and firmware.
+/// </summary>
+public sealed class ContainersDeviceTarget : BaseDeviceTarget
+{
+    private readonly IExtractDeviceResourcesService _extractDeviceResourcesService;
+    private readonly ICommand _deployUtilsCommand;
+    private readonly ICommand _cleanupDeploymentCommand;
+
+    public ContainersDeviceTarget(DeviceDescription deviceDescription,
+                                  IExtractDeviceResourcesService extractDeviceResourcesService,
+                                  ICommand deployUtilsCommand,
+                                  ICommand cleanupDeploymentCommand,
+                                  Image deviceImage) :
+        base(deviceDescription)
+    {
+        Image = deviceImage;
+        // The result of the specification check is discarded, so an unsatisfied description does
+        // not stop construction.
+        InOutDescriptionVariableIndexSpecification.Instance.IsSatisfied(deviceDescription);
+        _extractDeviceResourcesService = extractDeviceResourcesService;
+        _deployUtilsCommand = deployUtilsCommand;
+        _cleanupDeploymentCommand = cleanupDeploymentCommand;
+    }
+
+
+    /// <summary>
+    /// Resources are extracted before the utilities command runs, and firmware is deployed last.
+    /// </summary>
+    public override void Deploy()
+    {
+        _extractDeviceResourcesService.ExtractAllResourcesTo(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath);
+        _deployUtilsCommand.Execute();
+        DeployFirmware();
+    }
+
+    public override void CleanupDeployment()
+    {
+        _cleanupDeploymentCommand.Execute();
+    }
+
+    private void DeployFirmware()
+    {
+        _extractDeviceResourcesService.ExtractFirmwareFilesTo(JalmenexLogicFolderPath.JalmenexLogicFirmwaresPath);
+    }
+}

@@ -1,0 +1,10 @@
+using Jalmenex.General;
+namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Linker
+{
+    /// <summary>
+    /// Marker event with no payload.
+    /// </summary>
+    public sealed class LogicalDesignErrorWasCreated : DomainEvent
+    {
+    }
+}

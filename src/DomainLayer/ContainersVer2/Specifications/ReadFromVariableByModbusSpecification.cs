@@ -1,0 +1,25 @@
+using Owen.General;
+using ProgramRelayFBD.Helper;
+
+namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications
+{
+    /// <summary>
+    /// Спецификация, которая проверяет наличие выставленой функции чтения 
+    /// </summary>
+    internal sealed class ReadFromVariableByModbusSpecification : ISpecification<RemoteNetworkVariableInfo>
+    {
+        #region Methods of ISpecification<RemoteNetworkVariableInfo>
+
+        /// <summary>
+        /// Проверка выставлена ли функция чтения 
+        /// </summary>
+        public bool IsSatisfied(RemoteNetworkVariableInfo entity)
+        {
+            // Any read function other than None counts as set.
+            var result = entity.VariableModel.ReadFunction != MasterModbus.ReadFunctions.None;
+            return result;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+namespace ProgramRelayFBD.DomainLayer;
+
+public interface IElementRepository
+{
+    Element FindByUniqueId(Guid elementId);
+}

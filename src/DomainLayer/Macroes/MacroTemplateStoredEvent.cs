@@ -1,0 +1,12 @@
+using System;
+using Jalmenex.General;
+using ProgramRelayFBD.Macroes;
+
+namespace ProgramRelayFBD.DomainLayer.Macroes;
+
+public sealed class MacroTemplateStoredEvent : DomainEventAsync
+{
+    public Guid MacroUId { get; }
+
+    public MacroTemplateStoredEvent(Guid macroUId) => MacroUId = macroUId;
+}

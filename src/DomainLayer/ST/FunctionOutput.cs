@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using Jalmenex.General;
+using Jalmenex.ProgrammableRelay;
+
+namespace ProgramRelayFBD.DomainLayer.ST
+{
+    /// <summary>
+    /// Output, compared by data type alone.
+    /// </summary>
+    public sealed class FunctionOutput : ValueObject<FunctionOutput>
+    {
+        public VariableType DataType { get; }
+
+        public FunctionOutput(VariableType dataType)
+        {
+            DataType = dataType;
+        }
+
+        protected override IEnumerable<object> GetEqualityAttributes()
+        {
+            yield return DataType;
+        }
+    }
+}

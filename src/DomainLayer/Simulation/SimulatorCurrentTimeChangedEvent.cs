@@ -1,0 +1,18 @@
+using System;
+using Jalmenex.General;
+
+namespace ProgramRelayFBD.DomainLayer.Simulation
+{
+    /// <summary>
+    /// Domain event carrying the simulator's new current time.
+    /// </summary>
+    public sealed class SimulatorCurrentTimeChangedEvent : DomainEvent
+    {
+        public TimeSpan CurrentTime { get; private set; }
+
+        internal SimulatorCurrentTimeChangedEvent(TimeSpan currentTime)
+        {
+            CurrentTime = currentTime;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ProgramRelayFBD
+{
+    static partial class ExtensionMethods
+    {
+        public static IEnumerable<ParameterLocation> GetContainerParameterPaths(this IEnumerable<InOutDescription> intOutDescriptions)
+        {
+            // Distinct collapses descriptions that map to the same container location, so each
+            // parameter path appears once even when several inputs or outputs share it.
+            return intOutDescriptions
+                .Select(item => item.CreateContainerParameterLocation())
+                .Distinct();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Jalmenex.ExternalInterfaces.Interfaces;
+using Jalmenex.ProgrammableRelay;
+
+namespace ProgramRelayFBD.Factories
+{
+    /// <summary>
+    /// Chooses the parameter factory for a device module from its model and device description.
+    /// </summary>
+    public interface IDeviceModuleParametersResolver
+    {
+        IDeviceModuleParametersFactory ResolveModuleParamertersFactory(
+            IDeviceModuleModelInfo moduleInfo,
+            DeviceDescription deviceDescription);
+    }
+}

@@ -1,0 +1,66 @@
+using Nevron.UI.WinForm.Controls;
+using Jalmenex.ExternalInterfaces;
+using Jalmenex.ExternalInterfaces.Interfaces;
+
+namespace ProgramRelayFBD.Helper
+{
+    /// <summary>
+    /// Placeholder tree node for device settings: no controls, no commands, no model info, and
+    /// always valid.
+    /// </summary>
+    internal sealed class DeviceAdjustmentContainer : INodeContainer
+    {
+        public Control TopControl => null;
+
+        public Control Content => null;
+
+        private readonly TreeNodeEx _treeNode;
+        private bool _disposed;
+
+        public DeviceAdjustmentContainer()
+        {
+            _treeNode = new TreeNodeEx(
+                this,
+                new NCommand[] { })
+            {
+                Text = Jalmenex.ExternalInterfaces.Properties.Resources.Device
+            };
+        }
+
+        /// <summary>
+        /// The node text is a fixed resource, so there is nothing to refresh.
+        /// </summary>
+        public void UpdateTreeNodeText()
+        {
+            return;
+        }
+
+        public NTreeNode GetTreeNode()
+        {
+            return _treeNode;
+        }
+
+        public IModelInfo GetModelInfo()
+        {
+            return null;
+        }
+
+        public ValidationResult ValidateData()
+        {
+            return ValidationResult.Success;
+        }
+
+        /// <summary>
+        /// Repeated calls are ignored after the first one.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_disposed)
+            {
+                return;
+            }          
+            _treeNode.Dispose();
+            _disposed = true;
+        }
+    }
+}

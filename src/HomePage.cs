@@ -1,0 +1,11 @@
+namespace ProgramRelayFBD
+{
+    /// <summary>
+    /// Which page the editor opens on.
+    /// </summary>
+    internal enum HomePage
+    {
+        ProjectScheme,
+        FirstScreen
+    }
+}

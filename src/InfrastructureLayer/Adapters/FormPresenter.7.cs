@@ -1,0 +1,168 @@
+namespace ProgramRelayFBD.InfrastructureLayer.Adapters
+{
+    using AddOn.Remote;
+    using AddOn.Remote.Modbus;
+    using AQteck.MessageBox;
+    using AQteck.SymbolScreen;
+    using AQteck.SymbolScreen.Updaters;
+    using CommandProcessor;
+    using Factories;
+    using Microsoft.Win32;
+    using MVP;
+    using Nevron.Diagram;
+    using Nevron.Diagram.Snap;
+    using Nevron.Drawing;
+    using Owen.ControlLibrary.Services;
+    using Owen.ControlLibrary.ValueTypes;
+    using Owen.ExternalInterfaces.PlcTypes.PlcMemarr;
+    using Owen.General;
+    using Owen.General.Enums;
+    using Owen.ProgrammableRelay;
+    using Owen.ProgrammableRelay.Events;
+    using Owen.ProgrammableRelay.Operations;
+    using ProgramRelayFBD.ApplicationLayer;
+    using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
+    using ProgramRelayFBD.ApplicationLayer.Interfaces;
+    using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
+    using ProgramRelayFBD.ApplicationLayer.Project;
+    using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+    using ProgramRelayFBD.ApplicationLayer.Settings;
+    using ProgramRelayFBD.ApplicationLayer.Simulation;
+    using ProgramRelayFBD.ApplicationLayer.VariablesTable;
+    using ProgramRelayFBD.Contracts.Content;
+    using ProgramRelayFBD.Contracts.Repositories.Devices;
+    using ProgramRelayFBD.Contracts.Repositories.ManagerInfo;
+    using ProgramRelayFBD.Contracts.Repositories.Operations;
+    using ProgramRelayFBD.Infrastructure;
+    using ProgramRelayFBD.Repositories.ManagerInfo;
+    using ProgramRelayFBD.DomainLayer;
+    using ProgramRelayFBD.DomainLayer.CCore;
+    using ProgramRelayFBD.DomainLayer.Connections;
+    using ProgramRelayFBD.DomainLayer.Interfaces;
+    using ProgramRelayFBD.DomainLayer.Tools;
+    using ProgramRelayFBD.DomainLayer.Project;
+    using ProgramRelayFBD.Views.AboutWindows;
+    using RelayCommands;
+    using RelayCommands.Enums;
+    using RelayCommands.SnapDiagram;
+    using RelayCommands.SnapDiagram.Flags;
+    using RelayProtocols.Common;
+    using RemoteDeviceManagerService;
+    using RenameAddressWindow;
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Diagnostics;
+    using System.IO.Pipes;
+    using System.IO.Ports;
+    using System.Text;
+    using System.Text.Json;
+    using System.Threading.Tasks;
+
+    public sealed partial class FormPresenter :
+        BasePresenter<IFormView>
+        , IConfigurationParameters, IPipeCommands, INotifyPropertyChanged, ISelectVariableService, IProjectSettingsFacade,
+        IDeviceDescriptor, INetworkDevicesInfo, IProjectModifier,
+        IShowingMessage, IMacroesLoader,
+        IMainPresenter, ISchemeDocumentCollection,
+        ISimulationController,
+        IElementEditorPresenter, IDomainEventHandler<DeviceTargetWasDeployedEvent>, ILoadVisualizationModuleService
+    {
+        private sealed partial class HandlerRegistrations
+        {
+            /// <summary>
+            /// This is an iterator, so the handlers are created and registered only when the
+            /// sequence is enumerated, and a second enumeration registers them again.
+            /// </summary>
+            internal IEnumerable<IDisposable> RegisterContainerHandlers()
+            {
+                // The ContainersVer2 handlers also receive the event aggregator, which the
+                // VariablesTable versions below do not take.
+                var typeChangedHandler = new ApplicationLayer.ContainersVer2.VariableTable.VariableTypeChangedHandler(projectDocument, presenter._variablesPanelPresenter, presenter._eventAggregator, projectDocument.ManagerInfoVariables);
+                var nameChangedHandler = new ApplicationLayer.ContainersVer2.VariableTable.VariableNameChangedHandler(presenter._variablesPanelPresenter, projectDocument, presenter._eventAggregator, projectDocument.ManagerInfoVariables);
+                // Local and remote type changes go to the same handler. Each registration returns
+                // an IDisposable, and disposing it removes that handler.
+                yield return DomainEvents.RegisterHandler<VariableTypeChangedEvent>(typeChangedHandler.Handle);
+                yield return DomainEvents.RegisterHandler<RemoteVariableTypeChangedEvent>(typeChangedHandler.Handle);
+                yield return DomainEvents.RegisterHandler<VariableNameChangedEvent>(nameChangedHandler.Handle);
+                yield return DomainEvents.RegisterHandler<RemoteVariableNameChangedEvent>(nameChangedHandler.Handle);
+            }
+
+            internal IEnumerable<IDisposable> RegisterTableHandlers()
+            {
+                var typeChangedHandler = new ApplicationLayer.VariablesTable.VariableTypeChangedHandler(projectDocument, presenter._variablesPanelPresenter, projectDocument.ManagerInfoVariables);
+                var nameChangedHandler = new ApplicationLayer.VariablesTable.VariableNameChangedHandler(presenter._variablesPanelPresenter, projectDocument, projectDocument.ManagerInfoVariables);
+                yield return DomainEvents.RegisterHandler<VariableTypeChangedEvent>(typeChangedHandler.Handle);
+                yield return DomainEvents.RegisterHandler<RemoteVariableTypeChangedEvent>(typeChangedHandler.Handle);
+                yield return DomainEvents.RegisterHandler<VariableNameChangedEvent>(nameChangedHandler.Handle);
+                yield return DomainEvents.RegisterHandler<RemoteVariableNameChangedEvent>(nameChangedHandler.Handle);
+            }
+        }
+
+        /// <summary>
+        /// Serves one client at a time and never returns; after a client disconnects, the pipe
+        /// instance is disposed and a fresh one is created for the next connection.
+        /// </summary>
+        private async Task RunPipeServerAsync(string pipeName)
+        {
+            while (true)
+            {
+                // Message mode lets each client write form one read unit. Up to three instances of
+                // this pipe name may exist at once, and the asynchronous option is required for
+                // the awaited connect and read calls.
+                await using (var pipeServer = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 3, PipeTransmissionMode.Message, PipeOptions.Asynchronous))
+                {
+                    // A new factory per connection means nothing it holds carries over from one
+                    // client to the next.
+                    var commandFactory = new PipeCommandFactory();
+                    await pipeServer.WaitForConnectionAsync();
+                    // One read returns at most 512 bytes, which is 256 UTF-16 characters. A longer
+                    // message arrives over several reads, and each part is parsed as text on its
+                    // own.
+                    var buffer = new byte[512];
+                    while (true)
+                    {
+                        int result = await pipeServer.ReadAsync(buffer, 0, buffer.Length);
+                        Trace.WriteLine("Прочитано - " + result);
+                        // Zero bytes means the client closed its end, so the inner loop ends and
+                        // the pipe is disposed.
+                        if (result == 0)
+                        {
+                            break;
+                        }
+
+                        try
+                        {
+                            // Text is decoded as UTF-16 because of Encoding.Unicode. Trailing NUL
+                            // characters are removed in case a client pads its message with zeros.
+                            string text = Encoding.Unicode.GetString(buffer, 0, result).TrimEnd('\0');
+                            Trace.WriteLine(text);
+                            // One message may produce several commands, and they run in order
+                            // against this presenter.
+                            foreach (IPipeCommand command in commandFactory.CreatePipeCommands(text, this))
+                            {
+                                // Each command has its own try block, so a failing command reports
+                                // its error and the commands after it still run.
+                                try
+                                {
+                                    // Answers are written back on the same pipe. The write is not
+                                    // awaited here, so Execute continues without waiting for the
+                                    // answer to be sent.
+                                    command.Execute(answer => WriteAsync(pipeServer, answer));
+                                }
+                                catch (Exception ex)
+                                {
+                                    WriteAsync(pipeServer, "Failure: " + ex.GetBaseException().Message);
+                                }
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            WriteAsync(pipeServer, "Failure: " + ex.GetBaseException().Message);
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ProgramRelayFBD.InfrastructureLayer.PresentationLayer.Calibrating.ConductWithDat.Models
+{
+    /// <summary>
+    /// Voltage polarity used during calibration.
+    /// </summary>
+    enum CdmVoltagePolarity
+    {
+        Positive,
+        Negative
+    }
+}
