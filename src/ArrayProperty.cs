@@ -10,7 +10,7 @@ using System.ComponentModel;
 using System.Reflection;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Properties;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 
 namespace ProgramRelayFBD

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Nevron.Diagram;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay.Events;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.General;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay.Events;
+using Owen.ProgrammableRelay;
+using Owen.General;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
 using ProgramRelayFBD.Properties;
-using Jalmenex.General.Interfaces;
+using Owen.General.Interfaces;
 
 namespace ProgramRelayFBD
 {

@@ -8,8 +8,8 @@ using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.Filters;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.Commands;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
@@ -494,7 +494,7 @@ namespace ProgramRelayFBD
             this.commandUnion = new Nevron.UI.WinForm.Controls.NCommand();
             this.panel4 = new System.Windows.Forms.Panel();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.panelBase = new Jalmenex.ExternalInterfaces.PanelCommands();
+            this.panelBase = new Owen.ExternalInterfaces.PanelCommands();
             this.nToolbar5 = new Nevron.UI.WinForm.Controls.NToolbar();
             this.commandGridBase = new Nevron.UI.WinForm.Controls.NCommand();
             this.commandScaleLess1 = new Nevron.UI.WinForm.Controls.NCommand();
@@ -502,7 +502,7 @@ namespace ProgramRelayFBD
             this.nCommand26 = new Nevron.UI.WinForm.Controls.NCommand();
             this.comboScaleBase = new Nevron.UI.WinForm.Controls.NComboBoxCommand();
             this.nSplitter1 = new Nevron.UI.WinForm.Controls.NSplitter();
-            this.panelDuplicate = new Jalmenex.ExternalInterfaces.PanelCommands();
+            this.panelDuplicate = new Owen.ExternalInterfaces.PanelCommands();
             this.nToolbar4 = new Nevron.UI.WinForm.Controls.NToolbar();
             this.commandGridDuplicate = new Nevron.UI.WinForm.Controls.NCommand();
             this.nCommand20 = new Nevron.UI.WinForm.Controls.NCommand();

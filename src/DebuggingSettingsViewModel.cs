@@ -1,6 +1,6 @@
-using Jalmenex.ControlLibrary;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ControlLibrary;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Simulation;

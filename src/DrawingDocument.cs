@@ -3,18 +3,18 @@ using System.Drawing;
 using System.Globalization;
 using System.Reflection;
 using Nevron.GraphicsCore;
-using Jalmenex.Compiling;
+using Owen.Compiling;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Nevron.Diagram;
 using Nevron.Dom;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.History;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.History;
 using Nevron.Persist.Xml;
 using System.Collections;
 using System.Threading;
 using System.Xml;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using Nevron.Data.Model;
 using Nevron.UI.WinForm.Controls;
 using System.Threading.Tasks;
@@ -44,14 +44,14 @@ using ProgramRelayFBD.Models;
 using ProgramRelayFBD.Models.Variables;
 using ProgramRelayFBD.Models.Variables.Factories;
 using ProgramRelayFBD.Models.Variables.Specifications;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Diagnostics;
-using Jalmenex.ProgrammableRelay.VariableDescriptors;
-using Jalmenex.ProgrammableRelay.VariableDescriptors.Factories;
-using Jalmenex.ProgrammableRelay.VariableDescriptors.Specifications;
-using Jalmenex.General;
-using Jalmenex.General.Interfaces;
-using Jalmenex.General.Specifications;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Diagnostics;
+using Owen.ProgrammableRelay.VariableDescriptors;
+using Owen.ProgrammableRelay.VariableDescriptors.Factories;
+using Owen.ProgrammableRelay.VariableDescriptors.Specifications;
+using Owen.General;
+using Owen.General.Interfaces;
+using Owen.General.Specifications;
 using Nevron.Diagram.WinForm;
 using Nevron.Filters;
 using Nevron.Diagram.Batches;
@@ -61,7 +61,7 @@ using MVP;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.Enums;
 using ProgramRelayFBD.Properties;
-using ElreVio.MessageBox;
+using AQteck.MessageBox;
 
 namespace ProgramRelayFBD
 {
@@ -1085,7 +1085,7 @@ namespace ProgramRelayFBD
 			catch (AggregateException exception)
 			{
 				MessageBoxEx.Show(string.Format(Resources.ElementNotInserted, insertedNode) + "<br/><br/>" + exception.Flatten().GetBaseException().Message, Brand.Current.AppTitle,
-					MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, GetMainView());
+					MessageBoxButtons.OK, OwenSystemImages.Exclamation, GetMainView());
 
 				// Removing the node is posted to run after the current handler finishes, not
 				// inside the insert notification.
@@ -1094,7 +1094,7 @@ namespace ProgramRelayFBD
 			catch (Exception exception)
 			{
 				MessageBoxEx.Show(string.Format(Resources.ElementNotInserted, insertedNode) + "<br/><br/>" + exception.GetBaseException().Message, Brand.Current.AppTitle,
-					MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, GetMainView());
+					MessageBoxButtons.OK, OwenSystemImages.Exclamation, GetMainView());
 
 				SynchronizationContext.Current.Post(CommandStackRestoreListState, null);
 			}
@@ -1215,7 +1215,7 @@ namespace ProgramRelayFBD
 				CancelConnecting(connector);
 
 				MessageBoxEx.Show(Resources.String159 + "<b>" + converterBlockName + "</b>.", Resources.String160,
-					MessageBoxButtons.OK, JalmenexSystemImages.Information);
+					MessageBoxButtons.OK, OwenSystemImages.Information);
 
 				return;
 			}
@@ -1232,14 +1232,14 @@ namespace ProgramRelayFBD
 				}
 				else
 				{
-					MessageBoxEx.Show(message, Resources.String160, MessageBoxButtons.OK, JalmenexSystemImages.Information);
+					MessageBoxEx.Show(message, Resources.String160, MessageBoxButtons.OK, OwenSystemImages.Information);
 					
 				}
 			}
 			catch (Exception ex)
 			{
 				MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK,
-					JalmenexSystemImages.Exclamation);
+					OwenSystemImages.Exclamation);
 			}
 
 			args.Cancel = true;
@@ -1558,7 +1558,7 @@ namespace ProgramRelayFBD
 		/// </summary>
 		internal void ShowOrderExecution(GroupOrder group)
 		{
-			OrderLayerService olayerService = (OrderLayerService)ServiceManager.GetServiceOfType(typeof(OrderLayerService)) ?? throw new InvalidOperationException(string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.ServiceNotFound, nameof(OrderLayerService)));
+			OrderLayerService olayerService = (OrderLayerService)ServiceManager.GetServiceOfType(typeof(OrderLayerService)) ?? throw new InvalidOperationException(string.Format(Owen.ExternalInterfaces.Properties.Resources.ServiceNotFound, nameof(OrderLayerService)));
 
 			List<ShapeOrderExecution> shapes = olayerService.CreateOrderShapes(group).ToList();
 			if (shapes.Count <= 0)
@@ -1601,7 +1601,7 @@ namespace ProgramRelayFBD
 			if (!int.TryParse(args.NewValue.ToString(), out int newValue))
 			{
 				MessageBoxEx.Show(Resources.String326, Brand.Current.AppTitle,
-					MessageBoxButtons.OK, JalmenexSystemImages.Exclamation);
+					MessageBoxButtons.OK, OwenSystemImages.Exclamation);
 
 				args.Cancel = true;
 				return;
@@ -1630,7 +1630,7 @@ namespace ProgramRelayFBD
 			OrderLayerService olayersrv = (OrderLayerService)ServiceManager.GetServiceOfType(typeof(OrderLayerService));
 			if (olayersrv == null)
 			{
-				throw new InvalidOperationException(string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.ServiceNotFound, nameof(OrderLayerService)));
+				throw new InvalidOperationException(string.Format(Owen.ExternalInterfaces.Properties.Resources.ServiceNotFound, nameof(OrderLayerService)));
 			}
 
 			foreach (ShapeOrderExecution shape in layer.Children().OfType<ShapeOrderExecution>()
@@ -1670,7 +1670,7 @@ namespace ProgramRelayFBD
 				throw new InvalidOperationException(Resources.String327);
 			}
 
-			OrderLayerService olayerService = (OrderLayerService)ServiceManager.GetServiceOfType(typeof(OrderLayerService)) ?? throw new InvalidOperationException(string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.ServiceNotFound, nameof(OrderLayerService)));
+			OrderLayerService olayerService = (OrderLayerService)ServiceManager.GetServiceOfType(typeof(OrderLayerService)) ?? throw new InvalidOperationException(string.Format(Owen.ExternalInterfaces.Properties.Resources.ServiceNotFound, nameof(OrderLayerService)));
 
 			// The layer is rebuilt only when it shows a different group.
 			if (olayerService.GetGroup(layer) == group)

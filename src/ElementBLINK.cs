@@ -4,9 +4,9 @@ using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Nevron.Presentation.WinForms;
-using Jalmenex.Compiling;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,7 +15,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using Jalmenex.General;
+using Owen.General;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Timers;
@@ -110,7 +110,7 @@ namespace ProgramRelayFBD
         /// </summary>
         /// <param name="title">Название компонента.</param>
         public ElementBLINK(string title, ElementBaseDirector buildDirector)
-            : base(title, buildDirector, new NPointF(0, 0), false, Jalmenex.ProgrammableRelay.FB.BLINK)
+            : base(title, buildDirector, new NPointF(0, 0), false, Owen.ProgrammableRelay.FB.BLINK)
         {
             descriptor = Properties.Resources.String89;
             groupName = Properties.Resources.String90;
@@ -216,7 +216,7 @@ namespace ProgramRelayFBD
         /// context because the shapes belong to the UI thread.
         /// </summary>
         public override void SimulationOutput(ProgramCode program, ICompiler compiler,
-            Jalmenex.Compiling.ISynchronizationContext context)
+            Owen.Compiling.ISynchronizationContext context)
         {
             context.Post(() =>
             {
@@ -236,7 +236,7 @@ namespace ProgramRelayFBD
         /// Outside simulator mode, time stays 0 and no intermediate-point callback is passed to the
         /// block method.
         /// </summary>
-        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Jalmenex.Compiling.ISynchronizationContext context)
+        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Owen.Compiling.ISynchronizationContext context)
         {
             int idFB = (int)BuilderFactory.Builders[TypeFB].Invoke(program, this);
 
@@ -336,7 +336,7 @@ namespace ProgramRelayFBD
             /// </summary>
             [MyCategory("String80")]
             [MyDisplayName("String81")]
-            [TypeConverter(typeof(Jalmenex.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
+            [TypeConverter(typeof(Owen.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
             
             public TimeScale ScaleTimeOn
             {
@@ -370,7 +370,7 @@ namespace ProgramRelayFBD
 
             [MyCategory("String83")]
             [MyDisplayName("String81")]
-            [TypeConverter(typeof(Jalmenex.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
+            [TypeConverter(typeof(Owen.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
             public TimeScale ScaleTimeOff
             {
                 get => scaleTimeOff;

@@ -8,12 +8,12 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.TypeConverters;
-using Jalmenex.General;
-using Jalmenex.Compiling;
-using Jalmenex.Compiling.Export;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.TypeConverters;
+using Owen.General;
+using Owen.Compiling;
+using Owen.Compiling.Export;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Behaviors;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using ProgramRelayFBD.DomainLayer.Factories;
@@ -181,7 +181,7 @@ namespace ProgramRelayFBD
             prop.Value.ConvertToNewType(prop.ValueType);
         }
 
-        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Jalmenex.Compiling.ISynchronizationContext context)
+        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Owen.Compiling.ISynchronizationContext context)
         {
             // The builder chosen by typeFB, which follows the value type, produces the block that
             // is then registered with the simulator.

@@ -4,10 +4,10 @@ using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Nevron.Serialization;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.Compiling;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.Factories;
@@ -139,7 +139,7 @@ namespace ProgramRelayFBD
             // Strip 4 units high placed directly under the main primitive and as wide as it, where
             // the live count is drawn.
             var input = new NRectangleF(mainPrimitive.X, mainPrimitive.Bottom, mainPrimitive.Width, 4f);
-			_shapeCount = CreatePinShape(input, Color.OrangeRed, Jalmenex.ProgrammableRelay.VariableType.Dint, formatValue, serviceProvider);
+			_shapeCount = CreatePinShape(input, Color.OrangeRed, Owen.ProgrammableRelay.VariableType.Dint, formatValue, serviceProvider);
 			_shapeCount.Style.FillStyle = new NColorFillStyle(Color.Transparent);
 			_shapeCount.AlignmentValue = System.Windows.Forms.HorizontalAlignment.Left;
 			// Hidden until simulation starts. SimulationOutput makes it visible.
@@ -239,7 +239,7 @@ namespace ProgramRelayFBD
 			[MyDescription("String265")]
 			[TypeConverter(typeof(BooleanTypeConverter))]
             [BrowsableOfRetain]
-            [Jalmenex.General.ExternalProperty("IsUseRetain")]
+            [Owen.General.ExternalProperty("IsUseRetain")]
             public bool IsUseRetain
 			{
 				get { return this.isUseRetain; }
@@ -255,7 +255,7 @@ namespace ProgramRelayFBD
 			[MyDisplayName("String74")]
 			[MyDescription("String75")]
 			[TypeConverter(typeof(ValueTypeConverter))]
-			[Jalmenex.General.ExternalProperty("Value")]
+			[Owen.General.ExternalProperty("Value")]
 			public ValueProperty Count
 			{
 				get { return this.count; }

@@ -4,10 +4,10 @@ using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Nevron.Serialization;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.Compiling;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.Factories;
@@ -127,7 +127,7 @@ namespace ProgramRelayFBD
 			var mainPrimitive = this.GetMainPrimitiveWidth();
             // Strip 4 units high under the main primitive, where the live count is shown.
             var input = new NRectangleF(mainPrimitive.X, mainPrimitive.Bottom, mainPrimitive.Width, 4f);
-			this._shapeCount = this.CreatePinShape(input, Color.OrangeRed, Jalmenex.ProgrammableRelay.VariableType.Dint, formatValue, serviceProvider);
+			this._shapeCount = this.CreatePinShape(input, Color.OrangeRed, Owen.ProgrammableRelay.VariableType.Dint, formatValue, serviceProvider);
 			this._shapeCount.Style.FillStyle = new NColorFillStyle(Color.Transparent);
 			this._shapeCount.AlignmentValue = System.Windows.Forms.HorizontalAlignment.Left;
 			// Stays hidden until SimulationOutput shows it.

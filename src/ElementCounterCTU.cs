@@ -4,9 +4,9 @@ using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Nevron.Serialization;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.Compiling;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.Factories;
@@ -75,7 +75,7 @@ namespace ProgramRelayFBD
 
 			var mainPrimitive = this.GetMainPrimitiveWidth();
             var input = new NRectangleF(mainPrimitive.X, mainPrimitive.Bottom, mainPrimitive.Width, 4f);
-			this.shapeCount = this.CreatePinShape(input, Color.OrangeRed, Jalmenex.ProgrammableRelay.VariableType.Dint, formatValue, serviceProvider);
+			this.shapeCount = this.CreatePinShape(input, Color.OrangeRed, Owen.ProgrammableRelay.VariableType.Dint, formatValue, serviceProvider);
 			this.shapeCount.Style.FillStyle = new NColorFillStyle(Color.Transparent);
 			this.shapeCount.AlignmentValue = System.Windows.Forms.HorizontalAlignment.Left;
 			this.shapeCount.Visible = false;
@@ -123,7 +123,7 @@ namespace ProgramRelayFBD
 				this._indexVariable = program.GetNextIndexVariable();
                 // Internal Int variable that is loaded here and stored back at the end of the
                 // sequence.
-                valueToLoad = program.CreateVariable(this._indexVariable, Jalmenex.ProgrammableRelay.VariableType.Int, Jalmenex.ProgrammableRelay.StorageType.Internal);
+                valueToLoad = program.CreateVariable(this._indexVariable, Owen.ProgrammableRelay.VariableType.Int, Owen.ProgrammableRelay.StorageType.Internal);
 			}
 			else
 			{

@@ -1,8 +1,8 @@
 using System;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Properties;
@@ -50,7 +50,7 @@ namespace ProgramRelayFBD
         /// <summary>
         /// Построение бинарного блока схемы программы
         /// </summary>
-        protected override void BuildToProgram(ProgramCode program, Jalmenex.Compiling.ICompiler compiler, Jalmenex.Compiling.ISynchronizationContext context)
+        protected override void BuildToProgram(ProgramCode program, Owen.Compiling.ICompiler compiler, Owen.Compiling.ISynchronizationContext context)
         {
             var blockInstance = program.CreateBlockInstance(this, FB.DTRIG);
             // Runs the simulator registration for this block type against the fresh instance

@@ -7,9 +7,9 @@ using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Models;
 using ProgramRelayFBD.Properties;
-using Jalmenex.Compiling;
-using Jalmenex.Compiling.Export;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.Compiling.Export;
+using Owen.ProgrammableRelay;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -127,7 +127,7 @@ namespace ProgramRelayFBD
             yield break;
         }
 
-        protected override void BuildToProgram(ProgramCode program, Jalmenex.Compiling.ICompiler compiler, ISynchronizationContext context)
+        protected override void BuildToProgram(ProgramCode program, Owen.Compiling.ICompiler compiler, ISynchronizationContext context)
         {
             // Resolves the program's own variable for this input, then pushes it and emits its id
             // as an integer constant of this block type.

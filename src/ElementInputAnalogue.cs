@@ -4,14 +4,14 @@ using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Models;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Nevron.Presentation;
-using Jalmenex.ExternalInterfaces.TypeConverters;
-using Jalmenex.ProgrammableRelay.Attributes;
+using Owen.ExternalInterfaces.TypeConverters;
+using Owen.ProgrammableRelay.Attributes;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD
@@ -236,7 +236,7 @@ namespace ProgramRelayFBD
                         // is kept.
                         if (portInput.Plugs is not null && portInput.Plugs.Count > 0)
                         {
-                            MessageBoxEx.Show(Resources.String198, Resources.String160, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, null, null);
+                            MessageBoxEx.Show(Resources.String198, Resources.String160, MessageBoxButtons.OK, OwenSystemImages.Exclamation, null, null);
                             return;
                         }
                         // Raised before the port changes, passing the old mode.

@@ -1,8 +1,8 @@
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using Nevron.Serialization;
-using Jalmenex.Compiling;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Configuration.Module;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
@@ -105,7 +105,7 @@ namespace ProgramRelayFBD
         /// The result is popped only to show it on the value label, then pushed back so the stack
         /// stays as the compiled code expects.
         /// </summary>
-        public override void SimulationOutput(ProgramCode program, ICompiler compiler, Jalmenex.Compiling.ISynchronizationContext context)
+        public override void SimulationOutput(ProgramCode program, ICompiler compiler, Owen.Compiling.ISynchronizationContext context)
         {
             StackCell popcell = program.Stack.Pop();
 
@@ -133,7 +133,7 @@ namespace ProgramRelayFBD
             program.Stack.PushCell(popcell);
         }
 
-        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Jalmenex.Compiling.ISynchronizationContext context)
+        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Owen.Compiling.ISynchronizationContext context)
         {
             Methods.Blocks[typeFB](program, null);
             program.AddFunctionalBlockToCode(typeFB);

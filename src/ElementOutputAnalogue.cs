@@ -2,9 +2,9 @@ using Nevron.Collections;
 using Nevron.Diagram;
 using Nevron.Filters;
 using Nevron.GraphicsCore;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.TypeConverters;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.TypeConverters;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.Factories.ElementBuilders;
@@ -205,7 +205,7 @@ namespace ProgramRelayFBD
 			[MyDescription("String333")]
 			[TypeConverter(typeof(EnumTypeStandartValuesConverter))]
 			[RefreshProperties(RefreshProperties.All)]
-			[Jalmenex.ProgrammableRelay.Attributes.DeviceBrowsable]
+			[Owen.ProgrammableRelay.Attributes.DeviceBrowsable]
 			public TypeInputEnum OutputType
 			{
 				get => outputType;
@@ -303,7 +303,7 @@ namespace ProgramRelayFBD
 				NPort output = (NPort)ports.GetChildAt(0);
 				if (output.Plugs != null && output.Plugs.Count > 0)
 				{
-					MessageBoxEx.Show(Resources.String198, Resources.String160, icon: JalmenexSystemImages.Exclamation);
+					MessageBoxEx.Show(Resources.String198, Resources.String160, icon: OwenSystemImages.Exclamation);
 					return false;
 				}
 

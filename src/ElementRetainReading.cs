@@ -71,7 +71,7 @@ public sealed class ElementRetainReading : ElementRetain, IPreBuilding
 
         [MyCategory(nameof(Resources.String55))]
         [MyDisplayName(nameof(Resources.String195))]
-        [TypeConverter(typeof(Jalmenex.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
+        [TypeConverter(typeof(Owen.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
         public VariableType ValueType
         {
             get
@@ -296,7 +296,7 @@ public sealed class ElementRetainWriting : ElementRetain
         {
             if (e.NewValue is ElementRetainReading item && item.GetLinkedElements().Any())
             {
-                MessageBoxEx.Show(Resources.String432, Brand.Current.AppTitle, MessageBoxButtons.OK, Jalmenex.ExternalInterfaces.JalmenexSystemImages.Exclamation, null, null);
+                MessageBoxEx.Show(Resources.String432, Brand.Current.AppTitle, MessageBoxButtons.OK, Owen.ExternalInterfaces.OwenSystemImages.Exclamation, null, null);
                 e.Cancel = true;
             }
         }

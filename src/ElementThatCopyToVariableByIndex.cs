@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using Jalmenex.Compiling;
-using Jalmenex.Compiling.Export;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.Compiling.Export;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD
@@ -27,7 +27,7 @@ namespace ProgramRelayFBD
             _destination = destIndex;
         }
 
-        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Jalmenex.Compiling.ISynchronizationContext context)
+        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Owen.Compiling.ISynchronizationContext context)
         {
             // A missing source variable stops compilation with an error; the destination instead
             // is created when absent.

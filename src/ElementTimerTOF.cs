@@ -1,9 +1,9 @@
 using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
-using Jalmenex.Compiling;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using System;
 using System.Collections.Generic;
@@ -16,7 +16,7 @@ using ProgramRelayFBD.Programbox;
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.Serialization;
-using Jalmenex.General;
+using Owen.General;
 using Simulator;
 
 namespace ProgramRelayFBD
@@ -112,7 +112,7 @@ namespace ProgramRelayFBD
         public override void InitializeElement()
         {
             descriptor = Properties.Resources.String125;
-            typeFB = Jalmenex.ProgrammableRelay.FB.TOF;
+            typeFB = Owen.ProgrammableRelay.FB.TOF;
             property = new PropertyElementTOF(this);
         }
         
@@ -120,7 +120,7 @@ namespace ProgramRelayFBD
         /// Outside simulator mode, time stays 0 and no intermediate-point callback is passed to the
         /// block method.
         /// </summary>
-        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Jalmenex.Compiling.ISynchronizationContext context)
+        protected override void BuildToProgram(ProgramCode program, ICompiler compiler, Owen.Compiling.ISynchronizationContext context)
         {
             int idFB = (int)BuilderFactory.Builders[TypeFB].Invoke(program, this);
 
@@ -154,7 +154,7 @@ namespace ProgramRelayFBD
             }
         }
 
-        internal override Jalmenex.ProgrammableRelay.FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData)
+        internal override Owen.ProgrammableRelay.FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData)
         {
             return TofBuilder.CreateAlternateBlock(program, isShareData, this);
         }
@@ -211,7 +211,7 @@ namespace ProgramRelayFBD
             /// </summary>
             [MyCategory("String55")]
             [MyDisplayName("String81")]
-            [TypeConverter(typeof(Jalmenex.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
+            [TypeConverter(typeof(Owen.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
             public TimeScale ScaleTime
             {
                 get { return scaleTime; }

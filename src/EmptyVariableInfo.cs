@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay.Events;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay.Events;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 
 namespace ProgramRelayFBD
@@ -64,7 +64,7 @@ namespace ProgramRelayFBD
         {
             return null;
         }
-        public override Jalmenex.ProgrammableRelay.BaseVariable GetRealVariable(Jalmenex.ProgrammableRelay.ProgramCode program)
+        public override Owen.ProgrammableRelay.BaseVariable GetRealVariable(Owen.ProgrammableRelay.ProgramCode program)
         {
             return null;
         }
@@ -74,7 +74,7 @@ namespace ProgramRelayFBD
         }
         public override string ToString()
         {
-            return Jalmenex.ExternalInterfaces.Properties.Resources.EmptyVariable;
+            return Owen.ExternalInterfaces.Properties.Resources.EmptyVariable;
         }
         /// <summary>
         /// After deserialization the stream's copy is swapped for the shared instance, keeping the

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.PresentationLayer;
 
@@ -37,7 +37,7 @@ namespace ProgramRelayFBD
                         Properties.Resources.KeyFileNotCreated,
                         Brand.Current.AppTitle,
                         MessageBoxButtons.YesNo,
-                        JalmenexSystemImages.Information,
+                        OwenSystemImages.Information,
                         owner) == DialogResult.Yes)
                     {
                         // The result of key-file creation becomes the property value directly.

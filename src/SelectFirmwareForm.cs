@@ -1,10 +1,10 @@
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
-using ElreVio.MessageBox;
+using AQteck.MessageBox;
 using MVP;
 using ProgramRelayFBD.Properties;
 
@@ -114,7 +114,7 @@ namespace ProgramRelayFBD
                 catch (Exception e)
                 {
                     MessageBoxEx.Show(e.Message, Brand.Current.AppTitle, MessageBoxButtons.OK,
-                                       JalmenexSystemImages.Exclamation, this);
+                                       OwenSystemImages.Exclamation, this);
                 }
 
             };
@@ -182,7 +182,7 @@ namespace ProgramRelayFBD
             this.nTabStrip1.Name = "nTabStrip1";
             this.nTabStrip1.Selectable = true;
             this.nTabStrip1.Tabs.AddRange(new NTab[] {
-                new NTab(Jalmenex.ExternalInterfaces.Properties.Resources.Device, (string)null, -1),
+                new NTab(Owen.ExternalInterfaces.Properties.Resources.Device, (string)null, -1),
                 new NTab(Resources.ExtensionModuleShort, (string)null, -1)});
             // 
             // panel2

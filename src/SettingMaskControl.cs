@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
 using ProgramRelayFBD.DomainLayer.Interfaces;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD
 {

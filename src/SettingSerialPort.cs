@@ -3,7 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.DomainLayer.Services;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates;
@@ -62,7 +62,7 @@ namespace ProgramRelayFBD
                 MessageBoxEx.Show(message,
                                   Brand.Current.AppTitle,
                                   MessageBoxButtons.OK,
-                                  JalmenexSystemImages.Exclamation);
+                                  OwenSystemImages.Exclamation);
                 return;
             }
         }
@@ -323,7 +323,7 @@ namespace ProgramRelayFBD
             [MyCategory("String468")]
             [MyDisplayName("String440")]
             [PropertyOrder(6)]
-            [TypeConverter(typeof(Jalmenex.ExternalInterfaces.TypeConverters.RangeByteAddressValidatationConverter))]
+            [TypeConverter(typeof(Owen.ExternalInterfaces.TypeConverters.RangeByteAddressValidatationConverter))]
             public int AddressDevice { get; set; }
 
             public bool ShouldSerializeAddressDevice()
@@ -349,7 +349,7 @@ namespace ProgramRelayFBD
             [MyCategory("String468")]
             [MyDisplayName(nameof(Resources.IpAddress))]
             [MyDescription(nameof(Resources.IpAddressConnectionSettingDescription))]
-            [TypeConverter(typeof(Jalmenex.ExternalInterfaces.TypeConverters.IPConverter))]
+            [TypeConverter(typeof(Owen.ExternalInterfaces.TypeConverters.IPConverter))]
             public string DeviceIpAddress
             {
                 get;

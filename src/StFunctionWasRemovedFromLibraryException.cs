@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Jalmenex.Compiling;
-using Jalmenex.ExternalInterfaces;
+using Owen.Compiling;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD
 {

@@ -33,7 +33,7 @@ namespace ProgramRelayFBD
         {
             this.clearNButton = new Nevron.UI.WinForm.Controls.NButton();
             this.filterFlowLayoutPanel = new System.Windows.Forms.FlowLayoutPanel();
-            this.filterNTextBox = new Jalmenex.ControlLibrary.WatermarkTextBox();
+            this.filterNTextBox = new Owen.ControlLibrary.WatermarkTextBox();
             this.filterFlowLayoutPanel.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -95,7 +95,7 @@ namespace ProgramRelayFBD
         #endregion
         private NButton clearNButton;
         private System.Windows.Forms.FlowLayoutPanel filterFlowLayoutPanel;
-        private Jalmenex.ControlLibrary.WatermarkTextBox filterNTextBox;
+        private Owen.ControlLibrary.WatermarkTextBox filterNTextBox;
     }
 
 }

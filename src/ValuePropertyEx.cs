@@ -177,7 +177,7 @@ namespace ProgramRelayFBD
         /// </summary>
         internal static string GetRangeToString(IValueProperty value)
         {
-            return string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.String3, value.MinValue, value.MaxValue);
+            return string.Format(Owen.ExternalInterfaces.Properties.Resources.String3, value.MinValue, value.MaxValue);
         }
 
         public override string ToString()

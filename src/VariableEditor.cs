@@ -1,5 +1,5 @@
 using Nevron.UI.WinForm.Controls;
-using ProgrammableRelayFb = Jalmenex.ProgrammableRelay.FB;
+using ProgrammableRelayFb = Owen.ProgrammableRelay.FB;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using System.Windows.Forms.Design;
 using Element;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.PresentationLayer;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;

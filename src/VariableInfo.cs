@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using Jalmenex.ExternalInterfaces.Validators;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Events;
+using Owen.ExternalInterfaces.Validators;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Events;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors.Validators;

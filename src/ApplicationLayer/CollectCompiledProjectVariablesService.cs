@@ -1,10 +1,10 @@
 using Nevron.Diagram;
 using Nevron.Diagram.Shapes2D;
 using Nevron.Dom;
-using Jalmenex.Compiling;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Events;
+using Owen.Compiling;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Events;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;

@@ -1,5 +1,5 @@
 using System.Linq;
-using Jalmenex.Compiling;
+using Owen.Compiling;
 using Nevron.Dom;
 
 namespace ProgramRelayFBD.ApplicationLayer

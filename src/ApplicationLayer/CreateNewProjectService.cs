@@ -1,5 +1,5 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.Interfaces;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
@@ -44,7 +44,7 @@ namespace ProgramRelayFBD.ApplicationLayer
 			// rather than returning a project that cannot undo.
 			var historyManager = (HistoryManager) document.GetServiceOfType(typeof(HistoryManager));
 			if (historyManager == null)
-				throw new InvalidOperationException(string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.ServiceNotFound, nameof(HistoryManager)));
+				throw new InvalidOperationException(string.Format(Owen.ExternalInterfaces.Properties.Resources.ServiceNotFound, nameof(HistoryManager)));
 			historyManager.Reset();
 			return OpenedOrCreatedProject.CreateNewProject(document);
 		}

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer
 {

@@ -5,7 +5,7 @@ namespace ProgramRelayFBD.ApplicationLayer
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using Jalmenex.General;
+	using Owen.General;
 	using ProgramRelayFBD.Properties;
 
 	public class DataGridViewComponentTypeCell : DataGridViewImageCell

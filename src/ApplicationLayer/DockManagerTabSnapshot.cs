@@ -3,7 +3,7 @@ namespace ProgramRelayFBD.ApplicationLayer
 	using System.Collections.Generic;
 	using System.Linq;
 	using Nevron.UI.WinForm.Controls;
-	using Jalmenex.ExternalInterfaces;
+	using Owen.ExternalInterfaces;
 	using ProgramRelayFBD.DomainLayer.Project;
 
 	public sealed class DockManagerTabSnapshot

@@ -1,7 +1,7 @@
 namespace ProgramRelayFBD.ApplicationLayer
 {
 	using System;
-	using Jalmenex.ProgrammableRelay;
+	using Owen.ProgrammableRelay;
 
 	public sealed class FirmwareValidationResult
 	{

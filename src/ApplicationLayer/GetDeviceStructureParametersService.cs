@@ -1,7 +1,7 @@
 namespace ProgramRelayFBD.ApplicationLayer
 {
 	using System.Collections.Generic;
-	using Jalmenex.ExternalInterfaces;
+	using Owen.ExternalInterfaces;
 
 	internal sealed class GetDeviceStructureParametersService
 	{

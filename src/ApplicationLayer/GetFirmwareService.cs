@@ -4,7 +4,7 @@ using ProgramRelayFBD.DomainLayer.FirmwareAggregate;
 namespace ProgramRelayFBD.ApplicationLayer
 {
 	using System;
-	using Jalmenex.ProgrammableRelay;
+	using Owen.ProgrammableRelay;
 	using ProgramRelayFBD.Properties;
 
 	public class GetFirmwareService : IGetFirmwareService

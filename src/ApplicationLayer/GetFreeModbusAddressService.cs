@@ -2,7 +2,7 @@ namespace ProgramRelayFBD.ApplicationLayer
 {
 	using System.Collections.Generic;
 	using System.Linq;
-	using Jalmenex.ProgrammableRelay;
+	using Owen.ProgrammableRelay;
 
 	/// <summary>
 	/// Сервис получения адреса свободной переменной Modbus.

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer;

@@ -1,5 +1,5 @@
-using Jalmenex.Compiling;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.Helper;
 

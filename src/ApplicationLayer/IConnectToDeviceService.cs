@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Jalmenex.MxProtocolCommon.DataConverters;
+using Owen.MxProtocolCommon.DataConverters;
 
 namespace ProgramRelayFBD.ApplicationLayer;
 

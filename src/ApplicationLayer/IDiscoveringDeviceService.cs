@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Helper;
 
 namespace ProgramRelayFBD.ApplicationLayer;

@@ -1,6 +1,6 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
 
 namespace ProgramRelayFBD.ApplicationLayer;
 

@@ -8,5 +8,5 @@ public interface IGetFirmwareService
     /// <summary>
     /// Looks up firmware by device description.
     /// </summary>
-    DomainLayer.FirmwareAggregate.Firmware GetByDeviceDescription(Jalmenex.ProgrammableRelay.DeviceDescription deviceDescription);
+    DomainLayer.FirmwareAggregate.Firmware GetByDeviceDescription(Owen.ProgrammableRelay.DeviceDescription deviceDescription);
 }

@@ -1,4 +1,4 @@
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.ApplicationLayer;
 

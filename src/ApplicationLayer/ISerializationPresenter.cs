@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer;
 

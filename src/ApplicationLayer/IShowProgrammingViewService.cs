@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer;
 

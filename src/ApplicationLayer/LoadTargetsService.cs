@@ -4,11 +4,11 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using Ionic.Zip;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
-using Jalmenex.ProgrammableRelay.Exceptions;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.Exceptions;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
@@ -120,20 +120,20 @@ namespace ProgramRelayFBD.ApplicationLayer
 		/// The cast throws InvalidCastException unless the device family is ContainersVer2System.
 		/// Package devices are expected to be of that family.
 		/// </summary>
-		private void DeployUtils(DeviceDescription deviceDescription) => _utilsPacketRepository.Unpack(((ContainersVer2System) deviceDescription.DeviceFamily).UtilsPacketVersion, JalmenexLogicFolderPath.JalmenexLogicBinDevicePath);
+		private void DeployUtils(DeviceDescription deviceDescription) => _utilsPacketRepository.Unpack(((ContainersVer2System) deviceDescription.DeviceFamily).UtilsPacketVersion, OwenLogicFolderPath.OwenLogicBinDevicePath);
 
 		private static void CleanupDeployment()
 		{
-			if (Directory.Exists(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath))
+			if (Directory.Exists(OwenLogicFolderPath.OwenLogicBinDevicePath))
 			{
 				// Files are deleted one by one before the recursive Delete. Either step throws if
 				// a file is still in use.
-				foreach (string file in Directory.GetFiles(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath, "*", SearchOption.AllDirectories))
+				foreach (string file in Directory.GetFiles(OwenLogicFolderPath.OwenLogicBinDevicePath, "*", SearchOption.AllDirectories))
 				{
 					File.Delete(file);
 				}
 
-				Directory.Delete(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath, true);
+				Directory.Delete(OwenLogicFolderPath.OwenLogicBinDevicePath, true);
 			}
 		}
 

@@ -1,4 +1,4 @@
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

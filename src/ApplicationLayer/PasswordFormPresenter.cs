@@ -1,5 +1,5 @@
 using AQteck.MessageBox;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System;
 using System.Text;
 using System.Threading;
@@ -45,14 +45,14 @@ namespace ProgramRelayFBD.ApplicationLayer
 
                 if (!matches)
                 {
-                    _notifyService.ShowMessage(_matchErrorMessage, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, null, null);
+                    _notifyService.ShowMessage(_matchErrorMessage, MessageBoxButtons.OK, OwenSystemImages.Exclamation, null, null);
                 }
 
                 return matches;
             }
             catch (Exception e)
             {
-                _notifyService.ShowMessage(e.Message, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, null, null);
+                _notifyService.ShowMessage(e.Message, MessageBoxButtons.OK, OwenSystemImages.Exclamation, null, null);
                 return false;
             }
         }
@@ -71,7 +71,7 @@ namespace ProgramRelayFBD.ApplicationLayer
                 var matches = await _device.IsPasswordMatch(oldPassword, CancellationToken.None);
                 if (!matches)
                 {
-                    _notifyService.ShowMessage(_matchErrorMessage, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, null, null);
+                    _notifyService.ShowMessage(_matchErrorMessage, MessageBoxButtons.OK, OwenSystemImages.Exclamation, null, null);
                     return false;
                 }
 
@@ -87,7 +87,7 @@ namespace ProgramRelayFBD.ApplicationLayer
             }
             catch (Exception)
             {
-                _notifyService.ShowMessage(Resources.PasswordWriteFail, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, null, null);
+                _notifyService.ShowMessage(Resources.PasswordWriteFail, MessageBoxButtons.OK, OwenSystemImages.Exclamation, null, null);
                 return false;
             }
         }

@@ -9,9 +9,9 @@ using Nevron.UI.WinForm.Controls;
 using ProgramRelayFBD.Managers;
 using Trace = System.Diagnostics.Trace;
 using System.Windows.Forms;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.DeviceContainersVer2;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.ApplicationLayer
 {
@@ -52,7 +52,7 @@ namespace ProgramRelayFBD.ApplicationLayer
 
 		internal void ShowMessageOnce(MessageItem messageItem, Image image) => ShowMessageOnce(messageItem, true, image);
 
-		internal void ShowWarningMessageOnce(MessageItem messageItem) => ShowMessageOnce(messageItem, true, JalmenexSystemImages.Exclamation);
+		internal void ShowWarningMessageOnce(MessageItem messageItem) => ShowMessageOnce(messageItem, true, OwenSystemImages.Exclamation);
 
 		internal void ShowMessageOnce(MessageItem messageItem, bool isAutoHide, Image image)
 		{

@@ -5,8 +5,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using Interfaces;
 using DomainLayer;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 
 /// <summary>
 /// Представляет класс, предназначенный для выполнения сервиса обновления прошивки устройства
@@ -132,7 +132,7 @@ public class UpdateDeviceFirmwareService
     {
         // This device family cannot take firmware when it does not respond, so the call fails
         // before the firmware is loaded.
-        if (deviceDescription.DeviceFamily is Jalmenex.ProgrammableRelay.ContainersVer2.ContainersVer2System)
+        if (deviceDescription.DeviceFamily is Owen.ProgrammableRelay.ContainersVer2.ContainersVer2System)
         {
             throw new NotSupportedException();
         }

@@ -1,11 +1,11 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Behaviors;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using TypeOutput = Jalmenex.ExternalInterfaces.TypeOutput;
-using ElreVio.MessageBox;
+using TypeOutput = Owen.ExternalInterfaces.TypeOutput;
+using AQteck.MessageBox;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.Calibrating
@@ -137,7 +137,7 @@ namespace ProgramRelayFBD.Calibrating
 
                 try
                 {
-                    IExtendedVersion extendedVersion = Jalmenex.General.ModuleLoader.Resolve<IExtendedVersion>(AppDomain.CurrentDomain.BaseDirectory + "ElreVio.ExtendedVersion.dll", "ElreVio.ExtendedVersion.ExtendedVersion");
+                    IExtendedVersion extendedVersion = Owen.General.ModuleLoader.Resolve<IExtendedVersion>(AppDomain.CurrentDomain.BaseDirectory + "ElreVio.ExtendedVersion.dll", "ElreVio.ExtendedVersion.ExtendedVersion");
                     // This callback runs later from the extended page: it writes the chosen output
                     // types, rebuilds the output pages, then sends the load command and waits for
                     // the device to restart.
@@ -164,14 +164,14 @@ namespace ProgramRelayFBD.Calibrating
                             }
                             catch (InvalidOperationException ex)
                             {
-                                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, JalmenexSystemImages.Error, this, null);
+                                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, OwenSystemImages.Error, this, null);
                                 // The message is shown here and the exception is rethrown, so the
                                 // caller of the callback also sees the failure.
                                 throw;
                             }
                             catch (NotSupportedException ex)
                             {
-                                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, JalmenexSystemImages.Information, this, null);
+                                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, OwenSystemImages.Information, this, null);
                                 throw;
                             }
                         }
@@ -197,7 +197,7 @@ namespace ProgramRelayFBD.Calibrating
                     // closes.
                     if (!AnalysisPou(true))
                     {
-                        MessageBoxEx.Show(Resources.SConfigurationIsNoteCorrectCoonectTheDeviceWOutputs, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, JalmenexSystemImages.Information, this, null);
+                        MessageBoxEx.Show(Resources.SConfigurationIsNoteCorrectCoonectTheDeviceWOutputs, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, OwenSystemImages.Information, this, null);
                         _wizard.Close();
                     }
                     else
@@ -209,7 +209,7 @@ namespace ProgramRelayFBD.Calibrating
                     // types are read from the device directly.
                     if (!AnalysisPou(true))
                     {
-                        MessageBoxEx.Show(Resources.SConfigurationIsNoteCorrectCoonectTheDeviceWOutputs, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, JalmenexSystemImages.Information, this, null);
+                        MessageBoxEx.Show(Resources.SConfigurationIsNoteCorrectCoonectTheDeviceWOutputs, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, OwenSystemImages.Information, this, null);
                         _wizard.Close();
                     }
                     else
@@ -219,10 +219,10 @@ namespace ProgramRelayFBD.Calibrating
                 {
                     // The error is shown first, then the same fallback as a missing module is
                     // tried.
-                    MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, JalmenexSystemImages.Error, this, null);
+                    MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, OwenSystemImages.Error, this, null);
                     if (!AnalysisPou(true))
                     {
-                        MessageBoxEx.Show(Resources.SConfigurationIsNoteCorrectCoonectTheDeviceWOutputs, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, JalmenexSystemImages.Information, this, null);
+                        MessageBoxEx.Show(Resources.SConfigurationIsNoteCorrectCoonectTheDeviceWOutputs, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, OwenSystemImages.Information, this, null);
                         _wizard.Close();
                     }
                     else
@@ -232,7 +232,7 @@ namespace ProgramRelayFBD.Calibrating
             }
             catch (InvalidOperationException ex)
             {
-                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, JalmenexSystemImages.Error, this, null);
+                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, OwenSystemImages.Error, this, null);
                 RemovePagesFromWizard(pagesExtended);
             }
         }

@@ -1,6 +1,6 @@
 using System;
 using Nevron.Diagram;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.CommandAction

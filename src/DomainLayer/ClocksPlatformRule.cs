@@ -6,9 +6,9 @@ namespace ProgramRelayFBD.DomainLayer
     using ProgramRelayFBD.Models;
     using System;
     using System.Collections.Generic;
-    using Jalmenex.ProgrammableRelay;
+    using Owen.ProgrammableRelay;
     using System.Linq;
-    using Jalmenex.General;
+    using Owen.General;
 
     /// <summary>
     /// Applies a target-model change to clock support: adds or removes the date-time settings model
@@ -45,7 +45,7 @@ namespace ProgramRelayFBD.DomainLayer
 
             if (document is not null)
             {
-                this._mainView.LibraryPresenter.ReinitializeLibrary(document.Client as Jalmenex.ExternalInterfaces.IViewPanel);
+                this._mainView.LibraryPresenter.ReinitializeLibrary(document.Client as Owen.ExternalInterfaces.IViewPanel);
             }
 
             // The constructor rejects a null project, so this check cannot fail here.

@@ -1,6 +1,6 @@
 using System;
-using Jalmenex.Compiling;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.DomainLayer
 {

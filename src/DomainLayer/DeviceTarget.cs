@@ -1,6 +1,6 @@
 namespace ProgramRelayFBD.DomainLayer
 {
-    using Jalmenex.ProgrammableRelay;
+    using Owen.ProgrammableRelay;
     using System.Drawing;
 
     /// <summary>

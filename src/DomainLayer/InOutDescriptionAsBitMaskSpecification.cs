@@ -1,7 +1,7 @@
 namespace ProgramRelayFBD.DomainLayer
 {
-    using Jalmenex.General;
-    using Jalmenex.ProgrammableRelay;
+    using Owen.General;
+    using Owen.ProgrammableRelay;
 
     /// <summary>
     /// A description counts as a bit mask when UsedBitMask says so explicitly; only when it is null

@@ -4,10 +4,10 @@ namespace ProgramRelayFBD.DomainLayer
     using ProgramRelayFBD.DomainLayer.Interfaces;
     using ProgramRelayFBD.Elements.DynamicElements;
     using ProgramRelayFBD.Models;
-    using Jalmenex.ExternalInterfaces;
+    using Owen.ExternalInterfaces;
     using System.Linq;
-    using Jalmenex.General;
-    using Jalmenex.ProgrammableRelay;
+    using Owen.General;
+    using Owen.ProgrammableRelay;
 
     /// <summary>
     /// When inputs exist on the diagram, their filter flag is updated and the settings model is

@@ -1,17 +1,17 @@
 namespace ProgramRelayFBD.DomainLayer
 {
-    using Jalmenex.ExternalInterfaces;
+    using Owen.ExternalInterfaces;
     using ProgramRelayFBD.DomainLayer.Factories;
     using ProgramRelayFBD.DomainLayer.Interfaces;
     using Nevron.Diagram;
     using Nevron.GraphicsCore;
     using System;
     using System.Collections.Generic;
-    using Jalmenex.ProgrammableRelay;
+    using Owen.ProgrammableRelay;
     using System.Linq;
     using ProgramRelayFBD.Elements.DynamicElements;
     using Nevron.Dom;
-    using Jalmenex.ExternalInterfaces.Interfaces;
+    using Owen.ExternalInterfaces.Interfaces;
 
     /// <summary>
     /// Rebuilds input and output blocks when the pin layout of the target changes, moving settings,

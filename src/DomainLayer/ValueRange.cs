@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Jalmenex.General;
+using Owen.General;
 
 namespace ProgramRelayFBD.DomainLayer
 {

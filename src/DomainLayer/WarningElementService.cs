@@ -5,7 +5,7 @@ using Nevron;
 using Nevron.Diagram;
 using Nevron.Diagram.Batches;
 using Nevron.Dom;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 
 namespace ProgramRelayFBD.DomainLayer

@@ -1,5 +1,5 @@
 using System.Drawing;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.Factories
 {

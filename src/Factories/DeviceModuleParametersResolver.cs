@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Series200;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Series200;
 using ProgramRelayFBD.Helper;
-using Jalmenex.General;
+using Owen.General;
 
 namespace ProgramRelayFBD.Factories
 {
@@ -36,7 +36,7 @@ namespace ProgramRelayFBD.Factories
                     });
             if (moduleDescription == null)
             {
-                throw new InvalidOperationException(string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.ModuleDescriptionNotFound, moduleInfo.HardwareDev));
+                throw new InvalidOperationException(string.Format(Owen.ExternalInterfaces.Properties.Resources.ModuleDescriptionNotFound, moduleInfo.HardwareDev));
             }
 
             var parametersFactoryLibrary = moduleDescription.ParametersFactory;

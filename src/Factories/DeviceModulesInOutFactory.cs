@@ -1,9 +1,9 @@
 using System;
 using Nevron.Diagram;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.DeviceContainersVer2;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.AntiCorruptionLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.Services;

@@ -1,5 +1,5 @@
 using System;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.Factories
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Nevron.Diagram;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.AntiCorruptionLayer;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer;
@@ -213,9 +213,9 @@ namespace ProgramRelayFBD.Factories
                 throw new InvalidOperationException(Resources.String674);
             var view = (DrawingView)document.Views[0];
             FitDocumentBoundsToView(document, view);
-            Jalmenex.ExternalInterfaces.Interfaces.IModuleHost inputOutputParameterModuleHost;
+            Owen.ExternalInterfaces.Interfaces.IModuleHost inputOutputParameterModuleHost;
             ProgramRelayFBD.ApplicationLayer.Services.IDetermineInputOutputPinTypeService determineInputOutputPinTypeService;
-            var containersVer2System = _description.DeviceFamily as Jalmenex.ProgrammableRelay.ContainersVer2.ContainersVer2System;
+            var containersVer2System = _description.DeviceFamily as Owen.ProgrammableRelay.ContainersVer2.ContainersVer2System;
             // Devices of the ContainersVer2 family need repository-backed services; every other
             // device uses the plain module host and pin-type service.
             if (containersVer2System != null)
@@ -234,7 +234,7 @@ namespace ProgramRelayFBD.Factories
                 inputOutputParameterModuleHost = new InputOutputParameterModuleHost(_description,
                     _containerTemplateRepository, linkerEntriesRepository, deviceDescriptionRepository);
                 determineInputOutputPinTypeService = new ProgramRelayFBD.ApplicationLayer.ContainersVer2.DetermineInputOutputPinTypeService(
-                    _containerTemplateRepository, linkerEntriesRepository, new Jalmenex.DeviceContainersVer2.FindDescriptorSectionService(),
+                    _containerTemplateRepository, linkerEntriesRepository, new Owen.DeviceContainersVer2.FindDescriptorSectionService(),
                     new ProgramRelayFBD.DomainLayer.ContainersVer2.Services.FindNodeIndexService(), new ProgramRelayFBD.DomainLayer.ContainersVer2.Services.FindNodeValueService(), deviceDescriptionRepository);
             }
             else

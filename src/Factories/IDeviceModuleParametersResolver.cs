@@ -1,5 +1,5 @@
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.Factories
 {

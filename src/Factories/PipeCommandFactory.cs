@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ElreVio.TransportLevel.Interfaces;
+using AQteck.TransportLevel.Interfaces;
 using NModbus.Message;
 using ProgramRelayFBD.Properties;
 

@@ -5,7 +5,7 @@ using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using ProgramRelayFBD.DomainLayer.ElementBuilders;
 using ProgramRelayFBD.Factories.ElementBuilders;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.Factories
 {

@@ -1,5 +1,5 @@
-using Jalmenex.ControlLibrary.Helpers;
-using Jalmenex.ExternalInterfaces;
+using Owen.ControlLibrary.Helpers;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.Helper

@@ -1,6 +1,6 @@
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.Helper
 {
@@ -23,7 +23,7 @@ namespace ProgramRelayFBD.Helper
                 this,
                 new NCommand[] { })
             {
-                Text = Jalmenex.ExternalInterfaces.Properties.Resources.Device
+                Text = Owen.ExternalInterfaces.Properties.Resources.Device
             };
         }
 

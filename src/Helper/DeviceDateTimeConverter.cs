@@ -1,6 +1,6 @@
 using System.Reflection;
-using Jalmenex.ExternalInterfaces;
-using Properties = Jalmenex.ExternalInterfaces.Properties;
+using Owen.ExternalInterfaces;
+using Properties = Owen.ExternalInterfaces.Properties;
 
 namespace ProgramRelayFBD.Helper
 {

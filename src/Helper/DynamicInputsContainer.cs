@@ -4,10 +4,10 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.Properties;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.Properties;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Elements.DynamicElements;
 using ProgramRelayFBD.Models;
@@ -191,7 +191,7 @@ internal sealed class DynamicInputsContainer : INodeContainer
                 _deviceAdjustmentOptionsRepo.Add(model, null);
             }
             var view = new InputFilterView(new InputFilterPresenter(model));
-            yield return new TreeNodeEx(view) { Text = Jalmenex.ProgrammableRelay.Properties.Resources.String7 };
+            yield return new TreeNodeEx(view) { Text = Owen.ProgrammableRelay.Properties.Resources.String7 };
         }
     }
 

@@ -1,7 +1,7 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay.Helper;
-using Jalmenex.ProgrammableRelay.LowLevelStructures;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay.Helper;
+using Owen.ProgrammableRelay.LowLevelStructures;
 
 namespace ProgramRelayFBD.Helper
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
 using CommandProcessor;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 
@@ -31,7 +31,7 @@ namespace ProgramRelayFBD.InfrastructureLayer
         {
             // The owner window makes the box modal to it; the title is always the application
             // title.
-            MessageBoxEx.Show(message, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, _owner);
+            MessageBoxEx.Show(message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, _owner);
         }
 
         public void WriteMessage(Exception exception, string message = null)
@@ -39,12 +39,12 @@ namespace ProgramRelayFBD.InfrastructureLayer
             // Shows the error together with the exception details; a null message leaves only the
             // exception to describe the fault.
             MessageBoxEx.ShowBaseErrorWithDetails(exception, Brand.Current.AppTitle,
-                message, _owner, JalmenexSystemImages.Exclamation);
+                message, _owner, OwenSystemImages.Exclamation);
         }
 
         public void WriteInformationMessage(string message)
         {
-            MessageBoxEx.Show(message, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Information, 
+            MessageBoxEx.Show(message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Information, 
                 _owner);
         }
 
@@ -58,12 +58,12 @@ namespace ProgramRelayFBD.InfrastructureLayer
 
         public void WriteInformationMessage(string message, string title)
         {
-            MessageBoxEx.Show(message, title, MessageBoxButtons.OK, JalmenexSystemImages.Information, _owner);
+            MessageBoxEx.Show(message, title, MessageBoxButtons.OK, OwenSystemImages.Information, _owner);
         }
 
         public void WriteMessage(string message, string title)
         {
-            MessageBoxEx.Show(message, title, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, _owner);
+            MessageBoxEx.Show(message, title, MessageBoxButtons.OK, OwenSystemImages.Exclamation, _owner);
         }
     }
 }

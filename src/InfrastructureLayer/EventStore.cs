@@ -1,4 +1,4 @@
-using Jalmenex.General;
+using Owen.General;
 using ProgramRelayFBD.ApplicationLayer;
 using System;
 using System.Collections.Generic;

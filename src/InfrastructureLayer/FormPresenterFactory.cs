@@ -1,5 +1,5 @@
 using CommandProcessor;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder;
 using ProgramRelayFBD.ApplicationLayer.OnlineResources;

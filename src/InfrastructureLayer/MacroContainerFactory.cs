@@ -1,9 +1,9 @@
 using CommandProcessor;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
@@ -55,7 +55,7 @@ namespace ProgramRelayFBD.InfrastructureLayer
             doc.ServiceManager.AddService(modifiedService);
             var mouseActionService = new EditorModeMouseActionService(presenter, projectSettingsModelRepo);
             var defaultLibraryFactory = new LibraryDefaultFactory(mainForm.LibraryPresenter, new MacroLibraryGroupFactory(mainForm.LibraryPresenter));
-            var main = CreateView(Jalmenex.ExternalInterfaces.Properties.Resources.MainView, mainForm, doc, defaultLibraryFactory, simulationVariableRepository, 
+            var main = CreateView(Owen.ExternalInterfaces.Properties.Resources.MainView, mainForm, doc, defaultLibraryFactory, simulationVariableRepository, 
                 projectSettingsModelRepo, mouseActionService, clipboardTool, drawingDocumentRepository, deviceTargetRepository);
             // Both views get the same simulation service instance, so simulation state is shared
             // between them.
@@ -140,7 +140,7 @@ namespace ProgramRelayFBD.InfrastructureLayer
             {
                 Properties =
                 {
-                    TooltipText = Jalmenex.ExternalInterfaces.Properties.Resources.String6,
+                    TooltipText = Owen.ExternalInterfaces.Properties.Resources.String6,
                     ImageInfo = { Image = Resources.Save_16 }
                 }
             };
@@ -153,7 +153,7 @@ namespace ProgramRelayFBD.InfrastructureLayer
                 presenter.View.SaveView(
                     doc.Views.OfType<IDocumentContainer>().FirstOrDefault()).HandleException(ex =>
                         MessageBoxEx.Show(ex.ToString(), Brand.Current.AppTitle,
-                            MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, mainForm.Window, null));
+                            MessageBoxButtons.OK, OwenSystemImages.Exclamation, mainForm.Window, null));
             };
             return context.CreateCommand();
         }

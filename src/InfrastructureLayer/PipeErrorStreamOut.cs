@@ -1,9 +1,9 @@
 using System;
 using CommandProcessor;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using static System.Environment;
 using ProgramRelayFBD.ApplicationLayer;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer
 {

@@ -25,8 +25,8 @@ namespace ProgramRelayFBD.InfrastructureLayer
         #region Implementation of ISelectDeviceService
 
         /// <inheritdoc />
-        public Jalmenex.ProgrammableRelay.DeviceDescription ByDeviceGroup(Jalmenex.ProgrammableRelay.DeviceDescription deviceDescription,
-                                                              Jalmenex.ProgrammableRelay.DeviceDescription selectedDevice)
+        public Owen.ProgrammableRelay.DeviceDescription ByDeviceGroup(Owen.ProgrammableRelay.DeviceDescription deviceDescription,
+                                                              Owen.ProgrammableRelay.DeviceDescription selectedDevice)
         {
             var exceptDevParameter = deviceDescription.Dev;
 
@@ -38,7 +38,7 @@ namespace ProgramRelayFBD.InfrastructureLayer
         }
 
         /// <inheritdoc />
-        public Jalmenex.ProgrammableRelay.DeviceDescription AmongAllDevices(Jalmenex.ProgrammableRelay.DeviceDescription selectedDevice)
+        public Owen.ProgrammableRelay.DeviceDescription AmongAllDevices(Owen.ProgrammableRelay.DeviceDescription selectedDevice)
         {
             // All devices except macro ones, with no exclusion of the current device.
             var devicesByGroup = _targetRepository.GetAllButMacro();
@@ -47,7 +47,7 @@ namespace ProgramRelayFBD.InfrastructureLayer
         }
         #endregion
 
-        private Jalmenex.ProgrammableRelay.DeviceDescription SelectDevice(System.Collections.Generic.IEnumerable<IDeviceTarget> targets, Jalmenex.ProgrammableRelay.DeviceDescription selectedDevice)
+        private Owen.ProgrammableRelay.DeviceDescription SelectDevice(System.Collections.Generic.IEnumerable<IDeviceTarget> targets, Owen.ProgrammableRelay.DeviceDescription selectedDevice)
         {
             // Preselects the current device by its Dev value; a null selectedDevice means nothing
             // is preselected.

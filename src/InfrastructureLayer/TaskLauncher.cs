@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Jalmenex.General;
+using Owen.General;
 using ProgramRelayFBD.ApplicationLayer;
 
 namespace ProgramRelayFBD.InfrastructureLayer

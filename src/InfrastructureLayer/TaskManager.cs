@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using ProgramRelayFBD.ApplicationLayer;
-using Jalmenex.General;
+using Owen.General;
 using System;
 
 namespace ProgramRelayFBD.InfrastructureLayer;

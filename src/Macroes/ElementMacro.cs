@@ -10,8 +10,8 @@ using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using Nevron.GraphicsCore;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Commands;
 using ProgramRelayFBD.DomainLayer.ElementBuilders;
@@ -27,8 +27,8 @@ using ProgramRelayFBD.Properties;
 using Nevron.Filters;
 
 using static Simulator.ExtensionMethods;
-using Jalmenex.ExternalInterfaces.UI;
-using Jalmenex.Compiling;
+using Owen.ExternalInterfaces.UI;
+using Owen.Compiling;
 using System.Drawing;
 
 namespace ProgramRelayFBD.Macroes
@@ -655,14 +655,14 @@ namespace ProgramRelayFBD.Macroes
 				{
 	                // Макроэлемент не был вставлен в возникла ошибка
 	                var msg = string.Format(Resources.ElementInsertError, this) + "<br/><br/>" + s;  
-					ShowMessage(msg, JalmenexSystemImages.Exclamation);
+					ShowMessage(msg, OwenSystemImages.Exclamation);
 				}
 			}
 			catch (AggregateException exception)
 			{
                 // Возникла ошибка при создании макроэлемента.
                 var msg = string.Format(Resources.ElementInsertError, this) + "<br/><br/>" + exception.Flatten().GetBaseException().Message;     
-                ShowMessage(msg, JalmenexSystemImages.Error);
+                ShowMessage(msg, OwenSystemImages.Error);
             }
 		}
 
@@ -786,7 +786,7 @@ namespace ProgramRelayFBD.Macroes
         }
         #endregion
         
-        protected override void BuildToProgram(ProgramCode program, Jalmenex.Compiling.ICompiler compiler, ISynchronizationContext context)
+        protected override void BuildToProgram(ProgramCode program, Owen.Compiling.ICompiler compiler, ISynchronizationContext context)
         {
 
         }

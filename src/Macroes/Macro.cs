@@ -7,7 +7,7 @@ using Nevron.GraphicsCore;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.General;
+using Owen.General;
 using ProgramRelayFBD.Controls;
 using ProgramRelayFBD.DomainLayer.DrawingDocumentAggregate;
 using ProgramRelayFBD.DomainLayer.Entities.Elements;
@@ -16,7 +16,7 @@ using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.InfrastructureLayer;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.Macroes

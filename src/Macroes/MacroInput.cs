@@ -1,7 +1,7 @@
-using Jalmenex.ControlLibrary;
-using Jalmenex.Compiling.OnlineDebugging;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ControlLibrary;
+using Owen.Compiling.OnlineDebugging;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 
 using Nevron.Filters;
 using Nevron.Dom;
@@ -72,7 +72,7 @@ namespace ProgramRelayFBD.Macroes
             [MyCategory("String51")]
             [MyDisplayName("String165")]
             [MyDescription("String166")]
-            [System.ComponentModel.TypeConverter(typeof(Jalmenex.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
+            [System.ComponentModel.TypeConverter(typeof(Owen.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
             public VariableType TypeInput
             {
                 get
@@ -103,7 +103,7 @@ namespace ProgramRelayFBD.Macroes
                         if (port.Plugs != null && port.Plugs.Count > 0)
                         {
                             MessageBoxEx.Show(Properties.Resources.String160, Brand.Current.AppTitle,
-                                MessageBoxButtons.OK, JalmenexSystemImages.Exclamation);
+                                MessageBoxButtons.OK, OwenSystemImages.Exclamation);
                             return;
                         }
 
@@ -314,7 +314,7 @@ namespace ProgramRelayFBD.Macroes
             // If the parent block cannot be found, compiling stops with an error that points at
             // the outermost ancestor.
             Element parentElement = this._documentLayer.GetChildFromUniqueId(this._guidParentElement) as Element 
-                ?? throw new Jalmenex.Compiling.CompilerException(Resources.ParentElementNotDefined,
+                ?? throw new Owen.Compiling.CompilerException(Resources.ParentElementNotDefined,
                 new [] { GetParentElementsToRoot().LastOrDefault() });
 
             yield return GetReferencePort(parentElement);
@@ -357,7 +357,7 @@ namespace ProgramRelayFBD.Macroes
                 ownerElement = ownerElement.Parent;                
             }
 
-            throw new Jalmenex.Compiling.CompilerException(Resources.MacroPortNotFound, new []{ ownerElement });
+            throw new Owen.Compiling.CompilerException(Resources.MacroPortNotFound, new []{ ownerElement });
         }
 
         public override void CreateNonSerializedObjects()
@@ -371,7 +371,7 @@ namespace ProgramRelayFBD.Macroes
             }
         }
 
-        public override void SimulationOutput(ProgramCode program, Jalmenex.Compiling.ICompiler compiler, Jalmenex.Compiling.ISynchronizationContext context)
+        public override void SimulationOutput(ProgramCode program, Owen.Compiling.ICompiler compiler, Owen.Compiling.ISynchronizationContext context)
         {
             // When standalone (no parent layer) the pin shows its own value as an ordinary
             // element.
@@ -400,9 +400,9 @@ namespace ProgramRelayFBD.Macroes
             });
         }
 
-        public override IEnumerable<Jalmenex.Compiling.OnlineDebugging.IUserProgramCommand> CreateOutputDebugCommands(
-            Jalmenex.ProgrammableRelay.ProgramSnapshot programSnapshot, Jalmenex.Compiling.OnlineDebugging.IVisibleElementSpecification specification,
-            DebugValueRepository debugValueRepository, Jalmenex.Compiling.ISynchronizationContext syncContext)
+        public override IEnumerable<Owen.Compiling.OnlineDebugging.IUserProgramCommand> CreateOutputDebugCommands(
+            Owen.ProgrammableRelay.ProgramSnapshot programSnapshot, Owen.Compiling.OnlineDebugging.IVisibleElementSpecification specification,
+            DebugValueRepository debugValueRepository, Owen.Compiling.ISynchronizationContext syncContext)
         {
             if (this._documentLayer == null)
             {
@@ -424,7 +424,7 @@ namespace ProgramRelayFBD.Macroes
             // Reads refer to the instruction that follows the first stack cell.
             long offset = programSnapshot.StackCells.ElementAt(0).NextInstructionNumber;
 
-            List<Jalmenex.Compiling.OnlineDebugging.IUserProgramCommand> writingCommands = this.CreateWritingCommands(shape, offset, debugValueRepository).ToList();
+            List<Owen.Compiling.OnlineDebugging.IUserProgramCommand> writingCommands = this.CreateWritingCommands(shape, offset, debugValueRepository).ToList();
             // A value-reading command is added only when no fixed value is being written to the
             // stack; otherwise the written commands stand on their own.
             if (!writingCommands.OfType<ProgramStackFixWritingCommand>().Any())
@@ -446,7 +446,7 @@ namespace ProgramRelayFBD.Macroes
             }
         }
 
-        protected override void BuildToProgram(ProgramCode program, Jalmenex.Compiling.ICompiler compiler, Jalmenex.Compiling.ISynchronizationContext context)
+        protected override void BuildToProgram(ProgramCode program, Owen.Compiling.ICompiler compiler, Owen.Compiling.ISynchronizationContext context)
         {
             // Inside a parent block the value comes from the linked parent port, so nothing is
             // pushed here.
@@ -465,7 +465,7 @@ namespace ProgramRelayFBD.Macroes
             return this.Name;
         }
 
-        protected internal override Jalmenex.ProgrammableRelay.IVariableDescriptor GetVariableDescriptor()
+        protected internal override Owen.ProgrammableRelay.IVariableDescriptor GetVariableDescriptor()
         {
             return this._simulateVariable;
         }

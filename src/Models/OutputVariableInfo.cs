@@ -1,5 +1,5 @@
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.Models
 {

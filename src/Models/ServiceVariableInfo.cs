@@ -1,4 +1,4 @@
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using System;
 using System.Linq;
@@ -9,7 +9,7 @@ using Nevron.Dom;
 using System.Drawing.Imaging;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using ProgramRelayFBD.Helper;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.Models
 {

@@ -1,15 +1,15 @@
 using AQ_UIR2.Controls;
-using ElreVio.MessageBox;
+using AQteck.MessageBox;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Presentation;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Windows.DataModel.Editor;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Exceptions;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Windows.DataModel.Editor;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Exceptions;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.Helper;
@@ -62,17 +62,17 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using ElreVio.DeviceModules;
+using AQteck.DeviceModules;
 using OnlineDebugOpenHost.ModbusAccess;
 using PluginDisplay;
-using static ElreVio.DeviceModules.DeviceConstants;
+using static AQteck.DeviceModules.DeviceConstants;
 using WindowState = System.Windows.Forms.FormWindowState;
 
 namespace ProgramRelayFBD.PresentationLayer
 {
-    public partial class Form1 : NForm, ILibraryView, IFormView, IWindow, Jalmenex.ExternalInterfaces.IModifiedEventHandler,
+    public partial class Form1 : NForm, ILibraryView, IFormView, IWindow, Owen.ExternalInterfaces.IModifiedEventHandler,
         IDockManagerContainer, IStatusBarOwner, IObjectPropertyView, IUpdateUserProgramService, ISerializationView,
-        IManagerHelloWindow, IProgress<Tuple<int, object>>, Jalmenex.ExternalInterfaces.IDeviceDescriptor
+        IManagerHelloWindow, IProgress<Tuple<int, object>>, Owen.ExternalInterfaces.IDeviceDescriptor
     {
         public Form1(CommandLineParser commandLineParser, FormPresenterFactory presenterFactory, FunctionRepository stFunctionRepository,
             IProjectSettingsModelRepository projectSettingsModelRepo, DrawingDocumentRepository drawingDocumentRepo,
@@ -548,7 +548,7 @@ namespace ProgramRelayFBD.PresentationLayer
                     Brand.Current.AppTitle),
                     string.Format(ProgramRelayFBD.Properties.Resources.RestartTitleTemplate, Brand.Current.AppTitle),
                     MessageBoxButtons.YesNo,
-                    JalmenexSystemImages.Information, this) == DialogResult.Yes)
+                    OwenSystemImages.Information, this) == DialogResult.Yes)
             {
                 // The restart is attached to FormClosed, so the application restarts only once the
                 // form has actually closed.
@@ -601,7 +601,7 @@ namespace ProgramRelayFBD.PresentationLayer
             // layout untouched.
             if (dockManager.DocumentManager.Documents.Length != 0 &&
                 MessageBoxEx.Show(ProgramRelayFBD.Properties.Resources.ShouldDoBeforeResetPanelsLayot, Brand.Current.AppTitle, MessageBoxButtons.YesNo,
-                    JalmenexSystemImages.Exclamation, this) == DialogResult.No)
+                    OwenSystemImages.Exclamation, this) == DialogResult.No)
                 return;
 
             try
@@ -613,7 +613,7 @@ namespace ProgramRelayFBD.PresentationLayer
                 // The full exception text is shown here, so a failure in this async void handler
                 // does not escape to the message loop.
                 MessageBoxEx.Show(ex.ToString(), Brand.Current.AppTitle, MessageBoxButtons.OK,
-                    JalmenexSystemImages.Exclamation, this);
+                    OwenSystemImages.Exclamation, this);
             }
         }
 

@@ -1,6 +1,6 @@
-using ElreVio.CoreLib.Notify.Animation.Effects;
-using ElreVio.DeviceModules.Settings.Ports;
-using ElreVio.MessageBox;
+using AQteck.CoreLib.Notify.Animation.Effects;
+using AQteck.DeviceModules.Settings.Ports;
+using AQteck.MessageBox;
 using CodesysWrapper;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
@@ -9,10 +9,10 @@ using Nevron.GraphicsCore;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Series200;
-using Jalmenex.ProgrammableRelay.UpdateProgram;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Series200;
+using Owen.ProgrammableRelay.UpdateProgram;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Commands;
 using ProgramRelayFBD.DomainLayer.Compilers;
@@ -50,9 +50,9 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Jalmenex.ExternalInterfaces.Constants;
+using Owen.ExternalInterfaces.Constants;
 using System.Drawing.Drawing2D;
-using ElreVio.Json;
+using AQteck.Json;
 using static ProgramRelayFBD.DomainLayer.Simulator.Simulator;
 using MasterModbus.Messages;
 using Nevron.UI.WinForm.Containers;
@@ -132,7 +132,7 @@ namespace ProgramRelayFBD.PresentationLayer
             }
             catch (Exception ex)
             {
-                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, this);
+                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
             }
             finally
             {
@@ -160,7 +160,7 @@ namespace ProgramRelayFBD.PresentationLayer
             }
             catch (Exception ex)
             {
-                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, this);
+                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
             }
         }
 

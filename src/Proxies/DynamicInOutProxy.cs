@@ -7,9 +7,9 @@ using System.ComponentModel.Composition.Hosting;
 using System.Diagnostics;
 
 using ProgramRelayFBD.ApplicationLayer;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.Proxies

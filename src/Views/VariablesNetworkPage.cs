@@ -3,13 +3,13 @@ using System.Data;
 using System.Drawing;
 using System.Reflection;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Behaviors;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ExternalInterfaces.Validators;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Attributes;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Behaviors;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Validators;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Attributes;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
@@ -359,12 +359,12 @@ public sealed class VariablesNetworkPage : UserControl, IVariablesTablePage, IFi
 
     private void ShowErrorMessage(string message)
     {
-        MessageBoxEx.Show(message, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, this);
+        MessageBoxEx.Show(message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
     }
 
     private void OnDataGridDataError(object? sender, DataGridViewDataErrorEventArgs? e)
     {
-        MessageBoxEx.Show(e.Exception.GetBaseException().Message, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, this);
+        MessageBoxEx.Show(e.Exception.GetBaseException().Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
     }
 
     public void SetCurrentVariable(BaseVariableInfo variableInfo)
@@ -452,7 +452,7 @@ public sealed class VariablesNetworkPage : UserControl, IVariablesTablePage, IFi
         {
             if (!string.IsNullOrEmpty(dataGrid.Rows[i].Cells[addressRegisterStringColumnIndex].ErrorText))
             {
-                MessageBoxEx.Show(string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.InvalidParams, _presenter.DeviceInfo.Name), Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, this);
+                MessageBoxEx.Show(string.Format(Owen.ExternalInterfaces.Properties.Resources.InvalidParams, _presenter.DeviceInfo.Name), Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
                 return true;
             }
         }
@@ -588,7 +588,7 @@ public sealed class VariablesNetworkPage : UserControl, IVariablesTablePage, IFi
         }
         catch (ModbusRegisterOutOfRangeException outOfRangeException)
         {
-            MessageBoxEx.Show(outOfRangeException.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, this);
+            MessageBoxEx.Show(outOfRangeException.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
         }
     }
 
@@ -605,7 +605,7 @@ public sealed class VariablesNetworkPage : UserControl, IVariablesTablePage, IFi
         }
         catch (ArgumentOutOfRangeException argumentOutOfRangeException)
         {
-            MessageBoxEx.Show(argumentOutOfRangeException.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, this);
+            MessageBoxEx.Show(argumentOutOfRangeException.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
         }
     }
 

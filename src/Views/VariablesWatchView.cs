@@ -1,7 +1,7 @@
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Behaviors;
-using Jalmenex.General;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Behaviors;
+using Owen.General;
 using ProgramRelayFBD.Presenters;
 using ProgramRelayFBD.Properties;
 using System.ComponentModel;

@@ -1,5 +1,5 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.ApplicationLayer.Commands
 {

@@ -1,4 +1,4 @@
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.DomainLayer;
 
 namespace ProgramRelayFBD.ApplicationLayer.Commands

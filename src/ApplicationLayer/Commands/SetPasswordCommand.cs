@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 
 namespace ProgramRelayFBD.ApplicationLayer.Commands

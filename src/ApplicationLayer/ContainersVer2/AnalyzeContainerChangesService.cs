@@ -5,9 +5,9 @@ using System.Linq;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Services;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Services;
+using Owen.DeviceContainersVer2.ValueObjects;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {
@@ -34,7 +34,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
             _findParameterDescriptorService = findParameterDescriptorService;
         }
 
-        public IEnumerable<Jalmenex.ExternalInterfaces.IModelInfo> AnalyzeByContainerDifferences(
+        public IEnumerable<Owen.ExternalInterfaces.IModelInfo> AnalyzeByContainerDifferences(
             IEnumerable<DescriptionNodeValue> differences, string containerName,
             IWhenNoContainerChangesCommand command, Guid deviceInstanceUId)
         {

@@ -1,7 +1,7 @@
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.Compiling;
+using Owen.ProgrammableRelay;
+using Owen.Compiling;
 using System.Threading.Tasks;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.ContainersVer2;
 using System.Linq;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;

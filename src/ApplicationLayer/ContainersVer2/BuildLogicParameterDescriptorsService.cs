@@ -2,13 +2,13 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {
 	using System.Collections.Generic;
 	using System.Linq;
-	using Jalmenex.DeviceContainersVer2.ValueObjects;
+	using Owen.DeviceContainersVer2.ValueObjects;
 	using DomainLayer.ContainersVer2;
 	using DomainLayer.ContainersVer2.Factories;
 	using DomainLayer.ContainersVer2.References;
 	using DomainLayer.ContainersVer2.ValueObjects;
-	using Jalmenex.DeviceContainersVer2;
-	using Jalmenex.ProgrammableRelay;
+	using Owen.DeviceContainersVer2;
+	using Owen.ProgrammableRelay;
 	using Resources = ProgramRelayFBD.Properties.Resources;
 
 	/// <summary>

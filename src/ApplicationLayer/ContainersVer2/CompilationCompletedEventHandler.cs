@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Jalmenex.ExternalInterfaces.InternalVisualization.Messages.Events;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Containers;
+using Owen.ExternalInterfaces.InternalVisualization.Messages.Events;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Containers;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
@@ -33,7 +33,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
         private readonly DetermineBusyInputAndOutputAreasOfMasterContainer _determineBusyInputAndOutputAreas;
         private readonly GenerateMasterDatFile _generateMasterDatFile;
         private readonly IRemoteSlaveDeviceModelRepository _deviceModelRepository;
-        private readonly Jalmenex.Compiling.ICompiler _compiler;
+        private readonly Owen.Compiling.ICompiler _compiler;
         private readonly IMappingParameterRepository _mappingParameterRepository;
         private readonly GenerateUgmDatFile _generateUgmDatFile;
         private readonly IDeviceDescriptionRepository _deviceDescriptionRepository;
@@ -48,7 +48,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
             IAdditionalFileRecordRepository additionalProgramFilesRepository,
             IWriteToFileService writeDataToFileService,
             IRemoteSlaveDeviceModelRepository deviceModelRepository,
-            Jalmenex.Compiling.ICompiler compiler,
+            Owen.Compiling.ICompiler compiler,
             IMappingParameterRepository mappingParameterRepository,
             IDeviceDescriptionRepository deviceDescriptionRepository,
             IContainerRepository containerRepository)
@@ -161,7 +161,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
             await _writeDataToFileService
                 .WriteAsync(
                     ev.LogicContainerData,
-                    Path.Combine(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath, containerDescriptor.Name + ".dat")
+                    Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, containerDescriptor.Name + ".dat")
                 ).WithAggregatedExceptions();
         }
 

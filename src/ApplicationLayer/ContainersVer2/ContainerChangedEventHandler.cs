@@ -11,9 +11,9 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Services;
 using ProgramRelayFBD.InfrastructureLayer.Exceptions;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Entities;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
+using Owen.DeviceContainersVer2.ValueObjects;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {

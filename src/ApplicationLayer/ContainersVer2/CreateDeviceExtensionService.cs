@@ -1,9 +1,9 @@
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.General.UnitOfWork;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.General.UnitOfWork;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;

@@ -1,7 +1,7 @@
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Services;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using System;
 using IDeviceDescriptionRepository = ProgramRelayFBD.DomainLayer.ContainersVer2.IDeviceDescriptionRepository;
 
@@ -13,13 +13,13 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
     public sealed class DetermineAdditionalVariableTypeService : IDetermineAdditionalVariableTypeService
     {
         private readonly IContainerTemplateRepository _containerTemplateRepository;
-        private readonly Jalmenex.DeviceContainersVer2.IFindParameterDescriptorService _findParameterDescriptorService;
+        private readonly Owen.DeviceContainersVer2.IFindParameterDescriptorService _findParameterDescriptorService;
         private readonly IFindParameterPropertyService _findParameterPropertyService;
         private readonly IDeviceDescriptionRepository _deviceDescriptionRepository;
 
         internal DetermineAdditionalVariableTypeService(
             IContainerTemplateRepository containerTemplateRepository,
-            Jalmenex.DeviceContainersVer2.IFindParameterDescriptorService findParameterDescriptorService,
+            Owen.DeviceContainersVer2.IFindParameterDescriptorService findParameterDescriptorService,
             IFindParameterPropertyService findParameterPropertyService,
             IDeviceDescriptionRepository deviceDescriptionRepository)
         {

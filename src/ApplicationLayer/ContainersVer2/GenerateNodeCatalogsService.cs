@@ -2,9 +2,9 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Entities;
-using Jalmenex.ProgrammableRelay;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
+using Owen.ProgrammableRelay;
 
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Services;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Services;
 using System;
 using System.Linq;
 

@@ -1,5 +1,5 @@
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using System.Collections.Generic;
@@ -43,7 +43,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
         /// </summary>
         private static IEnumerable<string> GetVisibleContainerTemplateFileNames(ContainersVer2System deviceFamily)
         {
-            string? baseDirectory = Path.Combine(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath, deviceFamily.BaseDirectory);
+            string? baseDirectory = Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, deviceFamily.BaseDirectory);
 
             foreach (var item in deviceFamily.ContainerDescriptions.Where(item => !item.Hidden).Where(item => !string.IsNullOrEmpty(item.DetailDescriptorFileName)))
             {

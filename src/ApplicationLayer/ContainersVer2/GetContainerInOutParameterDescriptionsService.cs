@@ -1,10 +1,10 @@
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Entities;
-using Jalmenex.DeviceContainersVer2.Services;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2.InputOutputDescriptions;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
+using Owen.DeviceContainersVer2.Services;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using System;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ExternalInterfaces;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
-using Jalmenex.Compiling;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;

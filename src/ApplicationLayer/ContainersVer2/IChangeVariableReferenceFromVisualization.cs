@@ -1,5 +1,5 @@
 using System;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;

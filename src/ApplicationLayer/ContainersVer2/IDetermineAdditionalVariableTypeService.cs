@@ -1,4 +1,4 @@
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.ProgrammableRelay;
+using Owen.DeviceContainersVer2;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Linker;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;

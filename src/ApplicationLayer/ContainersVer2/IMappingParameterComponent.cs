@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2.ValueObjects;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Annotations;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 

@@ -1,6 +1,6 @@
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;

@@ -13,7 +13,7 @@ public interface IRememberDeviceAsPasswordProtectedService {
     /// <param name="device">Устройство, от которого получена ошибка.</param>
     /// <param name="connecteDeviceDescription">Описание устройства в обьекте, которое <paramref name="device"/>.</param>
     /// <returns>True - если устройство было запомненным, как требующее пароля.</returns>
-    bool IsKnownDeviceMayHavePassword(Device device, Jalmenex.ProgrammableRelay.DeviceDescription connecteDeviceDescription);
+    bool IsKnownDeviceMayHavePassword(Device device, Owen.ProgrammableRelay.DeviceDescription connecteDeviceDescription);
 
     /// <summary>
     /// Запомнить устройство, от которого была получена ошибка.
@@ -21,6 +21,6 @@ public interface IRememberDeviceAsPasswordProtectedService {
     /// <param name="connecteDeviceDescription">Описание устройства в обьекте, который имеет связь.</param>
     /// <param name="device">Устройство, от которого был получен ответ о невозможности подсоединиться из-за неверного пароля.</param>
     /// <param name="checkDevicePassword">Сервис запроса пароля.</param>
-    Task<bool> Remember(Jalmenex.ProgrammableRelay.DeviceDescription connecteDeviceDescription, Device device,
+    Task<bool> Remember(Owen.ProgrammableRelay.DeviceDescription connecteDeviceDescription, Device device,
         ICheckDevicePasswordService checkDevicePassword);
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 /// <summary>

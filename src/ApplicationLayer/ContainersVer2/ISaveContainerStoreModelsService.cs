@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Jalmenex.DeviceContainersVer2;
+using Owen.DeviceContainersVer2;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 

@@ -1,5 +1,5 @@
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.General;
+using Owen.ProgrammableRelay;
+using Owen.General;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using Jalmenex.DeviceContainersVer2.Entities;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2.Entities;
+using Owen.DeviceContainersVer2.ValueObjects;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 

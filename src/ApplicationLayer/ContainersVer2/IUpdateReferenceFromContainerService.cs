@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Jalmenex.DeviceContainersVer2;
+using Owen.DeviceContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;

@@ -1,9 +1,9 @@
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Entities;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.MxProtocolCommon.DataConverters;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.MxProtocolCommon.DataConverters;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
@@ -257,7 +257,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 		{
 			try
 			{
-				var value = await _communicationService.ReadParameter(address, 31, new Jalmenex.MxProtocolCommon.DataConverters.StringConverter(31), CancellationToken.None);
+				var value = await _communicationService.ReadParameter(address, 31, new Owen.MxProtocolCommon.DataConverters.StringConverter(31), CancellationToken.None);
 
 				return $"<b>{userName}</b> {value}";
 			}

@@ -1,6 +1,6 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -1,14 +1,14 @@
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Entities;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ExternalInterfaces.DomainEvents;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ExternalInterfaces.DomainEvents;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Linker;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.General;
+using Owen.General;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {
@@ -100,7 +100,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 					var nodeId = change.ParameterId.ToString();
 					var index = _findNodeIndexService.FindByParameterId(nodeId, containerDescriptor);
 					var value = _findNodeValueService.FindByNodeIndex(index, containerDescriptor);
-					var location = new Jalmenex.ProgrammableRelay.ContainersVer2.ParameterLocation(containerName, change.ParameterId);
+					var location = new Owen.ProgrammableRelay.ContainersVer2.ParameterLocation(containerName, change.ParameterId);
 					var point = LinkPoint.AsContainerNodeWithValueAndIndex(variableName, index, value);
 
 					// Link names are matched to the changed property name case-sensitively.

@@ -1,12 +1,12 @@
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Entities;
-using Jalmenex.DeviceContainersVer2.ExtensionMethods;
-using Jalmenex.DeviceContainersVer2.Services;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2.InputOutputDescriptions;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
+using Owen.DeviceContainersVer2.ExtensionMethods;
+using Owen.DeviceContainersVer2.Services;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.DeviceSettings;
 using ProgramRelayFBD.DomainLayer;
@@ -17,16 +17,16 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Services;
 using ProgramRelayFBD.Elements.DynamicElements;
 using ProgramRelayFBD.Properties;
 using InvalidOperationException = System.InvalidOperationException;
-using IParameterModel = Jalmenex.ExternalInterfaces.Interfaces.IParameterModel;
-using IDynamicContainerProperty = Jalmenex.ExternalInterfaces.Interfaces.IDynamicContainerProperty;
+using IParameterModel = Owen.ExternalInterfaces.Interfaces.IParameterModel;
+using IDynamicContainerProperty = Owen.ExternalInterfaces.Interfaces.IDynamicContainerProperty;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using ISelectableElement = Jalmenex.ExternalInterfaces.Interfaces.ISelectableElement;
-using AutoParamSettings = Jalmenex.DeviceContainersVer2.Entities.AutoParamSettings;
+using ISelectableElement = Owen.ExternalInterfaces.Interfaces.ISelectableElement;
+using AutoParamSettings = Owen.DeviceContainersVer2.Entities.AutoParamSettings;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {

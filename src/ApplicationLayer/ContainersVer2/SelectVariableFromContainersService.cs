@@ -5,9 +5,9 @@ using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.Interfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
 
 // ReSharper disable once CheckNamespace
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;

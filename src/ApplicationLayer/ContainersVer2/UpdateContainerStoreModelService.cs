@@ -3,10 +3,10 @@ using System.Linq;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.DeviceContainersVer2.ValueObjects;
 
 
 // ReSharper disable once CheckNamespace

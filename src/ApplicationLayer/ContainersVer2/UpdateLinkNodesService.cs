@@ -4,8 +4,8 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Linker;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using System.Collections.Generic;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.ValueObjects;
 
 // ReSharper disable once CheckNamespace
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;
@@ -34,7 +34,7 @@ internal class UpdateLinkNodesService : IUpdateLinkNodesService
     ///     меняться индекс узла и дефолтное значение. Кроме того, поиск производится в пределах одного контейнера, что
     ///     также требует обращения непосредственно к конкретной модели от которой необходимо иметь контейнер.
     /// </summary>
-    public void Update(IEnumerable<Jalmenex.DeviceContainersVer2.DescriptionItem> linkDescriptionItems, IContainerRepository containerRepository)
+    public void Update(IEnumerable<Owen.DeviceContainersVer2.DescriptionItem> linkDescriptionItems, IContainerRepository containerRepository)
     {
         var changes = linkDescriptionItems.ToList();
         // The link description must hold exactly one LINKS node; a missing node throws here, and

@@ -1,7 +1,7 @@
 using System;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
-using Jalmenex.DeviceContainersVer2;
+using Owen.DeviceContainersVer2;
 
 // ReSharper disable once CheckNamespace
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;

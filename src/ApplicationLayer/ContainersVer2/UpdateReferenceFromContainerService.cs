@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.ValueObjects;
 
 
 // ReSharper disable once CheckNamespace

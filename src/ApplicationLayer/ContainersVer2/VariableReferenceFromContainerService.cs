@@ -3,9 +3,9 @@ using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Services;
-using Jalmenex.ExternalInterfaces.DomainEvents;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces.DomainEvents;
+using Owen.General;
+using Owen.ProgrammableRelay;
 
 // ReSharper disable once CheckNamespace
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;

@@ -10,8 +10,8 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Services;
 using ProgramRelayFBD.Properties;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.ProgrammableRelay;
+using Owen.DeviceContainersVer2;
+using Owen.ProgrammableRelay;
 
 // ReSharper disable once CheckNamespace
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;
@@ -123,7 +123,7 @@ internal sealed class VariableReferenceGroupCreatedEventHandler : IDomainEventAs
     /// read-only parameter. Any other action value throws instead of returning false.
     /// </summary>
     private static bool ValidateParameterAsInputOrOutput(ReferenceAction referenceAction, 
-        Jalmenex.DeviceContainersVer2.Entities.PropertySection propertySection)
+        Owen.DeviceContainersVer2.Entities.PropertySection propertySection)
     {
         return referenceAction switch
         {
@@ -135,7 +135,7 @@ internal sealed class VariableReferenceGroupCreatedEventHandler : IDomainEventAs
     }
 
     private bool ValidateParameterTypeAndSize(ReferenceAction referenceAction,
-        Jalmenex.DeviceContainersVer2.Entities.PropertySection propertySection,
+        Owen.DeviceContainersVer2.Entities.PropertySection propertySection,
         Guid uniqueId)
     {
         // A variable that no longer exists counts as a type mismatch rather than a separate error.

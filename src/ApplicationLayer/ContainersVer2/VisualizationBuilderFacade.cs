@@ -1,9 +1,9 @@
-using Jalmenex.General;
-using Jalmenex.General.Interfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.Compiling;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.General.Interfaces;
+using Owen.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;

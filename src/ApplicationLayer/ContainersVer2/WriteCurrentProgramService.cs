@@ -1,8 +1,8 @@
 using AddOn.Messages;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
-using Jalmenex.ProgrammableRelay.Events;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.Events;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder;
 using ProgramRelayFBD.ApplicationLayer.Devices;
 using ProgramRelayFBD.DomainLayer.Compilers;
@@ -14,7 +14,7 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {

@@ -1,14 +1,14 @@
 using Modbus;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 using System;
 using System.IO;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {

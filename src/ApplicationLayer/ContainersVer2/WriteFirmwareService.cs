@@ -1,6 +1,6 @@
 using Microsoft.Win32;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.ApplicationLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.DeviceSystemFiles;
 using ProgramRelayFBD.DomainLayer.FirmwareAggregate;
@@ -104,7 +104,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
                 ? string.Format(_promptMessage, deviceName)
                 : string.Format(_promptMessage, deviceName, version);
 
-            return _showingMessage.ShowMessage(text, MessageBoxButtons.YesNo, JalmenexSystemImages.Information) == DialogResult.Yes;
+            return _showingMessage.ShowMessage(text, MessageBoxButtons.YesNo, OwenSystemImages.Information) == DialogResult.Yes;
         }
 
         private async Task CheckDeviceFirmware(IDevice device, string deviceName, FirmwareVersion firmwareVersion)

@@ -3,11 +3,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using Modbus;
 using Modbus.Device;
-using Jalmenex.General;
-using Jalmenex.MxProtocolCommon.Connections;
-using Jalmenex.MxProtocolCommon.Cryptography;
-using Jalmenex.MxProtocolCommon.DataConverters;
-using Jalmenex.ProgrammableRelay;
+using Owen.General;
+using Owen.MxProtocolCommon.Connections;
+using Owen.MxProtocolCommon.Cryptography;
+using Owen.MxProtocolCommon.DataConverters;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Helper;
 using ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2;
 

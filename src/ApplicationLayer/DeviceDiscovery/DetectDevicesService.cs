@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Helper;
 using ProgramRelayFBD.Proxies;

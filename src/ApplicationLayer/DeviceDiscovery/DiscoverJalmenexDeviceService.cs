@@ -35,7 +35,7 @@ namespace ProgramRelayFBD.ApplicationLayer.DeviceDiscovery
         }
 
         public override BaseSwitchToEachDeviceService DetectSwitchingDeviceService(Device device,
-            Jalmenex.ProgrammableRelay.DeviceDescription deviceDescription)
+            Owen.ProgrammableRelay.DeviceDescription deviceDescription)
         {
             return deviceDescription.ExtensionSlotCount == 0
                 ? (BaseSwitchToEachDeviceService)new SwitchToSingleDeviceService(device)

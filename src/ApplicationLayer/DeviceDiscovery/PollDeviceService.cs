@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.Commands;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer;
@@ -175,7 +175,7 @@ namespace ProgramRelayFBD.ApplicationLayer.DeviceDiscovery
                         new List<(string, ICommand)>
                         {
                             ("password", command)
-                        }), JalmenexSystemImages.Information);
+                        }), OwenSystemImages.Information);
             }
         }
     }

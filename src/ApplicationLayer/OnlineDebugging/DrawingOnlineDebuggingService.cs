@@ -1,12 +1,12 @@
-using ElreVio.OnlineDebugOpenHost;
-using ElreVio.OnlineDebugOpenHost.Commands;
+using AQteck.OnlineDebugOpenHost;
+using AQteck.OnlineDebugOpenHost.Commands;
 using Nevron.Dom;
 using Nevron.Diagram;
-using Jalmenex.Compiling;
-using Jalmenex.Compiling.OnlineDebugging;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.Compiling.OnlineDebugging;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Events;
@@ -347,7 +347,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
 
                         _setPinShapeStyleService.SwitchToDefaultState(@event.PinShape);
 
-                        debuggingSchemeView.ShowNotification(Brand.Current.AppTitle, writingCommandWasNotAddedToBlockException.Message, JalmenexSystemImages.Exclamation);
+                        debuggingSchemeView.ShowNotification(Brand.Current.AppTitle, writingCommandWasNotAddedToBlockException.Message, OwenSystemImages.Exclamation);
                         return;
                     default:
                         throw new OnlineDebuggingException(exception.Message, exception);
@@ -371,7 +371,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
                     case OperationCanceledException: 
                         return;
                     case WritingCommandWasNotAddedToBlockException writingCommandWasNotAddedToBlockException:
-                        debuggingSchemeView.ShowNotification(Brand.Current.AppTitle, writingCommandWasNotAddedToBlockException.Message, JalmenexSystemImages.Exclamation);
+                        debuggingSchemeView.ShowNotification(Brand.Current.AppTitle, writingCommandWasNotAddedToBlockException.Message, OwenSystemImages.Exclamation);
                         return;
                 }
             }

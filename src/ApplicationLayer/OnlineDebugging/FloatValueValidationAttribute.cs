@@ -2,7 +2,7 @@ using ProgramRelayFBD.DomainLayer;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
 {
@@ -21,7 +21,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
             var model = validationContext.ObjectInstance as FbValueViewModel
                 ?? throw new InvalidOperationException();
 
-            if (model.ValueType != Jalmenex.ProgrammableRelay.VariableType.Float)
+            if (model.ValueType != Owen.ProgrammableRelay.VariableType.Float)
             {
                 return ValidationResult.Success;
             }
@@ -48,7 +48,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
                 return ValidationResult.Success;
             }
 
-            return new ValidationResult(Jalmenex.ExternalInterfaces.Properties.Resources.DiscoverSomeSeparators);
+            return new ValidationResult(Owen.ExternalInterfaces.Properties.Resources.DiscoverSomeSeparators);
         }
 
         private static ValidationResult CheckMinusLocation(string value)
@@ -61,7 +61,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
                 return ValidationResult.Success;
             }
 
-            return new ValidationResult(Jalmenex.ExternalInterfaces.Properties.Resources.MinusMustBeAtFirst);
+            return new ValidationResult(Owen.ExternalInterfaces.Properties.Resources.MinusMustBeAtFirst);
         }
 
         private static ValidationResult CheckByPermittedSymbols(string value)
@@ -87,7 +87,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
 
             if (wrongSymbolValues.Count > 0)
             {
-                return new ValidationResult(string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.WrongSymbols, string.Join(",", wrongSymbolValues)));
+                return new ValidationResult(string.Format(Owen.ExternalInterfaces.Properties.Resources.WrongSymbols, string.Join(",", wrongSymbolValues)));
             }
             
             return ValidationResult.Success;

@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 
 
 namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
@@ -64,7 +64,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
                 return ValidationResult.Success;
             }
 
-            return new ValidationResult(string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.WrongSymbols,
+            return new ValidationResult(string.Format(Owen.ExternalInterfaces.Properties.Resources.WrongSymbols,
                 string.Join(",", wrongSymbolValues)));
         }
 

@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using System.Text;
 using MVP;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.DomainEvents;
-using Jalmenex;
-using Jalmenex.General;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.DomainEvents;
+using Owen;
+using Owen.General;
 using ProgramRelayFBD.DomainLayer.Entities;
 using ProgramRelayFBD.Properties;
 

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Jalmenex.General;
+using Owen.General;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.ApplicationLayer.ProjectSerialization

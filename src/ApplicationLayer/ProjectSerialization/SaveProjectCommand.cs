@@ -1,6 +1,6 @@
 using System;
 using ProgramRelayFBD.DomainLayer.Project;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer.ProjectSerialization
 {

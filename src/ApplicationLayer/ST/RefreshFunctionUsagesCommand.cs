@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CommandProcessor;
 using Nevron.Diagram;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.ST;
 using ProgramRelayFBD.Properties;

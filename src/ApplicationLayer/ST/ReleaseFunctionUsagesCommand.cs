@@ -1,6 +1,6 @@
 using System;
 using CommandProcessor;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using STContext.Messages.Commands;
 
 namespace ProgramRelayFBD.ApplicationLayer.ST

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms.Integration;
 using CommandProcessor;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.ST;
 using STContext.Messages.CommandResults;

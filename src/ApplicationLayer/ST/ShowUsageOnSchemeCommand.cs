@@ -3,7 +3,7 @@ using System.Linq;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Commands;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommandProcessor;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.ST;
 using ProgramRelayFBD.Properties;

@@ -64,24 +64,24 @@ namespace ProgramRelayFBD.ApplicationLayer.ST
 		/// <summary>
 		/// Only Bool, Real and Dword are mapped; any other type throws NotSupportedException.
 		/// </summary>
-		private static Jalmenex.ProgrammableRelay.VariableType From(DataType dataType)
+		private static Owen.ProgrammableRelay.VariableType From(DataType dataType)
 		{
 			return dataType switch
 			{
-				DataType.Bool => Jalmenex.ProgrammableRelay.VariableType.Bool,
-				DataType.Real => Jalmenex.ProgrammableRelay.VariableType.Real,
-				DataType.Dword => Jalmenex.ProgrammableRelay.VariableType.Dword,
+				DataType.Bool => Owen.ProgrammableRelay.VariableType.Bool,
+				DataType.Real => Owen.ProgrammableRelay.VariableType.Real,
+				DataType.Dword => Owen.ProgrammableRelay.VariableType.Dword,
 				_ => throw new System.NotSupportedException(),
 			};
 		}
 
-		private static DataType To(Jalmenex.ProgrammableRelay.VariableType variableType)
+		private static DataType To(Owen.ProgrammableRelay.VariableType variableType)
 		{
 			return variableType switch
 			{
-				Jalmenex.ProgrammableRelay.VariableType.Bool => DataType.Bool,
-				Jalmenex.ProgrammableRelay.VariableType.Real => DataType.Real,
-				Jalmenex.ProgrammableRelay.VariableType.Dword => DataType.Dword,
+				Owen.ProgrammableRelay.VariableType.Bool => DataType.Bool,
+				Owen.ProgrammableRelay.VariableType.Real => DataType.Real,
+				Owen.ProgrammableRelay.VariableType.Dword => DataType.Dword,
 				_ => throw new System.NotSupportedException(),
 			};
 		}

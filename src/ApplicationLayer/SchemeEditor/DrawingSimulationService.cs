@@ -1,8 +1,8 @@
 using Nevron.Dom;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using Nevron;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.General;
+using Owen.ProgrammableRelay;
+using Owen.General;
 using ProgramRelayFBD.ApplicationLayer.Commands;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
 using ProgramRelayFBD.DomainLayer.Interfaces;
@@ -14,7 +14,7 @@ using ProgramRelayFBD.Strategies;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer.SchemeEditor
 {

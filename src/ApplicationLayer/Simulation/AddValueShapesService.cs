@@ -2,7 +2,7 @@ using Nevron.Diagram;
 using Nevron.Diagram.Batches;
 using Nevron.Dom;
 using Nevron.Filters;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer.Simulation
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Nevron.Diagram;
 using Nevron.Dom;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer.Simulation

@@ -1,6 +1,6 @@
 using CommandProcessor;
-using Jalmenex.Compiling;
-using Jalmenex.General.DomainEvents;
+using Owen.Compiling;
+using Owen.General.DomainEvents;
 
 using ProgramRelayFbd.Messages.Events.Simulator;
 
@@ -36,7 +36,7 @@ namespace ProgramRelayFBD.ApplicationLayer.Simulation
 
             // The handler only collects changes made while this method runs; disposing it at the
             // end of the method detaches it, so later steps never append to this list.
-            using var variableValueChanged = DomainEvents.RegisterHandler(delegate (Jalmenex.ProgrammableRelay.VariableValueChangedEvent ev)
+            using var variableValueChanged = DomainEvents.RegisterHandler(delegate (Owen.ProgrammableRelay.VariableValueChangedEvent ev)
             {
                 var variableInfo = _variableRepository.GetByRealVariable(ev.Variable);
                 // Changes to variables that the repository does not know are dropped.

@@ -3,8 +3,8 @@ using Nevron.Diagram;
 using Nevron.Diagram.Batches;
 using Nevron.Filters;
 
-using Jalmenex.Compiling;
-using Jalmenex.General;
+using Owen.Compiling;
+using Owen.General;
 using ProgramRelayFbd.Messages.Events.Simulator;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Interfaces;
@@ -211,12 +211,12 @@ namespace ProgramRelayFBD.ApplicationLayer.Simulation
                 _eventAggregator.Publish(new VariableValueChangedEvent(values));
         }
 
-        private Jalmenex.ExternalInterfaces.AsyncActionCommand CreateStepCommand(
+        private Owen.ExternalInterfaces.AsyncActionCommand CreateStepCommand(
             ProgramItem programItem,
             DomainLayer.Compilers.BaseCompiler compiler)
         {
             var service = new RunCompilerStepService(_variableInfoRepository, _eventAggregator);
-            return new Jalmenex.ExternalInterfaces.AsyncActionCommand(async token =>
+            return new Owen.ExternalInterfaces.AsyncActionCommand(async token =>
             {
                 await service.Run(compiler, programItem, token);
             });
@@ -258,7 +258,7 @@ namespace ProgramRelayFBD.ApplicationLayer.Simulation
 
                 // Once the simulator stops, the step command is replaced with the empty command so
                 // it cannot run a stale program.
-                simulationService.SimulateStepCommand = Jalmenex.ExternalInterfaces.AsyncActionCommand.Empty;
+                simulationService.SimulateStepCommand = Owen.ExternalInterfaces.AsyncActionCommand.Empty;
             };
 
             compiler.BeforeRunningStep += delegate (object _, ProgramItem programItem)

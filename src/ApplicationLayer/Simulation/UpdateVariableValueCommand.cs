@@ -1,4 +1,4 @@
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.Commands;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using System;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.ApplicationLayer.VariablesTable

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer;
 
 namespace ProgramRelayFBD.ApplicationLayer.VariablesTable

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 
 namespace ProgramRelayFBD.ApplicationLayer.VariablesTable

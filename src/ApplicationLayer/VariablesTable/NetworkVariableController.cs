@@ -1,7 +1,7 @@
 using Nevron.Diagram;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Helper;
 using System;
@@ -77,7 +77,7 @@ namespace ProgramRelayFBD.ApplicationLayer.VariablesTable
             var floClass = deviceModel.ParentModelInfo.GetModelChildren();
             // A read-only child list cannot take a new device, so this throws instead of adding.
             if (floClass.IsReadOnly)
-                throw new InvalidOperationException(Jalmenex.ExternalInterfaces.Properties.Resources.String4);
+                throw new InvalidOperationException(Owen.ExternalInterfaces.Properties.Resources.String4);
 
             floClass.Add(deviceModel);
         }

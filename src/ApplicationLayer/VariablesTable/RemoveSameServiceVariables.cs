@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.Models;
 
 namespace ProgramRelayFBD.ApplicationLayer.VariablesTable

@@ -1,5 +1,5 @@
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Calibrating.PR200.Models;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PRMx3;
 using System;

@@ -1,4 +1,4 @@
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Behaviors;
 
 namespace ProgramRelayFBD.DomainLayer.Behaviors;

@@ -1,6 +1,6 @@
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
-using Jalmenex.General.Interfaces;
+using Owen.General.Interfaces;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;

@@ -1,6 +1,6 @@
 using Nevron.Dom;
 
-using Jalmenex.General.Interfaces;
+using Owen.General.Interfaces;
 
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Macroes;

@@ -1,4 +1,4 @@
-using Jalmenex.General.Interfaces;
+using Owen.General.Interfaces;
 
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Macroes;

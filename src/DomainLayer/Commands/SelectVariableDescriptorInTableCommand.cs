@@ -1,8 +1,8 @@
 using Nevron.Diagram;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Domain;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Domain;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 
 namespace ProgramRelayFBD.DomainLayer.Commands;

@@ -1,7 +1,7 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Events;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Events;
 
 namespace ProgramRelayFBD.DomainLayer.Commands;
 

@@ -1,12 +1,12 @@
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
-using Jalmenex.Compiling;
-using Jalmenex.Compiling.OnlineDebugging;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.General.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.Compiling.OnlineDebugging;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.General.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.Interfaces;
@@ -330,7 +330,7 @@ namespace ProgramRelayFBD.DomainLayer.Compilers
 
         protected void AddLoadInputVariableCode(int variableId, ProgramCode programCode, ISynchronizationContext context)
         {
-            Jalmenex.Compiling.Export.ConstantElement<int>.Create(FB.InputVariable, variableId).Build(programCode, this, context);
+            Owen.Compiling.Export.ConstantElement<int>.Create(FB.InputVariable, variableId).Build(programCode, this, context);
         }
 
         private void ClearSimulatorEvents()

@@ -1,9 +1,9 @@
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 
-using Jalmenex.Compiling;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeAnalyzer;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
 

@@ -1,5 +1,5 @@
-using Jalmenex.Compiling;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;

@@ -1,6 +1,6 @@
-using Jalmenex.Compiling;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
 
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.Entities.Elements;

@@ -1,6 +1,6 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Helper;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Helper;
 using System.Drawing;
 
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2;
@@ -36,7 +36,7 @@ public sealed class ContainersDeviceTarget : BaseDeviceTarget
     /// </summary>
     public override void Deploy()
     {
-        _extractDeviceResourcesService.ExtractAllResourcesTo(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath);
+        _extractDeviceResourcesService.ExtractAllResourcesTo(OwenLogicFolderPath.OwenLogicBinDevicePath);
         _deployUtilsCommand.Execute();
         DeployFirmware();
     }
@@ -48,6 +48,6 @@ public sealed class ContainersDeviceTarget : BaseDeviceTarget
 
     private void DeployFirmware()
     {
-        _extractDeviceResourcesService.ExtractFirmwareFilesTo(JalmenexLogicFolderPath.JalmenexLogicFirmwaresPath);
+        _extractDeviceResourcesService.ExtractFirmwareFilesTo(OwenLogicFolderPath.OwenLogicFirmwaresPath);
     }
 }

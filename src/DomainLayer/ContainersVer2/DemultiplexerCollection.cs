@@ -1,4 +1,4 @@
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2;

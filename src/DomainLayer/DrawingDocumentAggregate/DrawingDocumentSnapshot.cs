@@ -1,5 +1,5 @@
 using Nevron.GraphicsCore;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.DomainLayer.DrawingDocumentAggregate;
 

@@ -1,4 +1,4 @@
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ST;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;

@@ -1,5 +1,5 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Properties;
 

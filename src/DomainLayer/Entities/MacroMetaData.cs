@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
+using Owen.ExternalInterfaces;
+using Owen.General;
 using ProgramRelayFBD.DomainLayer.Entities.Elements;
 using ProgramRelayFBD.PresentationLayer.Views;
 

@@ -1,5 +1,5 @@
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.General;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.DomainLayer.Events;
 

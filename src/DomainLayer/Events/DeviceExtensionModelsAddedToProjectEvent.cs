@@ -1,4 +1,4 @@
-using Jalmenex.General;
+using Owen.General;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 
 namespace ProgramRelayFBD.DomainLayer.Events;

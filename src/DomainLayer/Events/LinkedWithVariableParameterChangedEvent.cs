@@ -1,5 +1,5 @@
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.General;
+using Owen.ProgrammableRelay.ContainersVer2;
 
 namespace ProgramRelayFBD.DomainLayer.Events;
 

@@ -1,4 +1,4 @@
-using Jalmenex.General;
+using Owen.General;
 
 namespace ProgramRelayFBD.DomainLayer.Events;
 

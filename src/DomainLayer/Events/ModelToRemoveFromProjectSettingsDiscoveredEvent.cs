@@ -1,5 +1,5 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
+using Owen.ExternalInterfaces;
+using Owen.General;
 using System;
 
 namespace ProgramRelayFBD.DomainLayer.Events;

@@ -1,5 +1,5 @@
 using Nevron.GraphicsCore;
-using Jalmenex.General;
+using Owen.General;
 using System;
 
 namespace ProgramRelayFBD.DomainLayer.Events;

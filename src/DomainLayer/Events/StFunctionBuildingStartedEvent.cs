@@ -1,6 +1,6 @@
-using Jalmenex.Compiling;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 
 namespace ProgramRelayFBD.DomainLayer.Events;

@@ -1,8 +1,8 @@
 using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
-using Jalmenex.General.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.General.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Commands;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;

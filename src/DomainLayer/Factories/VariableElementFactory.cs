@@ -1,11 +1,11 @@
 using Nevron.Diagram;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.Properties;
-using FB = Jalmenex.ProgrammableRelay.FB;
+using FB = Owen.ProgrammableRelay.FB;
 
 namespace ProgramRelayFBD.DomainLayer.Factories
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.General.OnlineDescriptions;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.General.OnlineDescriptions;
 
 namespace ProgramRelayFBD.DomainLayer.Helper;
 

@@ -7,7 +7,7 @@ using System.Security.Principal;
 using System.Threading.Tasks;
 using ContentUpdater;
 using ContentUpdater.Configurations;
-using Jalmenex.General;
+using Owen.General;
 
 namespace ProgramRelayFBD.DomainLayer.Helper;
 

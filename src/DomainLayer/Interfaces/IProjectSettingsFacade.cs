@@ -1,11 +1,11 @@
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.DomainLayer.Interfaces
 {
     /// <summary>
     /// Combines device description, network device info and project modification behind one facade.
     /// </summary>
-    public interface IProjectSettingsFacade : Jalmenex.ExternalInterfaces.IDeviceDescriptor, INetworkDevicesInfo, IProjectModifier
+    public interface IProjectSettingsFacade : Owen.ExternalInterfaces.IDeviceDescriptor, INetworkDevicesInfo, IProjectModifier
     {
         string GetProgramKeyFileName();
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Nevron.Diagram;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Macroes;
 
 namespace ProgramRelayFBD.DomainLayer.Macroes;

@@ -1,5 +1,5 @@
 using System;
-using Jalmenex.General;
+using Owen.General;
 using ProgramRelayFBD.Macroes;
 
 namespace ProgramRelayFBD.DomainLayer.Macroes;

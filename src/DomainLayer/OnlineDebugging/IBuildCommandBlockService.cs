@@ -1,4 +1,4 @@
-using Jalmenex.Compiling.OnlineDebugging;
+using Owen.Compiling.OnlineDebugging;
 using System.Collections.Generic;
 
 namespace ProgramRelayFBD.DomainLayer.OnlineDebugging

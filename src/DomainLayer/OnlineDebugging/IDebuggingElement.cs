@@ -1,6 +1,6 @@
-using Jalmenex.Compiling;
-using Jalmenex.Compiling.OnlineDebugging;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.Compiling.OnlineDebugging;
+using Owen.ProgrammableRelay;
 using System.Collections.Generic;
 
 namespace ProgramRelayFBD.DomainLayer.OnlineDebugging

@@ -1,5 +1,5 @@
 using System;
-using Jalmenex.General;
+using Owen.General;
 
 namespace ProgramRelayFBD.DomainLayer.ST
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.ExternalInterfaces.DomainEvents;
-using Jalmenex.General;
+using Owen.ExternalInterfaces.DomainEvents;
+using Owen.General;
 using ProgramRelayFBD.DomainLayer.ST.Events;
 
 namespace ProgramRelayFBD.DomainLayer.ST
@@ -101,12 +101,12 @@ namespace ProgramRelayFBD.DomainLayer.ST
                 LastModificationId = Guid.NewGuid();
                 // The event carries the new name only when the name changed; otherwise it carries
                 // null.
-                Jalmenex.General.DomainEvents.RaiseWithDeferredCreation(() => new FunctionChangedEvent(Id, (changedState & 1) != 0 ? Name : null));
+                Owen.General.DomainEvents.RaiseWithDeferredCreation(() => new FunctionChangedEvent(Id, (changedState & 1) != 0 ? Name : null));
             }
             // Any change, including source code alone, marks the project modified.
             if (changedState != 0)
             {
-                Jalmenex.General.DomainEvents.Raise(new ProjectModifiedEvent());
+                Owen.General.DomainEvents.Raise(new ProjectModifiedEvent());
             }
         }
     }

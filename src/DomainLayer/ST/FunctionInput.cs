@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.General;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.DomainLayer.ST
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.General;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.DomainLayer.ST
 {

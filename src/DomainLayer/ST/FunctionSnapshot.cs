@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.DomainLayer.ST
 {

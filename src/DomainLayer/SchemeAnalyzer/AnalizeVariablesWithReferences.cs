@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Jalmenex.Compiling;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 
 namespace ProgramRelayFBD.DomainLayer.SchemeAnalyzer

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Elements.DynamicElements;
 
 namespace ProgramRelayFBD.DomainLayer.SchemeModels

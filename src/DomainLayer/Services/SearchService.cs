@@ -4,7 +4,7 @@ using Nevron.Diagram.WinForm;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 
 namespace ProgramRelayFBD.DomainLayer.Services

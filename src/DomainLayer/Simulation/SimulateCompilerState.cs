@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Nevron.Diagram;
-using Jalmenex.Compiling;
+using Owen.Compiling;
 
 namespace ProgramRelayFBD.DomainLayer.Simulation
 {
@@ -34,7 +34,7 @@ namespace ProgramRelayFBD.DomainLayer.Simulation
             _postBuildActions.Clear();
         }
 
-        public void HandleBuildElement(IBuildingElement builder, Jalmenex.ProgrammableRelay.ProgramCode program, ICompiler compiler)
+        public void HandleBuildElement(IBuildingElement builder, Owen.ProgrammableRelay.ProgramCode program, ICompiler compiler)
         {
             // Each element is wrapped as simulated input, then its build, then simulated output,
             // in this order.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
-using Jalmenex.General;
+using Owen.General;
 
 namespace ProgramRelayFBD.DomainLayer.ValueObjects
 {

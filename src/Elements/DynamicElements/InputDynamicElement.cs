@@ -9,12 +9,12 @@ using System.Windows.Forms;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.General.Extensins;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.Compiling;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.General.Extensins;
+using Owen.ProgrammableRelay;
+using Owen.Compiling;
 using ProgramRelayFBD.Commands;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories;
@@ -86,7 +86,7 @@ namespace ProgramRelayFBD.Elements.DynamicElements
 		{
 			// The module must also be a model factory; without one the element has no model to
 			// configure.
-			var modelFactory = moduleInfo as Jalmenex.ExternalInterfaces.Interfaces.IInOutModelFactory;
+			var modelFactory = moduleInfo as Owen.ExternalInterfaces.Interfaces.IInOutModelFactory;
 			if (modelFactory == null)
 			{
 				throw new ArgumentNullException("moduleInfo", ProgramRelayFBD.Properties.Resources.ModelFactoryNotImplementation);
@@ -110,12 +110,12 @@ namespace ProgramRelayFBD.Elements.DynamicElements
 				.GetCustomAttributes(typeof (ExportMetadataAttribute), true)
 				.Cast<ExportMetadataAttribute>().ToList();
 
-			var moduleNameProperty = Jalmenex.General.ExtensionMethods.GetPropertyName(() => ModuleName);
+			var moduleNameProperty = Owen.General.ExtensionMethods.GetPropertyName(() => ModuleName);
 			var moduleNameMetadata = exportAttributes
 				.First(item => string.Equals(item.Name, moduleNameProperty, StringComparison.InvariantCulture));
 			_moduleName = moduleNameMetadata.Value.ToString();
 
-			var companyProperty = Jalmenex.General.ExtensionMethods.GetPropertyName(() => Company);
+			var companyProperty = Owen.General.ExtensionMethods.GetPropertyName(() => Company);
 			var companyMetadata = exportAttributes
 				.First(item => string.Equals(item.Name, companyProperty, StringComparison.InvariantCulture));
 			_company = companyMetadata.Value.ToString();

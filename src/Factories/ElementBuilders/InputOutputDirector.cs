@@ -1,5 +1,5 @@
 using Nevron.GraphicsCore;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 using System;
 using System.Collections.Generic;

@@ -5,8 +5,8 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.Factories.ElementBuilders

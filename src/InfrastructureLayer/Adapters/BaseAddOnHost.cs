@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using ElreVio.MessageBox;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using AQteck.MessageBox;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories;
@@ -59,11 +59,11 @@ internal abstract class BaseHostAdapter : ISelectVariableDescriptor
 
         // A variable is accepted only if it can be cast to every requested type. For example, with
         // [A, B] the grid shows only variables that match both A and B.
-        var spec = new Jalmenex.General.AndSpecification<BaseVariableInfo>(
+        var spec = new Owen.General.AndSpecification<BaseVariableInfo>(
           variableTypesList
             .Select(item => new DomainLayer.VariableDescriptors.Specifications.
               FromVariableTypeCastSpecification(item))
-            .ToArray<Jalmenex.General.ISpecification<BaseVariableInfo>>());
+            .ToArray<Owen.General.ISpecification<BaseVariableInfo>>());
 
         // The first requested type is passed on separately from the combined specification. The
         // list is known to be non-empty at this point.

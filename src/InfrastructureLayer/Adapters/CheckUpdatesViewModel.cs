@@ -7,7 +7,7 @@ using System.Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.General;
+using Owen.General;
 using MVP;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;

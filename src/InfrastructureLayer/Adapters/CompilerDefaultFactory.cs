@@ -32,7 +32,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         /// <summary>
         /// Each call returns a new compiler for the given view and device.
         /// </summary>
-        public BaseCompiler CreateCompiler(DrawingView view, Jalmenex.ProgrammableRelay.DeviceDescription deviceDescription, bool isUpdatesIndicators = true)
+        public BaseCompiler CreateCompiler(DrawingView view, Owen.ProgrammableRelay.DeviceDescription deviceDescription, bool isUpdatesIndicators = true)
         {
 			return new Compiler(view, deviceDescription, _generatorFactory, _formMain, _projectSettingsModelRepo, _drawingDocumentRepo);
         }

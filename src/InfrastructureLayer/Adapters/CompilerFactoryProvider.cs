@@ -1,8 +1,8 @@
 using System;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
-using Jalmenex.ProgrammableRelay.Helper;
-using Jalmenex.ProgrammableRelay.Interfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.Helper;
+using Owen.ProgrammableRelay.Interfaces;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;

@@ -13,13 +13,13 @@ using Nevron.GraphicsCore;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using System.Windows.Forms;
-using ElreVio.MessageBox;
+using AQteck.MessageBox;
 using MVP;
-using Jalmenex.ContentUpdater;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ContentUpdater;
+using Owen.DeviceContainersVer2;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.Interfaces;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
@@ -177,13 +177,13 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>, IConfigura
         }
         catch (FunctionNotFoundException exception)
         {
-            ShowMessage(exception.Message, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation);
+            ShowMessage(exception.Message, MessageBoxButtons.OK, OwenSystemImages.Exclamation);
         }
         catch (ContractException exception)
         {
             // The base exception's message is shown because the contract exception can wrap the
             // real cause.
-            ShowMessage(exception.GetBaseException().Message, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation);
+            ShowMessage(exception.GetBaseException().Message, MessageBoxButtons.OK, OwenSystemImages.Exclamation);
         }
         catch (InvalidOperationException exception)
         {
@@ -227,7 +227,7 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>, IConfigura
             }
             catch (InvalidOperationException ex)
             {
-                ShowMessage(ex.Message, MessageBoxButtons.OK, JalmenexSystemImages.Error);
+                ShowMessage(ex.Message, MessageBoxButtons.OK, OwenSystemImages.Error);
             }
 
             // The height of 100 is only a starting size; SizeToContent fits the document to its
@@ -486,7 +486,7 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>, IConfigura
             else
             {
                 panel = await ShowDocumentEditor(drawing.UniqueId,
-                    message => MessageBoxEx.Show(message, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation,_view.Window));
+                    message => MessageBoxEx.Show(message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation,_view.Window));
             }
             // If ShowDocumentEditor returns null, panel.Client throws a NullReferenceException
             // here.
@@ -504,7 +504,7 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>, IConfigura
             // The exception is swallowed only for a modified document. For an unmodified one, a
             // missing element is unexpected and is rethrown.
             if (target.Document.IsModified)
-                MessageBoxEx.Show(string.Format(Resources.ScrollingToModifiedElementFailed, node, ((Macro)target.Document).DocumentName), Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, _view.Window);
+                MessageBoxEx.Show(string.Format(Resources.ScrollingToModifiedElementFailed, node, ((Macro)target.Document).DocumentName), Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, _view.Window);
             else
                 throw;
         }
@@ -625,7 +625,7 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>, IConfigura
     /// <param name="exception">Ошибка</param>
     public void ShowErrorMessageWithDetails(Exception exception, IWin32Window owner = null)
     {
-        MessageBoxEx.ShowBaseErrorWithDetails(exception, Brand.Current.AppTitle, null, owner ?? _view.Window, JalmenexSystemImages.Exclamation);
+        MessageBoxEx.ShowBaseErrorWithDetails(exception, Brand.Current.AppTitle, null, owner ?? _view.Window, OwenSystemImages.Exclamation);
     }
 
     internal void UpdateUserProgram()

@@ -46,9 +46,9 @@ using ProgramRelayFBD.InfrastructureLayer.Services.Repositories;
 using ProgramRelayFBD.InfrastructureLayer.Services.Sequence;
 using ProgramRelayFBD.PresentationLayer;
 using ProgramRelayFBD.PresentationLayer.Views;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
 using MVP;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.ApplicationLayer.ST.DocumentElementSchemeReset;
@@ -72,10 +72,10 @@ using ProgramRelayFBD.PresentationLayer.Forms.ElementEditor;
 using ProgramRelayFBD.PresentationLayer.ST;
 using ProgramRelayFBD.PresentationLayer.ST.SimulationWatch;
 using ProgramRelayFBD.Utils;
-using Jalmenex.ControlLibrary.ElementEditor.Services;
-using Jalmenex.Device.DescriptionItems.Items.Provider;
-using Jalmenex.DeviceContainer.Ver2.Devices.Descriptions.Items.Provider;
-using Jalmenex.ExternalInterfaces.Extensions;
+using Owen.ControlLibrary.ElementEditor.Services;
+using Owen.Device.DescriptionItems.Items.Provider;
+using Owen.DeviceContainer.Ver2.Devices.Descriptions.Items.Provider;
+using Owen.ExternalInterfaces.Extensions;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.DomainLayer.Entities;
 using ProgramRelayFBD.DomainLayer.Messages;
@@ -168,7 +168,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                     // source.
                     using(cancellationToken.Register(() => taskSource.SetCanceled()))
                     {
-                        Task<Jalmenex.Compiling.ProgramItem> compilationTask = compiler.RunAsync(stream, false, null, cancellationToken);
+                        Task<Owen.Compiling.ProgramItem> compilationTask = compiler.RunAsync(stream, false, null, cancellationToken);
                         // Waits for whichever finishes first: the compiler run or the cancellation
                         // signal. Awaiting the winner rethrows its fault, and a cancelled token
                         // makes the task source cancelled, so the await throws even if the
@@ -183,7 +183,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         
         
         public VariableInfoBaseDecorator SelectVariableFromTable(IEnumerable<IVariablesTablePage> pages,
-            Jalmenex.ExternalInterfaces.BaseVariableInfo currentVariableInfo, DrawingDocument drawingDocument, string textNullablePage, System.Windows.Forms.IWin32Window owner)
+            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, DrawingDocument drawingDocument, string textNullablePage, System.Windows.Forms.IWin32Window owner)
         {
             VariableInfoManager manager = drawingDocument.ManagerInfoVariables;
             
@@ -225,7 +225,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         }
         
         public VariableInfoBaseDecorator SelectVariableFromCurrentDocument(
-            Jalmenex.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner, ITablePagesFactory pagesFactory = null)
+            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner, ITablePagesFactory pagesFactory = null)
         {
             // Fails when the active view holds no drawing document, for example when no tab is
             // open.
@@ -239,7 +239,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         }
 
         public VariableInfoBaseDecorator SelectVariableFromProjectDocument(IEnumerable<IVariablesTablePage> pages,
-            Jalmenex.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner)
+            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner)
         {
             if(currentVariableInfo == null)
                 throw new ArgumentNullException(nameof(currentVariableInfo));
@@ -303,8 +303,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
             // returns before the null check and before any state change.
             if(_view.Device.ConnectionService is DomainLayer.Services.EthernetConnectionService)
             {
-                Jalmenex.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebugNotEnableByEthernet, Brand.Current.AppTitle, MessageBoxButtons.OK, 
-                    Jalmenex.ExternalInterfaces.JalmenexSystemImages.Information, _view.Window);
+                Owen.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebugNotEnableByEthernet, Brand.Current.AppTitle, MessageBoxButtons.OK, 
+                    Owen.ExternalInterfaces.OwenSystemImages.Information, _view.Window);
                 
                 return;
             }
@@ -352,9 +352,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                     
                     switch(baseException)
                     {
-                        case ElreVio.OnlineDebugOpenHost.DebugCommandException _:
-                            Jalmenex.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_ProgramIsDisabled, Brand.Current.AppTitle, MessageBoxButtons.OK, 
-                                Jalmenex.ExternalInterfaces.JalmenexSystemImages.Error, _view.Window);
+                        case AQteck.OnlineDebugOpenHost.DebugCommandException _:
+                            Owen.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_ProgramIsDisabled, Brand.Current.AppTitle, MessageBoxButtons.OK, 
+                                Owen.ExternalInterfaces.OwenSystemImages.Error, _view.Window);
                             break;
 
                         // A cancellation rolls back quietly and is not rethrown, so the caller
@@ -363,16 +363,16 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                             break;
 
                         case DomainLayer.OnlineDebugging.OnlineDebuggingException _:
-                            Jalmenex.ExternalInterfaces.MessageBoxEx.Show(baseException.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, 
-                                Jalmenex.ExternalInterfaces.JalmenexSystemImages.Exclamation, _view.Window);
+                            Owen.ExternalInterfaces.MessageBoxEx.Show(baseException.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, 
+                                Owen.ExternalInterfaces.OwenSystemImages.Exclamation, _view.Window);
                             // A debugging error is shown to the user and then reported upward as a
                             // cancellation. This way callers such as OnDeviceNotAnswered can treat
                             // it as an expected end.
                             throw new OperationCanceledException();
 
                         default:
-                            Jalmenex.ExternalInterfaces.MessageBoxEx.Show(baseException.ToString(), Brand.Current.AppTitle, MessageBoxButtons.OK, 
-                                Jalmenex.ExternalInterfaces.JalmenexSystemImages.Exclamation, _view.Window);
+                            Owen.ExternalInterfaces.MessageBoxEx.Show(baseException.ToString(), Brand.Current.AppTitle, MessageBoxButtons.OK, 
+                                Owen.ExternalInterfaces.OwenSystemImages.Exclamation, _view.Window);
                             throw new OperationCanceledException();
                     }
                     
@@ -458,24 +458,24 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                     // A cancellation ends the attach without a message. Every other failure is
                     // shown in full.
                     if (!(ex.Flatten().GetBaseException() is OperationCanceledException))
-                        Jalmenex.ExternalInterfaces.MessageBoxEx.Show(ex.Flatten().GetBaseException().ToString(), Brand.Current.AppTitle, MessageBoxButtons.OK, 
-                            Jalmenex.ExternalInterfaces.JalmenexSystemImages.Error, _view.Window);
+                        Owen.ExternalInterfaces.MessageBoxEx.Show(ex.Flatten().GetBaseException().ToString(), Brand.Current.AppTitle, MessageBoxButtons.OK, 
+                            Owen.ExternalInterfaces.OwenSystemImages.Error, _view.Window);
                 }
             }
         }
 
         private void OnDeviceDataNotReady(DomainLayer.OnlineDebugging.Events.DeviceDataNotReadyEvent ev)
         {
-            Jalmenex.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_SomethingWentWrong, Brand.Current.AppTitle, 
-                MessageBoxButtons.OK, Jalmenex.ExternalInterfaces.JalmenexSystemImages.Error, _view.Window);
+            Owen.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_SomethingWentWrong, Brand.Current.AppTitle, 
+                MessageBoxButtons.OK, Owen.ExternalInterfaces.OwenSystemImages.Error, _view.Window);
             
             DisableOnlineDebugMode(ev.DebuggingSchemeView);            
         }
 
         private void OnDeviceWasRestarted(DomainLayer.OnlineDebugging.Events.DeviceWasRestartedEvent deviceWasRestartedEvent)
         {
-            Jalmenex.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_DeviceWasRestarted, Brand.Current.AppTitle, 
-                MessageBoxButtons.OK, Jalmenex.ExternalInterfaces.JalmenexSystemImages.Error, _view.Window);
+            Owen.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_DeviceWasRestarted, Brand.Current.AppTitle, 
+                MessageBoxButtons.OK, Owen.ExternalInterfaces.OwenSystemImages.Error, _view.Window);
             
             DisableOnlineDebugMode(deviceWasRestartedEvent.DebuggingSchemeView);
         }
@@ -513,8 +513,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                         break;
 
                     case DialogResult.No:
-                        Jalmenex.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_DeviceNotAnsweredStepTwo, Brand.Current.AppTitle, MessageBoxButtons.OK, 
-                            Jalmenex.ExternalInterfaces.JalmenexSystemImages.Exclamation, _view.Window);
+                        Owen.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_DeviceNotAnsweredStepTwo, Brand.Current.AppTitle, MessageBoxButtons.OK, 
+                            Owen.ExternalInterfaces.OwenSystemImages.Exclamation, _view.Window);
                         
                         break;
                 }
@@ -530,8 +530,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 
         private void OnProgramIsDisabled(DomainLayer.OnlineDebugging.Events.ProgramWasDisabledEvent e)
         {
-            Jalmenex.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_ProgramIsDisabled, Brand.Current.AppTitle, MessageBoxButtons.OK, 
-                Jalmenex.ExternalInterfaces.JalmenexSystemImages.Error, _view.Window);
+            Owen.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_ProgramIsDisabled, Brand.Current.AppTitle, MessageBoxButtons.OK, 
+                Owen.ExternalInterfaces.OwenSystemImages.Error, _view.Window);
             
             DisableOnlineDebugMode(e.DebuggingSchemeView);
         }
@@ -551,7 +551,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
             FireWatchPanelVisibleChanged();
         }
 
-        private ElreVio.OnlineDebugOpenHost.IDebuggingTransport CreateDebuggingTransport()
+        private AQteck.OnlineDebugOpenHost.IDebuggingTransport CreateDebuggingTransport()
         {
             return new ModbusSerialPort(_view.Device.SerialPort, _view.Device.AddressDevice);
         }
@@ -573,15 +573,15 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                 if (token.IsCancellationRequested)
                     return;
                 
-                Jalmenex.ExternalInterfaces.MessageBoxEx.Show(ex.Flatten().GetBaseException().ToString(), Brand.Current.AppTitle, 
-                    MessageBoxButtons.OK, Jalmenex.ExternalInterfaces.JalmenexSystemImages.Exclamation, _view.Window);
+                Owen.ExternalInterfaces.MessageBoxEx.Show(ex.Flatten().GetBaseException().ToString(), Brand.Current.AppTitle, 
+                    MessageBoxButtons.OK, Owen.ExternalInterfaces.OwenSystemImages.Exclamation, _view.Window);
             }
         }
         
         
         #region ICommandsProvider
 
-        public void DoUndo(Jalmenex.ExternalInterfaces.Interfaces.IDocument document)
+        public void DoUndo(Owen.ExternalInterfaces.Interfaces.IDocument document)
         {
             try
             {
@@ -602,7 +602,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
             }
         }
 
-        public void DoRedo(Jalmenex.ExternalInterfaces.Interfaces.IDocument document)
+        public void DoRedo(Owen.ExternalInterfaces.Interfaces.IDocument document)
         {
             try
             {
@@ -625,7 +625,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         #endregion ICommandsProvider
 
 
-        public ProgramRelayFBD.DomainLayer.Project.OpenedOrCreatedProject CreateNewProject(Jalmenex.ProgrammableRelay.DeviceDescription deviceDescription)
+        public ProgramRelayFBD.DomainLayer.Project.OpenedOrCreatedProject CreateNewProject(Owen.ProgrammableRelay.DeviceDescription deviceDescription)
         {
             // The deployment handler is registered only while the target for the device's Dev
             // value is deployed, so later deployments do not reach it through this registration.
@@ -645,7 +645,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
             
             // Подписываемся на измененный проект после CreateNewProjectService.CreateByDeviceDescription,
             // т.к. CreateByDeviceDescription автоматически сохраняет проект
-            createdProject.ProjectModifiedEventRegistered = DomainEvents.RegisterHandler<Jalmenex.ExternalInterfaces.DomainEvents.ProjectModifiedEvent>(_ => SetModifiedProject());
+            createdProject.ProjectModifiedEventRegistered = DomainEvents.RegisterHandler<Owen.ExternalInterfaces.DomainEvents.ProjectModifiedEvent>(_ => SetModifiedProject());
             
             VisualizationModule?.InitializeScreensManager(GetHomePage(deviceDescription) == HomePage.FirstScreen);
             // Device options are created only after the project exists and its screens manager is

@@ -1,10 +1,10 @@
 using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.Macros;
@@ -23,8 +23,8 @@ using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.Presenters;
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
-using static Jalmenex.General.DomainEvents;
-using Jalmenex.ProgrammableRelay.Devices;
+using static Owen.General.DomainEvents;
+using Owen.ProgrammableRelay.Devices;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.Presenters.ServiceParameters;
 using ProgramRelayFBD.Presenters.ServiceParameters.Interfaces;
@@ -38,7 +38,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using ProgramRelayFBD.DomainLayer.Project;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
-using Jalmenex.ExternalInterfaces.Interfaces.ServiceParameters;
+using Owen.ExternalInterfaces.Interfaces.ServiceParameters;
 using ProgramRelayFBD.ApplicationLayer.WriteCurrentProgram;
 using ProgramRelayFBD.SavingLogic.Deserializers;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DeviceSettings;
@@ -50,8 +50,8 @@ using ProgramRelayFBD.InfrastructureLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ST;
 using NDrawingDocument = Nevron.Diagram.NDrawingDocument;
 using ProgramRelayFBD.ApplicationLayer.ST.ProjectSerialization;
-using Jalmenex.General;
-using Jalmenex.General.Interfaces;
+using Owen.General;
+using Owen.General.Interfaces;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Repository;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.GuidesFile;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization.HmiGraphics;
@@ -60,7 +60,7 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.ContainersSett
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization.Cloud.JSON;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization.Cloud.OPC;
 using System.IO.Ports;
-using ElreVio.TransportLevel.ModbusRTU;
+using AQteck.TransportLevel.ModbusRTU;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Information;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DataStorageGroupSettings;
@@ -71,7 +71,7 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.ApplicationLayer.GuidesFile;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.SelectVariable;
 using ProgramRelayFBD.ApplicationLayer.Interfaces;
-using Jalmenex.ProgrammableRelay.Versioned.Firmware;
+using Owen.ProgrammableRelay.Versioned.Firmware;
 using ProgramRelayFBD.ApplicationLayer.Bootloader;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.BuildErrors.ST;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2;
@@ -80,7 +80,7 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.UsagesPanel;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.PresentationLayer;
-using Jalmenex.Compiling;
+using Owen.Compiling;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {
@@ -113,7 +113,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 			// elements. The message includes the module's HardwareDev.
 			if (moduleDescription == null)
 				throw new InvalidOperationException(
-					string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.ModuleDescriptionNotFound, moduleInfo.HardwareDev));
+					string.Format(Owen.ExternalInterfaces.Properties.Resources.ModuleDescriptionNotFound, moduleInfo.HardwareDev));
 
 			DrawingDocument doc = _view.GetProjectDocument();
 			DeviceModulesInOutFactory inOutFactory =
@@ -284,11 +284,11 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 
 			var deviceDescriptionRepo = new DeviceDescriptionRepository(_currentDeviceDescription, _projectSettingsModelRepo);
 			var containersSettingsRepo = new ContainerChangeModelRepository(_projectSettingsModelRepo);
-			var findDescriptorService = new Jalmenex.DeviceContainersVer2.FindDescriptorSectionService();
+			var findDescriptorService = new Owen.DeviceContainersVer2.FindDescriptorSectionService();
 
 			var selectService =
 				new SelectDynamicElementService(findDescriptorService, _containerTemplateRepository,
-					new FindParameterPropertyService(new Jalmenex.DeviceContainersVer2.FindPropertySectionService()),
+					new FindParameterPropertyService(new Owen.DeviceContainersVer2.FindPropertySectionService()),
 					new TypeConverterProvider(), containersSettingsRepo, deviceDescriptionRepo, _projectSettingsModelRepo);
 
 			IAnalyzeContainerChangesService analyzeContainerChangesService =
@@ -308,7 +308,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 			}
 			catch (InvalidOperationException e)
 			{
-				ShowMessage(e.Message, MessageBoxButtons.OK, JalmenexSystemImages.Error, null, null);
+				ShowMessage(e.Message, MessageBoxButtons.OK, OwenSystemImages.Error, null, null);
 			}
 
 			IEnumerable<ParameterPropertyDescriptor> propertyDescriptors = 

@@ -1,4 +1,4 @@
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

@@ -1,10 +1,10 @@
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.BoundaryObjects;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ISaProj;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.BoundaryObjects;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ISaProj;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
@@ -19,8 +19,8 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using ExtensionMethods = Jalmenex.ExternalInterfaces.ExtensionMethods;
-using Resources = Jalmenex.ExternalInterfaces.Properties.Resources;
+using ExtensionMethods = Owen.ExternalInterfaces.ExtensionMethods;
+using Resources = Owen.ExternalInterfaces.Properties.Resources;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {
@@ -116,13 +116,13 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                     {
                         ShowMessage(exception.GetBaseException().Message,
                             MessageBoxButtons.OK,
-                            JalmenexSystemImages.Exclamation);
+                            OwenSystemImages.Exclamation);
                     }
                     catch (InvalidOperationException exception)
                     {
                         ShowMessage(exception.GetBaseException().Message,
                             MessageBoxButtons.OK,
-                            JalmenexSystemImages.Exclamation);
+                            OwenSystemImages.Exclamation);
                     }
                 };
                 commandGroup.Commands.Add(command);
@@ -145,7 +145,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                 {
                     ShowMessage(exception.Message,
                         MessageBoxButtons.OK,
-                        JalmenexSystemImages.Exclamation);
+                        OwenSystemImages.Exclamation);
                 }
             };
             list.Add(commandGroup);

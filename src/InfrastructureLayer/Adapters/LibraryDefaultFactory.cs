@@ -7,10 +7,10 @@ using System.Resources;
 using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
@@ -128,11 +128,11 @@ internal sealed class LibraryDefaultFactory : ILibraryFactory
             {
                 // A failing element is reported and then skipped, so the loop goes on with the
                 // rest of the device list.
-                MessageBoxEx.Show(e.Message, Brand.Current.AppTitle, icon: JalmenexSystemImages.Error);
+                MessageBoxEx.Show(e.Message, Brand.Current.AppTitle, icon: OwenSystemImages.Error);
             }
             catch (ArgumentException e)
             {
-                MessageBoxEx.Show(e.Message, Brand.Current.AppTitle, icon: JalmenexSystemImages.Error);
+                MessageBoxEx.Show(e.Message, Brand.Current.AppTitle, icon: OwenSystemImages.Error);
             }
         }
     }

@@ -7,8 +7,8 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ComponentsLibrary;
 using ProgramRelayFBD.ApplicationLayer.ST;
@@ -230,7 +230,7 @@ public sealed class LibraryPresenter : MVP.BasePresenter<ILibraryView>, ILibrary
         // before any usage search runs.
         if (MessageBoxEx.Show(Resources.String162,
                 Brand.Current.AppTitle,
-                MessageBoxButtons.YesNo, JalmenexSystemImages.Information, mainForm.Window, null) != DialogResult.Yes)
+                MessageBoxButtons.YesNo, OwenSystemImages.Information, mainForm.Window, null) != DialogResult.Yes)
         {
             return false;
         }
@@ -253,7 +253,7 @@ public sealed class LibraryPresenter : MVP.BasePresenter<ILibraryView>, ILibrary
                         if (!libraryDocument.CanRemoveChild(master))
                         {
                             ShowMessageBox(Resources.String670, MessageBoxButtons.OK,
-                                JalmenexSystemImages.Exclamation);
+                                OwenSystemImages.Exclamation);
                             return false;
                         }
 
@@ -276,7 +276,7 @@ public sealed class LibraryPresenter : MVP.BasePresenter<ILibraryView>, ILibrary
                         ShowMessageBox(string.Format(Resources.String669, "<br/>" +
                             string.Join("<br/>",
                                 documentsWhenIsUsed.Select(item => $"<a href='show document {item.UniqueId}'>{item}</a>")) + "<br/><br/>"), MessageBoxButtons.OK,
-                            JalmenexSystemImages.Information);
+                            OwenSystemImages.Information);
                     }
 
                     // False is returned for a macro even when it was removed above. The removal
@@ -454,8 +454,8 @@ public sealed class LibraryPresenter : MVP.BasePresenter<ILibraryView>, ILibrary
         command.QueryUIState += handler;
         yield return command;
 
-        command = new NCommand(new NCommandProperties { Text = Jalmenex.ExternalInterfaces.Properties.Resources.Remove });
-        command.Properties.ImageInfo.Image = Jalmenex.ExternalInterfaces.Properties.Resources.Delete_16;
+        command = new NCommand(new NCommandProperties { Text = Owen.ExternalInterfaces.Properties.Resources.Remove });
+        command.Properties.ImageInfo.Image = Owen.ExternalInterfaces.Properties.Resources.Delete_16;
         command.Click += (_, _) =>
         {
             var library = libraryView.Document;
@@ -498,8 +498,8 @@ public sealed class LibraryPresenter : MVP.BasePresenter<ILibraryView>, ILibrary
         command.QueryUIState += handler;
         yield return command;
 
-        command = new NCommand(new NCommandProperties { Text = Jalmenex.ExternalInterfaces.Properties.Resources.Remove });
-        command.Properties.ImageInfo.Image = Jalmenex.ExternalInterfaces.Properties.Resources.Delete_16;
+        command = new NCommand(new NCommandProperties { Text = Owen.ExternalInterfaces.Properties.Resources.Remove });
+        command.Properties.ImageInfo.Image = Owen.ExternalInterfaces.Properties.Resources.Delete_16;
         command.Click += (_, _) =>
         {
             var library = libraryView.Document;
@@ -694,7 +694,7 @@ public sealed class LibraryPresenter : MVP.BasePresenter<ILibraryView>, ILibrary
     {
         return MessageBoxEx.Show(Resources.StFunctionHasReferences, Brand.Current.AppTitle,
             MessageBoxButtons.OKCancel,
-            JalmenexSystemImages.Information, _libraryBrowser, null);
+            OwenSystemImages.Information, _libraryBrowser, null);
     }
 
     public IEnumerable<NDrawingDocument> FindMacroUsages(Guid macroUId)

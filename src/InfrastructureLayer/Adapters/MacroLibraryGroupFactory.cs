@@ -5,7 +5,7 @@ using System;
 using Nevron.Dom;
 using System.Reflection;
 using System.Drawing;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 

@@ -2,9 +2,9 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.DeviceContainersVer2.ValueObjects;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 
@@ -57,7 +57,7 @@ public class ParameterPropertyDescriptor : PropertyDescriptor
         var result = ValidateValue(value);
         if (!result.IsSuccessful)
         {
-            _showingMessage.ShowMessage(result.Message, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, null, null);
+            _showingMessage.ShowMessage(result.Message, MessageBoxButtons.OK, OwenSystemImages.Exclamation, null, null);
             return;
         }
 

@@ -1,12 +1,12 @@
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
-using Jalmenex.General.UnitOfWork;
+using Owen.General.UnitOfWork;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ElreVio.InterfaceRs485.Models;
+using AQteck.InterfaceRs485.Models;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.DeviceInterfaces;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.DeviceInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 

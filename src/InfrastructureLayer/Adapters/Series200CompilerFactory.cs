@@ -1,4 +1,4 @@
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.ApplicationLayer;
 using System.Collections.Generic;
 using ProgramRelayFBD.DomainLayer;
@@ -29,7 +29,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
             _drawingDocumentRepo = drawingDocumentRepo;
         }
 
-        public BaseCompiler CreateCompiler(DrawingView view, Jalmenex.ProgrammableRelay.DeviceDescription deviceDescription, bool isUpdatesIndicators = true)
+        public BaseCompiler CreateCompiler(DrawingView view, Owen.ProgrammableRelay.DeviceDescription deviceDescription, bool isUpdatesIndicators = true)
         {
             // The analyzer set is rebuilt on each call, so it reflects whether a visualization
             // module exists at that moment.

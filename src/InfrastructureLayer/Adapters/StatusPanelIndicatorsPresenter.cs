@@ -1,5 +1,5 @@
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 using System;
 using System.Windows.Forms;

@@ -1,5 +1,5 @@
 using System;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFbd.Messages;
@@ -114,33 +114,33 @@ internal sealed class VariableTranslator
     /// Bool becomes Bit, Real becomes Float and Unknown becomes None; From reverses each pair
     /// exactly.
     /// </summary>
-    public static VariableType To(Jalmenex.ProgrammableRelay.VariableType type)
+    public static VariableType To(Owen.ProgrammableRelay.VariableType type)
     {
         return type switch
         {
-            Jalmenex.ProgrammableRelay.VariableType.Bool => VariableType.Bit,
-            Jalmenex.ProgrammableRelay.VariableType.Dword => VariableType.Dword,
-            Jalmenex.ProgrammableRelay.VariableType.Real => VariableType.Float,
-            Jalmenex.ProgrammableRelay.VariableType.Word => VariableType.Word,
-            Jalmenex.ProgrammableRelay.VariableType.Unknown => VariableType.None,
+            Owen.ProgrammableRelay.VariableType.Bool => VariableType.Bit,
+            Owen.ProgrammableRelay.VariableType.Dword => VariableType.Dword,
+            Owen.ProgrammableRelay.VariableType.Real => VariableType.Float,
+            Owen.ProgrammableRelay.VariableType.Word => VariableType.Word,
+            Owen.ProgrammableRelay.VariableType.Unknown => VariableType.None,
             _ => throw new NotSupportedException()
         };
     }
 
-    internal static Jalmenex.ProgrammableRelay.VariableType From(VariableType type)
+    internal static Owen.ProgrammableRelay.VariableType From(VariableType type)
     {
         return type switch
         {
-            VariableType.Bit => Jalmenex.ProgrammableRelay.VariableType.Bool,
-            VariableType.Dword => Jalmenex.ProgrammableRelay.VariableType.Dword,
-            VariableType.Float => Jalmenex.ProgrammableRelay.VariableType.Real,
-            VariableType.Word => Jalmenex.ProgrammableRelay.VariableType.Word,
-            VariableType.None => Jalmenex.ProgrammableRelay.VariableType.Unknown,
+            VariableType.Bit => Owen.ProgrammableRelay.VariableType.Bool,
+            VariableType.Dword => Owen.ProgrammableRelay.VariableType.Dword,
+            VariableType.Float => Owen.ProgrammableRelay.VariableType.Real,
+            VariableType.Word => Owen.ProgrammableRelay.VariableType.Word,
+            VariableType.None => Owen.ProgrammableRelay.VariableType.Unknown,
             _ => throw new NotSupportedException()
         };
     }
 
-    internal static VariableData To(Jalmenex.ProgrammableRelay.IVariableDescriptor variableDescriptor)
+    internal static VariableData To(Owen.ProgrammableRelay.IVariableDescriptor variableDescriptor)
     {
         if (variableDescriptor == null)
         {
@@ -153,7 +153,7 @@ internal sealed class VariableTranslator
         return variableDescriptor switch
         {
             VariableInfo m => new VariableData(m.UniqueId, m.NameVariable, To(m.TypeVariable), null),
-            NetworkVariableInfo m => new VariableData(m.UniqueId, m.NameVariable, To(m.TypeVariable == Jalmenex.ProgrammableRelay.VariableType.Dword ? Jalmenex.ProgrammableRelay.VariableType.Word : m.TypeVariable), null),
+            NetworkVariableInfo m => new VariableData(m.UniqueId, m.NameVariable, To(m.TypeVariable == Owen.ProgrammableRelay.VariableType.Dword ? Owen.ProgrammableRelay.VariableType.Word : m.TypeVariable), null),
             EmptyVariableInfo m => new VariableData(System.Guid.Empty, m.NameVariable, To(m.TypeVariable), null),
             RemoteNetworkVariableInfo info => new VariableData(info.UniqueId, info.NameVariable, To(info.TypeVariable), info.Comment),
             _ => throw new NotSupportedException()

@@ -3,7 +3,7 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.UI;
 using Nevron.UI.WinForm.Docking;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using Nevron.UI.WinForm.Controls;
 using System;
 using System.Collections.Generic;
@@ -11,10 +11,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
+using Owen.ExternalInterfaces.Interfaces;
 using Managers;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.Services.PasteToDiagram;
@@ -159,7 +159,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         public void OnNameScreenChanged(string name, NUIDocument documentTab)
 		{
 			// The property grid caption is updated even when the tab is not a document.
-			Program.MainForm.propertyGrid.Text = string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.String5, name);
+			Program.MainForm.propertyGrid.Text = string.Format(Owen.ExternalInterfaces.Properties.Resources.String5, name);
 
             if (documentTab is not NUIDocument document)
                 return;
@@ -261,7 +261,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 			_host.View.LibraryPresenter.ReinitializeLibrary(panel);
 		}
 
-		public string DevicePackageLocation => JalmenexLogicFolderPath.JalmenexLogicBinDevicePath;
+		public string DevicePackageLocation => OwenLogicFolderPath.OwenLogicBinDevicePath;
 
         public NLibraryBrowser LibraryBrowser
         {
@@ -350,7 +350,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 
 		public void ShowWarningToUser(string message) 
         {
-			_host.View.PopupNotifyService.ShowMessage(new MessageItem(Brand.Current.AppTitle, message), true, JalmenexSystemImages.Exclamation);
+			_host.View.PopupNotifyService.ShowMessage(new MessageItem(Brand.Current.AppTitle, message), true, OwenSystemImages.Exclamation);
         }
 
 		private BaseVariableInfo AdaptVariable(BaseVariableInfo info, IEnumerable<BaseVariableInfo> currentVariables, Guid ownerId)

@@ -1,6 +1,6 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.DeviceSettings;
@@ -47,7 +47,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2
                 containerParameterPathGenerator, _variableManager, new FindVariableReferenceService());
             // If the device family is not a ContainersVer2System, the cast yields null and the
             // linker repository receives null.
-            var linkerRepository = new LinkerDescriptionItemRepository(_descriptionItemRepository, description.DeviceFamily as Jalmenex.ProgrammableRelay.ContainersVer2.ContainersVer2System);
+            var linkerRepository = new LinkerDescriptionItemRepository(_descriptionItemRepository, description.DeviceFamily as Owen.ProgrammableRelay.ContainersVer2.ContainersVer2System);
             // Device descriptions come from the presenter's current device, not from the
             // description argument.
             var deviceDescriptionRepository = new DeviceDescriptionRepository(_presenter.GetDeviceDescription(), _projectSettingsModelRepo);

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.ProgrammableRelay;
+using Owen.DeviceContainersVer2;
+using Owen.ProgrammableRelay;
 
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.Properties;
@@ -34,7 +34,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2
         {
             // Only ContainersVer2 families carry container descriptions; other families cannot
             // supply a clock container.
-            var family = _deviceDescription.DeviceFamily as Jalmenex.ProgrammableRelay.ContainersVer2.ContainersVer2System;
+            var family = _deviceDescription.DeviceFamily as Owen.ProgrammableRelay.ContainersVer2.ContainersVer2System;
             if (family == null)
             {
                 throw new InvalidOperationException($"{nameof(_deviceDescription.DeviceFamily)}");
@@ -49,7 +49,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2
                 throw new InvalidOperationException(Resources.TimeContainerDescriptionMissing);
             }
 
-            var path = System.IO.Path.Combine(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath, family.BaseDirectory,
+            var path = System.IO.Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, family.BaseDirectory,
                 doesDescriptionExist.DetailDescriptorFileName);
             // Parameters are searched in the whole tree, including child items.
             var items = _descriptionItemRepository.LoadFromTemplateIfExist(path).GetItemWithChildren().ToList();

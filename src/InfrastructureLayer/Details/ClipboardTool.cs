@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.Properties;
-using ExternalResources = Jalmenex.ExternalInterfaces.Properties.Resources;
+using ExternalResources = Owen.ExternalInterfaces.Properties.Resources;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ElreVio.OnlineDebugOpenHost;
+using AQteck.OnlineDebugOpenHost;
 
 namespace ProgramRelayFBD.InfrastructureLayer.OnlineDebugging
 {

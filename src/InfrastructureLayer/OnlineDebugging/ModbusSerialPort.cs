@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Modbus.Device;
-using ElreVio.OnlineDebugOpenHost;
+using AQteck.OnlineDebugOpenHost;
 
 namespace ProgramRelayFBD.InfrastructureLayer.OnlineDebugging
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
@@ -70,7 +70,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.SchemeEditor
             // One page per RS-485 port ordered by slot: client-mode ports get a network variables
             // page from their first setting, other ports a remote page with all settings.
             foreach (var page in MainPresenter.SortToSlotNumber(MainPresenter.GetDeviceOptions<IRs485DeviceInfo>())
-                         .Select(item => item.Value[0].Mode == Jalmenex.ExternalInterfaces.Rs485Mode.Client
+                         .Select(item => item.Value[0].Mode == Owen.ExternalInterfaces.Rs485Mode.Client
                              ? pagesFactory.CreateNetworkVariablesPage(networkDefaultBehavior, item.Value[0], variablesController, mode)
                              : pagesFactory.CreateRemoteNetworkVaraiblesPage(DataGridDefaultBehavior.Instance, item.Key,
                                  item.Value, variablesController, mode)))

@@ -2,8 +2,8 @@ using MVP;
 using System;
 using System.Linq;
 
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.Properties;

@@ -1,5 +1,5 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Settings;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Settings;
 
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer;

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System.Linq;
-using Jalmenex.General.Interfaces;
-using Jalmenex.General.OnlineDescriptions.Helpers;
-using Jalmenex.General.OnlineDescriptions;
-using Jalmenex.Programmable.ControlLibraries.Descriptions;
+using Owen.General.Interfaces;
+using Owen.General.OnlineDescriptions.Helpers;
+using Owen.General.OnlineDescriptions;
+using Owen.Programmable.ControlLibraries.Descriptions;
 
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer.Interfaces;
@@ -120,7 +120,7 @@ namespace ProgramRelayFBD.PresentationLayer.Views
             catch (AggregateException exception)
             {
                 MessageBoxEx.Show(exception.GetBaseException().Message, Brand.Current.AppTitle, MessageBoxButtons.OK,
-							JalmenexSystemImages.Exclamation, this);
+							OwenSystemImages.Exclamation, this);
             }
         }
 
@@ -134,7 +134,7 @@ namespace ProgramRelayFBD.PresentationLayer.Views
             catch (AggregateException exception)
             {
                 MessageBoxEx.Show(exception.GetBaseException().Message, Brand.Current.AppTitle, MessageBoxButtons.OK,
-							JalmenexSystemImages.Exclamation, this);
+							OwenSystemImages.Exclamation, this);
             }
         }
 

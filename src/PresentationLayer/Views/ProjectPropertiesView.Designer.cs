@@ -83,11 +83,11 @@ namespace ProgramRelayFBD.PresentationLayer.Views
             }
             catch (InvalidOperationException exc)
             {
-                Jalmenex.ExternalInterfaces.MessageBoxEx.Show(
+                Owen.ExternalInterfaces.MessageBoxEx.Show(
                     exc.Message,
                     Brand.Current.AppTitle,
                     MessageBoxButtons.OK,
-                    Jalmenex.ExternalInterfaces.JalmenexSystemImages.Exclamation,
+                    Owen.ExternalInterfaces.OwenSystemImages.Exclamation,
                     this,
                     null);
             }

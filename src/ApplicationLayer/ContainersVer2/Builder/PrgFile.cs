@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.Compiling;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.Compiling;
+using Owen.ProgrammableRelay.ContainersVer2;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder
 {

@@ -1,9 +1,9 @@
 using System;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
-using Jalmenex.ProgrammableRelay.ContainersVer2.Events;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Entities;
+using Owen.ProgrammableRelay.ContainersVer2.Events;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder

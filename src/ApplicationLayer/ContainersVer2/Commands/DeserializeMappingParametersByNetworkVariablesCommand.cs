@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 

@@ -1,5 +1,5 @@
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.ProgrammableRelay;
+using Owen.DeviceContainersVer2;
+using Owen.ProgrammableRelay;
 using System.Linq;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
@@ -9,7 +9,7 @@ using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands
 {
-    using Jalmenex.ExternalInterfaces;
+    using Owen.ExternalInterfaces;
     using System.Collections.Generic;
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.ContainersVer2;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.DeviceSettings
 {
@@ -34,7 +34,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.DeviceSettings
 
             var description = deviceFamily.GetContainerDescriptionByName(containerName);
             _descriptionItemRepository.RollBackToTemplate(Path.Combine(
-                JalmenexLogicFolderPath.JalmenexLogicBinDevicePath,
+                OwenLogicFolderPath.OwenLogicBinDevicePath,
                 deviceFamily.BaseDirectory ?? string.Empty,
                 description.DetailDescriptorFileName ?? throw new InvalidOperationException()));
         }

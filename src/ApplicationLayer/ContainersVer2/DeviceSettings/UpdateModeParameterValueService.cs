@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;

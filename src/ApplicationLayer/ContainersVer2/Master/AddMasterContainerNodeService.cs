@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.ValueObjects;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Factories;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Entities;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications;

@@ -1,5 +1,5 @@
 using JetBrains.Annotations;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.Properties;
 using System;

@@ -1,7 +1,7 @@
 using CommandProcessor;
 using JetBrains.Annotations;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;

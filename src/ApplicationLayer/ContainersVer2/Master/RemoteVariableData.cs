@@ -1,5 +1,5 @@
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using System;
 

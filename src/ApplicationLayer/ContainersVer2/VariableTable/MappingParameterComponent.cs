@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ValueObjects;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ValueObjects;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
@@ -129,7 +129,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable
                     if (IsNotIntoValidRange(minParseValue, minValueByDataType, maxValueByDataType))
                     {
                         throw new ApplicationException(string.Format(
-                            Jalmenex.ExternalInterfaces.Properties.Resources.RangeError, minValueByDataType,
+                            Owen.ExternalInterfaces.Properties.Resources.RangeError, minValueByDataType,
                             maxValueByDataType));
                     }
 
@@ -147,7 +147,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable
             {
             }
             throw new ApplicationException(string.Format(
-                Jalmenex.ExternalInterfaces.Properties.Resources.RangeError, minValueByDataType,
+                Owen.ExternalInterfaces.Properties.Resources.RangeError, minValueByDataType,
                 maxValueByDataType));
         }
 
@@ -175,7 +175,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable
                     if (IsNotIntoValidRange(maxValue, minValueByDataType, maxValueByDataType))
                     {
                         throw new ApplicationException(
-                            string.Format(Jalmenex.ExternalInterfaces.Properties.Resources.RangeError,
+                            string.Format(Owen.ExternalInterfaces.Properties.Resources.RangeError,
                                 minValueByDataType, maxValueByDataType));
                     }
 
@@ -194,7 +194,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable
             {
             }
             throw new ApplicationException(string.Format(
-                Jalmenex.ExternalInterfaces.Properties.Resources.RangeError,
+                Owen.ExternalInterfaces.Properties.Resources.RangeError,
                 minValueByDataType, maxValueByDataType));
         }
 

@@ -1,5 +1,5 @@
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Calibrating.PR200.Models;
 using ProgramRelayFBD.Calibrating.PR200.Views;
 using ProgramRelayFBD.Calibrating.PRMx3;
@@ -10,8 +10,8 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using Jalmenex.ProgrammableRelay.Attributes;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay.Attributes;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.Calibrating.PR200.Presenters
 {

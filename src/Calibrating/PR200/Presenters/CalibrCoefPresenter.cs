@@ -4,7 +4,7 @@ using ProgramRelayFBD.Properties;
 using System.Globalization;
 using System.Collections.Generic;
 using System.Reflection;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.PresentationLayer.Calibrating;
 
 namespace ProgramRelayFBD.Calibrating.PR200.Presenters
@@ -303,7 +303,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Presenters
         }
         #endregion
 
-        internal void GetCalibratingCoefficients(Jalmenex.ExternalInterfaces.IWizard wizard)
+        internal void GetCalibratingCoefficients(Owen.ExternalInterfaces.IWizard wizard)
         {
             var rawValues = _model.RawValues;
             var channels = _model.Channels;

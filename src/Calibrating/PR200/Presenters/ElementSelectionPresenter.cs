@@ -1,6 +1,6 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Behaviors;
 using ProgramRelayFBD.Calibrating.PR200.Models;
 using ProgramRelayFBD.Calibrating.PR200.Views;

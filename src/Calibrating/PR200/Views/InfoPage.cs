@@ -2,7 +2,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
 {
     using Nevron.UI;
     using Nevron.UI.WinForm.Controls;
-    using Jalmenex.ExternalInterfaces;
+    using Owen.ExternalInterfaces;
     using ProgramRelayFBD.Calibrating.PR200.Presenters;
     using System;
     using System.ComponentModel;

@@ -3,7 +3,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
     using Nevron.GraphicsCore;
     using Nevron.UI;
     using Nevron.UI.WinForm.Controls;
-    using Jalmenex.ExternalInterfaces;
+    using Owen.ExternalInterfaces;
     using ProgramRelayFBD.Calibrating.PR200.Presenters;
     using ProgramRelayFBD.Properties;
     using System;
@@ -96,7 +96,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
             catch (InvalidOperationException exception)
             {
                 MessageBoxEx.Show(exception.Message, Brand.Current.AppTitle, MessageBoxButtons.OK,
-                                  JalmenexSystemImages.Exclamation, this);
+                                  OwenSystemImages.Exclamation, this);
                 // If the time filter could not be reset, device parameters are restored and the
                 // wizard ends even when restoring fails.
                 try
@@ -106,7 +106,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
                 catch (InvalidOperationException ex)
                 {
                     MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK,
-                                      JalmenexSystemImages.Exclamation, this);
+                                      OwenSystemImages.Exclamation, this);
                 }
                 finally
                 {
@@ -145,12 +145,12 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
                                          {
                                              MessageBoxEx.Show(Resources.String310, Brand.Current.AppTitle,
                                                                MessageBoxButtons.OK,
-                                                               JalmenexSystemImages.Information, this);
+                                                               OwenSystemImages.Information, this);
                                          }
                                          else if (e is InvalidOperationException)
                                          {
                                              MessageBoxEx.Show(e.Message, Brand.Current.AppTitle, MessageBoxButtons.OK,
-                                                               JalmenexSystemImages.Exclamation, this);
+                                                               OwenSystemImages.Exclamation, this);
                                          }
                                          else 
                                          { return false;}
@@ -165,7 +165,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
                 catch (InvalidOperationException ex)
                 {
                     MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK,
-                                      JalmenexSystemImages.Exclamation, this);
+                                      OwenSystemImages.Exclamation, this);
                 }
                 finally
                 {

@@ -3,7 +3,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
     using Nevron.GraphicsCore;
     using Nevron.UI;
     using Nevron.UI.WinForm.Controls;
-    using Jalmenex.ExternalInterfaces;
+    using Owen.ExternalInterfaces;
     using ProgramRelayFBD.Calibrating.PR200.Presenters;
     using System;
     using System.ComponentModel;
@@ -49,7 +49,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
 
         public void DisplayErrorMessage(string errorMessage)
         {
-            MessageBoxEx.Show(errorMessage, Brand.Current.AppTitle, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation,
+            MessageBoxEx.Show(errorMessage, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation,
                               this);
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Linq.Expressions;
-using Jalmenex.DeviceContainersVer2;
+using Owen.DeviceContainersVer2;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Linker

@@ -1,4 +1,4 @@
-using Jalmenex.DeviceContainersVer2;
+using Owen.DeviceContainersVer2;
 using System;
 using System.Linq;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.General;
+using Owen.ProgrammableRelay.ContainersVer2;
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Linker
 {
     /// <summary>

@@ -1,5 +1,5 @@
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.General;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.General;
 using System.Collections.Generic;
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Linker
 {

@@ -3,11 +3,11 @@ using System.Net;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ExternalInterfaces;
-using ElreVio.InterfaceRs485.Models;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using AQteck.InterfaceRs485.Models;
+using Owen.ExternalInterfaces.Interfaces;
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Master
 {
     /// <summary>

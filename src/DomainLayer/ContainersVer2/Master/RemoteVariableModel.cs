@@ -1,14 +1,14 @@
 #nullable enable
-using ElreVio.InterfaceRs485.Models;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using AQteck.InterfaceRs485.Models;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay.Events;
-using Jalmenex.ExternalInterfaces.DataModels;
-using Jalmenex.ExternalInterfaces.PropertyDescriptors;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay.Events;
+using Owen.ExternalInterfaces.DataModels;
+using Owen.ExternalInterfaces.PropertyDescriptors;
 using ProgramRelayFBD.Properties;
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Master
 {

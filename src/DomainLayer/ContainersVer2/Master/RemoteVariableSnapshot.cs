@@ -1,6 +1,6 @@
 #nullable enable
 using System;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Master
 {
     /// <summary>

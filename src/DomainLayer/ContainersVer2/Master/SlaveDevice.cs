@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.Linq;
 using System.Collections.Generic;
-using Jalmenex.General;
+using Owen.General;
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Master
 {
     /// <summary>

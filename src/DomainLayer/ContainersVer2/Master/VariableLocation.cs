@@ -1,5 +1,5 @@
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using System.Collections.Generic;
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Master
 {

@@ -1,6 +1,6 @@
 using System.ComponentModel;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.DomainLayer.Entities.Elements;
 

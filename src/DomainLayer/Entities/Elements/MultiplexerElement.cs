@@ -1,6 +1,6 @@
-using Jalmenex.Compiling;
-using Jalmenex.Compiling.Export;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.Compiling.Export;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.DomainLayer.Entities.Elements;

@@ -1,5 +1,5 @@
 using Nevron.Diagram;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.DomainLayer.Entities.Elements;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Nevron.Diagram;
-using Jalmenex.General;
+using Owen.General;
 
 namespace ProgramRelayFBD.DomainLayer.SchemeModels.Elements
 {

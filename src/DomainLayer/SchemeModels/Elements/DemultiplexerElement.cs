@@ -1,7 +1,7 @@
 using System;
-using Jalmenex.Compiling;
-using Jalmenex.Compiling.Export;
-using Jalmenex.ProgrammableRelay;
+using Owen.Compiling;
+using Owen.Compiling.Export;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.DomainLayer.SchemeModels.Elements

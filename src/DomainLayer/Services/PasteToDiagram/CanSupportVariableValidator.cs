@@ -1,11 +1,11 @@
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using Properties = ProgramRelayFBD.Properties.Resources;
 
 namespace ProgramRelayFBD.DomainLayer.Services.PasteToDiagram

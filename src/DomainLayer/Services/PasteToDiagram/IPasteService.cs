@@ -1,6 +1,6 @@
 using Nevron;
 using Nevron.Dom;
-using Jalmenex.General.Interfaces;
+using Owen.General.Interfaces;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 
 namespace ProgramRelayFBD.DomainLayer.Services.PasteToDiagram

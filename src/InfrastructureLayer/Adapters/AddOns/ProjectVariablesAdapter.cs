@@ -6,10 +6,10 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.AddOns;
 
 using ApplicationLayer;
 using DomainLayer.ContainersVer2;
-using global::Jalmenex.ExternalInterfaces;
-using global::Jalmenex.ExternalInterfaces.Interfaces;
+using global::Owen.ExternalInterfaces;
+using global::Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer;
-using global::Jalmenex.ProgrammableRelay;
+using global::Owen.ProgrammableRelay;
 using ProgramRelayFBD.Helper;
 using System.Collections.Generic;
 using System.Linq;

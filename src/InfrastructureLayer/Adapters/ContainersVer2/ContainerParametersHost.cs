@@ -1,14 +1,14 @@
 using AQteck.MessageBox;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ContainerStore;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.Entities;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.ContainerStore;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.DeviceSettings;
@@ -145,7 +145,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
         public string GetLinkFileName()
         {
             var system = (ContainersVer2System)_deviceDescription.DeviceFamily;
-            var filePath = Path.Combine(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath, system.LinkFileName);
+            var filePath = Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, system.LinkFileName);
             var templateFilePath = filePath + ".template";
             return File.Exists(templateFilePath) ? templateFilePath : filePath;
         }

@@ -5,21 +5,21 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
     using System.IO;
     using System.Linq;
     using System.Security.Cryptography;
-    using Jalmenex.DeviceContainersVer2;
-    using Jalmenex.DeviceContainersVer2.Services;
-    using Jalmenex.Extensions;
-    using Jalmenex.General;
-    using Jalmenex.ProgrammableRelay.Containers;
+    using Owen.DeviceContainersVer2;
+    using Owen.DeviceContainersVer2.Services;
+    using Owen.Extensions;
+    using Owen.General;
+    using Owen.ProgrammableRelay.Containers;
     using DomainLayer.ContainersVer2;
     using DomainLayer.ContainersVer2.Exceptions;
     using DomainLayer.ContainersVer2.Model;
     using DomainLayer.DescriptionItemsQuery;
     using DomainLayer.DescriptionItemsQuery.Specifications;
-    using ElreVio.AppLayer.MessageBoxManager;
-    using ElreVio.Infrastructure.FileSystem;
+    using AQteck.AppLayer.MessageBoxManager;
+    using AQteck.Infrastructure.FileSystem;
     using ProgramRelayFBD.Elements.DynamicElements;
-    using Jalmenex.ProgrammableRelay.ContainersVer2;
-    using Jalmenex.ProgrammableRelay.Extensions.ContainersVer2;
+    using Owen.ProgrammableRelay.ContainersVer2;
+    using Owen.ProgrammableRelay.Extensions.ContainersVer2;
 
     public class ContainerRepository : IContainerRepository
     {
@@ -109,7 +109,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
                     .FindContainerDescriptionByName(name);
 
                 _descriptionItemRepository.StoreToFileWithTemplateCreating(container,
-                    Path.Combine(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath, deviceFamily.BaseDirectory, containerDescription.DetailDescriptorFileName));
+                    Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, deviceFamily.BaseDirectory, containerDescription.DetailDescriptorFileName));
                 // The cache is updated only after the file was written, so a failed write leaves
                 // the previous content in place.
                 _containers[name] = container;
@@ -137,7 +137,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
             try
             {
                 var deviceFamily = _deviceDescriptionRepo.LoadMainDeviceFamily();
-                var filePath = Path.Combine(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath, deviceFamily.BaseDirectory, deviceFamily.LogicFileName);
+                var filePath = Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, deviceFamily.BaseDirectory, deviceFamily.LogicFileName);
                 _descriptionItemRepository.StoreToFileWithTemplateCreating(container, filePath);
                 _logicContainerDescriptor = container;
             }

@@ -2,14 +2,14 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 {
     using System;
     using System.ComponentModel.Composition;
-    using ElreVio.AppLayer.MessageBoxManager;
-    using ElreVio.MessageBox;
-    using Jalmenex;
-    using Jalmenex.ExternalInterfaces;
-    using Jalmenex.ExternalInterfaces.Interfaces;
-    using Jalmenex.ExternalInterfaces.NodeProvider;
-    using Jalmenex.General;
-    using Jalmenex.ProgrammableRelay;
+    using AQteck.AppLayer.MessageBoxManager;
+    using AQteck.MessageBox;
+    using Owen;
+    using Owen.ExternalInterfaces;
+    using Owen.ExternalInterfaces.Interfaces;
+    using Owen.ExternalInterfaces.NodeProvider;
+    using Owen.General;
+    using Owen.ProgrammableRelay;
     using ProgramRelayFBD.InfrastructureLayer.ContainersVer2;
     using Nevron.UI.WinForm.Controls;
     using System.Drawing;

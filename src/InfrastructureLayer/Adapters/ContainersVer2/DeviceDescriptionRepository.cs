@@ -3,12 +3,12 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Jalmenex;
-    using Jalmenex.ProgrammableRelay;
+    using Owen;
+    using Owen.ProgrammableRelay;
     using ProgramRelayFBD.DomainLayer;
     using ProgramRelayFBD.DomainLayer.ContainersVer2;
     using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
-    using Jalmenex.ProgrammableRelay.ContainersVer2;
+    using Owen.ProgrammableRelay.ContainersVer2;
 
     internal class DeviceDescriptionRepository : IDeviceDescriptionRepository
     {

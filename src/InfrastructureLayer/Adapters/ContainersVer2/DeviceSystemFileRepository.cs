@@ -1,5 +1,5 @@
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.DeviceSystemFiles;
 using System;
 using System.Collections.Generic;
@@ -84,7 +84,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
             string devValue,
             [EnumeratorCancellation] CancellationToken token = default)
         {
-            foreach (var binStream in _readDevicePacketFile.ReadFromDirectory(JalmenexLogicFolderPath.DeviceBinPacketsPath))
+            foreach (var binStream in _readDevicePacketFile.ReadFromDirectory(OwenLogicFolderPath.DeviceBinPacketsPath))
             {
                 token.ThrowIfCancellationRequested();
 

@@ -1,6 +1,6 @@
 using Ionic.Zip;
 
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.FirmwareAggregate;
@@ -48,7 +48,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 		{
 			// The device description is not used; the version always comes from the single
 			// "firmware.ver" in the shared firmwares folder.
-			var path = Path.Combine(JalmenexLogicFolderPath.JalmenexLogicFirmwaresPath, "firmware.ver");
+			var path = Path.Combine(OwenLogicFolderPath.OwenLogicFirmwaresPath, "firmware.ver");
 			if (File.Exists(path) == false)
 				throw new InvalidOperationException(Resources.FirmwareFileReadingError);
 

@@ -1,5 +1,5 @@
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.ValueObjects;
 
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 

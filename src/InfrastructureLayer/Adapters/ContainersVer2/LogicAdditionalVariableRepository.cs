@@ -1,4 +1,4 @@
-using Jalmenex.ProgrammableRelay.VariableInfos.Logic;
+using Owen.ProgrammableRelay.VariableInfos.Logic;
 
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;
@@ -28,7 +28,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 
 			// SingleOrDefault relies on Store allowing at most one input per linked variable; null
 			// when none exists.
-			return value.SingleOrDefault(item => item.StorageType == Jalmenex.ProgrammableRelay.StorageType.Input);
+			return value.SingleOrDefault(item => item.StorageType == Owen.ProgrammableRelay.StorageType.Input);
 		}
 
 		public bool ContainsAdditionalOutputForVariableInfo(Guid variableInfoUId)
@@ -39,7 +39,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 			if (_additionalVariables.TryGetValue(variableInfoUId, out var value) == false)
 				return null;
 
-			return value.SingleOrDefault(item => item.StorageType == Jalmenex.ProgrammableRelay.StorageType.Output);
+			return value.SingleOrDefault(item => item.StorageType == Owen.ProgrammableRelay.StorageType.Output);
 		}
 
 		public void Store(BaseAdditionalVariable additionalVariable)

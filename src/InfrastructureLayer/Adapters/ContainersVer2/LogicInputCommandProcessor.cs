@@ -1,6 +1,6 @@
 using CommandProcessor;
 
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 using ProgramRelayFbd.Messages.Commands;
 using ProgramRelayFbd.Messages.CommandResults;
@@ -50,7 +50,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 			var variableType = command.VariableTypes.Select(VariableTranslator.From).FirstOrDefault();
 			// The current descriptor is passed only when it is a BaseVariableInfo; otherwise null
 			// is passed.
-			var newVariable = _host.SelectVariable(variableType, currentVariable as Jalmenex.ProgrammableRelay.VariableInfos.BaseVariableInfo);
+			var newVariable = _host.SelectVariable(variableType, currentVariable as Owen.ProgrammableRelay.VariableInfos.BaseVariableInfo);
 
 			return new SelectVariableResult(VariableTranslator.To(newVariable));
 		}
@@ -59,7 +59,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 		{
 			// Only the exception message is shown, with an OK button and a warning icon; the
 			// command always reports success.
-			_messenger.ShowMessage(command.Exception.Message, System.Windows.Forms.MessageBoxButtons.OK, JalmenexSystemImages.Exclamation);
+			_messenger.ShowMessage(command.Exception.Message, System.Windows.Forms.MessageBoxButtons.OK, OwenSystemImages.Exclamation);
 			return SuccessfulResult.Instance;
 		}
 	}

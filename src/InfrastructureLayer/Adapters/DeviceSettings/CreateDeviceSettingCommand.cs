@@ -1,6 +1,6 @@
 using ProgramRelayFBD.ApplicationLayer;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.ExtensionsDeviceSettings;
 using ProgramRelayFBD.DomainLayer;
 

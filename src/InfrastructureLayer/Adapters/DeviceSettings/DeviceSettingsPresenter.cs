@@ -7,10 +7,10 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using MVP;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.Factories;
@@ -135,14 +135,14 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings
                                 // The message is posted so it is shown after the notification
                                 // handler returns, not inside it.
                                 _syncContext.Post(_ => _mainPresenter.ShowMessage(resultValidation.Message,
-                                    MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, owner), null);
+                                    MessageBoxButtons.OK, OwenSystemImages.Exclamation, owner), null);
                                 break;
 
                             case 2:
                                 _syncContext.Post(_ =>
                                 {
                                     var dialogResult = _mainPresenter.ShowMessage(resultValidation.Message,
-                                        MessageBoxButtons.YesNo, JalmenexSystemImages.Exclamation, owner);
+                                        MessageBoxButtons.YesNo, OwenSystemImages.Exclamation, owner);
                                     if (dialogResult != DialogResult.Yes)
                                         return;
 
@@ -193,13 +193,13 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings
                     case 1:
                         e.Cancel = true;
                         _mainPresenter.ShowMessage(resultValidation.Message, MessageBoxButtons.OK,
-                            JalmenexSystemImages.Exclamation, owner);
+                            OwenSystemImages.Exclamation, owner);
                         // Only the first invalid section is reported, then the method returns.
                         return;
 
                     case 2:
                         var dialogResult = _mainPresenter.ShowMessage(resultValidation.Message, MessageBoxButtons.YesNo,
-                            JalmenexSystemImages.Exclamation, owner);
+                            OwenSystemImages.Exclamation, owner);
 
                         if (dialogResult != DialogResult.Yes)
                         {

@@ -1,9 +1,9 @@
 using ProgramRelayFBD.PresentationLayer;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System;
 using System.Windows.Forms;
-using ElreVio.MessageBox;
-using Jalmenex.General;
+using AQteck.MessageBox;
+using Owen.General;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.HyperLinks
 {
@@ -35,7 +35,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.HyperLinks
                 // Anything after the prefix, trimmed, must be a Guid; a FormatException is not
                 // caught by the AggregateException handler.
                 await _mainPresenter.ShowDocumentEditor(Guid.Parse(uri.Replace("show document", string.Empty)
-                    .Trim()), message => { MessageBoxEx.Show(message, Brand.Current.AppTitle, owner: _owner, icon: JalmenexSystemImages.Exclamation); });
+                    .Trim()), message => { MessageBoxEx.Show(message, Brand.Current.AppTitle, owner: _owner, icon: OwenSystemImages.Exclamation); });
             }
             catch (AggregateException @base)
             {
@@ -43,7 +43,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.HyperLinks
                     @base.Flatten().GetBaseInnerException().Message, 
                     Brand.Current.AppTitle, 
                     owner: _owner, 
-                    icon: JalmenexSystemImages.Error);
+                    icon: OwenSystemImages.Error);
             }
         }
     }

@@ -4,7 +4,7 @@ using System;
 using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Macros

@@ -2,7 +2,7 @@ using ProgramRelayFBD.ApplicationLayer.Macros;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Macroes;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System;
 using System.Collections.Generic;
 using System.IO;

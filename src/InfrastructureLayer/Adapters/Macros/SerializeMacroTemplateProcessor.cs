@@ -2,7 +2,7 @@ using ProgramRelayFBD.ApplicationLayer.Macros;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Macros;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;

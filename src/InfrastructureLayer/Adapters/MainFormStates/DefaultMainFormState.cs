@@ -1,4 +1,4 @@
-using ElreVio.MessageBox;
+using AQteck.MessageBox;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
@@ -12,11 +12,11 @@ using ProgramRelayFBD.Properties;
 using Nevron.Diagram.WinForm;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.General;
-using Jalmenex.General.DomainEvents;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
+using Owen.General.DomainEvents;
+using Owen.ProgrammableRelay;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -116,10 +116,10 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
                             case CompilerException ex:
                                 switch (ex.ErrorClass)
                                 {
-                                    case Jalmenex.Compiling.ClassError.Error:
+                                    case Owen.Compiling.ClassError.Error:
                                         form.SetErrorMessage(ex.Message);
                                         break;
-                                    case Jalmenex.Compiling.ClassError.Warning:
+                                    case Owen.Compiling.ClassError.Warning:
                                         form.SetExclamationMessage(ex.Message);
                                         break;
                                 }
@@ -137,7 +137,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
                                     @base.ToString(), 
                                     Brand.Current.AppTitle, 
                                     owner: form, 
-                                    icon: JalmenexSystemImages.Error);
+                                    icon: OwenSystemImages.Error);
                                 await HandleSwitchNotSimulateMode(nDocument, form)
                                     .WithAggregatedExceptions();
                                 return;
@@ -174,7 +174,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
         /// </summary>
         private static async Task HandleSwitchNotSimulateMode(NUIDocument nDocument, Form1 form)
         {
-            MessageBoxEx.Show(Resources.ShouldFixCriticalErrors, Brand.Current.AppTitle, owner: form.Window, icon: JalmenexSystemImages.Exclamation);
+            MessageBoxEx.Show(Resources.ShouldFixCriticalErrors, Brand.Current.AppTitle, owner: form.Window, icon: OwenSystemImages.Exclamation);
             await SimulateMainFormState.Instance.HandleSwitchModeSimulator(form)
                 .WithAggregatedExceptions();
             form.DockManager.DocumentManager.ActiveDocument = nDocument;
@@ -241,7 +241,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
                    {
                        throw new CompilerException(
                            Resources.Master_AllowedRequestCountWasExceeded.FromHtml(),
-                           Jalmenex.Compiling.ClassError.Error);
+                           Owen.Compiling.ClassError.Error);
                    }))
             {
                 // Only remote network variables that have a remote model count toward the limit.
@@ -254,7 +254,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
         /// Throws when a tab has no view panel, so the project-tab search needs every tab to have
         /// one.
         /// </summary>
-        private static Jalmenex.ExternalInterfaces.Interfaces.IDocument GetDrawingDocument(NUIDocument tab)
+        private static Owen.ExternalInterfaces.Interfaces.IDocument GetDrawingDocument(NUIDocument tab)
         {
             if (!(tab.Client is IViewPanel panel))
             {
@@ -283,7 +283,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
 
             form.Presenter.SetTimeCycle(form.comboCycleMs.ControlText, simulatorService, message =>
             {
-                form.PopupNotifyService.ShowMessage(new MessageItem(Brand.Current.AppTitle, message), true, JalmenexSystemImages.Exclamation);
+                form.PopupNotifyService.ShowMessage(new MessageItem(Brand.Current.AppTitle, message), true, OwenSystemImages.Exclamation);
             });
             
             // включение режима симуляции в дубликате вида

@@ -4,8 +4,8 @@ using ProgramRelayFBD.ApplicationLayer.SchemeEditor.CanvasTools;
 using ProgramRelayFBD.ApplicationLayer.ViewModels;
 using ProgramRelayFBD.PresentationLayer;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
 {

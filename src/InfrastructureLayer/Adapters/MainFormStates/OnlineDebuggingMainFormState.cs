@@ -1,8 +1,8 @@
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.PresentationLayer;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using Owen.ExternalInterfaces.Interfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
 {

@@ -1,8 +1,8 @@
-using ElreVio.MessageBox;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.General;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Variable;
+using AQteck.MessageBox;
+using Owen.ExternalInterfaces;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Variable;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
@@ -305,7 +305,7 @@ public sealed class ManagerVariablesPresenter : BaseViewModel, IShowingMessage, 
 	}
 
 	public void ShowErrorMessageWithDetails(Exception exception, IWin32Window? owner = null) {
-		MessageBoxEx.ShowBaseErrorWithDetails(exception, Brand.Current.AppTitle, owner: owner, image: JalmenexSystemImages.Exclamation);
+		MessageBoxEx.ShowBaseErrorWithDetails(exception, Brand.Current.AppTitle, owner: owner, image: OwenSystemImages.Exclamation);
 	}
 	
 	#endregion

@@ -1,6 +1,6 @@
 using System;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2.ValueObjects;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
 {

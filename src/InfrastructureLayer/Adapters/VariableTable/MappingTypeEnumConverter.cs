@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
 {

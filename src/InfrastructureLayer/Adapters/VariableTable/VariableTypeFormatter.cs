@@ -3,7 +3,7 @@ using System.Globalization;
 using System.ComponentModel;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
 {

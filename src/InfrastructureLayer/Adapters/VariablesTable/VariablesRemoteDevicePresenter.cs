@@ -1,7 +1,7 @@
 using Nevron.Diagram.WinForm;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
@@ -86,9 +86,9 @@ internal sealed class VariablesRemoteDevicePresenter : VariablesFilterablePresen
 
         var dictTypes = new Dictionary<VariableType, string>
         {
-            { VariableType.VT_BOOL, Jalmenex.ProgrammableRelay.Properties.Resources.String3 },
-            { VariableType.VT_UINT16, Jalmenex.ProgrammableRelay.Properties.Resources.String4 },
-            { VariableType.VT_INT16, Jalmenex.ProgrammableRelay.Properties.Resources.String5 },
+            { VariableType.VT_BOOL, Owen.ProgrammableRelay.Properties.Resources.String3 },
+            { VariableType.VT_UINT16, Owen.ProgrammableRelay.Properties.Resources.String4 },
+            { VariableType.VT_INT16, Owen.ProgrammableRelay.Properties.Resources.String5 },
         };
         typeVariable.DataSource = new List<ComboBoxItem>(dictTypes.Select(t => new ComboBoxItem { Name = t.Value, Value = t.Key }));
         typeVariable.ValueMember = "Value";
@@ -108,7 +108,7 @@ internal sealed class VariablesRemoteDevicePresenter : VariablesFilterablePresen
         {
             FlatStyle = FlatStyle.Flat,
             Width = 90,
-            HeaderText = Jalmenex.ExternalInterfaces.Properties.Resources.ReadFunc
+            HeaderText = Owen.ExternalInterfaces.Properties.Resources.ReadFunc
         };
 
         // Copied into a new list so the insert below leaves the master's function list untouched.
@@ -117,7 +117,7 @@ internal sealed class VariablesRemoteDevicePresenter : VariablesFilterablePresen
         // value; without it such rows would fail to bind.
         funcs.Insert(0, Rs485ReadFunction.Undefined);
 
-        rf.DataSource = new List<ComboBoxItem>(funcs.Select(f => new ComboBoxItem { Name = Jalmenex.ExternalInterfaces.EnumHelper.GetDescription(f), Value = f }));
+        rf.DataSource = new List<ComboBoxItem>(funcs.Select(f => new ComboBoxItem { Name = Owen.ExternalInterfaces.EnumHelper.GetDescription(f), Value = f }));
         rf.Name = "ReadFunction";
         rf.ValueMember = "Value";
         rf.DisplayMember = "Name";
@@ -134,7 +134,7 @@ internal sealed class VariablesRemoteDevicePresenter : VariablesFilterablePresen
         {
             FlatStyle = FlatStyle.Flat,
             Width = 90,
-            HeaderText = Jalmenex.ExternalInterfaces.Properties.Resources.WriteFunc
+            HeaderText = Owen.ExternalInterfaces.Properties.Resources.WriteFunc
         };
 
         var funcs = new List<Rs485WriteFunction>(masterModbus.WriteFunctions);
@@ -142,7 +142,7 @@ internal sealed class VariablesRemoteDevicePresenter : VariablesFilterablePresen
         // write function still bind.
         funcs.Insert(0, Rs485WriteFunction.Undefined);
 
-        wf.DataSource = new List<ComboBoxItem> ( funcs.Select(f => new ComboBoxItem { Name = Jalmenex.ExternalInterfaces.EnumHelper.GetDescription(f), Value = f }));
+        wf.DataSource = new List<ComboBoxItem> ( funcs.Select(f => new ComboBoxItem { Name = Owen.ExternalInterfaces.EnumHelper.GetDescription(f), Value = f }));
 
         wf.Name = "WriteFunction";
         wf.ValueMember = "Value";

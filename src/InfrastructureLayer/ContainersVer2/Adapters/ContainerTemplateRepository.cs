@@ -4,10 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Containers;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.DeviceContainersVer2;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Containers;
+using Owen.ProgrammableRelay.ContainersVer2;
 
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;
@@ -54,7 +54,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters
             {
                 var (system, container) = deviceDescriptionRepository.LoadAllDevicesFamilies()
                     .FindContainerDescriptionByName(containerName);
-                items = _descriptionItemRepository.LoadFromTemplateIfExist(Path.Combine(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath,
+                items = _descriptionItemRepository.LoadFromTemplateIfExist(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath,
                     system.BaseDirectory, container.DetailDescriptorFileName)).ToList();
                 // The file found must really describe the requested container; a name mismatch is
                 // reported as not found and is not cached.
@@ -97,7 +97,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters
                     .FindContainerDescriptionByName(containerName);
                 // The async path also maps DirectoryNotFoundException, which the sync path lets
                 // through unchanged.
-                items = (await _descriptionItemRepository.LoadFromTemplateIfExistAsync(Path.Combine(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath,
+                items = (await _descriptionItemRepository.LoadFromTemplateIfExistAsync(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath,
                     system.BaseDirectory, container.DetailDescriptorFileName))).ToList();
                 if (!string.Equals(items.GetContainerName(), containerName, StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -127,7 +127,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters
             try
             {
                 var doc = deviceDescriptionRepo.LoadMainDeviceFamily();
-                var logicContainerPath = Path.Combine(JalmenexLogicFolderPath.JalmenexLogicBinDevicePath, doc.BaseDirectory, doc.LogicFileName);
+                var logicContainerPath = Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, doc.BaseDirectory, doc.LogicFileName);
                 _logicContainerDescriptor = _descriptionItemRepository.LoadFromTemplateIfExist(logicContainerPath).ToList();
                 var containerDescriptor = ContainerDescriptor.CreateLogicContainer(_logicContainerDescriptor.Clone());
                 containerDescriptor.Version = 0;

@@ -4,16 +4,16 @@ using System.Windows.Forms;
 
 using Nevron.UI.WinForm.Controls;
 
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.ContainersVer2.InputOutputDescriptions;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions;
 
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Services;
 
-using ElreVio.MessageBox;
+using AQteck.MessageBox;
 
 namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Nevron.Dom;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.Helper;
 

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Nevron.Dom;
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.Helper;
@@ -63,7 +63,7 @@ internal sealed class SimulateContextMenuState : IContextMenuToolState
             {
                 MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle,
                     System.Windows.Forms.MessageBoxButtons.OK,
-                    JalmenexSystemImages.Exclamation, view, null);
+                    OwenSystemImages.Exclamation, view, null);
             }
         };
 

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.UsagesPanel;
 
 namespace ProgramRelayFBD.InfrastructureLayer.PresentationLayer.Views

@@ -8,8 +8,8 @@ using System.Linq;
 using MVP;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.ConductWithDat;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Presenters;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.PresentationLayer.Calibrating.ConductWithDat;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
-using Jalmenex.ProgrammableRelay.Events;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Events;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
@@ -100,7 +100,7 @@ public sealed class VariableEventsHandler : IDomainEventHandler<VariableTypeChan
 
         void Cancel(string message)
         {
-            _showingMessage.ShowMessage(message, MessageBoxButtons.OK, JalmenexSystemImages.Exclamation, null, null);
+            _showingMessage.ShowMessage(message, MessageBoxButtons.OK, OwenSystemImages.Exclamation, null, null);
             ev.Canceled = true;
         }
     }

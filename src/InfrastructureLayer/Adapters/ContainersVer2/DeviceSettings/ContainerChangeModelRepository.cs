@@ -6,10 +6,10 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DeviceSettings
 using System.Linq;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.DeviceSettings;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Linker;
-using Jalmenex.DeviceContainersVer2;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay.ContainersVer2;
+using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
 

@@ -1,6 +1,6 @@
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ExternalInterfaces.Interfaces;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.DeviceSettings;
 using ProgramRelayFBD.Properties;
 

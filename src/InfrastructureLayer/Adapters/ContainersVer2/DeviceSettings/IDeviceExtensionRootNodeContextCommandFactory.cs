@@ -1,5 +1,5 @@
 using Nevron.UI.WinForm.Controls;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DeviceSettings
 {

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master
 {
     internal sealed class DeviceDescriptionTranslator

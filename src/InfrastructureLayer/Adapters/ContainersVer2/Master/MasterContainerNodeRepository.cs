@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.Helper;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master
 {
     /// <summary>

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serialization
 {

@@ -5,7 +5,7 @@ using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
 using ProgramRelayFBD.PresentationLayer;
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serialization
 {

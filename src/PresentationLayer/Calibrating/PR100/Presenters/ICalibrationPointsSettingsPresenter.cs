@@ -1,4 +1,4 @@
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System.Collections.Generic;
 
 namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Presenters

@@ -1,4 +1,4 @@
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using System.Collections.Generic;
 using System.ComponentModel;
 

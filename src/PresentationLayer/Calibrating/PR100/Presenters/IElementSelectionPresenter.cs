@@ -1,4 +1,4 @@
-using Jalmenex.ExternalInterfaces;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Calibrating.PRMx3;
 using System;
 using System.Collections.Generic;

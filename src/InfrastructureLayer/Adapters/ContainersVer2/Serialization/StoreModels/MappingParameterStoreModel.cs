@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
-using Jalmenex.ProgrammableRelay;
+using Owen.DeviceContainersVer2.ValueObjects;
+using Owen.ProgrammableRelay;
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels
 {
     /// <summary>

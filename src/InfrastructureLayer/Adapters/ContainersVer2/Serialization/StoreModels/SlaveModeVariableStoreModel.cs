@@ -1,6 +1,6 @@
 using System;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
-using Jalmenex.ProgrammableRelay;
+using Owen.ProgrammableRelay;
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels
 {
     /// <summary>

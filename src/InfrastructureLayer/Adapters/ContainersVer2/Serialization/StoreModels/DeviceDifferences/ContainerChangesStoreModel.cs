@@ -1,6 +1,6 @@
 using System.Linq;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
-using Jalmenex.DeviceContainersVer2.ValueObjects;
+using Owen.DeviceContainersVer2.ValueObjects;
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.DeviceDifferences
 {
     /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
-using Jalmenex.ExternalInterfaces;
-using Jalmenex.ProgrammableRelay;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.VariableReferences
 {
     /// <summary>
