@@ -1,5 +1,4 @@
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.SettingSerialPort;
 
 namespace ProgramRelayFBD
 {

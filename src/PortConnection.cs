@@ -12,21 +12,6 @@ using System.Windows.Forms;
 namespace ProgramRelayFBD
 {
     /// <summary>
-    /// Тип порта.
-    /// </summary>
-    public enum PortType
-    {
-        /// <summary>
-        /// Входящий
-        /// </summary>
-        Incoming,
-        /// <summary>
-        /// Исходящий
-        /// </summary>
-        Output
-    }
-
-    /// <summary>
     /// Точка подключения
     /// </summary>
     [Serializable]

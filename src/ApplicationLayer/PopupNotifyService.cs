@@ -29,7 +29,7 @@ namespace ProgramRelayFBD.ApplicationLayer
 
 		private const int _timeAutoclose = 5000;
 
-		private readonly Timer _timerAutoClose;
+		private readonly System.Windows.Forms.Timer _timerAutoClose;
 
 		private bool _disposed;
 
@@ -46,7 +46,7 @@ namespace ProgramRelayFBD.ApplicationLayer
 			// repeat.
 			_lastMessage = new MessageItem(string.Empty, string.Empty, null);
 
-			_timerAutoClose = new Timer { Interval = _timeAutoclose };
+			_timerAutoClose = new System.Windows.Forms.Timer { Interval = _timeAutoclose };
 			_timerAutoClose.Tick += timerAutoClose_Tick;
 		}
 

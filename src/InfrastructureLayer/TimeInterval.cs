@@ -14,14 +14,14 @@ namespace ProgramRelayFBD.InfrastructureLayer
         /// Replaced on every Begin, so End waits on the latest interval.
         /// </summary>
         private TaskCompletionSource<bool> _timerTaskSource;
-        private readonly Timer _timer;
+        private readonly System.Threading.Timer _timer;
         private bool _disposed = false;
         
         public TimeInterval()
         {
             // A timer tick completes the current interval with TrySet, so a late tick or one after
             // cancellation does nothing.
-            _timer = new Timer((o) => { _timerTaskSource?.TrySetResult(false); });
+            _timer = new System.Threading.Timer((o) => { _timerTaskSource?.TrySetResult(false); });
         }
 
         /// <summary>

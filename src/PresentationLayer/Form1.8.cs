@@ -70,13 +70,6 @@ public partial class Form1 : NForm, ILibraryView, IFormView, IWindow,
     IObjectPropertyView, IUpdateUserProgramService, ISerializationView, IManagerHelloWindow,
     IProgress<Tuple<int, object>>, IDeviceDescriptor
 {
-    /// <summary>
-    /// menuNewMacro holds null until it is assigned. GetExperimentalCommands must not be enumerated
-    /// before that.
-    /// </summary>
-    private readonly NCommandContext _createStFunctionCommandContext;
-    private NCommandContext menuNewMacro = null!;
-
     private IEnumerable<NCommand> GetExperimentalCommands()
     {
         yield return menuNewMacro.CreateCommand();

@@ -6,7 +6,7 @@ namespace ProgramRelayFBD.DomainLayer.Interfaces
     /// Интерфейс страниц для окна
     /// <see cref="PresentationLayer.Views.ProjectPropertiesView"/>
     /// </summary>
-    public interface IProjectPropertyPage : IView
+    public partial interface IProjectPropertyPage : IView
     {
         /// <summary>
         /// Вызывается при нажатии на кнопку "Ok".

@@ -70,7 +70,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 	using ProgramRelayFBD.Services.SchemeEditor;
 	using ProgramRelayFBD.Views;
 	using ProgramRelayFBD.Views.ST;
-	using SettingSerialPort;
 	using Convert = System.Convert;
 	using IContainer = ProgramRelayFBD.DomainLayer.Interfaces.IContainer;
 	using IDocumentContainer = Owen.ExternalInterfaces.Interfaces.IDocumentContainer;

@@ -6,7 +6,6 @@ using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.General.Interfaces;
 using Owen.General.OnlineDescriptions;
-using ProgramRelayFBD.PresentationLayer.Views.CategoryFilterView;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources
