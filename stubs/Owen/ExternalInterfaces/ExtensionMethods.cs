@@ -1,0 +1,44 @@
+// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes.
+using System.Net;
+using System.Text.RegularExpressions;
+
+namespace Owen.ExternalInterfaces
+{
+    public static class ExtensionMethods
+    {
+        private static readonly Regex LineBreak = new Regex(@"<br\s*/?>|</p>|</div>|</li>", RegexOptions.IgnoreCase);
+        private static readonly Regex Tag = new Regex("<[^>]*>");
+
+        /// <summary>Plain text as markup: special characters escaped, line breaks as &lt;br/&gt;. Null stays null.</summary>
+        public static string ToHtml(this string text)
+        {
+            return text == null
+                ? null
+                : WebUtility.HtmlEncode(text).Replace("\r\n", "<br/>").Replace("\n", "<br/>").Replace("\r", "<br/>");
+        }
+
+        /// <summary>Markup as plain text: line-breaking tags become new lines, other tags are dropped, entities decoded.</summary>
+        public static string FromHtml(this string html)
+        {
+            return html == null ? null : WebUtility.HtmlDecode(Tag.Replace(LineBreak.Replace(html, Environment.NewLine), string.Empty));
+        }
+
+        /// <summary>
+        /// Finds the lowest index from <paramref name="start"/> on, among <paramref name="count"/> candidates, that
+        /// <paramref name="usedIndexes"/> does not hold; false when every candidate is taken.
+        /// </summary>
+        public static bool GetFreeIndex(this IEnumerable<uint> usedIndexes, out uint index, uint count, uint start = 1)
+        {
+            var used = new HashSet<uint>(usedIndexes);
+            for (index = start; index < start + count; index++)
+            {
+                if (!used.Contains(index))
+                {
+                    return true;
+                }
+            }
+            index = 0;
+            return false;
+        }
+    }
+}
