@@ -23,6 +23,9 @@ namespace Owen.ExternalInterfaces
             return html == null ? null : WebUtility.HtmlDecode(Tag.Replace(LineBreak.Replace(html, Environment.NewLine), string.Empty));
         }
 
+        /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
+        public static string ToDisplayName(this Enum value) => EnumTypeConverter.GetDisplayName(value);
+
         /// <summary>
         /// Finds the lowest index from <paramref name="start"/> on, among <paramref name="count"/> candidates, that
         /// <paramref name="usedIndexes"/> does not hold; false when every candidate is taken.
