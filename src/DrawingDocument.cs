@@ -57,7 +57,7 @@ using Nevron.Filters;
 using Nevron.Diagram.Batches;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.MessageBoxServices;
-using MVP;
+using ProgramRelayFBD.MVP;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.Enums;
 using ProgramRelayFBD.Properties;

@@ -43,7 +43,7 @@ using ProgramRelayFBD.Compilers.LadderCompiler;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using System.ComponentModel.DataAnnotations;
 using ProgramRelayFBD.DomainLayer.Factories;
-using MVP;
+using ProgramRelayFBD.MVP;
 
 namespace ProgramRelayFBD
 {

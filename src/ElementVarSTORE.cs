@@ -1,4 +1,4 @@
-using MVP;
+using ProgramRelayFBD.MVP;
 using Nevron.Dom;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
 using AQteck.MessageBox;
-using MVP;
+using ProgramRelayFBD.MVP;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using AddOn.Messages;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.General;

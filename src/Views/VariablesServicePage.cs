@@ -1,4 +1,4 @@
-using MVP;
+using ProgramRelayFBD.MVP;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.DomainEvents;
 using Owen;

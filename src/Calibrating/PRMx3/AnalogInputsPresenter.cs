@@ -2,7 +2,7 @@ namespace ProgramRelayFBD.Calibrating.PRMx3;
 
 using Nevron.UI.WinForm.Controls;
 using PresentationLayer.Calibrating.PRMx3;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
 using System;
 using System.Globalization;

@@ -1,4 +1,4 @@
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Calibrating.PR200.Models;
 using System;

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Owen.General;
-using MVP;
+using ProgramRelayFBD.MVP;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 

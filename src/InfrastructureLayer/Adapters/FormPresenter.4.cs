@@ -14,7 +14,7 @@ using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using System.Windows.Forms;
 using AQteck.MessageBox;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ContentUpdater;
 using Owen.DeviceContainersVer2;
 using Owen.ExternalInterfaces;

@@ -49,7 +49,7 @@ using ProgramRelayFBD.PresentationLayer.Views;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
-using MVP;
+using ProgramRelayFBD.MVP;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.ApplicationLayer.ST.DocumentElementSchemeReset;
 using ProgramRelayFBD.ApplicationLayer.ST.DocumentTableProviders;

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Threading.Tasks;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using ProgramRelayFBD.ApplicationLayer;

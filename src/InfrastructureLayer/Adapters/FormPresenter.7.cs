@@ -8,7 +8,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using CommandProcessor;
     using Factories;
     using Microsoft.Win32;
-    using MVP;
+    using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
     using Nevron.Diagram.Snap;
     using Nevron.Drawing;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using JetBrains.Annotations;
+using ProgramRelayFBD.Annotations;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;

@@ -17,7 +17,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 	using System.Xml.Serialization;
 	using AQteck.MessageBox;
 	using CommandProcessor;
-	using MVP;
+	using ProgramRelayFBD.MVP;
 	using Nevron.Diagram;
 	using Nevron.UI.WinForm.Controls;
 	using Nevron.UI.WinForm.Docking;

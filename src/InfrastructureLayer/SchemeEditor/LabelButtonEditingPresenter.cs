@@ -1,4 +1,4 @@
-using MVP;
+using ProgramRelayFBD.MVP;
 using System;
 using System.Linq;
 

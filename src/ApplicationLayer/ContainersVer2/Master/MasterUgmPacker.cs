@@ -1,4 +1,4 @@
-using JetBrains.Annotations;
+using ProgramRelayFBD.Annotations;
 using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.Properties;

@@ -1,5 +1,5 @@
 using CommandProcessor;
-using JetBrains.Annotations;
+using ProgramRelayFBD.Annotations;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;

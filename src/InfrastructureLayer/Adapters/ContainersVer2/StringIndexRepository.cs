@@ -1,4 +1,4 @@
-using JetBrains.Annotations;
+using ProgramRelayFBD.Annotations;
 using Owen.DeviceContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using System;

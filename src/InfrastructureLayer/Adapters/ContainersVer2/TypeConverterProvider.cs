@@ -1,4 +1,4 @@
-using JetBrains.Annotations;
+using ProgramRelayFBD.Annotations;
 using Owen.DeviceContainersVer2;
 using Owen.DeviceContainersVer2.Entities;
 using Owen.DeviceContainersVer2.ValueObjects;

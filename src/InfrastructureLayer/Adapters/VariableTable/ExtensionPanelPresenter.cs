@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Annotations;
 using Owen.ProgrammableRelay;

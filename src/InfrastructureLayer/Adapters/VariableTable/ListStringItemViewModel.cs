@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics.CodeAnalysis;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Properties = ProgramRelayFBD.Properties.Resources;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using MVP;
+using ProgramRelayFBD.MVP;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
 

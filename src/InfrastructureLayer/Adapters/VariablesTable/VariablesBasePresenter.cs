@@ -15,7 +15,7 @@ using ProgramRelayFBD.Helper.CommonViews;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using ProgramRelayFbd.Messages.VariableTable.VariablesView;
 using Owen.ExternalInterfaces.Validators;
-using MVP;
+using ProgramRelayFBD.MVP;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
 using Owen.General;

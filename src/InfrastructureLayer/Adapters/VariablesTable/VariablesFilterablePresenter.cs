@@ -12,7 +12,7 @@ using ProgramRelayFBD.DomainLayer.Behaviors;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
 using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces.Validators;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using Owen.General;

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using MVP;
+using ProgramRelayFBD.MVP;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.ConductWithDat;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Presenters;
 using Owen.ExternalInterfaces;
