@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using AQteck.MessageBox;
-using MasterModbus.Messages.RequestResponses;
 using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
@@ -17,7 +16,6 @@ using ProgramRelayFBD.FormatterServices;
 using ProgramRelayFBD.Logic;
 using ProgramRelayFBD.Properties;
 using Simulator;
-using TagData = MasterModbus.Messages.ValueObjects.TagData;
 
 namespace ProgramRelayFBD;
 

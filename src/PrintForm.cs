@@ -1,4 +1,3 @@
-using ControlLibrary;
 using Nevron.Diagram;
 using Nevron.Diagram.Extensions;
 using Nevron.UI.WinForm.Controls;

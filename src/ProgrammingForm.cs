@@ -1,4 +1,3 @@
-using ControlLibrary;
 using Nevron.UI.WinForm.Controls;
 using System;
 using System.ComponentModel;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AQteck.TransportLevel.Interfaces;
-using NModbus.Message;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.Factories

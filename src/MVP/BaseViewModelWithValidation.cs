@@ -41,9 +41,9 @@ namespace ProgramRelayFBD.MVP
                 foreach (var validator in validators)
                 {
                     var result = validator(value);
-                    if (!result.IsValid)
+                    if (!result.IsSuccessful)
                     {
-                        _errors[propertyName] = result.ErrorContent?.ToString() ?? string.Empty;
+                        _errors[propertyName] = result.Message ?? string.Empty;
                         return false;
                     }
                 }

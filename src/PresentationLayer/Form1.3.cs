@@ -37,7 +37,6 @@ using ProgramRelayFBD.InfrastructureLayer.Managers;
 using ProgramRelayFBD.PresentationLayer;
 using ProgramRelayFBD.PresentationLayer.PropertyEditors;
 using ProgramRelayFBD.Properties;
-using STCompiler;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -46,8 +46,6 @@ using ProgramRelayFBD.Models.RegistersModels;
 using ProgramRelayFBD.ModuleProject.Elements.ArifmeticModules;
 using ProgramRelayFBD.ViewLayer;
 using ProgramRelayFBD.ViewLayer.ViewModels;
-using STContext.Interfaces;
-using STContext.Models;
 using Svg;
 
 #nullable enable

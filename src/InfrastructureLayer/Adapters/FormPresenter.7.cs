@@ -1,7 +1,5 @@
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {
-    using AddOn.Remote;
-    using AddOn.Remote.Modbus;
     using AQteck.MessageBox;
     using AQteck.SymbolScreen;
     using AQteck.SymbolScreen.Updaters;
