@@ -1,4 +1,3 @@
-using AQteck.SymbolScreen.SF;
 using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;

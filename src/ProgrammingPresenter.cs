@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
-using TransportLevel;
+using AQteck.TransportLevel;
 
 namespace ProgramRelayFBD
 {

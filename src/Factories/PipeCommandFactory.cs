@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AQteck.TransportLevel.Interfaces;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.Factories

@@ -5,7 +5,7 @@ using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.Helper;
-using TransportLevel;
+using AQteck.TransportLevel;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.ViewModels;
 using Owen.ProgrammableRelay;

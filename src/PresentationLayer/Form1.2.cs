@@ -1,4 +1,3 @@
-using AQ_UIR2.Controls;
 using AQteck.MessageBox;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;

@@ -1,5 +1,3 @@
-using AQteck.CoreLib.Notify.Animation.Effects;
-using AQteck.DeviceModules.Settings.Ports;
 using AQteck.MessageBox;
 using CodesysWrapper;
 using Nevron.Diagram;
@@ -51,7 +49,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Owen.ExternalInterfaces.Constants;
 using System.Drawing.Drawing2D;
-using AQteck.Json;
 using static ProgramRelayFBD.DomainLayer.Simulator.Simulator;
 using MasterModbus.Messages;
 using Nevron.UI.WinForm.Containers;

@@ -1,8 +1,5 @@
-using AQteck.InterfaceRs232;
 using AQteck.InterfaceRs485;
 using AQteck.MessageBox;
-using AQteck.MessageBox.Extension;
-using AQteck.MessageBox.LinkProcessors;
 using AQteck.SymbolScreen;
 using AQteck.TransportLevel;
 using CommandProcessor;

@@ -1,8 +1,6 @@
 using AdvancedWatchPanel.PresentationLayer;
 using AQteck.MessageBox;
 using AQteck.SymbolScreen;
-using AQteck.SymbolScreen.Editor.Elements.Actions;
-using AQteck.SymbolScreen.PresentationLayer;
 using Elements;
 using MaterialDesign.TreeView;
 using MaterialDesign.TreeView.Aggregator;

@@ -71,9 +71,6 @@ using STContext.Messages;
 using Svg;
 using AQteck.InterfaceRs485.Adapters;
 using AQteck.TransportLevel;
-using AQteck.TransportLevel.Execution;
-using AQteck.TransportLevel.PlugIns.CirriculumVitae;
-using AQteck.TransportLevel.PlugIns.Logging;
 using FormPresenter = ProgramRelayFBD.InfrastructureLayer.Adapters.FormPresenter;
 
 namespace ProgramRelayFBD.PresentationLayer

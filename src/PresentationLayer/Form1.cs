@@ -1,7 +1,6 @@
 using AQteck;
 using ArrayVariablesAddOn.Message;
 using AQteck.MessageBox;
-using AQteck.SymbolScreenLib;
 using CommandProcessor;
 using ExecutedProcessesViewer;
 using FBComparer.Messages;

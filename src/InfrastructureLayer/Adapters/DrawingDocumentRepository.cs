@@ -34,7 +34,6 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Var
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.VariableReferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2;
-using AQteck.SymbolScreens.Remote.SettingsModel;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.ProjectSettings;
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;

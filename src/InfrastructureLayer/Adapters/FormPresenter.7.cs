@@ -2,7 +2,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {
     using AQteck.MessageBox;
     using AQteck.SymbolScreen;
-    using AQteck.SymbolScreen.Updaters;
     using CommandProcessor;
     using Factories;
     using Microsoft.Win32;

@@ -60,7 +60,6 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.ContainersSett
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization.Cloud.JSON;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization.Cloud.OPC;
 using System.IO.Ports;
-using AQteck.TransportLevel.ModbusRTU;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Information;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DataStorageGroupSettings;

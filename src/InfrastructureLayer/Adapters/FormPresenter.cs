@@ -70,7 +70,6 @@ using Owen.Updater;
 using Nevron.Presentation.UI;
 using Nevron.Diagram.WinForm;
 using Nevron.Util;
-using AQteck.Plugins;
 using Nevron.UI;
 using Owen.ProgrammableRelay.Compiling.Symbols;
 using ProgramRelayFBD.DomainLayer.Services;

@@ -5,7 +5,7 @@ using System.Linq;
 using Modbus;
 using Modbus.Message;
 
-using TransportLevel;
+using AQteck.TransportLevel;
 
 namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2
 {

@@ -22,8 +22,6 @@ using ProgramRelayFBD.PresentationLayer.Views;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using NText = ProgramRelayFBD.Properties.Resources;
-using OpenFileDialog = AQteck.MessageBox.OpenFileDialog;
-using SaveFileDialog = AQteck.MessageBox.SaveFileDialog;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details
 {

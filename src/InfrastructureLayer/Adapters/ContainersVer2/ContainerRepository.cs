@@ -15,8 +15,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
     using DomainLayer.ContainersVer2.Model;
     using DomainLayer.DescriptionItemsQuery;
     using DomainLayer.DescriptionItemsQuery.Specifications;
-    using AQteck.AppLayer.MessageBoxManager;
-    using AQteck.Infrastructure.FileSystem;
     using ProgramRelayFBD.Elements.DynamicElements;
     using Owen.ProgrammableRelay.ContainersVer2;
     using Owen.ProgrammableRelay.Extensions.ContainersVer2;

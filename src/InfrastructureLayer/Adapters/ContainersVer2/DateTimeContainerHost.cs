@@ -2,7 +2,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 {
     using System;
     using System.ComponentModel.Composition;
-    using AQteck.AppLayer.MessageBoxManager;
     using AQteck.MessageBox;
     using Owen;
     using Owen.ExternalInterfaces;

@@ -1,4 +1,3 @@
-using AQtEck.Controls.NevronDiagram;
 using Nevron.Diagram;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;

@@ -10,7 +10,7 @@ using ProgramRelayFBD.DomainLayer;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 using System.Text;
-using TransportLevel;
+using AQteck.TransportLevel;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2
 {

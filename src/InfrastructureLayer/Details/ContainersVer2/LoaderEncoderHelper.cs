@@ -1,4 +1,4 @@
-using TransportLevel;
+using AQteck.TransportLevel;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2
 {

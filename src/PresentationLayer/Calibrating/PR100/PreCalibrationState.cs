@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using AQteck.MessageBox;
-using AQteck.SymbolScreen.Parameters;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay.PR100;

@@ -1,4 +1,3 @@
-using AQteck.DeviceModules.Primitives;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using System;
