@@ -1,0 +1,561 @@
+// Stand-in for the diagram library's drawing view control (Nevron.Diagram.WinForm): paints the document plainly, scales, scrolls and hands input to its tools.
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using Nevron.Dom;
+using Nevron.Filters;
+using Nevron.GraphicsCore;
+
+namespace Nevron.Diagram.WinForm
+{
+    /// <summary>The names of the standard tools.</summary>
+    public static class NDWFR
+    {
+        public const string ToolSelector = "Selector";
+        public const string ToolMove = "Move";
+        public const string ToolCreateConnector = "Create Connector";
+        public const string ToolCreateText = "Create Text";
+        public const string ToolDragDropTarget = "Drag Drop Target";
+        public const string ToolKeyboard = "Keyboard";
+        public const string ToolContextMenu = "Context Menu";
+        public const string ToolPan = "Pan";
+        public const string ToolLibraryMove = "Library Move";
+    }
+
+    public enum AutoStepMode { Fixed, Dynamic }
+
+    public enum GridStyle { Lines, Dots }
+
+    /// <summary>The grid drawn under the document.</summary>
+    public class NGrid
+    {
+        public bool Visible { get; set; } = true;
+
+        public AutoStepMode CellSizeMode { get; set; }
+
+        public GridStyle GridStyle { get; set; }
+
+        public NSizeF FixedCellSize { get; set; } = new NSizeF(5f, 5f);
+    }
+
+    /// <summary>A ruler at an edge of the view.</summary>
+    public class NRuler
+    {
+        public bool Visible { get; set; }
+    }
+
+    /// <summary>What the view shows besides the shapes.</summary>
+    public class NGlobalVisibility
+    {
+        public bool ShowPorts { get; set; } = true;
+
+        public bool ShowShadows { get; set; }
+
+        public bool ShowGuidelines { get; set; }
+    }
+
+    public enum AppearanceChangeMode { None, Interactive }
+
+    /// <summary>How selected shapes look.</summary>
+    public class NInteractiveAppearance
+    {
+        public AppearanceChangeMode SelectedAppearanceChangeMode { get; set; }
+
+        public bool ChangeSelectedText { get; set; }
+    }
+
+    public enum AutoScrollerMode { None, Auto }
+
+    /// <summary>Scrolls the view when the mouse nears its edges while dragging.</summary>
+    public class NAutoScroller
+    {
+        public int Time { get; set; }
+
+        public AutoScrollerMode Mode { get; set; }
+
+        public NMargins Margins { get; set; }
+    }
+
+    /// <summary>What moved points snap to.</summary>
+    public class NSnapTo
+    {
+        public bool Grid { get; set; }
+    }
+
+    /// <summary>Snaps points to the grid when asked.</summary>
+    public class NSnapManager
+    {
+        public NSnapTo SnapTo { get; } = new NSnapTo();
+
+        public bool Enabled { get; set; } = true;
+    }
+
+    /// <summary>Where the mouse is, in device and scene coordinates.</summary>
+    public class NMouseInfo
+    {
+        public NPointF DevicePoint { get; internal set; }
+
+        public NPointF ScenePoint { get; internal set; }
+
+        public MouseButtons Button { get; internal set; }
+    }
+
+    /// <summary>The tools of a view, found by name.</summary>
+    public class NToolCollection : List<NTool>
+    {
+        public NTool GetToolByName(string name) => this.FirstOrDefault(t => t.Name == name);
+    }
+
+    /// <summary>Hands the view's input to the active tool, or to each enabled tool until one takes it.</summary>
+    public class NController
+    {
+        internal NController(NDrawingView view)
+        {
+            View = view;
+        }
+
+        public NDrawingView View { get; }
+
+        public NToolCollection Tools { get; } = new NToolCollection();
+
+        public NMouseInfo MouseInfo { get; } = new NMouseInfo();
+
+        public NTool ActiveTool { get; internal set; }
+
+        /// <summary>The application object the view belongs to.</summary>
+        public object MainApp { get; set; }
+
+        internal bool Dispatch(Func<NTool, bool> process)
+        {
+            var active = ActiveTool;
+            if (active != null && active.Enabled && process(active)) return true;
+            foreach (var tool in Tools.ToList())
+            {
+                if (tool == active || !tool.Enabled) continue;
+                if (process(tool)) return true;
+            }
+            return false;
+        }
+    }
+
+    /// <summary>A control that shows a document.</summary>
+    public abstract class NView : Control, INView, INServiceProvider, INReferenceProvider
+    {
+        private readonly NServiceManager _serviceManager = new NServiceManager();
+
+        public NServiceManager ServiceManager => _serviceManager;
+
+        public INService GetServiceOfType(Type type) => _serviceManager.GetServiceOfType(type);
+
+        public object ProvideReference(Type referenceType) => referenceType.IsInstanceOfType(this) ? this : null;
+
+        /// <summary>Recreates what is not serialized.</summary>
+        public virtual void CreateNonSerializedObjects()
+        {
+        }
+    }
+
+    /// <summary>The drawing view: draws the document's layers plainly, scales and scrolls, and hands input to its tools.</summary>
+    public class NDrawingView : NView
+    {
+        private NDrawingDocument _document;
+        private float _scale = 1f;
+        private NPointF _origin = new NPointF(-10f, -10f);
+        private int _initCount;
+
+        public NDrawingView()
+        {
+            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
+            AllowDrop = true;
+            Controller = new NController(this);
+            Selection = new NSelection(OnNodeSelected, OnNodeDeselected);
+            Controller.Tools.AddRange(new NTool[]
+            {
+                new NContextMenuTool(),
+                new NCreateConnectorTool { Enabled = false },
+                new NCreateTextTool { Enabled = false },
+                new NPanTool { Enabled = false },
+                new NMoveTool(),
+                new NSelectorTool(),
+                new NDragDropTargetTool(),
+                new NKeyboardTool()
+            });
+            foreach (var tool in Controller.Tools) tool.View = this;
+        }
+
+        public NDrawingDocument Document
+        {
+            get => _document;
+            set
+            {
+                if (_document == value) return;
+                _document?.DetachView(this);
+                _document = value;
+                _document?.AttachView(this);
+                Selection.DeselectAll();
+                Invalidate();
+            }
+        }
+
+        public NController Controller { get; }
+
+        public NSelection Selection { get; }
+
+        public NGrid Grid { get; } = new NGrid();
+
+        public NRuler HorizontalRuler { get; } = new NRuler();
+
+        public NRuler VerticalRuler { get; } = new NRuler();
+
+        public NGlobalVisibility GlobalVisibility { get; } = new NGlobalVisibility();
+
+        public NInteractiveAppearance InteractiveAppearance { get; } = new NInteractiveAppearance();
+
+        public NAutoScroller AutoScroller { get; } = new NAutoScroller();
+
+        public NSnapManager SnapManager { get; } = new NSnapManager();
+
+        public Color WindowBackColor { get; set; } = SystemColors.AppWorkspace;
+
+        public bool LockRefresh { get; set; }
+
+        public float ScaleX => _scale;
+
+        public float ScaleY => _scale;
+
+        /// <summary>Device pixels per scene millimetre at scale 1.</summary>
+        private float PixelsPerUnit
+        {
+            get
+            {
+                using var g = CreateGraphics();
+                return g.DpiX / 25.4f;
+            }
+        }
+
+        /// <summary>Scene (document millimetres) to client pixels.</summary>
+        public NMatrix2DF SceneToDevice
+        {
+            get
+            {
+                float s = _scale * PixelsPerUnit;
+                return new NMatrix2DF(s, 0f, 0f, s, -_origin.X * s, -_origin.Y * s);
+            }
+        }
+
+        public NMatrix2DF SceneToWorld => SceneToDevice;
+
+        public NMatrix2DF DocumentWorldToDevice => SceneToDevice;
+
+        public NMeasurementUnitConverter MeasurementUnitConverter
+        {
+            get
+            {
+                using var g = CreateGraphics();
+                return new NMeasurementUnitConverter(g.DpiX, g.DpiY);
+            }
+        }
+
+        /// <summary>The part of the scene the view shows.</summary>
+        public NRectangleF Viewport => SceneToDevice.InvertRect(new NRectangleF(ClientRectangle));
+
+        public event EventHandler MultiSelectionEnded;
+
+        public void BeginInit() => _initCount++;
+
+        public void EndInit()
+        {
+            if (_initCount > 0) _initCount--;
+            if (_initCount == 0) Invalidate();
+        }
+
+        public void SmartRefresh()
+        {
+            if (_initCount == 0 && !LockRefresh) Invalidate();
+        }
+
+        public override void Refresh()
+        {
+            if (_initCount == 0 && !LockRefresh) base.Refresh();
+        }
+
+        /// <summary>Sets the scale; 1 is real size.</summary>
+        public void Zoom(float scale)
+        {
+            if (scale <= 0f || scale == _scale) return;
+            _scale = scale;
+            OnTransformationsChanged();
+            Invalidate();
+        }
+
+        public void ZoomIn() => Zoom(_scale * 1.25f);
+
+        public void ZoomOut() => Zoom(_scale / 1.25f);
+
+        /// <summary>Moves the view so that its top left shows the scene point.</summary>
+        public void ScrollTo(NPointF origin)
+        {
+            _origin = origin;
+            OnTransformationsChanged();
+            Invalidate();
+        }
+
+        public NPointF ViewportOrigin => _origin;
+
+        /// <summary>Scrolls so that the node with the id is in the middle of the view.</summary>
+        public void ScrollClientRectangleToNode(Guid uniqueId)
+        {
+            if (_document?.GetElementFromUniqueId(uniqueId) is not NModel model) return;
+            var viewport = Viewport;
+            ScrollTo(new NPointF(model.Center.X - viewport.Width / 2f, model.Center.Y - viewport.Height / 2f));
+        }
+
+        /// <summary>Scrolls to the node and selects it.</summary>
+        public void ScrollClientAndSelectNode(Guid uniqueId)
+        {
+            ScrollClientRectangleToNode(uniqueId);
+            if (_document?.GetElementFromUniqueId(uniqueId) is INNode node) Selection.SingleSelect(node);
+        }
+
+        protected virtual void OnTransformationsChanged()
+        {
+        }
+
+        public virtual void OnNodeSelected(INNode node) => Invalidate();
+
+        public virtual void OnNodeDeselected(INNode node) => Invalidate();
+
+        /// <summary>Handles the result of a transaction that a tool or batch made.</summary>
+        public virtual void ProcessTransactionResult(NTransactionResult result)
+        {
+            if (result != null && result.Succeeded) Invalidate();
+        }
+
+        internal void RaiseMultiSelectionEnded() => MultiSelectionEnded?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>Replaces the tool with the name by another, which takes the name (and, when asked, the old tool's place).</summary>
+        public void ReplaceTool(string name, NTool tool, bool keepEnabled = false)
+        {
+            var tools = Controller.Tools;
+            int index = tools.FindIndex(t => t.Name == name);
+            tool.Name = name;
+            tool.View = this;
+            if (index < 0)
+            {
+                tools.Add(tool);
+                return;
+            }
+            if (keepEnabled) tool.Enabled = tools[index].Enabled;
+            tools[index] = tool;
+        }
+
+        /// <summary>Moves the nodes so that their top left corners lie on the grid.</summary>
+        public void AlignToGrid(NNodeList nodes)
+        {
+            var cell = Grid.FixedCellSize;
+            if (cell.Width <= 0 || cell.Height <= 0) return;
+            foreach (var model in nodes.OfType<NModel>())
+            {
+                var location = model.Location;
+                model.Location = new NPointF((float)Math.Round(location.X / cell.Width) * cell.Width, (float)Math.Round(location.Y / cell.Height) * cell.Height);
+            }
+        }
+
+        /// <summary>The top-most shape under a scene point that the filter accepts, or null.</summary>
+        public NModel HitTestShape(NPointF scenePoint, INFilter filter = null)
+        {
+            if (_document == null) return null;
+            foreach (var layer in _document.Layers.Children(null).OfType<NLayer>().Reverse())
+                foreach (var model in layer.Children(null).OfType<NModel>().Reverse())
+                    if ((filter == null || filter.Filter(model)) && model.HitTest(scenePoint)) return model;
+            return null;
+        }
+
+        /// <summary>The port nearest to a scene point, within two millimetres, or null.</summary>
+        public NPort HitTestPort(NPointF scenePoint)
+        {
+            if (_document == null) return null;
+            return _document.Layers.Descendants(null, -1).OfType<NPort>()
+                .Select(p => (port: p, d: Distance(p.Location, scenePoint)))
+                .Where(t => t.d <= 2f / Math.Max(_scale, 0.1f))
+                .OrderBy(t => t.d)
+                .Select(t => t.port)
+                .FirstOrDefault();
+        }
+
+        /// <summary>The nodes under a device point that the filter accepts, top-most first.</summary>
+        public NNodeList HitTestDocument(NPointF devicePoint, INFilter filter)
+        {
+            var scene = SceneToDevice.InvertPoint(devicePoint);
+            var result = new NNodeList();
+            if (_document == null) return result;
+            var port = HitTestPort(scene);
+            if (port != null && (filter == null || filter.Filter(port))) result.Add(port);
+            foreach (var node in _document.Layers.Descendants(null, -1).OfType<NModel>().Reverse())
+                if ((filter == null || filter.Filter(node)) && node.HitTest(scene)) result.Add(node);
+            return result;
+        }
+
+        /// <summary>The top-most node under a device point that the filter accepts, or null.</summary>
+        public INNode LastActiveDocumentContentHit(NPointF devicePoint, int depth, INFilter filter) => HitTestDocument(devicePoint, filter).FirstOrDefault();
+
+        /// <summary>The library's own context menu for an element; the stand-in has none, so the caller builds one.</summary>
+        public ContextMenuStrip BuildContextMenu(INElement element) => null;
+
+        private static float Distance(NPointF a, NPointF b) => (float)Math.Sqrt((a.X - b.X) * (a.X - b.X) + (a.Y - b.Y) * (a.Y - b.Y));
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            var g = e.Graphics;
+            g.Clear(WindowBackColor);
+            if (_document == null) return;
+            g.SmoothingMode = SmoothingMode.AntiAlias;
+            var state = g.Save();
+            var m = SceneToDevice;
+            using (var matrix = m.ToMatrix()) g.MultiplyTransform(matrix);
+            var context = new NPaintContext(g, m);
+            _document.PaintBackground(context);
+            if (Grid.Visible) PaintGrid(g);
+            _document.PaintContent(context);
+            using (var pen = new Pen(Color.DodgerBlue, 0.3f) { DashStyle = DashStyle.Dash })
+                foreach (var model in Selection.Nodes.OfType<NModel>())
+                {
+                    var b = model.Bounds;
+                    g.DrawRectangle(pen, b.X - 0.5f, b.Y - 0.5f, b.Width + 1f, b.Height + 1f);
+                }
+            foreach (var tool in Controller.Tools.Where(t => t.IsActive)) tool.PaintPreview(context);
+            g.Restore(state);
+        }
+
+        private void PaintGrid(Graphics g)
+        {
+            var cell = Grid.FixedCellSize;
+            var bounds = _document.Bounds;
+            if (cell.Width * _scale < 1f || cell.Height * _scale < 1f) return;
+            using var pen = new Pen(Color.FromArgb(40, Color.Gray), 0.05f);
+            for (float x = bounds.X; x <= bounds.Right; x += cell.Width) g.DrawLine(pen, x, bounds.Y, x, bounds.Bottom);
+            for (float y = bounds.Y; y <= bounds.Bottom; y += cell.Height) g.DrawLine(pen, bounds.X, y, bounds.Right, y);
+        }
+
+        private void UpdateMouseInfo(MouseEventArgs e)
+        {
+            Controller.MouseInfo.DevicePoint = new NPointF(e.X, e.Y);
+            Controller.MouseInfo.ScenePoint = SceneToDevice.InvertPoint(new NPointF(e.X, e.Y));
+            Controller.MouseInfo.Button = e.Button;
+        }
+
+        private NModel _hover;
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            Focus();
+            UpdateMouseInfo(e);
+            var hit = HitTestShape(Controller.MouseInfo.ScenePoint);
+            if (hit is NShape shape) shape.OnMouseDown(new NMouseEventArgs(this, hit, e, Controller.MouseInfo.ScenePoint));
+            if (hit != null) _document?.EventSinkService.OnMouseDown(hit, this, e);
+            Controller.Dispatch(t => t.ProcessMouseDown(e));
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            UpdateMouseInfo(e);
+            var hit = HitTestShape(Controller.MouseInfo.ScenePoint);
+            if (hit != _hover)
+            {
+                if (_hover != null)
+                {
+                    (_hover as NShape)?.OnMouseLeave(new NViewEventArgs(this));
+                    _document?.EventSinkService.OnMouseLeave(_hover, this);
+                }
+                _hover = hit;
+                if (hit != null)
+                {
+                    (hit as NShape)?.OnMouseEnter(new NViewEventArgs(this));
+                    _document?.EventSinkService.OnMouseEnter(hit, this);
+                }
+                Cursor = hit?.ComposeStyle().InteractivityStyle?.Cursor.ToCursor() ?? Cursors.Default;
+            }
+            if (hit != null) _document?.EventSinkService.OnMouseMove(hit, this, e);
+            Controller.Dispatch(t => t.ProcessMouseMove(e));
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            UpdateMouseInfo(e);
+            var hit = HitTestShape(Controller.MouseInfo.ScenePoint);
+            if (hit is NShape shape) shape.OnMouseUp(new NMouseEventArgs(this, hit, e, Controller.MouseInfo.ScenePoint));
+            if (hit != null) _document?.EventSinkService.OnMouseUp(hit, this, e);
+            Controller.Dispatch(t => t.ProcessMouseUp(e));
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            Controller.Dispatch(t => t.ProcessClick(e));
+        }
+
+        protected override void OnDoubleClick(EventArgs e)
+        {
+            base.OnDoubleClick(e);
+            var hit = HitTestShape(Controller.MouseInfo.ScenePoint);
+            (hit as NShape)?.OnDoubleClick(new NViewEventArgs(this));
+            Controller.Dispatch(t => t.ProcessDoubleClick(e));
+        }
+
+        protected override void OnMouseWheel(MouseEventArgs e)
+        {
+            base.OnMouseWheel(e);
+            if ((ModifierKeys & Keys.Control) != 0) Zoom(e.Delta > 0 ? _scale * 1.1f : _scale / 1.1f);
+            else ScrollTo(new NPointF(_origin.X, _origin.Y - e.Delta / 120f * 10f / _scale));
+        }
+
+        protected override bool IsInputKey(Keys keyData) => Controller.Tools.Any(t => t.Enabled && t.IsInputKey(keyData)) || base.IsInputKey(keyData);
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (!e.Handled) e.Handled = Controller.Dispatch(t => t.ProcessKeyDown(e));
+        }
+
+        protected override void OnKeyUp(KeyEventArgs e)
+        {
+            base.OnKeyUp(e);
+            Controller.Dispatch(t => t.ProcessKeyUp(e));
+        }
+
+        protected override void OnDragEnter(DragEventArgs e)
+        {
+            base.OnDragEnter(e);
+            Controller.Dispatch(t => t.ProcessDragEnter(e));
+        }
+
+        protected override void OnDragOver(DragEventArgs e)
+        {
+            base.OnDragOver(e);
+            var client = PointToClient(new Point(e.X, e.Y));
+            Controller.MouseInfo.DevicePoint = new NPointF(client.X, client.Y);
+            Controller.MouseInfo.ScenePoint = SceneToDevice.InvertPoint(Controller.MouseInfo.DevicePoint);
+            Controller.Dispatch(t => t.ProcessDragOver(e));
+        }
+
+        protected override void OnDragDrop(DragEventArgs e)
+        {
+            base.OnDragDrop(e);
+            Controller.Dispatch(t => t.ProcessDragDrop(e));
+        }
+
+        protected override void OnDragLeave(EventArgs e)
+        {
+            base.OnDragLeave(e);
+            Controller.Dispatch(t => t.ProcessDragLeave(e));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) _document?.DetachView(this);
+            base.Dispose(disposing);
+        }
+    }
+}

@@ -1,0 +1,162 @@
+// Stand-in for the diagram library's library browser (Nevron.Diagram.WinForm): groups of masters shown in lists that masters are dragged from.
+using System.Drawing;
+using Nevron.Dom;
+
+namespace Nevron.Diagram.WinForm
+{
+    public enum LibraryViewStyle { Detail, Details = Detail, Detailed = Detail, List, Thumbnail, Thumbnails = Thumbnail }
+
+    /// <summary>The list of a library document's masters; dragging an item starts a drag of its master.</summary>
+    public class NLibraryView : ListView
+    {
+        private NLibraryDocument _document;
+
+        public NLibraryView()
+        {
+            View = System.Windows.Forms.View.List;
+            Dock = DockStyle.Fill;
+            MultiSelect = false;
+            Selection = new NSelection(_ => { }, _ => { });
+        }
+
+        public NLibraryDocument Document
+        {
+            get => _document;
+            set
+            {
+                _document = value;
+                Reload();
+            }
+        }
+
+        public NSelection Selection { get; }
+
+        public List<NTool> Tools { get; } = new List<NTool>();
+
+        /// <summary>Puts the tool in the place of the one with the name.</summary>
+        public void ReplaceTool(string name, NTool tool, bool keepEnabled)
+        {
+            tool.Name = name;
+            int index = Tools.FindIndex(t => t.Name == name);
+            if (index < 0) Tools.Add(tool);
+            else Tools[index] = tool;
+        }
+
+        /// <summary>Shows the document's masters again.</summary>
+        public void Reload()
+        {
+            Items.Clear();
+            if (_document == null) return;
+            foreach (var master in _document.Masters) Items.Add(new ListViewItem(master.Name ?? string.Empty) { Tag = master, ToolTipText = master.Prompt });
+        }
+
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            base.OnSelectedIndexChanged(e);
+            Selection.SingleSelect(new NNodeList(SelectedItems.Cast<ListViewItem>().Select(i => (INNode)i.Tag)));
+        }
+
+        protected override void OnItemDrag(ItemDragEventArgs e)
+        {
+            base.OnItemDrag(e);
+            if ((e.Item as ListViewItem)?.Tag is NMaster master)
+                DoDragDrop(new DataObject(NLibraryDataObject.Format, new NLibraryDataObject(master)), DragDropEffects.Copy);
+        }
+    }
+
+    /// <summary>A band of the browser: one library document and its view.</summary>
+    public class NLibraryGroup
+    {
+        private NLibraryDocument _document;
+
+        internal NLibraryGroup(NLibraryDocument document)
+        {
+            View = new NLibraryView();
+            Document = document;
+        }
+
+        public string Name { get; set; }
+
+        public string Text => _document?.Info.Title ?? Name;
+
+        public Image Image { get; set; }
+
+        public Image SmallImage { get; set; }
+
+        public NLibraryView View { get; }
+
+        public NLibraryDocument Document
+        {
+            get => _document;
+            set
+            {
+                _document = value;
+                View.Document = value;
+            }
+        }
+    }
+
+    /// <summary>Shows library groups one above the other; the selected group shows its masters.</summary>
+    public class NLibraryBrowser : Panel
+    {
+        private readonly List<NLibraryGroup> _bands = new List<NLibraryGroup>();
+        private readonly FlowLayoutPanel _buttons = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, FlowDirection = FlowDirection.TopDown, WrapContents = false };
+        private int _selectedIndex = -1;
+
+        public NLibraryBrowser()
+        {
+            Controls.Add(_buttons);
+        }
+
+        public NLibraryGroup[] Bands => _bands.ToArray();
+
+        public LibraryViewStyle ViewStyle { get; set; }
+
+        public bool IsCollapsible { get; set; }
+
+        public bool DrawBorder { get; set; }
+
+        public int ButtonsPreferredHeight { get; set; }
+
+        public event EventHandler SelectedBandChanged;
+
+        public int SelectedIndex
+        {
+            get => _selectedIndex;
+            set
+            {
+                if (value == _selectedIndex || value >= _bands.Count) return;
+                if (_selectedIndex >= 0 && _selectedIndex < _bands.Count) Controls.Remove(_bands[_selectedIndex].View);
+                _selectedIndex = value;
+                if (value >= 0)
+                {
+                    Controls.Add(_bands[value].View);
+                    _bands[value].View.BringToFront();
+                }
+                SelectedBandChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>The group that is open.</summary>
+        public NLibraryGroup ExpandedGroup => _selectedIndex >= 0 && _selectedIndex < _bands.Count ? _bands[_selectedIndex] : null;
+
+        /// <summary>Adds a group for the library document.</summary>
+        public NLibraryGroup OpenLibraryGroup(NLibraryDocument document)
+        {
+            var group = new NLibraryGroup(document);
+            _bands.Add(group);
+            var button = new Button { Text = group.Text, AutoSize = true, Tag = group };
+            button.Click += (s, e) => SelectedIndex = _bands.IndexOf(group);
+            _buttons.Controls.Add(button);
+            if (_selectedIndex < 0) SelectedIndex = 0;
+            return group;
+        }
+
+        public void ClearBands()
+        {
+            SelectedIndex = -1;
+            _bands.Clear();
+            _buttons.Controls.Clear();
+        }
+    }
+}

@@ -1,0 +1,90 @@
+// Stand-in for the diagram library's service model (Nevron.Dom): services, their manager and providers.
+namespace Nevron.Dom
+{
+    public enum ServiceStatus { Stopped, Started, Running, Paused, Active, ResolveSuccessful }
+
+    /// <summary>Gives a reference of the asked type.</summary>
+    public interface INReferenceProvider
+    {
+        object ProvideReference(Type referenceType);
+    }
+
+    /// <summary>A service of a document: it can be started, stopped, paused and resumed.</summary>
+    public interface INDocumentService : INReferenceProvider
+    {
+        string Name { get; set; }
+
+        ServiceStatus Status { get; }
+
+        void Start();
+
+        void Stop();
+
+        void Pause();
+
+        void Resume();
+
+        void Restart();
+    }
+
+    /// <summary>A service held by a service manager.</summary>
+    public interface INService : INDocumentService
+    {
+    }
+
+    /// <summary>Finds services by type.</summary>
+    public interface INServiceProvider
+    {
+        INService GetServiceOfType(Type type);
+    }
+
+    /// <summary>Holds services and starts, stops, pauses and resumes them together.</summary>
+    public class NServiceManager : INServiceProvider
+    {
+        private readonly List<INService> _services = new List<INService>();
+
+        public IEnumerable<INService> Services => _services;
+
+        public void AddService(INService service)
+        {
+            if (!_services.Contains(service)) _services.Add(service);
+        }
+
+        public void RemoveService(INService service) => _services.Remove(service);
+
+        public INService GetServiceOfType(Type type) => _services.FirstOrDefault(type.IsInstanceOfType);
+
+        public virtual void StartAllServices() => _services.ForEach(s => s.Start());
+
+        public virtual void StopAllServices() => _services.ForEach(s => s.Stop());
+
+        public virtual void PauseAllServices() => _services.ForEach(s => s.Pause());
+
+        public virtual void ResumeAllServices() => _services.ForEach(s => s.Resume());
+
+        /// <summary>Lets every service that provides references see the others again.</summary>
+        public void UpdateReferences()
+        {
+        }
+    }
+
+    /// <summary>The result of a transaction on a document.</summary>
+    public class NTransactionResult
+    {
+        public NTransactionResult(string description)
+        {
+            Description = description;
+            Succeeded = true;
+        }
+
+        public NTransactionResult(string description, bool succeeded)
+        {
+            Description = description;
+            Succeeded = succeeded;
+        }
+
+        public string Description { get; }
+
+        public bool Succeeded { get; set; }
+    }
+}

@@ -1,0 +1,122 @@
+// Stand-in for the diagram library's paint context and painters (Nevron.GraphicsCore) over System.Drawing.
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace Nevron.GraphicsCore
+{
+    /// <summary>What a paint pass draws on: the graphics (already in scene coordinates) and the scene-to-device transformation.</summary>
+    public class NPaintContext
+    {
+        public NPaintContext(Graphics graphics) : this(graphics, new NMatrix2DF()) { }
+
+        public NPaintContext(Graphics graphics, NMatrix2DF sceneToDevice)
+        {
+            Graphics = graphics;
+            SceneToDevice = sceneToDevice;
+            TextRenderer = new NTextPainter(this);
+            BackgroundStyleRenderer = new NBackgroundStylePainter(this);
+        }
+
+        public Graphics Graphics { get; }
+
+        public NMatrix2DF SceneToDevice { get; }
+
+        public NTextPainter TextRenderer { get; }
+
+        public NBackgroundStylePainter BackgroundStyleRenderer { get; }
+    }
+
+    /// <summary>Paints and measures texts with a text style.</summary>
+    public class NTextPainter
+    {
+        private readonly NPaintContext _context;
+
+        internal NTextPainter(NPaintContext context)
+        {
+            _context = context;
+        }
+
+        public void PaintText(NTextStyle style, string text, NRectangleF bounds) => PaintText(style, text, bounds, true, null);
+
+        public void PaintText(NTextStyle style, string text, NRectangleF bounds, bool clip, HorizontalAlignment alignment) => PaintText(style, text, bounds, clip, (HorizontalAlignment?)alignment);
+
+        private void PaintText(NTextStyle style, string text, NRectangleF bounds, bool clip, HorizontalAlignment? alignment)
+        {
+            if (string.IsNullOrEmpty(text)) return;
+            style ??= new NTextStyle();
+            var g = _context.Graphics;
+            var rect = bounds.ToRectangleF();
+            if (style.BackplaneStyle?.Visible == true && style.BackplaneStyle.FillStyle != null)
+                using (var b = style.BackplaneStyle.FillStyle.CreateBrush(rect)) g.FillRectangle(b, rect);
+            using var font = CreateFont(style);
+            using var brush = style.FillStyle?.CreateBrush(rect) ?? new SolidBrush(Color.Black);
+            using var format = (style.StringFormatStyle ?? new NStringFormatStyle()).CreateStringFormat();
+            if (alignment.HasValue)
+                format.Alignment = alignment == HorizontalAlignment.Left ? StringAlignment.Near : alignment == HorizontalAlignment.Right ? StringAlignment.Far : StringAlignment.Center;
+            if (!clip) format.FormatFlags |= StringFormatFlags.NoClip;
+            rect.Offset(style.Offset.X.Value, style.Offset.Y.Value);
+            if (rect.Width <= 0 || rect.Height <= 0) g.DrawString(text, font, brush, rect.Location);
+            else g.DrawString(text, font, brush, rect, format);
+        }
+
+        /// <summary>The size of the text in scene units, laid into the bounds' width.</summary>
+        public NSizeF MeasureText(NTextStyle style, string text, NRectangleF bounds)
+        {
+            if (string.IsNullOrEmpty(text)) return NSizeF.Empty;
+            using var font = CreateFont(style ?? new NTextStyle());
+            return _context.Graphics.MeasureString(text, font, bounds.Width > 0 ? (int)Math.Ceiling(bounds.Width) : int.MaxValue);
+        }
+
+        /// <summary>The font of the style; its size is in points, drawn in the scene's millimetres.</summary>
+        private Font CreateFont(NTextStyle style)
+        {
+            var fontStyle = style.FontStyle ?? new NFontStyle();
+            float size = fontStyle.EmSize.Value > 0 ? fontStyle.EmSize.Value : 9f;
+            return new Font(fontStyle.Name ?? "Arial", size * 25.4f / 72f, fontStyle.Style, GraphicsUnit.World);
+        }
+    }
+
+    /// <summary>Paints backgrounds.</summary>
+    public class NBackgroundStylePainter
+    {
+        private readonly NPaintContext _context;
+
+        internal NBackgroundStylePainter(NPaintContext context)
+        {
+            _context = context;
+        }
+
+        public void PaintBackground(NBackgroundStyle style, NRectangleF bounds)
+        {
+            if (style?.FillStyle == null) return;
+            using var brush = style.FillStyle.CreateBrush(bounds);
+            _context.Graphics.FillRectangle(brush, bounds.ToRectangleF());
+            if (style.FrameStyle?.Visible == true)
+                using (var pen = new Pen(style.FrameStyle.InnerBorderColor, 0.2f)) _context.Graphics.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        }
+    }
+
+    /// <summary>Paints simple figures with fill and stroke styles.</summary>
+    public class NGraphics
+    {
+        private readonly NPaintContext _context;
+
+        public NGraphics(NPaintContext context)
+        {
+            _context = context;
+        }
+
+        /// <summary>The System.Drawing graphics painted on.</summary>
+        public Graphics DeviceGraphics => _context.Graphics;
+
+        public void PaintRectangle(NFillStyle fillStyle, NStrokeStyle strokeStyle, NRectangleF rect)
+        {
+            var r = rect.ToRectangleF();
+            if (fillStyle != null)
+                using (var brush = fillStyle.CreateBrush(r)) DeviceGraphics.FillRectangle(brush, r);
+            if (strokeStyle != null)
+                using (var pen = new Pen(strokeStyle.Color, Math.Max(0.1f, strokeStyle.Width.Value)) { DashStyle = strokeStyle.Pattern })
+                    DeviceGraphics.DrawRectangle(pen, r.X, r.Y, r.Width, r.Height);
+        }
+    }
+}
