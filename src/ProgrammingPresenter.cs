@@ -5,10 +5,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
 using System.Windows.Forms;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
-using TransportLevel;
+using AQteck.TransportLevel;
 
 namespace ProgramRelayFBD
 {

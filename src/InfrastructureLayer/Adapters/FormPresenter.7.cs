@@ -1,14 +1,11 @@
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {
-    using AddOn.Remote;
-    using AddOn.Remote.Modbus;
     using AQteck.MessageBox;
     using AQteck.SymbolScreen;
-    using AQteck.SymbolScreen.Updaters;
     using CommandProcessor;
     using Factories;
     using Microsoft.Win32;
-    using MVP;
+    using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
     using Nevron.Diagram.Snap;
     using Nevron.Drawing;
