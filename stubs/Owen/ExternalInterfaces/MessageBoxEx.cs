@@ -2,6 +2,7 @@
 using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using AQteck.MessageBox;
 
 namespace Owen.ExternalInterfaces
 {
@@ -22,6 +23,13 @@ namespace Owen.ExternalInterfaces
             Image image = null, IWin32Window owner = null)
         {
             return ShowDialog(text, caption, CaptionsOf(buttons), image, owner, null);
+        }
+
+        /// <summary>The links of the text (&lt;a href="..."&gt;) are handed to the processor when clicked.</summary>
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, Image image, IWin32Window owner,
+            IHyperLinkProcessor hyperLinkProcessor)
+        {
+            return ShowDialog(text, caption, CaptionsOf(buttons), image, owner, null, hyperLinkProcessor == null ? null : hyperLinkProcessor.Handle);
         }
 
         /// <summary>The form that callers write with named arguments: owner first, then the icon.</summary>
