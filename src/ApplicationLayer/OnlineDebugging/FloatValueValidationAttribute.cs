@@ -1,6 +1,7 @@
 using ProgramRelayFBD.DomainLayer;
 using System;
 using System.ComponentModel.DataAnnotations;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 using System.Linq;
 using Owen.ExternalInterfaces;
 

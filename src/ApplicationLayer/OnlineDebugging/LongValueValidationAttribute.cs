@@ -2,6 +2,7 @@ using ProgramRelayFBD.DomainLayer;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 using System.Linq;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;

@@ -22,6 +22,9 @@ namespace Owen.ExternalInterfaces
             Message = message;
         }
 
+        /// <summary>The result of a check that passed.</summary>
+        public static ValidationResult Success { get; } = new ValidationResult(true, null);
+
         public bool IsSuccessful { get; }
 
         public string Message { get; }

@@ -1,4 +1,5 @@
 // Stand-in for the maker's undo history (Owen.ExternalInterfaces): recorded commands, groups and the manager that undoes and redoes them.
+using Nevron.Dom;
 using Owen.ExternalInterfaces.History;
 using Owen.ExternalInterfaces.Interfaces;
 
@@ -30,9 +31,10 @@ namespace Owen.ExternalInterfaces
     /// <summary>
     /// The history of a document: the changes it records can be undone and redone. Changes recorded while a
     /// transaction is open go into that transaction's group, which becomes one step when it is committed.
-    /// Nothing is recorded while the history is stopped or paused, nor while it undoes or redoes.
+    /// Nothing is recorded while the history is stopped or paused, nor while it undoes or redoes. As a document
+    /// service it is found by its type and started, stopped, paused and resumed with the document's other services.
     /// </summary>
-    public class HistoryManager : IHistoryService, IDisposable
+    public class HistoryManager : IHistoryService, INService, IDisposable
     {
         private readonly Stack<IHistoryCommand> _undo = new Stack<IHistoryCommand>();
         private readonly Stack<IHistoryCommand> _redo = new Stack<IHistoryCommand>();
@@ -134,6 +136,18 @@ namespace Owen.ExternalInterfaces
         }
 
         public void Stop() => _started = false;
+
+        public void Restart()
+        {
+            Reset();
+            Start();
+        }
+
+        public string Name { get; set; } = nameof(HistoryManager);
+
+        public ServiceStatus Status => !_started ? ServiceStatus.Stopped : _pauses > 0 ? ServiceStatus.Paused : ServiceStatus.Started;
+
+        public object ProvideReference(Type referenceType) => referenceType.IsInstanceOfType(this) ? this : null;
 
         /// <summary>Forgets every step and open transaction.</summary>
         public void Reset()

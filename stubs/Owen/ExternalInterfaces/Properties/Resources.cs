@@ -54,8 +54,6 @@ namespace Owen.ExternalInterfaces.Properties
 
         public static string DocumentReferenceNotFound => "The document reference was not found.";
 
-        public static string ReadFromParameterError => "The parameter value could not be read.";
-
         public static string RemoveSelectedReferences => "Remove the selected references.";
 
         public static string ShouldRemoveAllReferences => "Remove all references to the variable first.";
