@@ -1,0 +1,209 @@
+// Stand-in for the maker's document services and diagram helpers (Owen.ExternalInterfaces): the modification watcher, pausing services, node lists and port checks.
+using System.Drawing;
+using System.Windows.Forms;
+using Nevron.Diagram;
+using Nevron.Dom;
+
+namespace Owen.ExternalInterfaces
+{
+    /// <summary>
+    /// Keeps the handlers told of a document's modifications while it runs: started, it attaches them to the document;
+    /// paused or stopped, it detaches them, so changes made meanwhile do not mark the project as modified.
+    /// </summary>
+    public class ModifiedService : INService
+    {
+        private readonly NDocument _document;
+        private readonly IModifiedEventHandler[] _handlers;
+
+        public ModifiedService(NDocument document, IEnumerable<IModifiedEventHandler> handlers)
+        {
+            _document = document ?? throw new ArgumentNullException(nameof(document));
+            _handlers = handlers.ToArray();
+        }
+
+        public string Name { get; set; } = nameof(ModifiedService);
+
+        public ServiceStatus Status { get; private set; } = ServiceStatus.Stopped;
+
+        public void Start()
+        {
+            if (Status == ServiceStatus.Stopped)
+            {
+                Attach();
+            }
+            Status = ServiceStatus.Started;
+        }
+
+        public void Stop()
+        {
+            if (Status == ServiceStatus.Started)
+            {
+                Detach();
+            }
+            Status = ServiceStatus.Stopped;
+        }
+
+        public void Pause()
+        {
+            if (Status == ServiceStatus.Started)
+            {
+                Detach();
+                Status = ServiceStatus.Paused;
+            }
+        }
+
+        public void Resume()
+        {
+            if (Status == ServiceStatus.Paused)
+            {
+                Attach();
+                Status = ServiceStatus.Started;
+            }
+        }
+
+        public void Restart()
+        {
+            Stop();
+            Start();
+        }
+
+        /// <summary>Runs the action with the service paused, and resumes it afterwards if it ran before.</summary>
+        public void Pause(Action action)
+        {
+            var status = this.PauseEx();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                this.ResumeEx(status);
+            }
+        }
+
+        public object ProvideReference(Type referenceType) => referenceType.IsInstanceOfType(this) ? this : null;
+
+        private void Attach()
+        {
+            if (_document is NDrawingDocument drawing)
+            {
+                foreach (var handler in _handlers)
+                {
+                    handler.AttachToModifiedEvent(drawing);
+                }
+            }
+        }
+
+        private void Detach()
+        {
+            if (_document is NDrawingDocument drawing)
+            {
+                foreach (var handler in _handlers)
+                {
+                    handler.DetachFromModifiedEvent(drawing);
+                }
+            }
+        }
+    }
+
+    /// <summary>Helpers over the diagram library.</summary>
+    public static class ExtensionNevronMethods
+    {
+        /// <summary>Pauses a running service and returns the status it had, for <see cref="ResumeEx"/>.</summary>
+        public static ServiceStatus PauseEx(this INDocumentService service)
+        {
+            var status = service.Status;
+            if (status != ServiceStatus.Paused && status != ServiceStatus.Stopped)
+            {
+                service.Pause();
+            }
+            return status;
+        }
+
+        /// <summary>Resumes a service that <see cref="PauseEx"/> paused, unless it was not running then.</summary>
+        public static void ResumeEx(this INDocumentService service, ServiceStatus previousStatus)
+        {
+            if (previousStatus != ServiceStatus.Paused && previousStatus != ServiceStatus.Stopped)
+            {
+                service.Resume();
+            }
+        }
+
+        public static void PauseServices(this IEnumerable<INService> services)
+        {
+            foreach (var service in services)
+            {
+                service.Pause();
+            }
+        }
+
+        public static void ResumeServices(this IEnumerable<INService> services)
+        {
+            foreach (var service in services)
+            {
+                service.Resume();
+            }
+        }
+
+        public static NNodeList ToNNodeList<T>(this IEnumerable<T> nodes) where T : INNode
+        {
+            var list = new NNodeList();
+            list.AddRange(nodes.Cast<INNode>());
+            return list;
+        }
+
+        /// <summary>Puts the node last among its siblings, so it is drawn over them; the document's events are not raised.</summary>
+        public static void BringToFront(this INNode node)
+        {
+            if (!(node.ParentNode is NDiagramElementContainer container) || container.IndexOfChild(node) == container.ChildrenCount() - 1)
+            {
+                return;
+            }
+            var events = (container as NDiagramElement)?.Document?.EventSinkService;
+            var status = events?.PauseEx();
+            try
+            {
+                container.RemoveChild(node);
+                container.AddChild(node);
+            }
+            finally
+            {
+                if (status.HasValue)
+                {
+                    events.ResumeEx(status.Value);
+                }
+            }
+        }
+
+        public static void BringToFront<T>(this IEnumerable<T> nodes) where T : INNode
+        {
+            foreach (var node in nodes.ToList())
+            {
+                node.BringToFront();
+            }
+        }
+
+        /// <summary>True when nothing is connected to the port.</summary>
+        public static bool IsAvailable(this NPort port) => port.Plugs == null || port.Plugs.Count == 0;
+
+        /// <summary>True when nothing is connected to any of the ports.</summary>
+        public static bool IsAvailable<T>(this IEnumerable<T> ports) where T : NPort => ports.All(item => item.IsAvailable());
+
+        /// <summary>
+        /// One font size for all the texts: <paramref name="maxSize"/>.Height points, made smaller as needed (to 6 points at
+        /// least) so that the widest text is no wider than eight times <paramref name="maxSize"/>.Width points.
+        /// </summary>
+        public static float CalculateCommonFontSize(this IEnumerable<string> texts, string fontName, SizeF maxSize)
+        {
+            const float minimum = 6f;
+            var size = maxSize.Height;
+            using var font = new Font(fontName, size, GraphicsUnit.Point);
+            var widest = texts.Where(item => !string.IsNullOrEmpty(item))
+                .Select(item => (float)TextRenderer.MeasureText(item, font).Width * 72f / 96f)
+                .DefaultIfEmpty(0f)
+                .Max();
+            var limit = maxSize.Width * 8f;
+            return widest <= limit ? size : Math.Max(minimum, size * limit / widest);
+        }
+    }
+}
