@@ -46,4 +46,24 @@ namespace Owen.General
                 ?? throw new InvalidCastException($"'{className}' is not a {typeof(T).Name}.");
         }
     }
+
+    /// <summary>
+    /// An extension of an input description: the type of the input's pin follows the value of one of the module's
+    /// parameters, the one named <see cref="Name"/>, as <see cref="Matches"/> maps it.
+    /// </summary>
+    public class VariableTypeExtension
+    {
+        /// <summary>The name of the parameter the pin type follows.</summary>
+        public string Name { get; set; }
+
+        public List<ValueToType> Matches { get; set; } = new List<ValueToType>();
+
+        /// <summary>One parameter value and the name of the pin type it gives.</summary>
+        public class ValueToType
+        {
+            public string Value { get; set; }
+
+            public string ToType { get; set; }
+        }
+    }
 }
