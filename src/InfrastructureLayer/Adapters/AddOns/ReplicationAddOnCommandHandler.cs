@@ -10,7 +10,6 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master;
 using CommandProcessor;
-using CommandProcessor.Commands;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using ProgramRelayFbd.Messages.Commands;
