@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using AQteck.OnlineDebugOpenHost;
 using AQteck.OnlineDebugOpenHost.Commands;
-using AQteck.OnlineDebugOpenHost.Events;
 using Owen.Compiling;
 using Owen.Compiling.OnlineDebugging;
 using Owen.General;
