@@ -6,7 +6,6 @@ using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Properties;
 using Simulator;
-using Simulator.General;
 
 namespace ProgramRelayFBD;
 

@@ -28,7 +28,6 @@ using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Ninject;
 using Ninject.Syntax;
-using OnlineDebugOpenHost;
 using Owen.ControlLibrary;
 using Owen.ControlLibrary.Animation;
 using Owen.ControlLibrary.ColumnedList;
