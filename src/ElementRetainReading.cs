@@ -1,4 +1,5 @@
 using Nevron.Drawing;
+using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD;
 
