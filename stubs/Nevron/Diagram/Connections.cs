@@ -40,14 +40,27 @@ namespace Nevron.Diagram
         /// <summary>The plugs connected to this port.</summary>
         public NNodeList Plugs => _plugs;
 
-        public int Id { get; set; }
+        /// <summary>The plugs and ports glued to this port.</summary>
+        public NNodeList ConnectedPoints => _plugs;
 
-        internal void Attach(NPlug plug)
+        /// <summary>Glues this port to another port.</summary>
+        public bool Connect(NPort port)
         {
-            if (!_plugs.Contains(plug)) _plugs.Add(plug);
+            if (port == null || port == this) return false;
+            var sink = Document?.EventSinkService;
+            if (sink != null && !sink.OnConnecting(this, port)) return false;
+            InwardPort = port;
+            port.AttachPoint(this);
+            sink?.OnConnected(this, port);
+            return true;
         }
 
-        internal void Detach(NPlug plug) => _plugs.Remove(plug);
+        internal void AttachPoint(NConnectionPoint point)
+        {
+            if (!_plugs.Contains(point)) _plugs.Add(point);
+        }
+
+        internal void Detach(NConnectionPoint point) => _plugs.Remove(point);
 
         /// <summary>Moves the connected plugs along with the port.</summary>
         internal void OnShapeMoved()
@@ -89,6 +102,8 @@ namespace Nevron.Diagram
         }
 
         public Guid AnchorUniqueId { get; set; }
+
+        internal override void ReplaceReferences(System.Collections.Hashtable mapUIds) => AnchorUniqueId = Map(mapUIds, AnchorUniqueId);
 
         public PointIndexMode PointIndexMode { get; set; }
 
@@ -140,7 +155,7 @@ namespace Nevron.Diagram
             if (sink != null && !sink.OnConnecting(this, port)) return false;
             Disconnect();
             InwardPort = port;
-            port.Attach(this);
+            port.AttachPoint(this);
             FollowPort(port.Location);
             sink?.OnConnected(this, port);
             return true;
@@ -192,6 +207,20 @@ namespace Nevron.Diagram
         }
 
         public int PointsCount => _points.Length;
+
+        /// <summary>The length of the polyline.</summary>
+        public float Length
+        {
+            get
+            {
+                float length = 0f;
+                for (int i = 1; i < _points.Length; i++)
+                    length += (float)Math.Sqrt(Math.Pow(_points[i].X - _points[i - 1].X, 2) + Math.Pow(_points[i].Y - _points[i - 1].Y, 2));
+                return length;
+            }
+        }
+
+        public void AddPoint(NPointF point) => InsertPoint(_points.Length, point);
 
         public NPointF StartPoint
         {
@@ -277,9 +306,11 @@ namespace Nevron.Diagram
 
         public RerouteAutomatically RerouteAutomatically { get; set; }
 
-        public NStartPlug StartPlug => Plugs?.Children(null).OfType<NStartPlug>().FirstOrDefault();
+        /// <summary>The shape the start plug is connected to.</summary>
+        public NShape FromShape => StartPlug?.InwardPort?.Shape;
 
-        public NEndPlug EndPlug => Plugs?.Children(null).OfType<NEndPlug>().FirstOrDefault();
+        /// <summary>The shape the end plug is connected to.</summary>
+        public NShape ToShape => EndPlug?.InwardPort?.Shape;
 
         public virtual bool CanReroute() => RerouteAutomatically != RerouteAutomatically.Never && RerouteAutomatically != RerouteAutomatically.No;
 

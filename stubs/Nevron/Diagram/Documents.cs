@@ -7,6 +7,19 @@ using Nevron.GraphicsCore;
 
 namespace Nevron.Diagram
 {
+    /// <summary>An event about a document.</summary>
+    public class NDocumentEventArgs : EventArgs
+    {
+        public NDocumentEventArgs(NDocument document)
+        {
+            Document = document;
+        }
+
+        public NDocument Document { get; }
+    }
+
+    public delegate void DocumentEventHandler(NDocumentEventArgs args);
+
     /// <summary>The title and other facts of a document.</summary>
     [Serializable]
     public class NDocumentInfo
@@ -34,6 +47,8 @@ namespace Nevron.Diagram
         private int _updateCount;
         [NonSerialized]
         private NHistoryService _historyService;
+        [NonSerialized]
+        private bool _isModified;
 
         protected NDocument()
         {
@@ -72,7 +87,23 @@ namespace Nevron.Diagram
         /// <summary>The views that show this document.</summary>
         public NView[] Views => _views.ToArray();
 
-        public bool IsModified { get; set; }
+        /// <summary>Set when the document changes; raises <see cref="Modified"/> when it becomes set.</summary>
+        public bool IsModified
+        {
+            get => _isModified;
+            set
+            {
+                if (_isModified == value) return;
+                _isModified = value;
+                if (value) Modified?.Invoke(new NDocumentEventArgs(this));
+            }
+        }
+
+        [field: NonSerialized]
+        public event DocumentEventHandler Modified;
+
+        /// <summary>The first view that shows the document.</summary>
+        public NDrawingView GetMainView() => _views.OfType<NDrawingView>().FirstOrDefault();
 
         public bool IsInitializing => _initCount > 0;
 
@@ -253,6 +284,7 @@ namespace Nevron.Diagram
 
         public NDrawingDocument()
         {
+            Style.InteractivityStyle = new NInteractivityStyle();
             AddChild(_layers);
             AddChild(_styleSheets);
             var layer = new NLayer { Name = "Layer 1" };
@@ -287,6 +319,12 @@ namespace Nevron.Diagram
                 OnBoundsChanged();
                 SmartRefreshAllViews();
             }
+        }
+
+        public NPointF Location
+        {
+            get => _bounds.Location;
+            set => Bounds = new NRectangleF(value, _bounds.Size);
         }
 
         public float Width

@@ -10,6 +10,7 @@ namespace Nevron.Diagram
     /// <summary>An element of a diagram document.</summary>
     public interface INDiagramElement : INElement
     {
+        new Guid UniqueId { get; set; }
     }
 
     /// <summary>Base of every node of a diagram: it knows its parent, name and tag.</summary>
@@ -38,6 +39,23 @@ namespace Nevron.Diagram
         /// <summary>The drawing document this node belongs to.</summary>
         public NDrawingDocument Drawing => Document as NDrawingDocument;
 
+        /// <summary>The top node of the tree this node is in.</summary>
+        public INNode RootNode
+        {
+            get
+            {
+                INNode node = this;
+                while (node.ParentNode != null) node = node.ParentNode;
+                return node;
+            }
+        }
+
+        /// <summary>Puts the node last among its siblings, so it is painted on top.</summary>
+        public void BringToFront() => (ParentNode as NDiagramElementContainer)?.MoveChild(this, int.MaxValue);
+
+        /// <summary>Puts the node first among its siblings, so it is painted below them.</summary>
+        public void SendToBack() => (ParentNode as NDiagramElementContainer)?.MoveChild(this, 0);
+
         internal void SetParent(INNode parent) => _parentNode = parent;
 
         internal virtual void OnChanged()
@@ -59,6 +77,26 @@ namespace Nevron.Diagram
         }
 
         public void SetUniqueId(Guid id) => l1l11lIIlI = id;
+
+        /// <summary>A number that orders elements, given by the document.</summary>
+        public int Id { get; set; }
+
+        /// <summary>Points references to other elements (by unique id) at the new ids the map gives.</summary>
+        public void ReplaceForeignUniqueIds(Hashtable mapUIds, bool recursive)
+        {
+            foreach (var element in recursive ? SelfAndDescendants() : new[] { this }) element.ReplaceReferences(mapUIds);
+        }
+
+        /// <summary>Lets the element find the nodes it refers to again.</summary>
+        public virtual void UpdateReferences(object provider)
+        {
+        }
+
+        internal virtual void ReplaceReferences(Hashtable mapUIds)
+        {
+        }
+
+        internal static Guid Map(Hashtable mapUIds, Guid id) => mapUIds != null && mapUIds.ContainsKey(id) ? (Guid)mapUIds[id] : id;
 
         [field: NonSerialized]
         public event NodePropertyEventHandler PropertyChanged;
@@ -90,12 +128,14 @@ namespace Nevron.Diagram
         public virtual INElement CloneWithNewUniqueId(Hashtable mapUIds)
         {
             var clone = (NDiagramElement)Clone();
+            var map = mapUIds ?? new Hashtable();
             foreach (var element in clone.SelfAndDescendants())
             {
                 var newId = Guid.NewGuid();
-                mapUIds?.Add(element.UniqueId, newId);
+                map[element.UniqueId] = newId;
                 element.l1l11lIIlI = newId;
             }
+            clone.ReplaceForeignUniqueIds(map, true);
             return clone;
         }
 
@@ -163,13 +203,13 @@ namespace Nevron.Diagram
         private List<INNode> _children = new List<INNode>();
 
         /// <summary>The children, in order.</summary>
-        public NNodeList Nodes => new NNodeList(_children);
+        public NDiagramElement[] Nodes => _children.OfType<NDiagramElement>().ToArray();
 
         public int ChildrenCount(INFilter filter = null) => filter == null ? _children.Count : _children.Count(filter.Filter);
 
         public INNode GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
 
-        public NNodeList Children(INFilter filter) => new NNodeList(filter == null ? _children : _children.Where(filter.Filter));
+        public NNodeList Children(INFilter filter = null) => new NNodeList(filter == null ? _children : _children.Where(filter.Filter));
 
         /// <summary>The children and their descendants down to <paramref name="depth"/> levels (-1: all).</summary>
         public NNodeList Descendants(INFilter filter, int depth)
@@ -269,6 +309,12 @@ namespace Nevron.Diagram
         public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
     }
 
+    /// <summary>A container of diagram elements.</summary>
+    [Serializable]
+    public class NDiagramElementCollection : NDiagramElementContainer
+    {
+    }
+
     /// <summary>The styles of an element; what is null comes from the parents.</summary>
     [Serializable]
     public class NStyle : ICloneable
@@ -313,6 +359,22 @@ namespace Nevron.Diagram
         public NBridgeStyle BridgeStyle { get; set; }
 
         public virtual object Clone() => new NStyle(this);
+
+        /// <summary>Sets the element's stroke style, making it a style of its own first.</summary>
+        public static void SetStrokeStyle(NStyleableElement element, NStrokeStyle strokeStyle)
+        {
+            element.Style ??= new NStyle();
+            element.Style.StrokeStyle = strokeStyle;
+            element.Document?.SmartRefreshAllViews();
+        }
+
+        /// <summary>Sets the element's fill style, making it a style of its own first.</summary>
+        public static void SetFillStyle(NStyleableElement element, NFillStyle fillStyle)
+        {
+            element.Style ??= new NStyle();
+            element.Style.FillStyle = fillStyle;
+            element.Document?.SmartRefreshAllViews();
+        }
     }
 
     /// <summary>How connectors jump over each other where they cross.</summary>

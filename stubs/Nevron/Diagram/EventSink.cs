@@ -186,7 +186,7 @@ namespace Nevron.Diagram
             _document.SmartRefreshAllViews();
         }
 
-        internal bool OnConnecting(NPlug plug, NPort port)
+        internal bool OnConnecting(NConnectionPoint plug, NPort port)
         {
             if (!Active || Connecting == null) return true;
             var args = new NConnectionCancelEventArgs(_document, plug.UniqueId, port.UniqueId);
@@ -194,7 +194,7 @@ namespace Nevron.Diagram
             return !args.Cancel;
         }
 
-        internal void OnConnected(NPlug plug, NPort port)
+        internal void OnConnected(NConnectionPoint plug, NPort port)
         {
             _document.IsModified = true;
             if (Active) Connected?.Invoke(new NConnectionEventArgs(_document, plug.UniqueId, port.UniqueId));

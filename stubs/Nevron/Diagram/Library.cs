@@ -7,7 +7,7 @@ namespace Nevron.Diagram
 {
     /// <summary>A library entry: a named copy of elements that can be dropped on a drawing.</summary>
     [Serializable]
-    public class NMaster : NDiagramElementContainer, IDisposable
+    public class NMaster : NDiagramElementCollection, IDisposable
     {
         public NMaster()
         {
@@ -44,6 +44,9 @@ namespace Nevron.Diagram
         public NLibraryDocument()
         {
         }
+
+        /// <summary>True when the node may be removed: no NodeRemoving handler cancels it.</summary>
+        public bool CanRemoveChild(INNode node) => IndexOfChild(node) >= 0 && EventSinkService.OnChildRemoving(this, node, IndexOfChild(node));
 
         /// <summary>The masters, in order.</summary>
         public IEnumerable<NMaster> Masters => Children(null).OfType<NMaster>();

@@ -1,4 +1,5 @@
 // Stand-in for the diagram library's models, primitives and shapes (Nevron.Diagram), drawn plainly with System.Drawing.
+using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Nevron.Dom;
@@ -7,6 +8,8 @@ using Nevron.GraphicsCore;
 namespace Nevron.Diagram
 {
     public enum RouteObstacleType { None, Avoid, Box, RectangleObstacle }
+
+    public enum ResizeInAggregate { Scale, OutsideAggregate, RepositionOnly }
 
     /// <summary>An element with bounds in scene coordinates that can paint itself.</summary>
     [Serializable]
@@ -39,7 +42,27 @@ namespace Nevron.Diagram
 
         public float Height => Bounds.Height;
 
-        public NPointF Center => Bounds.Center;
+        public NPointF Center
+        {
+            get => Bounds.Center;
+            set => Location = new NPointF(value.X - Bounds.Width / 2f, value.Y - Bounds.Height / 2f);
+        }
+
+        /// <summary>The bounds of the model itself (the same as the bounds, in scene coordinates).</summary>
+        public NRectangleF ModelBounds => Bounds;
+
+        /// <summary>The transformation of the model to the scene; models are kept in scene coordinates, so this is the identity.</summary>
+        public NMatrix2DF WorldTransform => new NMatrix2DF();
+
+        /// <summary>Transforms the model's bounds by the matrix.</summary>
+        public void FastTransform(NMatrix2DF matrix)
+        {
+            if (matrix != null) Bounds = matrix.TransformBounds(Bounds);
+        }
+
+        public void FastTranslate(float dx, float dy) => Translate(dx, dy);
+
+        public ResizeInAggregate ResizeInAggregate { get; set; }
 
         public bool Visible { get; set; } = true;
 
@@ -76,6 +99,20 @@ namespace Nevron.Diagram
     [Serializable]
     public abstract class NPrimitiveModel : NModel
     {
+        /// <summary>Where the figure starts; a box starts at its top left corner.</summary>
+        public virtual NPointF StartPoint
+        {
+            get => Bounds.Location;
+            set => Location = value;
+        }
+
+        /// <summary>Where the figure ends; a box ends at its bottom right corner.</summary>
+        public virtual NPointF EndPoint
+        {
+            get => Bounds.RightBottom;
+            set => SetBoundsCore(NRectangleF.FromLTRB(Bounds.X, Bounds.Y, value.X, value.Y));
+        }
+
         /// <summary>Moves and scales the primitive from one frame to another.</summary>
         internal virtual void Map(NRectangleF from, NRectangleF to)
         {
@@ -177,17 +214,21 @@ namespace Nevron.Diagram
 
         public NLinePath(float x1, float y1, float x2, float y2) : this(new NPointF(x1, y1), new NPointF(x2, y2)) { }
 
-        public NPointF StartPoint
+        public NLinePath() : this(NPointF.Empty, NPointF.Empty) { }
+
+        public override NPointF StartPoint
         {
             get => _start;
             set => SetPoints(value, _end);
         }
 
-        public NPointF EndPoint
+        public override NPointF EndPoint
         {
             get => _end;
             set => SetPoints(_start, value);
         }
+
+        protected override void OnBoundsChanged(NRectangleF oldBounds, NRectangleF newBounds) => SetPoints(MapPoint(_start, oldBounds, newBounds), MapPoint(_end, oldBounds, newBounds));
 
         protected override bool IsClosed => false;
 
@@ -231,6 +272,8 @@ namespace Nevron.Diagram
 
         internal override void Map(NRectangleF from, NRectangleF to) => Points = _points.Select(p => MapPoint(p, from, to)).ToArray();
 
+        protected override void OnBoundsChanged(NRectangleF oldBounds, NRectangleF newBounds) => Map(oldBounds, newBounds);
+
         public override GraphicsPath CreatePath()
         {
             var path = new GraphicsPath();
@@ -241,35 +284,40 @@ namespace Nevron.Diagram
 
     public enum PathType { Open, Closed, ClosedFigure }
 
-    /// <summary>A path given by the caller.</summary>
+    /// <summary>A path given by the caller: points with System.Drawing path point types.</summary>
     [Serializable]
     public class NCustomPath : NPathPrimitive
     {
-        [NonSerialized]
-        private GraphicsPath _path;
-        private PointF[] _pathPoints;
-        private byte[] _pathTypes;
+        private NPointF[] _points;
+        private byte[] _pointTypes;
 
-        public NCustomPath(GraphicsPath path, PathType type)
+        public NCustomPath(GraphicsPath path, PathType type) : this(path.PathPoints.Select(p => new NPointF(p)).ToArray(), path.PathTypes, type) { }
+
+        public NCustomPath(NPointF[] points, byte[] pointTypes, PathType type)
         {
             Type = type;
-            _pathPoints = path.PathPoints;
-            _pathTypes = path.PathTypes;
-            SetBoundsCore(path.GetBounds());
+            _points = points ?? new NPointF[0];
+            _pointTypes = pointTypes ?? new byte[_points.Length];
+            SetBoundsCore(NRectangleF.FromPoints(_points));
         }
 
         public PathType Type { get; }
+
+        public NPointF[] Points => (NPointF[])_points.Clone();
+
+        public byte[] PointTypes => (byte[])_pointTypes.Clone();
 
         protected override bool IsClosed => Type != PathType.Open;
 
         internal override void Map(NRectangleF from, NRectangleF to)
         {
-            _pathPoints = _pathPoints.Select(p => MapPoint(p, from, to).ToPointF()).ToArray();
-            _path = null;
-            base.Map(from, to);
+            _points = _points.Select(p => MapPoint(p, from, to)).ToArray();
+            SetBoundsCore(NRectangleF.FromPoints(_points));
         }
 
-        public override GraphicsPath CreatePath() => _pathPoints.Length == 0 ? new GraphicsPath() : new GraphicsPath(_pathPoints, _pathTypes);
+        protected override void OnBoundsChanged(NRectangleF oldBounds, NRectangleF newBounds) => Map(oldBounds, newBounds);
+
+        public override GraphicsPath CreatePath() => _points.Length == 0 ? new GraphicsPath() : new GraphicsPath(_points.Select(p => p.ToPointF()).ToArray(), _pointTypes);
     }
 
     /// <summary>A text laid into a box.</summary>
@@ -294,9 +342,27 @@ namespace Nevron.Diagram
             set => _text = value;
         }
 
+        /// <summary>True while the text is edited in place; the text is then not painted.</summary>
+        public bool IsInplaceEditing { get; private set; }
+
+        public void OnStartInplaceEdit()
+        {
+            IsInplaceEditing = true;
+            Document?.SmartRefreshAllViews();
+        }
+
+        public void OnEndInplaceEdit()
+        {
+            IsInplaceEditing = false;
+            Document?.SmartRefreshAllViews();
+        }
+
+        /// <summary>The text box that edits the text in place; the caller places it with <see cref="NInplaceEditTextBox.Transform"/>.</summary>
+        public virtual Control CreateInplaceEditControl(NPointF point) => new NInplaceEditTextBox(Bounds) { Text = Text, Location = point.ToPoint() };
+
         public override void Paint(NPaintContext context)
         {
-            if (!Visible) return;
+            if (!Visible || IsInplaceEditing) return;
             context.TextRenderer.PaintText(ComposeStyle().TextStyle ?? new NTextStyle(), Text, Bounds);
         }
     }
@@ -326,6 +392,8 @@ namespace Nevron.Diagram
         /// <summary>The default port, or the first one.</summary>
         public NPort DefaultInwardPort => (GetChildFromUniqueId(DefaultInwardPortUniqueId) ?? GetChildAt(0)) as NPort;
 
+        internal override void ReplaceReferences(Hashtable mapUIds) => DefaultInwardPortUniqueId = Map(mapUIds, DefaultInwardPortUniqueId);
+
         public NPort GetChildFromId(int id) => Children(null).OfType<NPort>().FirstOrDefault(p => p.Id == id);
     }
 
@@ -337,6 +405,8 @@ namespace Nevron.Diagram
 
         /// <summary>The default label, or the first one.</summary>
         public NLabel DefaultLabel => (GetChildFromUniqueId(DefaultLabelUniqueId) ?? GetChildAt(0)) as NLabel;
+
+        internal override void ReplaceReferences(Hashtable mapUIds) => DefaultLabelUniqueId = Map(mapUIds, DefaultLabelUniqueId);
     }
 
     /// <summary>The plugs of a connector.</summary>
@@ -361,6 +431,10 @@ namespace Nevron.Diagram
         public NLabelCollection Labels => GetCollection<NLabelCollection>();
 
         public NPlugCollection Plugs => GetCollection<NPlugCollection>();
+
+        public NStartPlug StartPlug => Plugs?.Children(null).OfType<NStartPlug>().FirstOrDefault();
+
+        public NEndPlug EndPlug => Plugs?.Children(null).OfType<NEndPlug>().FirstOrDefault();
 
         public RouteObstacleType RouteObstacleType { get; set; } = RouteObstacleType.Avoid;
 
@@ -497,21 +571,37 @@ namespace Nevron.Diagram
         public NRectangleShape(float x, float y, float width, float height) : this(new NRectangleF(x, y, width, height)) { }
     }
 
-    /// <summary>A shape that shows only a text.</summary>
+    /// <summary>A shape that shows only a text, held by one text primitive.</summary>
     [Serializable]
     public class NTextShape : NShape
     {
         public NTextShape() : this(string.Empty, NRectangleF.Empty) { }
 
-        public NTextShape(string text, NRectangleF rect)
-        {
-            SetBoundsCore(rect);
-            CreateShapeElements(ShapeElementsMask.Labels);
-            CreateDefaultLabels();
-            Text = text;
-        }
+        public NTextShape(string text, NRectangleF rect) : this(new NTextPrimitive(text, rect)) { }
 
         public NTextShape(string text, float x, float y, float width, float height) : this(text, new NRectangleF(x, y, width, height)) { }
+
+        public NTextShape(NTextPrimitive primitive)
+        {
+            CreateShapeElements(ShapeElementsMask.Primitives);
+            Primitives.AddChild(primitive);
+            SetBoundsCore(primitive.Bounds);
+        }
+
+        /// <summary>The text primitive.</summary>
+        public NTextPrimitive Primitive => Primitives?.Children(null).OfType<NTextPrimitive>().FirstOrDefault();
+
+        public override string Text
+        {
+            get => Primitive?.Text;
+            set
+            {
+                if (Primitive != null) Primitive.Text = value;
+            }
+        }
+
+        /// <summary>The length of the text.</summary>
+        public int Length => Text?.Length ?? 0;
     }
 
     /// <summary>A label: a text in the bounds of its shape.</summary>
@@ -550,8 +640,7 @@ namespace Nevron.Diagram
         /// <summary>The control that edits the text in place, at a device point.</summary>
         public virtual Control CreateInplaceEditControl(NPointF point)
         {
-            var box = new NInplaceEditTextBox(this) { Text = Text, Location = point.ToPoint(), Width = 120 };
-            return box;
+            return new NInplaceEditTextBox(this) { Text = Text, Location = point.ToPoint(), Width = 120 };
         }
     }
 
@@ -561,26 +650,35 @@ namespace Nevron.Diagram
     {
     }
 
-    /// <summary>The text box that edits a label in place; it writes the text back when it loses focus.</summary>
+    /// <summary>The text box that edits a text in place over its scene bounds; a label's text is written back when it loses focus.</summary>
     public class NInplaceEditTextBox : TextBox
     {
-        public NInplaceEditTextBox(NLabel label)
+        private readonly NRectangleF _sceneBounds;
+
+        public NInplaceEditTextBox(NRectangleF sceneBounds)
+        {
+            _sceneBounds = sceneBounds;
+            BorderStyle = BorderStyle.FixedSingle;
+        }
+
+        public NInplaceEditTextBox(NLabel label) : this(label.GetTextBounds())
         {
             Label = label;
         }
 
         public NLabel Label { get; }
 
+        /// <summary>Places the box over the scene bounds with the scene-to-device transformation.</summary>
+        public void Transform(NMatrix2DF sceneToDevice)
+        {
+            var rect = sceneToDevice.TransformBounds(_sceneBounds).ToRectangle();
+            Bounds = new Rectangle(rect.X, rect.Y, Math.Max(rect.Width, 40), Math.Max(rect.Height, PreferredHeight));
+        }
+
         protected override void OnLeave(EventArgs e)
         {
             base.OnLeave(e);
-            Label.Text = Text;
-        }
-
-        protected override void OnVisibleChanged(EventArgs e)
-        {
-            base.OnVisibleChanged(e);
-            if (!Visible) Label.Text = Text;
+            if (Label != null) Label.Text = Text;
         }
     }
 }

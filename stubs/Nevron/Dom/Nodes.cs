@@ -9,6 +9,9 @@ namespace Nevron.Dom
         INNode ParentNode { get; }
 
         string Name { get; set; }
+
+        /// <summary>The drawing the node belongs to, if any.</summary>
+        Nevron.Diagram.NDrawingDocument Drawing { get; }
     }
 
     /// <summary>A node that can be told apart by a unique id.</summary>
@@ -20,6 +23,8 @@ namespace Nevron.Dom
     /// <summary>A node whose unique id may be replaced.</summary>
     public interface INIdentifiable : INUniquelyIdentifiable
     {
+        int Id { get; set; }
+
         void SetUniqueId(Guid id);
     }
 
@@ -37,6 +42,8 @@ namespace Nevron.Dom
         INNode GetChildByName(string name);
 
         INNode GetChildFromUniqueId(Guid uniqueId);
+
+        int IndexOfChild(INNode node);
     }
 
     /// <summary>A node with children, seen as a composite.</summary>
@@ -58,14 +65,13 @@ namespace Nevron.Dom
 
         void InsertChild(int index, INNode node);
 
-        int IndexOfChild(INNode node);
-
         void RemoveAllChildren();
     }
 
     /// <summary>An element that has a style.</summary>
     public interface INStyleable
     {
+        Nevron.Diagram.NStyle Style { get; set; }
     }
 
     /// <summary>A list of nodes, filtered as the caller asks.</summary>

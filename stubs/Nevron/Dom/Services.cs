@@ -54,6 +54,8 @@ namespace Nevron.Dom
 
         public INService GetServiceOfType(Type type) => _services.FirstOrDefault(type.IsInstanceOfType);
 
+        public bool ContainsServiceOfType(Type type) => GetServiceOfType(type) != null;
+
         public virtual void StartAllServices() => _services.ForEach(s => s.Start());
 
         public virtual void StopAllServices() => _services.ForEach(s => s.Stop());
@@ -68,23 +70,38 @@ namespace Nevron.Dom
         }
     }
 
+    public enum TransactionResultStatus { Succeeded, Failed, PartiallySucceeded }
+
+    /// <summary>The messages of failed steps of a transaction.</summary>
+    public class NErrorLog : List<string>
+    {
+        public override string ToString() => string.Join(Environment.NewLine, this);
+    }
+
     /// <summary>The result of a transaction on a document.</summary>
     public class NTransactionResult
     {
         public NTransactionResult(string description)
         {
             Description = description;
-            Succeeded = true;
-        }
-
-        public NTransactionResult(string description, bool succeeded)
-        {
-            Description = description;
-            Succeeded = succeeded;
         }
 
         public string Description { get; }
 
-        public bool Succeeded { get; set; }
+        public TransactionResultStatus Status { get; set; }
+
+        public bool Succeeded => Status == TransactionResultStatus.Succeeded;
+
+        public NErrorLog ErrorLog { get; } = new NErrorLog();
+
+        public void LogError(Exception exception) => ErrorLog.Add(exception.Message);
+
+        /// <summary>Takes in another result: its errors are added and a failure fails this one.</summary>
+        public void Combine(NTransactionResult other, bool logErrors)
+        {
+            if (other == null) return;
+            if (logErrors || other.Status != TransactionResultStatus.Succeeded) ErrorLog.AddRange(other.ErrorLog);
+            if (other.Status == TransactionResultStatus.Failed) Status = Succeeded ? TransactionResultStatus.PartiallySucceeded : Status;
+        }
     }
 }

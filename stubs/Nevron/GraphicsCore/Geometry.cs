@@ -135,6 +135,18 @@ namespace Nevron.GraphicsCore
 
         public NPointF Center => new NPointF(X + Width / 2f, Y + Height / 2f);
 
+        public NPointF LeftTop => new NPointF(X, Y);
+
+        public NPointF RightTop => new NPointF(Right, Y);
+
+        public NPointF RightBottom => new NPointF(Right, Bottom);
+
+        public NPointF LeftBottom => new NPointF(X, Bottom);
+
+        /// <summary>True when every coordinate differs by at most the tolerance.</summary>
+        public bool EqualsWithTolerance(NRectangleF other, float tolerance) =>
+            Math.Abs(X - other.X) <= tolerance && Math.Abs(Y - other.Y) <= tolerance && Math.Abs(Width - other.Width) <= tolerance && Math.Abs(Height - other.Height) <= tolerance;
+
         public bool IsEmpty => Width <= 0f || Height <= 0f;
 
         public RectangleF ToRectangleF() => new RectangleF(X, Y, Width, Height);

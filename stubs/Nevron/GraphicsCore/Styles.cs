@@ -173,9 +173,54 @@ namespace Nevron.GraphicsCore
 
         public DashStyle Pattern { get; set; } = DashStyle.Solid;
 
+        /// <summary>A 16-bit dash pattern: each set bit draws one unit; 0 draws solid.</summary>
+        public int CustomPattern
+        {
+            get => _customPattern;
+            set
+            {
+                _customPattern = value;
+                Pattern = value == 0 ? DashStyle.Solid : DashStyle.Custom;
+            }
+        }
+
+        public DashCap DashCap { get; set; } = DashCap.Flat;
+
+        private int _customPattern;
+
         public virtual object Clone() => MemberwiseClone();
 
-        public Pen CreatePen() => new Pen(Color, Math.Max(Width.Value, 1f)) { DashStyle = Pattern };
+        public Pen CreatePen() => CreatePen(Math.Max(Width.Value, 1f));
+
+        /// <summary>A pen of this style with the given width.</summary>
+        public Pen CreatePen(float width)
+        {
+            var pen = new Pen(Color, width) { DashCap = DashCap };
+            if (Pattern != DashStyle.Custom) pen.DashStyle = Pattern;
+            else pen.DashPattern = DashPatternOf(_customPattern);
+            return pen;
+        }
+
+        private static float[] DashPatternOf(int pattern)
+        {
+            var result = new List<float>();
+            bool on = true;
+            int run = 0;
+            for (int bit = 15; bit >= 0; bit--)
+            {
+                bool set = (pattern & (1 << bit)) != 0;
+                if (set == on) run++;
+                else
+                {
+                    result.Add(Math.Max(run, 1));
+                    on = set;
+                    run = 1;
+                }
+            }
+            result.Add(Math.Max(run, 1));
+            if (result.Count % 2 == 1) result.Add(1);
+            return result.ToArray();
+        }
     }
 
     /// <summary>The font of a text.</summary>
@@ -243,11 +288,15 @@ namespace Nevron.GraphicsCore
         public virtual object Clone() => MemberwiseClone();
     }
 
+    public enum BackplaneShape { Rectangle, Ellipse, RoundedRectangle }
+
     /// <summary>The box drawn behind a text.</summary>
     [Serializable]
     public class NBackplaneStyle : ICloneable
     {
         public bool Visible { get; set; }
+
+        public BackplaneShape Shape { get; set; }
 
         public NFillStyle FillStyle { get; set; } = new NColorFillStyle(Color.White);
 
@@ -267,6 +316,8 @@ namespace Nevron.GraphicsCore
     public class NTextStyle : ICloneable
     {
         public NTextStyle() : this(new NFontStyle(), Color.Black) { }
+
+        public NTextStyle(NFontStyle fontStyle) : this(fontStyle, Color.Black) { }
 
         public NTextStyle(NFontStyle fontStyle, Color color)
         {
@@ -370,12 +421,31 @@ namespace Nevron.GraphicsCore
     [Serializable]
     public class NCursorAttribute : ICloneable
     {
-        public CursorType Type { get; set; }
+        private Cursor _cursor;
+
+        public CursorType Type
+        {
+            get => _type;
+            set
+            {
+                _type = value;
+                _cursor = null;
+            }
+        }
+
+        /// <summary>A cursor of its own; when set it wins over the type.</summary>
+        public Cursor Cursor
+        {
+            get => _cursor ?? ToCursor();
+            set => _cursor = value;
+        }
+
+        private CursorType _type;
 
         public virtual object Clone() => MemberwiseClone();
 
         /// <summary>The WinForms cursor of this type.</summary>
-        public Cursor ToCursor() => Type switch
+        public Cursor ToCursor() => _cursor ?? Type switch
         {
             CursorType.Cross => Cursors.Cross,
             CursorType.Hand => Cursors.Hand,
@@ -392,6 +462,11 @@ namespace Nevron.GraphicsCore
     public class NInteractivityStyle : ICloneable
     {
         public NInteractivityStyle() { }
+
+        public NInteractivityStyle(string tooltip)
+        {
+            Tooltip = tooltip;
+        }
 
         public NInteractivityStyle(string tooltip, CursorType cursor)
         {

@@ -1,5 +1,6 @@
 // Stand-in for the diagram library's batch operations on node lists (Nevron.Diagram.Batches).
 using Nevron.Dom;
+using Nevron.GraphicsCore;
 
 namespace Nevron.Diagram.Batches
 {
@@ -66,6 +67,8 @@ namespace Nevron.Diagram.Batches
 
         public bool CanBringForward(bool record = false) => Nodes.Any(n => n.ParentNode is NDiagramElementContainer);
 
+        public bool CanSendBackward(bool record = false) => CanBringForward(record);
+
         public NTransactionResult BringToFront(bool record = false) => Run("Bring to front", () =>
         {
             foreach (var node in Nodes)
@@ -86,7 +89,17 @@ namespace Nevron.Diagram.Batches
 
         public bool CanTranslate() => Nodes.OfType<NModel>().Any();
 
-        public NTransactionResult Translate(float dx, float dy, bool record = false) => Run("Translate", () =>
+        /// <summary>The bounds of the nodes together.</summary>
+        public NRectangleF Bounds
+        {
+            get
+            {
+                var bounds = Nodes.OfType<NModel>().Select(m => m.Bounds).ToList();
+                return bounds.Count == 0 ? NRectangleF.Empty : bounds.Aggregate(NRectangleF.Union);
+            }
+        }
+
+        public NTransactionResult Translate(float dx, float dy, bool record = false, bool snap = false) => Run("Translate", () =>
         {
             foreach (var model in Nodes.OfType<NModel>()) model.Translate(dx, dy);
         });

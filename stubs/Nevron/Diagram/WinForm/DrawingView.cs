@@ -75,10 +75,27 @@ namespace Nevron.Diagram.WinForm
         public NMargins Margins { get; set; }
     }
 
+    [Flags]
+    public enum SnapTargetsMask { None = 0, Grid = 1, Rulers = 2, Guidelines = 4, Points = 8, Ports = 32 }
+
     /// <summary>What moved points snap to.</summary>
     public class NSnapTo
     {
-        public bool Grid { get; set; }
+        public bool Grid
+        {
+            get => (Mask & SnapTargetsMask.Grid) != 0;
+            set => Mask = value ? Mask | SnapTargetsMask.Grid : Mask & ~SnapTargetsMask.Grid;
+        }
+
+        public SnapTargetsMask Mask { get; set; }
+    }
+
+    /// <summary>How near, in pixels, a point must be to snap to each kind of target.</summary>
+    public class NSnapStrength
+    {
+        public float Grid { get; set; } = 5f;
+
+        public float Ports { get; set; } = 5f;
     }
 
     /// <summary>Snaps points to the grid when asked.</summary>
@@ -86,7 +103,41 @@ namespace Nevron.Diagram.WinForm
     {
         public NSnapTo SnapTo { get; } = new NSnapTo();
 
+        public NSnapStrength SnapStrength { get; } = new NSnapStrength();
+
         public bool Enabled { get; set; } = true;
+    }
+
+    /// <summary>The box that shows where dragged content will land.</summary>
+    public class NPreview
+    {
+        public NRectangleF StartBounds { get; set; }
+
+        public NRectangleF CurrentBounds { get; set; }
+    }
+
+    /// <summary>Holds the preview of a drag.</summary>
+    public class NPreviewManager
+    {
+        public NPreview Preview { get; } = new NPreview();
+    }
+
+    /// <summary>The part of the scene a view shows.</summary>
+    public class NViewport
+    {
+        internal NViewport(NRectangleF bounds, Rectangle device)
+        {
+            Bounds = bounds;
+            DeviceBounds = device;
+        }
+
+        /// <summary>The shown part in scene coordinates.</summary>
+        public NRectangleF Bounds { get; }
+
+        /// <summary>The shown part in client pixels.</summary>
+        public Rectangle DeviceBounds { get; }
+
+        public Rectangle ToRectangle() => DeviceBounds;
     }
 
     /// <summary>Where the mouse is, in device and scene coordinates.</summary>
@@ -140,9 +191,23 @@ namespace Nevron.Diagram.WinForm
     /// <summary>A control that shows a document.</summary>
     public abstract class NView : Control, INView, INServiceProvider, INReferenceProvider
     {
-        private readonly NServiceManager _serviceManager = new NServiceManager();
+        private NServiceManager _serviceManager = new NServiceManager();
 
-        public NServiceManager ServiceManager => _serviceManager;
+        public NServiceManager ServiceManager
+        {
+            get => _serviceManager;
+            set => _serviceManager = value ?? throw new ArgumentNullException(nameof(value));
+        }
+
+        public NSelection Selection { get; protected set; }
+
+        /// <summary>Repaints unless the view is being initialized.</summary>
+        public virtual void SmartRefresh() => Invalidate();
+
+        /// <summary>Scrolls so that the node with the id can be seen.</summary>
+        public virtual void ScrollClientRectangleToNode(Guid uniqueId)
+        {
+        }
 
         public INService GetServiceOfType(Type type) => _serviceManager.GetServiceOfType(type);
 
@@ -198,7 +263,7 @@ namespace Nevron.Diagram.WinForm
 
         public NController Controller { get; }
 
-        public NSelection Selection { get; }
+        public NPreviewManager PreviewManager { get; } = new NPreviewManager();
 
         public NGrid Grid { get; } = new NGrid();
 
@@ -218,9 +283,17 @@ namespace Nevron.Diagram.WinForm
 
         public bool LockRefresh { get; set; }
 
-        public float ScaleX => _scale;
+        public float ScaleX
+        {
+            get => _scale;
+            set => Zoom(value);
+        }
 
-        public float ScaleY => _scale;
+        public float ScaleY
+        {
+            get => _scale;
+            set => Zoom(value);
+        }
 
         /// <summary>Device pixels per scene millimetre at scale 1.</summary>
         private float PixelsPerUnit
@@ -256,7 +329,7 @@ namespace Nevron.Diagram.WinForm
         }
 
         /// <summary>The part of the scene the view shows.</summary>
-        public NRectangleF Viewport => SceneToDevice.InvertRect(new NRectangleF(ClientRectangle));
+        public NViewport Viewport => new NViewport(SceneToDevice.InvertRect(new NRectangleF(ClientRectangle)), ClientRectangle);
 
         public event EventHandler MultiSelectionEnded;
 
@@ -268,7 +341,7 @@ namespace Nevron.Diagram.WinForm
             if (_initCount == 0) Invalidate();
         }
 
-        public void SmartRefresh()
+        public override void SmartRefresh()
         {
             if (_initCount == 0 && !LockRefresh) Invalidate();
         }
@@ -302,10 +375,10 @@ namespace Nevron.Diagram.WinForm
         public NPointF ViewportOrigin => _origin;
 
         /// <summary>Scrolls so that the node with the id is in the middle of the view.</summary>
-        public void ScrollClientRectangleToNode(Guid uniqueId)
+        public override void ScrollClientRectangleToNode(Guid uniqueId)
         {
             if (_document?.GetElementFromUniqueId(uniqueId) is not NModel model) return;
-            var viewport = Viewport;
+            var viewport = Viewport.Bounds;
             ScrollTo(new NPointF(model.Center.X - viewport.Width / 2f, model.Center.Y - viewport.Height / 2f));
         }
 
@@ -316,9 +389,12 @@ namespace Nevron.Diagram.WinForm
             if (_document?.GetElementFromUniqueId(uniqueId) is INNode node) Selection.SingleSelect(node);
         }
 
-        protected virtual void OnTransformationsChanged()
-        {
-        }
+        public event EventHandler TransformationsChanged;
+
+        protected virtual void OnTransformationsChanged() => TransformationsChanged?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>True when every node may be copied.</summary>
+        public bool CanCopy(NNodeList nodes) => nodes != null && nodes.Count > 0 && nodes.All(n => n is not NModel m || !m.Protection.Copy);
 
         public virtual void OnNodeSelected(INNode node) => Invalidate();
 

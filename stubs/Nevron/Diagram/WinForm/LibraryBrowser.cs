@@ -65,7 +65,7 @@ namespace Nevron.Diagram.WinForm
     }
 
     /// <summary>A band of the browser: one library document and its view.</summary>
-    public class NLibraryGroup
+    public class NLibraryGroup : IDisposable
     {
         private NLibraryDocument _document;
 
@@ -94,6 +94,8 @@ namespace Nevron.Diagram.WinForm
                 View.Document = value;
             }
         }
+
+        public void Dispose() => View.Dispose();
     }
 
     /// <summary>Shows library groups one above the other; the selected group shows its masters.</summary>
@@ -139,6 +141,13 @@ namespace Nevron.Diagram.WinForm
 
         /// <summary>The group that is open.</summary>
         public NLibraryGroup ExpandedGroup => _selectedIndex >= 0 && _selectedIndex < _bands.Count ? _bands[_selectedIndex] : null;
+
+        /// <summary>The group that is open; setting it opens another.</summary>
+        public NLibraryGroup ActiveBand
+        {
+            get => ExpandedGroup;
+            set => SelectedIndex = _bands.IndexOf(value);
+        }
 
         /// <summary>Adds a group for the library document.</summary>
         public NLibraryGroup OpenLibraryGroup(NLibraryDocument document)

@@ -47,6 +47,10 @@ namespace Nevron.Diagram.WinForm
             View?.Invalidate();
         }
 
+        public void Enable() => Enabled = true;
+
+        public void Disable() => Enabled = false;
+
         /// <summary>Stops what the tool is doing without finishing it.</summary>
         public virtual void Abort() => Deactivate();
 
@@ -488,23 +492,37 @@ namespace Nevron.Diagram.WinForm
 
         public override bool ProcessDragEnter(DragEventArgs e)
         {
-            e.Effect = e.Data.GetDataPresent(NLibraryDataObject.Format) ? DragDropEffects.Copy : DragDropEffects.None;
-            return e.Effect != DragDropEffects.None;
+            var data = e.Data.GetData(NLibraryDataObject.Format) as NLibraryDataObject;
+            e.Effect = data != null ? DragDropEffects.Copy : DragDropEffects.None;
+            if (data == null) return false;
+            var models = data.Master.Children(null).OfType<NModel>().Select(m => m.Bounds).ToList();
+            View.PreviewManager.Preview.StartBounds = models.Count == 0 ? NRectangleF.Empty : models.Aggregate(NRectangleF.Union);
+            return ProcessDragOver(e);
         }
 
-        public override bool ProcessDragOver(DragEventArgs e) => ProcessDragEnter(e);
+        /// <summary>Moves the preview box so that its centre follows the mouse.</summary>
+        public override bool ProcessDragOver(DragEventArgs e)
+        {
+            if (!e.Data.GetDataPresent(NLibraryDataObject.Format)) return false;
+            e.Effect = DragDropEffects.Copy;
+            var start = View.PreviewManager.Preview.StartBounds;
+            var p = View.SceneToDevice.InvertPoint(new NPointF(View.PointToClient(new Point(e.X, e.Y))));
+            View.PreviewManager.Preview.CurrentBounds = new NRectangleF(p.X - start.Width / 2f, p.Y - start.Height / 2f, start.Width, start.Height);
+            return true;
+        }
 
         /// <summary>Puts copies of the dragged master's elements at the drop point.</summary>
         public override bool ProcessDragDrop(DragEventArgs e)
         {
             if (e.Data.GetData(NLibraryDataObject.Format) is not NLibraryDataObject data || Document == null) return false;
-            var point = View.SceneToDevice.InvertPoint(new NPointF(View.PointToClient(new Point(e.X, e.Y))));
+            var preview = View.PreviewManager.Preview;
+            float dx = preview.CurrentBounds.X - preview.StartBounds.X, dy = preview.CurrentBounds.Y - preview.StartBounds.Y;
             var nodes = new NNodeList();
             foreach (var model in data.Master.Children(null).OfType<NModel>())
             {
-                var copy = (NModel)((NDiagramElement)model.Clone()).CloneWithNewUniqueId(null);
+                var copy = (NModel)((NDiagramElement)model.Clone()).CloneWithNewUniqueId(new System.Collections.Hashtable());
                 Document.ActiveLayer.AddChild(copy);
-                copy.Location = point;
+                copy.Translate(dx, dy);
                 nodes.Add(copy);
             }
             View.Selection.SingleSelect(nodes);
