@@ -12,7 +12,6 @@ using AQteck.MessageBox;
 using Microsoft.Win32;
 using Nevron;
 using Nevron.Diagram;
-using Nevron.Diagram.Filters;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.Filters;

@@ -10,7 +10,6 @@ using MaterialDesign.TreeView.Aggregator.Selections;
 using Modbus.Device;
 using MxProtocol.Common.UserProgram;
 using Nevron.Diagram;
-using Nevron.Diagram.Rendering;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.GraphicsCore;

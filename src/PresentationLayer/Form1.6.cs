@@ -2,7 +2,6 @@
 
 using AQteck.MessageBox;
 using Nevron.Diagram;
-using Nevron.Diagram.Layout;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.UI.WinForm.Controls;

@@ -9,7 +9,6 @@ using AQtecSoft.SymbolScreen.Model.ProjectModel;
 using AQtecSoft.SymbolScreen.View;
 using Microsoft.VisualBasic;
 using Nevron.Diagram;
-using Nevron.Diagram.FBD;
 using Nevron.Diagram.WinForm;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;

@@ -1,6 +1,5 @@
 using Nevron.Dom;
 using Nevron.Filters;
-using Nevron.Diagram.Filters;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;

@@ -10,7 +10,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using Microsoft.Win32;
     using MVP;
     using Nevron.Diagram;
-    using Nevron.Diagram.Snap;
     using Nevron.Drawing;
     using Owen.ControlLibrary.Services;
     using Owen.ControlLibrary.ValueTypes;

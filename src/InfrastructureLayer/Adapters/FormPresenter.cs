@@ -44,7 +44,6 @@ using Owen.Compiling.SemanticAnalizing.Analizers;
 using CommandProcessor;
 using Nevron.Diagram;
 using Nevron.Diagram.Batches;
-using Nevron.Diagram.Commands;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.General.SubscriberPublisher;

@@ -1,5 +1,16 @@
-// Stand-in for the diagram library's node tree interfaces and node list (Nevron.Dom).
+// Stand-in for the diagram library's node tree interfaces and node lists (Nevron.Dom, Nevron.Collections).
 using Nevron.Filters;
+
+namespace Nevron.Collections
+{
+    /// <summary>The library's list of nodes, base of the node lists.</summary>
+    public class NList : List<Nevron.Dom.INNode>
+    {
+        public NList() { }
+
+        public NList(IEnumerable<Nevron.Dom.INNode> nodes) : base(nodes) { }
+    }
+}
 
 namespace Nevron.Dom
 {
@@ -75,7 +86,7 @@ namespace Nevron.Dom
     }
 
     /// <summary>A list of nodes, filtered as the caller asks.</summary>
-    public class NNodeList : List<INNode>
+    public class NNodeList : Nevron.Collections.NList
     {
         public NNodeList() { }
 

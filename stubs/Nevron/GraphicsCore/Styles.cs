@@ -223,6 +223,9 @@ namespace Nevron.GraphicsCore
         }
     }
 
+    [Flags]
+    public enum FontStyleEx { Regular = 0, Bold = 1, Italic = 2, Underline = 4, Strikeout = 8 }
+
     /// <summary>The font of a text.</summary>
     [Serializable]
     public class NFontStyle : ICloneable

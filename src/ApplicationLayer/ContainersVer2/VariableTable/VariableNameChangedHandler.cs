@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CommandProcessor;
 using Nevron.Diagram;
-using Nevron.Diagram.Shapes;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Events;
 using Owen.ProgrammableRelay.ValueObjects.ConfigurationSpecial;
