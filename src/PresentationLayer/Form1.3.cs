@@ -55,7 +55,6 @@ using System.Drawing.Drawing2D;
 using AQteck.Json;
 using static ProgramRelayFBD.DomainLayer.Simulator.Simulator;
 using MasterModbus.Messages;
-using Nevron.UI.WinForm.Containers;
 
 namespace ProgramRelayFBD.PresentationLayer
 {

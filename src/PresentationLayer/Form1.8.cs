@@ -19,7 +19,6 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Nevron.UI.WinForm.Events;
 using Ninject;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;

@@ -18,8 +18,6 @@ using System.ComponentModel;
 using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Models;
 using Nevron.UI.WinForm.Controls;
-using Nevron.UI.WinForm.Drawing;
-using Nevron.UI.WinForm.Windows;
 using Nevron.Diagram;
 using Owen.Compiling.Export;
 using Owen.Compiling;

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Nevron.GraphicsCore;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
-using Nevron.UI.WinForm.Layout;
 
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Compiling;

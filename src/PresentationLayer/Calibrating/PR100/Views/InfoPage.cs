@@ -10,8 +10,6 @@ using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Calibrating.PR100.Helpers;
 using ProgramRelayFBD.Properties;
-using ButtonBorderStyle = Nevron.UI.ButtonBorderStyle;
-using FlatStyle = Nevron.UI.FlatStyle;
 
 
 using TaskDialogProgressType = Nevron.UI.WinForm.Controls.TaskDialogProgressType;

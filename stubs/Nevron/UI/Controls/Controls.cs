@@ -1,0 +1,198 @@
+// Stand-in for the UI suite's WinForms controls (Nevron.UI.WinForm.Controls): each derives from the matching Windows Forms control.
+using System.ComponentModel;
+using System.Drawing;
+using Nevron.UI;
+
+namespace Nevron.UI.WinForm.Controls
+{
+    /// <summary>A form with a palette.</summary>
+    public class NForm : Form
+    {
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        public NPalette Palette { get; } = new NPalette();
+
+        /// <summary>Whether the form shows its system menu (with the caption's icon).</summary>
+        public bool SystemMenu
+        {
+            get => ShowIcon;
+            set => ShowIcon = value;
+        }
+
+        /// <summary>Whether the caption shows the form's icon.</summary>
+        public bool ShowCaptionImage
+        {
+            get => ShowIcon;
+            set => ShowIcon = value;
+        }
+
+        /// <summary>Whether the caption has its buttons (close among them).</summary>
+        public bool CloseButton
+        {
+            get => ControlBox;
+            set => ControlBox = value;
+        }
+    }
+
+    /// <summary>A push button with a palette and button settings.</summary>
+    public class NButton : Button
+    {
+        public NButton()
+        {
+            ButtonProperties.TooltipInfo.AttachTo(this);
+        }
+
+        public NPalette Palette { get; } = new NPalette();
+        public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
+
+        /// <summary>The text of the button's tooltip.</summary>
+        public string ToolTipText
+        {
+            get => ButtonProperties.TooltipInfo.ContentText;
+            set => ButtonProperties.TooltipInfo.ContentText = value;
+        }
+
+        /// <summary>Whether the button takes the focus when it is clicked.</summary>
+        public bool Selectable
+        {
+            get => GetStyle(ControlStyles.Selectable);
+            set => SetStyle(ControlStyles.Selectable, value);
+        }
+    }
+
+    /// <summary>A check box with a palette.</summary>
+    public class NCheckBox : CheckBox
+    {
+        public NPalette Palette { get; } = new NPalette();
+        public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
+    }
+
+    /// <summary>A text box with a palette.</summary>
+    public class NTextBox : TextBox
+    {
+        public NPalette Palette { get; } = new NPalette();
+        public NBorder Border { get; } = new NBorder();
+
+        /// <summary>The message shown for a wrong entry when DisplayErrorMessage is on.</summary>
+        public string ErrorMessage { get; set; }
+
+        public bool DisplayErrorMessage { get; set; }
+    }
+
+    /// <summary>A combo box with a palette and list settings.</summary>
+    public class NComboBox : ComboBox
+    {
+        public NPalette Palette { get; } = new NPalette();
+        public NListProperties ListProperties { get; } = new NListProperties();
+        public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
+    }
+
+    /// <summary>A numeric up-down box with a palette.</summary>
+    public class NNumericUpDown : NumericUpDown
+    {
+        public NPalette Palette { get; } = new NPalette();
+    }
+
+    /// <summary>A date and time picker with a palette.</summary>
+    public class NDateTimePicker : DateTimePicker
+    {
+        public NPalette Palette { get; } = new NPalette();
+    }
+
+    /// <summary>A panel with a palette, fill and border.</summary>
+    public class NUIPanel : Panel
+    {
+        public NUIPanel()
+        {
+            TooltipInfo.AttachTo(this);
+        }
+
+        public NPalette Palette { get; } = new NPalette();
+        public NTooltipInfo TooltipInfo { get; } = new NTooltipInfo();
+        public NFillInfo FillInfo { get; } = new NFillInfo();
+        public NBorder Border { get; } = new NBorder();
+    }
+
+    /// <summary>The look of a group box's frame.</summary>
+    public enum GroupBoxStyle
+    {
+        Normal
+    }
+
+    /// <summary>A group box with a palette.</summary>
+    public class NGroupBox : GroupBox
+    {
+        public NPalette Palette { get; } = new NPalette();
+        public GroupBoxStyle Style { get; set; }
+    }
+
+    /// <summary>A splitter with a palette.</summary>
+    public class NSplitter : Splitter
+    {
+        public NPalette Palette { get; } = new NPalette();
+    }
+
+    /// <summary>A tab control with a palette.</summary>
+    public class NTabControl : TabControl
+    {
+        public NTabControl()
+        {
+            SelectedIndexChanged += (_, _) => SelectedTabChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public NPalette Palette { get; } = new NPalette();
+        public bool Selectable { get; set; } = true;
+
+        /// <summary>The selected page.</summary>
+        public new NTabPage SelectedTab
+        {
+            get => base.SelectedTab as NTabPage;
+            set => base.SelectedTab = value;
+        }
+
+        public event EventHandler SelectedTabChanged;
+    }
+
+    /// <summary>A page of a tab control.</summary>
+    public class NTabPage : TabPage
+    {
+    }
+
+    /// <summary>A list view with a palette.</summary>
+    public class NListView : ListView
+    {
+        public NPalette Palette { get; } = new NPalette();
+
+        /// <summary>The back colour of every other row (empty: the rows look alike).</summary>
+        public Color AlternateRowColorBackColor { get; set; }
+    }
+
+    /// <summary>A list box with a border whose items may carry tags.</summary>
+    public class NListBox : ListBox
+    {
+        public NBorder Border { get; } = new NBorder();
+        public bool ColumnOnLeft { get; set; } = true;
+
+        /// <summary>The tag of the selected item when it is a list box item.</summary>
+        public object SelectedItemTag => (SelectedItem as NListBoxItem)?.Tag;
+    }
+
+    /// <summary>A data grid view with a palette.</summary>
+    public class NDataGridView : DataGridView
+    {
+        public NPalette Palette { get; } = new NPalette();
+    }
+
+    /// <summary>A horizontal line that separates parts of a form.</summary>
+    public class NLineControl : Control
+    {
+        public NPalette Palette { get; } = new NPalette();
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            var y = Height / 2;
+            e.Graphics.DrawLine(SystemPens.ControlDark, 0, y, Width, y);
+            e.Graphics.DrawLine(SystemPens.ControlLightLight, 0, y + 1, Width, y + 1);
+        }
+    }
+}
