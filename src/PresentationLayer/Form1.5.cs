@@ -1,8 +1,6 @@
 using AdvancedWatchPanel.PresentationLayer;
 using AQteck.MessageBox;
 using AQteck.SymbolScreen;
-using AQteck.SymbolScreen.Editor.Elements.Actions;
-using AQteck.SymbolScreen.PresentationLayer;
 using Elements;
 using MaterialDesign.TreeView;
 using MaterialDesign.TreeView.Aggregator;
@@ -46,9 +44,7 @@ using ProgramRelayFBD.Utils;
 using ProgramRelayFBD.VisualElements;
 using Registers;
 using SerialPortUtil;
-using STC31;
 using STContext;
-using STContext.OnlineDebugging;
 using Svg;
 using System;
 using System.Collections;

@@ -5,11 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using AQteck.DeviceModules;
-using AQteck.InterfaceRs485.Application;
-using AQteck.InterfaceRs485.Interface;
 using AQteck.InterfaceRs485.Models;
-using AQteck.Lib;
-using AQteck.Lib.Configurator;
 using AQteck.MessageBox;
 using ComponentManagerInterface;
 using LibraryV2;
@@ -46,8 +42,6 @@ using ProgramRelayFBD.Models.RegistersModels;
 using ProgramRelayFBD.ModuleProject.Elements.ArifmeticModules;
 using ProgramRelayFBD.ViewLayer;
 using ProgramRelayFBD.ViewLayer.ViewModels;
-using STContext.Interfaces;
-using STContext.Models;
 using Svg;
 
 #nullable enable
