@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Net;
 using System.Text.RegularExpressions;
+using Nevron.GraphicsCore;
 
 namespace Nevron.UI
 {
@@ -48,12 +49,40 @@ namespace Nevron.UI
         protected void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
     }
 
+    /// <summary>A rectangle shape drawn behind an item (its glyph), with its rounded corners.</summary>
+    public class NRectShape
+    {
+        public NRectShape(SmoothingMode smoothingMode, NSize size, NPadding padding, NColorTransform colorTransform, NFillStyle fillStyle,
+            NStrokeStyle strokeStyle, int rounding, RoundingEdges roundingEdges)
+        {
+            SmoothingMode = smoothingMode;
+            Size = size;
+            Padding = padding;
+            ColorTransform = colorTransform;
+            FillStyle = fillStyle;
+            StrokeStyle = strokeStyle;
+            Rounding = rounding;
+            RoundingEdges = roundingEdges;
+        }
+
+        public SmoothingMode SmoothingMode { get; }
+        public NSize Size { get; }
+        public NPadding Padding { get; }
+        public NColorTransform ColorTransform { get; }
+        public NFillStyle FillStyle { get; }
+        public NStrokeStyle StrokeStyle { get; }
+        public int Rounding { get; }
+        public RoundingEdges RoundingEdges { get; }
+    }
+
     /// <summary>How the text of an item is rendered.</summary>
     public class NUIItemStyle
     {
         public TextRenderMode TextRenderMode { get; set; }
         public TextRenderingHint TextRenderingHint { get; set; }
         public SmoothingMode TextSmoothingMode { get; set; }
+        public NFillStyle TextFillStyle { get; set; }
+        public NRectShape Glyph { get; set; }
     }
 
     /// <summary>
@@ -101,6 +130,9 @@ namespace Nevron.UI
         public ContentAlignment TextAlign { get; set; } = ContentAlignment.MiddleLeft;
         public ContentAlignment ImageAlign { get; set; } = ContentAlignment.MiddleLeft;
         public ImageTextRelation ImageTextRelation { get; set; } = ImageTextRelation.ImageBeforeText;
+
+        /// <summary>The size the image is drawn at.</summary>
+        public NSize ImageSize { get; set; } = new NSize(16, 16);
         public int ImageTextSpacing { get; set; }
         public AutoSizeMask AutoSizeMask { get; set; }
         public NPadding TextMargins { get; set; }

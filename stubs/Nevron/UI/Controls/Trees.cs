@@ -74,6 +74,7 @@ namespace Nevron.UI.WinForm.Controls
     {
         public virtual string Text { get; set; } = string.Empty;
         public Image Image { get; set; }
+        public Nevron.GraphicsCore.NSize ImageSize { get; set; } = new Nevron.GraphicsCore.NSize(16, 16);
         public NTooltipInfo TooltipInfo { get; set; }
     }
 
