@@ -340,7 +340,7 @@ namespace Nevron.UI.WinForm.Docking
             _floatingWindow.Show();
         }
 
-        /// <summary>Shows the panel where it stood last, or in its preferred state.</summary>
+        /// <summary>Shows the panel where it stood last, or in its preferred state; a panel with no place stays hidden.</summary>
         public void Display()
         {
             if (DockState != DockState.Hidden)
@@ -352,6 +352,8 @@ namespace Nevron.UI.WinForm.Docking
                 PerformDock(_lastZone, _lastStyle);
             else if (PrefferedState == DockState.Floating)
                 Float();
+            else
+                Visible = false;
         }
 
         /// <summary>Shows the panel and brings it to the front of its host.</summary>
