@@ -1,0 +1,68 @@
+// Stand-in for the maker's framework: what blocks give to the program builder (Owen.ProgrammableRelay).
+namespace Owen.ProgrammableRelay
+{
+    /// <summary>A program being built, as blocks see it.</summary>
+    public interface IProgram
+    {
+    }
+
+    /// <summary>A block that gives values to the program builder.</summary>
+    public interface IBuilderContract
+    {
+        /// <summary>Value of the named property the builder needs.</summary>
+        object GetValueToBuilder(string nameProperty, IProgram program);
+
+        /// <summary>Operation code of the block.</summary>
+        int IdFB { get; }
+    }
+
+    /// <summary>A service variable a device describes.</summary>
+    [Serializable]
+    public class VariableDescription
+    {
+        public string Name { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public VariableType Type { get; set; }
+
+        public bool IsReadOnly { get; set; }
+
+        /// <summary>Name of what reads the variable's value in the device.</summary>
+        public string VariableGetter { get; set; }
+
+        public VariableDescriptionSnapshot CreateSnapshot() => new(Name, DisplayName, Type, IsReadOnly, VariableGetter);
+
+        public override bool Equals(object obj) => obj is VariableDescription other && Name == other.Name && Type == other.Type;
+
+        public override int GetHashCode() => (Name ?? string.Empty).GetHashCode() ^ (int)Type;
+
+        public override string ToString() => DisplayName ?? Name;
+    }
+
+    /// <summary>Saved state of a <see cref="VariableDescription"/>.</summary>
+    [Serializable]
+    public class VariableDescriptionSnapshot
+    {
+        public VariableDescriptionSnapshot(string name, string displayName, VariableType type, bool isReadOnly, string variableGetter)
+        {
+            Name = name;
+            DisplayName = displayName;
+            Type = type;
+            IsReadOnly = isReadOnly;
+            VariableGetter = variableGetter;
+        }
+
+        public string Name { get; }
+
+        public string DisplayName { get; }
+
+        public VariableType Type { get; }
+
+        public bool IsReadOnly { get; }
+
+        public string VariableGetter { get; }
+
+        public VariableDescription Restore() => new() { Name = Name, DisplayName = DisplayName, Type = Type, IsReadOnly = IsReadOnly, VariableGetter = VariableGetter };
+    }
+}

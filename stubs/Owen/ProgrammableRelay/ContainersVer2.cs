@@ -1,0 +1,124 @@
+// Stand-in for the maker's framework: device families with containers, and what their descriptions hold (Owen.ProgrammableRelay.ContainersVer2).
+using Owen.ProgrammableRelay.Containers;
+
+namespace Owen.ProgrammableRelay.ContainersVer2
+{
+    /// <summary>A family of devices whose settings live in containers of parameters.</summary>
+    [Serializable]
+    public class ContainersVer2System : DeviceFamily
+    {
+        public string UtilsPacketVersion { get; set; }
+
+        public string ProgramBuilderFileName { get; set; }
+
+        public string VisualizationContainerName { get; set; }
+
+        public uint SlotParameterId { get; set; }
+
+        public uint ProgramCrcParameterId { get; set; }
+
+        public int UserProgramMaxSize { get; set; }
+
+        public RamCalculatingInfo Ram { get; set; }
+
+        public List<InterfaceDescription> DeviceInterfaces { get; set; } = new();
+    }
+
+    /// <summary>Sizes the system's RAM is counted from.</summary>
+    [Serializable]
+    public class RamCalculatingInfo
+    {
+        public int InputSize { get; set; }
+
+        public int OutputSize { get; set; }
+
+        public int CacheDescriptorSize { get; set; }
+
+        public int ModbusRegisterSize { get; set; }
+
+        public int ArchiveRecordSize { get; set; }
+
+        public int AllocateDynamicMemoryAlignment { get; set; } = 4;
+    }
+
+    /// <summary>A network interface of a device: its name, the numbers of its inputs and outputs, -1 for none.</summary>
+    [Serializable]
+    public class InterfaceDescription
+    {
+        public string Name { get; set; }
+
+        public int InputNumber { get; set; } = -1;
+
+        public int OutputNumber { get; set; } = -1;
+
+        public string InterfaceModeParameter { get; set; }
+
+        public string IntervalBetweenRequests { get; set; }
+    }
+
+    /// <summary>Where a parameter stands: its container and its id there.</summary>
+    public class ParameterLocation : IEquatable<ParameterLocation>
+    {
+        public ParameterLocation(string containerName, uint parameterId)
+        {
+            ContainerName = containerName;
+            ParameterId = parameterId;
+        }
+
+        public string ContainerName { get; }
+
+        public uint ParameterId { get; }
+
+        public bool Equals(ParameterLocation other) =>
+            other != null && ContainerName == other.ContainerName && ParameterId == other.ParameterId;
+
+        public override bool Equals(object obj) => Equals(obj as ParameterLocation);
+
+        public override int GetHashCode() => (ContainerName ?? string.Empty).GetHashCode() ^ (int)ParameterId;
+
+        public override string ToString() => $"{ContainerName}:{ParameterId}";
+    }
+}
+
+namespace Owen.ProgrammableRelay.Containers
+{
+    /// <summary>A container of parameters a device family has.</summary>
+    [Serializable]
+    public class ContainerDescription
+    {
+        public string Name { get; set; }
+
+        public uint Id { get; set; }
+
+        public bool Hidden { get; set; }
+
+        public string DetailDescriptorFileName { get; set; }
+
+        public int InitialSystemRamValue { get; set; }
+
+        public int InitialSystemRetainValue { get; set; }
+
+        public override string ToString() => Name;
+    }
+}
+
+namespace Owen.ProgrammableRelay.Series200
+{
+    /// <summary>A family of devices with extension modules on a bus.</summary>
+    [Serializable]
+    public class Series200System : DeviceFamily
+    {
+        public List<DeviceModuleDescription> DeviceModules { get; set; } = new();
+
+        public List<Owen.ProgrammableRelay.ContainersVer2.InterfaceDescription> DeviceInterfaces { get; set; } = new();
+    }
+
+    /// <summary>An extension module the family supports, by the DEV of its hardware.</summary>
+    [Serializable]
+    public class DeviceModuleDescription
+    {
+        public string HardwareDev { get; set; }
+
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,344 @@
+// Stand-in for the maker's framework: the description of a device, loaded from a device-description file (Owen.ProgrammableRelay).
+using System.IO;
+using System.Xml.Serialization;
+using Owen.ProgrammableRelay.Containers;
+using Owen.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.Series200;
+
+namespace Owen.ProgrammableRelay
+{
+    /// <summary>
+    /// What the program knows of one device: its names, family, memory, inputs and outputs and the blocks it runs.
+    /// Device-description files (<c>*.tag</c>) hold it as XML with the root element <c>DeviceDescription</c>.
+    /// </summary>
+    [Serializable]
+    [XmlRoot("DeviceDescription")]
+    public class DeviceDescription
+    {
+        private static readonly XmlSerializer Serializer = new(typeof(DeviceDescription));
+
+        public string Name { get; set; }
+
+        /// <summary>Device identifier, the value of its DEV parameter.</summary>
+        public string Dev { get; set; }
+
+        public int Id { get; set; }
+
+        public string GroupName { get; set; }
+
+        /// <summary>Name of the device's picture in its package.</summary>
+        public string Image { get; set; }
+
+        public string HomePage { get; set; }
+
+        public string RebootDeviceStrategy { get; set; }
+
+        /// <summary>Full name of the type that makes the device's inputs and outputs, or null for the default.</summary>
+        public string DeviceInputOutputFactory { get; set; }
+
+        public int CodePage { get; set; } = 1251;
+
+        public ushort LoaderVersion { get; set; }
+
+        public ushort LoaderDeviceVersion { get; set; }
+
+        public int ExtensionSlotCount { get; set; }
+
+        public TypeCalibration TypeCalibration { get; set; } = TypeCalibration.NotCalibration;
+
+        public bool CanSetTime { get; set; }
+
+        public bool CanSetKey { get; set; }
+
+        public bool CanFilterInput { get; set; }
+
+        public bool CanFloat { get; set; } = true;
+
+        public bool StSupported { get; set; }
+
+        public bool HasExtendedDevParameter { get; set; }
+
+        public DeviceFamily DeviceFamily { get; set; } = new();
+
+        public Architecture Architecture { get; set; } = new();
+
+        public MasterModbus MasterModbus { get; set; }
+
+        public List<InOutDescription> InputDescriptions { get; set; } = new();
+
+        public List<InOutDescription> OutputDescriptions { get; set; } = new();
+
+        /// <summary>Blocks the device runs.</summary>
+        [XmlArrayItem("Element")]
+        public List<ItemElements> listElements { get; set; } = new();
+
+        /// <summary>Names of the service variables the device has.</summary>
+        [XmlArrayItem("Name")]
+        public List<string> ServiceVariables { get; set; } = new();
+
+        public List<VariableDescription> ServiceVariableDescriptions { get; set; } = new();
+
+        /// <summary>Reads a description from a device-description file.</summary>
+        public static DeviceDescription LoadDescription(Stream stream)
+        {
+            if (stream == null) throw new ArgumentNullException(nameof(stream));
+            try
+            {
+                return (DeviceDescription)Serializer.Deserialize(stream);
+            }
+            catch (InvalidOperationException ex)
+            {
+                throw new Exceptions.DeviceDescriptionException(ex.GetBaseException().Message);
+            }
+        }
+
+        /// <summary>Writes the description in the format <see cref="LoadDescription"/> reads.</summary>
+        public void Save(Stream stream) => Serializer.Serialize(stream, this);
+
+        /// <summary>Whether the device has a memory area of the given kind.</summary>
+        public static bool ExistTypeStorage(DeviceDescription description, StorageType storageType) =>
+            description?.Architecture?.StorageDescriptions.Any(item => item.StorageType == storageType) == true;
+
+        public int GetDiscreteInputCount() => InputDescriptions.Count(item => item.PinType == InOutPinType.Digital);
+
+        public int GetAnalogInputCount() => InputDescriptions.Count(item => item.PinType == InOutPinType.Analog);
+
+        public int GetDiscreteOutputCount() => OutputDescriptions.Count(item => item.PinType == InOutPinType.Digital);
+
+        public int GetAnalogOutputCount() => OutputDescriptions.Count(item => item.PinType == InOutPinType.Analog);
+
+        /// <summary>Numbers the inputs in their order, from 0.</summary>
+        public void AssignInputVariableIndexes()
+        {
+            for (var i = 0; i < InputDescriptions.Count; i++) InputDescriptions[i].VariableIndex = i;
+        }
+
+        /// <summary>Numbers the outputs in their order, from 0.</summary>
+        public void AssignOutputVariableIndexes()
+        {
+            for (var i = 0; i < OutputDescriptions.Count; i++) OutputDescriptions[i].VariableIndex = i;
+        }
+
+        /// <summary>Service variables the device describes; the targets' source is asked for nothing more.</summary>
+        public IEnumerable<VariableDescription> GetServiceVariableDescriptions(object targetsSource) => ServiceVariableDescriptions;
+
+        /// <summary>A copy of this description for another version of the loader.</summary>
+        public DeviceDescription ChangeLoaderDeviceVersion(ushort loaderDeviceVersion)
+        {
+            var copy = DeepClone();
+            copy.LoaderDeviceVersion = loaderDeviceVersion;
+            return copy;
+        }
+
+        public DeviceDescription Clone() => DeepClone();
+
+        /// <summary>A full copy, made through the file format.</summary>
+        public DeviceDescription DeepClone()
+        {
+            using var stream = new MemoryStream();
+            Save(stream);
+            stream.Position = 0;
+            return LoadDescription(stream);
+        }
+
+        public override bool Equals(object obj) =>
+            obj is DeviceDescription other && string.Equals(Dev, other.Dev, StringComparison.OrdinalIgnoreCase) && Id == other.Id;
+
+        public override int GetHashCode() => (Dev ?? string.Empty).ToUpperInvariant().GetHashCode() ^ Id;
+
+        public override string ToString() => Name;
+    }
+
+    /// <summary>Family of devices: what its devices share.</summary>
+    [Serializable]
+    [XmlInclude(typeof(ContainersVer2System))]
+    [XmlInclude(typeof(Series200System))]
+    public class DeviceFamily
+    {
+        public string Name { get; set; }
+
+        public int MaxRamSize { get; set; }
+
+        public int VersionContainers { get; set; }
+
+        public string BaseDirectory { get; set; }
+
+        public string LogicFileName { get; set; }
+
+        public bool IsSupportedModules { get; set; }
+
+        public bool HasVisualizationModule { get; set; }
+
+        public List<ContainerDescription> ContainerDescriptions { get; set; } = new();
+
+        public ContainerDescription GetContainerDescriptionByName(string name) =>
+            ContainerDescriptions.FirstOrDefault(item => string.Equals(item.Name, name, StringComparison.Ordinal));
+    }
+
+    /// <summary>Memory and stack of a device.</summary>
+    [Serializable]
+    public class Architecture
+    {
+        public int StackDepth { get; set; } = 32;
+
+        public int StackCellSize { get; set; } = 4;
+
+        public int Alignment { get; set; } = 4;
+
+        public int MaxCountVariable { get; set; }
+
+        public int MaxCountFB { get; set; }
+
+        public List<StorageDescription> StorageDescriptions { get; set; } = new();
+
+        /// <summary>Memory areas that are reached over the network.</summary>
+        public IEnumerable<StorageDescription> GetNetworkDescriptions() =>
+            StorageDescriptions.Where(item => item.StorageType is StorageType.Net or StorageType.HoldingReg or StorageType.InputDiscreteReg
+                or StorageType.ModbusHolding or StorageType.ModbusInput);
+
+        /// <summary>Size in bytes of a value of the given type.</summary>
+        public static int SizeOf(VariableType type) => type switch
+        {
+            VariableType.Bool or VariableType.Bit or VariableType.Boolean or VariableType.@bool or VariableType.BOOL or VariableType.Binary
+                or VariableType.Byte or VariableType.SignedByte or VariableType.Bit8 or VariableType.INT8 => 1,
+            VariableType.UInt16 or VariableType.Uint16 or VariableType.Word or VariableType.Integer16 or VariableType.INT16 or VariableType.Bit16
+                or VariableType.VT_UINT16 or VariableType.VT_INT16 or VariableType.UnsignedShortInteger => 2,
+            VariableType.DateTimeVar or VariableType.Long => 8,
+            _ => 4,
+        };
+    }
+
+    /// <summary>One memory area of a device, and the network registers it is seen at.</summary>
+    [Serializable]
+    public class StorageDescription
+    {
+        public StorageDescription()
+        {
+        }
+
+        public StorageDescription(IEnumerable<AddressOutside> modbusValues)
+        {
+            this.modbusValues = modbusValues.ToList();
+        }
+
+        public StorageType StorageType { get; set; }
+
+        /// <summary>Size in bytes; a negative size means as much as the family allows.</summary>
+        public int Size { get; set; }
+
+        public int Address { get; set; }
+
+        /// <summary>Ranges of network registers of the area.</summary>
+        public List<AddressOutside> modbusValues { get; set; } = new();
+
+        /// <summary>Lowest and highest register of all the ranges.</summary>
+        public void GetRegisterRange(out int minimumAddress, out int maximumAddress)
+        {
+            if (modbusValues.Count == 0)
+            {
+                minimumAddress = maximumAddress = 0;
+                return;
+            }
+
+            minimumAddress = modbusValues.Min(item => item.FirstRegister);
+            maximumAddress = modbusValues.Max(item => item.FirstRegister + (int)item.Count - 1);
+        }
+    }
+
+    /// <summary>A range of network registers: the first, in hexadecimal, and how many.</summary>
+    [Serializable]
+    public class AddressOutside
+    {
+        public string AddressRegister { get; set; }
+
+        public uint Count { get; set; }
+
+        public int Index { get; set; }
+
+        public string Description { get; set; }
+
+        internal int FirstRegister => Convert.ToInt32(AddressRegister ?? "0", 16);
+
+        /// <summary>Adds to <paramref name="list"/> one entry per register of the range.</summary>
+        public void Generation(uint count, List<AddressOutside> list, StorageType storageType)
+        {
+            for (var i = 0; i < count; i++)
+                list.Add(new AddressOutside { AddressRegister = (FirstRegister + i).ToString("X"), Count = 1, Index = list.Count, Description = Description });
+        }
+    }
+
+    /// <summary>Kind of an input or output pin.</summary>
+    public enum InOutPinType
+    {
+        Digital,
+        Analog,
+    }
+
+    /// <summary>What callers read of an input or output of a device.</summary>
+    public interface IInputOutputDescription
+    {
+        string Title { get; }
+
+        string Description { get; }
+
+        InOutPinType PinType { get; }
+
+        int VariableIndex { get; }
+
+        VariableType RealVariableType { get; }
+
+        string ModuleName { get; }
+
+        string Company { get; }
+
+        bool? UsedBitMask { get; }
+
+        IEnumerable<object> Extensions { get; }
+    }
+
+    /// <summary>An input or output of a device.</summary>
+    [Serializable]
+    public class InOutDescription : IInputOutputDescription
+    {
+        public string Title { get; set; }
+
+        public string Description { get; set; }
+
+        public InOutPinType PinType { get; set; }
+
+        public int VariableIndex { get; set; }
+
+        public VariableType RealVariableType { get; set; } = VariableType.Bool;
+
+        public string ModuleName { get; set; }
+
+        public string Company { get; set; }
+
+        public bool? UsedBitMask { get; set; }
+
+        [XmlIgnore]
+        public List<object> Extensions { get; set; } = new();
+
+        IEnumerable<object> IInputOutputDescription.Extensions => Extensions;
+
+        public override string ToString() => Title;
+    }
+
+    /// <summary>A block a device runs: the element's type name and its operation code.</summary>
+    [Serializable]
+    public class ItemElements
+    {
+        public string NameType { get; set; }
+
+        public FB TypeFB { get; set; }
+    }
+
+    /// <summary>What a device offers as a Modbus master.</summary>
+    [Serializable]
+    public class MasterModbus
+    {
+        public List<Rs485ReadFunction> ReadFunctions { get; set; } = new();
+
+        public List<Rs485WriteFunction> WriteFunctions { get; set; } = new();
+    }
+}

@@ -1,0 +1,212 @@
+// Stand-in for the maker's framework: program variables, their descriptors and references (Owen.ProgrammableRelay).
+namespace Owen.ProgrammableRelay
+{
+    /// <summary>A variable placed in the device's memory.</summary>
+    public interface IRealVariable
+    {
+        int Id { get; }
+    }
+
+    /// <summary>What gives the real variable of a descriptor in a program.</summary>
+    public interface IVariableStorage
+    {
+        IRealVariable GetVariable(ProgramCode program);
+    }
+
+    /// <summary>Name, type and memory area of a placed variable.</summary>
+    public class VariableTemplate
+    {
+        public string Name { get; set; }
+
+        public VariableType ValueType { get; set; }
+
+        public StorageType StorageType { get; set; }
+    }
+
+    /// <summary>A variable placed by the generator: its id, address, template and simulated value.</summary>
+    public class BaseVariable : IRealVariable
+    {
+        public BaseVariable(int id, int address, VariableTemplate template)
+        {
+            Id = id;
+            Address = address;
+            Template = template ?? throw new ArgumentNullException(nameof(template));
+            Value = new byte[Architecture.SizeOf(template.ValueType)];
+        }
+
+        public int Id { get; }
+
+        /// <summary>Address in its memory area, or -1 while it is not placed.</summary>
+        public int Address { get; set; }
+
+        public VariableTemplate Template { get; }
+
+        /// <summary>Simulated value as the device holds it.</summary>
+        public byte[] Value { get; private set; }
+
+        /// <summary>Simulated value read as the variable's type.</summary>
+        public object ValueSimulator
+        {
+            get
+            {
+                var bytes = new byte[8];
+                Array.Copy(Value, bytes, Math.Min(Value.Length, bytes.Length));
+                return Template.ValueType switch
+                {
+                    VariableType.Float or VariableType.REAL or VariableType.Real or VariableType.Float32 or VariableType.float32
+                        or VariableType.FloatVar or VariableType.FloatingPoint or VariableType.Single or VariableType.FP32 or VariableType.Float4 => BitConverter.ToSingle(bytes, 0),
+                    VariableType.Bool or VariableType.Bit or VariableType.Boolean or VariableType.@bool or VariableType.BOOL => bytes[0] != 0,
+                    _ when Value.Length == 2 => BitConverter.ToUInt16(bytes, 0),
+                    _ when Value.Length == 1 => bytes[0],
+                    _ => BitConverter.ToInt32(bytes, 0),
+                };
+            }
+        }
+
+        /// <summary>Sets the simulated value, widened or cut to the size of the variable.</summary>
+        public void SetSimulationValue(byte[] value)
+        {
+            var cell = new byte[Value.Length];
+            if (value != null) Array.Copy(value, cell, Math.Min(value.Length, cell.Length));
+            Value = cell;
+        }
+
+        public override string ToString() => $"{Template.Name ?? Id.ToString()} ({Template.ValueType}, {Template.StorageType}:{Address})";
+    }
+
+    /// <summary>Where a variable lies on the bus: the device's position (0 for the main device) and the variable's index.</summary>
+    public class GlobalVariableIndex : IEquatable<GlobalVariableIndex>
+    {
+        public GlobalVariableIndex(uint devicePositionOnBus, int variableIndex)
+        {
+            DevicePositionOnBus = devicePositionOnBus;
+            VariableIndex = variableIndex;
+        }
+
+        public uint DevicePositionOnBus { get; }
+
+        public int VariableIndex { get; set; }
+
+        public bool Equals(GlobalVariableIndex other) =>
+            other != null && DevicePositionOnBus == other.DevicePositionOnBus && VariableIndex == other.VariableIndex;
+
+        public override bool Equals(object obj) => Equals(obj as GlobalVariableIndex);
+
+        public override int GetHashCode() => (int)DevicePositionOnBus * 397 ^ VariableIndex;
+
+        public override string ToString() => $"{DevicePositionOnBus}:{VariableIndex}";
+    }
+
+    /// <summary>A variable of the program as the editor knows it.</summary>
+    public interface IVariableDescriptor
+    {
+        Guid UniqueId { get; }
+
+        string NameVariable { get; set; }
+
+        VariableType TypeVariable { get; set; }
+
+        string Comment { get; set; }
+
+        bool IsRetain { get; set; }
+
+        bool IsVirtual { get; }
+
+        BaseVariable GetRealVariable(ProgramCode program);
+
+        IRealVariable GetVariable(ProgramCode program);
+
+        IEnumerable<BaseReferenceToVariableDescriptor> GetReferences();
+
+        BaseReferenceToVariableDescriptor FindReferenceByTarget(object target);
+
+        void AddVariableReference(BaseReferenceToVariableDescriptor reference);
+
+        void RemoveVariableReference(BaseReferenceToVariableDescriptor reference);
+
+        int RemoveExternalReference(object target);
+
+        void RemoveAllVariableReferences(object target);
+    }
+
+    /// <summary>Something that holds variable descriptors under property names.</summary>
+    public interface IVariableDescriptorContainer
+    {
+        IEnumerable<IVariableDescriptor> GetVariableDescriptors();
+
+        void SetVariableDescriptor(string propertyName, IVariableDescriptor variableDescriptor);
+    }
+
+    /// <summary>Source of the project's variables.</summary>
+    public interface IVariableSource
+    {
+        BaseVariable GetVariable(Guid idVariable, ProgramCode program);
+
+        IVariableDescriptor GetVariableDescriptor(Guid idVariable);
+
+        bool IsUsed(Guid variableId);
+    }
+
+    /// <summary>Where a reference to a variable comes from.</summary>
+    public enum ReferenceToDocumentType
+    {
+        None,
+        Document,
+        Macro,
+        Container,
+        Visualization,
+        MasterModbus,
+        Network,
+    }
+
+    /// <summary>A reference from somewhere (an element, a container, a screen) to a variable descriptor.</summary>
+    [Serializable]
+    public abstract class BaseReferenceToVariableDescriptor
+    {
+        private readonly HashSet<Guid> _variables = new();
+
+        protected BaseReferenceToVariableDescriptor(ReferenceToDocumentType referenceType, ReferenceAction referenceAction)
+        {
+            ReferenceType = referenceType;
+            ReferenceAction = referenceAction;
+        }
+
+        public ReferenceToDocumentType ReferenceType { get; }
+
+        public ReferenceAction ReferenceAction { get; set; }
+
+        /// <summary>Variables this reference is added to.</summary>
+        public IEnumerable<Guid> Variables => _variables;
+
+        /// <summary>Removes the reference from where it stands.</summary>
+        public abstract void ClearReference();
+
+        /// <summary>Text that tells the user where the reference stands.</summary>
+        public abstract string GetPath();
+
+        public abstract bool EqualsTarget(object target);
+
+        public virtual bool CanChangeVariableType(VariableType newType) => true;
+
+        public virtual void OnAddedToVariable(Guid variableUniqueId) => _variables.Add(variableUniqueId);
+
+        public virtual void OnRemovedFromVariable(Guid variableUniqueId) => _variables.Remove(variableUniqueId);
+
+        public override string ToString() => GetPath();
+    }
+
+    /// <summary>Hands out ids one after another from a first value.</summary>
+    public class UniqueIdManager
+    {
+        private long _next;
+
+        public UniqueIdManager(long first)
+        {
+            _next = first;
+        }
+
+        public int GetNextId() => (int)_next++;
+
+        public uint GetNextIdAsUnsigned() => (uint)_next++;
+    }
+}
