@@ -1,11 +1,300 @@
-// Stand-in for the maker's framework (Owen.DeviceContainersVer2).
+// Stand-in for the maker's framework: the item trees that describe a device's containers of parameters (Owen.DeviceContainersVer2).
+using System.IO;
+using System.Text;
+using Owen.DeviceContainersVer2.ValueObjects;
+
 namespace Owen.DeviceContainersVer2
 {
+    /// <summary>
+    /// One item of a container's description: a tag (DESCRIPTOR, PROPERTY, NODE, ...), the attributes written after it,
+    /// named property values, and child items.
+    /// </summary>
+    [Serializable]
     public class DescriptionItem
     {
+        private const string InstanceSeparator = "$";
+        private const string LinkTag = "LINK";
+        private const string SourceProperty = "SRC";
+        private const string DestinationProperty = "DST";
+        private const string ShadowCloneProperty = "SHADOW";
+
+        private readonly List<DescriptionProperty> _properties = new();
+
+        public DescriptionItem(string tag)
+        {
+            Tag = tag ?? throw new ArgumentNullException(nameof(tag));
+        }
+
+        public string Tag { get; }
+
+        /// <summary>What is written after the tag, usually the item's name.</summary>
+        public string OpeningAttributes { get; set; } = string.Empty;
+
+        public List<DescriptionItem> Children { get; } = new();
+
+        /// <summary>Names of the properties, in their order.</summary>
+        public IEnumerable<string> PropertyNames => _properties.Select(item => item.Name);
+
+        /// <summary>Name of the instance of a template container in the given slot.</summary>
+        public static string CreateInstanceContainerName(string templateContainerName, uint modificator) =>
+            $"{templateContainerName}{InstanceSeparator}{modificator}";
+
+        /// <summary>Name of the template a container instance was made from; a template's own name is given back.</summary>
+        public static string GetTemplateContainerName(string containerName)
+        {
+            var index = containerName?.LastIndexOf(InstanceSeparator, StringComparison.Ordinal) ?? -1;
+            return index < 0 ? containerName : containerName.Substring(0, index);
+        }
+
+        public string GetPropertyValue(string name) => Find(name)?.Value;
+
+        /// <summary>Sets a property's value, adding the property when there is none.</summary>
+        public DescriptionItem SetPropertyValue(string name, string value)
+        {
+            GetOrAdd(name).Value = value;
+            return this;
+        }
+
+        public string GetPropertyAttribute(string name) => Find(name)?.Attribute;
+
+        public DescriptionItem SetPropertyAttribute(string name, string attribute)
+        {
+            GetOrAdd(name).Attribute = attribute;
+            return this;
+        }
+
+        public bool RemoveProperty(string name) => _properties.RemoveAll(item => item.Name == name) > 0;
+
+        /// <summary>Names of the properties that hold the given value.</summary>
+        public IEnumerable<string> GetPropertyNamesByValue(string value) =>
+            _properties.Where(item => string.Equals(item.Value, value, StringComparison.Ordinal)).Select(item => item.Name).ToList();
+
+        /// <summary>Links a source to a destination; the points are written by the variable names of their containers.</summary>
+        public void SetLinkValue(LinkPoint source, LinkPoint destination, IGenerateVariableNameService names) =>
+            AddLink(source, destination, names, false);
+
+        /// <summary>Links a source to a destination through a shadow copy of the source.</summary>
+        public void SetLinkValueAsShadowClone(LinkPoint source, LinkPoint destination, IGenerateVariableNameService names) =>
+            AddLink(source, destination, names, true);
+
+        /// <summary>Every link with the modifier of its destination.</summary>
+        public IEnumerable<(LinkPoint linkPoint, Modifier modifier)> GetAllLinksWithModifiers() =>
+            Children.Where(item => item.Tag == LinkTag)
+                .Select(item => (LinkPoint.Parse(item.GetPropertyValue(SourceProperty)), Modifier.FromLink(item.GetPropertyValue(DestinationProperty))))
+                .ToList();
+
+        /// <summary>Links whose source is the given point, with their modifiers.</summary>
+        public IEnumerable<(LinkPoint linkPoint, Modifier modifier)> GetContainerLinksWithModifiers(LinkPoint linkPoint) =>
+            GetAllLinksWithModifiers().Where(item => item.linkPoint.Equals(linkPoint)).ToList();
+
+        /// <summary>A copy of the item and all it holds.</summary>
+        public DescriptionItem Clone()
+        {
+            var clone = new DescriptionItem(Tag) { OpeningAttributes = OpeningAttributes };
+            foreach (var property in _properties) clone._properties.Add(new DescriptionProperty(property.Name) { Value = property.Value, Attribute = property.Attribute });
+            clone.Children.AddRange(Children.Select(item => item.Clone()));
+            return clone;
+        }
+
+        public override string ToString() => $"{Tag} {OpeningAttributes}".Trim();
+
+        internal IEnumerable<DescriptionProperty> Properties => _properties;
+
+        private void AddLink(LinkPoint source, LinkPoint destination, IGenerateVariableNameService names, bool shadowClone)
+        {
+            var link = new DescriptionItem(LinkTag)
+                .SetPropertyValue(SourceProperty, source.ToPath(names))
+                .SetPropertyValue(DestinationProperty, destination.ToPath(names));
+            if (shadowClone) link.SetPropertyValue(ShadowCloneProperty, "YES");
+            Children.Add(link);
+        }
+
+        private DescriptionProperty Find(string name) => _properties.FirstOrDefault(item => item.Name == name);
+
+        private DescriptionProperty GetOrAdd(string name)
+        {
+            var property = Find(name);
+            if (property == null) _properties.Add(property = new DescriptionProperty(name));
+            return property;
+        }
     }
 
-    public interface IContainerModel
+    /// <summary>A named value of a <see cref="DescriptionItem"/>, with the attribute written in brackets after its name.</summary>
+    [Serializable]
+    internal sealed class DescriptionProperty
     {
+        public DescriptionProperty(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public string Value { get; set; }
+
+        public string Attribute { get; set; }
+    }
+
+    /// <summary>Gives the name of the variable a container is seen under in the linker.</summary>
+    public interface IGenerateVariableNameService
+    {
+        string GetVariableNameByContainerName(string containerName);
+    }
+
+    /// <summary>The linker's list of containers: variable name = container name.</summary>
+    public class ContainersSection
+    {
+        public ContainersSection(DescriptionItem containersNode)
+        {
+            Node = containersNode ?? new DescriptionItem("CONTAINERS");
+        }
+
+        public DescriptionItem Node { get; }
+
+        public string GetVariableNameByContainerName(string containerName) =>
+            Node.GetPropertyNamesByValue(containerName).FirstOrDefault();
+
+        public void SetVariableName(string variableName, string containerName) => Node.SetPropertyValue(variableName, containerName);
+    }
+
+    /// <summary>Queries over lists of items.</summary>
+    public static class DescriptionItemExtensions
+    {
+        private const string ContainerTag = "CONTAINER";
+        private const string NameProperty = "NAME";
+        private const string IdProperty = "ID";
+
+        /// <summary>The items and all their descendants, parents first.</summary>
+        public static IEnumerable<DescriptionItem> GetItemWithChildren(this IEnumerable<DescriptionItem> items)
+        {
+            foreach (var item in items)
+            {
+                yield return item;
+                foreach (var child in item.Children.GetItemWithChildren()) yield return child;
+            }
+        }
+
+        public static IEnumerable<DescriptionItem> GetNodes(this IEnumerable<DescriptionItem> items, string tag) =>
+            items.Where(item => string.Equals(item.Tag, tag, StringComparison.Ordinal));
+
+        /// <summary>Name of the container the items describe, from its CONTAINER item.</summary>
+        public static string GetContainerName(this IEnumerable<DescriptionItem> items) =>
+            items.GetNodes(ContainerTag).Select(item => item.GetPropertyValue(NameProperty) ?? item.OpeningAttributes).FirstOrDefault() ?? string.Empty;
+
+        public static int GetContainerId(this IEnumerable<DescriptionItem> items) =>
+            int.TryParse(items.GetNodes(ContainerTag).Select(item => item.GetPropertyValue(IdProperty)).FirstOrDefault(), out var id) ? id : 0;
+
+        /// <summary>Lines of the STRINGS section in the given language (LANG property), or of the first one.</summary>
+        public static IEnumerable<string> GetStrings(this IEnumerable<DescriptionItem> items, string languageId)
+        {
+            var sections = items.GetNodes("STRINGS").ToList();
+            var section = sections.FirstOrDefault(item => string.Equals(item.GetPropertyValue("LANG"), languageId, StringComparison.OrdinalIgnoreCase))
+                ?? sections.FirstOrDefault();
+            return section?.Children.Select(item => item.OpeningAttributes) ?? Enumerable.Empty<string>();
+        }
+
+        public static List<DescriptionItem> Clone(this IEnumerable<DescriptionItem> items) => items.Select(item => item.Clone()).ToList();
+    }
+
+    /// <summary>
+    /// Text form of item lists, as container files hold them. An item is its tag and attributes on a line, then
+    /// its properties (<c>NAME(attribute) = value</c>) and children between braces.
+    /// </summary>
+    public static class DescriptionItemSerializer
+    {
+        public static IEnumerable<byte> Serialize(IEnumerable<DescriptionItem> items)
+        {
+            var text = new StringBuilder();
+            foreach (var item in items) Write(item, text, 0);
+            return Encoding.UTF8.GetBytes(text.ToString());
+        }
+
+        public static List<DescriptionItem> Deserialize(Stream stream)
+        {
+            using var reader = new StreamReader(stream, Encoding.UTF8);
+            var lines = reader.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).Select(item => item.Trim()).Where(item => item.Length > 0).ToList();
+            var position = 0;
+            var result = new List<DescriptionItem>();
+            while (position < lines.Count) result.Add(Read(lines, ref position));
+            return result;
+        }
+
+        private static void Write(DescriptionItem item, StringBuilder text, int depth)
+        {
+            var indent = new string(' ', depth * 2);
+            text.Append(indent).Append(item.Tag);
+            if (!string.IsNullOrEmpty(item.OpeningAttributes)) text.Append(' ').Append(Escape(item.OpeningAttributes));
+            text.AppendLine();
+            text.Append(indent).AppendLine("{");
+            foreach (var property in item.Properties)
+            {
+                text.Append(indent).Append("  ").Append(property.Name);
+                if (property.Attribute != null) text.Append('(').Append(property.Attribute).Append(')');
+                text.Append(" = ").AppendLine(Escape(property.Value ?? string.Empty));
+            }
+
+            foreach (var child in item.Children) Write(child, text, depth + 1);
+            text.Append(indent).AppendLine("}");
+        }
+
+        private static DescriptionItem Read(IList<string> lines, ref int position)
+        {
+            var head = lines[position++];
+            var space = head.IndexOf(' ');
+            var item = new DescriptionItem(space < 0 ? head : head.Substring(0, space))
+            {
+                OpeningAttributes = space < 0 ? string.Empty : Unescape(head.Substring(space + 1)),
+            };
+            if (position >= lines.Count || lines[position] != "{") throw new FormatException(head);
+            position++;
+            while (lines[position] != "}")
+            {
+                var line = lines[position];
+                var equals = line.IndexOf(" = ", StringComparison.Ordinal);
+                if (equals >= 0 && (position + 1 >= lines.Count || lines[position + 1] != "{"))
+                {
+                    var name = line.Substring(0, equals);
+                    string attribute = null;
+                    var bracket = name.IndexOf('(');
+                    if (bracket > 0 && name.EndsWith(")", StringComparison.Ordinal))
+                    {
+                        attribute = name.Substring(bracket + 1, name.Length - bracket - 2);
+                        name = name.Substring(0, bracket);
+                    }
+
+                    item.SetPropertyValue(name, Unescape(line.Substring(equals + 3)));
+                    if (attribute != null) item.SetPropertyAttribute(name, attribute);
+                    position++;
+                }
+                else
+                {
+                    item.Children.Add(Read(lines, ref position));
+                }
+            }
+
+            position++;
+            return item;
+        }
+
+        private static string Escape(string value) => value.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n");
+
+        private static string Unescape(string value)
+        {
+            var result = new StringBuilder();
+            for (var i = 0; i < value.Length; i++)
+            {
+                if (value[i] == '\\' && i + 1 < value.Length)
+                {
+                    i++;
+                    result.Append(value[i] switch { 'n' => '\n', 'r' => '\r', _ => value[i] });
+                }
+                else
+                {
+                    result.Append(value[i]);
+                }
+            }
+
+            return result.ToString();
+        }
     }
 }

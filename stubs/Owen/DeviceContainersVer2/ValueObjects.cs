@@ -1,27 +1,236 @@
-// Stand-in for the maker's framework (Owen.DeviceContainersVer2.ValueObjects).
+// Stand-in for the maker's framework: the value objects of containers of parameters (Owen.DeviceContainersVer2.ValueObjects).
 namespace Owen.DeviceContainersVer2.ValueObjects
 {
+    /// <summary>How a parameter's value is shown and written.</summary>
     public enum MappingTypeEnum
     {
+        Default,
+        None,
+        Absolute,
+        Hex,
+        Hexadecimal,
+        SignHex,
+        Decimal,
+        DecHighByte,
+        Unsigned,
+        Fraction,
+        Binary,
+        BitMask,
+        Bitmask,
+        Enum,
+        Enumeration,
+        ItemsSource,
+        Description,
+        String,
+        IpAddress,
+        Left,
+        Right,
+        Top,
+        NotMapped,
+        ЗаписьСмен,
     }
 
-    public class DescriptionNodeValue
-    {
-    }
-
-    public class LinkPoint
-    {
-    }
-
+    /// <summary>Data type of a container parameter.</summary>
     public enum DataType
     {
+        Bool,
+        Dword,
+        Real,
     }
 
-    public class Modifier
+    /// <summary>Attributes of a parameter, written as names joined by '|'.</summary>
+    [Serializable]
+    public sealed class CustomAttributes : IEquatable<CustomAttributes>
     {
+        public static readonly CustomAttributes None = new(0);
+        public static readonly CustomAttributes Invisible = new(1);
+        public static readonly CustomAttributes Archivable = new(2);
+        public static readonly CustomAttributes Join = new(4);
+        public static readonly CustomAttributes ReadOnlyByNetwork = new(8);
+
+        private static readonly (string Name, CustomAttributes Value)[] Names =
+        {
+            ("INVISIBLE", Invisible), ("ARCHIVABLE", Archivable), ("JOIN", Join), ("READONLY_BY_NETWORK", ReadOnlyByNetwork),
+        };
+
+        private readonly int _flags;
+
+        private CustomAttributes(int flags)
+        {
+            _flags = flags;
+        }
+
+        public static CustomAttributes Parse(string text)
+        {
+            var result = None;
+            foreach (var part in (text ?? string.Empty).Split('|').Select(item => item.Trim()))
+            {
+                var found = Names.FirstOrDefault(item => string.Equals(item.Name, part, StringComparison.OrdinalIgnoreCase));
+                if (found.Value != null) result = result.Or(found.Value);
+            }
+
+            return result;
+        }
+
+        public bool Contains(CustomAttributes attributes) => (_flags & attributes._flags) == attributes._flags;
+
+        public CustomAttributes Or(CustomAttributes attributes) => new(_flags | attributes._flags);
+
+        public bool Equals(CustomAttributes other) => other != null && _flags == other._flags;
+
+        public override bool Equals(object obj) => Equals(obj as CustomAttributes);
+
+        public override int GetHashCode() => _flags;
+
+        public override string ToString() => string.Join("|", Names.Where(item => Contains(item.Value) && item.Value._flags != 0).Select(item => item.Name));
     }
 
-    public class DescriptionNodeValueSnapshot
+    /// <summary>A point of a link: a node of a container (by index, maybe with a value), or the program's storage.</summary>
+    [Serializable]
+    public sealed class LinkPoint : IEquatable<LinkPoint>
     {
+        private const string StorageName = "STORAGE";
+
+        private LinkPoint(string containerName, int nodeIndex, string value)
+        {
+            ContainerName = containerName;
+            NodeIndex = nodeIndex;
+            Value = value;
+        }
+
+        public string ContainerName { get; }
+
+        public int NodeIndex { get; }
+
+        public string Value { get; }
+
+        public bool IsStorageParameter => ContainerName == null;
+
+        public static LinkPoint AsContainerNodeWithIndex(string containerName, int nodeIndex) =>
+            new(containerName ?? throw new ArgumentNullException(nameof(containerName)), nodeIndex, null);
+
+        public static LinkPoint AsContainerNodeWithValueAndIndex(string containerName, int nodeIndex, string value) =>
+            new(containerName ?? throw new ArgumentNullException(nameof(containerName)), nodeIndex, value);
+
+        public static LinkPoint AsStorageParameter() => new(null, -1, null);
+
+        /// <summary>The point as a link writes it: <c>container[index]</c>, <c>container[index]=value</c> or STORAGE.</summary>
+        public string ToPath(IGenerateVariableNameService names)
+        {
+            if (IsStorageParameter) return StorageName;
+            var name = names?.GetVariableNameByContainerName(ContainerName) ?? ContainerName;
+            return Value == null ? $"{name}[{NodeIndex}]" : $"{name}[{NodeIndex}]={Value}";
+        }
+
+        /// <summary>Reads a point written by <see cref="ToPath"/>; the container stands under its variable name.</summary>
+        public static LinkPoint Parse(string path)
+        {
+            if (string.IsNullOrEmpty(path) || path == StorageName) return AsStorageParameter();
+            var open = path.IndexOf('[');
+            var close = path.IndexOf(']');
+            var name = path.Substring(0, open);
+            var index = int.Parse(path.Substring(open + 1, close - open - 1));
+            var equals = path.IndexOf('=', close);
+            return new LinkPoint(name, index, equals < 0 ? null : path.Substring(equals + 1));
+        }
+
+        public bool Equals(LinkPoint other) =>
+            other != null && ContainerName == other.ContainerName && NodeIndex == other.NodeIndex && Value == other.Value;
+
+        public override bool Equals(object obj) => Equals(obj as LinkPoint);
+
+        public override int GetHashCode() => (ContainerName ?? string.Empty).GetHashCode() ^ NodeIndex;
+
+        public override string ToString() => ToPath(null);
+    }
+
+    /// <summary>What a link does to its destination: a property of the node set to a value.</summary>
+    [Serializable]
+    public sealed class Modifier : IEquatable<Modifier>
+    {
+        public Modifier(LinkPoint target, string value)
+        {
+            Target = target;
+            Value = value;
+        }
+
+        public LinkPoint Target { get; }
+
+        public string Value { get; }
+
+        internal static Modifier FromLink(string destinationPath)
+        {
+            var target = LinkPoint.Parse(destinationPath);
+            return new Modifier(target, target.Value);
+        }
+
+        public bool Equals(Modifier other) => other != null && Equals(Target, other.Target) && Value == other.Value;
+
+        public override bool Equals(object obj) => Equals(obj as Modifier);
+
+        public override int GetHashCode() => (Target?.GetHashCode() ?? 0) ^ (Value ?? string.Empty).GetHashCode();
+    }
+
+    /// <summary>A changed value of a property of a container parameter.</summary>
+    [Serializable]
+    public sealed class DescriptionNodeValue : IEquatable<DescriptionNodeValue>
+    {
+        public DescriptionNodeValue(int parameterId, string propertyName, string value)
+            : this(parameterId, propertyName, value, null)
+        {
+        }
+
+        public DescriptionNodeValue(DescriptionNodeValueSnapshot snapshot)
+            : this(snapshot.ParameterId, snapshot.PropertyName, snapshot.Value, snapshot.Name)
+        {
+        }
+
+        private DescriptionNodeValue(int parameterId, string propertyName, string value, string name)
+        {
+            ParameterId = parameterId;
+            PropertyName = propertyName ?? throw new ArgumentNullException(nameof(propertyName));
+            Value = value;
+            Name = name;
+        }
+
+        public int ParameterId { get; }
+
+        public string PropertyName { get; }
+
+        public string Value { get; }
+
+        public string Name { get; }
+
+        public DescriptionNodeValueSnapshot CreateSnapshot() => new(Value, PropertyName, ParameterId, Name);
+
+        public bool Equals(DescriptionNodeValue other) =>
+            other != null && ParameterId == other.ParameterId && PropertyName == other.PropertyName && Value == other.Value;
+
+        public override bool Equals(object obj) => Equals(obj as DescriptionNodeValue);
+
+        public override int GetHashCode() => ParameterId ^ PropertyName.GetHashCode() ^ (Value ?? string.Empty).GetHashCode();
+
+        public override string ToString() => $"{ParameterId}.{PropertyName}={Value}";
+    }
+
+    /// <summary>Saved state of a <see cref="DescriptionNodeValue"/>.</summary>
+    [Serializable]
+    public sealed class DescriptionNodeValueSnapshot
+    {
+        public DescriptionNodeValueSnapshot(string value, string propertyName, int parameterId, string name)
+        {
+            Value = value;
+            PropertyName = propertyName;
+            ParameterId = parameterId;
+            Name = name;
+        }
+
+        public string Value { get; }
+
+        public string PropertyName { get; }
+
+        public int ParameterId { get; }
+
+        public string Name { get; }
     }
 }
