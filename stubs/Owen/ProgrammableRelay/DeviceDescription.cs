@@ -1,6 +1,7 @@
 // Stand-in for the maker's framework: the description of a device, loaded from a device-description file (Owen.ProgrammableRelay).
 using System.IO;
 using System.Xml.Serialization;
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay.Containers;
 using Owen.ProgrammableRelay.ContainersVer2;
 using Owen.ProgrammableRelay.Series200;
@@ -120,7 +121,7 @@ namespace Owen.ProgrammableRelay
         }
 
         /// <summary>Service variables the device describes; the targets' source is asked for nothing more.</summary>
-        public IEnumerable<VariableDescription> GetServiceVariableDescriptions(object targetsSource) => ServiceVariableDescriptions;
+        public IEnumerable<VariableDescription> GetServiceVariableDescriptions(ISourceData targetsSource) => ServiceVariableDescriptions;
 
         /// <summary>A copy of this description for another version of the loader.</summary>
         public DeviceDescription ChangeLoaderDeviceVersion(ushort loaderDeviceVersion)
