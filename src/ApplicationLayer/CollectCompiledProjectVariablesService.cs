@@ -19,7 +19,7 @@ namespace ProgramRelayFBD.ApplicationLayer
 {
 	internal sealed class CollectCompiledProjectVariablesService
 	{
-		public async Task<ProgramItem> Collect(DomainLayer.Compilers.BaseCompiler compiler, IVariableInfoRepository variableInfoRepository, ISpecification<BaseVariableInfo> belongingSpecification, CancellationToken token)
+		public async Task<ProgramItem> Collect(DomainLayer.Compilers.BaseCompiler compiler, DomainLayer.IVariableInfoRepository variableInfoRepository, ISpecification<BaseVariableInfo> belongingSpecification, CancellationToken token)
 		{
 			// The repository is emptied first so it holds only variables from this compile run.
 			variableInfoRepository.Clear();

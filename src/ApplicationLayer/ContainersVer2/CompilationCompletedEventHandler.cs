@@ -175,7 +175,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
             BuildMasterModbusContainerService buildMasterService,
             IContainerRepository containerRepo,
             IMasterContainerNodeRepository masterContainerNodeRepo,
-            IVariableInfoRepository variableInfoRepo)
+            DomainLayer.ContainersVer2.IVariableInfoRepository variableInfoRepo)
         {
             // Busy areas are read from the containers as they are now, so new master nodes are
             // placed outside regions already in use.
@@ -204,7 +204,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
         private static void DefineVariableNodes(
             RemoteNetworkVariableInfo remoteVariable,
             IAddMasterContainerNodeToRepositoryService defineNodes,
-            IVariableInfoRepository variableInfoRepository
+            DomainLayer.ContainersVer2.IVariableInfoRepository variableInfoRepository
         )
         {
             defineNodes.AddByRemoteVariable(remoteVariable);

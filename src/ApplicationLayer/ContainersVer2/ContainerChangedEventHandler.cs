@@ -10,7 +10,6 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Services;
-using ProgramRelayFBD.InfrastructureLayer.Exceptions;
 using Owen.DeviceContainersVer2;
 using Owen.DeviceContainersVer2.Entities;
 using Owen.DeviceContainersVer2.ValueObjects;

@@ -1,6 +1,5 @@
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;
-using ProgramRelayFBD.Compiling;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Linker;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;

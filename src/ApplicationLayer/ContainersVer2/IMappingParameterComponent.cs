@@ -68,7 +68,7 @@ public interface IMappingParameterComponent {
     /// <param name="refreshViewModel">Для обновления выбранной модели в представлении, так как custom subitem в данном случае неявно создает
     /// значение и пользователю нужно это увидеть.</param>
     /// <returns>Текущий тип сопоставления для <see cref="MappingParameterCommand"/>.</returns>
-    MappingTypeEnum ChangeMappingType(MappingTypeEnum mappingType, Guid variableUId, List<(ushort Value, string Text)> enumValues,
+    MappingTypeEnum ChangeMappingType(MappingTypeEnum mappingType, Guid variableUId, List<(ushort value, string enumValue)> enumValues,
         IVariableTypeFormatter formatter, IRefreshMappingParameterViewModel refreshViewModel);
 
     /// <summary>
@@ -82,6 +82,6 @@ public interface IMappingParameterComponent {
     /// Replaces the enumeration value and text pairs for a variable. The formatter fits values to
     /// the variable type, and refreshViewModel lets the view show the change at once.
     /// </summary>
-    void ChangeEnumValues(IEnumerable<(ushort Value, string Text)> enumValues, Guid variableGuid, IVariableTypeFormatter formatter,
+    void ChangeEnumValues(IEnumerable<(ushort value, string enumValue)> enumValues, Guid variableGuid, IVariableTypeFormatter formatter,
         IRefreshMappingParameterViewModel refreshViewModel);
 }

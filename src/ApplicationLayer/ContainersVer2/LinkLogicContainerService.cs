@@ -1,5 +1,4 @@
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands;
-using ProgramRelayFBD.ApplicationLayer.ContainersVer2.EventListeners;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
@@ -10,8 +9,6 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications;
 using ProgramRelayFBD.DomainLayer.FbdDescriptors;
 using ProgramRelayFBD.Properties;
-using ProgramRelayFBD.Services;
-using ProgramRelayFBD.ViewLayer.CommandPattern;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using Owen.DeviceContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
-using ProgramRelayFBD.ViewLayer.CommandPattern;
 using System;
 using AQteck.MessageBox;
 using Owen.ExternalInterfaces;

@@ -30,7 +30,7 @@ internal sealed class VariableReferenceGroupCreatedEventHandler : IDomainEventAs
 
     private readonly IFindParameterPropertyService _findParameterPropertyService;
 
-    private readonly IVariableInfoRepository _variableInfoRepository;
+    private readonly DomainLayer.ContainersVer2.IVariableInfoRepository _variableInfoRepository;
 
     private readonly OpenProjectCommand _command;
 
@@ -38,7 +38,7 @@ internal sealed class VariableReferenceGroupCreatedEventHandler : IDomainEventAs
         IDeviceDescriptionRepository deviceDescriptionRepo,
         FindDescriptorSectionService findDescriptorSectionService,
         IFindParameterPropertyService findParameterPropertyService,
-        IVariableInfoRepository variableInfoRepository,
+        DomainLayer.ContainersVer2.IVariableInfoRepository variableInfoRepository,
         OpenProjectCommand command)
     {
         _containerTemplateRepository = containerTemplateRepository;

@@ -4,7 +4,6 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;
 using Owen.ProgrammableRelay.Events;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder;
-using ProgramRelayFBD.ApplicationLayer.Devices;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer.Compilers;
-using ProgramRelayFBD.Infrastructure.Messages;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Linq.Expressions;
-using ProgramRelayFBD.BoundaryObjects;
 using ProgramRelayFBD.DomainLayer;
 
 namespace ProgramRelayFBD.ApplicationLayer.DeviceSelection

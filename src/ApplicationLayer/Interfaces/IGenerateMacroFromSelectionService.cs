@@ -3,7 +3,6 @@ using Nevron.Dom;
 using Nevron.Diagram;
 using ProgramRelayFBD.Presenters;
 using ProgramRelayFBD.DomainLayer;
-using ProgramRelayFBD.DomainLayer.Common;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 
 namespace ProgramRelayFBD.ApplicationLayer.Interfaces;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using ProgramRelayFBD.InfrastructureLayer.Commands;
 
 #nullable enable
 namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging;

@@ -9,11 +9,9 @@ using Owen.Compiling;
 using Owen.EthernetAddress;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.ConstantsHelper;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.OnlineDebugging;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
-using ProgramRelayFBD.ModuleProject;
 using ProgramRelayFBD.Properties;
 
 #nullable enable

@@ -15,7 +15,6 @@ using ProgramRelayFBD.DomainLayer.OnlineDebugging.Events;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.Macroes;
-using ProgramRelayFBD.UserInterfaceLayer;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,4 +1,3 @@
-using ProgramRelayFBD.Commands;
 
 namespace ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
 

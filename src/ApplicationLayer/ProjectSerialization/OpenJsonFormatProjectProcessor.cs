@@ -13,13 +13,11 @@ using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.Helper;
 using ProgramRelayFBD.DomainLayer.Project;
-using ProgramRelayFBD.DomainLayer.Repositories;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.Services;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates;
 using ProgramRelayFBD.Macroes;
-using ProgramRelayFBD.Messages.ProjectSerialization;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.ApplicationLayer.ProjectSerialization;

@@ -9,9 +9,7 @@ using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;
 using Nevron.Diagram;
 using Macroes;
-using ProgramRelayFBD.DomainLayer.Abstr;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
-using Macroes.OneMacroService;
 
 using Interfaces;
 

@@ -3,7 +3,6 @@ namespace ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using Owen.ProgrammableRelay;
 using System.Collections.Generic;
 using System.Linq;
-using DomainLayer.Abstr;
 using ProgramRelayFBD.DomainLayer.Macroes;
 
 internal sealed class ExtractFromElementService: IExtractFromElementService

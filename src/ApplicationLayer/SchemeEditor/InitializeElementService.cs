@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Owen.General;
-using DomainLayer.Macroes.MacroLibraries;
 using DomainLayer.Helper;
 using ElementMacro = ProgramRelayFBD.Macroes.ElementMacro;
 

@@ -10,10 +10,6 @@ using Owen.General;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.VirtualDevice;
 using ProgramRelayFBD.ApplicationLayer.Commands;
-using ProgramRelayFBD.ApplicationLayer.Controls;
-using ProgramRelayFBD.ApplicationLayer.Simulation.Commands;
-using ProgramRelayFBD.ApplicationLayer.Simulation.Services;
-using ProgramRelayFBD.DomainLayer.Enums;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 
 namespace ProgramRelayFBD.ApplicationLayer.SchemeEditor

@@ -21,7 +21,6 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.Services.PasteToDiagram;
-using ProgramRelayFBD.DomainLayer.Variables;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.Proxies;
 using ProgramRelayFBD.Properties;

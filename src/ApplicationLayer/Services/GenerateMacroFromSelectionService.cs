@@ -18,7 +18,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DevicesContainer = Owen.DeviceContainersVer2.DevicesContainer;
 using IDeviceDescriptorManager = ProgramRelayFBD.DomainLayer.SchemeModels.Elements.IInitializeElementService;
-using ProgramRelayFBD.InfrastructureLayer.ExtensionMethods;
 using ProgramRelayFBD.DomainLayer.Commands;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.Properties;
@@ -57,7 +56,7 @@ namespace ProgramRelayFBD.ApplicationLayer.Services
             IEnumerable<INNode> selectionNodes,
             string name, NLibraryDocument libraryGroup,
             ProgressViewModel model, 
-            IDrawingViewPresenter drawingViewPresenter,
+            ApplicationLayer.Interfaces.IDrawingViewPresenter drawingViewPresenter,
             string groupName, string typeNamespace,
              ISchemeView  schemeView)
         {
@@ -152,7 +151,7 @@ namespace ProgramRelayFBD.ApplicationLayer.Services
         /// </summary>
         private static void PasteElementMacroToDocument(DrawingDocument document,
             ElementMacro elementMacro, NRectangleF bounds, 
-            IDrawingViewPresenter drawingViewPresenter, ISchemeView schemeView)
+            ApplicationLayer.Interfaces.IDrawingViewPresenter drawingViewPresenter, ISchemeView schemeView)
         {
             NRectangleF deniedRect = elementMacro.GetRectMove(document);
 

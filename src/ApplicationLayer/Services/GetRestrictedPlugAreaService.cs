@@ -1,4 +1,3 @@
-using ProgramRelayFBD.InfrastructureLayer.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Owen.ExternalInterfaces.Properties;
-using ProgramRelayFBD.ApplicationLayer.Configuration;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 using CommandProcessor;
 using Owen.Compiling;
-using Owen.General.DomainEvents;
+using Owen.General;
 
 using ProgramRelayFbd.Messages.Events.Simulator;
 

@@ -13,7 +13,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 /// directions. Each enum mapping throws NotSupportedException for any value it does not list, so a
 /// member added to either side must be added to both directions.
 /// </summary>
-internal sealed class VariableTranslator
+internal static class VariableTranslator
 {
     /// <summary>
     /// Builds the logic message for a remote Modbus variable. The variable type and function code
@@ -56,7 +56,7 @@ internal sealed class VariableTranslator
     /// Maps the editor's Modbus function code onto the message enum. It must stay the exact inverse
     /// of FromLogicMessage so that a round trip returns the same code.
     /// </summary>
-    public static ProgramRelayFbd.Messages.ModbusFunction ToLogicMessage(RemoteVariableData.ModbusFunction function)
+    public static ProgramRelayFbd.Messages.ModbusFunction ToLogicMessage(this RemoteVariableData.ModbusFunction function)
     {
         return function switch
         {
@@ -114,7 +114,7 @@ internal sealed class VariableTranslator
     /// Bool becomes Bit, Real becomes Float and Unknown becomes None; From reverses each pair
     /// exactly.
     /// </summary>
-    public static VariableType To(Owen.ProgrammableRelay.VariableType type)
+    public static VariableType To(this Owen.ProgrammableRelay.VariableType type)
     {
         return type switch
         {

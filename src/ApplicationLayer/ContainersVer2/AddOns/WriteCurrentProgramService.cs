@@ -14,14 +14,12 @@ using Owen.General;
 using Owen.ProgrammableRelay.ContainersVer2;
 using Owen.ProgrammableRelay.ContainersVer2.Events;
 using ProgramRelayFbd.Messages.Events.ProjectBuilding;
-using ProgramRelayFBD.ApplicationLayer.Builder.BuilderView2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.DomainLayer.Compilers;
-using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder.Compiler;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.DeviceSystemFiles;
 using System.Threading;
 

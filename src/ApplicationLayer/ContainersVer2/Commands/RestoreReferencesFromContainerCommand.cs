@@ -4,7 +4,6 @@ using System.Linq;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
-using ProgramRelayFBD.ViewLayer.Ninject;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands

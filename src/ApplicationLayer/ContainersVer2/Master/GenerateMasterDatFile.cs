@@ -1,6 +1,5 @@
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;
-using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Gateway;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.Helper;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
-using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Gateway;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master
 {

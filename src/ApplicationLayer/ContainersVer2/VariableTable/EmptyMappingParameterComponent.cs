@@ -53,7 +53,7 @@ public sealed class EmptyMappingParameterComponent : IMappingParameterComponent
     /// Always returns None, whatever type was requested, and never calls the refresh view model.
     /// </summary>
     public MappingTypeEnum ChangeMappingType(MappingTypeEnum mappingType, Guid variableUId,
-        List<(ushort value, string description)> enumValues, IVariableTypeFormatter formatter,
+        List<(ushort value, string enumValue)> enumValues, IVariableTypeFormatter formatter,
         IRefreshMappingParameterViewModel refreshViewModel)
     {
         return MappingTypeEnum.None;
@@ -66,7 +66,7 @@ public sealed class EmptyMappingParameterComponent : IMappingParameterComponent
         return string.Empty;
     }
 
-    public void ChangeEnumValues(IEnumerable<(ushort value, string description)> enumValues, Guid variableGuid,
+    public void ChangeEnumValues(IEnumerable<(ushort value, string enumValue)> enumValues, Guid variableGuid,
         IVariableTypeFormatter formatter, IRefreshMappingParameterViewModel refreshViewModel)
     {
     }
