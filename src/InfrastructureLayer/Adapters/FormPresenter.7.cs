@@ -7,7 +7,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using Microsoft.Win32;
     using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
-    using Nevron.Diagram.Snap;
     using Nevron.Drawing;
     using Owen.ControlLibrary.Services;
     using Owen.ControlLibrary.ValueTypes;
