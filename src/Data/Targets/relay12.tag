@@ -1,57 +1,178 @@
 <?xml version="1.0" encoding="utf-8"?>
 <DeviceDescription xmlns:xsi="http://www.w3.org/2001/XMLSchema-instance">
-  <Dev>relay12</Dev>
   <Name>Relay 12 I/O</Name>
+  <Dev>relay12</Dev>
   <GroupName>Relay</GroupName>
   <Image>Resources/blank.png</Image>
-  <DeviceFamily xsi:type="Series200System" />
   <CodePage>1251</CodePage>
-  <CanFloat>true</CanFloat>
   <CanSetTime>true</CanSetTime>
-  <CanSetKey>false</CanSetKey>
   <CanFilterInput>true</CanFilterInput>
-  <StSupported>false</StSupported>
-  <ExtensionSlotCount>0</ExtensionSlotCount>
-  <DiscreteInputCount>8</DiscreteInputCount>
-  <AnalogInputCount>4</AnalogInputCount>
-  <DiscreteOutputCount>8</DiscreteOutputCount>
-  <AnalogOutputCount>2</AnalogOutputCount>
-  <InputDescriptions>
-    <InOutDescription VariableIndex="0" Title="I1" PinType="Bool" />
-    <InOutDescription VariableIndex="1" Title="I2" PinType="Bool" />
-    <InOutDescription VariableIndex="2" Title="I3" PinType="Bool" />
-    <InOutDescription VariableIndex="3" Title="I4" PinType="Bool" />
-    <InOutDescription VariableIndex="4" Title="I5" PinType="Bool" />
-    <InOutDescription VariableIndex="5" Title="I6" PinType="Bool" />
-    <InOutDescription VariableIndex="6" Title="I7" PinType="Bool" />
-    <InOutDescription VariableIndex="7" Title="I8" PinType="Bool" />
-    <InOutDescription VariableIndex="8" Title="AI9" PinType="Float" />
-    <InOutDescription VariableIndex="9" Title="AI10" PinType="Float" />
-    <InOutDescription VariableIndex="10" Title="AI11" PinType="Float" />
-    <InOutDescription VariableIndex="11" Title="AI12" PinType="Float" />
-  </InputDescriptions>
-  <OutputDescriptions>
-    <InOutDescription VariableIndex="0" Title="Q1" PinType="Bool" />
-    <InOutDescription VariableIndex="1" Title="Q2" PinType="Bool" />
-    <InOutDescription VariableIndex="2" Title="Q3" PinType="Bool" />
-    <InOutDescription VariableIndex="3" Title="Q4" PinType="Bool" />
-    <InOutDescription VariableIndex="4" Title="Q5" PinType="Bool" />
-    <InOutDescription VariableIndex="5" Title="Q6" PinType="Bool" />
-    <InOutDescription VariableIndex="6" Title="Q7" PinType="Bool" />
-    <InOutDescription VariableIndex="7" Title="Q8" PinType="Bool" />
-    <InOutDescription VariableIndex="8" Title="AO9" PinType="Float" />
-    <InOutDescription VariableIndex="9" Title="AO10" PinType="Float" />
-  </OutputDescriptions>
+  <CanFloat>true</CanFloat>
+  <DeviceFamily xsi:type="Series200System">
+    <Name>Relay</Name>
+  </DeviceFamily>
   <Architecture>
-    <Alignment>4</Alignment>
-    <StackCellSize>4</StackCellSize>
     <StorageDescriptions>
-      <StorageDescription StorageType="Input" Size="32" />
-      <StorageDescription StorageType="Output" Size="32" />
-      <StorageDescription StorageType="Ram" Size="4096" />
-      <StorageDescription StorageType="Retain" Size="64" />
-      <StorageDescription StorageType="Static" Size="16384" />
-      <StorageDescription StorageType="Timer" Size="256" />
+      <StorageDescription>
+        <StorageType>Input</StorageType>
+        <Size>32</Size>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>Output</StorageType>
+        <Size>32</Size>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>Ram</StorageType>
+        <Size>4096</Size>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>Retain</StorageType>
+        <Size>64</Size>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>Static</StorageType>
+        <Size>16384</Size>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>Timer</StorageType>
+        <Size>256</Size>
+      </StorageDescription>
     </StorageDescriptions>
   </Architecture>
+  <InputDescriptions>
+    <InOutDescription>
+      <Title>I1</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>0</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>I2</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>1</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>I3</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>2</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>I4</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>3</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>I5</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>4</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>I6</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>5</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>I7</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>6</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>I8</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>7</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>AI9</Title>
+      <PinType>Analog</PinType>
+      <VariableIndex>8</VariableIndex>
+      <RealVariableType>Float</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>AI10</Title>
+      <PinType>Analog</PinType>
+      <VariableIndex>9</VariableIndex>
+      <RealVariableType>Float</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>AI11</Title>
+      <PinType>Analog</PinType>
+      <VariableIndex>10</VariableIndex>
+      <RealVariableType>Float</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>AI12</Title>
+      <PinType>Analog</PinType>
+      <VariableIndex>11</VariableIndex>
+      <RealVariableType>Float</RealVariableType>
+    </InOutDescription>
+  </InputDescriptions>
+  <OutputDescriptions>
+    <InOutDescription>
+      <Title>Q1</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>0</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>Q2</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>1</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>Q3</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>2</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>Q4</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>3</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>Q5</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>4</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>Q6</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>5</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>Q7</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>6</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>Q8</Title>
+      <PinType>Digital</PinType>
+      <VariableIndex>7</VariableIndex>
+      <RealVariableType>Bool</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>AO9</Title>
+      <PinType>Analog</PinType>
+      <VariableIndex>8</VariableIndex>
+      <RealVariableType>Float</RealVariableType>
+    </InOutDescription>
+    <InOutDescription>
+      <Title>AO10</Title>
+      <PinType>Analog</PinType>
+      <VariableIndex>9</VariableIndex>
+      <RealVariableType>Float</RealVariableType>
+    </InOutDescription>
+  </OutputDescriptions>
 </DeviceDescription>
