@@ -1,6 +1,9 @@
 // Stand-in for the maker's brand settings (Owen.ExternalInterfaces): the program's title, folders and addresses.
 using System.Configuration;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using Nevron.UI.WinForm.Controls;
 
 namespace Owen.ExternalInterfaces
 {
@@ -47,6 +50,36 @@ namespace Owen.ExternalInterfaces
         public string GetOnlineNetDevicesAddress() => Setting("OnlineNetDevicesAddress", LocalAddress + "netdevices/");
 
         public string GetVersionHistoryPath(string version) => Setting("VersionHistoryAddress", LocalAddress + "history/") + version;
+
+        /// <summary>
+        /// One command for each language the program ships texts in (its own and those of its satellite resource
+        /// folders), when there are several; the command of <paramref name="currentCultureName"/> is checked and a
+        /// click makes a language the one of the windows opened next.
+        /// </summary>
+        public IEnumerable<NCommand> CreateLanguageCommands(string currentCultureName)
+        {
+            var program = Assembly.GetEntryAssembly();
+            if (program == null)
+            {
+                return Enumerable.Empty<NCommand>();
+            }
+            var folder = Path.GetDirectoryName(program.Location);
+            var own = program.GetCustomAttribute<System.Resources.NeutralResourcesLanguageAttribute>()?.CultureName ?? CultureInfo.InstalledUICulture.Name;
+            var cultures = new[] { own }
+                .Concat(Directory.GetDirectories(folder)
+                    .Where(item => File.Exists(Path.Combine(item, program.GetName().Name + ".resources.dll")))
+                    .Select(Path.GetFileName))
+                .Distinct(StringComparer.OrdinalIgnoreCase)
+                .Select(item => new CultureInfo(item))
+                .ToList();
+            return cultures.Count < 2 ? Enumerable.Empty<NCommand>() : cultures.Select(culture =>
+            {
+                var command = new NCommand(new NCommandProperties { Text = culture.NativeName, Tag = culture.Name });
+                command.Checked = string.Equals(culture.Name, currentCultureName, StringComparison.OrdinalIgnoreCase);
+                command.Click += (_, _) => CultureInfo.DefaultThreadCurrentUICulture = culture;
+                return command;
+            }).ToList();
+        }
 
         /// <summary>The device descriptions and firmware that ship beside the program.</summary>
         public ISourceData GetTargetsSource() => new FolderSourceData(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Brand"));

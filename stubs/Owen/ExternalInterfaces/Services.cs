@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Nevron.Diagram;
 using Nevron.Dom;
+using Nevron.UI.WinForm.Controls;
 
 namespace Owen.ExternalInterfaces
 {
@@ -180,6 +181,19 @@ namespace Owen.ExternalInterfaces
             foreach (var node in nodes.ToList())
             {
                 node.BringToFront();
+            }
+        }
+
+        /// <summary>Every node of the collection and, depth first, every node below each.</summary>
+        public static IEnumerable<NTreeNode> GetAllTreeNodes(this IEnumerable<NTreeNode> nodes)
+        {
+            foreach (var node in nodes)
+            {
+                yield return node;
+                foreach (var child in node.Nodes.GetAllTreeNodes())
+                {
+                    yield return child;
+                }
             }
         }
 
