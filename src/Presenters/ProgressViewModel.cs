@@ -1,4 +1,5 @@
 using System;
+using Owen.General.Interfaces;
 using ProgramRelayFBD.MVP;
 
 namespace ProgramRelayFBD.Presenters
@@ -7,7 +8,7 @@ namespace ProgramRelayFBD.Presenters
     /// State of a progress display (a progress form or the library progress bar of the main window):
     /// its text, whether it is shown, the current value and the maximum, or a marquee with no value.
     /// </summary>
-    public class ProgressViewModel : BaseViewModel, IProgress<int>
+    public class ProgressViewModel : BaseViewModel, IProgress<int>, IProgressHost<int>
     {
         private string _text;
         private bool _isMarqueStyle;
@@ -58,6 +59,16 @@ namespace ProgramRelayFBD.Presenters
         {
             get => _maxValue;
             set { _maxValue = value; OnPropertyChanged(); }
+        }
+
+        /// <summary>
+        /// Starts over: a new text and maximum, and the value back at 0.
+        /// </summary>
+        public void Reset(string text, int maxValue)
+        {
+            Text = text;
+            MaxValue = maxValue;
+            Value = 0;
         }
 
         /// <summary>

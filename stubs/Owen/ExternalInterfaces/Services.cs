@@ -84,6 +84,18 @@ namespace Owen.ExternalInterfaces
 
         public object ProvideReference(Type referenceType) => referenceType.IsInstanceOfType(this) ? this : null;
 
+        /// <summary>Tells the handlers that the document was modified, unless the service is paused or stopped.</summary>
+        public void Signal()
+        {
+            if (Status == ServiceStatus.Started && _document is NDrawingDocument drawing)
+            {
+                foreach (var handler in _handlers)
+                {
+                    handler.PerformModifiedHandler(drawing);
+                }
+            }
+        }
+
         private void Attach()
         {
             if (_document is NDrawingDocument drawing)

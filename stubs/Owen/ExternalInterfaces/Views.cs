@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Nevron.UI;
 using Owen.ExternalInterfaces.Interfaces;
 
 namespace Owen.ExternalInterfaces
@@ -16,6 +17,9 @@ namespace Owen.ExternalInterfaces
         IDocumentContainer GetFocusedView();
 
         IEnumerable<IDocumentContainer> GetAllViews();
+
+        /// <summary>Called when the panel's tab is about to close; setting Cancel keeps it open.</summary>
+        void OnClosing(NCancelEventArgs args);
     }
 
     /// <summary>A view told when it becomes the active one and when it stops being it.</summary>
@@ -50,6 +54,9 @@ namespace Owen.ExternalInterfaces
     public sealed class ActionCommand : ICommand
     {
         private readonly Action _action;
+
+        /// <summary>A command that does nothing.</summary>
+        public static ActionCommand Empty { get; } = new ActionCommand(() => { });
 
         public ActionCommand(Action action)
         {
@@ -161,6 +168,9 @@ namespace Owen.ExternalInterfaces
 
         void SetProgressMaxValue(int value);
 
+        /// <summary>Writes the program's frames to the device.</summary>
+        void WriteStreamToDevice(Stream framesStream, IDeviceCommunication deviceCommunication);
+
         void WriteConfiguration(ref int valueProgress, IDeviceCommunication deviceCommunication, CancellationToken cancellationToken);
 
         void WriteConfigurationWithoutProtectionParameter(ref int valueProgress, IDeviceCommunication deviceCommunication, CancellationToken cancellationToken);
@@ -187,6 +197,9 @@ namespace Owen.ExternalInterfaces.Interfaces
     public interface IDocumentContainer
     {
         IDocument Document { get; }
+
+        /// <summary>Whether the view takes the user's input.</summary>
+        bool Enabled { get; set; }
 
         /// <summary>Shows the library of components that fit documents of the given type.</summary>
         void InitializeLibrary(Type typeLibraryDocument);
