@@ -1,0 +1,167 @@
+// Stand-in for the maker's plug-in module contracts (Owen.ExternalInterfaces): input and output modules, the visualization module, their parameters and network variables.
+using System.Threading;
+using System.Threading.Tasks;
+using Nevron.UI.WinForm.Controls;
+using Nevron.UI.WinForm.Docking;
+using Owen.ExternalInterfaces.Domain;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General.Interfaces;
+using Owen.ProgrammableRelay;
+
+namespace Owen.ExternalInterfaces
+{
+    /// <summary>What a module exports about itself: its name and its maker (under the current and the former name).</summary>
+    public interface IExportMetadata
+    {
+        string ModuleName { get; }
+
+        string Company { get; }
+
+        string Company_old { get; }
+    }
+
+    /// <summary>A plug-in module that gives dynamic inputs and outputs their properties and views.</summary>
+    public interface IInputOutputModule
+    {
+        /// <summary>The group the module's elements are listed in.</summary>
+        string GroupName { get; }
+
+        void Initialize(IModuleHost host);
+
+        IDynamicElementProperties CreateElementProperties(IExportMetadata element, IModelInfo model);
+
+        INodeContainer CreateNodeContainer(IModelInfo model);
+    }
+
+    /// <summary>The properties of a dynamic input or output: its model, its comment and its parameters.</summary>
+    public interface IDynamicElementProperties
+    {
+        IModelInfo Model { get; }
+
+        string Comment { get; set; }
+
+        IEnumerable<IParameterModel> GetParameterModels();
+
+        IEnumerable<IParameter> GetDeviceParameters(IDeviceParameterFactory parameterFactory);
+
+        /// <summary>Called once the element that owns the properties has been read back.</summary>
+        void OnDeserialized(IExportMetadata element);
+    }
+
+    /// <summary>The plug-in module of the device's screens.</summary>
+    public interface IModuleVisualization
+    {
+        IEnumerable<NCommand> GetCommands(NDockManager dockManager);
+
+        /// <summary>Builds the screens into the program; the result is the root of what they show.</summary>
+        IVisualObject Compiling(IBuilderFacade builderFacade);
+
+        /// <summary>The references, of those given, that no screen uses any more.</summary>
+        Task<IEnumerable<BaseReferenceToVariableDescriptor>> CheckVariableReferences(IEnumerable<BaseReferenceToVariableDescriptor> references, CancellationToken token);
+
+        IEnumerable<byte> SerializeToJson();
+
+        void DeserializeFromJson(byte[] data);
+
+        /// <summary>Reads the screens of a project of the older, binary format.</summary>
+        void Deserialize(IEnumerable<byte> data);
+    }
+}
+
+namespace Owen.ExternalInterfaces.Interfaces
+{
+    /// <summary>A parameter of a module's model, as the element sees it.</summary>
+    public interface IParameterModel
+    {
+        event EventHandler<ValueChangedEventArgs> ValueChanged;
+
+        int ParameterId { get; }
+
+        string Name { get; }
+
+        object ParameterValue { get; set; }
+    }
+
+    /// <summary>A value was changed; a handler may turn the change down.</summary>
+    public class ValueChangedEventArgs : EventArgs
+    {
+        public ValueChangedEventArgs(object oldValue)
+        {
+            OldValue = oldValue;
+        }
+
+        public object OldValue { get; }
+
+        public bool Canceled { get; set; }
+    }
+
+    /// <summary>A parameter of a container that an input or output of a module is tied to.</summary>
+    public interface IContainerInputOutputParameterDescription
+    {
+        string Name { get; }
+
+        string ContainerName { get; }
+
+        string PropertyName { get; }
+
+        int UniqueId { get; }
+
+        string DefaultValue { get; }
+
+        string MinValue { get; }
+
+        string MaxValue { get; }
+    }
+
+    /// <summary>A variable read from or written to a device on the network.</summary>
+    public interface INetworkVariableInfo
+    {
+        string GroupName { get; }
+
+        IRs485VariableInfo VariableModel { get; }
+
+        NetworkVariableValuePointer GetValuePointer();
+    }
+}
+
+namespace Owen.ExternalInterfaces.Domain
+{
+    /// <summary>Where a network variable lies in its device: its first register, its bit and how many registers it takes.</summary>
+    public sealed class NetworkVariableValuePointer
+    {
+        public NetworkVariableValuePointer(int register, int bit, int registerCount)
+        {
+            Register = register;
+            Bit = bit;
+            RegisterCount = registerCount;
+        }
+
+        public int Register { get; }
+
+        public int Bit { get; }
+
+        public int RegisterCount { get; }
+
+        /// <summary>
+        /// True when both take a register in common; two one-register values in the same register overlap
+        /// only when they are at the same bit.
+        /// </summary>
+        public bool Intersects(NetworkVariableValuePointer other) =>
+            Register < other.Register + other.RegisterCount && other.Register < Register + RegisterCount
+            && (RegisterCount > 1 || other.RegisterCount > 1 || Bit == other.Bit);
+    }
+}
+
+namespace Owen.General.Interfaces
+{
+    /// <summary>What the screens build into the program.</summary>
+    public interface IVisualObject
+    {
+    }
+
+    /// <summary>What the analysers of a scheme build into the program.</summary>
+    public interface IBuilderFacade
+    {
+        void SetVisualRoot(IVisualObject visualObject);
+    }
+}
