@@ -1,7 +1,9 @@
 // Stand-in for the maker's host and facade contracts (Owen.ExternalInterfaces): what modules, add-ons and editors ask of the program.
 using System.Drawing;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
@@ -26,6 +28,53 @@ namespace Owen.ExternalInterfaces
         void ClearControlCollectionDockingPanel(NDockingPanel dockingPanel);
 
         void ResetDockLayout();
+    }
+
+    /// <summary>
+    /// Commands that exclude a checked command: when that one is checked, the checked commands of its group are
+    /// turned off. A command's group is kept in its Tag.
+    /// </summary>
+    public sealed class MenuGroup
+    {
+        private readonly NCommandContext[] _commands;
+
+        public MenuGroup(params NCommandContext[] commands)
+        {
+            _commands = commands;
+        }
+
+        /// <summary>Gives <paramref name="owner"/> the group of the other commands.</summary>
+        public static MenuGroup Create(NCommandContext owner, params NCommandContext[] commands)
+        {
+            var group = new MenuGroup(commands.Where(item => item != owner).ToArray());
+            owner.Properties.Tag = group;
+            return group;
+        }
+
+        /// <summary>The group of the command, or null.</summary>
+        public static MenuGroup GetGroup(NCommandContext command) => command?.Properties.Tag as MenuGroup;
+
+        /// <summary>The group of the command, or null.</summary>
+        public static MenuGroup GetGroup(NCommand command) => command?.Properties.Tag as MenuGroup;
+
+        /// <summary>Unchecks the checked commands of the group.</summary>
+        public void ResetCommands()
+        {
+            foreach (var command in _commands.Where(item => item.GetChecked()))
+            {
+                command.SetChecked(false);
+            }
+        }
+
+        /// <summary>Unchecks the checked commands of the group and runs each, so that it turns its mode off.</summary>
+        public void ResetCommandsWithClick()
+        {
+            foreach (var command in _commands.Where(item => item.GetChecked()).ToList())
+            {
+                command.SetChecked(false);
+                command.Execute();
+            }
+        }
     }
 
     /// <summary>A column header that selects or clears every row.</summary>
@@ -96,6 +145,73 @@ namespace Owen.ExternalInterfaces.Interfaces
 
         /// <summary>Converts device templates of an older format; the result lists the converted files.</summary>
         Task<IEnumerable<string>> RunDeviceTemplateConverter(IEnumerable<string> fileNames);
+    }
+
+    /// <summary>What extension-module views ask of the program.</summary>
+    public interface IDeviceModuleHost : IModuleHost
+    {
+        IEnumerable<DeviceDescription> GetModuleDescriptions();
+
+        INodeContainer GetDeviceModuleContainer();
+
+        void AddDeviceModule(IModelInfo deviceModuleModel);
+
+        void RemoveDeviceModule(IModelInfo deviceModuleModel);
+
+        /// <summary>Puts the module nodes in the order of their slots.</summary>
+        void Sort(NTreeNodeCollection nodeCollection);
+
+        T GetElement<T>(Guid elementId);
+    }
+
+    /// <summary>What the password view asks of the program.</summary>
+    public interface IPasswordConteinerHost : IModuleHost
+    {
+        Task<bool> IsNotPasswordProtected(CancellationToken token);
+
+        Task SetNewPasswordForDevice(string newPassword, string oldPassword, CancellationToken token);
+    }
+
+    /// <summary>What the device clock view asks of the program.</summary>
+    public interface IDateTimeContainerHost : IModuleHost
+    {
+        Task<RealDateTime> ReadDateTimeAsync();
+
+        Task WriteDateTimeAsync(RealDateTime realDateTime);
+    }
+
+    /// <summary>What the views of the device's parameter containers ask of the program.</summary>
+    public interface IParametersContainerModuleHost : IModuleHost
+    {
+        DeviceDescription GetDeviceDescription(Guid deviceInstanceUId);
+
+        IEnumerable<string> GetSupportedContainerDescriptorFileNames(Guid deviceInstanceId);
+
+        string GetLinkFileName();
+
+        IEnumerable<IModelInfo> LoadStoreModels(Guid deviceInstanceUId);
+
+        void SaveContainerStoreModels(IEnumerable<IModelInfo> storeModels, Guid deviceInstanceUId);
+
+        ValidationResult Update(object value, int parameterId, Guid deviceInstanceUId);
+
+        VariableType GetPreferedType(VariableType variableType);
+
+        IVariableDescriptor SelectVariableForInputParameter(string parameterType, string typeSize, IVariableDescriptor currentVariable);
+
+        IVariableDescriptor SelectVariableForOutputParameter(string parameterType, string typeSize, IVariableDescriptor currentVariable);
+
+        IVariableDescriptor GetLinkedVariableByParameterId(Guid deviceInstanceUId, int parameterId);
+
+        void AddReadingReferenceToVariable(Guid variableDescriptorUniqueId, string containerName, string pathFromCatalogNames, int parameterUniqueId,
+            string parameterDisplayName, string minimumValue, string maximumValue, string parameterType, int parameterTypeSize, Guid deviceInstanceUId);
+
+        void AddWritingReferenceToVariable(Guid variableDescriptorUniqueId, string containerName, string pathFromCatalogNames, int parameterUniqueId,
+            string parameterDisplayName, string parameterType, int parameterTypeSize, Guid deviceInstanceUId);
+
+        void RemoveVariableReference(Guid variableDescriptorUniqueId, int parameterUniqueId);
+
+        void ChangeLinkedParameterName(string parameterName, Guid variableDescriptorUniqueId, int parameterUniqueId);
     }
 
     /// <summary>The log of messages shown under the main window.</summary>

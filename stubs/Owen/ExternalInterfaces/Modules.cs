@@ -33,6 +33,14 @@ namespace Owen.ExternalInterfaces
         INodeContainer CreateNodeContainer(IModelInfo model);
     }
 
+    /// <summary>A dynamic input or output: an element whose pins and properties a module gives.</summary>
+    public interface IDynamicElement
+    {
+        IDynamicElementProperties Properties { get; }
+
+        void SetPortType(VariableType newType, int portId);
+    }
+
     /// <summary>The properties of a dynamic input or output: its model, its comment and its parameters.</summary>
     public interface IDynamicElementProperties
     {
