@@ -134,6 +134,8 @@ namespace Owen.ExternalInterfaces.Interfaces
 
         NetworkVariableFunctionManager GetVariableFunctionManager();
 
+        IVariableCollectionController GetVariableCollectionController();
+
         bool GetFreeModbusAddress(IRs485DeviceInfo deviceModel, VariableType variableType, IEnumerable<StorageDescription> storages, out uint register, out uint bit);
 
         /// <summary>The folder the user's network device descriptions are first looked for in.</summary>

@@ -1,8 +1,11 @@
 // Stand-in for the maker's plug-in module contracts (Owen.ExternalInterfaces): input and output modules, the visualization module, their parameters and network variables.
 using System.Threading;
 using System.Threading.Tasks;
+using Nevron.Diagram;
+using Nevron.Dom;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
+using Owen.ExternalInterfaces.BoundaryObjects;
 using Owen.ExternalInterfaces.Domain;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General.Interfaces;
@@ -31,6 +34,62 @@ namespace Owen.ExternalInterfaces
         IDynamicElementProperties CreateElementProperties(IExportMetadata element, IModelInfo model);
 
         INodeContainer CreateNodeContainer(IModelInfo model);
+    }
+
+    /// <summary>A module that makes the models of inputs and outputs from their descriptions.</summary>
+    public interface IInOutModelFactory
+    {
+        IModelInfo CreateModel(IInputOutputDescription description);
+    }
+
+    /// <summary>A module that makes new models of devices.</summary>
+    public interface IModelFactory
+    {
+        IModelInfo CreateModel(DeviceInfo deviceInfo);
+    }
+
+    /// <summary>Properties whose model can be saved as text.</summary>
+    public interface IModelSerializable
+    {
+        string Serialize();
+    }
+
+    /// <summary>A module that reads back a model saved as text.</summary>
+    public interface IModelDeserializable<out T>
+    {
+        T Deserialize(string data);
+    }
+
+    /// <summary>Thrown when an object lacks the interface <typeparamref name="T"/> that a caller needs.</summary>
+    public class NotImplementInterfaceException<T> : NotSupportedException
+    {
+        public NotImplementInterfaceException()
+            : base(string.Format(Properties.Resources.InterfaceNotImplement, "The object", typeof(T).Name))
+        {
+        }
+    }
+
+    /// <summary>The extended version of the calibration: it gives its own wizard page.</summary>
+    public interface IExtendedVersion
+    {
+        /// <summary>The page; it calls <paramref name="stepForwardCallback"/> when the user goes on.</summary>
+        IWizardPage GetPageExtended(Delegate stepForwardCallback);
+    }
+
+    /// <summary>Reports wrong data entered into an object.</summary>
+    public interface IDataErrorPublisher
+    {
+        event Action<object, string> DataError;
+
+        void Publish(string message);
+    }
+
+    /// <summary>A view whose selection can be copied and pasted.</summary>
+    public interface ICopyPaste
+    {
+        Task CopyFromDocument();
+
+        Task PasteToDocument();
     }
 
     /// <summary>A dynamic input or output: an element whose pins and properties a module gives.</summary>
@@ -78,6 +137,63 @@ namespace Owen.ExternalInterfaces
 
 namespace Owen.ExternalInterfaces.Interfaces
 {
+    /// <summary>The diagram view as the main window's menus see it.</summary>
+    public interface IDrawingView
+    {
+        NDrawingDocument Document { get; }
+
+        bool IsEnabledSimulator { get; }
+
+        bool IsEnabledClockSimulator { get; }
+
+        bool IsEnabledFeedbacksTool { get; }
+
+        bool IsTextTool { get; }
+
+        bool IsCanCopy { get; }
+
+        bool IsCanPaste { get; }
+
+        bool IsEnabledVariableTool(NCommand command);
+
+        INService GetServiceOfType(Type type);
+    }
+
+    /// <summary>A view of a document with a library of components.</summary>
+    public interface IDocumentContainerWithLibraryComponents : IDocumentContainer
+    {
+    }
+
+    /// <summary>Sets the values of parameters of the device's containers.</summary>
+    public interface IContainerParameterUpdater
+    {
+        ValidationResult Update(object newValue, int parameterId, Guid deviceInstanceUId);
+
+        IEnumerable<IDynamicElement> GetDynamicElementsByExtensionModuleInstanceUId(Guid deviceInstanceUId);
+    }
+
+    /// <summary>Keeps the project's network variables in step with the interfaces, devices and variables of the settings.</summary>
+    public interface IVariableCollectionController
+    {
+        void AddInterfaceInfo(IModelInfo interfaceModel);
+
+        void RemoveInterfaceInfo(IModelInfo interfaceModel);
+
+        void AddDeviceInfo(IModelInfo deviceModel);
+
+        void RemoveDeviceInfo(IRs485DeviceInfo deviceInfo);
+
+        void RemoveDevice(IRs485DeviceInfo deviceInfo);
+
+        void RemoveVariable(IRs485VariableInfo variableModel);
+
+        IVariableDescriptor AddVariableDescriptorFromModel(IRs485DeviceInfo deviceInfo, IRs485VariableInfo variableModel, IModuleInterfaceHost moduleInterfaceHost);
+
+        bool CanChangeTypeVariable(Guid variableId, VariableType newType);
+
+        bool CanRemoveModelInfo(IModelInfo modelInfo);
+    }
+
     /// <summary>A parameter of a module's model, as the element sees it.</summary>
     public interface IParameterModel
     {
