@@ -109,6 +109,17 @@ namespace Owen.ExternalInterfaces
             _all = this.ToList();
         }
 
+        public void AddRange(IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                Add(item);
+            }
+        }
+
+        /// <summary>Every item the list holds, shown or not.</summary>
+        public IReadOnlyList<T> GetOriginalItems() => _all.ToList();
+
         /// <summary>Shows the items, of all given, that pass the filter; null shows them all.</summary>
         public void Filter(Func<T, bool> filter)
         {
