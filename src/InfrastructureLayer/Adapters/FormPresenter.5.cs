@@ -183,7 +183,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         
         
         public VariableInfoBaseDecorator SelectVariableFromTable(IEnumerable<IVariablesTablePage> pages,
-            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, DrawingDocument drawingDocument, string textNullablePage, System.Windows.Forms.IWin32Window owner)
+            BaseVariableInfo currentVariableInfo, DrawingDocument drawingDocument, string textNullablePage, System.Windows.Forms.IWin32Window owner)
         {
             VariableInfoManager manager = drawingDocument.ManagerInfoVariables;
             
@@ -225,7 +225,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         }
         
         public VariableInfoBaseDecorator SelectVariableFromCurrentDocument(
-            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner, ITablePagesFactory pagesFactory = null)
+            BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner, ITablePagesFactory pagesFactory = null)
         {
             // Fails when the active view holds no drawing document, for example when no tab is
             // open.
@@ -239,7 +239,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         }
 
         public VariableInfoBaseDecorator SelectVariableFromProjectDocument(IEnumerable<IVariablesTablePage> pages,
-            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner)
+            BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner)
         {
             if(currentVariableInfo == null)
                 throw new ArgumentNullException(nameof(currentVariableInfo));

@@ -138,10 +138,8 @@ namespace Owen.ExternalInterfaces
 namespace Owen.ExternalInterfaces.Interfaces
 {
     /// <summary>The diagram view as the main window's menus see it.</summary>
-    public interface IDrawingView
+    public interface IDrawingView : IDocumentContainer
     {
-        NDrawingDocument Document { get; }
-
         bool IsEnabledSimulator { get; }
 
         bool IsEnabledClockSimulator { get; }
@@ -157,6 +155,12 @@ namespace Owen.ExternalInterfaces.Interfaces
         bool IsEnabledVariableTool(NCommand command);
 
         INService GetServiceOfType(Type type);
+    }
+
+    /// <summary>Fills the library of components that a view shows.</summary>
+    public interface ILibraryFactory
+    {
+        void InitializeLibrary(IDocumentContainerWithLibraryComponents documentContainer, Type typeLibraryDocument);
     }
 
     /// <summary>A view of a document with a library of components.</summary>

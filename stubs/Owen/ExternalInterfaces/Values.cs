@@ -29,6 +29,30 @@ namespace Owen.ExternalInterfaces
         public TimeSpan TimeZone { get; }
     }
 
+    /// <summary>Takes a device parameter's value into a property of a model.</summary>
+    public abstract class ParameterValueBaseConverter
+    {
+        protected readonly IParameter _parameter;
+        protected readonly object _model;
+        protected readonly string _propertyName;
+
+        protected ParameterValueBaseConverter(IParameter parameter, object model, string propertyName)
+        {
+            _parameter = parameter ?? throw new ArgumentNullException(nameof(parameter));
+            _model = model ?? throw new ArgumentNullException(nameof(model));
+            _propertyName = propertyName;
+        }
+
+        /// <summary>Sets the property from the parameter; false, with the reason in <paramref name="error"/>, when it cannot.</summary>
+        public abstract bool UpdateModel(out string error);
+    }
+
+    /// <summary>Display names of enum values.</summary>
+    public static class EnumHelper
+    {
+        public static string GetDescription(Enum value) => EnumTypeConverter.GetDisplayName(value);
+    }
+
     /// <summary>The device did not answer.</summary>
     public class DeviceOfflineException : Exception
     {
@@ -47,5 +71,25 @@ namespace Owen.ExternalInterfaces.DomainEvents
     /// <summary>The project was modified.</summary>
     public sealed class ProjectModifiedEvent : DomainEvent
     {
+    }
+}
+
+namespace Owen.ExternalInterfaces.InternalVisualization.Messages.Events
+{
+    /// <summary>The screens' build made a file that goes into the device with the program: where it goes, its name and its bytes.</summary>
+    public sealed class VisualizationResourceRecordCreatedEvent : DomainEvent
+    {
+        public VisualizationResourceRecordCreatedEvent(uint address, string name, byte[] data)
+        {
+            Address = address;
+            Name = name;
+            Data = data;
+        }
+
+        public uint Address { get; }
+
+        public string Name { get; }
+
+        public byte[] Data { get; }
     }
 }
