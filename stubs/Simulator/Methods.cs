@@ -1,0 +1,583 @@
+// Stand-in for the relay simulator (Simulator): what each operation code that an element emits does to the program's stack and variables.
+using Owen.ProgrammableRelay;
+
+namespace Simulator
+{
+    /// <summary>
+    /// Runs one operation code on the program being simulated. <paramref name="args"/> are the operands the element passes:
+    /// a variable, a constant's bytes, a block instance, or a timer's memory offset, time and callbacks.
+    /// </summary>
+    public delegate void Block(ProgramCode program, params object[] args);
+
+    /// <summary>
+    /// The simulator's operations. A block's inputs are on the stack in the order of its pins, the last one on top; it takes
+    /// them off and pushes its output. Cells hold 32-bit values: a bit as 0 or 1, an integer unsigned, a real as a float.
+    /// Blocks with state (triggers, counters, timers, PID) keep it from one simulated cycle to the next, keyed by their
+    /// instance, until <see cref="SetFirstRun"/> starts a new run.
+    /// </summary>
+    public static class Methods
+    {
+        private static readonly Dictionary<(FB, int), uint[]> States = new Dictionary<(FB, int), uint[]>();
+        private static bool _firstRun;
+
+        /// <summary>
+        /// An empty stack cell.
+        /// </summary>
+        public static readonly byte[] NullBytes = new byte[4];
+
+        public static readonly IReadOnlyDictionary<FB, Block> Blocks = CreateBlocks();
+
+        /// <summary>
+        /// Marks the cycles built while it is set as the first of a run: the blocks' kept state is dropped and edges are not
+        /// detected against values from an earlier run.
+        /// </summary>
+        public static void SetFirstRun(bool firstRun)
+        {
+            _firstRun = firstRun;
+            if (firstRun)
+                lock (States)
+                    States.Clear();
+        }
+
+        private static Dictionary<FB, Block> CreateBlocks()
+        {
+            var blocks = new Dictionary<FB, Block>();
+            void Add(Block block, params FB[] codes)
+            {
+                foreach (var code in codes)
+                    blocks[code] = block;
+            }
+
+            // Logic, bitwise on the 32-bit cells; XNOR is built as the XOR block followed by NOT for bits.
+            Add(Binary((a, b) => a & b), FB.AND, FB.FbAnd);
+            Add(Binary((a, b) => a | b), FB.OR, FB.FbOr);
+            Add(Binary((a, b) => a ^ b), FB.XOR, FB.FbXor, FB.Xnor);
+            Add(Unary(a => a == 0 ? 1u : 0u), FB.NOT, FB.Not, FB.FbNot);
+
+            // Arithmetic on unsigned integers; MulL checks for overflow, division by zero gives 0.
+            Add(Binary((a, b) => unchecked(a + b)), FB.Add, FB.FbAdd);
+            Add(Binary((a, b) => unchecked(a - b)), FB.FbSub);
+            Add(Binary((a, b) => unchecked(a * b)), FB.Mul, FB.FbMul);
+            Add(Binary((a, b) => checked(a * b)), FB.MulL);
+            Add(Binary((a, b) => b == 0 ? 0 : a / b), FB.FbDiv);
+            Add(Binary((a, b) => b == 0 ? 0 : a % b), FB.FbMod);
+            Add(Binary(Math.Min), FB.Min);
+            Add(Binary(Math.Max), FB.ChMax);
+
+            // Range checks: the value passes when it fits the type, else OverflowException.
+            Add(RangeCheck(int.MinValue, int.MaxValue, 2), FB.RANGE_I32);
+            Add(RangeCheck(long.MinValue, long.MaxValue, 2), FB.RANGE_I64);
+            Add(RangeCheck(uint.MinValue, uint.MaxValue, 2), FB.RANGE_U32);
+            Add(RangeCheck(ulong.MinValue, ulong.MaxValue, 2), FB.RANGE_U64);
+            Add(RangeCheck(float.MinValue, float.MaxValue, 2), FB.RANGE_FLT);
+            Add(RangeCheck(double.MinValue, double.MaxValue, 1), FB.RANGE_DBL);
+
+            // Comparison: 1 when it holds.
+            Add(Binary((a, b) => a > b ? 1u : 0u), FB.UGT, FB.FbCmpGrt);
+            Add(Binary((a, b) => a < b ? 1u : 0u), FB.ULT);
+            Add(Binary((a, b) => a >= b ? 1u : 0u), FB.GE);
+            Add(Binary((a, b) => a == b ? 1u : 0u), FB.FbCmpEqu, FB.CHK_INT32);
+            Add(BinaryReal((a, b) => a == b), FB.CMP_AI);
+            Add(BinaryReal((a, b) => a > b), FB.LIMIT_AI);
+            Add(BinaryReal((a, b) => a < b), FB.RANGE_AI);
+
+            // Bits: shifts, one bit read or written, 32 bits decoded from a number or encoded into one.
+            Add(Binary((x, n) => n >= 32 ? 0 : x << (int)n), FB.Shl, FB.FbSHL);
+            Add(Binary((x, n) => n >= 32 ? 0 : x >> (int)n), FB.Shr, FB.FbSHR);
+            Add(Binary((x, n) => n >= 32 ? 0 : (x >> (int)n) & 1), FB.EXTRACT_NBIT, FB.EXTRACT_B);
+            Add(Ternary((x, n, b) => n >= 32 ? x : b != 0 ? x | 1u << (int)n : x & ~(1u << (int)n)), FB.INSERT_NBIT, FB.PUTBIT_B);
+            Add(Unary(n => n >= 32 ? 0 : 1u << (int)n), FB.DECODE32, FB.FbDC32);
+            Add(Unary(n => n >= 16 ? 0 : 1u << (int)n), FB.DECODE16);
+            Add(Unary(x => x == 0 ? 0 : (uint)Math.Floor(Math.Log(x, 2))), FB.ENCODE32, FB.FbCD32);
+
+            // Selection: G ? IN0 : IN1.
+            Add(Ternary((g, in0, in1) => g != 0 ? in0 : in1), FB.SEL, FB.SEL_AI);
+
+            // Conversions.
+            Add(Unary(a => a & 0xFF), FB.ToInt);
+            Add(Unary(a => (uint)(int)ToReal(a)), FB.RealToInt, FB.FLT_TO_I32);
+            Add(Unary(a => FromReal(a)), FB.ToFloat);
+            Add(Binary((value, mask) => value != 0 ? mask : 0), FB.BTOI);
+
+            // Stack and variables.
+            Add(Duplicate, FB.Pop, FB.DD);
+            Add(Load, FB.LD, FB.GetVariable, FB.Maximum, FB.FBInput, FB.None, FB.ScatteredWriting, FB.LOAD_K_INT);
+            Add(Store, FB.LDN, FB.StoreVariable, FB.SetVariable, FB.Multiply, FB.Store, FB.INS5, FB.INS10);
+            Add((program, args) => Variable(program, args).SetSimulationValue(Peek(program).Value), FB.ST);
+            Add((program, args) => { }, FB.STN, FB.CTU, FB.STOP);
+            Add((program, args) => program.Stack.PushValue(Constant(args)), FB.ConstantBlock, FB.Constant, FB.RS, FB.BCON,
+                FB.LOAD_K_TARGET_TOLERANCE);
+            Add(Swap, FB.F2);
+            Add(Binary((count, reached) => count != 0 && reached == 0 ? 1u : 0u), FB.RC);
+            Add(SetStorageContainerValue, FB.SET_SC_IN_VALUE);
+            Add(StoreToBlock, FB.Сохранить);
+
+            // Blocks with state.
+            Add(Trigger((i, state) => i && !state.Previous), FB.RTrigger);
+            Add(Trigger((i, state) => !i && state.Previous), FB.FTrigger);
+            Add(TriggerRs, FB.TriggerRs);
+            Add(TriggerSr, FB.TriggerSr);
+            Add(TriggerD, FB.DTRIG);
+            Add(UpDownCounter, FB.CTCFB);
+            Add(Counter, FB.CTC);
+            Add(Timer(TimerOn), FB.TimerOn);
+            Add(Timer(TimerOff), FB.TOF);
+            Add(Timer(TimerPulse), FB.TimerPuls);
+            Add(Blink, FB.BLINK);
+            Add(Pid, FB.PID);
+            return blocks;
+        }
+
+        #region Cells
+
+        private static uint ToUInt(StackCell cell)
+        {
+            var bytes = new byte[4];
+            Array.Copy(cell.Value, bytes, Math.Min(cell.Value.Length, 4));
+            return BitConverter.ToUInt32(bytes, 0);
+        }
+
+        private static float ToReal(uint value) => BitConverter.ToSingle(BitConverter.GetBytes(value), 0);
+
+        private static uint FromReal(float value) => BitConverter.ToUInt32(BitConverter.GetBytes(value), 0);
+
+        private static uint PopUInt(ProgramCode program) => ToUInt(program.Stack.Pop());
+
+        private static void Push(ProgramCode program, uint value) => program.Stack.PushValue(BitConverter.GetBytes(value));
+
+        private static StackCell Peek(ProgramCode program) => (StackCell)program.Stack.Peek();
+
+        private static object Arg(object[] args, int index) => args != null && args.Length > index ? args[index] : null;
+
+        private static Block Unary(Func<uint, uint> operation) =>
+            (program, args) => Push(program, operation(PopUInt(program)));
+
+        private static Block Binary(Func<uint, uint, uint> operation) =>
+            (program, args) =>
+            {
+                var b = PopUInt(program);
+                var a = PopUInt(program);
+                Push(program, operation(a, b));
+            };
+
+        private static Block BinaryReal(Func<float, float, bool> comparison) =>
+            Binary((a, b) => comparison(ToReal(a), ToReal(b)) ? 1u : 0u);
+
+        private static Block Ternary(Func<uint, uint, uint, uint> operation) =>
+            (program, args) =>
+            {
+                var c = PopUInt(program);
+                var b = PopUInt(program);
+                var a = PopUInt(program);
+                Push(program, operation(a, b, c));
+            };
+
+        /// <summary>
+        /// Takes <paramref name="inputs"/> reals off the stack and pushes the first back; a value outside [min, max] throws.
+        /// </summary>
+        private static Block RangeCheck(double min, double max, int inputs) =>
+            (program, args) =>
+            {
+                var values = Enumerable.Range(0, inputs).Select(_ => PopUInt(program)).Reverse().ToList();
+                foreach (var value in values.Select(ToReal))
+                {
+                    if (float.IsNaN(value) || value < min || value > max)
+                        throw new OverflowException($"{value} is out of the range {min}..{max}.");
+                }
+                Push(program, values[0]);
+            };
+
+        private static void Swap(ProgramCode program, object[] args)
+        {
+            var top = program.Stack.Pop();
+            var below = program.Stack.Pop();
+            program.Stack.PushCell(top);
+            program.Stack.PushCell(below);
+        }
+
+        private static byte[] Constant(object[] args)
+        {
+            return Arg(args, 0) switch
+            {
+                byte[] bytes => bytes,
+                FunctionalBlockInstance instance => instance.Instance.Value,
+                BaseVariable variable => variable.Value,
+                null => NullBytes,
+                IConvertible value => BitConverter.GetBytes(value.ToInt32(null)),
+                var other => throw new ArgumentException($"{other} is not a constant.")
+            };
+        }
+
+        #endregion
+
+        #region Variables
+
+        private static BaseVariable Variable(ProgramCode program, object[] args)
+        {
+            return Arg(args, 0) switch
+            {
+                BaseVariable variable => variable,
+                IRealVariable real => program.Generator.GetVariable(real.Id),
+                var other => throw new ArgumentException($"{other} is not a variable.")
+            } ?? throw new ArgumentException("The variable is not in the program.");
+        }
+
+        /// <summary>
+        /// Pushes the variable given; without one, a copy of the top cell (the copy that the code's dup leaves for the store
+        /// that follows).
+        /// </summary>
+        private static void Duplicate(ProgramCode program, object[] args)
+        {
+            if (Arg(args, 0) is IRealVariable)
+            {
+                Load(program, args);
+                return;
+            }
+            var top = Peek(program);
+            program.Stack.PushCell(new StackCell((byte[])top.Value.Clone(), top.Description));
+        }
+
+        private static void Load(ProgramCode program, object[] args)
+        {
+            var variable = Variable(program, args);
+            program.Stack.PushVariable(variable, variable.ToString);
+        }
+
+        private static void Store(ProgramCode program, object[] args)
+        {
+            Variable(program, args).SetSimulationValue(program.Stack.Pop().Value);
+        }
+
+        /// <summary>
+        /// Takes the tolerance, the parameter's address and the new value off the stack and writes the value to the parameter
+        /// when it differs from the parameter's value by more than the tolerance.
+        /// </summary>
+        private static void SetStorageContainerValue(ProgramCode program, object[] args)
+        {
+            var parameter = Variable(program, args);
+            var tolerance = PopUInt(program);
+            program.Stack.Pop();
+            var value = program.Stack.Pop().Value;
+            var current = parameter.Value;
+            var isReal = current.Length == 4 && parameter.ValueSimulator is float;
+            var newValue = ToUInt(new StackCell(value, null));
+            var oldValue = ToUInt(new StackCell(current, null));
+            var difference = isReal ? Math.Abs(ToReal(newValue) - ToReal(oldValue)) : Math.Abs((double)newValue - oldValue);
+            if (difference > (isReal ? ToReal(tolerance) : tolerance))
+                parameter.SetSimulationValue(value);
+        }
+
+        /// <summary>
+        /// Takes the top value off the stack into the variable number <c>args[1]</c> of the block instance <c>args[0]</c>.
+        /// </summary>
+        private static void StoreToBlock(ProgramCode program, object[] args)
+        {
+            var instance = (FunctionalBlockInstance)Arg(args, 0);
+            var index = Convert.ToInt32(Arg(args, 1));
+            instance.GetVariables()[index].SetSimulationValue(program.Stack.Pop().Value);
+        }
+
+        #endregion
+
+        #region Blocks with state
+
+        private static uint[] State(FB block, int id, int size)
+        {
+            lock (States)
+            {
+                if (!States.TryGetValue((block, id), out var state))
+                    States[(block, id)] = state = new uint[size];
+                return state;
+            }
+        }
+
+        private static int InstanceId(ProgramCode program, object[] args) =>
+            Arg(args, 0) switch
+            {
+                FunctionalBlockInstance instance => instance.Instance.Id,
+                IRealVariable variable => variable.Id,
+                var other => Convert.ToInt32(other)
+            };
+
+        /// <summary>
+        /// The preset number <paramref name="index"/> of a block: the 32-bit values that its builder put in its instance's memory.
+        /// </summary>
+        private static uint Preset(BaseVariable instance, int index)
+        {
+            var value = instance?.Value ?? NullBytes;
+            return value.Length >= (index + 1) * 4 ? BitConverter.ToUInt32(value, index * 4) : 0;
+        }
+
+        private static BaseVariable InstanceAt(ProgramCode program, int offset) =>
+            program.Generator.GetVariables().FirstOrDefault(v => v.Address == offset && v.Template.ValueType == VariableType.FunctionBlock);
+
+        private sealed class TriggerState
+        {
+            public bool Previous;
+        }
+
+        /// <summary>
+        /// An edge detector on one input; the first cycle of a run sees no edge.
+        /// </summary>
+        private static Block Trigger(Func<bool, TriggerState, bool> output) =>
+            (program, args) =>
+            {
+                var state = State(FB.None, InstanceId(program, args), 1);
+                var input = PopUInt(program) != 0;
+                var previous = new TriggerState { Previous = _firstRun ? input : state[0] != 0 };
+                state[0] = input ? 1u : 0u;
+                Push(program, output(input, previous) ? 1u : 0u);
+            };
+
+        /// <summary>
+        /// Inputs R, S; reset wins.
+        /// </summary>
+        private static void TriggerRs(ProgramCode program, object[] args)
+        {
+            var state = State(FB.TriggerRs, InstanceId(program, args), 1);
+            var s = PopUInt(program) != 0;
+            var r = PopUInt(program) != 0;
+            state[0] = !r && (s || state[0] != 0) ? 1u : 0u;
+            Push(program, state[0]);
+        }
+
+        /// <summary>
+        /// Inputs S, R; set wins.
+        /// </summary>
+        private static void TriggerSr(ProgramCode program, object[] args)
+        {
+            var state = State(FB.TriggerSr, InstanceId(program, args), 1);
+            var r = PopUInt(program) != 0;
+            var s = PopUInt(program) != 0;
+            state[0] = s || (!r && state[0] != 0) ? 1u : 0u;
+            Push(program, state[0]);
+        }
+
+        /// <summary>
+        /// Inputs S, D, C, R: on a rising edge of C the output takes D; S sets and R resets it, R first.
+        /// </summary>
+        private static void TriggerD(ProgramCode program, object[] args)
+        {
+            var state = State(FB.DTRIG, InstanceId(program, args), 2);
+            var r = PopUInt(program) != 0;
+            var c = PopUInt(program) != 0;
+            var d = PopUInt(program) != 0;
+            var s = PopUInt(program) != 0;
+            var edge = c && state[1] == 0 && !_firstRun;
+            state[1] = c ? 1u : 0u;
+            if (r)
+                state[0] = 0;
+            else if (s)
+                state[0] = 1;
+            else if (edge)
+                state[0] = d ? 1u : 0u;
+            Push(program, state[0]);
+        }
+
+        /// <summary>
+        /// Inputs up, down, reset: counts the rising edges of up and down, reset to 0 wins; pushes the count.
+        /// </summary>
+        private static void UpDownCounter(ProgramCode program, object[] args)
+        {
+            var state = State(FB.CTCFB, InstanceId(program, args), 3);
+            var reset = PopUInt(program) != 0;
+            var down = PopUInt(program) != 0;
+            var up = PopUInt(program) != 0;
+            if (reset)
+                state[0] = 0;
+            else
+            {
+                if (up && state[1] == 0)
+                    state[0]++;
+                if (down && state[2] == 0 && state[0] > 0)
+                    state[0]--;
+            }
+            state[1] = up ? 1u : 0u;
+            state[2] = down ? 1u : 0u;
+            Push(program, state[0]);
+        }
+
+        /// <summary>
+        /// Input C: counts its rising edges; the output is 1 from the preset count on.
+        /// </summary>
+        private static void Counter(ProgramCode program, object[] args)
+        {
+            var instance = Arg(args, 0) as BaseVariable;
+            var state = State(FB.CTC, InstanceId(program, args), 2);
+            var c = PopUInt(program) != 0;
+            if (c && state[1] == 0)
+                state[0]++;
+            state[1] = c ? 1u : 0u;
+            Push(program, state[0] >= Preset(instance, 0) ? 1u : 0u);
+        }
+
+        private delegate bool TimerStep(bool input, uint now, uint preset, uint[] state, out uint counted);
+
+        /// <summary>
+        /// A timer: args are its memory offset, the simulated time in ms, the value that gets the counted time and the callback
+        /// that asks for a simulated point after the remaining time. The preset (ms) is the first value of its instance.
+        /// </summary>
+        private static Block Timer(TimerStep step) =>
+            (program, args) =>
+            {
+                var offset = Convert.ToInt32(Arg(args, 0));
+                var now = Convert.ToUInt32(Arg(args, 1));
+                var counted = (CallbackValue<uint>)Arg(args, 2);
+                var fill = (Action<uint>)Arg(args, 3);
+                var preset = Preset(InstanceAt(program, offset), 0);
+                // State: running (0/1), start time, output, previous input.
+                var state = State(FB.TimerOn, offset, 4);
+                var input = PopUInt(program) != 0;
+                var output = step(input, now, preset, state, out var time);
+                state[3] = input ? 1u : 0u;
+                if (counted != null)
+                    counted.Argument = time;
+                if (state[0] != 0 && time < preset)
+                    fill?.Invoke(preset - time);
+                Push(program, output ? 1u : 0u);
+            };
+
+        private static bool TimerOn(bool input, uint now, uint preset, uint[] state, out uint counted)
+        {
+            if (!input)
+            {
+                state[0] = 0;
+                counted = 0;
+                return false;
+            }
+            if (state[0] == 0)
+            {
+                state[0] = 1;
+                state[1] = now;
+            }
+            counted = Math.Min(now - state[1], preset);
+            return counted >= preset;
+        }
+
+        private static bool TimerOff(bool input, uint now, uint preset, uint[] state, out uint counted)
+        {
+            if (input)
+            {
+                state[0] = 0;
+                state[2] = 1;
+                counted = 0;
+                return true;
+            }
+            if (state[2] == 0)
+            {
+                counted = 0;
+                return false;
+            }
+            if (state[0] == 0)
+            {
+                state[0] = 1;
+                state[1] = now;
+            }
+            counted = Math.Min(now - state[1], preset);
+            if (counted < preset)
+                return true;
+            state[0] = 0;
+            state[2] = 0;
+            return false;
+        }
+
+        private static bool TimerPulse(bool input, uint now, uint preset, uint[] state, out uint counted)
+        {
+            if (state[0] == 0 && input && state[3] == 0)
+            {
+                state[0] = 1;
+                state[1] = now;
+            }
+            if (state[0] == 0)
+            {
+                counted = 0;
+                return false;
+            }
+            counted = Math.Min(now - state[1], preset);
+            if (counted < preset)
+                return true;
+            state[0] = 0;
+            return false;
+        }
+
+        /// <summary>
+        /// Input I: while it is 1 the output is 1 for the first preset (ms) and 0 for the second, over and over. args are the
+        /// memory offset, the time, the values that get the counted high and low times and the callback for the next point.
+        /// </summary>
+        private static void Blink(ProgramCode program, object[] args)
+        {
+            var offset = Convert.ToInt32(Arg(args, 0));
+            var now = Convert.ToUInt32(Arg(args, 1));
+            var countedHigh = (CallbackValue<uint>)Arg(args, 2);
+            var countedLow = (CallbackValue<uint>)Arg(args, 3);
+            var fill = (Action<uint>)Arg(args, 4);
+            var instance = InstanceAt(program, offset);
+            var high = Preset(instance, 0);
+            var low = Preset(instance, 1);
+            var state = State(FB.BLINK, offset, 2);
+            var input = PopUInt(program) != 0;
+            var output = false;
+            if (!input || high + low == 0)
+            {
+                state[0] = 0;
+            }
+            else
+            {
+                if (state[0] == 0)
+                {
+                    state[0] = 1;
+                    state[1] = now;
+                }
+                var phase = (now - state[1]) % (high + low);
+                output = phase < high;
+                if (countedHigh != null)
+                    countedHigh.Argument = output ? phase : 0;
+                if (countedLow != null)
+                    countedLow.Argument = output ? 0 : phase - high;
+                fill?.Invoke(output ? high - phase : high + low - phase);
+            }
+            Push(program, output ? 1u : 0u);
+        }
+
+        /// <summary>
+        /// Inputs E, Pv, Sp (reals): while E is 1 the power is XP·(e + ∫e/TI + TD·de/dt), e = Sp − Pv, limited to
+        /// [PMIN, PMAX]; while E is 0 it is POWER_DEF. args are the block instance (whose element gives the settings), whether
+        /// the simulator runs, the element's memory for the integral, the last error and time, and the simulated time in ms.
+        /// </summary>
+        private static void Pid(ProgramCode program, object[] args)
+        {
+            var instance = (FunctionalBlockInstance)Arg(args, 0);
+            var memory = (byte[])Arg(args, 2);
+            var now = Convert.ToUInt32(Arg(args, 3));
+            var setPoint = ToReal(PopUInt(program));
+            var processValue = ToReal(PopUInt(program));
+            var enabled = PopUInt(program) != 0;
+            float Setting(string name) => Convert.ToSingle(((IBuilderContract)instance.Owner).GetValueToBuilder(name, program));
+
+            float power;
+            if (!enabled || memory == null || memory.Length < 12)
+            {
+                power = Setting("POWER_DEF");
+            }
+            else
+            {
+                var error = setPoint - processValue;
+                var integral = BitConverter.ToSingle(memory, 0);
+                var lastError = BitConverter.ToSingle(memory, 4);
+                var lastTime = BitConverter.ToUInt32(memory, 8);
+                var seconds = _firstRun || lastTime == 0 || now < lastTime ? 0f : (now - lastTime) / 1000f;
+                var ti = Setting("TI");
+                integral += ti > 0 ? error * seconds / ti : 0;
+                var derivative = seconds > 0 ? (error - lastError) / seconds : 0;
+                power = Setting("XP") * (error + integral + Setting("TD") * derivative);
+                power = Math.Max(Setting("PMIN"), Math.Min(Setting("PMAX"), power));
+                Array.Copy(BitConverter.GetBytes(integral), 0, memory, 0, 4);
+                Array.Copy(BitConverter.GetBytes(error), 0, memory, 4, 4);
+                Array.Copy(BitConverter.GetBytes(now), 0, memory, 8, 4);
+            }
+            Push(program, FromReal(power));
+        }
+
+        #endregion
+    }
+}
