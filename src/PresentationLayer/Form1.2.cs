@@ -62,7 +62,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using AQteck.DeviceModules;
 using PluginDisplay;
-using static AQteck.DeviceModules.DeviceConstants;
 using WindowState = System.Windows.Forms.FormWindowState;
 
 namespace ProgramRelayFBD.PresentationLayer

@@ -68,7 +68,6 @@ using ProgramRelayFBD.PresentationLayer.Presenters;
 using ProgramRelayFBD.Properties;
 using STContext.Messages;
 using Svg;
-using AQteck.InterfaceRs485.Adapters;
 using AQteck.TransportLevel;
 using FormPresenter = ProgramRelayFBD.InfrastructureLayer.Adapters.FormPresenter;
 

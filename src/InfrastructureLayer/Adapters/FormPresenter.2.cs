@@ -7,6 +7,7 @@ using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Converting;
+using ProgramRelayFBD.MVP;
 using System.ComponentModel;
 using System.Globalization;
 using Programmer.Exceptions;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using AQteck.InterfaceRs485.Adapters;
 using AQteck.InterfaceRs485.Models;
 using Nevron.Diagram;
 using Owen.ExternalInterfaces;

@@ -15,7 +15,6 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using AQteck.InterfaceRs485.Adapters;
 using AQteck.InterfaceRs485.Models;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Macros;

@@ -11,6 +11,7 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
+using ProgramRelayFBD.MVP;
 using ProgramRelayFBD.Properties;
 using System;
 using System.Collections.Generic;
