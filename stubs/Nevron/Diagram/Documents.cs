@@ -352,12 +352,15 @@ namespace Nevron.Diagram
         }
 
         /// <summary>Grows or shrinks the bounds to hold every shape.</summary>
-        public void SizeToContent()
+        public void SizeToContent() => SizeToContent(NSizeF.Empty, new NMargins(0f));
+
+        /// <summary>Fits the bounds to the shapes plus the margins, at least the minimum size.</summary>
+        public void SizeToContent(NSizeF minSize, NMargins margins)
         {
             var shapes = _layers.Descendants(null, 2).OfType<NModel>().Select(m => m.Bounds).ToList();
-            if (shapes.Count == 0) return;
-            var content = shapes.Aggregate(NRectangleF.Union);
-            Bounds = NRectangleF.Union(new NRectangleF(_bounds.X, _bounds.Y, 0, 0), content);
+            var content = shapes.Count == 0 ? new NRectangleF(_bounds.Location, NSizeF.Empty) : shapes.Aggregate(NRectangleF.Union);
+            content = NRectangleF.FromLTRB(content.X - margins.Left, content.Y - margins.Top, content.Right + margins.Right, content.Bottom + margins.Bottom);
+            Bounds = new NRectangleF(content.X, content.Y, Math.Max(content.Width, minSize.Width), Math.Max(content.Height, minSize.Height));
         }
 
         public void AddStyleSheet(NStyleSheet styleSheet)

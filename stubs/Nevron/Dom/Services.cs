@@ -64,10 +64,11 @@ namespace Nevron.Dom
 
         public virtual void ResumeAllServices() => _services.ForEach(s => s.Resume());
 
-        /// <summary>Lets every service that provides references see the others again.</summary>
-        public void UpdateReferences()
-        {
-        }
+        /// <summary>The object that provides the references the services ask for (the view or document that holds them).</summary>
+        public INReferenceProvider ReferenceProvider { get; private set; }
+
+        /// <summary>Sets the object the services get their references from.</summary>
+        public void UpdateReferences(INReferenceProvider provider) => ReferenceProvider = provider;
     }
 
     public enum TransactionResultStatus { Succeeded, Failed, PartiallySucceeded }

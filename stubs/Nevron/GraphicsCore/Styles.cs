@@ -424,6 +424,7 @@ namespace Nevron.GraphicsCore
     [Serializable]
     public class NCursorAttribute : ICloneable
     {
+        [NonSerialized]
         private Cursor _cursor;
 
         public CursorType Type
