@@ -94,7 +94,7 @@ namespace Nevron.UI
         public int Height => Top + Bottom;
 
         /// <summary>The same spacing as a Windows Forms padding.</summary>
-        public Padding ToPadding() => new Padding(Left, Top, Right, Bottom);
+        internal Padding ToPadding() => new Padding(Left, Top, Right, Bottom);
     }
 
     /// <summary>Arguments of a click on a hyperlink inside a rich text.</summary>

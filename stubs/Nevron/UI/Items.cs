@@ -146,7 +146,7 @@ namespace Nevron.UI
         public event NHyperLinkEventHandler HyperLinkClick;
 
         /// <summary>The text without its markup.</summary>
-        public string PlainText => WebUtility.HtmlDecode(TagPattern.Replace(_text, string.Empty));
+        internal string PlainText => WebUtility.HtmlDecode(TagPattern.Replace(_text, string.Empty));
 
         /// <summary>Raises HyperLinkClick for the first link of the text; false when the text has none.</summary>
         internal bool ClickLink()

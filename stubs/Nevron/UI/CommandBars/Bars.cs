@@ -51,7 +51,7 @@ namespace Nevron.UI.WinForm.Controls
 
         bool INCommandOwner.IsMenu => IsMenu;
 
-        public void RebuildItems() => NCommandCollection.FillItems(Items, Commands, IsMenu);
+        void INCommandOwner.RebuildItems() => NCommandCollection.FillItems(Items, Commands, IsMenu);
 
         /// <summary>Asks the commands on the bar for their state.</summary>
         internal void QueryCommandStates()
@@ -121,7 +121,7 @@ namespace Nevron.UI.WinForm.Controls
 
         bool INCommandOwner.IsMenu => true;
 
-        public void RebuildItems() => NCommandCollection.FillItems(Strip.Items, Commands, true);
+        void INCommandOwner.RebuildItems() => NCommandCollection.FillItems(Strip.Items, Commands, true);
 
         /// <summary>Shows the menu at a point of the screen and returns when it has closed.</summary>
         public void Show(Point screenPosition)

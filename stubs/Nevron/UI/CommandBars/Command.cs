@@ -151,7 +151,7 @@ namespace Nevron.UI.WinForm.Controls
                     foreach (var command in Commands)
                         command.QueryState();
                 };
-                RebuildItems();
+                ((INCommandOwner)this).RebuildItems();
             }
             UpdateItem();
             return Item;
@@ -216,7 +216,7 @@ namespace Nevron.UI.WinForm.Controls
         }
 
         /// <summary>Puts the items of the child commands into the command's drop-down.</summary>
-        public void RebuildItems()
+        void INCommandOwner.RebuildItems()
         {
             if (Item is ToolStripDropDownItem dropDown)
                 NCommandCollection.FillItems(dropDown.DropDownItems, Commands, true);

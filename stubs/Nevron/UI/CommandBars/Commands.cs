@@ -37,19 +37,15 @@ namespace Nevron.UI.WinForm.Controls
     {
         public NShortcut(Keys key, Keys modifiers)
         {
-            Key = key;
-            Modifiers = modifiers;
+            Keys = key | modifiers;
         }
 
-        public Keys Key { get; }
-        public Keys Modifiers { get; }
-
         /// <summary>The key and modifiers as one value.</summary>
-        public Keys Keys => Key | Modifiers;
+        public Keys Keys { get; }
 
         public override string ToString()
         {
-            if (Key == Keys.None)
+            if ((Keys & Keys.KeyCode) == Keys.None)
                 return string.Empty;
             var converter = new KeysConverter();
             return converter.ConvertToString(Keys);

@@ -57,11 +57,9 @@ namespace Nevron.UI.WinForm.Controls
         public int RepeatInterval { get; set; } = 100;
 
         /// <summary>Whether the marquee runs.</summary>
-        public bool Running { get; private set; }
+        internal bool Running { get; private set; }
 
         public void Start() => Running = true;
-
-        public void Stop() => Running = false;
     }
 
     /// <summary>

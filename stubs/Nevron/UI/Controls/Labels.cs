@@ -207,15 +207,11 @@ namespace Nevron.UI.WinForm.Controls
 
         public int Count => _pages.Count;
 
-        public NTab this[int index] => (NTab)_pages[index];
-
         public void Add(NTab tab) => _pages.Add(tab);
 
         public void AddRange(NTab[] tabs) => _pages.AddRange(tabs);
 
         public void RemoveAt(int index) => _pages.RemoveAt(index);
-
-        public void Clear() => _pages.Clear();
 
         public IEnumerator GetEnumerator() => _pages.GetEnumerator();
     }

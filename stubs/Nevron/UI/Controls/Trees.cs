@@ -167,7 +167,6 @@ namespace Nevron.UI.WinForm.Controls
 
         public void ExpandAll() => View.ExpandAll();
 
-        public void Collapse() => View.Collapse();
 
         /// <summary>Takes the node out of its tree.</summary>
         public void Dispose() => Owner?.Remove(this);

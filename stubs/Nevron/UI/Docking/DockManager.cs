@@ -22,11 +22,14 @@ namespace Nevron.UI.WinForm.Docking
         private Form _form;
         private int _suspendCount;
 
+        // The next two fields are set by reflection, under these names, by the framework state that saves or loads the layout.
+#pragma warning disable CS0649
         /// <summary>The framework state that is saving or loading the layout; null at other times.</summary>
         private NDockingFrameworkState l111IIl1;
 
         /// <summary>Set while a saved layout is being loaded, so that the manager does not lay itself out part way.</summary>
         private bool lI1l1IIl1I;
+#pragma warning restore CS0649
 
         /// <summary>The owner of the document view (the document manager).</summary>
         private readonly lII1I111I l11I1III1I;
@@ -120,7 +123,7 @@ namespace Nevron.UI.WinForm.Docking
         public void NotifyTotalUpdate() => RequestLayout();
 
         /// <summary>Takes a panel under the manager, so that GetPanelByKey finds it.</summary>
-        public void RegisterDockPanel(INDockingPanel panel)
+        internal void RegisterDockPanel(INDockingPanel panel)
         {
             if (panel is NDockingPanel dockingPanel && !_panels.Contains(dockingPanel))
             {

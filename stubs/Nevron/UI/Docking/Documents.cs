@@ -125,7 +125,7 @@ namespace Nevron.UI.WinForm.Docking
         }
 
         /// <summary>Closes a document unless a DocumentClosing handler cancels it.</summary>
-        public bool CloseDocument(NUIDocument document)
+        internal bool CloseDocument(NUIDocument document)
         {
             var args = new DocumentCancelEventArgs(document);
             OnDocumentClosing(args);

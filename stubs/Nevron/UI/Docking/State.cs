@@ -143,7 +143,7 @@ namespace Nevron.UI.WinForm.Docking
             Manager = manager;
         }
 
-        public NDockManager Manager { get; }
+        protected NDockManager Manager { get; }
 
         public event EventHandler StateSaved;
 

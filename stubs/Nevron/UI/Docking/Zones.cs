@@ -64,9 +64,9 @@ namespace Nevron.UI.WinForm.Docking
 
         public NSizeInfo SizeInfo { get; set; } = new NSizeInfo();
 
-        public NDockZone ParentZone { get; private set; }
+        internal NDockZone ParentZone { get; private set; }
 
-        public IReadOnlyList<NDockZone> Children => _children;
+        internal IReadOnlyList<NDockZone> Children => _children;
 
         /// <summary>The manager whose layout holds the zone.</summary>
         internal NDockManager Manager { get; set; }
@@ -164,7 +164,7 @@ namespace Nevron.UI.WinForm.Docking
         /// <summary>The index of the panel shown when the host shows tabs.</summary>
         public int SelectedIndex { get; set; }
 
-        public IReadOnlyList<NDockingPanel> Panels => _panels;
+        internal IReadOnlyList<NDockingPanel> Panels => _panels;
 
         internal override bool IsContainer => false;
 
