@@ -80,7 +80,7 @@ namespace Nevron.UI.WinForm.Controls
         public NStrokeInfo HeaderStrokeInfo { get; } = new NStrokeInfo();
     }
 
-    /// <summary>A label item beside an entry control (a button, a text box ...).</summary>
+    /// <summary>A label item beside an entry control (a button, a text box ...); a click on either is the container's click.</summary>
     public class NEntryContainer : Panel
     {
         private readonly NRichTextLabel _label = new NRichTextLabel();
@@ -91,6 +91,7 @@ namespace Nevron.UI.WinForm.Controls
         public NEntryContainer()
         {
             Controls.Add(_label);
+            _label.Click += OnPartClick;
             LayoutParts();
         }
 
@@ -134,16 +135,23 @@ namespace Nevron.UI.WinForm.Controls
             set
             {
                 if (_entryControl != null)
+                {
+                    _entryControl.Click -= OnPartClick;
                     Controls.Remove(_entryControl);
+                }
                 _entryControl = value;
                 if (_entryControl != null)
                 {
+                    _entryControl.Click += OnPartClick;
                     Controls.Add(_entryControl);
                     _entryControl.BringToFront();
                 }
                 LayoutParts();
             }
         }
+
+        /// <summary>A click on the label or the entry control is a click on the container.</summary>
+        private void OnPartClick(object sender, EventArgs e) => OnClick(e);
 
         private void LayoutParts()
         {

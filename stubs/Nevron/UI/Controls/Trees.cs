@@ -268,7 +268,10 @@ namespace Nevron.UI.WinForm.Controls
         public NBorder Border { get; } = new NBorder();
     }
 
-    /// <summary>A tree view of light nodes: it reports selection, clicks, hovering and tooltips through ItemNotify.</summary>
+    /// <summary>
+    /// A tree view of light nodes: it reports selection (a handler may cancel a change), clicks, hovering and tooltips through
+    /// ItemNotify.
+    /// </summary>
     public class NTreeViewEx : TreeView
     {
         private NTreeNode _hoverNode;
@@ -308,6 +311,13 @@ namespace Nevron.UI.WinForm.Controls
             var data = new NLightUIItemNotifyData(node, code);
             ItemNotify?.Invoke(this, data);
             return data;
+        }
+
+        protected override void OnBeforeSelect(TreeViewCancelEventArgs e)
+        {
+            base.OnBeforeSelect(e);
+            if (!e.Cancel && e.Node?.Tag is NTreeNode node)
+                e.Cancel = Notify(node, NLightUINotifyData.ItemNotifySelectionChanging).Cancel;
         }
 
         protected override void OnAfterSelect(TreeViewEventArgs e)
