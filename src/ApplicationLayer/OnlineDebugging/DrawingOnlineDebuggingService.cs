@@ -32,7 +32,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
     /// compile, polls the device about every 200 ms and redraws the diagram until the window token
     /// is cancelled.
     /// </summary>
-    internal sealed class DrawingOnlineDebuggingService : IDrawingOnlineDebuggingService, INService, Nevron.INReferenceProvider, IDisposable, IValueShapeBackgroundService
+    internal sealed class DrawingOnlineDebuggingService : IDrawingOnlineDebuggingService, INService, INReferenceProvider, IDisposable, IValueShapeBackgroundService
     {
         private ServiceStatus _status = ServiceStatus.Stopped;
 

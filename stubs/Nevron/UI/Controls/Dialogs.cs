@@ -1,6 +1,7 @@
 // Stand-in for the UI suite's task dialog and popup notification (Nevron.UI.WinForm.Controls): both show as small Windows Forms windows.
 using System.ComponentModel;
 using System.Drawing;
+using Nevron.Globalization;
 using Nevron.UI;
 
 namespace Nevron.UI.WinForm.Controls
@@ -175,9 +176,9 @@ namespace Nevron.UI.WinForm.Controls
                 buttons.Controls.Add(button);
             }
             if ((PredefinedButtons & TaskDialogButtons.OK) != 0)
-                buttons.Controls.Add(new Button { Text = "OK", DialogResult = DialogResult.OK });
+                buttons.Controls.Add(new Button { Text = NLocalizationManager.Instance.Translate("OK"), DialogResult = DialogResult.OK });
             if ((PredefinedButtons & TaskDialogButtons.Cancel) != 0)
-                buttons.Controls.Add(new Button { Text = "Cancel", DialogResult = DialogResult.Cancel });
+                buttons.Controls.Add(new Button { Text = NLocalizationManager.Instance.Translate("Cancel"), DialogResult = DialogResult.Cancel });
             if (buttons.Controls.Count > 0)
                 layout.Controls.Add(buttons);
             form.Controls.Add(layout);

@@ -68,7 +68,7 @@ namespace Nevron.UI.WinForm.Docking
             DocumentViewHost = new NDocumentViewHost(this);
             var view = base.DocumentView;
             view.SelectedIndexChanged += (_, _) => OnActiveDocumentChanged(new DocumentEventArgs(ActiveDocument));
-            var closeItem = new ToolStripMenuItem("Close");
+            var closeItem = new ToolStripMenuItem(Nevron.Globalization.NLocalizationManager.Instance.Translate("Close"));
             closeItem.Click += (_, _) => CloseActiveDocument();
             view.ContextMenuStrip = new ContextMenuStrip();
             view.ContextMenuStrip.Items.Add(closeItem);
