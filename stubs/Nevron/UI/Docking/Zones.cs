@@ -269,6 +269,13 @@ namespace Nevron.UI.WinForm.Docking
 
         public DockState DockState { get; internal set; } = DockState.Hidden;
 
+        /// <summary>Whether the panel stands anywhere (docked, auto-hidden or floating) rather than closed.</summary>
+        public new bool Visible
+        {
+            get => DockState != DockState.Hidden;
+            set => base.Visible = value;
+        }
+
         /// <summary>The host that shows the panel while it is docked.</summary>
         internal NDockingPanelHost Host { get; set; }
 
@@ -340,31 +347,29 @@ namespace Nevron.UI.WinForm.Docking
             _floatingWindow.Show();
         }
 
-        /// <summary>Shows the panel where it stood last, or in its preferred state; a panel with no place stays hidden.</summary>
+        /// <summary>Shows the panel (in front of its host's other panels) where it stood last, or in its preferred state; a panel with no place stays hidden.</summary>
         public void Display()
         {
             if (DockState != DockState.Hidden)
             {
                 Visible = true;
+                if (Host != null)
+                {
+                    Host.SelectedIndex = Host.Panels.ToList().IndexOf(this);
+                    Manager?.RequestLayout();
+                }
                 return;
             }
             if (_lastZone != null && _lastZone.GetManager() != null)
                 PerformDock(_lastZone, _lastStyle);
             else if (PrefferedState == DockState.Floating)
                 Float();
-            else
-                Visible = false;
         }
 
         /// <summary>Shows the panel and brings it to the front of its host.</summary>
         public void Activate()
         {
             Display();
-            if (Host != null)
-            {
-                Host.SelectedIndex = Host.Panels.ToList().IndexOf(this);
-                Manager?.RequestLayout();
-            }
             _floatingWindow?.Activate();
             Focus();
         }
