@@ -252,8 +252,9 @@ namespace Nevron.UI.WinForm.Docking
     public class NDockingPanel : Panel, INDockingPanel
     {
         private Form _floatingWindow;
-        private NDockZone _lastZone;
-        private DockStyle _lastStyle = DockStyle.Right;
+        private NDockingPanelHost _closedHost;
+        private NDockZone _closedHostParent;
+        private int _closedHostIndex;
 
         public NDockingPanel()
         {
@@ -299,8 +300,6 @@ namespace Nevron.UI.WinForm.Docking
                 newHost.AddChild(this);
                 zone.DockChild(newHost, style);
             }
-            _lastZone = zone;
-            _lastStyle = style;
             Visible = true;
         }
 
@@ -347,7 +346,10 @@ namespace Nevron.UI.WinForm.Docking
             _floatingWindow.Show();
         }
 
-        /// <summary>Shows the panel (in front of its host's other panels) where it stood last, or in its preferred state; a panel with no place stays hidden.</summary>
+        /// <summary>
+        /// Shows the panel: in front of its host's other panels while it is docked, back in the host it was closed from, or in its
+        /// preferred state (floating); a panel with no place stays hidden.
+        /// </summary>
         public void Display()
         {
             if (DockState != DockState.Hidden)
@@ -360,8 +362,13 @@ namespace Nevron.UI.WinForm.Docking
                 }
                 return;
             }
-            if (_lastZone != null && _lastZone.GetManager() != null)
-                PerformDock(_lastZone, _lastStyle);
+            if (_closedHostParent?.GetManager() != null)
+            {
+                if (_closedHost.ParentZone == null)
+                    _closedHostParent.InsertChild(Math.Min(_closedHostIndex, _closedHostParent.Children.Count), _closedHost);
+                _closedHost.AddChild(this);
+                Visible = true;
+            }
             else if (PrefferedState == DockState.Floating)
                 Float();
         }
@@ -374,11 +381,14 @@ namespace Nevron.UI.WinForm.Docking
             Focus();
         }
 
-        /// <summary>Hides the panel and raises Closed.</summary>
+        /// <summary>Hides the panel, remembering the host it stood in, and raises Closed.</summary>
         public void Close()
         {
             if (DockState == DockState.Hidden)
                 return;
+            _closedHost = Host;
+            _closedHostParent = Host?.ParentZone;
+            _closedHostIndex = _closedHostParent?.Children.ToList().IndexOf(Host) ?? 0;
             Host?.RemovePanel(this);
             CloseFloatingWindow();
             Parent?.Controls.Remove(this);
