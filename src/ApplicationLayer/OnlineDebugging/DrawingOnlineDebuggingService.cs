@@ -15,7 +15,6 @@ using ProgramRelayFBD.DomainLayer.OnlineDebugging.Events;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.Macroes;
-using ProgramRelayFBD.UserInterfaceLayer;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -32,7 +31,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
     /// compile, polls the device about every 200 ms and redraws the diagram until the window token
     /// is cancelled.
     /// </summary>
-    internal sealed class DrawingOnlineDebuggingService : IDrawingOnlineDebuggingService, INService, INReferenceProvider, IDisposable, IValueShapeBackgroundService
+    internal sealed class DrawingOnlineDebuggingService : IDrawingOnlineDebuggingService, INService, Nevron.Dom.INReferenceProvider, IDisposable, IValueShapeBackgroundService
     {
         private ServiceStatus _status = ServiceStatus.Stopped;
 
