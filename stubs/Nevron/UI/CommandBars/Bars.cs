@@ -209,6 +209,7 @@ namespace Nevron.UI.WinForm.Controls
         private FlowLayoutPanel _tray;
         private Form _form;
         private bool _initializing;
+        private bool _enabled = true;
 
         public NCommandBarsManager()
         {
@@ -227,6 +228,18 @@ namespace Nevron.UI.WinForm.Controls
         public NToolbarCollection Toolbars { get; }
 
         public bool AllowCustomize { get; set; } = true;
+
+        /// <summary>Whether the bars accept the user's clicks; setting it enables or disables every bar.</summary>
+        public bool Enabled
+        {
+            get => _enabled;
+            set
+            {
+                _enabled = value;
+                foreach (var toolbar in Toolbars)
+                    toolbar.Enabled = value;
+            }
+        }
 
         public List<NRange> Ranges { get; } = new List<NRange>();
 
