@@ -64,9 +64,9 @@ namespace Nevron.UI.WinForm.Docking
 
         public NSizeInfo SizeInfo { get; set; } = new NSizeInfo();
 
-        public NDockZone ParentZone { get; private set; }
+        internal NDockZone ParentZone { get; private set; }
 
-        public IReadOnlyList<NDockZone> Children => _children;
+        internal IReadOnlyList<NDockZone> Children => _children;
 
         /// <summary>The manager whose layout holds the zone.</summary>
         internal NDockManager Manager { get; set; }
@@ -164,7 +164,7 @@ namespace Nevron.UI.WinForm.Docking
         /// <summary>The index of the panel shown when the host shows tabs.</summary>
         public int SelectedIndex { get; set; }
 
-        public IReadOnlyList<NDockingPanel> Panels => _panels;
+        internal IReadOnlyList<NDockingPanel> Panels => _panels;
 
         internal override bool IsContainer => false;
 
@@ -252,8 +252,9 @@ namespace Nevron.UI.WinForm.Docking
     public class NDockingPanel : Panel, INDockingPanel
     {
         private Form _floatingWindow;
-        private NDockZone _lastZone;
-        private DockStyle _lastStyle = DockStyle.Right;
+        private NDockingPanelHost _closedHost;
+        private NDockZone _closedHostParent;
+        private int _closedHostIndex;
 
         public NDockingPanel()
         {
@@ -268,6 +269,13 @@ namespace Nevron.UI.WinForm.Docking
         public DockState PrefferedState { get; set; } = DockState.Docked;
 
         public DockState DockState { get; internal set; } = DockState.Hidden;
+
+        /// <summary>Whether the panel stands anywhere (docked, auto-hidden or floating) rather than closed.</summary>
+        public new bool Visible
+        {
+            get => DockState != DockState.Hidden;
+            set => base.Visible = value;
+        }
 
         /// <summary>The host that shows the panel while it is docked.</summary>
         internal NDockingPanelHost Host { get; set; }
@@ -292,8 +300,6 @@ namespace Nevron.UI.WinForm.Docking
                 newHost.AddChild(this);
                 zone.DockChild(newHost, style);
             }
-            _lastZone = zone;
-            _lastStyle = style;
             Visible = true;
         }
 
@@ -340,40 +346,49 @@ namespace Nevron.UI.WinForm.Docking
             _floatingWindow.Show();
         }
 
-        /// <summary>Shows the panel where it stood last, or in its preferred state; a panel with no place stays hidden.</summary>
+        /// <summary>
+        /// Shows the panel: in front of its host's other panels while it is docked, back in the host it was closed from, or in its
+        /// preferred state (floating); a panel with no place stays hidden.
+        /// </summary>
         public void Display()
         {
             if (DockState != DockState.Hidden)
             {
                 Visible = true;
+                if (Host != null)
+                {
+                    Host.SelectedIndex = Host.Panels.ToList().IndexOf(this);
+                    Manager?.RequestLayout();
+                }
                 return;
             }
-            if (_lastZone != null && _lastZone.GetManager() != null)
-                PerformDock(_lastZone, _lastStyle);
+            if (_closedHostParent?.GetManager() != null)
+            {
+                if (_closedHost.ParentZone == null)
+                    _closedHostParent.InsertChild(Math.Min(_closedHostIndex, _closedHostParent.Children.Count), _closedHost);
+                _closedHost.AddChild(this);
+                Visible = true;
+            }
             else if (PrefferedState == DockState.Floating)
                 Float();
-            else
-                Visible = false;
         }
 
         /// <summary>Shows the panel and brings it to the front of its host.</summary>
         public void Activate()
         {
             Display();
-            if (Host != null)
-            {
-                Host.SelectedIndex = Host.Panels.ToList().IndexOf(this);
-                Manager?.RequestLayout();
-            }
             _floatingWindow?.Activate();
             Focus();
         }
 
-        /// <summary>Hides the panel and raises Closed.</summary>
+        /// <summary>Hides the panel, remembering the host it stood in, and raises Closed.</summary>
         public void Close()
         {
             if (DockState == DockState.Hidden)
                 return;
+            _closedHost = Host;
+            _closedHostParent = Host?.ParentZone;
+            _closedHostIndex = _closedHostParent?.Children.ToList().IndexOf(Host) ?? 0;
             Host?.RemovePanel(this);
             CloseFloatingWindow();
             Parent?.Controls.Remove(this);
