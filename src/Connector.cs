@@ -5,7 +5,6 @@ using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Owen.ExternalInterfaces;
-using Owen.Themes.ProgramRelayFbd;
 using ProgramRelayFBD.Behaviors;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.States;

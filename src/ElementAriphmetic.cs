@@ -6,7 +6,6 @@ using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Owen.Compiling;
-using Owen.Exceptions;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
-using Owen.Helper;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.Calibrating.PR200;
 

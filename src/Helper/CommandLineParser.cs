@@ -1,4 +1,3 @@
-using Owen.ControlLibrary.Helpers;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Properties;
 

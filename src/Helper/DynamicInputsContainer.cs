@@ -7,7 +7,6 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
-using Owen.Properties;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Elements.DynamicElements;
 using ProgramRelayFBD.Models;

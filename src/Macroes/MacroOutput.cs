@@ -6,7 +6,6 @@ using Nevron.Filters;
 using Nevron.UI.WinForm.Controls;
 using Owen.Compiling;
 using Owen.Compiling.OnlineDebugging;
-using Owen.Drawing;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.FuncBlockInterfaces;
 using Owen.ExternalInterfaces.TypeConverters;

@@ -10,7 +10,6 @@ using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Series200;
-using Owen.ProgrammableRelay.UpdateProgram;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Commands;
 using ProgramRelayFBD.DomainLayer.Compilers;

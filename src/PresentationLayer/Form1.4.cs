@@ -20,7 +20,6 @@ using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.General;
 using Owen.ContentUpdater;
-using Owen.DeviceContainers;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;

@@ -11,7 +11,6 @@ using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.ControlLibrary;
-using Owen.Devices.Library;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.BusinessLayer.FBDEditor;
 using ProgramRelayFBD.DataAccessLayer.Host;

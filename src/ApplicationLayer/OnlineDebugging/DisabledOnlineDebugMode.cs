@@ -6,7 +6,6 @@ using AQteck.DeviceModules.Models;
 using AQteck.OnlineDebugOpenHost;
 using AQteck.OnlineDebugOpenHost.Commands;
 using Owen.Compiling;
-using Owen.EthernetAddress;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ConstantsHelper;

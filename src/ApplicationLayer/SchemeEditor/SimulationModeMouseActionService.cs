@@ -8,7 +8,6 @@ using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Exceptions;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.VirtualDevice;
 using ProgramRelayFBD.ApplicationLayer.Commands;
 using ProgramRelayFBD.ApplicationLayer.Controls;
 using ProgramRelayFBD.ApplicationLayer.Simulation.Commands;

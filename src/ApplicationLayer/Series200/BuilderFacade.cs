@@ -3,7 +3,6 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Helper;
 using Owen.ProgrammableRelay.Interfaces;
 using Owen.ProgrammableRelay.MasterModbusStructures;
-using Owen.ProgrammableRelay.StaticLibrary.Builders;
 using System;
 using System.Collections.Generic;
 

@@ -6,7 +6,6 @@ using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.Converting;
 using System.ComponentModel;
 using System.Globalization;
 using Programmer.Exceptions;

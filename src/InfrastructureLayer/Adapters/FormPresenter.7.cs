@@ -9,14 +9,11 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using Nevron.Diagram;
     using Nevron.Diagram.Snap;
     using Nevron.Drawing;
-    using Owen.ControlLibrary.Services;
-    using Owen.ControlLibrary.ValueTypes;
     using Owen.ExternalInterfaces.PlcTypes.PlcMemarr;
     using Owen.General;
     using Owen.General.Enums;
     using Owen.ProgrammableRelay;
     using Owen.ProgrammableRelay.Events;
-    using Owen.ProgrammableRelay.Operations;
     using ProgramRelayFBD.ApplicationLayer;
     using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
     using ProgramRelayFBD.ApplicationLayer.Interfaces;

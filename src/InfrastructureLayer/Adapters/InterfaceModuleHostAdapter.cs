@@ -4,7 +4,6 @@ using Owen.ExternalInterfaces.BoundaryObjects;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.ISaProj;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;

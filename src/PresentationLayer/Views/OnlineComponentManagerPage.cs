@@ -8,7 +8,6 @@ using System.Linq;
 using Owen.General.Interfaces;
 using Owen.General.OnlineDescriptions.Helpers;
 using Owen.General.OnlineDescriptions;
-using Owen.Programmable.ControlLibraries.Descriptions;
 
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer.Interfaces;

@@ -23,12 +23,6 @@ namespace Owen.Compiling.OnlineDebugging
 
         /// <summary>Order of the command's kind when commands are sorted.</summary>
         int CategoryOrder { get; }
-
-        int DataSize { get; }
-
-        void SetElementShapeValue(IEnumerable<byte> value);
-
-        void ResetPinShapeValue();
     }
 
     /// <summary>The shape on a pin that shows its value while debugging.</summary>

@@ -83,9 +83,9 @@ namespace Owen.DeviceContainersVer2
                 .Select(item => (LinkPoint.Parse(item.GetPropertyValue(SourceProperty)), Modifier.FromLink(item.GetPropertyValue(DestinationProperty))))
                 .ToList();
 
-        /// <summary>Links whose source is the given point, with their modifiers.</summary>
-        public IEnumerable<(LinkPoint linkPoint, Modifier modifier)> GetContainerLinksWithModifiers(LinkPoint linkPoint) =>
-            GetAllLinksWithModifiers().Where(item => item.linkPoint.Equals(linkPoint)).ToList();
+        /// <summary>Modifiers of the links whose source is the given point.</summary>
+        public IEnumerable<Modifier> GetContainerLinksWithModifiers(LinkPoint linkPoint) =>
+            GetAllLinksWithModifiers().Where(item => item.linkPoint.Equals(linkPoint)).Select(item => item.modifier).ToList();
 
         /// <summary>A copy of the item and all it holds.</summary>
         public DescriptionItem Clone()
@@ -194,6 +194,30 @@ namespace Owen.DeviceContainersVer2
         }
 
         public static List<DescriptionItem> Clone(this IEnumerable<DescriptionItem> items) => items.Select(item => item.Clone()).ToList();
+
+        /// <summary>The PROPERTY item with the given access, kind and type, or null.</summary>
+        public static DescriptionItem FindPropertyNode(this IEnumerable<DescriptionItem> propertyNodes, bool read, bool write, bool operative, bool komplexTypes,
+            string typeName, int typeSize) =>
+            propertyNodes.FirstOrDefault(item =>
+                IsYes(item, "READ") == read && IsYes(item, "WRITE") == write && IsYes(item, "OPERATIVE") == operative && IsYes(item, "KOMPLEX_TYPES") == komplexTypes
+                && string.Equals(item.GetPropertyValue("TYPE"), typeName, StringComparison.Ordinal)
+                && (int.TryParse(item.GetPropertyValue("SIZE"), out var size) ? size : -1) == typeSize);
+
+        /// <summary>Writes changed values into the DESCRIPTOR items of the parameters they belong to.</summary>
+        public static void UpdateDescriptorNodeValues(this IEnumerable<DescriptionItem> descriptorsSections, IEnumerable<DescriptionNodeValue> nodeValues)
+        {
+            var descriptors = descriptorsSections.GetItemWithChildren().GetNodes("DESCRIPTOR").ToList();
+            foreach (var value in nodeValues)
+            {
+                var descriptor = descriptors.FirstOrDefault(item => Entities.DescriptorSection.ParseNumber(item.GetPropertyValue("M0x0d")) == value.ParameterId);
+                descriptor?.SetPropertyValue(value.PropertyName, value.Value);
+            }
+        }
+
+        /// <summary>Reads a number written in decimal or, after 0x, in hexadecimal.</summary>
+        public static int ParseWithHexRecognitionAsInt(this string text) => (int)Entities.DescriptorSection.ParseNumber(text);
+
+        private static bool IsYes(DescriptionItem item, string name) => item.GetPropertyValue(name)?.Contains("YES") ?? false;
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ namespace Owen.DeviceContainersVer2.Entities
 
         public string GetStringsLineNumber() => DescriptorNode.GetPropertyValue(StringsProperty);
 
-        public void SetStringsLineNumber(int lineNumber) => DescriptorNode.SetPropertyValue(StringsProperty, lineNumber.ToString(CultureInfo.InvariantCulture));
+        public void SetStringsLineNumber(string lineNumber) => DescriptorNode.SetPropertyValue(StringsProperty, lineNumber);
 
         /// <summary>Name of the parameter in the current language, or in any language the descriptor has.</summary>
         public string GetCurrentCultureDisplayName() =>
@@ -85,7 +85,8 @@ namespace Owen.DeviceContainersVer2.Entities
     {
         private const string TypeProperty = "TYPE";
         private const string SizeProperty = "SIZE";
-        private const string AccessProperty = "ACCESS";
+        private const string ReadProperty = "READ";
+        private const string WriteProperty = "WRITE";
         private const string InputProperty = "INPUT";
         private const string FullValueProperty = "FULL_VALUE";
 
@@ -109,10 +110,9 @@ namespace Owen.DeviceContainersVer2.Entities
 
         public string GetParameterTypeSize() => GetParameterTypeSize(PropertyNode);
 
-        /// <summary>Access as written: R, W or RW.</summary>
-        public bool CanRead() => (PropertyNode.GetPropertyValue(AccessProperty) ?? "RW").IndexOf('R') >= 0;
+        public bool CanRead() => PropertyNode.GetPropertyValue(ReadProperty)?.Contains("YES") ?? false;
 
-        public bool CanWrite() => (PropertyNode.GetPropertyValue(AccessProperty) ?? "RW").IndexOf('W') >= 0;
+        public bool CanWrite() => PropertyNode.GetPropertyValue(WriteProperty)?.Contains("YES") ?? false;
 
         public PropertySection SetFullValue(string value)
         {
@@ -130,5 +130,11 @@ namespace Owen.DeviceContainersVer2.Entities
         }
 
         public DescriptionItem Node { get; }
+
+        /// <summary>Register of the first instance's parameters.</summary>
+        public int StartModbusRegister => (int)DescriptorSection.ParseNumber(Node.GetPropertyValue("START_MODBUS_REGISTER") ?? "0");
+
+        /// <summary>Distance in registers from one instance's parameters to the next.</summary>
+        public int ExpOffset => (int)DescriptorSection.ParseNumber(Node.GetPropertyValue("EXP_OFFSET") ?? "0");
     }
 }

@@ -11,6 +11,8 @@ namespace Owen.DeviceContainersVer2
     {
         DescriptorSection FindByParameterId(string parameterId, IEnumerable<DescriptionItem> descriptorsSections, IGetCurrentLanguage currentLanguage = null);
 
+        DescriptorSection FindByParameterId(uint? parameterId, IEnumerable<DescriptionItem> descriptorsSections, IGetCurrentLanguage currentLanguage = null);
+
         DescriptorSection FindByOpeningAttribute(string openingAttribute, IEnumerable<DescriptionItem> descriptorNodes);
     }
 
@@ -31,8 +33,8 @@ namespace Owen.DeviceContainersVer2
             return node == null ? null : new DescriptorSection(node, currentLanguage);
         }
 
-        public DescriptorSection FindByParameterId(uint parameterId, IEnumerable<DescriptionItem> descriptorsSections, IGetCurrentLanguage currentLanguage = null) =>
-            FindByParameterId(parameterId.ToString(CultureInfo.InvariantCulture), descriptorsSections, currentLanguage);
+        public DescriptorSection FindByParameterId(uint? parameterId, IEnumerable<DescriptionItem> descriptorsSections, IGetCurrentLanguage currentLanguage = null) =>
+            parameterId == null ? null : FindByParameterId(parameterId.Value.ToString(CultureInfo.InvariantCulture), descriptorsSections, currentLanguage);
 
         public DescriptorSection FindByOpeningAttribute(string openingAttribute, IEnumerable<DescriptionItem> descriptorNodes)
         {

@@ -164,6 +164,9 @@ namespace Owen.DeviceContainersVer2.ValueObjects
             return new Modifier(target, target.Value);
         }
 
+        /// <summary>Whether the link sets the default value of its target.</summary>
+        public bool IsDefaultValue() => Value != null && !Target.IsStorageParameter;
+
         public bool Equals(Modifier other) => other != null && Equals(Target, other.Target) && Value == other.Value;
 
         public override bool Equals(object obj) => Equals(obj as Modifier);

@@ -1,5 +1,6 @@
 // Stand-in for the maker's framework: device families with containers, and what their descriptions hold (Owen.ProgrammableRelay.ContainersVer2).
 using Owen.ProgrammableRelay.Containers;
+using DescriptionItemNames = Owen.DeviceContainersVer2.DescriptionItem;
 
 namespace Owen.ProgrammableRelay.ContainersVer2
 {
@@ -22,6 +23,22 @@ namespace Owen.ProgrammableRelay.ContainersVer2
         public RamCalculatingInfo Ram { get; set; }
 
         public List<InterfaceDescription> DeviceInterfaces { get; set; } = new();
+    }
+
+    /// <summary>Searches over the families of devices.</summary>
+    public static class ContainersVer2SystemExtensions
+    {
+        /// <summary>The family that has the named container, and the container's description.</summary>
+        public static (ContainersVer2System system, ContainerDescription container) FindContainerDescriptionByName(this IEnumerable<ContainersVer2System> systems, string containerName)
+        {
+            foreach (var system in systems)
+            {
+                var container = system.GetContainerDescriptionByName(DescriptionItemNames.GetTemplateContainerName(containerName));
+                if (container != null) return (system, container);
+            }
+
+            throw new KeyNotFoundException(containerName);
+        }
     }
 
     /// <summary>Sizes the system's RAM is counted from.</summary>

@@ -55,6 +55,8 @@ namespace Owen.ProgrammableRelay
 
         public bool CanFloat { get; set; } = true;
 
+        public bool CanString { get; set; }
+
         public bool StSupported { get; set; }
 
         public bool HasExtendedDevParameter { get; set; }
@@ -102,11 +104,13 @@ namespace Owen.ProgrammableRelay
 
         public int GetDiscreteInputCount() => InputDescriptions.Count(item => item.PinType == InOutPinType.Digital);
 
-        public int GetAnalogInputCount() => InputDescriptions.Count(item => item.PinType == InOutPinType.Analog);
+        public int GetAnalogInputCount() => InputDescriptions.Count(item => item.PinType != InOutPinType.Digital);
+
+        public int GetAnalogueInputCount() => GetAnalogInputCount();
 
         public int GetDiscreteOutputCount() => OutputDescriptions.Count(item => item.PinType == InOutPinType.Digital);
 
-        public int GetAnalogOutputCount() => OutputDescriptions.Count(item => item.PinType == InOutPinType.Analog);
+        public int GetAnalogOutputCount() => OutputDescriptions.Count(item => item.PinType != InOutPinType.Digital);
 
         /// <summary>Numbers the inputs in their order, from 0.</summary>
         public void AssignInputVariableIndexes()
@@ -268,11 +272,12 @@ namespace Owen.ProgrammableRelay
         }
     }
 
-    /// <summary>Kind of an input or output pin.</summary>
-    public enum InOutPinType
+    /// <summary>Types of the values of input and output pins: digital pins carry a bit, analog ones a number.</summary>
+    public static class InOutPinType
     {
-        Digital,
-        Analog,
+        public const VariableType Digital = VariableType.Bool;
+
+        public const VariableType Analog = VariableType.Float;
     }
 
     /// <summary>What callers read of an input or output of a device.</summary>
@@ -282,7 +287,7 @@ namespace Owen.ProgrammableRelay
 
         string Description { get; }
 
-        InOutPinType PinType { get; }
+        VariableType PinType { get; }
 
         int VariableIndex { get; }
 
@@ -305,9 +310,14 @@ namespace Owen.ProgrammableRelay
 
         public string Description { get; set; }
 
-        public InOutPinType PinType { get; set; }
+        public VariableType PinType { get; set; }
 
         public int VariableIndex { get; set; }
+
+        /// <summary>Container and parameter that hold the pin's settings, on devices with containers.</summary>
+        public string ContainerName { get; set; }
+
+        public uint ParameterId { get; set; }
 
         public VariableType RealVariableType { get; set; } = VariableType.Bool;
 
@@ -322,6 +332,8 @@ namespace Owen.ProgrammableRelay
 
         IEnumerable<object> IInputOutputDescription.Extensions => Extensions;
 
+        public ParameterLocation CreateContainerParameterLocation() => new(ContainerName, ParameterId);
+
         public override string ToString() => Title;
     }
 
@@ -330,6 +342,9 @@ namespace Owen.ProgrammableRelay
     public class ItemElements
     {
         public string NameType { get; set; }
+
+        /// <summary>Group of the library the block stands in.</summary>
+        public string NameGroup { get; set; }
 
         public FB TypeFB { get; set; }
     }

@@ -1,106 +1,205 @@
 // Stand-in for the maker's framework: the enums of the programmable relay's model (Owen.ProgrammableRelay).
+using System.ComponentModel;
+using Owen.ProgrammableRelay.Attributes;
+
 namespace Owen.ProgrammableRelay
 {
-    /// <summary>Type of a program variable.</summary>
+    /// <summary>Type of a program variable; the variable table offers the members not marked [Browsable(false)].</summary>
     public enum VariableType
     {
+        [Browsable(false)]
         Empty,
+        [Browsable(false)]
         FunctionBlock,
+        [Browsable(false)]
         Undefined,
         Int,
+        [Browsable(false)]
         Dword,
+        [BrowsableFloat]
         Float,
         Bool,
+        [BrowsableString]
         String,
+        [Browsable(false)]
         UInt16,
+        [Browsable(false)]
         Auto,
+        [Browsable(false)]
         None,
+        [Browsable(false)]
         REAL,
+        [Browsable(false)]
         Bit32UNS,
+        [Browsable(false)]
         Bit,
+        [Browsable(false)]
         Bit32INT,
+        [Browsable(false)]
         Unknown,
+        [Browsable(false)]
         Local,
+        [Browsable(false)]
         Dint,
+        [Browsable(false)]
         Discret,
+        [Browsable(false)]
         AnalogueSignedInteger32,
+        [Browsable(false)]
         Boolean,
+        [Browsable(false)]
         U32,
+        [Browsable(false)]
         Analog,
+        [Browsable(false)]
         AUTO_VARIABLE,
+        [Browsable(false)]
         DIGITAL,
+        [Browsable(false)]
         ANALOG,
+        [Browsable(false)]
         INTEGER,
+        [Browsable(false)]
         EXPRESSION,
+        [Browsable(false)]
         Byte,
+        [Browsable(false)]
         Real,
+        [Browsable(false)]
         Integer,
+        [Browsable(false)]
         UnsignedInteger,
+        [Browsable(false)]
         Uint32,
+        [Browsable(false)]
         Uint16,
+        [Browsable(false)]
         Discrete,
+        [Browsable(false)]
         Numeric,
+        [Browsable(false)]
         TCNT,
+        [Browsable(false)]
         @int,
+        [Browsable(false)]
         float32,
+        [Browsable(false)]
         @bool,
+        [Browsable(false)]
         Единый,
+        [Browsable(false)]
         Конфигурационный,
+        [Browsable(false)]
         Аналоговый,
+        [Browsable(false)]
         Двоичный,
+        [Browsable(false)]
         DWord,
+        [Browsable(false)]
         REALTYPE,
+        [Browsable(false)]
         NotSet,
+        [Browsable(false)]
         BooleanVariable,
+        [Browsable(false)]
         Hex,
+        [Browsable(false)]
         Word,
+        [Browsable(false)]
         UnsignedInt,
+        [Browsable(false)]
         Uint,
+        [Browsable(false)]
         LongWord,
+        [Browsable(false)]
         HoldingRegister,
+        [Browsable(false)]
         InputRegister,
+        [Browsable(false)]
         InputStatus,
+        [Browsable(false)]
         Coil,
+        [Browsable(false)]
         Signed32Bit,
+        [Browsable(false)]
         Unsigned32Bit,
+        [Browsable(false)]
         Single,
+        [Browsable(false)]
         Number,
+        [Browsable(false)]
         META_VOID,
+        [Browsable(false)]
         Enum,
+        [Browsable(false)]
         VT_BOOL,
+        [Browsable(false)]
         VT_UINT16,
+        [Browsable(false)]
         VT_INT16,
+        [Browsable(false)]
         Int32,
+        [Browsable(false)]
         UInt32,
+        [Browsable(false)]
         Float4,
+        [Browsable(false)]
         Type5,
+        [Browsable(false)]
         Type6,
+        [Browsable(false)]
         DWORD,
+        [Browsable(false)]
         Condensed,
+        [Browsable(false)]
         Long,
+        [Browsable(false)]
         Invalid,
+        [Browsable(false)]
         Binary,
+        [Browsable(false)]
         FP32,
+        [Browsable(false)]
         SignedByte,
+        [Browsable(false)]
         Float32,
+        [Browsable(false)]
         UnsignedInteger4,
+        [Browsable(false)]
         BitMaskArray,
+        [Browsable(false)]
         BitFieldU2,
+        [Browsable(false)]
         Integer32,
+        [Browsable(false)]
         Integer16,
+        [Browsable(false)]
         UInteger32,
+        [Browsable(false)]
         Bit8,
+        [Browsable(false)]
         Bit16,
+        [Browsable(false)]
         Bit32,
+        [Browsable(false)]
         DateTimeVar,
+        [Browsable(false)]
         FloatVar,
+        [Browsable(false)]
         FloatingPoint,
+        [Browsable(false)]
         SignedDoubleInteger,
+        [Browsable(false)]
         SignedInteger,
+        [Browsable(false)]
         UnsignedShortInteger,
+        [Browsable(false)]
         INT32,
+        [Browsable(false)]
         INT16,
+        [Browsable(false)]
         INT8,
+        [Browsable(false)]
         BOOL
     }
 

@@ -1,5 +1,8 @@
 // Stand-in for the maker's framework: the code generator that places variables in the device's memory (Owen.ProgrammableRelay).
 using System.IO;
+using Owen.General;
+using Owen.MxProtocolCommon.Cryptography;
+using Owen.ProgrammableRelay.ContainersVer2.Events;
 using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Helper;
 using Owen.ProgrammableRelay.Series200;
@@ -115,7 +118,10 @@ namespace Owen.ProgrammableRelay
             var header = BitConverter.GetBytes(code.Length);
             stream.Write(header, 0, header.Length);
             stream.Write(code, 0, code.Length);
+            DomainEvents.Raise(new ProgramCrcCalculatedEvent(ProgramCrc.Compute(code)));
         }
+
+        private static readonly CrcGenerator ProgramCrc = new(0x04C11DB7, 0xFFFFFFFF);
 
         private int GetUsed(StorageType storage) => _used.TryGetValue(storage, out var used) ? used : 0;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Owen.DeviceContainersVer2.ValueObjects;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.ValueObjects;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;

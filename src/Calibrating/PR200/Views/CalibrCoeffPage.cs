@@ -12,7 +12,6 @@ using Nevron.UI.WinForm.Layout;
 
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Compiling;
-using Owen.Language;
 
 using ProgramRelayFBD.Calibrating.Model;
 using ProgramRelayFBD.Calibrating.PR200.Presenters;

@@ -11,7 +11,6 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Calibrating;
 using Owen.ExternalInterfaces.Compiling;
-using Owen.Language;
 
 using ProgramRelayFBD.Properties;
 

@@ -7,7 +7,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
     using System.Security.Cryptography;
     using Owen.DeviceContainersVer2;
     using Owen.DeviceContainersVer2.Services;
-    using Owen.Extensions;
     using Owen.General;
     using Owen.ProgrammableRelay.Containers;
     using DomainLayer.ContainersVer2;
@@ -17,7 +16,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
     using DomainLayer.DescriptionItemsQuery.Specifications;
     using ProgramRelayFBD.Elements.DynamicElements;
     using Owen.ProgrammableRelay.ContainersVer2;
-    using Owen.ProgrammableRelay.Extensions.ContainersVer2;
 
     public class ContainerRepository : IContainerRepository
     {

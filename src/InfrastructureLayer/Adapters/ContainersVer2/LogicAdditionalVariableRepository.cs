@@ -1,4 +1,3 @@
-using Owen.ProgrammableRelay.VariableInfos.Logic;
 
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Exceptions;

@@ -2,7 +2,6 @@ using AQteck.MessageBox;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.Variable;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;

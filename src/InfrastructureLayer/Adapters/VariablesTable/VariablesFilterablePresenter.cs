@@ -19,7 +19,6 @@ using Owen.General;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFbd.Messages.VariableTable.VariablesView;
 using ProgramRelayFBD.Helper.CommonViews;
-using Owen.Compiling.EnumValue;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable
 {

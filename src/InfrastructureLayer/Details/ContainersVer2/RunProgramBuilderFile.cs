@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder;
-using Owen.DeviceContainersVer2.Properties;
 using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 

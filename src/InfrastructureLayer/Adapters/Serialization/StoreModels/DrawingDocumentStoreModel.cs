@@ -17,7 +17,6 @@ using Nevron.Diagram;
 using Owen.General.Adapters;
 using Owen.General.Serialization;
 using Owen.General.Serialization.StoreModels;
-using Owen.ProgrammableRelay.StFunctions;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 

@@ -5,7 +5,6 @@ using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.StructureProgram.Graphic.Connectors;
 using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.Properties;
 

@@ -1,0 +1,40 @@
+// Stand-in for the maker's framework: the inputs and outputs of devices with containers (Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions).
+namespace Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions
+{
+    /// <summary>An input or output whose settings are a container of parameters.</summary>
+    [Serializable]
+    public class InputOutputDescription
+    {
+        public string Title { get; set; }
+
+        public string ContainerName { get; set; }
+
+        /// <summary>Id of the parameter that chooses the pin's mode, if it has one.</summary>
+        public int? ModeParamId { get; set; }
+
+        /// <summary>Ids of the parameters shown among the quick settings.</summary>
+        public List<int> QuickSettingParameterIDs { get; set; }
+
+        public ParameterMap ParameterMap { get; set; } = new();
+
+        public override string ToString() => Title;
+    }
+
+    /// <summary>The variable type the pin takes in each value of its mode parameter.</summary>
+    [Serializable]
+    public class ParameterMap
+    {
+        public List<ParameterMapEntry> Entries { get; set; } = new();
+
+        public VariableType? GetTypeByModeValue(string modeValue) =>
+            Entries.FirstOrDefault(item => string.Equals(item.ModeValue, modeValue?.Trim(), StringComparison.Ordinal))?.VariableType;
+    }
+
+    [Serializable]
+    public class ParameterMapEntry
+    {
+        public string ModeValue { get; set; }
+
+        public VariableType VariableType { get; set; }
+    }
+}
