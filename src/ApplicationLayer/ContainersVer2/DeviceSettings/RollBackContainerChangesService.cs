@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using Owen.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.DeviceSettings
 {

@@ -16,6 +16,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
     using DomainLayer.DescriptionItemsQuery.Specifications;
     using ProgramRelayFBD.Elements.DynamicElements;
     using Owen.ProgrammableRelay.ContainersVer2;
+    using Owen.ProgrammableRelay;
 
     public class ContainerRepository : IContainerRepository
     {

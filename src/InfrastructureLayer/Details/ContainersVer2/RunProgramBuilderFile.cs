@@ -2,6 +2,7 @@ using System.Diagnostics;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder;
 using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2
 {

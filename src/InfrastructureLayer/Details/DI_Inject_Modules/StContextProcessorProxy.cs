@@ -3,6 +3,7 @@ using CommandProcessor;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.DI_Inject_Modules
 {
