@@ -8,11 +8,9 @@ using AQteck.OnlineDebugOpenHost.Commands;
 using Owen.Compiling;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.ConstantsHelper;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.OnlineDebugging;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
-using ProgramRelayFBD.ModuleProject;
 using ProgramRelayFBD.Properties;
 
 #nullable enable

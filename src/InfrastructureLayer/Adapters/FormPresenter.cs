@@ -42,7 +42,6 @@ using Owen.ExternalInterfaces.Interfaces;
 using CommandProcessor;
 using Nevron.Diagram;
 using Nevron.Diagram.Batches;
-using Nevron.Diagram.Commands;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.General.SubscriberPublisher;
