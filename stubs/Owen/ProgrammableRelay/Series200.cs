@@ -1,0 +1,273 @@
+// Stand-in for the maker's framework: the generator of devices with extension modules and Modbus masters on their buses (Owen.ProgrammableRelay and below).
+using System.Text;
+using Owen.ExternalInterfaces;
+using Owen.General.Interfaces;
+using Owen.ProgrammableRelay.Factories;
+using Owen.ProgrammableRelay.Helper;
+using Owen.ProgrammableRelay.Interfaces;
+using Owen.ProgrammableRelay.LowLevelStructures;
+using Owen.ProgrammableRelay.MasterModbusStructures;
+
+namespace Owen.ProgrammableRelay
+{
+    /// <summary>A generator whose program also configures the extension modules and Modbus masters of the device.</summary>
+    public abstract class CompositeGenerator : Generator
+    {
+        protected CompositeGenerator(DeviceDescription deviceDescription)
+            : base(deviceDescription)
+        {
+        }
+
+        /// <summary>Generator of the user program itself.</summary>
+        public Generator GeneratorLogic => this;
+    }
+
+    /// <summary>Generator of the devices of series 200: the main device with modules in slots and Modbus masters on its interfaces.</summary>
+    public class GeneratorSeries200 : CompositeGenerator, IMasterModbusCollection, IDeviceModuleCollection
+    {
+        private readonly IUserInterfaceFacade _userInterface;
+        private readonly List<DeviceDescription> _moduleDescriptions;
+        private IVisualObject _visualRoot;
+
+        public GeneratorSeries200(ContainerSystemGeneratorComponentsFactory componentsFactory, IUserInterfaceFacade userInterface,
+            List<DeviceDescription> moduleDescriptions, ManagerRam managerRam)
+            : base(componentsFactory.DeviceDescription)
+        {
+            _userInterface = userInterface ?? throw new ArgumentNullException(nameof(userInterface));
+            _moduleDescriptions = moduleDescriptions ?? new List<DeviceDescription>();
+            ManagerRam = managerRam;
+            GlobalVariableDictionary = new GlobalVariableDictionary(this);
+        }
+
+        public ManagerRam ManagerRam { get; }
+
+        public GlobalVariableDictionary GlobalVariableDictionary { get; }
+
+        public ManagerConstantMemory ManagerConstantMemory { get; } = new();
+
+        public IVisualObject VisualRoot => _visualRoot;
+
+        public IEnumerable<MasterModbusInfo> GetMasterModbusCollection() => _userInterface.GetMasterModbusInfos(this);
+
+        public IEnumerable<ExtensionModuleInfo> GetDeviceModules() =>
+            _userInterface.GetDeviceModuleInfos(DeviceDescription, _moduleDescriptions.Where(item => item != null), this);
+
+        public void SetVisualRoot(IVisualObject visualObject) => _visualRoot = visualObject;
+    }
+
+    /// <summary>Offsets of the program's variables in the device's global memory.</summary>
+    public class GlobalVariableDictionary
+    {
+        private readonly Generator _generator;
+
+        public GlobalVariableDictionary(Generator generator)
+        {
+            _generator = generator;
+        }
+
+        public int GetOffset(IRealVariable variable) =>
+            _generator.GetVariable(variable?.Id ?? throw new ArgumentNullException(nameof(variable)))?.Address
+            ?? throw new KeyNotFoundException(variable.Id.ToString());
+    }
+
+    /// <summary>Constant data of the program, numbered block by block.</summary>
+    public class ManagerConstantMemory
+    {
+        private readonly List<byte> _data = new();
+        private uint _lastId;
+
+        public IReadOnlyList<byte> Data => _data;
+
+        public void Write(IList<byte> data)
+        {
+            _data.AddRange(data);
+            _lastId++;
+        }
+
+        public uint GetLastId() => _lastId;
+    }
+}
+
+namespace Owen.ProgrammableRelay.Factories
+{
+    /// <summary>What a series 200 generator is made of, from the device's description.</summary>
+    public class ContainerSystemGeneratorComponentsFactory
+    {
+        public ContainerSystemGeneratorComponentsFactory(DeviceDescription deviceDescription, object components)
+        {
+            DeviceDescription = deviceDescription ?? throw new ArgumentNullException(nameof(deviceDescription));
+        }
+
+        public DeviceDescription DeviceDescription { get; }
+    }
+
+    /// <summary>The RAM of the device, as its description gives it.</summary>
+    public class ManagerRam
+    {
+        public ManagerRam(DeviceDescription deviceDescription)
+        {
+            Size = deviceDescription.Architecture.StorageDescriptions.FirstOrDefault(item => item.StorageType == StorageType.Ram)?.Size ?? 0;
+        }
+
+        public int Size { get; }
+    }
+}
+
+namespace Owen.ProgrammableRelay.Helper
+{
+    /// <summary>What the generator knows of the device it builds for.</summary>
+    public class GeneratorFacade : IGeneratorFacade
+    {
+        public GeneratorFacade(DeviceDescription deviceDescription)
+        {
+            DeviceDescription = deviceDescription;
+        }
+
+        public DeviceDescription DeviceDescription { get; }
+    }
+}
+
+namespace Owen.ProgrammableRelay.Interfaces
+{
+    /// <summary>What the series 200 generator asks of the program: modules, masters, keys and screens.</summary>
+    public interface IUserInterfaceFacade
+    {
+        IGeneratorFacade GeneratorFacade { get; }
+
+        IEnumerable<MasterModbusInfo> GetMasterModbusInfos(CompositeGenerator generator);
+
+        IEnumerable<ExtensionModuleInfo> GetDeviceModuleInfos(DeviceDescription deviceDescription, IEnumerable<DeviceDescription> moduleDescriptions,
+            CompositeGenerator compositeGenerator);
+
+        uint GetCrcInitialiValue();
+
+        int GetVisualizationAllocatedSize(ICollection<byte> visualizationData, ICollection<byte> constantData);
+    }
+
+    /// <summary>The builder of a series 200 program, as analyzers use it.</summary>
+    public interface ISeries200BuilderFacade : IBuilderFacade
+    {
+        int GetGlobalVariableOffset(IRealVariable variable);
+
+        IEnumerable<MasterModbusInfo> GetMasterModbusCollection();
+
+        void Write(IList<byte> data);
+
+        uint GetLastId();
+
+        IEnumerable<ExtensionModuleInfo> GetDeviceModules();
+
+        IRealVariable GetVariable(Guid idVariable);
+    }
+
+    /// <summary>Something that holds the Modbus masters of the project.</summary>
+    public interface IMasterModbusCollection
+    {
+        IEnumerable<MasterModbusInfo> GetMasterModbusCollection();
+    }
+
+    /// <summary>Something that holds the extension modules of the project.</summary>
+    public interface IDeviceModuleCollection
+    {
+        IEnumerable<ExtensionModuleInfo> GetDeviceModules();
+    }
+}
+
+namespace Owen.ProgrammableRelay.LowLevelStructures
+{
+    /// <summary>Parameters an extension module is configured with.</summary>
+    public class BaseModuleParameters
+    {
+        public BaseModuleParameters(IEnumerable<IParameter> inputParameters, IEnumerable<IParameter> outputParameters)
+        {
+            InputParameters = inputParameters.ToList();
+            OutputParameters = outputParameters.ToList();
+        }
+
+        public IReadOnlyList<IParameter> InputParameters { get; }
+
+        public IReadOnlyList<IParameter> OutputParameters { get; }
+    }
+
+    /// <summary>Makes the parameters of a kind of extension module.</summary>
+    public interface IDeviceModuleParametersFactory
+    {
+        BaseModuleParameters CreateModuleParameters(IEnumerable<IParameter> inputParameters, IEnumerable<IParameter> outputParameters, IGeneratorFacade generatorFacade);
+    }
+}
+
+namespace Owen.ProgrammableRelay.MasterModbusStructures
+{
+    using Owen.ProgrammableRelay.Interfaces;
+
+    /// <summary>A Modbus master on an interface of the device: the slaves it polls.</summary>
+    public class MasterModbusInfo
+    {
+        public MasterModbusInfo(IEnumerable<object> devices, IVariableSource variables, IGeneratorFacade generatorFacade, CompositeGenerator generator)
+        {
+            Devices = devices.ToList();
+            Variables = variables;
+            Generator = generator;
+        }
+
+        public int SlotNumber { get; set; }
+
+        public IReadOnlyList<object> Devices { get; }
+
+        public IVariableSource Variables { get; }
+
+        public CompositeGenerator Generator { get; }
+
+        /// <summary>Checks the master against the program being built.</summary>
+        public void Analyze(ISeries200BuilderFacade builderFacade)
+        {
+            if (builderFacade == null) throw new ArgumentNullException(nameof(builderFacade));
+        }
+    }
+
+    /// <summary>An extension module in a slot: its structure, description and parameters.</summary>
+    public class ExtensionModuleInfo
+    {
+        public ExtensionModuleInfo(DeviceModuleStructure structure, DeviceDescription description, BaseModuleParameters parameters)
+        {
+            Structure = structure;
+            Description = description;
+            Parameters = parameters;
+        }
+
+        public DeviceModuleStructure Structure { get; }
+
+        public DeviceDescription Description { get; }
+
+        public BaseModuleParameters Parameters { get; }
+    }
+
+    /// <summary>How a module is reached on the bus: address, function and version bytes.</summary>
+    public class DeviceModuleStructure
+    {
+        public DeviceModuleStructure(object moduleModel, IGeneratorFacade generatorFacade, Encoding encoding, CompositeGenerator generator)
+        {
+            ModuleModel = moduleModel;
+            Encoding = encoding;
+            Generator = generator;
+        }
+
+        public object ModuleModel { get; }
+
+        public Encoding Encoding { get; }
+
+        public CompositeGenerator Generator { get; }
+
+        public int Address { get; set; }
+
+        public uint Function { get; set; }
+
+        public byte[] VerValue { get; set; }
+
+        /// <summary>Checks that the module's slot is one the program can address.</summary>
+        public void Analyze(ISeries200BuilderFacade builderFacade)
+        {
+            if (Address < 0) throw new InvalidOperationException();
+        }
+    }
+}
