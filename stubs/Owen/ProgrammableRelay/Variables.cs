@@ -75,7 +75,7 @@ namespace Owen.ProgrammableRelay
     }
 
     /// <summary>Where a variable lies on the bus: the device's position (0 for the main device) and the variable's index.</summary>
-    public class GlobalVariableIndex : IEquatable<GlobalVariableIndex>
+    public class GlobalVariableIndex : IEquatable<GlobalVariableIndex>, IComparable<GlobalVariableIndex>
     {
         public GlobalVariableIndex(uint devicePositionOnBus, int variableIndex)
         {
@@ -93,6 +93,17 @@ namespace Owen.ProgrammableRelay
         public override bool Equals(object obj) => Equals(obj as GlobalVariableIndex);
 
         public override int GetHashCode() => (int)DevicePositionOnBus * 397 ^ VariableIndex;
+
+        /// <summary>Devices in their order on the bus, then variables in theirs.</summary>
+        public int CompareTo(GlobalVariableIndex other) =>
+            other == null ? 1 : DevicePositionOnBus != other.DevicePositionOnBus ? DevicePositionOnBus.CompareTo(other.DevicePositionOnBus) : VariableIndex.CompareTo(other.VariableIndex);
+
+        /// <summary>Number of variables from <paramref name="right"/> to <paramref name="left"/> on the same device.</summary>
+        public static int operator -(GlobalVariableIndex left, GlobalVariableIndex right)
+        {
+            if (left.DevicePositionOnBus != right.DevicePositionOnBus) throw new InvalidOperationException();
+            return left.VariableIndex - right.VariableIndex;
+        }
 
         public override string ToString() => $"{DevicePositionOnBus}:{VariableIndex}";
     }
