@@ -121,20 +121,24 @@ namespace Owen.DeviceContainersVer2.Entities
         }
     }
 
-    /// <summary>The AUTOPARAM item of a container: which parameters the device sets up by itself.</summary>
+    /// <summary>Where the parameters of a container's instances lie: the first instance's register and the step from one to the next.</summary>
     public class AutoParamSettings
     {
-        public AutoParamSettings(DescriptionItem node)
+        public AutoParamSettings(int startModbusRegister, int expOffset)
         {
-            Node = node ?? throw new ArgumentNullException(nameof(node));
+            StartModbusRegister = startModbusRegister;
+            ExpOffset = expOffset;
         }
 
-        public DescriptionItem Node { get; }
+        public int StartModbusRegister { get; }
 
-        /// <summary>Register of the first instance's parameters.</summary>
-        public int StartModbusRegister => (int)DescriptorSection.ParseNumber(Node.GetPropertyValue("START_MODBUS_REGISTER") ?? "0");
+        public int ExpOffset { get; }
 
-        /// <summary>Distance in registers from one instance's parameters to the next.</summary>
-        public int ExpOffset => (int)DescriptorSection.ParseNumber(Node.GetPropertyValue("EXP_OFFSET") ?? "0");
+        /// <summary>Reads the START_MODBUS_REGISTER and EXP_OFFSET properties of a container's AUTOPARAM item.</summary>
+        public static AutoParamSettings FromAutoParamDescriptionItem(DescriptionItem node) =>
+            node == null
+                ? null
+                : new AutoParamSettings((int)DescriptorSection.ParseNumber(node.GetPropertyValue("START_MODBUS_REGISTER") ?? "0"),
+                    (int)DescriptorSection.ParseNumber(node.GetPropertyValue("EXP_OFFSET") ?? "0"));
     }
 }
