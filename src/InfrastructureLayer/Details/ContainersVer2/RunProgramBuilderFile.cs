@@ -1,8 +1,8 @@
 using System.Diagnostics;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder;
-using Owen.DeviceContainersVer2.Properties;
 using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2
 {
