@@ -14,7 +14,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Diagnostics;
-using Extensions;
 using Properties;
 
 /// <summary>

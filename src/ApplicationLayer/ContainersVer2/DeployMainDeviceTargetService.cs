@@ -1,3 +1,4 @@
+using Owen.General;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Project;
 using System;

@@ -2,7 +2,6 @@ namespace ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
-using WinForm;
 using System;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using Nevron.Diagram.WinForm;
 
-using WinForm;
 
 /// <summary>
 /// Pan tool that starts on mouse down and reports changes to Enabled.

@@ -1,0 +1,115 @@
+using System;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.MVP;
+
+namespace ProgramRelayFBD.Presenters
+{
+    /// <summary>
+    /// One row of the variables watch list: the variable, its simulated value and its type. A value
+    /// typed by the user is kept pending until the simulator commits it before its next step.
+    /// </summary>
+    internal sealed class VariableViewModel : BaseViewModel
+    {
+        private BaseVariableInfo _infoVariable;
+        private BaseVariable _variable;
+        private object _newValue;
+        private bool _hasNewValue;
+        private bool _isModified;
+
+        internal VariableViewModel(BaseVariableInfo infoVariable, ProgramCode program)
+        {
+            _infoVariable = infoVariable ?? throw new ArgumentNullException(nameof(infoVariable));
+            Bind(program);
+        }
+
+        /// <summary>
+        /// Raised when the user has typed a new value for the variable.
+        /// </summary>
+        internal event EventHandler ValueChanged;
+
+        /// <summary>
+        /// The watched variable; choosing another one binds the row to it in the current program.
+        /// </summary>
+        public BaseVariableInfo InfoVariable
+        {
+            get => _infoVariable;
+            set
+            {
+                if (ReferenceEquals(_infoVariable, value))
+                    return;
+                _infoVariable = value ?? throw new ArgumentNullException(nameof(value));
+                _hasNewValue = false;
+                Bind(Program);
+                OnPropertyChanged();
+                OnPropertyChanged(nameof(Value));
+                OnPropertyChanged(nameof(VariableType));
+            }
+        }
+
+        /// <summary>
+        /// The value typed by the user while it waits to be committed, else the simulated value of
+        /// the variable; nothing while no program is simulated.
+        /// </summary>
+        public object Value
+        {
+            get => _hasNewValue ? _newValue : _variable?.ValueSimulator;
+            set
+            {
+                _newValue = value;
+                _hasNewValue = true;
+                OnPropertyChanged();
+                ValueChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public VariableType VariableType => _infoVariable.TypeVariable;
+
+        /// <summary>
+        /// The user's value was written to the variable in the current step.
+        /// </summary>
+        internal bool IsModified
+        {
+            get => _isModified;
+            set => _isModified = value;
+        }
+
+        /// <summary>
+        /// Program whose variable the row shows.
+        /// </summary>
+        internal ProgramCode Program { get; private set; }
+
+        /// <summary>
+        /// Shows the variable of <paramref name="program"/>; with no program the row shows no value.
+        /// </summary>
+        internal void Bind(ProgramCode program)
+        {
+            Program = program;
+            _variable = program == null ? null : _infoVariable.GetRealVariable(program);
+        }
+
+        /// <summary>
+        /// Writes the pending value to the simulated variable.
+        /// </summary>
+        internal void CommitNewValue()
+        {
+            if (!_hasNewValue)
+                return;
+            if (_variable == null)
+                throw new InvalidOperationException(Properties.Resources.VariableNotFound);
+
+            _variable.SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(_newValue, VariableType));
+            _hasNewValue = false;
+            _isModified = true;
+            OnPropertyChanged(nameof(Value));
+        }
+
+        /// <summary>
+        /// Drops the pending value; the row shows the variable's value again.
+        /// </summary>
+        internal void CancelNewValue()
+        {
+            _hasNewValue = false;
+            OnPropertyChanged(nameof(Value));
+        }
+    }
+}

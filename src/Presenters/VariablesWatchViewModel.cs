@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+
+namespace ProgramRelayFBD.Presenters
+{
+    /// <summary>
+    /// The variables watch list of one scheme: the watched variables bound to the program that the
+    /// simulator runs, and the values the user types for them.
+    /// </summary>
+    internal sealed class VariablesWatchViewModel : IVariablesWatchViewModel
+    {
+        /// <summary>
+        /// Column of the grid that shows the value.
+        /// </summary>
+        private const int ValueColumnIndex = 1;
+
+        private ProgramCode _program;
+
+        public VariablesWatchViewModel()
+        {
+            SourceVariables = new SourceList<VariableViewModel>();
+        }
+
+        /// <summary>
+        /// Raised when the user has typed a new value for a watched variable.
+        /// </summary>
+        internal event EventHandler<VariableViewModel> VariableViewModelValueChanged;
+
+        public SourceList<VariableViewModel> SourceVariables { get; }
+
+        /// <summary>
+        /// Adds an empty row, in which the user chooses the variable to watch.
+        /// </summary>
+        public void AddNewVariableViewModel()
+        {
+            Add(EmptyVariableInfo.Instance);
+        }
+
+        public bool IsVariableDescriptorCell(DataGridViewCell cell)
+        {
+            return cell?.OwningColumn?.DataPropertyName == nameof(VariableViewModel.InfoVariable);
+        }
+
+        /// <summary>
+        /// The value of a variable that the user changed in this step is shown in the modified font.
+        /// </summary>
+        internal void SetCellStyle(DataGridViewCellStyle cellStyle, int columnIndex, VariableViewModel variableViewModel,
+            Font defaultFont, Font modifiedFont)
+        {
+            cellStyle.Font = columnIndex == ValueColumnIndex && variableViewModel?.IsModified == true
+                ? modifiedFont
+                : defaultFont;
+        }
+
+        internal void ResetModifiedVariables()
+        {
+            foreach (var variableViewModel in SourceVariables)
+            {
+                variableViewModel.IsModified = false;
+            }
+        }
+
+        /// <summary>
+        /// Empties the list; the program that was simulated is gone.
+        /// </summary>
+        internal void Reset()
+        {
+            _program = null;
+            foreach (var variableViewModel in SourceVariables)
+            {
+                variableViewModel.ValueChanged -= OnVariableValueChanged;
+            }
+            SourceVariables.Clear();
+        }
+
+        /// <summary>
+        /// Fills the list with <paramref name="variableDescriptors"/>, bound to the variables of
+        /// <paramref name="program"/>.
+        /// </summary>
+        internal void InitializeVariables(IEnumerable<BaseVariableInfo> variableDescriptors, ProgramCode program)
+        {
+            Reset();
+            _program = program;
+            AddVariableDescriptors(variableDescriptors);
+        }
+
+        /// <summary>
+        /// Adds the variables that the list does not watch yet.
+        /// </summary>
+        internal void AddVariableDescriptors(IEnumerable<BaseVariableInfo> variableDescriptors)
+        {
+            foreach (var variableDescriptor in variableDescriptors)
+            {
+                if (SourceVariables.All(item => item.InfoVariable.UniqueId != variableDescriptor.UniqueId))
+                    Add(variableDescriptor);
+            }
+        }
+
+        private void Add(BaseVariableInfo variableDescriptor)
+        {
+            var variableViewModel = new VariableViewModel(variableDescriptor, _program);
+            variableViewModel.ValueChanged += OnVariableValueChanged;
+            SourceVariables.Add(variableViewModel);
+        }
+
+        private void OnVariableValueChanged(object sender, EventArgs e)
+        {
+            var variableViewModel = (VariableViewModel)sender;
+            // A row whose variable was chosen after the program was bound is bound now.
+            if (variableViewModel.Program != _program)
+                variableViewModel.Bind(_program);
+            VariableViewModelValueChanged?.Invoke(this, variableViewModel);
+        }
+    }
+}
