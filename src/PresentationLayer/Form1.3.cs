@@ -51,7 +51,6 @@ using Owen.ExternalInterfaces.Constants;
 using System.Drawing.Drawing2D;
 using static ProgramRelayFBD.DomainLayer.Simulator.Simulator;
 using MasterModbus.Messages;
-using Nevron.UI.WinForm.Containers;
 
 namespace ProgramRelayFBD.PresentationLayer
 {

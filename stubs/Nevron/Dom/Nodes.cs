@@ -1,5 +1,16 @@
-// Stand-in for the diagram library's node tree interfaces and node list (Nevron.Dom).
+// Stand-in for the diagram library's node tree interfaces and node lists (Nevron.Dom, Nevron.Collections).
 using Nevron.Filters;
+
+namespace Nevron.Collections
+{
+    /// <summary>The library's list of nodes, base of the node lists.</summary>
+    public class NList : List<Nevron.Dom.INNode>
+    {
+        public NList() { }
+
+        public NList(IEnumerable<Nevron.Dom.INNode> nodes) : base(nodes) { }
+    }
+}
 
 namespace Nevron.Dom
 {
@@ -9,6 +20,9 @@ namespace Nevron.Dom
         INNode ParentNode { get; }
 
         string Name { get; set; }
+
+        /// <summary>The drawing the node belongs to, if any.</summary>
+        Nevron.Diagram.NDrawingDocument Drawing { get; }
     }
 
     /// <summary>A node that can be told apart by a unique id.</summary>
@@ -20,6 +34,8 @@ namespace Nevron.Dom
     /// <summary>A node whose unique id may be replaced.</summary>
     public interface INIdentifiable : INUniquelyIdentifiable
     {
+        int Id { get; set; }
+
         void SetUniqueId(Guid id);
     }
 
@@ -37,6 +53,8 @@ namespace Nevron.Dom
         INNode GetChildByName(string name);
 
         INNode GetChildFromUniqueId(Guid uniqueId);
+
+        int IndexOfChild(INNode node);
     }
 
     /// <summary>A node with children, seen as a composite.</summary>
@@ -58,18 +76,17 @@ namespace Nevron.Dom
 
         void InsertChild(int index, INNode node);
 
-        int IndexOfChild(INNode node);
-
         void RemoveAllChildren();
     }
 
     /// <summary>An element that has a style.</summary>
     public interface INStyleable
     {
+        Nevron.Diagram.NStyle Style { get; set; }
     }
 
     /// <summary>A list of nodes, filtered as the caller asks.</summary>
-    public class NNodeList : List<INNode>
+    public class NNodeList : Nevron.Collections.NList
     {
         public NNodeList() { }
 

@@ -1,0 +1,69 @@
+// Stand-in for the maker's general value types (Owen.General): event arguments, component kinds and loading of plug-in modules.
+using System.IO;
+using System.Reflection;
+
+namespace Owen.General
+{
+    /// <summary>Event data that carries one value.</summary>
+    public class ActionEventArgs<T> : EventArgs
+    {
+        public ActionEventArgs()
+        {
+        }
+
+        public ActionEventArgs(T value)
+        {
+            Value = value;
+        }
+
+        public T Value { get; set; }
+    }
+
+    /// <summary>The kinds of library components.</summary>
+    public enum ComponentTypesEnum
+    {
+        All,
+        Device,
+        Macro,
+        NetDevice,
+        MacroDevice,
+        DeviceTemplate,
+        Folder
+    }
+
+    /// <summary>Loads plug-in modules: an assembly file and a class in it.</summary>
+    public static class ModuleLoader
+    {
+        /// <summary>Creates an instance of the named class of the assembly at <paramref name="path"/>, as <typeparamref name="T"/>.</summary>
+        public static T Resolve<T>(string path, string className) where T : class
+        {
+            if (!File.Exists(path))
+            {
+                throw new FileNotFoundException($"The module '{path}' was not found.", path);
+            }
+            var type = Assembly.LoadFrom(path).GetType(className, true);
+            return Activator.CreateInstance(type) as T
+                ?? throw new InvalidCastException($"'{className}' is not a {typeof(T).Name}.");
+        }
+    }
+
+    /// <summary>
+    /// An extension of an input description: the type of the input's pin follows the value of one of the module's
+    /// parameters, the one named <see cref="Name"/>, as <see cref="Matches"/> maps it.
+    /// </summary>
+    public class VariableTypeExtension
+    {
+        /// <summary>The name of the parameter the pin type follows.</summary>
+        public string Name { get; set; }
+
+        public List<ValueToType> Matches { get; set; } = new List<ValueToType>();
+
+        /// <summary>One parameter value and the name of the pin type it gives.</summary>
+        public class ValueToType
+        {
+            public string Value { get; set; }
+
+            public string ToType { get; set; }
+        }
+    }
+}
