@@ -13,6 +13,7 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Services;
 using Owen.DeviceContainersVer2;
 using Owen.DeviceContainersVer2.Entities;
 using Owen.DeviceContainersVer2.ValueObjects;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {

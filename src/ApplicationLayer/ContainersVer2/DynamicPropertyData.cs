@@ -2,6 +2,7 @@ using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Commands;
 using System;
 using System.ComponentModel;
 using Owen.DeviceContainersVer2.ValueObjects;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions;
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Owen.DeviceContainersVer2.Entities;
 using Owen.DeviceContainersVer2.ValueObjects;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 

@@ -3,6 +3,7 @@ using Owen.DeviceContainersVer2.Entities;
 using Owen.DeviceContainersVer2.ExtensionMethods;
 using Owen.DeviceContainersVer2.Services;
 using Owen.DeviceContainersVer2.ValueObjects;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;

@@ -1,3 +1,5 @@
+using Owen.ExternalInterfaces;
+
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
 
 /// <summary>
