@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using Nevron.Diagram;
-using Nevron.Diagram.FBD;
 using Nevron.Diagram.WinForm;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
