@@ -30,8 +30,8 @@ public interface IDrawingDocumentRepository
         LoadProjectDocumentWithoutVariableReferences(IDynamicInOutProxy dynamicInOutProxy, Device device);
 
 
-    Task<Macroes.Macro> LoadMacroByUniqueId(Guid macroUId);
-    IAsyncEnumerable<Macroes.Macro> LoadAllMacros();
+    Task<ProgramRelayFBD.Macroes.Macro> LoadMacroByUniqueId(Guid macroUId);
+    IAsyncEnumerable<ProgramRelayFBD.Macroes.Macro> LoadAllMacros();
     bool ContainsMacro(Guid macroUId);
     /// <summary>
     /// Matches a macro both by its unique id and by the id of its last update, so a changed macro

@@ -1,5 +1,3 @@
-using ProgramRelayFBD.ApplicationLayer.Snapshooter;
-
 namespace ProgramRelayFBD.DomainLayer.Interfaces;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using Owen.ExternalInterfaces;
+
 namespace ProgramRelayFBD.DomainLayer.Simulation
 {
     /// <summary>

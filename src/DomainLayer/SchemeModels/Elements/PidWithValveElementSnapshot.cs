@@ -1,4 +1,4 @@
-using static ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Pid;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Pid;
 
 namespace ProgramRelayFBD.DomainLayer.SchemeModels.Elements
 {

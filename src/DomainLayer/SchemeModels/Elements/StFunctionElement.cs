@@ -10,9 +10,6 @@ using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.Renderers;
-using ProgramRelayFBD.Rendering.NotCalculatedElementScale;
-using SchemeModels;
 
 namespace ProgramRelayFBD.DomainLayer.SchemeModels.Elements
 {

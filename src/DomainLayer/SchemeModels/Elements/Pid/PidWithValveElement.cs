@@ -10,7 +10,6 @@ using Owen.ExternalInterfaces.TypeConverters;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.Localization;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Pid
