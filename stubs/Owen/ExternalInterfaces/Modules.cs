@@ -151,17 +151,3 @@ namespace Owen.ExternalInterfaces.Domain
             && (RegisterCount > 1 || other.RegisterCount > 1 || Bit == other.Bit);
     }
 }
-
-namespace Owen.General.Interfaces
-{
-    /// <summary>What the screens build into the program.</summary>
-    public interface IVisualObject
-    {
-    }
-
-    /// <summary>What the analysers of a scheme build into the program.</summary>
-    public interface IBuilderFacade
-    {
-        void SetVisualRoot(IVisualObject visualObject);
-    }
-}
