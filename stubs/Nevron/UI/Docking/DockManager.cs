@@ -141,12 +141,15 @@ namespace Nevron.UI.WinForm.Docking
         /// <summary>The registered panel with the given key, or null.</summary>
         public INDockingPanel GetPanelByKey(string key) => _panels.FirstOrDefault(panel => panel.Key == key);
 
-        /// <summary>Empties the root zone: every docked panel is taken out of the layout.</summary>
+        /// <summary>Empties the root zone: every docked panel is taken out of the layout and hidden.</summary>
         public void ResetLayout()
         {
             DetachLayoutControls();
             foreach (var panel in _panels.Where(panel => panel.Host != null).ToArray())
+            {
                 panel.Host.RemovePanel(panel);
+                panel.DockState = DockState.Hidden;
+            }
             RootContainer.RootZone.ClearChildren();
             RequestLayout();
         }

@@ -111,8 +111,9 @@ namespace Nevron.UI.WinForm.Docking
         }
 
         /// <summary>
-        /// Docks a zone at a side of this one. A zone of the matching orientation takes it as its first or last child; any other
-        /// zone is replaced by a new zone that holds both.
+        /// Docks a zone at a side of this one. A zone of the matching orientation takes it as its first or last child, another
+        /// zone first moves its children into an inner zone; the host of panels or documents is replaced by a new zone that
+        /// holds both (a host outside any layout has no side to dock at).
         /// </summary>
         internal void DockChild(NDockZone zone, DockStyle style)
         {
@@ -124,7 +125,7 @@ namespace Nevron.UI.WinForm.Docking
                 InsertChild(atStart ? 0 : _children.Count, zone);
                 return;
             }
-            if (ParentZone == null)
+            if (IsContainer)
             {
                 var inner = new NDockZone(Orientation);
                 foreach (var child in _children.ToArray())
@@ -135,6 +136,8 @@ namespace Nevron.UI.WinForm.Docking
                 return;
             }
             var parent = ParentZone;
+            if (parent == null)
+                return;
             var index = parent._children.IndexOf(this);
             var wrapper = new NDockZone(orientation) { SizeInfo = SizeInfo };
             parent.RemoveChild(this);
