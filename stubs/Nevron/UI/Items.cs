@@ -1,4 +1,4 @@
-// Stand-in for the UI suite's light elements (Nevron.UI): items with an image and a (rich) text, buttons and captions.
+// Stand-in for the UI suite's light elements (Nevron.UI): items with an image and a (rich) text, buttons, captions and tooltips.
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;

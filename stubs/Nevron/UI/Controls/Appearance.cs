@@ -1,4 +1,4 @@
-// Stand-in for the UI suite's appearance settings (palettes, fills, borders, tooltips) in Nevron.UI.WinForm.Controls.
+// Stand-in for the UI suite's appearance settings (palettes, fills, outlines, borders, button and list settings) in Nevron.UI.WinForm.Controls.
 using System.Drawing;
 using Nevron.UI;
 
