@@ -1,4 +1,4 @@
-// Stand-in for the UI suite's light elements (Nevron.UI): items with an image and a (rich) text, buttons and captions.
+// Stand-in for the UI suite's light elements (Nevron.UI): items with an image and a (rich) text, buttons, captions and tooltips.
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
@@ -146,7 +146,7 @@ namespace Nevron.UI
         public event NHyperLinkEventHandler HyperLinkClick;
 
         /// <summary>The text without its markup.</summary>
-        public string PlainText => WebUtility.HtmlDecode(TagPattern.Replace(_text, string.Empty));
+        internal string PlainText => WebUtility.HtmlDecode(TagPattern.Replace(_text, string.Empty));
 
         /// <summary>Raises HyperLinkClick for the first link of the text; false when the text has none.</summary>
         internal bool ClickLink()
