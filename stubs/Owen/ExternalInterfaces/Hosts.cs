@@ -7,6 +7,7 @@ using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions;
 
 namespace Owen.ExternalInterfaces
 {
@@ -75,6 +76,14 @@ namespace Owen.ExternalInterfaces
                 command.Execute();
             }
         }
+    }
+
+    /// <summary>An object that gives the device parameters of its configuration and checks them on the device.</summary>
+    public interface IConfigurationParameters
+    {
+        IEnumerable<IParameter> GetConfigurationParameters();
+
+        void ValidateParameters(IDeviceCommunication deviceCommunication);
     }
 
     /// <summary>A column header that selects or clears every row.</summary>
@@ -164,6 +173,12 @@ namespace Owen.ExternalInterfaces.Interfaces
         void Sort(NTreeNodeCollection nodeCollection);
 
         T GetElement<T>(Guid elementId);
+    }
+
+    /// <summary>What the views of container inputs and outputs ask of the program.</summary>
+    public interface IInputOutputParameterHost : IModuleHost
+    {
+        IEnumerable<IContainerInputOutputParameterDescription> GetInOutContainerParameterDescriptions(InputOutputDescription description);
     }
 
     /// <summary>What the password view asks of the program.</summary>

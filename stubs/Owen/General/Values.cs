@@ -1,6 +1,8 @@
 // Stand-in for the maker's general value types (Owen.General): event arguments, component kinds and loading of plug-in modules.
+using System.ComponentModel;
 using System.IO;
 using System.Reflection;
+using System.Windows.Forms;
 
 namespace Owen.General
 {
@@ -29,6 +31,46 @@ namespace Owen.General
         MacroDevice,
         DeviceTemplate,
         Folder
+    }
+
+    /// <summary>
+    /// The components of a form or control that, when disposed, first unbind the controls of their owner, so no
+    /// binding reads a list that is being disposed.
+    /// </summary>
+    public sealed class ContainerThatFirstClearBindings : Container
+    {
+        private readonly Control _owner;
+
+        public ContainerThatFirstClearBindings(Control owner)
+        {
+            _owner = owner;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _owner != null)
+            {
+                ClearBindings(_owner);
+            }
+            base.Dispose(disposing);
+        }
+
+        private static void ClearBindings(Control control)
+        {
+            control.DataBindings.Clear();
+            if (control is DataGridView grid)
+            {
+                grid.DataSource = null;
+            }
+            else if (control is ListControl list)
+            {
+                list.DataSource = null;
+            }
+            foreach (Control child in control.Controls)
+            {
+                ClearBindings(child);
+            }
+        }
     }
 
     /// <summary>Loads plug-in modules: an assembly file and a class in it.</summary>
