@@ -26,6 +26,12 @@ namespace Owen.ExternalInterfaces
         IEnumerable<IParameter> GetDeviceParameters(IDeviceParameterFactory parameterFactory);
     }
 
+    /// <summary>An object that knows the description of the device it belongs to.</summary>
+    public interface IDeviceDescriptor
+    {
+        DeviceDescription GetDeviceDescription();
+    }
+
     /// <summary>A node of the settings tree, with the view of its model and its context commands.</summary>
     public class TreeNodeEx : NTreeNode
     {
@@ -119,10 +125,8 @@ namespace Owen.ExternalInterfaces.Interfaces
     }
 
     /// <summary>What a module's views ask of the program: messages, the device, the tree's commands, free slots.</summary>
-    public interface IModuleHost : IShowingMessage
+    public interface IModuleHost : IShowingMessage, IDeviceDescriptor
     {
-        DeviceDescription GetDeviceDescription();
-
         NCommand[] GetContextCommands(TreeNodeEx ownerNode);
 
         uint GetFreeSlotNumber();
