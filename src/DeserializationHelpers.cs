@@ -1,4 +1,3 @@
-using Owen.ExternalInterfaces.Extensions;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD

@@ -47,7 +47,6 @@ using ProgramRelayFBD.Models.Variables.Specifications;
 using Owen.ProgrammableRelay;
 using Owen.General;
 using Owen.General.Interfaces;
-using Owen.General.Specifications;
 using Nevron.Diagram.WinForm;
 using Nevron.Filters;
 using Nevron.Diagram.Batches;

@@ -31,7 +31,6 @@ using System.Windows.Forms;
 using EventArgs = System.EventArgs;
 using ExtensionMethods = Owen.ExternalInterfaces.ExtensionMethods;
 using ICommand = Owen.ExternalInterfaces.ICommand;
-using IPropertyChangedEventHandler = Owen.ExternalInterfaces.IPropertyChangedEventHandler;
 using Resources = ProgramRelayFBD.Properties.Resources;
 using Simulator;
 

@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using Owen.General;
-using Owen.General.Converters;
 using ProgramRelayFBD.Properties;
 using Owen.ProgrammableRelay.Attributes;
 using Data.Modbus;

@@ -4,7 +4,6 @@ using ProgramRelayFBD.Behaviors;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using TypeOutput = Owen.ExternalInterfaces.TypeOutput;
 using AQteck.MessageBox;
 using ProgramRelayFBD.Properties;
 

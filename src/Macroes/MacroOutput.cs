@@ -7,7 +7,6 @@ using Nevron.UI.WinForm.Controls;
 using Owen.Compiling;
 using Owen.Compiling.OnlineDebugging;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.FuncBlockInterfaces;
 using Owen.ExternalInterfaces.TypeConverters;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Behaviors;

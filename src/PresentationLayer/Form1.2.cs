@@ -6,7 +6,6 @@ using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Windows.DataModel.Editor;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Exceptions;
 using ProgramRelayFBD.ApplicationLayer;

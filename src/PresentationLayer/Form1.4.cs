@@ -22,8 +22,6 @@ using Owen.ContentUpdater;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
-using Owen.General.Models.Settings;
-using Owen.General.Models.Settings.Enums;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.ApplicationLayer.Services.Impl;
 using ProgramRelayFBD.DomainLayer;

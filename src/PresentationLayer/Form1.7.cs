@@ -31,8 +31,6 @@ using Ninject.Syntax;
 using Owen.ControlLibrary;
 using Owen.ContentUpdater;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Dialogs;
-using Owen.ExternalInterfaces.Helpers;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;

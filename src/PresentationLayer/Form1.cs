@@ -129,7 +129,6 @@ using NCommandBarsManager = Nevron.UI.WinForm.Controls.NCommandBarsManager;
 using File = System.IO.File;
 using DeviceSettingDlg = DesignSoftware.DialogWindows.DeviceSettingDlg;
 using KeyStorageService = DesignSoftware.DialogWindows.KeyStorageService;
-using Util = Owen.General.Util;
 using Executable = ProgramRelayFBD.InfrastructureLayer.Details.Executable;
 using FilePath = ProgramRelayFBD.InfrastructureLayer.Details.FilePath;
 using UnhandledExceptionEventArgs = System.UnhandledExceptionEventArgs;

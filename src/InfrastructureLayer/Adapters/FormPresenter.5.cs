@@ -72,7 +72,6 @@ using ProgramRelayFBD.PresentationLayer.Forms.ElementEditor;
 using ProgramRelayFBD.PresentationLayer.ST;
 using ProgramRelayFBD.PresentationLayer.ST.SimulationWatch;
 using ProgramRelayFBD.Utils;
-using Owen.ExternalInterfaces.Extensions;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.DomainLayer.Entities;
 using ProgramRelayFBD.DomainLayer.Messages;

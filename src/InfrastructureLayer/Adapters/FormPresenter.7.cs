@@ -8,9 +8,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
     using Nevron.Drawing;
-    using Owen.ExternalInterfaces.PlcTypes.PlcMemarr;
     using Owen.General;
-    using Owen.General.Enums;
     using Owen.ProgrammableRelay;
     using Owen.ProgrammableRelay.Events;
     using ProgramRelayFBD.ApplicationLayer;

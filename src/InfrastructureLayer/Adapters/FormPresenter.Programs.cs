@@ -37,7 +37,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using ProgramRelayFBD.DomainLayer.Project;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
-using Owen.ExternalInterfaces.Interfaces.ServiceParameters;
 using ProgramRelayFBD.ApplicationLayer.WriteCurrentProgram;
 using ProgramRelayFBD.SavingLogic.Deserializers;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DeviceSettings;

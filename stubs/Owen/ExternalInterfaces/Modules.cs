@@ -36,12 +36,6 @@ namespace Owen.ExternalInterfaces
         INodeContainer CreateNodeContainer(IModelInfo model);
     }
 
-    /// <summary>A module that makes the models of inputs and outputs from their descriptions.</summary>
-    public interface IInOutModelFactory
-    {
-        IModelInfo CreateModel(IInputOutputDescription description);
-    }
-
     /// <summary>A module that makes new models of devices.</summary>
     public interface IModelFactory
     {
@@ -166,6 +160,41 @@ namespace Owen.ExternalInterfaces.Interfaces
     /// <summary>A view of a document with a library of components.</summary>
     public interface IDocumentContainerWithLibraryComponents : IDocumentContainer
     {
+    }
+
+    /// <summary>A module that makes the models of inputs and outputs from their descriptions.</summary>
+    public interface IInOutModelFactory
+    {
+        IModelInfo CreateModel(IInputOutputDescription description);
+    }
+
+    /// <summary>The project, as far as it can be marked modified.</summary>
+    public interface IProjectModifier
+    {
+        void SetModifiedProject();
+    }
+
+    /// <summary>The types of the network variables of RS-485 devices, as values of the program's variable types.</summary>
+    public static class Rs485VariableType
+    {
+        /// <summary>A single bit of a register.</summary>
+        public const VariableType Bit = VariableType.Bool;
+
+        public const VariableType Boolean = VariableType.Bool;
+    }
+
+    /// <summary>The type of a variable changed.</summary>
+    public sealed class VariableTypeChangedEventArgs : EventArgs
+    {
+        public VariableTypeChangedEventArgs(VariableType oldType, VariableType newType)
+        {
+            OldType = oldType;
+            NewType = newType;
+        }
+
+        public VariableType OldType { get; }
+
+        public VariableType NewType { get; }
     }
 
     /// <summary>Sets the values of parameters of the device's containers.</summary>

@@ -21,6 +21,18 @@ namespace Owen.General
         public T Value { get; set; }
     }
 
+    /// <summary>The screens of the device could not be built into the program.</summary>
+    public class VisualizationCompilationException : Exception
+    {
+        public VisualizationCompilationException(string message) : base(message)
+        {
+        }
+
+        public VisualizationCompilationException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+    }
+
     /// <summary>The kinds of library components.</summary>
     public enum ComponentTypesEnum
     {
@@ -109,3 +121,43 @@ namespace Owen.General
         }
     }
 }
+
+namespace Owen.General.Extensins
+{
+    /// <summary>
+    /// An event handler that holds its target weakly: the object that raises the event does not keep the target alive,
+    /// and once the target is collected the handler does nothing.
+    /// </summary>
+    public sealed class WeakEventHandler<TEventArgs> where TEventArgs : EventArgs
+    {
+        private readonly WeakReference _target;
+        private readonly MethodInfo _method;
+
+        public WeakEventHandler(EventHandler<TEventArgs> handler)
+        {
+            _target = handler.Target == null ? null : new WeakReference(handler.Target);
+            _method = handler.Method;
+        }
+
+        /// <summary>The handler to subscribe to the event.</summary>
+        public EventHandler<TEventArgs> Handler => Invoke;
+
+        private void Invoke(object sender, TEventArgs e)
+        {
+            var target = _target?.Target;
+            if (_target != null && target == null)
+            {
+                return;
+            }
+            try
+            {
+                _method.Invoke(target, new[] { sender, e });
+            }
+            catch (TargetInvocationException exception) when (exception.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
+            }
+        }
+    }
+}
+

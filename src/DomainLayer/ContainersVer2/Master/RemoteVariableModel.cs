@@ -8,7 +8,6 @@ using System.Reflection;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay.Events;
 using Owen.ExternalInterfaces.DataModels;
-using Owen.ExternalInterfaces.PropertyDescriptors;
 using ProgramRelayFBD.Properties;
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Master
 {

@@ -6,7 +6,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
     using Owen;
     using Owen.ExternalInterfaces;
     using Owen.ExternalInterfaces.Interfaces;
-    using Owen.ExternalInterfaces.NodeProvider;
     using Owen.General;
     using Owen.ProgrammableRelay;
     using ProgramRelayFBD.InfrastructureLayer.ContainersVer2;

@@ -5,7 +5,6 @@ using Nevron.Dom;
 using Nevron.Presentation;
 using Owen.DeviceContainersVer2.ValueObjects;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Compilers.ContainersVer2;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;

@@ -1,6 +1,5 @@
 using Owen.DeviceContainersVer2;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Compilers.ContainersVer2;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;

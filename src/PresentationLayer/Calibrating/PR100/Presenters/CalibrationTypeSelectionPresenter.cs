@@ -8,7 +8,6 @@ using ProgramRelayFBD.Calibrating.PR100.Helpers;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Factories;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Views;
 using ProgramRelayFBD.Properties;
-using IInput = Owen.ExternalInterfaces.IInput;
 
 namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Presenters
 {
