@@ -236,7 +236,7 @@ namespace Owen.DeviceContainersVer2
         public static List<DescriptionItem> Deserialize(Stream stream)
         {
             using var reader = new StreamReader(stream, Encoding.UTF8);
-            var lines = reader.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).Select(item => item.Trim()).Where(item => item.Length > 0).ToList();
+            var lines = reader.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).Select(item => item.TrimStart()).Where(item => item.Trim().Length > 0).ToList();
             var position = 0;
             var result = new List<DescriptionItem>();
             while (position < lines.Count) result.Add(Read(lines, ref position));
@@ -263,19 +263,19 @@ namespace Owen.DeviceContainersVer2
 
         private static DescriptionItem Read(IList<string> lines, ref int position)
         {
-            var head = lines[position++];
+            var head = lines[position++].TrimEnd();
             var space = head.IndexOf(' ');
             var item = new DescriptionItem(space < 0 ? head : head.Substring(0, space))
             {
                 OpeningAttributes = space < 0 ? string.Empty : Unescape(head.Substring(space + 1)),
             };
-            if (position >= lines.Count || lines[position] != "{") throw new FormatException(head);
+            if (position >= lines.Count || lines[position].Trim() != "{") throw new FormatException(head);
             position++;
-            while (lines[position] != "}")
+            while (lines[position].Trim() != "}")
             {
                 var line = lines[position];
-                var equals = line.IndexOf(" = ", StringComparison.Ordinal);
-                if (equals >= 0 && (position + 1 >= lines.Count || lines[position + 1] != "{"))
+                var equals = line.IndexOf(" =", StringComparison.Ordinal);
+                if (equals >= 0 && (position + 1 >= lines.Count || lines[position + 1].Trim() != "{"))
                 {
                     var name = line.Substring(0, equals);
                     string attribute = null;
@@ -286,7 +286,8 @@ namespace Owen.DeviceContainersVer2
                         name = name.Substring(0, bracket);
                     }
 
-                    item.SetPropertyValue(name, Unescape(line.Substring(equals + 3)));
+                    var value = line.Substring(equals + 2);
+                    item.SetPropertyValue(name, Unescape(value.StartsWith(" ", StringComparison.Ordinal) ? value.Substring(1) : value));
                     if (attribute != null) item.SetPropertyAttribute(name, attribute);
                     position++;
                 }

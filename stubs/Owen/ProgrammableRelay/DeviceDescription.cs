@@ -45,6 +45,12 @@ namespace Owen.ProgrammableRelay
 
         public int ExtensionSlotCount { get; set; }
 
+        /// <summary>Number of slots for interface modules.</summary>
+        public int SlotCount { get; set; }
+
+        /// <summary>How the device is debugged on line, or null when it cannot be.</summary>
+        public OnlineDebugProtocolDescription OnlineDebugProtocolDescription { get; set; }
+
         public TypeCalibration TypeCalibration { get; set; } = TypeCalibration.NotCalibration;
 
         public bool CanSetTime { get; set; }
@@ -347,6 +353,13 @@ namespace Owen.ProgrammableRelay
         public string NameGroup { get; set; }
 
         public FB TypeFB { get; set; }
+    }
+
+    /// <summary>The protocol a device is debugged on line with.</summary>
+    [Serializable]
+    public class OnlineDebugProtocolDescription
+    {
+        public int Version { get; set; }
     }
 
     /// <summary>What a device offers as a Modbus master.</summary>
