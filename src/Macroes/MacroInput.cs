@@ -314,7 +314,7 @@ namespace ProgramRelayFBD.Macroes
             // If the parent block cannot be found, compiling stops with an error that points at
             // the outermost ancestor.
             Element parentElement = this._documentLayer.GetChildFromUniqueId(this._guidParentElement) as Element 
-                ?? throw new Owen.Compiling.CompilerException(Resources.ParentElementNotDefined,
+                ?? throw new CompilerException(Resources.ParentElementNotDefined,
                 new [] { GetParentElementsToRoot().LastOrDefault() });
 
             yield return GetReferencePort(parentElement);
@@ -357,7 +357,7 @@ namespace ProgramRelayFBD.Macroes
                 ownerElement = ownerElement.Parent;                
             }
 
-            throw new Owen.Compiling.CompilerException(Resources.MacroPortNotFound, new []{ ownerElement });
+            throw new CompilerException(Resources.MacroPortNotFound, new []{ ownerElement });
         }
 
         public override void CreateNonSerializedObjects()

@@ -160,6 +160,26 @@ namespace Owen.ProgrammableRelay
         public override string ToString() => Name;
     }
 
+    /// <summary>The description of an extension module, in the same file format as a device's.</summary>
+    [Serializable]
+    public class ModuleDescription : DeviceDescription
+    {
+        private static readonly XmlSerializer ModuleSerializer = new(typeof(ModuleDescription), new XmlRootAttribute("DeviceDescription"));
+
+        public static new ModuleDescription LoadDescription(Stream stream)
+        {
+            if (stream == null) throw new ArgumentNullException(nameof(stream));
+            try
+            {
+                return (ModuleDescription)ModuleSerializer.Deserialize(stream);
+            }
+            catch (InvalidOperationException ex)
+            {
+                throw new Exceptions.DeviceDescriptionException(ex.GetBaseException().Message);
+            }
+        }
+    }
+
     /// <summary>Family of devices: what its devices share.</summary>
     [Serializable]
     [XmlInclude(typeof(ContainersVer2System))]

@@ -239,15 +239,28 @@ namespace Owen.ProgrammableRelay
         public BaseVariable Instance { get; }
 
         /// <summary>Sets the initial value of a named field of the instance.</summary>
-        public void SetValue(string name, object value) => _values[name] = value;
+        public void SetValue(string name, object value)
+        {
+            _values[name] = value;
+            var index = Array.FindIndex(FunctionalBlocks.GetBlock(Block).Variables, item => item.Name == name);
+            if (index >= 0 && value != null) GetVariables()[index].SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, GetVariables()[index].Template.ValueType));
+        }
 
         public object GetValue(string name) => _values.TryGetValue(name, out var value) ? value : null;
 
-        /// <summary>Variables of the instance's fields, in the order they were named, made on first use.</summary>
+        /// <summary>Variables of the instance's fields, in the order of the block's template, placed on first use.</summary>
         public List<BaseVariable> GetVariables()
         {
-            while (_fields.Count < Math.Max(3, _values.Count))
-                _fields.Add(_generator.CreateVariable(_generator.NextFreeVariableId(), VariableType.Int, StorageType.Static, null));
+            if (_fields.Count == 0)
+            {
+                foreach (var field in FunctionalBlocks.GetBlock(Block).Variables)
+                {
+                    var variable = _generator.CreateVariable(_generator.NextFreeVariableId(), field.ValueType, field.StorageType, null);
+                    variable.Template.Name = field.Name;
+                    _fields.Add(variable);
+                }
+            }
+
             return _fields;
         }
 

@@ -1,4 +1,6 @@
 // Stand-in for the maker's framework: program variables, their descriptors and references (Owen.ProgrammableRelay).
+using Owen.General;
+
 namespace Owen.ProgrammableRelay
 {
     /// <summary>A variable placed in the device's memory.</summary>
@@ -63,15 +65,31 @@ namespace Owen.ProgrammableRelay
             }
         }
 
-        /// <summary>Sets the simulated value, widened or cut to the size of the variable.</summary>
+        /// <summary>Sets the simulated value, widened or cut to the size of the variable; a change is announced.</summary>
         public void SetSimulationValue(byte[] value)
         {
             var cell = new byte[Value.Length];
             if (value != null) Array.Copy(value, cell, Math.Min(value.Length, cell.Length));
+            if (cell.SequenceEqual(Value)) return;
             Value = cell;
+            DomainEvents.Raise(new VariableValueChangedEvent(this, ValueSimulator));
         }
 
         public override string ToString() => $"{Template.Name ?? Id.ToString()} ({Template.ValueType}, {Template.StorageType}:{Address})";
+    }
+
+    /// <summary>The simulated value of a variable changed.</summary>
+    public class VariableValueChangedEvent : DomainEvent
+    {
+        public VariableValueChangedEvent(BaseVariable variable, object value)
+        {
+            Variable = variable;
+            Value = value;
+        }
+
+        public BaseVariable Variable { get; }
+
+        public object Value { get; }
     }
 
     /// <summary>Where a variable lies on the bus: the device's position (0 for the main device) and the variable's index.</summary>

@@ -1,0 +1,52 @@
+// Stand-in for the maker's framework: the memory layout of the blocks that keep state, and the simulator's native sizes (Owen.ProgrammableRelay).
+namespace Owen.ProgrammableRelay
+{
+    /// <summary>The fields of the memory of a block with state, in their order.</summary>
+    public class FunctionalBlockTemplate
+    {
+        public FunctionalBlockTemplate(FB block, params VariableTemplate[] variables)
+        {
+            Block = block;
+            Variables = variables;
+        }
+
+        public FB Block { get; }
+
+        public VariableTemplate[] Variables { get; }
+    }
+
+    /// <summary>The blocks with state and the fields of their memory; other blocks have none.</summary>
+    public static class FunctionalBlocks
+    {
+        private static readonly Dictionary<FB, FunctionalBlockTemplate> Templates = new();
+
+        static FunctionalBlocks()
+        {
+            Add(new[] { FB.CTU, FB.CT, FB.CTN, FB.CTC, FB.CTCFB }, ("RV", VariableType.Int), ("R", VariableType.Bool), ("CV", VariableType.Int));
+            Add(new[] { FB.TimerPuls, FB.TimerOn, FB.TOF }, ("IN", VariableType.Bool), ("PT", VariableType.Int), ("ET", VariableType.Int), ("Q", VariableType.Bool));
+            Add(new[] { FB.BLINK }, ("TON", VariableType.Int), ("TOFF", VariableType.Int), ("ET", VariableType.Int), ("Q", VariableType.Bool));
+            Add(new[] { FB.RS, FB.TriggerRs, FB.TriggerSr }, ("Q", VariableType.Bool));
+            Add(new[] { FB.RTrigger, FB.FTrigger, FB.DTRIG }, ("PREV", VariableType.Bool), ("Q", VariableType.Bool));
+            Add(new[] { FB.PID }, ("SP", VariableType.Float), ("PV", VariableType.Float), ("KP", VariableType.Float), ("TI", VariableType.Float),
+                ("TD", VariableType.Float), ("OUT", VariableType.Float), ("INTEGRAL", VariableType.Float), ("PREV_ERROR", VariableType.Float));
+        }
+
+        /// <summary>The block's template; a block without state has one with no fields.</summary>
+        public static FunctionalBlockTemplate GetBlock(FB block) =>
+            Templates.TryGetValue(block, out var template) ? template : new FunctionalBlockTemplate(block);
+
+        private static void Add(FB[] blocks, params (string Name, VariableType Type)[] fields)
+        {
+            foreach (var block in blocks)
+                Templates[block] = new FunctionalBlockTemplate(block,
+                    fields.Select(item => new VariableTemplate { Name = item.Name, ValueType = item.Type, StorageType = StorageType.Static }).ToArray());
+        }
+    }
+
+    /// <summary>Sizes of what the simulator keeps for blocks it runs natively.</summary>
+    public static class Native
+    {
+        /// <summary>Bytes of the simulated state of a PID with a valve: eight 32-bit values (the PID's fields and the valve's position and timer).</summary>
+        public static int GetSimulatePidValveInstanceSize() => 8 * 4;
+    }
+}
