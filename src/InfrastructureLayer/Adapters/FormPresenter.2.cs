@@ -6,6 +6,7 @@ using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.MVP;
 using System.ComponentModel;
 using System.Globalization;
 using Programmer.Exceptions;
