@@ -76,7 +76,7 @@ namespace Owen.ProgrammableRelay.ContainersVer2
     /// <summary>Where a parameter stands: its container and its id there.</summary>
     public class ParameterLocation : IEquatable<ParameterLocation>
     {
-        public ParameterLocation(string containerName, uint parameterId)
+        public ParameterLocation(string containerName, int parameterId)
         {
             ContainerName = containerName;
             ParameterId = parameterId;
@@ -84,14 +84,14 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
         public string ContainerName { get; }
 
-        public uint ParameterId { get; }
+        public int ParameterId { get; }
 
         public bool Equals(ParameterLocation other) =>
             other != null && ContainerName == other.ContainerName && ParameterId == other.ParameterId;
 
         public override bool Equals(object obj) => Equals(obj as ParameterLocation);
 
-        public override int GetHashCode() => (ContainerName ?? string.Empty).GetHashCode() ^ (int)ParameterId;
+        public override int GetHashCode() => (ContainerName ?? string.Empty).GetHashCode() ^ ParameterId;
 
         public override string ToString() => $"{ContainerName}:{ParameterId}";
     }

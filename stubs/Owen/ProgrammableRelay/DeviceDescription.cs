@@ -343,7 +343,7 @@ namespace Owen.ProgrammableRelay
         /// <summary>Container and parameter that hold the pin's settings, on devices with containers.</summary>
         public string ContainerName { get; set; }
 
-        public uint ParameterId { get; set; }
+        public int ParameterId { get; set; }
 
         public VariableType RealVariableType { get; set; } = VariableType.Bool;
 

@@ -186,7 +186,7 @@ namespace Owen.ProgrammableRelay.Series200
         public StorageType Determine(IEnumerable<BaseReferenceToVariableDescriptor> references)
         {
             var list = references?.ToList() ?? new List<BaseReferenceToVariableDescriptor>();
-            return list.Any(item => item.ReferenceType != ReferenceToDocumentType.Document) ? StorageType.Global : StorageType.Ram;
+            return list.Any(item => item.ReferenceType == ReferenceToDocumentType.External) ? StorageType.Global : StorageType.Ram;
         }
     }
 }

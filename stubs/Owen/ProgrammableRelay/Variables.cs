@@ -179,13 +179,11 @@ namespace Owen.ProgrammableRelay
     /// <summary>Where a reference to a variable comes from.</summary>
     public enum ReferenceToDocumentType
     {
-        None,
-        Document,
-        Macro,
-        Container,
-        Visualization,
-        MasterModbus,
-        Network,
+        /// <summary>From an element of the program's own documents.</summary>
+        Internal,
+
+        /// <summary>From outside the documents: containers, screens, the network.</summary>
+        External,
     }
 
     /// <summary>A reference from somewhere (an element, a container, a screen) to a variable descriptor.</summary>
