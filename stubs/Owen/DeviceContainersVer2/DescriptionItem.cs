@@ -17,6 +17,7 @@ namespace Owen.DeviceContainersVer2
         private const string SourceProperty = "SRC";
         private const string DestinationProperty = "DST";
         private const string ShadowCloneProperty = "SHADOW";
+        private const string ModifierProperty = "MOD";
 
         private readonly List<DescriptionProperty> _properties = new();
 
@@ -77,11 +78,21 @@ namespace Owen.DeviceContainersVer2
         public void SetLinkValueAsShadowClone(LinkPoint source, LinkPoint destination, IGenerateVariableNameService names) =>
             AddLink(source, destination, names, true);
 
-        /// <summary>Every link with the modifier of its destination.</summary>
+        /// <summary>
+        /// Every link with what it sets: its own modifier (property MOD, value in its attribute) when it has one, else the
+        /// default value its destination carries.
+        /// Links without either are left out.
+        /// </summary>
         public IEnumerable<(LinkPoint linkPoint, Modifier modifier)> GetAllLinksWithModifiers() =>
             Children.Where(item => item.Tag == LinkTag)
-                .Select(item => (LinkPoint.Parse(item.GetPropertyValue(SourceProperty)), Modifier.FromLink(item.GetPropertyValue(DestinationProperty))))
+                .Select(item => (LinkPoint.Parse(item.GetPropertyValue(SourceProperty)), GetModifier(item)))
+                .Where(item => item.Item2 != null)
                 .ToList();
+
+        /// <summary>Removes the links from <paramref name="source"/> that set the named property.</summary>
+        public void RemoveModifierFromLinker(string modifierName, LinkPoint source) =>
+            Children.RemoveAll(item => item.Tag == LinkTag && LinkPoint.Parse(item.GetPropertyValue(SourceProperty)).Equals(source)
+                && GetModifier(item)?.Name == modifierName);
 
         /// <summary>Modifiers of the links whose source is the given point.</summary>
         public IEnumerable<Modifier> GetContainerLinksWithModifiers(LinkPoint linkPoint) =>
@@ -107,6 +118,14 @@ namespace Owen.DeviceContainersVer2
                 .SetPropertyValue(DestinationProperty, destination.ToPath(names));
             if (shadowClone) link.SetPropertyValue(ShadowCloneProperty, "YES");
             Children.Add(link);
+        }
+
+        private static Modifier GetModifier(DescriptionItem link)
+        {
+            var name = link.GetPropertyValue(ModifierProperty);
+            if (name != null) return new Modifier(name, link.GetPropertyAttribute(ModifierProperty));
+            var destination = LinkPoint.Parse(link.GetPropertyValue(DestinationProperty));
+            return destination.Value == null ? null : new Modifier(Modifier.DefaultValueName, destination.Value);
         }
 
         private DescriptionProperty Find(string name) => _properties.FirstOrDefault(item => item.Name == name);

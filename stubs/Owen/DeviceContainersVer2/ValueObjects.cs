@@ -144,34 +144,31 @@ namespace Owen.DeviceContainersVer2.ValueObjects
         public override string ToString() => ToPath(null);
     }
 
-    /// <summary>What a link does to its destination: a property of the node set to a value.</summary>
+    /// <summary>What a link sets at its destination: a property (by name) to a value; DEFAULT sets the node's default value.</summary>
     [Serializable]
     public sealed class Modifier : IEquatable<Modifier>
     {
-        public Modifier(LinkPoint target, string value)
+        public const string DefaultValueName = "DEFAULT";
+
+        public Modifier(string name, string value)
         {
-            Target = target;
+            Name = name;
             Value = value;
         }
 
-        public LinkPoint Target { get; }
+        public string Name { get; }
 
         public string Value { get; }
 
-        internal static Modifier FromLink(string destinationPath)
-        {
-            var target = LinkPoint.Parse(destinationPath);
-            return new Modifier(target, target.Value);
-        }
+        public bool IsDefaultValue() => string.Equals(Name, DefaultValueName, StringComparison.Ordinal);
 
-        /// <summary>Whether the link sets the default value of its target.</summary>
-        public bool IsDefaultValue() => Value != null && !Target.IsStorageParameter;
-
-        public bool Equals(Modifier other) => other != null && Equals(Target, other.Target) && Value == other.Value;
+        public bool Equals(Modifier other) => other != null && Name == other.Name && Value == other.Value;
 
         public override bool Equals(object obj) => Equals(obj as Modifier);
 
-        public override int GetHashCode() => (Target?.GetHashCode() ?? 0) ^ (Value ?? string.Empty).GetHashCode();
+        public override int GetHashCode() => (Name ?? string.Empty).GetHashCode() ^ (Value ?? string.Empty).GetHashCode();
+
+        public override string ToString() => $"{Name}={Value}";
     }
 
     /// <summary>A changed value of a property of a container parameter.</summary>

@@ -282,7 +282,7 @@ namespace Owen.ProgrammableRelay
     {
         public string AddressRegister { get; set; }
 
-        public uint Count { get; set; }
+        public long Count { get; set; }
 
         public int Index { get; set; }
 
@@ -291,7 +291,7 @@ namespace Owen.ProgrammableRelay
         internal int FirstRegister => Convert.ToInt32(AddressRegister ?? "0", 16);
 
         /// <summary>Adds to <paramref name="list"/> one entry per register of the range.</summary>
-        public void Generation(uint count, List<AddressOutside> list, StorageType storageType)
+        public void Generation(long count, List<AddressOutside> list, StorageType storageType)
         {
             for (var i = 0; i < count; i++)
                 list.Add(new AddressOutside { AddressRegister = (FirstRegister + i).ToString("X"), Count = 1, Index = list.Count, Description = Description });
