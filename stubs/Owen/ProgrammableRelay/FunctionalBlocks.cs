@@ -48,5 +48,20 @@ namespace Owen.ProgrammableRelay
     {
         /// <summary>Bytes of the simulated state of a PID with a valve: eight 32-bit values (the PID's fields and the valve's position and timer).</summary>
         public static int GetSimulatePidValveInstanceSize() => 8 * 4;
+
+        /// <summary>Bytes of the simulated state of a PID: its eight fields of 32 bits.</summary>
+        public static int GetSimulatePidInstanceSize() => FunctionalBlocks.GetBlock(FB.PID).Variables.Length * 4;
+    }
+
+    /// <summary>Alignment of addresses in the device's memory.</summary>
+    public static class MemoryAlignment
+    {
+        /// <summary>Bytes to add to <paramref name="address"/> to reach a multiple of <paramref name="alignment"/>.</summary>
+        public static int GetPadding(this int address, int alignment) =>
+            alignment <= 1 ? 0 : (alignment - address % alignment) % alignment;
+
+        /// <summary>Bytes to add to <paramref name="address"/> before a value of <paramref name="size"/> bytes: values align to their size, at most to <paramref name="alignment"/>.</summary>
+        public static int GetPadding(this int address, int size, int alignment) =>
+            address.GetPadding(Math.Max(1, Math.Min(size, alignment)));
     }
 }

@@ -215,6 +215,13 @@ namespace Owen.ProgrammableRelay
 
         public virtual bool CanChangeVariableType(VariableType newType) => true;
 
+        public bool IsExternal() => ReferenceType == ReferenceToDocumentType.External;
+
+        public bool IsInternal() => ReferenceType == ReferenceToDocumentType.Internal;
+
+        /// <summary>Whether the variable may be kept in retained memory: what refers to it from outside needs it in global memory.</summary>
+        public virtual bool IsRetainSupported() => IsInternal();
+
         public virtual void OnAddedToVariable(Guid variableUniqueId) => _variables.Add(variableUniqueId);
 
         public virtual void OnRemovedFromVariable(Guid variableUniqueId) => _variables.Remove(variableUniqueId);
