@@ -29,7 +29,6 @@ using Nevron.UI.WinForm.Docking;
 using Ninject;
 using Ninject.Syntax;
 using Owen.ControlLibrary;
-using Owen.ContentUpdater;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Dialogs;
 using Owen.ExternalInterfaces.Helpers;

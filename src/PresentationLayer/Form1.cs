@@ -15,7 +15,6 @@ using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Ninject;
 using Owen.Compiling;
-using Owen.ContentUpdater;
 using Owen.ControlLibrary;
 using Owen.ExternalInterfaces;
 using Owen.General;

@@ -15,7 +15,6 @@ using Nevron.UI.WinForm.Docking;
 using System.Windows.Forms;
 using AQteck.MessageBox;
 using ProgramRelayFBD.MVP;
-using Owen.ContentUpdater;
 using Owen.DeviceContainersVer2;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;

@@ -34,7 +34,6 @@ using ProgramRelayFBD.InfrastructureLayer.Serialization;
 using ProgramRelayFBD.PresentationLayer;
 using AQteck.MessageBox;
 using Ninject;
-using Owen.ContentUpdater;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Association;
 using Owen.ExternalInterfaces.Extensions;

@@ -1,7 +1,6 @@
 using Nevron.Diagram.WinForm;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Owen.ContentUpdater.Common;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
