@@ -6,29 +6,63 @@ namespace Owen.ProgrammableRelay.Events
     /// <summary>A variable's type changed.</summary>
     public class VariableTypeChangedEvent : DomainEvent
     {
-        public VariableTypeChangedEvent(VariableType oldValue, VariableType newValue, Guid variableUniqueId)
+        public VariableTypeChangedEvent(VariableType oldValue, VariableType newValue, Guid variableInfoGuid)
         {
             OldValue = oldValue;
             NewValue = newValue;
-            VariableUniqueId = variableUniqueId;
+            VariableInfoGuid = variableInfoGuid;
         }
 
         public VariableType OldValue { get; }
 
         public VariableType NewValue { get; }
 
-        public Guid VariableUniqueId { get; }
+        public Guid VariableInfoGuid { get; }
     }
 
     /// <summary>A variable's name changed.</summary>
     public class VariableNameChangedEvent : DomainEvent
     {
-        public VariableNameChangedEvent(Guid variableUniqueId)
+        public VariableNameChangedEvent(Guid variableInfoGuid)
+        {
+            VariableInfoGuid = variableInfoGuid;
+        }
+
+        public Guid VariableInfoGuid { get; }
+    }
+
+    /// <summary>The type of a variable of a remote device changed in its model.</summary>
+    public class RemoteVariableTypeChangedEvent : DomainEvent
+    {
+        public RemoteVariableTypeChangedEvent(Guid variableInfoGuid, Guid variableModelGuid, VariableType oldValue, VariableType newValue)
+        {
+            VariableInfoGuid = variableInfoGuid;
+            VariableModelGuid = variableModelGuid;
+            OldValue = oldValue;
+            NewValue = newValue;
+        }
+
+        public Guid VariableInfoGuid { get; }
+
+        public Guid VariableModelGuid { get; }
+
+        public VariableType OldValue { get; }
+
+        public VariableType NewValue { get; }
+    }
+
+    /// <summary>The name of a variable of a remote device changed in its model.</summary>
+    public class RemoteVariableNameChangedEvent : DomainEvent
+    {
+        public RemoteVariableNameChangedEvent(Guid variableUniqueId, Guid variableModelUniqueId)
         {
             VariableUniqueId = variableUniqueId;
+            VariableModelUniqueId = variableModelUniqueId;
         }
 
         public Guid VariableUniqueId { get; }
+
+        public Guid VariableModelUniqueId { get; }
     }
 }
 

@@ -5,7 +5,6 @@ using CommandProcessor;
 using Nevron.Diagram;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Events;
-using Owen.ProgrammableRelay.ValueObjects.ConfigurationSpecial;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Helper;

@@ -6,7 +6,6 @@ using Nevron.Diagram;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Events;
-using Owen.ProgrammableRelay.ValueObjects.ConfigurationSpecial;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Commands;
