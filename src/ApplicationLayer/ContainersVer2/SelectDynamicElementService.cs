@@ -1,6 +1,5 @@
 using Owen.DeviceContainersVer2;
 using Owen.DeviceContainersVer2.Entities;
-using Owen.DeviceContainersVer2.ExtensionMethods;
 using Owen.DeviceContainersVer2.Services;
 using Owen.DeviceContainersVer2.ValueObjects;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;

@@ -1,5 +1,4 @@
 using System;
-using Owen.ProgrammableRelay.ModbusDefinitions;
 using AQteck.InterfaceRs485.Models;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.DeviceInterfaces
