@@ -10,7 +10,8 @@ namespace Owen.ProgrammableRelay
 {
     /// <summary>
     /// What the program knows of one device: its names, family, memory, inputs and outputs and the blocks it runs.
-    /// Device-description files (<c>*.tag</c>) hold it as XML with the root element <c>DeviceDescription</c>.
+    /// Device-description files (<c>*.tag</c>) hold it as XML with the root element <c>DeviceDescription</c>: its properties as
+    /// elements, those of inputs, outputs, memory areas and blocks as attributes, the family's kind in <c>xsi:type</c>.
     /// </summary>
     [Serializable]
     [XmlRoot("DeviceDescription")]
@@ -252,11 +253,14 @@ namespace Owen.ProgrammableRelay
             this.modbusValues = modbusValues.ToList();
         }
 
+        [XmlAttribute]
         public StorageType StorageType { get; set; }
 
         /// <summary>Size in bytes; a negative size means as much as the family allows.</summary>
+        [XmlAttribute]
         public int Size { get; set; }
 
+        [XmlAttribute]
         public int Address { get; set; }
 
         /// <summary>Ranges of network registers of the area.</summary>
@@ -280,12 +284,16 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class AddressOutside
     {
+        [XmlAttribute]
         public string AddressRegister { get; set; }
 
+        [XmlAttribute]
         public long Count { get; set; }
 
+        [XmlAttribute]
         public int Index { get; set; }
 
+        [XmlAttribute]
         public string Description { get; set; }
 
         internal int FirstRegister => Convert.ToInt32(AddressRegister ?? "0", 16);
@@ -332,25 +340,42 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class InOutDescription : IInputOutputDescription
     {
+        private VariableType? _realVariableType;
+
+        [XmlAttribute]
         public string Title { get; set; }
 
+        [XmlAttribute]
         public string Description { get; set; }
 
+        [XmlAttribute]
         public VariableType PinType { get; set; }
 
+        [XmlAttribute]
         public int VariableIndex { get; set; }
 
         /// <summary>Container and parameter that hold the pin's settings, on devices with containers.</summary>
+        [XmlAttribute]
         public string ContainerName { get; set; }
 
+        [XmlAttribute]
         public int ParameterId { get; set; }
 
-        public VariableType RealVariableType { get; set; } = VariableType.Bool;
+        /// <summary>Type of the pin's variable; the pin's type when the file gives none.</summary>
+        [XmlAttribute]
+        public VariableType RealVariableType
+        {
+            get => _realVariableType ?? PinType;
+            set => _realVariableType = value;
+        }
 
+        [XmlAttribute]
         public string ModuleName { get; set; }
 
+        [XmlAttribute]
         public string Company { get; set; }
 
+        [XmlIgnore]
         public bool? UsedBitMask { get; set; }
 
         [XmlIgnore]
@@ -367,11 +392,14 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class ItemElements
     {
+        [XmlAttribute]
         public string NameType { get; set; }
 
         /// <summary>Group of the library the block stands in.</summary>
+        [XmlAttribute]
         public string NameGroup { get; set; }
 
+        [XmlAttribute]
         public FB TypeFB { get; set; }
     }
 
