@@ -1,0 +1,20 @@
+// Stand-in for the maker's framework: what analyzers ask of a program's builder (Owen.General.Interfaces).
+namespace Owen.General.Interfaces
+{
+    /// <summary>A visual object of the device's screens.</summary>
+    public interface IVisualObject
+    {
+    }
+
+    /// <summary>The builder of a program, as analyzers use it: memory to reserve and the root of the screens.</summary>
+    public interface IBuilderFacade
+    {
+        void ReserveRamMemoryBlock(int size);
+
+        void ReserveSystemRamMemoryBlock(int size);
+
+        void ReserveVisualizationRamMemoryBlock(int size);
+
+        void SetVisualRoot(IVisualObject visualObject);
+    }
+}
