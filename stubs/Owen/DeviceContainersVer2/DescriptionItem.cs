@@ -160,22 +160,6 @@ namespace Owen.DeviceContainersVer2
         string GetVariableNameByContainerName(string containerName);
     }
 
-    /// <summary>The linker's list of containers: variable name = container name.</summary>
-    public class ContainersSection
-    {
-        public ContainersSection(DescriptionItem containersNode)
-        {
-            Node = containersNode ?? new DescriptionItem("CONTAINERS");
-        }
-
-        public DescriptionItem Node { get; }
-
-        public string GetVariableNameByContainerName(string containerName) =>
-            Node.GetPropertyNamesByValue(containerName).FirstOrDefault();
-
-        public void SetVariableName(string variableName, string containerName) => Node.SetPropertyValue(variableName, containerName);
-    }
-
     /// <summary>Queries over lists of items.</summary>
     public static class DescriptionItemExtensions
     {

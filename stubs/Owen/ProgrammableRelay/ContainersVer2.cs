@@ -137,5 +137,11 @@ namespace Owen.ProgrammableRelay.Series200
         public string HardwareDev { get; set; }
 
         public string Name { get; set; }
+
+        /// <summary>Library, relative to the program's folder, that holds the module's factory.</summary>
+        public string Library { get; set; }
+
+        /// <summary>Full name of the factory type in that library.</summary>
+        public string ModuleFactory { get; set; }
     }
 }
