@@ -1,3 +1,5 @@
+using Owen.ProgrammableRelay;
+
 namespace ProgramRelayFBD;
 
 [Serializable]

@@ -1,5 +1,7 @@
 using Nevron.Drawing;
 using ProgramRelayFBD.Properties;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD;
 

@@ -1,3 +1,6 @@
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
+
 namespace ProgramRelayFBD;
 
 /// <summary>
