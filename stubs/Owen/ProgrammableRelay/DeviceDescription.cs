@@ -10,7 +10,8 @@ namespace Owen.ProgrammableRelay
 {
     /// <summary>
     /// What the program knows of one device: its names, family, memory, inputs and outputs and the blocks it runs.
-    /// Device-description files (<c>*.tag</c>) hold it as XML with the root element <c>DeviceDescription</c>.
+    /// Device-description files (<c>*.tag</c>) hold it as XML with the root element <c>DeviceDescription</c>: its properties as
+    /// elements, those of inputs, outputs, memory areas and blocks as attributes, the family's kind in <c>xsi:type</c>.
     /// </summary>
     [Serializable]
     [XmlRoot("DeviceDescription")]
@@ -44,6 +45,12 @@ namespace Owen.ProgrammableRelay
         public ushort LoaderDeviceVersion { get; set; }
 
         public int ExtensionSlotCount { get; set; }
+
+        /// <summary>Number of slots for interface modules.</summary>
+        public int SlotCount { get; set; }
+
+        /// <summary>How the device is debugged on line, or null when it cannot be.</summary>
+        public OnlineDebugProtocolDescription OnlineDebugProtocolDescription { get; set; }
 
         public TypeCalibration TypeCalibration { get; set; } = TypeCalibration.NotCalibration;
 
@@ -154,6 +161,26 @@ namespace Owen.ProgrammableRelay
         public override string ToString() => Name;
     }
 
+    /// <summary>The description of an extension module, in the same file format as a device's.</summary>
+    [Serializable]
+    public class ModuleDescription : DeviceDescription
+    {
+        private static readonly XmlSerializer ModuleSerializer = new(typeof(ModuleDescription), new XmlRootAttribute("DeviceDescription"));
+
+        public static new ModuleDescription LoadDescription(Stream stream)
+        {
+            if (stream == null) throw new ArgumentNullException(nameof(stream));
+            try
+            {
+                return (ModuleDescription)ModuleSerializer.Deserialize(stream);
+            }
+            catch (InvalidOperationException ex)
+            {
+                throw new Exceptions.DeviceDescriptionException(ex.GetBaseException().Message);
+            }
+        }
+    }
+
     /// <summary>Family of devices: what its devices share.</summary>
     [Serializable]
     [XmlInclude(typeof(ContainersVer2System))]
@@ -226,11 +253,14 @@ namespace Owen.ProgrammableRelay
             this.modbusValues = modbusValues.ToList();
         }
 
+        [XmlAttribute]
         public StorageType StorageType { get; set; }
 
         /// <summary>Size in bytes; a negative size means as much as the family allows.</summary>
+        [XmlAttribute]
         public int Size { get; set; }
 
+        [XmlAttribute]
         public int Address { get; set; }
 
         /// <summary>Ranges of network registers of the area.</summary>
@@ -254,18 +284,22 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class AddressOutside
     {
+        [XmlAttribute]
         public string AddressRegister { get; set; }
 
-        public uint Count { get; set; }
+        [XmlAttribute]
+        public long Count { get; set; }
 
+        [XmlAttribute]
         public int Index { get; set; }
 
+        [XmlAttribute]
         public string Description { get; set; }
 
         internal int FirstRegister => Convert.ToInt32(AddressRegister ?? "0", 16);
 
         /// <summary>Adds to <paramref name="list"/> one entry per register of the range.</summary>
-        public void Generation(uint count, List<AddressOutside> list, StorageType storageType)
+        public void Generation(long count, List<AddressOutside> list, StorageType storageType)
         {
             for (var i = 0; i < count; i++)
                 list.Add(new AddressOutside { AddressRegister = (FirstRegister + i).ToString("X"), Count = 1, Index = list.Count, Description = Description });
@@ -306,25 +340,42 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class InOutDescription : IInputOutputDescription
     {
+        private VariableType? _realVariableType;
+
+        [XmlAttribute]
         public string Title { get; set; }
 
+        [XmlAttribute]
         public string Description { get; set; }
 
+        [XmlAttribute]
         public VariableType PinType { get; set; }
 
+        [XmlAttribute]
         public int VariableIndex { get; set; }
 
         /// <summary>Container and parameter that hold the pin's settings, on devices with containers.</summary>
+        [XmlAttribute]
         public string ContainerName { get; set; }
 
-        public uint ParameterId { get; set; }
+        [XmlAttribute]
+        public int ParameterId { get; set; }
 
-        public VariableType RealVariableType { get; set; } = VariableType.Bool;
+        /// <summary>Type of the pin's variable; the pin's type when the file gives none.</summary>
+        [XmlAttribute]
+        public VariableType RealVariableType
+        {
+            get => _realVariableType ?? PinType;
+            set => _realVariableType = value;
+        }
 
+        [XmlAttribute]
         public string ModuleName { get; set; }
 
+        [XmlAttribute]
         public string Company { get; set; }
 
+        [XmlIgnore]
         public bool? UsedBitMask { get; set; }
 
         [XmlIgnore]
@@ -341,12 +392,22 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class ItemElements
     {
+        [XmlAttribute]
         public string NameType { get; set; }
 
         /// <summary>Group of the library the block stands in.</summary>
+        [XmlAttribute]
         public string NameGroup { get; set; }
 
+        [XmlAttribute]
         public FB TypeFB { get; set; }
+    }
+
+    /// <summary>The protocol a device is debugged on line with.</summary>
+    [Serializable]
+    public class OnlineDebugProtocolDescription
+    {
+        public int Version { get; set; }
     }
 
     /// <summary>What a device offers as a Modbus master.</summary>
