@@ -678,7 +678,29 @@ namespace Nevron.Diagram
         protected override void OnLeave(EventArgs e)
         {
             base.OnLeave(e);
-            if (Label != null) Label.Text = Text;
+            Commit();
         }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (!Visible) Commit();
+        }
+
+        /// <summary>Writes the text to the label once and takes the box off its parent.</summary>
+        private void Commit()
+        {
+            if (Label == null || _committed || Parent == null) return;
+            _committed = true;
+            Label.Text = Text;
+            var parent = Parent;
+            parent.BeginInvoke(new Action(() =>
+            {
+                parent.Controls.Remove(this);
+                Dispose();
+            }));
+        }
+
+        private bool _committed;
     }
 }

@@ -4,6 +4,7 @@ using Nevron.Filters;
 namespace Nevron.Collections
 {
     /// <summary>The library's list of nodes, base of the node lists.</summary>
+    [Serializable]
     public class NList : List<Nevron.Dom.INNode>
     {
         public NList() { }
@@ -86,6 +87,7 @@ namespace Nevron.Dom
     }
 
     /// <summary>A list of nodes, filtered as the caller asks.</summary>
+    [Serializable]
     public class NNodeList : Nevron.Collections.NList
     {
         public NNodeList() { }

@@ -17,6 +17,11 @@ namespace Nevron.GraphicsCore
         public float Millimeters { get; }
 
         public override string ToString() => Name;
+
+        /// <summary>Units are equal by name, so a unit read back from a file equals the static one.</summary>
+        public override bool Equals(object obj) => obj is NMeasurementUnit other && other.GetType() == GetType() && other.Name == Name;
+
+        public override int GetHashCode() => Name.GetHashCode();
     }
 
     /// <summary>The graphic units: pixel, point, inch and millimetre.</summary>
@@ -60,8 +65,8 @@ namespace Nevron.GraphicsCore
         private static float Convert(NMeasurementUnit from, NMeasurementUnit to, float value, float dpi)
         {
             float pixel = 25.4f / dpi;
-            float mm = value * (from == NGraphicsUnit.Pixel ? pixel : from.Millimeters);
-            return mm / (to == NGraphicsUnit.Pixel ? pixel : to.Millimeters);
+            float mm = value * (NGraphicsUnit.Pixel.Equals(from) ? pixel : from.Millimeters);
+            return mm / (NGraphicsUnit.Pixel.Equals(to) ? pixel : to.Millimeters);
         }
     }
 }

@@ -236,11 +236,11 @@ namespace Nevron.Diagram.WinForm
             Controller.Tools.AddRange(new NTool[]
             {
                 new NContextMenuTool(),
-                new NCreateConnectorTool { Enabled = false },
-                new NCreateTextTool { Enabled = false },
-                new NPanTool { Enabled = false },
-                new NMoveTool(),
+                new NCreateConnectorTool(),
+                new NCreateTextTool(),
+                new NPanTool(),
                 new NSelectorTool(),
+                new NMoveTool(),
                 new NDragDropTargetTool(),
                 new NKeyboardTool()
             });
@@ -577,7 +577,17 @@ namespace Nevron.Diagram.WinForm
             base.OnDoubleClick(e);
             var hit = HitTestShape(Controller.MouseInfo.ScenePoint);
             (hit as NShape)?.OnDoubleClick(new NViewEventArgs(this));
-            Controller.Dispatch(t => t.ProcessDoubleClick(e));
+            if (!Controller.Dispatch(t => t.ProcessDoubleClick(e)) && hit is NShape { Protection.InplaceEdit: false } shape && shape.Labels?.DefaultLabel is { } label)
+                StartInplaceEdit(label);
+        }
+
+        /// <summary>Shows the label's edit box over the label.</summary>
+        private void StartInplaceEdit(NLabel label)
+        {
+            var control = label.CreateInplaceEditControl(Controller.MouseInfo.DevicePoint);
+            if (control is NInplaceEditTextBox box) box.Transform(SceneToDevice);
+            Controls.Add(control);
+            control.Focus();
         }
 
         protected override void OnMouseWheel(MouseEventArgs e)

@@ -12,7 +12,15 @@ namespace Nevron.Diagram.WinForm
     /// <summary>Base of the tools: each gets the view's input while enabled and says whether it took it.</summary>
     public abstract class NTool
     {
-        private bool _enabled = true;
+        private bool _enabled;
+
+        protected NTool() : this(true) { }
+
+        /// <summary>Sets whether the tool starts enabled, without calling the Enabled setter.</summary>
+        protected NTool(bool enabled)
+        {
+            _enabled = enabled;
+        }
 
         public string Name { get; set; }
 
@@ -87,6 +95,10 @@ namespace Nevron.Diagram.WinForm
     /// <summary>A tool that works from where the mouse was pressed.</summary>
     public abstract class NDragTool : NTool
     {
+        protected NDragTool() { }
+
+        protected NDragTool(bool enabled) : base(enabled) { }
+
         public NMouseInfo StartMouseInfo { get; } = new NMouseInfo();
 
         protected void RecordStart()
@@ -266,7 +278,7 @@ namespace Nevron.Diagram.WinForm
         private NPort _fromPort;
         private NPort _toPort;
 
-        public NCreateConnectorTool()
+        public NCreateConnectorTool() : base(false)
         {
             Name = NDWFR.ToolCreateConnector;
         }
@@ -389,7 +401,7 @@ namespace Nevron.Diagram.WinForm
     /// <summary>Creates a text where the mouse is released.</summary>
     public class NCreateTextTool : NDragTool
     {
-        public NCreateTextTool()
+        public NCreateTextTool() : base(false)
         {
             Name = NDWFR.ToolCreateText;
         }
@@ -427,6 +439,8 @@ namespace Nevron.Diagram.WinForm
     /// <summary>Base of the tools that drag something over the drawing.</summary>
     public class NDrawingDragTool : NDragTool
     {
+        public NDrawingDragTool() : base(false) { }
+
         public override bool ProcessMouseDown(MouseEventArgs e)
         {
             RecordStart();
@@ -439,7 +453,7 @@ namespace Nevron.Diagram.WinForm
     {
         private Point _last;
 
-        public NPanTool()
+        public NPanTool() : base(false)
         {
             Name = NDWFR.ToolPan;
         }
