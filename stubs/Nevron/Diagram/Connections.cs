@@ -273,8 +273,8 @@ namespace Nevron.Diagram
         public override void Paint(NPaintContext context)
         {
             if (!Visible || _points.Length < 2) return;
-            var stroke = ComposeStyle().StrokeStyle ?? new NStrokeStyle(0.25f, Color.Black);
-            using var pen = new Pen(stroke.Color, Math.Max(0.25f, stroke.Width.Value)) { DashStyle = stroke.Pattern };
+            var stroke = ComposeStyle().StrokeStyle ?? new NStrokeStyle();
+            using var pen = stroke.CreatePen();
             context.Graphics.DrawLines(pen, _points.Select(p => p.ToPointF()).ToArray());
         }
     }

@@ -151,8 +151,8 @@ namespace Nevron.Diagram
             var g = context.Graphics;
             if (IsClosed && style.FillStyle != null)
                 using (var brush = style.FillStyle.CreateBrush(Bounds)) g.FillPath(brush, path);
-            var stroke = style.StrokeStyle ?? new NStrokeStyle(0.25f, Color.Black);
-            using var pen = new Pen(stroke.Color, stroke.Width.Value) { DashStyle = stroke.Pattern };
+            var stroke = style.StrokeStyle ?? new NStrokeStyle();
+            using var pen = stroke.CreatePen();
             g.DrawPath(pen, path);
         }
     }
@@ -510,8 +510,7 @@ namespace Nevron.Diagram
                 var rect = Bounds.ToRectangleF();
                 if (style.FillStyle != null)
                     using (var brush = style.FillStyle.CreateBrush(rect)) context.Graphics.FillRectangle(brush, rect);
-                using var pen = (style.StrokeStyle ?? new NStrokeStyle(0.25f, Color.Black)).CreatePen();
-                pen.Width = Math.Max(0.25f, style.StrokeStyle?.Width.Value ?? 0.25f);
+                using var pen = (style.StrokeStyle ?? new NStrokeStyle()).CreatePen();
                 context.Graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);
             }
             else

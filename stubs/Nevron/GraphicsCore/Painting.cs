@@ -115,7 +115,7 @@ namespace Nevron.GraphicsCore
             if (fillStyle != null)
                 using (var brush = fillStyle.CreateBrush(r)) DeviceGraphics.FillRectangle(brush, r);
             if (strokeStyle != null)
-                using (var pen = new Pen(strokeStyle.Color, Math.Max(0.1f, strokeStyle.Width.Value)) { DashStyle = strokeStyle.Pattern })
+                using (var pen = strokeStyle.CreatePen())
                     DeviceGraphics.DrawRectangle(pen, r.X, r.Y, r.Width, r.Height);
         }
     }

@@ -153,6 +153,8 @@ namespace Nevron.GraphicsCore
     {
     }
 
+    public enum LinePattern { Solid, Dash, Dot, DashDot, DashDotDot, Custom }
+
     /// <summary>How lines are stroked.</summary>
     [Serializable]
     public class NStrokeStyle : ICloneable
@@ -171,33 +173,33 @@ namespace Nevron.GraphicsCore
 
         public Color Color { get; set; }
 
-        public DashStyle Pattern { get; set; } = DashStyle.Solid;
+        public LinePattern Pattern { get; set; } = LinePattern.Solid;
 
-        /// <summary>A 16-bit dash pattern: each set bit draws one unit; 0 draws solid.</summary>
-        public int CustomPattern
-        {
-            get => _customPattern;
-            set
-            {
-                _customPattern = value;
-                Pattern = value == 0 ? DashStyle.Solid : DashStyle.Custom;
-            }
-        }
+        /// <summary>The 16-bit dash pattern used when the pattern is Custom: each set bit draws one unit.</summary>
+        public int CustomPattern { get; set; }
 
         public DashCap DashCap { get; set; } = DashCap.Flat;
 
-        private int _customPattern;
-
         public virtual object Clone() => MemberwiseClone();
 
-        public Pen CreatePen() => CreatePen(Math.Max(Width.Value, 1f));
+        /// <summary>The width in scene millimetres: the width is in points.</summary>
+        public float SceneWidth => Math.Max(0.1f, Width.Value * 25.4f / 72f);
+
+        /// <summary>A pen of this style, as wide as the style says in the scene.</summary>
+        public Pen CreatePen() => CreatePen(SceneWidth);
 
         /// <summary>A pen of this style with the given width.</summary>
         public Pen CreatePen(float width)
         {
             var pen = new Pen(Color, width) { DashCap = DashCap };
-            if (Pattern != DashStyle.Custom) pen.DashStyle = Pattern;
-            else pen.DashPattern = DashPatternOf(_customPattern);
+            switch (Pattern)
+            {
+                case LinePattern.Dash: pen.DashStyle = DashStyle.Dash; break;
+                case LinePattern.Dot: pen.DashStyle = DashStyle.Dot; break;
+                case LinePattern.DashDot: pen.DashStyle = DashStyle.DashDot; break;
+                case LinePattern.DashDotDot: pen.DashStyle = DashStyle.DashDotDot; break;
+                case LinePattern.Custom when CustomPattern != 0: pen.DashPattern = DashPatternOf(CustomPattern); break;
+            }
             return pen;
         }
 
