@@ -3,7 +3,6 @@ using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Linker;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
-using ProgramRelayFBD.DomainLayer.ContainersVer2.Masters;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications;
@@ -15,7 +14,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Owen.DeviceContainersVer2;
 using Owen.DeviceContainersVer2.ValueObjects;
-using ProgramRelayFBD.DomainLayer.ContainersVer2.Model.Logic;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {
