@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Nevron.Diagram;
 using Nevron.Dom;
+using Nevron.UI.WinForm.Controls;
 
 namespace Owen.ExternalInterfaces
 {
@@ -82,6 +83,18 @@ namespace Owen.ExternalInterfaces
         }
 
         public object ProvideReference(Type referenceType) => referenceType.IsInstanceOfType(this) ? this : null;
+
+        /// <summary>Tells the handlers that the document was modified, unless the service is paused or stopped.</summary>
+        public void Signal()
+        {
+            if (Status == ServiceStatus.Started && _document is NDrawingDocument drawing)
+            {
+                foreach (var handler in _handlers)
+                {
+                    handler.PerformModifiedHandler(drawing);
+                }
+            }
+        }
 
         private void Attach()
         {
@@ -180,6 +193,19 @@ namespace Owen.ExternalInterfaces
             foreach (var node in nodes.ToList())
             {
                 node.BringToFront();
+            }
+        }
+
+        /// <summary>Every node of the collection and, depth first, every node below each.</summary>
+        public static IEnumerable<NTreeNode> GetAllTreeNodes(this IEnumerable<NTreeNode> nodes)
+        {
+            foreach (var node in nodes)
+            {
+                yield return node;
+                foreach (var child in node.Nodes.GetAllTreeNodes())
+                {
+                    yield return child;
+                }
             }
         }
 
