@@ -3,8 +3,6 @@ using System.Security.Cryptography;
 using System.Xml.Serialization;
 using Modbus;
 using Modbus.Device;
-using Owen.ContentUpdater.Common;
-using Owen.ContentUpdater.Common.MessageTransport;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.MxProtocolCommon;
