@@ -8,14 +8,11 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
     using Nevron.Drawing;
-    using Owen.ControlLibrary.Services;
-    using Owen.ControlLibrary.ValueTypes;
     using Owen.ExternalInterfaces.PlcTypes.PlcMemarr;
     using Owen.General;
     using Owen.General.Enums;
     using Owen.ProgrammableRelay;
     using Owen.ProgrammableRelay.Events;
-    using Owen.ProgrammableRelay.Operations;
     using ProgramRelayFBD.ApplicationLayer;
     using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
     using ProgramRelayFBD.ApplicationLayer.Interfaces;

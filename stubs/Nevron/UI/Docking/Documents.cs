@@ -68,7 +68,7 @@ namespace Nevron.UI.WinForm.Docking
             DocumentViewHost = new NDocumentViewHost(this);
             var view = base.DocumentView;
             view.SelectedIndexChanged += (_, _) => OnActiveDocumentChanged(new DocumentEventArgs(ActiveDocument));
-            var closeItem = new ToolStripMenuItem("Close");
+            var closeItem = new ToolStripMenuItem(Nevron.Globalization.NLocalizationManager.Instance.Translate("Close"));
             closeItem.Click += (_, _) => CloseActiveDocument();
             view.ContextMenuStrip = new ContextMenuStrip();
             view.ContextMenuStrip.Items.Add(closeItem);
@@ -125,7 +125,7 @@ namespace Nevron.UI.WinForm.Docking
         }
 
         /// <summary>Closes a document unless a DocumentClosing handler cancels it.</summary>
-        public bool CloseDocument(NUIDocument document)
+        internal bool CloseDocument(NUIDocument document)
         {
             var args = new DocumentCancelEventArgs(document);
             OnDocumentClosing(args);
