@@ -87,6 +87,7 @@ public sealed class VariableReferenceFromContainer : BaseReferenceToVariableDesc
     /// </summary>
     public override void OnAddedToVariable(Guid variableUniqueId)
     {
+        base.OnAddedToVariable(variableUniqueId);
         _bindingVariableUniqueId = variableUniqueId;
         DomainEvents.Raise(new VariableReferenceFromContainerCreatedEvent(Parameter.ContainerName,
             Parameter.ParameterUniqueId, ReferenceAction, variableUniqueId));

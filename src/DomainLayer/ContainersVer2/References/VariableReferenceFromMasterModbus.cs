@@ -47,6 +47,7 @@ public sealed class VariableReferenceFromMasterModbus : BaseReferenceToVariableD
     /// <summary>Tells the master that its remote variable lost the variable used as its command.</summary>
     public override void OnRemovedFromVariable(Guid variableUniqueId)
     {
+        base.OnRemovedFromVariable(variableUniqueId);
         DomainEvents.Raise(new VariableReferenceFromMasterRemovedEvent(_target.Model.UniqueId));
     }
 

@@ -49,6 +49,7 @@ public sealed class VariableReferenceFromVisualization : BaseReferenceToVariable
     /// <summary>Tells the visualization that the element lost its variable.</summary>
     public override void OnRemovedFromVariable(Guid variableUniqueId)
     {
+        base.OnRemovedFromVariable(variableUniqueId);
         DomainEvents.Raise(new VariableReferenceFromVisualizationRemovedEvent(TargetUniqueId, variableUniqueId));
     }
 
