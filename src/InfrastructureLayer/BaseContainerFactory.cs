@@ -4,7 +4,6 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Helper;
 using System.Windows.Forms;
 using ProgramRelayFBD.ApplicationLayer;
-using ProgramRelayFBD.ApplicationLayer.Macroes;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.ApplicationLayer.Simulation;

@@ -10,7 +10,6 @@ using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using ProgramRelayFBD.DomainLayer;
-using ProgramRelayFBD.DomainLayer.Simulation.Simulator;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master;
@@ -19,7 +18,6 @@ using Nevron.Diagram;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.Properties;
-using ProgramRelayFBD.Presenters.VariablesTable;
 
 namespace ProgramRelayFBD.InfrastructureLayer
 {

@@ -1,7 +1,6 @@
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Compilers;
-using ProgramRelayFBD.DomainLayer.Services.Document;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

@@ -29,7 +29,6 @@ using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
-using ProgramRelayFBD.DomainLayer.Containers;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.VariableReferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.VariableReferences;
@@ -38,6 +37,7 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Pro
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

@@ -14,7 +14,6 @@ using ProgramRelayFBD.ApplicationLayer.DeviceSettings.BoundaryObjects;
 using ProgramRelayFBD.ApplicationLayer.Interfaces;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
-using ProgramRelayFBD.ApplicationLayer.TaskExtension;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2;

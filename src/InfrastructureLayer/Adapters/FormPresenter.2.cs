@@ -1,7 +1,14 @@
+using ProgramRelayFBD.ApplicationLayer.Interfaces;
+using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
+using ProgramRelayFBD.ApplicationLayer;
+using ProgramRelayFBD.DomainLayer.Interfaces;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using ProgramRelayFBD.ApplicationLayer.Simulation;
+using ProgramRelayFBD.DomainLayer.Project;
+using ProgramRelayFBD.DomainLayer;
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 
 using AddOn.Messages;
-using Extension;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
@@ -9,12 +16,8 @@ using Owen.ProgrammableRelay;
 using ProgramRelayFBD.MVP;
 using System.ComponentModel;
 using System.Globalization;
-using Programmer.Exceptions;
-using ProgramRelayFBD.Extension;
 using Presenters;
 using Serialization;
-using Presenters.DatLoader;
-using DetectWidget;
 
 public sealed partial class FormPresenter : BasePresenter<IFormView>,
     IConfigurationParameters,

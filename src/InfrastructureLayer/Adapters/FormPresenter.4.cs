@@ -39,7 +39,6 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
 using ProgramRelayFBD.InfrastructureLayer.SchemeEditor;
-using ProgramRelayFBD.InfrastructureLayer.SchemeEditor.Compiling;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.Presenters;
 using ProgramRelayFBD.PresentationLayer;

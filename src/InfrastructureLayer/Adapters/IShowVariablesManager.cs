@@ -2,6 +2,7 @@ using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Factories;
 using System.Windows.Forms;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

@@ -11,7 +11,6 @@ using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
 using ProgramRelayFBD.Presenters;
-using ProgramRelayFBD.Services;
 using System;
 using System.Collections.Generic;
 using System.IO;

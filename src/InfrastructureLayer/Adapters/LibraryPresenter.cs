@@ -14,7 +14,6 @@ using ProgramRelayFBD.ApplicationLayer.ComponentsLibrary;
 using ProgramRelayFBD.ApplicationLayer.ST;
 using ProgramRelayFBD.DomainLayer.ElementBuilders;
 using ProgramRelayFBD.DomainLayer.Factories;
-using ProgramRelayFBD.DomainLayer.LibGenerator;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.HyperLinks;
 using ProgramRelayFBD.Macroes;

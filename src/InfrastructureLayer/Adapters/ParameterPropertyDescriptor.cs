@@ -7,6 +7,7 @@ using Owen.ExternalInterfaces;
 using Owen.DeviceContainersVer2.ValueObjects;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 

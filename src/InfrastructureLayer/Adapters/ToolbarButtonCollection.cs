@@ -28,7 +28,7 @@ internal sealed class ToolbarButtonCollection : IToolbarCommandCollection {
 	/// <summary>
 	/// The list enumerator is returned directly, so calling Add or Clear while iterating throws.
 	/// </summary>
-	public IEnumerator<(System.Guid commandUId, NCommand command, string toolbarName)> GetEnumerator() {
+	public IEnumerator<(System.Guid, NCommand, string)> GetEnumerator() {
 		return _entries.GetEnumerator();
 	}
 

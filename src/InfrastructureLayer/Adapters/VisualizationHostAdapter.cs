@@ -18,9 +18,6 @@ using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.Services.PasteToDiagram;
-using ProgramRelayFBD.DomainLayer.SchemeModels.Subroutines.Elements;
-using ProgramRelayFBD.DomainLayer.SchemeModels.UserPrograms.Elements;
-using ProgramRelayFBD.DomainLayer.Series200.Elements;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
 using ProgramRelayFBD.DomainLayer.Helper;
 using ProgramRelayFBD.ApplicationLayer;
@@ -30,6 +27,7 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2;
 using ProgramRelayFBD.Proxies;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.Models;
+using ProgramRelayFBD.DomainLayer;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

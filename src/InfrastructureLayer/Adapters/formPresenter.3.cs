@@ -1,3 +1,4 @@
+using static ProgramRelayFBD.SettingSerialPort;
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {
 	using System;
@@ -12,7 +13,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 	using System.Threading;
 	using System.Threading.Tasks;
 	using System.Windows;
-	using System.Windows.Controls;
 	using System.Windows.Forms;
 	using System.Xml.Serialization;
 	using AQteck.MessageBox;
@@ -33,43 +33,22 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 	using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 	using ProgramRelayFBD.ApplicationLayer.Simulation;
 	using ProgramRelayFBD.ApplicationLayer.ST;
-	using ProgramRelayFBD.Commands;
-	using ProgramRelayFBD.Commands.Interfaces;
-	using ProgramRelayFBD.Common.ContainersVer2.DiscoveryProcess;
 	using ProgramRelayFBD.DomainLayer;
-	using ProgramRelayFBD.DomainLayer.Comparers;
 	using ProgramRelayFBD.DomainLayer.Compilers;
 	using ProgramRelayFBD.DomainLayer.ContainersVer2;
-	using ProgramRelayFBD.DomainLayer.ContainersVer2.Entities;
 	using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
-	using ProgramRelayFBD.DomainLayer.ContainersVer2.ServiceContainerRequestData;
 	using ProgramRelayFBD.DomainLayer.Events;
-	using ProgramRelayFBD.DomainLayer.Generators;
 	using ProgramRelayFBD.DomainLayer.Interfaces;
 	using ProgramRelayFBD.DomainLayer.Macroes;
-	using ProgramRelayFBD.DomainLayer.Networks;
-	using ProgramRelayFBD.DomainLayer.Parameters;
 	using ProgramRelayFBD.DomainLayer.Project;
 	using ProgramRelayFBD.DomainLayer.ST;
-	using ProgramRelayFBD.DomainLayer.ST.Namespaces;
-	using ProgramRelayFBD.DomainLayer.Variables;
-	using ProgramRelayFBD.DomainLayer.Variables.Pouns;
 	using ProgramRelayFBD.Factories;
 	using ProgramRelayFBD.Helper;
 	using ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings;
 	using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
-	using ProgramRelayFBD.InfrastructureLayer.Adapters.ST.Interfaces;
-	using ProgramRelayFBD.InfrastructureLayer.Adapters.ST.MonitorLibrary;
-	using ProgramRelayFBD.InfrastructureLayer.Adapters.ST.MonitorLibrary.Visuals;
-	using ProgramRelayFBD.InfrastructureLayer.SettingAdapters.Integration;
-	using ProgramRelayFBD.Messages;
 	using ProgramRelayFBD.Presenters;
 	using ProgramRelayFBD.Properties;
-	using ProgramRelayFBD.Services;
-	using ProgramRelayFBD.Services.ProjectSerialization;
-	using ProgramRelayFBD.Services.SchemeEditor;
 	using ProgramRelayFBD.Views;
-	using ProgramRelayFBD.Views.ST;
 	using Convert = System.Convert;
 	using IContainer = ProgramRelayFBD.DomainLayer.Interfaces.IContainer;
 	using IDocumentContainer = Owen.ExternalInterfaces.Interfaces.IDocumentContainer;

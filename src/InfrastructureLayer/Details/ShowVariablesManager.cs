@@ -5,6 +5,7 @@ using ProgramRelayFBD.PresentationLayer;
 using System.Windows.Forms;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details
 {

@@ -15,7 +15,6 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable;
 using ProgramRelayFBD.Models;
 using ProgramRelayFBD.Presenters;
 using ProgramRelayFBD.Views;
-using ProgramRelayFBD.DomainLayer.Specifications;
 using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using Owen.ProgrammableRelay;

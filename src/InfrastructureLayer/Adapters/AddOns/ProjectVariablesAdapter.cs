@@ -14,7 +14,6 @@ using ProgramRelayFBD.Helper;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using DomainLayer.ContainersVer2.Controllers;
 using ProgramRelayFBD.ApplicationLayer.AddOns;
 using ProgramRelayFBD.Models;
 using DomainLayer.VariableDescriptors;
@@ -32,7 +31,7 @@ internal sealed class ProjectVariablesAdapter : BaseAddOnHost, IProjectVariables
     /// </summary>
     private readonly List<ProgramCode> _programList;
     private readonly CollectCompiledProjectVariablesService _collectCompiledProjectVariables;
-    private readonly IVariableInfoRepository _variableInfoRepository;
+    private readonly DomainLayer.IVariableInfoRepository _variableInfoRepository;
 
     public ProjectVariablesAdapter(FormPresenter mainPresenter) : base(mainPresenter)
     {

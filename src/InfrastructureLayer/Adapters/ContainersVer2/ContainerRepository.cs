@@ -12,8 +12,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
     using DomainLayer.ContainersVer2;
     using DomainLayer.ContainersVer2.Exceptions;
     using DomainLayer.ContainersVer2.Model;
-    using DomainLayer.DescriptionItemsQuery;
-    using DomainLayer.DescriptionItemsQuery.Specifications;
     using ProgramRelayFBD.Elements.DynamicElements;
     using Owen.ProgrammableRelay.ContainersVer2;
     using Owen.ProgrammableRelay;

@@ -1,21 +1,17 @@
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer;
-using ProgramRelayFBD.ApplicationLayer.Compilers;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
-using ProgramRelayFBD.ApplicationLayer.ContainersVer2.GenerateElementServices;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications;
-using ProgramRelayFBD.DomainLayer.ContainersVer2.Visitors.GenerateElementVisitors;
 using ProgramRelayFBD.DomainLayer.SchemeAnalyzer;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.DomainLayer.ST;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
 using ProgramRelayFBD.Helper;
-using ProgramRelayFBD.Properties.RelayType.Compilation;
 using System.Collections.Generic;
 using System.Linq;
 

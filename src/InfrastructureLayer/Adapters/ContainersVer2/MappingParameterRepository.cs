@@ -33,7 +33,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 			return snapshot is null ? null: new MappingParameter(snapshot);
 		}
 
-		public MappingParameter? LoadByRealVariableAddress(VariableLocation variableLocation, IVariableInfoRepository variableInfoRepo, Owen.ProgrammableRelay.ProgramCode program)
+		public MappingParameter? LoadByRealVariableAddress(VariableLocation variableLocation, DomainLayer.ContainersVer2.IVariableInfoRepository variableInfoRepo, Owen.ProgrammableRelay.ProgramCode program)
 		{
 			var variableInfo = variableInfoRepo.GetByRealVariableLocation(variableLocation, program);
 			if(variableInfo == null)

@@ -8,6 +8,7 @@ using ProgramRelayFBD.DomainLayer;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 {

@@ -1,7 +1,6 @@
 using ProgramRelayFBD.ApplicationLayer;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.ApplicationLayer.ExtensionsDeviceSettings;
 using ProgramRelayFBD.DomainLayer;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings

@@ -6,6 +6,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
+using ProgramRelayFBD.DomainLayer.Entities;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Macros
 {

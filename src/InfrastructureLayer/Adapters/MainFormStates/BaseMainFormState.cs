@@ -18,7 +18,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
         {
         }
 
-        internal virtual Task HandleSwitchModeSimulator(PresentationLayer.Form1 form)
+        internal virtual Task HandleSwitchModeSimulator(ProgramRelayFBD.PresentationLayer.Form1 form)
         {
             return Task.FromResult(false);
         }
@@ -36,7 +36,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
             SelectProperty(grid, GetElementPropertyGridTitle(title), obj);
         }
 
-        internal virtual Task ResetState(PresentationLayer.Form1 form)
+        internal virtual Task ResetState(ProgramRelayFBD.PresentationLayer.Form1 form)
         {
             return Task.FromResult(false);
         }
@@ -69,7 +69,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
             }
         }
 
-        protected void SetLibraryBrowserEnabled(bool enabled, PresentationLayer.Form1 form)
+        protected void SetLibraryBrowserEnabled(bool enabled, ProgramRelayFBD.PresentationLayer.Form1 form)
         {
             // Turns every library group's view on or off together, so no band stays usable while
             // others are locked.

@@ -15,7 +15,6 @@ using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
-using Owen.General.DomainEvents;
 using Owen.ProgrammableRelay;
 using System;
 using System.Collections.Generic;

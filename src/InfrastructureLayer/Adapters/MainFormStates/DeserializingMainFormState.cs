@@ -1,7 +1,5 @@
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
-using ProgramRelayFBD.ApplicationLayer.SchemeEditor.CanvasTools;
-using ProgramRelayFBD.ApplicationLayer.ViewModels;
 using ProgramRelayFBD.PresentationLayer;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;

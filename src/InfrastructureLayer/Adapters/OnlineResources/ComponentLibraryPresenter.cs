@@ -18,6 +18,7 @@ using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.PresentationLayer.Presenters;
 using ProgramRelayFBD.Properties;
 using Resources = ProgramRelayFBD.Properties.Resources;
+using ProgramRelayFBD.DomainLayer.Entities;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
 

@@ -21,6 +21,7 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.Macros;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.Analytics;
+using ProgramRelayFBD.DomainLayer.Entities;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources
 {

@@ -9,7 +9,6 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
-using RelayV2.Framework.ContEditControlLibrary.Containers;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

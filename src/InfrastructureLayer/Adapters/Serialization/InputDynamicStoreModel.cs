@@ -1,6 +1,7 @@
 using System.Linq;
 using Owen.General;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.DynamicElements;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Elements;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
 

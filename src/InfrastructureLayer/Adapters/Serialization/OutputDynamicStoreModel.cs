@@ -1,4 +1,5 @@
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.DynamicElements;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Elements;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
 

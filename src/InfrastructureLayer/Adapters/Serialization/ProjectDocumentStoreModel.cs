@@ -8,6 +8,7 @@ using ProgramRelayFBD.DomainLayer.DrawingDocumentAggregate;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.VariableReferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.ProjectSettings;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.VariableReferences;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Annotations;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
@@ -11,6 +10,7 @@ using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using Properties = ProgramRelayFBD.Properties.Resources;
+using ProgramRelayFBD.Annotations;
 using static System.String;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
@@ -68,7 +68,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
             Guid variableUId,
             VariableType variableType,
             IEnumerable<string> pathHints,
-            IEnumerable<(ushort number, string value)> enumValues)
+            IEnumerable<(ushort Value, string Text)> enumValues)
         {
             // CreateViewModel needs a component, so the caller has to set ParameterComponent
             // before showing anything.
@@ -153,7 +153,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
             IMappingParameterComponent component,
             Guid variableUId,
             IEnumerable<string> paths,
-            IEnumerable<(ushort number, string value)> enumValues)
+            IEnumerable<(ushort Value, string Text)> enumValues)
         {
             // Each field pairs the stored value with the default the panel compares against, for
             // example visible defaults to Yes and mapping type to Decimal. Min and max become

@@ -2,10 +2,11 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics.CodeAnalysis;
 using ProgramRelayFBD.MVP;
-using Properties = ProgramRelayFBD.Properties.Resources;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
 {
+    using Properties = ProgramRelayFBD.Properties.Resources;
+
     /// <summary>
     /// One row of the enum list. Its validation asks the service provider for the code-page
     /// service.

@@ -248,7 +248,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
         /// Blank or whitespace limits are skipped, so the current limits survive a type change that
         /// supplies none. Enum values are always replaced, even when empty.
         /// </summary>
-        public void RefreshByMappingType(MappingType mappingType, string minimum, string maximum, List<(ushort key, string value)> enumValues)
+        public void RefreshByMappingType(MappingType mappingType, string minimum, string maximum, List<(ushort, string)> enumValues)
         {
             if (!string.IsNullOrWhiteSpace(minimum))
             {

@@ -11,7 +11,6 @@ using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.Properties;
-using ProgramRelayFBD.Helper.CommonViews;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using ProgramRelayFbd.Messages.VariableTable.VariablesView;
 using Owen.ExternalInterfaces.Validators;

@@ -18,7 +18,6 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using Owen.General;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFbd.Messages.VariableTable.VariablesView;
-using ProgramRelayFBD.Helper.CommonViews;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable
 {

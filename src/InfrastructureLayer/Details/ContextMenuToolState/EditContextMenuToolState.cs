@@ -7,6 +7,7 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Annotations;
 using ProgramRelayFBD.DomainLayer.Factories;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContextMenuToolState;
 

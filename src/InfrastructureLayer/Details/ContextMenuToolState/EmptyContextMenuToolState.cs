@@ -3,6 +3,7 @@ using Nevron.Dom;
 using Nevron.UI.WinForm.Controls;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.InfrastructureLayer.Details;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContextMenuToolState;
 

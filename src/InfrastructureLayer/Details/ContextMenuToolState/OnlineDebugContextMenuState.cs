@@ -5,6 +5,7 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.Helper;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContextMenuToolState;
 

@@ -7,6 +7,7 @@ using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.Helper;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContextMenuToolState;
 

@@ -2,7 +2,6 @@ using System.Drawing;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using ProgramRelayFBD.Macroes;
-using ProgramRelayFBD.Macroes.Containers;
 using ProgramRelayFBD.ApplicationLayer.Macros;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.Macros

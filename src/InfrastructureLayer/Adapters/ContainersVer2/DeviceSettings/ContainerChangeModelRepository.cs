@@ -12,6 +12,7 @@ using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.DeviceDifferences;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DeviceSettings;
 

@@ -1,5 +1,4 @@
 using CommandProcessor;
-using MxProtocolCommon.Shared.Readers;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;

@@ -2,6 +2,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Macros;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
 

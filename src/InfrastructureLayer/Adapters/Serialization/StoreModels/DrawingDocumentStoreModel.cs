@@ -1,10 +1,5 @@
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using ProgramRelayFBD.DomainLayer.DrawingDocumentAggregate;
-using ProgramRelayFBD.DomainLayer.ProjectsAggregate;
-using ProgramRelayFBD.DomainLayer.ProjectsAggregate.Elements;
-using ProgramRelayFBD.DomainLayer.ProjectsAggregate.PLCs;
-using ProgramRelayFBD.DomainLayer.ProjectsAggregate.SchemeModels.Elements;
-using ProgramRelayFBD.DomainLayer.ProjectsAggregate.SchemeModels.Variables;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Connectors;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Elements;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Primitives;

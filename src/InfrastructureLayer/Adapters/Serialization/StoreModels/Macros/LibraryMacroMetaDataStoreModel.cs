@@ -1,6 +1,7 @@
 using ProgramRelayFBD.DomainLayer.Entities.Elements;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using System.Linq;
+using ProgramRelayFBD.DomainLayer.Entities;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Macros
 {

@@ -1,6 +1,7 @@
 using ProgramRelayFBD.DomainLayer.DrawingDocumentAggregate;
 using ProgramRelayFBD.DomainLayer.Entities.Document;
 using ProgramRelayFBD.DomainLayer.Macroes;
+using ProgramRelayFBD.DomainLayer.Entities;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Macros
 {
