@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.VariableReferences;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Infrastructure
+{
+    /// <summary>
+    /// Saving and opening a project rest on these rules: the file name picks the storage format,
+    /// references to outer variables come back as the kind they were saved as, and a variable's
+    /// default value (typed object) comes back as a plain value.
+    /// </summary>
+    public class ProjectSerializationTests
+    {
+        private static JsonSerializerOptions Options() => new()
+        {
+            Converters = { new ObjectToInferredTypesConverter(), new ExternalVariableReferenceConverter() }
+        };
+
+        [Theory]
+        [InlineData("project.owle", StorageFormat.Json)]
+        [InlineData("project.aql", StorageFormat.Json)]
+        [InlineData("project.owl", StorageFormat.Binary)]
+        public void ProjectFileName_ChoosesTheStorageFormat(string fileName, StorageFormat expected)
+        {
+            Assert.Equal(expected, new DetermineStorageFormat().DetermineByProjectFileName(fileName));
+        }
+
+        [Fact]
+        public void FileNamesOfOtherKinds_AreRefused()
+        {
+            var determine = new DetermineStorageFormat();
+
+            Assert.Throws<NotSupportedException>(() => determine.DetermineByProjectFileName("project.txt"));
+            Assert.Throws<NotSupportedException>(() => determine.DetermineByMacroTemplateFileName("macro.owle"));
+            Assert.Equal(StorageFormat.Binary, determine.DetermineByMacroTemplateFileName("macro.tpl"));
+        }
+
+        [Fact]
+        public void ExternalVariableReferences_ComeBackAsTheKindTheyWereSavedAs()
+        {
+            Guid variable = Guid.NewGuid(), device = Guid.NewGuid(), remote = Guid.NewGuid();
+            BaseExternalVariableReferenceStoreModel[] saved =
+            {
+                new VariableReferenceFromContainerStoreModel
+                {
+                    BindingVariableUniqueId = variable, DeviceInstanceId = device, ReferenceAction = 2, ParameterTypeSize = 4,
+                    ParameterThatLinkedWithVariableModel = new ParameterThatLinkedWithVariableStoreModel
+                    {
+                        ParameterUniqueId = 17, ParameterMinValue = "0", ParameterMaxValue = "100",
+                        ParameterPathModel = new ParameterPathStoreModel { ContainerName = "AI1", ParameterName = "Filter", PathFromCatalogNames = "Inputs/AI1" }
+                    }
+                },
+                new VariableReferenceFromMasterModbusStoreModel { BindingVariableUniqueId = variable, RemoteVariableModelUId = remote, ReferenceAction = 1 }
+            };
+
+            var json = JsonSerializer.Serialize(saved, Options());
+            var loaded = JsonSerializer.Deserialize<BaseExternalVariableReferenceStoreModel[]>(json, Options())!;
+
+            var fromContainer = Assert.IsType<VariableReferenceFromContainerStoreModel>(loaded[0]);
+            Assert.Equal(variable, fromContainer.BindingVariableUniqueId);
+            Assert.Equal(device, fromContainer.DeviceInstanceId);
+            Assert.Equal(2, fromContainer.ReferenceAction);
+            Assert.Equal(4, fromContainer.ParameterTypeSize);
+            Assert.Equal(17, fromContainer.ParameterThatLinkedWithVariableModel.ParameterUniqueId);
+            Assert.Equal("100", fromContainer.ParameterThatLinkedWithVariableModel.ParameterMaxValue);
+            Assert.Equal("Inputs/AI1", fromContainer.ParameterThatLinkedWithVariableModel.ParameterPathModel.PathFromCatalogNames);
+
+            var fromMaster = Assert.IsType<VariableReferenceFromMasterModbusStoreModel>(loaded[1]);
+            Assert.Equal(remote, fromMaster.RemoteVariableModelUId);
+            Assert.Equal(1, fromMaster.ReferenceAction);
+        }
+
+        [Theory]
+        [InlineData("{\"BindingVariableUniqueId\":\"00000000-0000-0000-0000-000000000001\"}")]
+        [InlineData("{\"Discriminator\":3}")]
+        [InlineData("[1]")]
+        public void ExternalVariableReference_WithoutAKnownDiscriminator_IsRejected(string json)
+        {
+            Assert.Throws<JsonException>(() => JsonSerializer.Deserialize<BaseExternalVariableReferenceStoreModel>(json, Options()));
+        }
+
+        [Fact]
+        public void DefaultValues_ComeBackAsPlainValues()
+        {
+            var saved = new List<object> { 42, 2.5f, true, "text", new DateTime(2024, 5, 6, 7, 8, 9) };
+
+            var loaded = JsonSerializer.Deserialize<List<object>>(JsonSerializer.Serialize(saved, Options()), Options())!;
+
+            Assert.Equal(42L, loaded[0]);
+            Assert.Equal(2.5f, loaded[1]);
+            Assert.Equal(true, loaded[2]);
+            Assert.Equal("text", loaded[3]);
+            Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), loaded[4]);
+        }
+    }
+}
