@@ -71,6 +71,9 @@ namespace Owen.ExternalInterfaces
     {
         private readonly Action<T> _action;
 
+        /// <summary>A command that does nothing.</summary>
+        public static ActionCommand<T> Empty { get; } = new ActionCommand<T>(_ => { });
+
         public ActionCommand(Action<T> action)
         {
             _action = action ?? throw new ArgumentNullException(nameof(action));

@@ -3,6 +3,12 @@ using System.Threading.Tasks;
 
 namespace Owen.General
 {
+    /// <summary>An object that registered handlers for events and can take them off again.</summary>
+    public interface IEventRegistrationRemover
+    {
+        void RemoveRegistration();
+    }
+
     /// <summary>Base of every event that is handled synchronously.</summary>
     public abstract class DomainEvent
     {

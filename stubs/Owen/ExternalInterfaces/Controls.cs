@@ -1,0 +1,42 @@
+// Stand-in for the maker's controls (Owen.ExternalInterfaces): a tree view that hints where a dragged item goes, and a binding that knows the errors of its source.
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Nevron.UI.WinForm.Controls;
+
+namespace Owen.ExternalInterfaces
+{
+    /// <summary>A tree view whose items can be dragged; while something is dragged over it, the node under the cursor is selected as a hint.</summary>
+    public class TreeViewDragDrop : NTreeViewEx
+    {
+        public bool ShowDragDropHints { get; set; }
+
+        protected override void OnDragOver(DragEventArgs drgevent)
+        {
+            base.OnDragOver(drgevent);
+            if (ShowDragDropHints)
+            {
+                var node = GetNodeAt(PointToClient(new Point(drgevent.X, drgevent.Y)));
+                if (node != null)
+                {
+                    ((TreeView)this).SelectedNode = node;
+                }
+            }
+        }
+    }
+
+    /// <summary>A binding whose data source tells the errors of its properties.</summary>
+    public class BindingEx : Binding
+    {
+        public BindingEx(string propertyName, object dataSource, string dataMember, IDataErrorInfo errorInfo)
+            : base(propertyName, dataSource, dataMember, true, DataSourceUpdateMode.OnPropertyChanged)
+        {
+            ErrorInfo = errorInfo;
+        }
+
+        public IDataErrorInfo ErrorInfo { get; }
+
+        /// <summary>The error the data source reports for the bound property, or an empty text.</summary>
+        public string Error => ErrorInfo?[BindingMemberInfo.BindingField] ?? string.Empty;
+    }
+}
