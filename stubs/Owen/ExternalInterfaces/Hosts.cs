@@ -7,8 +7,6 @@ using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.Helper;
-using Owen.ProgrammableRelay.LowLevelStructures;
 using Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions;
 
 namespace Owen.ExternalInterfaces
@@ -181,12 +179,6 @@ namespace Owen.ExternalInterfaces.Interfaces
     public interface IInputOutputParameterHost : IModuleHost
     {
         IEnumerable<IContainerInputOutputParameterDescription> GetInOutContainerParameterDescriptions(InputOutputDescription description);
-    }
-
-    /// <summary>Makes the parameters of an extension module from its inputs' and outputs' parameters.</summary>
-    public interface IDeviceModuleParametersFactory
-    {
-        BaseModuleParameters CreateModuleParameters(IEnumerable<IParameter> inputParameters, IEnumerable<IParameter> outputParameters, IGeneratorFacade generatorFacade);
     }
 
     /// <summary>What the password view asks of the program.</summary>
