@@ -127,7 +127,7 @@ namespace Owen.ExternalInterfaces.Validators
             _ranges = ranges.ToArray();
         }
 
-        public ModbusRegisterRangeValidator(int firstRegister, uint count) : this(new[] { new ModbusRegisterRange(firstRegister, count) })
+        public ModbusRegisterRangeValidator(long firstRegister, long count) : this(new[] { new ModbusRegisterRange(firstRegister, count) })
         {
         }
 
