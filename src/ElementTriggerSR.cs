@@ -1,4 +1,5 @@
 using Owen.Compiling;
+using Owen.General;
 using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD;

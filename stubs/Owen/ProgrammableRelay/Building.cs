@@ -1,10 +1,15 @@
-// Stand-in for the maker's framework: what blocks give to the program builder (Owen.ProgrammableRelay).
-namespace Owen.ProgrammableRelay
+// Stand-in for the maker's framework: what blocks give to the program builder (Owen.General, Owen.ProgrammableRelay).
+namespace Owen.General
 {
     /// <summary>A program being built, as blocks see it.</summary>
     public interface IProgram
     {
     }
+}
+
+namespace Owen.ProgrammableRelay
+{
+    using Owen.General;
 
     /// <summary>A block that gives values to the program builder.</summary>
     public interface IBuilderContract

@@ -7,7 +7,7 @@ namespace Owen.ProgrammableRelay
     /// The user program being compiled: elements append operation codes, variable accesses and constants,
     /// and the simulator works on its value stack. Code is kept one byte to an entry.
     /// </summary>
-    public class ProgramCode : IProgram
+    public class ProgramCode : Owen.General.IProgram
     {
         private readonly List<int> _code = new();
         private readonly List<KeyValuePair<int, Func<IEnumerable<int>>>> _lazyCode = new();
