@@ -71,3 +71,30 @@ namespace Owen.ProgrammableRelay
         public VariableDescription Restore() => new() { Name = Name, DisplayName = DisplayName, Type = Type, IsReadOnly = IsReadOnly, VariableGetter = VariableGetter };
     }
 }
+
+namespace Owen.ProgrammableRelay
+{
+    using System.IO;
+
+    /// <summary>
+    /// Cuts a program into the frames the device's loader takes: each frame is its number (two bytes, low first),
+    /// eight bytes of the program and the low byte of their sum.
+    /// </summary>
+    public class Frames
+    {
+        private const int FrameSize = 8;
+
+        public void MakeFrames(DeviceDescription deviceDescription, byte[] program, int count, BinaryWriter writer)
+        {
+            if (count % FrameSize != 0) throw new ArgumentException(nameof(count));
+            for (var offset = 0; offset < count; offset += FrameSize)
+            {
+                writer.Write((ushort)(offset / FrameSize));
+                writer.Write(program, offset, FrameSize);
+                writer.Write((byte)program.Skip(offset).Take(FrameSize).Sum(item => item));
+            }
+
+            writer.Flush();
+        }
+    }
+}

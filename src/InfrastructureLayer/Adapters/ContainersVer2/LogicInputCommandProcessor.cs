@@ -50,7 +50,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 			var variableType = command.VariableTypes.Select(VariableTranslator.From).FirstOrDefault();
 			// The current descriptor is passed only when it is a BaseVariableInfo; otherwise null
 			// is passed.
-			var newVariable = _host.SelectVariable(variableType, currentVariable as Owen.ProgrammableRelay.VariableInfos.BaseVariableInfo);
+			var newVariable = _host.SelectVariable(variableType, currentVariable as BaseVariableInfo);
 
 			return new SelectVariableResult(VariableTranslator.To(newVariable));
 		}

@@ -12,7 +12,7 @@ public class VariableWritingElementStoreModel : BaseElementStoreModel
 
     public Guid VariableInfoUId { get; init; }
 
-    public Owen.ProgrammableRelay.StoredVar.StoreMode StoreMode { get; init; }
+    public ProgramRelayFBD.StoreMode StoreMode { get; init; }
 
     public float Tolerance { get; init; }
 
