@@ -58,6 +58,9 @@ namespace Owen.ProgrammableRelay
         public int GetUsedRam() => GetUsed(StorageType.Ram) + GetUsed(StorageType.RAM) + GetUsed(StorageType.Global) + GetUsed(StorageType.Static)
             + GetUsed(StorageType.local) + GetUsed(StorageType.Calculation);
 
+        /// <summary>A new, empty program for this generator's device.</summary>
+        public ProgramCode CreateProgram() => new(this, DeviceDescription.Architecture?.StackCellSize ?? 4);
+
         public BaseVariable GetVariable(int id) => _variables.TryGetValue(id, out var variable) ? variable : null;
 
         public IEnumerable<BaseVariable> GetVariables() => _variables.Values.OrderBy(item => item.Id);

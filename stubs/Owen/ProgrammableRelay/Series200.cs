@@ -88,6 +88,31 @@ namespace Owen.ProgrammableRelay
     }
 }
 
+namespace Owen.ProgrammableRelay.ContainersVer2
+{
+    /// <summary>Generator of the devices with containers: the program's variables also make the data of the logic container.</summary>
+    public class ContainersGeneratorVer2 : CompositeGenerator
+    {
+
+        public ContainersGeneratorVer2(DeviceDescription deviceDescription, IGeneratorFacade generatorFacade)
+            : base(deviceDescription)
+        {
+            GeneratorFacade = generatorFacade;
+        }
+
+        public IGeneratorFacade GeneratorFacade { get; }
+
+        /// <summary>Image of the global memory the logic container shares: the initial value of every global variable at its address.</summary>
+        public IEnumerable<byte> GetLogicContainerData()
+        {
+            var variables = GetVariables().Where(item => item.Template.StorageType == StorageType.Global && item.Address >= 0).ToList();
+            var image = new byte[variables.Select(item => item.Address + item.Value.Length).DefaultIfEmpty(0).Max()];
+            foreach (var variable in variables) Array.Copy(variable.Value, 0, image, variable.Address, variable.Value.Length);
+            return image;
+        }
+    }
+}
+
 namespace Owen.ProgrammableRelay.Factories
 {
     /// <summary>What a series 200 generator is made of, from the device's description.</summary>
