@@ -2,6 +2,7 @@
 using System.IO;
 using System.Xml.Serialization;
 using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay.Containers;
 using Owen.ProgrammableRelay.ContainersVer2;
 using Owen.ProgrammableRelay.Series200;
@@ -378,7 +379,8 @@ namespace Owen.ProgrammableRelay
         [XmlIgnore]
         public bool? UsedBitMask { get; set; }
 
-        [XmlIgnore]
+        /// <summary>What else the pin's description says, e.g. that its type follows a parameter of the module.</summary>
+        [XmlArrayItem(typeof(VariableTypeExtension))]
         public List<object> Extensions { get; set; } = new();
 
         IEnumerable<object> IInputOutputDescription.Extensions => Extensions;
