@@ -186,6 +186,14 @@ namespace Owen.Compiling
 
 namespace Owen.Compiling.Export
 {
+    using Nevron.Diagram;
+
+    /// <summary>An element whose size the user may change; its interaction style says how.</summary>
+    public interface IResizeElement
+    {
+        NInteractionStyle InteractionStyle { get; set; }
+    }
+
     /// <summary>An operation with one constant operand, such as the id of a variable.</summary>
     public sealed class ConstantElement<T> : IBuildingElement
     {
