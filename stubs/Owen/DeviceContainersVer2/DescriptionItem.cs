@@ -64,8 +64,6 @@ namespace Owen.DeviceContainersVer2
             return this;
         }
 
-        public bool RemoveProperty(string name) => _properties.RemoveAll(item => item.Name == name) > 0;
-
         /// <summary>Names of the properties that hold the given value.</summary>
         public IEnumerable<string> GetPropertyNamesByValue(string value) =>
             _properties.Where(item => string.Equals(item.Value, value, StringComparison.Ordinal)).Select(item => item.Name).ToList();

@@ -221,7 +221,6 @@ namespace Owen.ProgrammableRelay
     public class FunctionalBlockInstance
     {
         private readonly Generator _generator;
-        private readonly Dictionary<string, object> _values = new();
 
         public FunctionalBlockInstance(object owner, FB block, BaseVariable instance, Generator generator)
         {
@@ -241,12 +240,9 @@ namespace Owen.ProgrammableRelay
         /// <summary>Sets the initial value of a named field of the instance.</summary>
         public void SetValue(string name, object value)
         {
-            _values[name] = value;
             var index = Array.FindIndex(FunctionalBlocks.GetBlock(Block).Variables, item => item.Name == name);
             if (index >= 0 && value != null) GetVariables()[index].SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, GetVariables()[index].Template.ValueType));
         }
-
-        public object GetValue(string name) => _values.TryGetValue(name, out var value) ? value : null;
 
         /// <summary>Variables of the instance's fields, in the order of the block's template, placed on first use.</summary>
         public List<BaseVariable> GetVariables()
