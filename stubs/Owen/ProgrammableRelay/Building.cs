@@ -1,10 +1,15 @@
-// Stand-in for the maker's framework: what blocks give to the program builder (Owen.ProgrammableRelay).
-namespace Owen.ProgrammableRelay
+// Stand-in for the maker's framework: what blocks give to the program builder (Owen.General, Owen.ProgrammableRelay).
+namespace Owen.General
 {
     /// <summary>A program being built, as blocks see it.</summary>
     public interface IProgram
     {
     }
+}
+
+namespace Owen.ProgrammableRelay
+{
+    using Owen.General;
 
     /// <summary>A block that gives values to the program builder.</summary>
     public interface IBuilderContract
@@ -64,5 +69,32 @@ namespace Owen.ProgrammableRelay
         public string VariableGetter { get; }
 
         public VariableDescription Restore() => new() { Name = Name, DisplayName = DisplayName, Type = Type, IsReadOnly = IsReadOnly, VariableGetter = VariableGetter };
+    }
+}
+
+namespace Owen.ProgrammableRelay
+{
+    using System.IO;
+
+    /// <summary>
+    /// Cuts a program into the frames the device's loader takes: each frame is its number (two bytes, low first),
+    /// eight bytes of the program and the low byte of their sum.
+    /// </summary>
+    public class Frames
+    {
+        private const int FrameSize = 8;
+
+        public void MakeFrames(DeviceDescription deviceDescription, byte[] program, int count, BinaryWriter writer)
+        {
+            if (count % FrameSize != 0) throw new ArgumentException(nameof(count));
+            for (var offset = 0; offset < count; offset += FrameSize)
+            {
+                writer.Write((ushort)(offset / FrameSize));
+                writer.Write(program, offset, FrameSize);
+                writer.Write((byte)program.Skip(offset).Take(FrameSize).Sum(item => item));
+            }
+
+            writer.Flush();
+        }
     }
 }
