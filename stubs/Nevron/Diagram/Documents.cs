@@ -290,6 +290,7 @@ namespace Nevron.Diagram
             var layer = new NLayer { Name = "Layer 1" };
             _layers.AddChild(layer);
             ActiveLayerUniqueId = layer.UniqueId;
+            IsModified = false;
         }
 
         protected NDrawingDocument(SerializationInfo info, StreamingContext context) : base(info, context)
