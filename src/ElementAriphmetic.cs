@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using AQteck.MessageBox;
-using MasterModbus.Messages.RequestResponses;
 using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Owen.Compiling;
-using Owen.Exceptions;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
@@ -17,7 +15,6 @@ using ProgramRelayFBD.FormatterServices;
 using ProgramRelayFBD.Logic;
 using ProgramRelayFBD.Properties;
 using Simulator;
-using TagData = MasterModbus.Messages.ValueObjects.TagData;
 
 namespace ProgramRelayFBD;
 

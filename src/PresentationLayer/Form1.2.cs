@@ -1,4 +1,3 @@
-using AQ_UIR2.Controls;
 using AQteck.MessageBox;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
@@ -51,7 +50,6 @@ using ProgramRelayFBD.PresentationLayer.CloudPositions;
 using ProgramRelayFBD.PresentationLayer.Explorer_SolutionExplorer;
 using ProgramRelayFBD.PresentationLayer.MessagePanels;
 using ProgramRelayFBD.PresentationLayer.Views;
-using Simulator.Commands.Binding;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -63,9 +61,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using AQteck.DeviceModules;
-using OnlineDebugOpenHost.ModbusAccess;
 using PluginDisplay;
-using static AQteck.DeviceModules.DeviceConstants;
 using WindowState = System.Windows.Forms.FormWindowState;
 
 namespace ProgramRelayFBD.PresentationLayer

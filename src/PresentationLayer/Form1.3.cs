@@ -1,5 +1,3 @@
-using AQteck.CoreLib.Notify.Animation.Effects;
-using AQteck.DeviceModules.Settings.Ports;
 using AQteck.MessageBox;
 using CodesysWrapper;
 using Nevron.Diagram;
@@ -12,7 +10,6 @@ using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Series200;
-using Owen.ProgrammableRelay.UpdateProgram;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Commands;
 using ProgramRelayFBD.DomainLayer.Compilers;
@@ -37,7 +34,6 @@ using ProgramRelayFBD.InfrastructureLayer.Managers;
 using ProgramRelayFBD.PresentationLayer;
 using ProgramRelayFBD.PresentationLayer.PropertyEditors;
 using ProgramRelayFBD.Properties;
-using STCompiler;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -52,10 +48,8 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Owen.ExternalInterfaces.Constants;
 using System.Drawing.Drawing2D;
-using AQteck.Json;
 using static ProgramRelayFBD.DomainLayer.Simulator.Simulator;
 using MasterModbus.Messages;
-using Nevron.UI.WinForm.Containers;
 
 namespace ProgramRelayFBD.PresentationLayer
 {

@@ -5,6 +5,7 @@ using ProgramRelayFBD.Helper;
 using ProgramRelayFbd.Messages;
 using VariableData = ProgramRelayFbd.Messages.VariableData;
 using VariableType = ProgramRelayFbd.Messages.VariableType;
+using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 
@@ -13,7 +14,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 /// directions. Each enum mapping throws NotSupportedException for any value it does not list, so a
 /// member added to either side must be added to both directions.
 /// </summary>
-internal sealed class VariableTranslator
+internal static class VariableTranslator
 {
     /// <summary>
     /// Builds the logic message for a remote Modbus variable. The variable type and function code
@@ -56,7 +57,7 @@ internal sealed class VariableTranslator
     /// Maps the editor's Modbus function code onto the message enum. It must stay the exact inverse
     /// of FromLogicMessage so that a round trip returns the same code.
     /// </summary>
-    public static ProgramRelayFbd.Messages.ModbusFunction ToLogicMessage(RemoteVariableData.ModbusFunction function)
+    public static ProgramRelayFbd.Messages.ModbusFunction ToLogicMessage(this RemoteVariableData.ModbusFunction function)
     {
         return function switch
         {
@@ -114,7 +115,7 @@ internal sealed class VariableTranslator
     /// Bool becomes Bit, Real becomes Float and Unknown becomes None; From reverses each pair
     /// exactly.
     /// </summary>
-    public static VariableType To(Owen.ProgrammableRelay.VariableType type)
+    public static VariableType To(this Owen.ProgrammableRelay.VariableType type)
     {
         return type switch
         {

@@ -12,18 +12,14 @@ using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using ProgramRelayFBD.DomainLayer.Services;
-using ProgramRelayFBD.DomainLayer.Services.StFunction;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.UsagesPanel;
-using ProgramRelayFBD.InfrastructureLayer.Services.STFunctions;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.PresentationLayer.Views;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using NText = ProgramRelayFBD.Properties.Resources;
-using OpenFileDialog = AQteck.MessageBox.OpenFileDialog;
-using SaveFileDialog = AQteck.MessageBox.SaveFileDialog;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details
 {

@@ -8,11 +8,9 @@ using System.Windows.Forms;
 using Nevron.GraphicsCore;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
-using Nevron.UI.WinForm.Layout;
 
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Compiling;
-using Owen.Language;
 
 using ProgramRelayFBD.Calibrating.Model;
 using ProgramRelayFBD.Calibrating.PR200.Presenters;

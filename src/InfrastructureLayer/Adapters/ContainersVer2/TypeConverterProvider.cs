@@ -1,4 +1,4 @@
-using JetBrains.Annotations;
+using ProgramRelayFBD.Annotations;
 using Owen.DeviceContainersVer2;
 using Owen.DeviceContainersVer2.Entities;
 using Owen.DeviceContainersVer2.ValueObjects;
@@ -8,6 +8,7 @@ using ProgramRelayFBD.DomainLayer;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using AQteck.InterfaceRs485.Adapters;
 using AQteck.InterfaceRs485.Models;
 using Nevron.Diagram;
 using Owen.ExternalInterfaces;
@@ -19,6 +18,7 @@ using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.PresentationLayer.Presenters;
 using ProgramRelayFBD.Properties;
 using Resources = ProgramRelayFBD.Properties.Resources;
+using ProgramRelayFBD.DomainLayer.Entities;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
 

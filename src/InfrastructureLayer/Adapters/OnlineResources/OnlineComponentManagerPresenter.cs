@@ -15,13 +15,13 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using AQteck.InterfaceRs485.Adapters;
 using AQteck.InterfaceRs485.Models;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Macros;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.Analytics;
+using ProgramRelayFBD.DomainLayer.Entities;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources
 {

@@ -1,11 +1,12 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics.CodeAnalysis;
-using MVP;
-using Properties = ProgramRelayFBD.Properties.Resources;
+using ProgramRelayFBD.MVP;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
 {
+    using Properties = ProgramRelayFBD.Properties.Resources;
+
     /// <summary>
     /// One row of the enum list. Its validation asks the service provider for the code-page
     /// service.

@@ -2,7 +2,6 @@ using AQteck.MessageBox;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.Variable;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
@@ -14,7 +13,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using MVP;
+using ProgramRelayFBD.MVP;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
 

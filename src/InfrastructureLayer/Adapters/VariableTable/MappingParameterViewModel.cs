@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
@@ -248,7 +248,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
         /// Blank or whitespace limits are skipped, so the current limits survive a type change that
         /// supplies none. Enum values are always replaced, even when empty.
         /// </summary>
-        public void RefreshByMappingType(MappingType mappingType, string minimum, string maximum, List<(ushort key, string value)> enumValues)
+        public void RefreshByMappingType(MappingType mappingType, string minimum, string maximum, List<(ushort, string)> enumValues)
         {
             if (!string.IsNullOrWhiteSpace(minimum))
             {

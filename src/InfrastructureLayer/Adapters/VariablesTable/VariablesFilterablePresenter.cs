@@ -12,14 +12,12 @@ using ProgramRelayFBD.DomainLayer.Behaviors;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
 using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
-using MVP;
+using ProgramRelayFBD.MVP;
 using Owen.ExternalInterfaces.Validators;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using Owen.General;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFbd.Messages.VariableTable.VariablesView;
-using ProgramRelayFBD.Helper.CommonViews;
-using Owen.Compiling.EnumValue;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable
 {
