@@ -1,5 +1,4 @@
 using Nevron.Diagram;
-using Nevron.Diagram.Shapes2D;
 using Nevron.Dom;
 using Owen.Compiling;
 using Owen.General;

@@ -1,4 +1,3 @@
-using Nevron.Diagram.Shapes2D;
 
 namespace ProgramRelayFBD.ApplicationLayer
 {

@@ -5,7 +5,6 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Exceptions;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.Commands;

@@ -16,7 +16,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DevicesContainer = Owen.DeviceContainersVer2.DevicesContainer;
 using IDeviceDescriptorManager = ProgramRelayFBD.DomainLayer.SchemeModels.Elements.IInitializeElementService;
 using ProgramRelayFBD.DomainLayer.Commands;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
