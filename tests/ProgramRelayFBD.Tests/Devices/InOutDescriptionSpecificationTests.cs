@@ -15,7 +15,7 @@ namespace ProgramRelayFBD.Tests.Devices
         [InlineData(InOutPinType.Analog, null, false)]
         [InlineData(InOutPinType.Digital, false, false)]
         [InlineData(InOutPinType.Analog, true, true)]
-        public void BitMask_FollowsTheDescriptionElseThePinType(InOutPinType pinType, bool? usedBitMask, bool expected)
+        public void BitMask_FollowsTheDescriptionElseThePinType(VariableType pinType, bool? usedBitMask, bool expected)
         {
             var pin = new InOutDescription { PinType = pinType, UsedBitMask = usedBitMask };
 
