@@ -2,48 +2,24 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection.Metadata;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using ProgramRelayFBD.ApplicationLayer;
-using ProgramRelayFBD.ApplicationLayer.Visualization;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Events;
 using Nevron.Dom;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using ProgramRelayFBD.ApplicationLayer.AutoSaving;
-using ProgramRelayFBD.ApplicationLayer.CommandLineApp;
-using ProgramRelayFBD.ApplicationLayer.DebugTemplateAdd.Services;
-using ProgramRelayFBD.ApplicationLayer.DebugTemplateAdd.Services.Change;
-using ProgramRelayFBD.ApplicationLayer.DebugTemplateAdd.Services.Export;
-using ProgramRelayFBD.ApplicationLayer.DebugTemplateAdd.Services.Import;
-using ProgramRelayFBD.ApplicationLayer.DebugTemplateAdd.Services.Presenters;
-using ProgramRelayFBD.ApplicationLayer.ElementCreators;
-using ProgramRelayFBD.ApplicationLayer.Error.Microsoft;
 using ProgramRelayFBD.ApplicationLayer.Interfaces;
-using ProgramRelayFBD.ApplicationLayer.MacroesExport;
 using ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
-using ProgramRelayFBD.ApplicationLayer.Protection;
 using ProgramRelayFBD.ApplicationLayer.ST;
-using ProgramRelayFBD.ApplicationLayer.ST.Import;
-using ProgramRelayFBD.ApplicationLayer.ST.Services;
-using ProgramRelayFBD.ApplicationLayer.UserVariable;
-using ProgramRelayFBD.DomainLayer.Devices.Macro;
-using ProgramRelayFBD.DomainLayer.Elements;
 using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.ST;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
-using ProgramRelayFBD.InfrastructureLayer.AutoSaving;
-using ProgramRelayFBD.InfrastructureLayer.SchemeEditor.Macros;
-using ProgramRelayFBD.InfrastructureLayer.Services;
-using ProgramRelayFBD.InfrastructureLayer.Services.ProjectSerialization;
-using ProgramRelayFBD.InfrastructureLayer.Services.Repositories;
-using ProgramRelayFBD.InfrastructureLayer.Services.Sequence;
 using ProgramRelayFBD.PresentationLayer;
 using ProgramRelayFBD.PresentationLayer.Views;
 using Owen.ExternalInterfaces;
@@ -51,38 +27,16 @@ using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using ProgramRelayFBD.MVP;
 using ProgramRelayFBD.ApplicationLayer.Services;
-using ProgramRelayFBD.ApplicationLayer.ST.DocumentElementSchemeReset;
-using ProgramRelayFBD.ApplicationLayer.ST.DocumentTableProviders;
-using ProgramRelayFBD.ApplicationLayer.ST.GraphicComponents;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
-using ProgramRelayFBD.ApplicationLayer.SchemeEditor.Screenshot;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
-using ProgramRelayFBD.ApplicationLayer.Synchronization;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
-using ProgramRelayFBD.DomainLayer.ContainersVer2.Messages;
-using ProgramRelayFBD.DomainLayer.Template;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable.DialogActions;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
-using ProgramRelayFBD.Messages.ElementEditor;
-using ProgramRelayFBD.Messages.ProjectSerialization;
-using ProgramRelayFBD.PresentationLayer.Forms;
-using ProgramRelayFBD.PresentationLayer.Forms.ElementEditor;
-using ProgramRelayFBD.PresentationLayer.ST;
-using ProgramRelayFBD.PresentationLayer.ST.SimulationWatch;
-using ProgramRelayFBD.Utils;
 using Owen.ExternalInterfaces.Extensions;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.DomainLayer.Entities;
-using ProgramRelayFBD.DomainLayer.Messages;
-using ProgramRelayFBD.DomainLayer.Services.DevicesUpdater;
-using ProgramRelayFBD.DomainLayer.Services.FbdDescription;
-using ProgramRelayFBD.DomainLayer.Services.SchemeSerialization;
-using ProgramRelayFBD.InfrastructureLayer.MigrationRoles.TargetType;
 using ProgramRelayFBD.InfrastructureLayer.SchemeEditor;
-using ProgramRelayFBD.InfrastructureLayer.VariablesTable;
-using ProgramRelayFBD.PresentationLayer.GraphicComponents.SelectFunctionDialog;
 using VariableInfoBaseDecorator = ProgramRelayFBD.ApplicationLayer.ProjectSession.VariableInfoBaseDecorator;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
@@ -180,7 +134,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         
         
         public VariableInfoBaseDecorator SelectVariableFromTable(IEnumerable<IVariablesTablePage> pages,
-            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, DrawingDocument drawingDocument, string textNullablePage, System.Windows.Forms.IWin32Window owner)
+            BaseVariableInfo currentVariableInfo, DrawingDocument drawingDocument, string textNullablePage, System.Windows.Forms.IWin32Window owner)
         {
             VariableInfoManager manager = drawingDocument.ManagerInfoVariables;
             
@@ -222,7 +176,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         }
         
         public VariableInfoBaseDecorator SelectVariableFromCurrentDocument(
-            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner, ITablePagesFactory pagesFactory = null)
+            BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner, ITablePagesFactory pagesFactory = null)
         {
             // Fails when the active view holds no drawing document, for example when no tab is
             // open.
@@ -236,7 +190,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         }
 
         public VariableInfoBaseDecorator SelectVariableFromProjectDocument(IEnumerable<IVariablesTablePage> pages,
-            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner)
+            BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner)
         {
             if(currentVariableInfo == null)
                 throw new ArgumentNullException(nameof(currentVariableInfo));

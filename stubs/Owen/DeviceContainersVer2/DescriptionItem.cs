@@ -17,6 +17,7 @@ namespace Owen.DeviceContainersVer2
         private const string SourceProperty = "SRC";
         private const string DestinationProperty = "DST";
         private const string ShadowCloneProperty = "SHADOW";
+        private const string ModifierProperty = "MOD";
 
         private readonly List<DescriptionProperty> _properties = new();
 
@@ -77,11 +78,21 @@ namespace Owen.DeviceContainersVer2
         public void SetLinkValueAsShadowClone(LinkPoint source, LinkPoint destination, IGenerateVariableNameService names) =>
             AddLink(source, destination, names, true);
 
-        /// <summary>Every link with the modifier of its destination.</summary>
+        /// <summary>
+        /// Every link with what it sets: its own modifier (property MOD, value in its attribute) when it has one, else the
+        /// default value its destination carries.
+        /// Links without either are left out.
+        /// </summary>
         public IEnumerable<(LinkPoint linkPoint, Modifier modifier)> GetAllLinksWithModifiers() =>
             Children.Where(item => item.Tag == LinkTag)
-                .Select(item => (LinkPoint.Parse(item.GetPropertyValue(SourceProperty)), Modifier.FromLink(item.GetPropertyValue(DestinationProperty))))
+                .Select(item => (LinkPoint.Parse(item.GetPropertyValue(SourceProperty)), GetModifier(item)))
+                .Where(item => item.Item2 != null)
                 .ToList();
+
+        /// <summary>Removes the links from <paramref name="source"/> that set the named property.</summary>
+        public void RemoveModifierFromLinker(string modifierName, LinkPoint source) =>
+            Children.RemoveAll(item => item.Tag == LinkTag && LinkPoint.Parse(item.GetPropertyValue(SourceProperty)).Equals(source)
+                && GetModifier(item)?.Name == modifierName);
 
         /// <summary>Modifiers of the links whose source is the given point.</summary>
         public IEnumerable<Modifier> GetContainerLinksWithModifiers(LinkPoint linkPoint) =>
@@ -107,6 +118,14 @@ namespace Owen.DeviceContainersVer2
                 .SetPropertyValue(DestinationProperty, destination.ToPath(names));
             if (shadowClone) link.SetPropertyValue(ShadowCloneProperty, "YES");
             Children.Add(link);
+        }
+
+        private static Modifier GetModifier(DescriptionItem link)
+        {
+            var name = link.GetPropertyValue(ModifierProperty);
+            if (name != null) return new Modifier(name, link.GetPropertyAttribute(ModifierProperty));
+            var destination = LinkPoint.Parse(link.GetPropertyValue(DestinationProperty));
+            return destination.Value == null ? null : new Modifier(Modifier.DefaultValueName, destination.Value);
         }
 
         private DescriptionProperty Find(string name) => _properties.FirstOrDefault(item => item.Name == name);
@@ -139,22 +158,6 @@ namespace Owen.DeviceContainersVer2
     public interface IGenerateVariableNameService
     {
         string GetVariableNameByContainerName(string containerName);
-    }
-
-    /// <summary>The linker's list of containers: variable name = container name.</summary>
-    public class ContainersSection
-    {
-        public ContainersSection(DescriptionItem containersNode)
-        {
-            Node = containersNode ?? new DescriptionItem("CONTAINERS");
-        }
-
-        public DescriptionItem Node { get; }
-
-        public string GetVariableNameByContainerName(string containerName) =>
-            Node.GetPropertyNamesByValue(containerName).FirstOrDefault();
-
-        public void SetVariableName(string variableName, string containerName) => Node.SetPropertyValue(variableName, containerName);
     }
 
     /// <summary>Queries over lists of items.</summary>
@@ -236,7 +239,7 @@ namespace Owen.DeviceContainersVer2
         public static List<DescriptionItem> Deserialize(Stream stream)
         {
             using var reader = new StreamReader(stream, Encoding.UTF8);
-            var lines = reader.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).Select(item => item.Trim()).Where(item => item.Length > 0).ToList();
+            var lines = reader.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).Select(item => item.TrimStart()).Where(item => item.Trim().Length > 0).ToList();
             var position = 0;
             var result = new List<DescriptionItem>();
             while (position < lines.Count) result.Add(Read(lines, ref position));
@@ -263,19 +266,19 @@ namespace Owen.DeviceContainersVer2
 
         private static DescriptionItem Read(IList<string> lines, ref int position)
         {
-            var head = lines[position++];
+            var head = lines[position++].TrimEnd();
             var space = head.IndexOf(' ');
             var item = new DescriptionItem(space < 0 ? head : head.Substring(0, space))
             {
                 OpeningAttributes = space < 0 ? string.Empty : Unescape(head.Substring(space + 1)),
             };
-            if (position >= lines.Count || lines[position] != "{") throw new FormatException(head);
+            if (position >= lines.Count || lines[position].Trim() != "{") throw new FormatException(head);
             position++;
-            while (lines[position] != "}")
+            while (lines[position].Trim() != "}")
             {
                 var line = lines[position];
-                var equals = line.IndexOf(" = ", StringComparison.Ordinal);
-                if (equals >= 0 && (position + 1 >= lines.Count || lines[position + 1] != "{"))
+                var equals = line.IndexOf(" =", StringComparison.Ordinal);
+                if (equals >= 0 && (position + 1 >= lines.Count || lines[position + 1].Trim() != "{"))
                 {
                     var name = line.Substring(0, equals);
                     string attribute = null;
@@ -286,7 +289,8 @@ namespace Owen.DeviceContainersVer2
                         name = name.Substring(0, bracket);
                     }
 
-                    item.SetPropertyValue(name, Unescape(line.Substring(equals + 3)));
+                    var value = line.Substring(equals + 2);
+                    item.SetPropertyValue(name, Unescape(value.StartsWith(" ", StringComparison.Ordinal) ? value.Substring(1) : value));
                     if (attribute != null) item.SetPropertyAttribute(name, attribute);
                     position++;
                 }
