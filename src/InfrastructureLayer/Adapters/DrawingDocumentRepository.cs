@@ -348,7 +348,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         private static DrawingDocumentSnapshot CreateDocumentSnapshot(DrawingDocumentStoreModel m, DeviceDescription deviceDescription)
         {
             return new DrawingDocumentSnapshot(m.UniqueId, new NRectangleF(m.Bounds), m.ApplicationVersionCreated,
-                                               m.Variables.Select(VariableTranslator.From), m.LastChangingApplicationVersion,
+                                               m.Variables.Select(Serialization.VariableTranslator.From), m.LastChangingApplicationVersion,
                                                deviceDescription, new NRectangleF(m.WorkRectangle), m.KeyFileName);
         }
 

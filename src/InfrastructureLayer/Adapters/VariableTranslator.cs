@@ -5,7 +5,6 @@ using ProgramRelayFBD.Helper;
 using ProgramRelayFbd.Messages;
 using VariableData = ProgramRelayFbd.Messages.VariableData;
 using VariableType = ProgramRelayFbd.Messages.VariableType;
-using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 

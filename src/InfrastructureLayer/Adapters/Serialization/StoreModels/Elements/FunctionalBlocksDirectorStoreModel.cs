@@ -1,3 +1,4 @@
+using System.Linq;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ElementBuilders;
 
@@ -10,21 +11,25 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels
     {
         public string[] InputNames { get; init; } = null!;
 
-        public VariableType[] InputDataTypes { get; init; } = null!;
+        public int[] InputDataTypes { get; init; } = null!;
 
         public string[] OutputNames { get; init; } = null!;
 
-        public VariableType[] OutputDataTypes { get; init; } = null!;
+        public int[] OutputDataTypes { get; init; } = null!;
 
         internal static FunctionalBlocksDirectorStoreModel From(FunctionalBlocksDirectorSnapshot snapshot) => new()
         {
             InputNames = snapshot.InputNames,
-            InputDataTypes = snapshot.InputDataTypes,
+            InputDataTypes = snapshot.InputDataTypes.Select(item => (int)item).ToArray(),
             OutputNames = snapshot.OutputNames,
-            OutputDataTypes = snapshot.OutputDataTypes
+            OutputDataTypes = snapshot.OutputDataTypes.Select(item => (int)item).ToArray()
         };
 
+        /// <summary>
+        /// Data types are kept as their integer values, like the other store models.
+        /// </summary>
         public FunctionalBlocksDirectorSnapshot CreateFunctionalBlocksDirectorSnapshot() =>
-            new(InputNames, InputDataTypes, OutputNames, OutputDataTypes);
+            new(InputNames, InputDataTypes.Select(item => (VariableType)item).ToArray(),
+                OutputNames, OutputDataTypes.Select(item => (VariableType)item).ToArray());
     }
 }

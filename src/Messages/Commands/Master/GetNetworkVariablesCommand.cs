@@ -1,0 +1,11 @@
+using CommandProcessor;
+
+namespace ProgramRelayFbd.Messages.Commands.Master
+{
+    /// <summary>
+    /// Asks for the network variables of the device itself.
+    /// </summary>
+    public sealed class GetNetworkVariablesCommand : Command
+    {
+    }
+}
