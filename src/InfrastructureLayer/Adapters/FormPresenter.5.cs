@@ -134,7 +134,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         
         
         public VariableInfoBaseDecorator SelectVariableFromTable(IEnumerable<IVariablesTablePage> pages,
-            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, DrawingDocument drawingDocument, string textNullablePage, System.Windows.Forms.IWin32Window owner)
+            BaseVariableInfo currentVariableInfo, DrawingDocument drawingDocument, string textNullablePage, System.Windows.Forms.IWin32Window owner)
         {
             VariableInfoManager manager = drawingDocument.ManagerInfoVariables;
             
@@ -176,7 +176,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         }
         
         public VariableInfoBaseDecorator SelectVariableFromCurrentDocument(
-            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner, ITablePagesFactory pagesFactory = null)
+            BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner, ITablePagesFactory pagesFactory = null)
         {
             // Fails when the active view holds no drawing document, for example when no tab is
             // open.
@@ -190,7 +190,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         }
 
         public VariableInfoBaseDecorator SelectVariableFromProjectDocument(IEnumerable<IVariablesTablePage> pages,
-            Owen.ExternalInterfaces.BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner)
+            BaseVariableInfo currentVariableInfo, string textNullablePage, System.Windows.Forms.IWin32Window owner)
         {
             if(currentVariableInfo == null)
                 throw new ArgumentNullException(nameof(currentVariableInfo));

@@ -32,7 +32,6 @@ using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.PresentationLayer;
 using AQteck.MessageBox;
 using Ninject;
-using Owen.ContentUpdater;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Association;
 using Owen.ExternalInterfaces.Extensions;
