@@ -33,11 +33,9 @@ using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
-using Owen.ExternalInterfaces.Extensions;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.DomainLayer.Entities;
 using ProgramRelayFBD.InfrastructureLayer.SchemeEditor;
-using VariableInfoBaseDecorator = ProgramRelayFBD.ApplicationLayer.ProjectSession.VariableInfoBaseDecorator;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

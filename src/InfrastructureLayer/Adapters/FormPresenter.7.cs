@@ -7,10 +7,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using Microsoft.Win32;
     using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
-    using Nevron.Drawing;
-    using Owen.ExternalInterfaces.PlcTypes.PlcMemarr;
+    using Owen.ExternalInterfaces;
     using Owen.General;
-    using Owen.General.Enums;
     using Owen.ProgrammableRelay;
     using Owen.ProgrammableRelay.Events;
     using ProgramRelayFBD.ApplicationLayer;

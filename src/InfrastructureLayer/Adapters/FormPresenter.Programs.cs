@@ -31,7 +31,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using ProgramRelayFBD.DomainLayer.Project;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
-using Owen.ExternalInterfaces.Interfaces.ServiceParameters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DeviceSettings;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;

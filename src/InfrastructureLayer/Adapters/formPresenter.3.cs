@@ -50,7 +50,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 	using ProgramRelayFBD.Properties;
 	using ProgramRelayFBD.Views;
 	using Convert = System.Convert;
-	using IContainer = ProgramRelayFBD.DomainLayer.Interfaces.IContainer;
 	using IDocumentContainer = Owen.ExternalInterfaces.Interfaces.IDocumentContainer;
 	using Task = System.Threading.Tasks.Task;
 
