@@ -1,3 +1,4 @@
+using ProgramRelayFBD.Annotations;
 using Nevron.Diagram;
 using ProgramRelayFBD.DomainLayer;
 using Owen.Compiling;

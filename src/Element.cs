@@ -47,7 +47,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ProgramRelayFBD.Behaviors;
-using ProgramRelayFBD.DomainLayer.Common;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.ElementBuilders;

@@ -9,10 +9,8 @@ using Owen.Compiling;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.Diagrams.FBD.Elements.Wizards;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.FormatterServices;
-using ProgramRelayFBD.Logic;
 using ProgramRelayFBD.Properties;
 using Simulator;
 

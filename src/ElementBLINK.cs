@@ -21,7 +21,6 @@ using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Timers;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.Programbox;
 using System.Globalization;
 using Simulator;
 

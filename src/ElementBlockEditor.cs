@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Element;
 using Nevron.Filters;
 
 namespace ProgramRelayFBD

@@ -6,7 +6,6 @@ using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.Logic;
 using ProgramRelayFBD.Properties;
 using Simulator;
 

@@ -39,7 +39,6 @@ using StackCell = Owen.ProgrammableRelay.StackCell;
 
 using VariableType = Owen.ProgrammableRelay.VariableType;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
-using ProgramRelayFBD.Compilers.LadderCompiler;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using System.ComponentModel.DataAnnotations;
 using ProgramRelayFBD.DomainLayer.Factories;

@@ -1,3 +1,8 @@
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.DomainLayer.ContainersVer2;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
+using ProgramRelayFBD.Factories;
 namespace ProgramRelayFBD;
 
 [Serializable]

@@ -1,3 +1,5 @@
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Factories;
 namespace ProgramRelayFBD;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using Nevron.Diagram;
+using Owen.ProgrammableRelay;
 namespace ProgramRelayFBD;
 
 [Serializable]

@@ -1,3 +1,6 @@
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using Nevron.Drawing;
 using ProgramRelayFBD.Properties;
 

@@ -12,7 +12,6 @@ using System.Linq.Expressions;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Timers;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.Programbox;
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.Serialization;

@@ -1,3 +1,6 @@
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Factories;
 namespace ProgramRelayFBD;
 
 /// <summary>

@@ -1,3 +1,9 @@
+using Nevron.Diagram;
+using Nevron.Dom;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.DomainLayer.Interfaces;
+using ProgramRelayFBD.Factories;
 namespace ProgramRelayFBD;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.DomainLayer.InputsValidators;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Properties;

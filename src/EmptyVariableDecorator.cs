@@ -1,5 +1,4 @@
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
-using ProgramRelayFBD.DomainLayer.Execution;
 using System.ComponentModel;
 
 namespace ProgramRelayFBD

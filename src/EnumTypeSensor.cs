@@ -1,3 +1,4 @@
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay.Attributes;
 
 namespace ProgramRelayFBD

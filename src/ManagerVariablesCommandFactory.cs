@@ -1,7 +1,6 @@
 using Nevron.UI.WinForm.Controls;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
-using ProgramRelayFBD.DomainLayer.Execution;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
 using System;
 using ProgramRelayFBD.Properties;

@@ -18,7 +18,6 @@ using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.ExtensionModules;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.DynamicElements;
-using ProgramRelayFBD.DomainLayer.Utilities;
 using ProgramRelayFBD.Elements.DynamicElements;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Models;

@@ -1,3 +1,4 @@
+using Owen.ExternalInterfaces;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ExternalInterfaces.TypeConverters;
@@ -7,7 +8,6 @@ using Owen.ProgrammableRelay.Attributes;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using ProgramRelayFBD.DomainLayer.Events;
-using ProgramRelayFBD.DomainLayer.Execution;
 using ProgramRelayFBD.Properties;
 using System;
 using System.ComponentModel;

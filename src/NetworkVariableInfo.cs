@@ -12,7 +12,6 @@ using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
 using ProgramRelayFBD.Properties;
-using ProgramRelayFBD.StorageElementVariables;
 
 namespace ProgramRelayFBD
 {

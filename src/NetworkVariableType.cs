@@ -1,3 +1,4 @@
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Attributes;
 

@@ -1,3 +1,4 @@
+using Owen.ExternalInterfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,9 +11,6 @@ using Nevron.Serialization;
 using Owen.ExternalInterfaces.TypeConverters;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.DomainLayer.DeviceExtensions;
-using ProgramRelayFBD.DomainLayer.InputsValidators;
-using ProgramRelayFBD.DomainLayer.SchemeModels.Services;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Properties;
 using Simulator;

@@ -1,3 +1,4 @@
+using Owen.ExternalInterfaces;
 namespace ProgramRelayFBD;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Connector;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;

@@ -17,7 +17,6 @@ using Owen.General;
 using Owen.General.Converters;
 using ProgramRelayFBD.Properties;
 using Owen.ProgrammableRelay.Attributes;
-using Data.Modbus;
 using AddOn.Messages;
 using Nevron.Diagram;
 

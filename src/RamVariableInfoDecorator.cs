@@ -1,3 +1,4 @@
+using Owen.ExternalInterfaces;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -5,7 +6,6 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces.TypeConverters;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
-using ProgramRelayFBD.DomainLayer.Execution;
 using Resources = ProgramRelayFBD.Properties.Resources;
 
 namespace ProgramRelayFBD

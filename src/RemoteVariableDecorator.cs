@@ -1,3 +1,4 @@
+using Owen.ExternalInterfaces;
 using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.Versioning;

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using Element;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Owen.ExternalInterfaces;

@@ -6,9 +6,7 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Events;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
-using ProgramRelayFBD.DomainLayer.VariableDescriptors.Validators;
 using ProgramRelayFBD.Properties;
-using ProgramRelayFBD.StorageElementVariables;
 
 namespace ProgramRelayFBD
 {

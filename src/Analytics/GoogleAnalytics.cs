@@ -5,7 +5,6 @@ using GoogleMeasurementProtocol.Parameters.Exceptions;
 using GoogleMeasurementProtocol.Parameters.User;
 using GoogleMeasurementProtocol.Requests;
 using ProgramRelayFBD.Properties;
-using ProgramRelayFBD.RuntimeLayer;
 using System;
 using System.Linq;
 using System.Management;

@@ -1,3 +1,4 @@
+using Nevron.UI.WinForm.Controls;
 using System;
 using System.ComponentModel.Composition;
 using System.Drawing;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Managers;
 using ProgramRelayFBD.Properties;
-using ProgramRelayFBD.Components;
 using Owen.ProgrammableRelay.Attributes;
 using System.Reflection;
 using System.Linq;

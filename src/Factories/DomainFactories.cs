@@ -8,7 +8,6 @@ using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Proxies;
 using ProgramRelayFBD.Properties;
-using SettingSerialPort;
 using InputOutputParameterModuleHost = ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters.InputOutputParameterModuleHost;
 
 namespace ProgramRelayFBD.Factories

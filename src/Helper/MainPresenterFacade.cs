@@ -2,7 +2,6 @@ using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
-using ProgramRelayFBD.Language;
 using Nevron.Diagram;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;

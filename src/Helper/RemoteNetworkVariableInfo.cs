@@ -5,7 +5,6 @@ using Owen.ProgrammableRelay.Events;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
-using ProgramRelayFBD.Model;
 using System;
 
 namespace ProgramRelayFBD.Helper {

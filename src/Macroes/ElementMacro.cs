@@ -1,3 +1,4 @@
+using ProgramRelayFBD.Factories.ElementBuilders;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
@@ -22,7 +23,6 @@ using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.Interfaces;
 using ProgramRelayFBD.Properties;
 using Nevron.Filters;
 

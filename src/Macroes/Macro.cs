@@ -1,3 +1,5 @@
+using Owen.ExternalInterfaces;
+using ProgramRelayFBD.DomainLayer.Entities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +10,6 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.UI.WinForm.Controls;
 using Owen.General;
-using ProgramRelayFBD.Controls;
 using ProgramRelayFBD.DomainLayer.DrawingDocumentAggregate;
 using ProgramRelayFBD.DomainLayer.Entities.Elements;
 using ProgramRelayFBD.DomainLayer.Factories;

@@ -1,4 +1,5 @@
 #nullable disable
+using Nevron.GraphicsCore;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;

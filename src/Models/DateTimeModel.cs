@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using KMegaLib;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.Helper;
 using AQteck.TransportLevel;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.ViewModels;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Properties;
 

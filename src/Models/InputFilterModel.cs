@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using KMegaLib;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.ViewModels;
 
 
 namespace ProgramRelayFBD.Models

@@ -11,44 +11,23 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Exceptions;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
-using ProgramRelayFBD.ApplicationLayer.Helper;
-using ProgramRelayFBD.ApplicationLayer.Logic;
 using ProgramRelayFBD.ApplicationLayer.OnlineResources;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
-using ProgramRelayFBD.ComplementDeviceData;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Entities.Commands;
 using ProgramRelayFBD.DomainLayer.Helper;
-using ProgramRelayFBD.DomainLayer.Helpers;
-using ProgramRelayFBD.DomainLayer.Helpers.ApplicationSettings;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.ApplicationSettings;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Bindings;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Constants;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.DI_Inject_FB;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.DI_Inject_Modules;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.DocumentManager;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.IO;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Macros;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Persist;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serialization;
 using ProgramRelayFBD.InfrastructureLayer.Details.DI_Inject_Modules;
-using ProgramRelayFBD.InfrastructureLayer.Details.DocumentManager;
 using ProgramRelayFBD.InfrastructureLayer.Details.OnlineResources;
-using ProgramRelayFBD.InfrastructureLayer.Details.ProjectSerialization;
-using ProgramRelayFBD.InfrastructureLayer.Details.ProjectSerialization.WorkDir;
-using ProgramRelayFBD.InfrastructureLayer.Details.ProjectSerialization.WorkDir.Folders;
 using ProgramRelayFBD.InfrastructureLayer.Details.Serialization;
-using ProgramRelayFBD.InfrastructureLayer.Details.SolutionExplorer;
-using ProgramRelayFBD.PresentationLayer.CloudPositions;
-using ProgramRelayFBD.PresentationLayer.Explorer_SolutionExplorer;
-using ProgramRelayFBD.PresentationLayer.MessagePanels;
 using ProgramRelayFBD.PresentationLayer.Views;
 using System;
 using System.Collections.Generic;
@@ -61,7 +40,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using AQteck.DeviceModules;
-using PluginDisplay;
 using WindowState = System.Windows.Forms.FormWindowState;
 
 namespace ProgramRelayFBD.PresentationLayer
@@ -135,9 +113,9 @@ namespace ProgramRelayFBD.PresentationLayer
             // In hidden mode no progress form is shown, because no window is visible to own it.
             IOpenProjectCommandProcessor<OpenProjectCommand> openProjectCommandProcessor =
                 commandLineParser.IsHide()
-                    ? openProjectMessagepackCommandProcessor()
+                    ? CreateProcessor(drawingDocumentRepo, stFunctionRepository, projectSettingsModelRepo)
                     : new OpenProjectWithProgressCommandProcessor(
-                        new ShowProgressForm(this, null), openProjectMessagepackCommandProcessor());
+                        new ShowProgressForm(this, null), CreateProcessor(drawingDocumentRepo, stFunctionRepository, projectSettingsModelRepo));
 
             var saveProjectAsCommandProcessor = new SaveProjectAsCommandProcessor(sfdShowDialog, this,
                 new SerializeProjectCommandProcessor(drawingDocumentRepo, this,
@@ -171,8 +149,8 @@ namespace ProgramRelayFBD.PresentationLayer
             // This must run before the hello-form thread is started below, because that thread is
             // given this culture.
             _selectedCulture = GetSelectedCulture();
-            _commandLineParser.AddOpenFileCommand(() => ExecuteOpenFileCommand());
-            _commandLineParser.AddInfoLineCommand(() => ExecuteInfoLineCommand());
+            _commandLineParser.AddOpenFileCommand(() => OpenCommandLineProjectAsync(_commandLineParser));
+            _commandLineParser.AddInfoLineCommand(() => CheckUpdatesAsync());
             _commandLineParser.AddPipeLineCommand((pipe) => _stContextProcessorProxy.PublishCommand(StatementSTCommand.Create(pipe)));
             _presenter.IsTestUpdate = _commandLineParser.IsTestUpdate();
             _watchPanel = new NDockingPanel {Text = ProgramRelayFBD.Properties.Resources.WatchPanelTitle};
@@ -250,7 +228,7 @@ namespace ProgramRelayFBD.PresentationLayer
             _helloFormPresenter = new HelloFormPresenter(this);
 
             if (!commandLineParser.IsHide())
-                new Thread(OnLoadHelloForm) {IsBackground = true, CurrentCulture = _selectedCulture, CurrentUICulture = _selectedCulture}.Start();
+                new Thread(ShowHelloForm) {IsBackground = true, CurrentCulture = _selectedCulture, CurrentUICulture = _selectedCulture}.Start();
 
             LoadConfigPanels();
             using (var fo= Assembly.GetExecutingAssembly().GetManifestResourceStream("ProgramRelayFBD.AQLogic_logo.ico"))
@@ -282,7 +260,7 @@ namespace ProgramRelayFBD.PresentationLayer
             // Reset is disabled for objects that are IModifiedProperty or IDisplayControl.
             contextMenu.Opening += (a, e) => menuItem.Enabled = !(propertyGrid.SelectedObject is IModifiedProperty || propertyGrid.SelectedObject is IDisplayControl);
 
-            Program.CommandsManager.AddCollection(new Managers.CommandCollection(false), UpdateAllCommands);
+            Program.CommandsManager.AddCollection(new Managers.CommandCollection(false), OnCommandsCollectionChanged);
 
             InitializeBindings();
             Managers.DisposedComponent.Register(this, () =>
@@ -301,15 +279,15 @@ namespace ProgramRelayFBD.PresentationLayer
 
             HelpRequested += Form1_HelpRequested;
 
-            _device.CurrentConnectionNameChanged += _device_DeviceNameChanged;
-            _presenter.UpdatesStatusPanelShowing += presenter_UpdatesStatusPanelShowing;
-            _presenter.SimulatorTimeCycleChanged += presenter_SimulatorTimeCycleChanged;
+            _device.CurrentConnectionNameChanged += UpdateStatusPanelPort;
+            _presenter.UpdatesStatusPanelShowing += UpdateStatusPanelUpdates;
+            _presenter.SimulatorTimeCycleChanged += OnCycleTimeChanged;
 
-            _presenter.DocumentAdded += presenter_DocumentAdded;
+            _presenter.DocumentAdded += Form1_DocumentChanged;
 
             _presenter.WatchPanelVisibleChanged += OnPresenterWatchPanelVisibleChanged;
             _presenter.ProjectDeviceDescriptionChanged += OnPresenterProjectDeviceDescriptionChanged;
-            _watchPanel.Closed += watchPanel_Closed;
+            _watchPanel.Closed += WatchPanel_VisibleChanged;
             propertyGrid.Site = new InfrastructureLayer.PresentationLayer.PropertyGrid.PropertyPanelSite(projectSettingsModelRepo);
         }
 

@@ -12,7 +12,6 @@ using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.Interfaces;
-using ProgramRelayFBD.ApplicationLayer.Messages;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Compilers;
@@ -889,6 +888,27 @@ namespace ProgramRelayFBD.PresentationLayer
                 {
                     await this._presenter.StopSimulation(this.GetActiveView()).WithAggregatedExceptions();
                 }
+            }
+            catch (AggregateException ex)
+            {
+                Owen.ExternalInterfaces.MessageBoxEx.Show(ex.Flatten().GetBaseInnerException().ToString(), Brand.Current.AppTitle, owner: this, image: OwenSystemImages.Exclamation);
+            }
+        }
+
+        /// <summary>
+        /// Включить или выключить режим симуляции.
+        /// </summary>
+        /// <param name="sender">Источник вызова.</param>
+        /// <param name="e">Аргументы передаваемого события.</param>
+        private async void OnModeSimulator(Object? sender, CommandContextEventArgs e)
+        {
+            if (!e.Context.GetEnabled())
+            {
+                return;
+            }
+            try
+            {
+                await this._presenter.SwitchSimulationMode(this).WithAggregatedExceptions();
             }
             catch (AggregateException ex)
             {

@@ -38,25 +38,17 @@ using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFbd.Messages;
 using ProgramRelayFBD.ApplicationLayer;
-using ProgramRelayFBD.ApplicationLayer.AutoUpdate;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
-using ProgramRelayFBD.ApplicationLayer.DeviceReportData;
 using ProgramRelayFBD.ApplicationLayer.OnlineResources;
-using ProgramRelayFBD.DomainLayer.Compiling;
-using ProgramRelayFBD.DomainLayer.Compiling.EventManaging;
 using ProgramRelayFBD.DomainLayer.Entities.Commands;
-using ProgramRelayFBD.DomainLayer.MemoryParams;
 using ProgramRelayFBD.DomainLayer.Project;
-using ProgramRelayFBD.DomainLayer.Serializing.CompositeFunctions;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Commands;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.InfrastructureLayer.Details.OnlineResources;
 using ProgramRelayFBD.InfrastructureLayer.PresentationLayer;
-using ProgramRelayFBD.Logging;
 using ProgramRelayFBD.PresentationLayer.Presenters;
 using ProgramRelayFBD.Properties;
 using STContext.Messages;
@@ -642,7 +634,7 @@ namespace ProgramRelayFBD.PresentationLayer
 			// The create-macro icon is switched to its 24-pixel version to match the toolbar's
 			// image size.
 			menuNewMacro.Properties.ImageInfo.Image = Resources.MacrosCreate_24;
-			result.Commands.AddRange(CreateUserFunctionCommands().ToArray());
+			result.Commands.AddRange(GetExperimentalCommands().ToArray());
 			return result;
 		}
 		#endregion

@@ -1,3 +1,4 @@
+using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -17,7 +17,6 @@ using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
-using ProgramRelayFBD.DomainLayer.ContainersVer2.Slave;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable;
 using VariablesNetworkPresenter = ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable.VariablesNetworkPresenter;
 

@@ -1,3 +1,4 @@
+using ProgramRelayFBD.Managers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -3,7 +3,6 @@ using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Behaviors;
-using ProgramRelayFBD.DomainLayer.Validators;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable;
 using Nevron.Diagram;

@@ -6,7 +6,6 @@ using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.DomainLayer.Interfaces;
-using ProgramRelayFBD.DomainLayer.Model.VariablesTable;
 using ProgramRelayFBD.Presenters;
 using ProgramRelayFBD.Properties;
 using System.ComponentModel;

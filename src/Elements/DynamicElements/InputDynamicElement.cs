@@ -15,17 +15,13 @@ using Owen.General;
 using Owen.General.Extensins;
 using Owen.ProgrammableRelay;
 using Owen.Compiling;
-using ProgramRelayFBD.Commands;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.DynamicElements;
-using ProgramRelayFBD.Elements.DynamicElements.Base;
-using ProgramRelayFBD.Enums;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Models;
-using Element = ProgramRelayFBD.Elements.Base.Element;
 
 namespace ProgramRelayFBD.Elements.DynamicElements
 {

@@ -20,12 +20,10 @@ using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.ExtensionModules;
 using ProgramRelayFBD.DomainLayer.Factories;
-using ProgramRelayFBD.Extensions;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Models;
 using ProgramRelayFBD.Properties;
-using ProgramRelayFBD.Render;
 
 #endregion
 

@@ -23,7 +23,6 @@ using Owen.Compiling.Export;
 using Owen.Compiling;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using ProgramRelayFBD.Dialogs;
 
 namespace ProgramRelayFBD.Elements.DynamicElements
 {

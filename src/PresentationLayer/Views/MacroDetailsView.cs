@@ -1,3 +1,4 @@
+using ProgramRelayFBD.DomainLayer.Entities;
 namespace ProgramRelayFBD.PresentationLayer.Views
 {
     using Properties;

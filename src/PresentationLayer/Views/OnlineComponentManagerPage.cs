@@ -12,8 +12,6 @@ using Owen.General.OnlineDescriptions;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
-using ProgramRelayFBD.PresentationLayer.Adapters;
-using ProgramRelayFBD.PresentationLayer.MessageBoxExInstances;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using ProgramRelayFBD.Properties;

@@ -9,7 +9,6 @@ using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Calibrating.PR200.Presenters;
-using ProgramRelayFBD.Enums;
 using ProgramRelayFBD.Managers;
 using ProgramRelayFBD.Properties;
 

@@ -12,9 +12,7 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Compiling;
 
-using ProgramRelayFBD.Calibrating.Model;
 using ProgramRelayFBD.Calibrating.PR200.Presenters;
-using ProgramRelayFBD.Calibrating.PR200.Proxies;
 using ProgramRelayFBD.Properties;
 
 using IWizardPage = Owen.ExternalInterfaces.IWizardPage;

@@ -4,7 +4,6 @@ using System.Linq;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.InfrastructureLayer.PresentationLayer.Calibrating.ConductWithDat.Models;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100;
-using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.ConductWithDat;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Factories;
 
 namespace ProgramRelayFBD.PresentationLayer.Calibrating.ConductWithDat;

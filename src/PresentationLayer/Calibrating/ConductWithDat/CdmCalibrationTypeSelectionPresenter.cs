@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using ProgramRelayFBD.MVP;
-using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.ConductWithDat;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Presenters;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using AQteck.MessageBox;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
-using ProgramRelayFBD.DomainLayer.Parameters.Calibration;
-using ProgramRelayFBD.PresentationLayer.Forms.Calibration;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100

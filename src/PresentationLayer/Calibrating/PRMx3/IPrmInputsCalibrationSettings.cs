@@ -1,5 +1,3 @@
-using ProgramRelayFBD.Calibrating.Interfaces;
-using ProgramRelayFBD.Calibrating.PRMx3.VoltageClibrationClasses;
 
 namespace ProgramRelayFBD.PresentationLayer.Calibrating.PRMx3
 {

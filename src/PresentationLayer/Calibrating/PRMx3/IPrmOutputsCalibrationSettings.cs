@@ -1,5 +1,4 @@
 using ProgramRelayFBD.Calibrating.PRMx3;
-using ProgramRelayFBD.Calibrating.PRMx3.VoltageClibrationClasses;
 
 namespace ProgramRelayFBD.PresentationLayer.Calibrating.PRMx3
 {

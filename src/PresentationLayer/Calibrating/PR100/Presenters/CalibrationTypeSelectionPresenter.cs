@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.Calibrating.PR100.Helpers;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Factories;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Views;
 using ProgramRelayFBD.Properties;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.Calibrating.PR100.Views;
 using ProgramRelayFBD.Calibrating.PR200.Models;
 using ProgramRelayFBD.Calibrating.PR200.Presenters;
 

@@ -8,7 +8,6 @@ using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.Calibrating.PR100.Helpers;
 using ProgramRelayFBD.Properties;
 
 
