@@ -5,6 +5,7 @@ using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
+using ProgramRelayFBD.Factories;
 
 namespace ProgramRelayFBD
 {

@@ -1,3 +1,7 @@
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;

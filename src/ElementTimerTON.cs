@@ -1,3 +1,6 @@
+using Owen.General;
+using System.ComponentModel;
+using System.Runtime.Serialization;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;

@@ -1,3 +1,6 @@
+using Owen.General;
+using System.ComponentModel;
+using System.Runtime.Serialization;
 using Nevron.Diagram;
 using Nevron.Dom;
 using Owen.ExternalInterfaces;

@@ -1,4 +1,5 @@
 using ProgramRelayFBD.Factories;
+using static ProgramRelayFBD.SettingSerialPort;
 
 namespace ProgramRelayFBD
 {

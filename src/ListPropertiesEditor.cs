@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using ListPropertiesControl = ProgramRelayFBD.PresentationLayer.Tools.ListPropertiesControl;
 
 namespace ProgramRelayFBD
 {

@@ -8,6 +8,7 @@ using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Proxies;
 using ProgramRelayFBD.Properties;
+using static ProgramRelayFBD.SettingSerialPort;
 using InputOutputParameterModuleHost = ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters.InputOutputParameterModuleHost;
 
 namespace ProgramRelayFBD.Factories
