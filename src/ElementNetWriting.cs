@@ -1,8 +1,10 @@
+using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
-using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.Factories;
+
 namespace ProgramRelayFBD;
 
 [Serializable]

@@ -1,5 +1,6 @@
 using Nevron.Diagram;
 using Owen.ProgrammableRelay;
+
 namespace ProgramRelayFBD;
 
 [Serializable]

@@ -7,6 +7,8 @@ using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using Nevron.Drawing;
 using ProgramRelayFBD.Properties;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD;
 

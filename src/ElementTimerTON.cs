@@ -1,9 +1,10 @@
-using Owen.General;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
+
 namespace ProgramRelayFBD;
 
 /// <summary>

@@ -1,12 +1,14 @@
-using Owen.General;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using Nevron.Diagram;
 using Nevron.Dom;
+using Owen.Compiling;
 using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Factories;
+
 namespace ProgramRelayFBD;
 
 /// <summary>
