@@ -1,3 +1,4 @@
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD

@@ -1,6 +1,7 @@
 using Owen.Compiling;
 using Owen.General;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Factories;
 
 namespace ProgramRelayFBD;
 

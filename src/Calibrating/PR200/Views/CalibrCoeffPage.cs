@@ -11,9 +11,7 @@ using Nevron.UI.WinForm.Controls;
 
 using Owen.ExternalInterfaces;
 
-using ProgramRelayFBD.Calibrating.Model;
 using ProgramRelayFBD.Calibrating.PR200.Presenters;
-using ProgramRelayFBD.Calibrating.PR200.Proxies;
 using ProgramRelayFBD.Properties;
 
 using IWizardPage = Owen.ExternalInterfaces.IWizardPage;
