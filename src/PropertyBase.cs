@@ -16,7 +16,6 @@ using Owen.ProgrammableRelay;
 using Owen.General;
 using ProgramRelayFBD.Properties;
 using Owen.ProgrammableRelay.Attributes;
-using Data.Modbus;
 using AddOn.Messages;
 using Nevron.Diagram;
 

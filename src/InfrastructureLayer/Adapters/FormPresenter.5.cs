@@ -36,7 +36,6 @@ using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.DomainLayer.Entities;
 using ProgramRelayFBD.InfrastructureLayer.SchemeEditor;
-using VariableInfoBaseDecorator = ProgramRelayFBD.ApplicationLayer.ProjectSession.VariableInfoBaseDecorator;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

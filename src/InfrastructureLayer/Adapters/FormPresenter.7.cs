@@ -7,7 +7,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using Microsoft.Win32;
     using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
-    using Nevron.Drawing;
+    using Owen.ExternalInterfaces;
     using Owen.General;
     using Owen.ProgrammableRelay;
     using Owen.ProgrammableRelay.Events;

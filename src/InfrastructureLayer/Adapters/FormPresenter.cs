@@ -47,15 +47,10 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates;
 using Owen.ProgrammableRelay;
 using Owen.General;
-using DrawingDocument = ProgramRelayFBD.DomainLayer.DrawingDocument;
 using ModulesDescription = System.Collections.Generic.IList<Owen.ProgrammableRelay.ModuleDescription>;
-using PollDeviceResult = ProgramRelayFBD.Proxies.PollDeviceResult;
-using ApiResults = ProgramRelayFBD.DomainLayer.Interfaces.ApiResults;
 using ProgramRelayFBD.Proxies;
 using Owen.Updater;
-using Nevron.Presentation.UI;
 using Nevron.Diagram.WinForm;
-using Nevron.Util;
 using Nevron.UI;
 using ProgramRelayFBD.DomainLayer.Services;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
@@ -64,8 +59,9 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableListPanel;
 using ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
 using STContext;
 using System.ComponentModel.Composition;
-using ModelProp = Owen.ProgrammableRelay.KeyTreeElement.ModelProps;
 using FileOpenFlags = System.IO.FileMode;
+using ProgramRelayFBD.ApplicationLayer.Interfaces;
+using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {
