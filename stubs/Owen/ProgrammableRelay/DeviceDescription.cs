@@ -16,6 +16,7 @@ namespace Owen.ProgrammableRelay
     /// </summary>
     [Serializable]
     [XmlRoot("DeviceDescription")]
+    [XmlInclude(typeof(ContainersVer2.InputOutputDescriptions.InputOutputDescription))]
     public class DeviceDescription
     {
         private static readonly XmlSerializer Serializer = new(typeof(DeviceDescription));

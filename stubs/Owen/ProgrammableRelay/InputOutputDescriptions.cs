@@ -1,14 +1,10 @@
 // Stand-in for the maker's framework: the inputs and outputs of devices with containers (Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions).
 namespace Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions
 {
-    /// <summary>An input or output whose settings are a container of parameters.</summary>
+    /// <summary>An input or output whose settings are a container of parameters, named by <see cref="InOutDescription.ContainerName"/>.</summary>
     [Serializable]
-    public class InputOutputDescription
+    public class InputOutputDescription : InOutDescription
     {
-        public string Title { get; set; }
-
-        public string ContainerName { get; set; }
-
         /// <summary>Id of the parameter that chooses the pin's mode, if it has one.</summary>
         public int? ModeParamId { get; set; }
 
@@ -16,8 +12,6 @@ namespace Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions
         public List<int> QuickSettingParameterIDs { get; set; }
 
         public ParameterMap ParameterMap { get; set; } = new();
-
-        public override string ToString() => Title;
     }
 
     /// <summary>The variable type the pin takes in each value of its mode parameter.</summary>

@@ -7,6 +7,15 @@ namespace Owen.ProgrammableRelay
     public interface IRealVariable
     {
         int Id { get; }
+
+        void SetSimulationValue(byte[] value);
+    }
+
+    /// <summary>A variable whose values are bounded by the range of its type.</summary>
+    public interface IVariableValueRange
+    {
+        /// <summary>Greatest value the variable takes, as a value of <typeparamref name="TResult"/>.</summary>
+        TResult GetMaximumValue<TResult>();
     }
 
     /// <summary>What gives the real variable of a descriptor in a program.</summary>
