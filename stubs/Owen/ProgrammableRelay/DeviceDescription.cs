@@ -11,8 +11,8 @@ namespace Owen.ProgrammableRelay
 {
     /// <summary>
     /// What the program knows of one device: its names, family, memory, inputs and outputs and the blocks it runs.
-    /// Device-description files (<c>*.tag</c>) hold it as XML with the root element <c>DeviceDescription</c>: its properties as
-    /// elements, those of inputs, outputs, memory areas and blocks as attributes, the family's kind in <c>xsi:type</c>.
+    /// Device-description files (<c>*.tag</c>) hold it as XML with the root element <c>DeviceDescription</c>, every property an
+    /// element, the family's kind in <c>xsi:type</c>.
     /// </summary>
     [Serializable]
     [XmlRoot("DeviceDescription")]
@@ -255,14 +255,11 @@ namespace Owen.ProgrammableRelay
             this.modbusValues = modbusValues.ToList();
         }
 
-        [XmlAttribute]
         public StorageType StorageType { get; set; }
 
         /// <summary>Size in bytes; a negative size means as much as the family allows.</summary>
-        [XmlAttribute]
         public int Size { get; set; }
 
-        [XmlAttribute]
         public int Address { get; set; }
 
         /// <summary>Ranges of network registers of the area.</summary>
@@ -286,16 +283,12 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class AddressOutside
     {
-        [XmlAttribute]
         public string AddressRegister { get; set; }
 
-        [XmlAttribute]
         public long Count { get; set; }
 
-        [XmlAttribute]
         public int Index { get; set; }
 
-        [XmlAttribute]
         public string Description { get; set; }
 
         internal int FirstRegister => Convert.ToInt32(AddressRegister ?? "0", 16);
@@ -344,37 +337,42 @@ namespace Owen.ProgrammableRelay
     {
         private VariableType? _realVariableType;
 
-        [XmlAttribute]
         public string Title { get; set; }
 
-        [XmlAttribute]
         public string Description { get; set; }
 
-        [XmlAttribute]
+        [XmlIgnore]
         public VariableType PinType { get; set; }
 
-        [XmlAttribute]
+        /// <summary>The pin type as files write it: Digital, Analog or the name of a variable type.</summary>
+        [XmlElement("PinType")]
+        public string PinTypeText
+        {
+            get => PinType.ToString();
+            set => PinType = value switch
+            {
+                "Digital" => InOutPinType.Digital,
+                "Analog" or "Analogue" => InOutPinType.Analog,
+                _ => (VariableType)Enum.Parse(typeof(VariableType), value),
+            };
+        }
+
         public int VariableIndex { get; set; }
 
         /// <summary>Container and parameter that hold the pin's settings, on devices with containers.</summary>
-        [XmlAttribute]
         public string ContainerName { get; set; }
 
-        [XmlAttribute]
         public int ParameterId { get; set; }
 
         /// <summary>Type of the pin's variable; the pin's type when the file gives none.</summary>
-        [XmlAttribute]
         public VariableType RealVariableType
         {
             get => _realVariableType ?? PinType;
             set => _realVariableType = value;
         }
 
-        [XmlAttribute]
         public string ModuleName { get; set; }
 
-        [XmlAttribute]
         public string Company { get; set; }
 
         [XmlIgnore]
@@ -395,14 +393,11 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class ItemElements
     {
-        [XmlAttribute]
         public string NameType { get; set; }
 
         /// <summary>Group of the library the block stands in.</summary>
-        [XmlAttribute]
         public string NameGroup { get; set; }
 
-        [XmlAttribute]
         public FB TypeFB { get; set; }
     }
 
