@@ -1,5 +1,9 @@
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.DomainLayer.ContainersVer2;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
+using ProgramRelayFBD.Factories;
 
 namespace ProgramRelayFBD;
 

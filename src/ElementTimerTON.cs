@@ -1,4 +1,9 @@
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Factories;
 
 namespace ProgramRelayFBD;
 
