@@ -1,3 +1,5 @@
+using Nevron.Diagram;
+using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD;

@@ -1,5 +1,6 @@
 #nullable disable
 using Nevron.Diagram;
+using Nevron.GraphicsCore;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.Filters;

@@ -33,7 +33,7 @@ namespace Nevron.Diagram
 
     /// <summary>A document: the root of a node tree, with services, an event sink and the views that show it.</summary>
     [Serializable]
-    public abstract class NDocument : NDiagramElementContainer, ISerializable, IDisposable
+    public abstract class NDocument : NDiagramElementContainer, ISerializable, IDisposable, INServiceProvider
     {
         [NonSerialized]
         private NServiceManager _serviceManager;

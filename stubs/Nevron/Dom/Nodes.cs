@@ -94,6 +94,12 @@ namespace Nevron.Dom
 
         public NNodeList(IEnumerable<INNode> nodes) : base(nodes ?? Enumerable.Empty<INNode>()) { }
 
+        /// <summary>A list of the nodes among the objects.</summary>
+        public NNodeList(System.Collections.IEnumerable objects) : base(objects?.OfType<INNode>() ?? Enumerable.Empty<INNode>()) { }
+
+        /// <summary>Sorts with a comparer of objects.</summary>
+        public void Sort(System.Collections.IComparer comparer) => Sort((a, b) => comparer.Compare(a, b));
+
         /// <summary>The nodes that the filter accepts.</summary>
         public NNodeList Filter(INFilter filter) => filter == null ? new NNodeList(this) : new NNodeList(this.Where(filter.Filter));
 
