@@ -1,6 +1,7 @@
 #nullable disable
 using Nevron.GraphicsCore;
 using Nevron.Diagram;
+using Nevron.GraphicsCore;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.Filters;
