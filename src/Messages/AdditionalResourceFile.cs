@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace ProgramRelayFbd.Messages
 {
     /// <summary>
@@ -5,14 +8,14 @@ namespace ProgramRelayFbd.Messages
     /// </summary>
     public sealed class AdditionalResourceFile
     {
-        public int ModbusAddress { get; }
+        public uint ModbusAddress { get; }
 
         public byte[] Data { get; }
 
-        public AdditionalResourceFile(int modbusAddress, byte[] data)
+        public AdditionalResourceFile(uint modbusAddress, IEnumerable<byte> data)
         {
             ModbusAddress = modbusAddress;
-            Data = data;
+            Data = data.ToArray();
         }
     }
 }

@@ -72,7 +72,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
                                                                       descriptorSection.GetUniqueId(),
                                                                       descriptorSection.GetMinimumValue(),
                                                                       descriptorSection.GetMaximumValue(),
-                                                                      command: "M0x06");
+                                                                      propertyName: "M0x06");
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
                                                                       descriptorSection.GetUniqueId(),
                                                                       descriptorSection.GetMinimumValue(), 
                                                                       descriptorSection.GetMaximumValue(),
-                                                                      command: "M0x06");
+                                                                      propertyName: "M0x06");
         }
 
         /// <summary>
