@@ -1,3 +1,4 @@
+using Nevron.Diagram;
 using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD;
