@@ -7,7 +7,6 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications;
-using ProgramRelayFBD.DomainLayer.FbdDescriptors;
 using ProgramRelayFBD.Properties;
 using System;
 using System.Collections.Generic;
