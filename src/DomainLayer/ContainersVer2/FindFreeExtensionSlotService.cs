@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;

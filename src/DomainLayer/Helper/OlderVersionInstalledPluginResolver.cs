@@ -7,6 +7,7 @@ using System.Security.Principal;
 using System.Threading.Tasks;
 using ContentUpdater;
 using ContentUpdater.Configurations;
+using Owen.ExternalInterfaces;
 using Owen.General;
 
 namespace ProgramRelayFBD.DomainLayer.Helper;

@@ -50,7 +50,7 @@ namespace ProgramRelayFBD.DomainLayer.SchemeModels.Elements
             ConstantElement<int>.Create(FB.LoadVarConst, variable.Id).Build(program, containerErrors, synchronization);
             // The simulated stack push and pop mirror the load and the store, keeping the stack
             // depth accounted for.
-            stackBuild.PushValue(Constants.NullBytes, () => "LOAD");
+            stackBuild.PushValue(Simulator.Methods.NullBytes, () => "LOAD");
 
             // The bit position is the offset from the start of the range. For example, indexes 10
             // to 17 requesting 13 give bit 3.
