@@ -14,10 +14,8 @@ using System.Windows.Forms;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using Owen.General;
-using Owen.General.Converters;
 using ProgramRelayFBD.Properties;
 using Owen.ProgrammableRelay.Attributes;
-using Data.Modbus;
 using AddOn.Messages;
 using Nevron.Diagram;
 

@@ -1,4 +1,5 @@
 #nullable disable
+using Nevron.GraphicsCore;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
@@ -7,7 +8,6 @@ using Nevron.UI.WinForm.Controls;
 using Owen.Compiling;
 using Owen.Compiling.OnlineDebugging;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.FuncBlockInterfaces;
 using Owen.ExternalInterfaces.TypeConverters;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Behaviors;
