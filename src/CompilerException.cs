@@ -123,7 +123,7 @@ namespace ProgramRelayFBD
         {
             return new CompilerErrorData(
                 Message,
-                _classError == ClassError.Warning ? ProgramErrorSeverityStatus.Warning : ProgramErrorSeverityStatus.Fatal,
+                _classError == ClassError.Warning ? ProgramErrorSeverityStatus.Warning : ProgramErrorSeverityStatus.Error,
                 _hyperLinkCommands
             )
             { Nodes = _nodes };
