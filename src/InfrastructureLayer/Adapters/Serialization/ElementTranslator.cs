@@ -5,15 +5,9 @@ using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Pid;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Blocks;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Elements;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Funtions;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Pid;
 using ProgramRelayFBD.Macroes;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Blocks;
-using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Pid.Snapshots;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Blocks.Timers;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization
 {

@@ -5,9 +5,6 @@ using System.Drawing;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using Owen.General;
-using Owen.General.Adapters;
-using Owen.General.Serialization;
-using Owen.General.Serialization.StoreModels;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 

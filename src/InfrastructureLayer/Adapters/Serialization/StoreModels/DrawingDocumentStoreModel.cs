@@ -9,9 +9,6 @@ using System.Drawing;
 using System.Linq;
 using System.Collections.Generic;
 using Nevron.Diagram;
-using Owen.General.Adapters;
-using Owen.General.Serialization;
-using Owen.General.Serialization.StoreModels;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 

@@ -6,7 +6,6 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Pri
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
-using Owen.General.Adapters;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Elements;
 
