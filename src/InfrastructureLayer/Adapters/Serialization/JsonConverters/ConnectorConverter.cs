@@ -44,5 +44,5 @@ public sealed class ConnectorConverter : JsonConverter<BaseConnectorStoreModel>
     }
 
     public override void Write(Utf8JsonWriter writer, BaseConnectorStoreModel value, JsonSerializerOptions options)
-        => JsonSerializer.Serialize(writer, value, options);
+        => JsonSerializer.Serialize<object>(writer, value, options);
 }

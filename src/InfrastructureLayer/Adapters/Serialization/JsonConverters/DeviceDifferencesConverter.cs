@@ -45,5 +45,5 @@ public sealed class DeviceDifferencesConverter : JsonConverter<BaseDeviceDiffere
     }
 
     public override void Write(Utf8JsonWriter writer, BaseDeviceDifferencesStoreModel value, JsonSerializerOptions options)
-        => JsonSerializer.Serialize(writer, value, options);
+        => JsonSerializer.Serialize<object>(writer, value, options);
 }

@@ -40,5 +40,5 @@ public sealed class DeviceInterfaceConverter : JsonConverter<BaseInterfaceStoreM
     }
 
     public override void Write(Utf8JsonWriter writer, BaseInterfaceStoreModel value, JsonSerializerOptions options)
-        => JsonSerializer.Serialize(writer, value, options);
+        => JsonSerializer.Serialize<object>(writer, value, options);
 }

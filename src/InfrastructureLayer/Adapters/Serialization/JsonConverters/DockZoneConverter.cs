@@ -45,5 +45,5 @@ public sealed class DockZoneConverter : JsonConverter<BaseDockZoneStoreModel>
     }
 
     public override void Write(Utf8JsonWriter writer, BaseDockZoneStoreModel value, JsonSerializerOptions options)
-        => JsonSerializer.Serialize(writer, value, options);
+        => JsonSerializer.Serialize<object>(writer, value, options);
 }

@@ -42,5 +42,5 @@ public sealed class DocumentConverter : JsonConverter<BaseDocumentStoreModel>
     }
 
     public override void Write(Utf8JsonWriter writer, BaseDocumentStoreModel value, JsonSerializerOptions options)
-        => JsonSerializer.Serialize(writer, value, options);
+        => JsonSerializer.Serialize<object>(writer, value, options);
 }
