@@ -1,4 +1,4 @@
-using Owen.ExternalInterfaces.Extensions;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD
