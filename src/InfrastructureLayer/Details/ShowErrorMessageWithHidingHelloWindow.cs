@@ -38,5 +38,19 @@ public sealed class ShowErrorMessageWithHidingHelloWindow : IMessageStreamOut
         _mainView.ResumeHelloWindow();
     }
 
+    public void WriteMessage(Exception exception, string message = null)
+    {
+        _mainView.PauseHelloWindow();
+        _messageStreamOut.WriteMessage(exception, message);
+        _mainView.ResumeHelloWindow();
+    }
+
+    public void WriteInformationMessage(string message)
+    {
+        _mainView.PauseHelloWindow();
+        _messageStreamOut.WriteInformationMessage(message);
+        _mainView.ResumeHelloWindow();
+    }
+
     #endregion
 }

@@ -47,7 +47,7 @@ public sealed class ShowViewServicesProvider : IShowViewServices
         return ShowVariableReferencesService.Instance;
     }
 
-    public IVariablePageFactory GetVariablePageFactory(ProgramRelayFBD.DomainLayer.Project.DrawingDocument drawingDocument, IEnumerable<VariablesPageConfig> pageConfigs)
+    public IVariablePageFactory GetVariablePageFactory(ProgramRelayFBD.DrawingDocument drawingDocument, IEnumerable<VariablesPageConfig> pageConfigs)
     {
         return new VariablesPageFactory(drawingDocument,
             GetVariableReferenceService(),

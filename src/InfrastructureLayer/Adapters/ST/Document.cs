@@ -27,5 +27,13 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ST
 		{
 			return _historyService;
 		}
+
+		/// <summary>
+		/// An ST function has no file of its own; like a macro, its tab gets no tooltip.
+		/// </summary>
+		public string GetTooltipDocument()
+		{
+			return null;
+		}
 	}
 }

@@ -19,5 +19,14 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ST
 				_ => throw new UnhandledCommandException(command),
 			};
 		}
+
+		/// <summary>
+		/// The logic side asks to open an ST function: its editor tab is shown in the main window.
+		/// </summary>
+		private CommandResult HandleOpenFunctionCommand(OpenFunctionCommand command)
+		{
+			Program.MainForm.Presenter.ShowDocumentByFunctionId(command.FunctionId);
+			return SuccessfulResult.Instance;
+		}
 	}
 }

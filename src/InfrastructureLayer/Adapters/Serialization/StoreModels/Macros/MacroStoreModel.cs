@@ -1,5 +1,4 @@
 using ProgramRelayFBD.DomainLayer.DrawingDocumentAggregate;
-using ProgramRelayFBD.DomainLayer.Entities.Document;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using ProgramRelayFBD.DomainLayer.Entities;
 

@@ -1,5 +1,4 @@
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
-using ProgramRelayFBD.DomainLayer.Entities.Document;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.ProjectSettings;
 using System.Linq;
 using System.Net;
