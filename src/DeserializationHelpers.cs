@@ -1,5 +1,4 @@
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Extensions;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD

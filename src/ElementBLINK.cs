@@ -3,7 +3,6 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
-using Nevron.Presentation.WinForms;
 using Owen.Compiling;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;

@@ -9,7 +9,6 @@ using Owen.ProgrammableRelay;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Nevron.Presentation;
 using Owen.ExternalInterfaces.TypeConverters;
 using Owen.ProgrammableRelay.Attributes;
 using ProgramRelayFBD.Properties;

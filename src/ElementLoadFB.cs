@@ -3,7 +3,6 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
-using Nevron.SchemaElements;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.Helper;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;

@@ -1,3 +1,4 @@
+using System.Collections;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;

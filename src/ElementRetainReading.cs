@@ -1,3 +1,4 @@
+using System.Collections;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Reflection;
@@ -5,7 +6,6 @@ using System.Runtime.Serialization;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
-using Nevron.Drawing;
 using ProgramRelayFBD.Properties;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;

@@ -284,7 +284,7 @@ public class ElementTimerTON : ElementTimerTP, IBuilderContract
         return p.TimeImpulse.GetValueMs();
     }
 
-    public object GetValueToBuilder(string nameProperty, Owen.General.IProgram program)
+    public object GetValueToBuilder(string nameProperty, IProgram program)
     {
         // Only the Time name is answered. Any other name throws NotSupportedException.
         if (nameProperty == nameof(Owen.General.Aliases.PropertyNames.Time))

@@ -152,7 +152,7 @@ public class ElementTimerTP : ElementBlock, IElementInitializator, IExclusiveEle
     /// every use checks it for null.
     /// </summary>
     [NonSerialized]
-    protected Simulation.ShapeValue shapeCount;
+    protected DomainLayer.Simulation.ShapeValue shapeCount;
 
     [NonSerialized]
     private static List<string> _loadVariableFbNames;
@@ -240,7 +240,7 @@ public class ElementTimerTP : ElementBlock, IElementInitializator, IExclusiveEle
         }
     }
 
-    internal override void CreateValueShapes(NNodeList shapes, Simulation.FormatValue formatValue, INServiceProvider serviceProvider)
+    internal override void CreateValueShapes(NNodeList shapes, DomainLayer.Simulation.FormatValue formatValue, INServiceProvider serviceProvider)
     {
         base.CreateValueShapes(shapes, formatValue, serviceProvider);
 
@@ -326,7 +326,7 @@ public class ElementTimerTP : ElementBlock, IElementInitializator, IExclusiveEle
         return true;
     }
 
-    public object GetValueToBuilder(string nameProperty, Owen.General.IProgram program)
+    public object GetValueToBuilder(string nameProperty, IProgram program)
     {
         // Only the Time name is answered. Any other name throws NotSupportedException.
         if (nameProperty == nameof(Owen.General.Aliases.PropertyNames.Time))

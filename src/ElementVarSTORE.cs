@@ -3,7 +3,6 @@ using Nevron.Dom;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;
-using Nevron.Presentation;
 using Owen.Compiling;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.TypeConverters;

@@ -1,4 +1,3 @@
-using Owen.General.Descriptors;
 using System;
 
 namespace ProgramRelayFBD

@@ -4,6 +4,7 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using static ProgramRelayFBD.Element;
 
 namespace ProgramRelayFBD
 {

@@ -1,5 +1,4 @@
 using Nevron.Dom;
-using Nevron.Presentation;
 using Owen.ExternalInterfaces;
 using Owen.General.Interfaces;
 using ProgramRelayFBD.DomainLayer;
@@ -14,7 +13,6 @@ using System.Windows.Forms;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using Owen.General;
-using Owen.General.Converters;
 using ProgramRelayFBD.Properties;
 using Owen.ProgrammableRelay.Attributes;
 using AddOn.Messages;
@@ -42,7 +40,7 @@ namespace ProgramRelayFBD
         TypeConverter(typeof(BooleanTypeConverter)),
         IsEditMacro,
         RefreshProperties(RefreshProperties.All),
-        DependentBrowsable(NameProperty = nameof(ListDisplayNameProperties) + "." + nameof(ListDisplayNameProperties.Count), Value = 0, IsNegative = true, ExclusiveType = new Type[] { typeof(ArrayProperty) })]
+        DependentBrowsable(NameProperty = nameof(Element.PropertyElement.ListDisplayNameProperties) + "." + nameof(List<ListPropertiesControl.Item>.Count), Value = 0, IsNegative = true, ExclusiveType = new Type[] { typeof(ArrayProperty) })]
         public bool IsAddToMacroProperty
         {
             get => isAddToMacroProperty;

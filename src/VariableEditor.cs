@@ -15,6 +15,7 @@ using Owen.ExternalInterfaces;
 using ProgramRelayFBD.PresentationLayer;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using static ProgramRelayFBD.Element;
 
 namespace ProgramRelayFBD
 {

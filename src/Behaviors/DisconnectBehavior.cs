@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
-using Nevron.Presentation;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 

@@ -26,7 +26,6 @@ using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Properties;
 using Nevron.Filters;
 
-using Owen.ExternalInterfaces.UI;
 using Owen.Compiling;
 using System.Drawing;
 

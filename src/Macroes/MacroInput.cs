@@ -517,7 +517,7 @@ namespace ProgramRelayFBD.Macroes
         #endregion
 
         protected override void RestoreConnections(
-            List<(int plugIndex, NPlug plug, PortConnection connectedPort)> connectors)
+            List<(int, NPlug, PortConnection)> connectors)
         {
             foreach (var (plugIndex, plug, connectedPort) in connectors)
             {

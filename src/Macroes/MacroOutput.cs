@@ -8,7 +8,6 @@ using Nevron.UI.WinForm.Controls;
 using Owen.Compiling;
 using Owen.Compiling.OnlineDebugging;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.FuncBlockInterfaces;
 using Owen.ExternalInterfaces.TypeConverters;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Behaviors;
@@ -310,12 +309,12 @@ public sealed class MacroOutput : ElementOutput, IMacroIO, IReorderablePlug
 
     public int GetIndex() => indexOutput;
 
-    protected override void RestoreConnections(List<(int serializedPindex, NPlug pinconnector, PortConnection serializedPort)> connectors)
+    protected override void RestoreConnections(List<(int, NPlug, PortConnection)> connectors)
     {
         foreach (var connector in connectors)
         {
-            NPlug currentPlug = connector.pinconnector;
-            PortConnection serializedInputPort = connector.serializedPort;
+            NPlug currentPlug = connector.Item2;
+            PortConnection serializedInputPort = connector.Item3;
 
             // The output has exactly one point port; every serialized connection is attached to it
             // and gives it back its saved line type.

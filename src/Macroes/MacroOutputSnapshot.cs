@@ -1,5 +1,4 @@
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
-using Owen.ExternalInterfaces.FuncBlockInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 

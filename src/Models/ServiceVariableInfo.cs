@@ -3,7 +3,6 @@ using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using System;
 using System.Linq;
 using Nevron.Diagram.WinForm;
-using Nevron.Gui.WinForm;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
 using Nevron.Dom;
 using System.Drawing.Imaging;

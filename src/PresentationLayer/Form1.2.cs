@@ -1,12 +1,10 @@
 using AQteck.MessageBox;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
-using Nevron.Presentation;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Windows.DataModel.Editor;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Exceptions;
 using ProgramRelayFBD.ApplicationLayer;

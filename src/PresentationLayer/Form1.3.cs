@@ -30,7 +30,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Owen.ExternalInterfaces.Constants;
 using System.Drawing.Drawing2D;
 using static ProgramRelayFBD.DomainLayer.Simulator.Simulator;
 using MasterModbus.Messages;

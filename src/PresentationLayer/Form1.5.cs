@@ -1,15 +1,10 @@
 using AQteck.MessageBox;
 using AQteck.SymbolScreen;
-using Elements;
-using MaterialDesign.TreeView;
-using MaterialDesign.TreeView.Aggregator;
-using MaterialDesign.TreeView.Aggregator.Selections;
 using Modbus.Device;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
-using Nevron.IO;
 using Nevron.Serialization;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
@@ -42,7 +37,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Forms;
-using Elements = ProgramRelayFBD.DomainLayer.Elements;
 using Timer = System.Timers.Timer;
 
 namespace ProgramRelayFBD.PresentationLayer

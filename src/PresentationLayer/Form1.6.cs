@@ -35,7 +35,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Version = Owen.ExternalInterfaces.Version;
 
 #endregion
 

@@ -30,8 +30,6 @@ using Ninject;
 using Ninject.Syntax;
 using Owen.ControlLibrary;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Dialogs;
-using Owen.ExternalInterfaces.Helpers;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;

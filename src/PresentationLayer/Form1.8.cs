@@ -42,7 +42,6 @@ using ProgramRelayFBD.InfrastructureLayer.Details.Serialization;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.PresentationLayer.Views;
 using ProgramRelayFBD.Properties;
-using ProgramRelayFBD.Settings;
 using ProgramRelayFbd.Messages;
 
 using IDocument = Owen.ExternalInterfaces.Interfaces.IDocument;

@@ -4,7 +4,6 @@ using AQteck.MessageBox;
 using CommandProcessor;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
-using Nevron.Presentation;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
@@ -54,9 +53,6 @@ using ProgramRelayFBD.Models;
 using NCommand = Nevron.UI.WinForm.Controls.NCommand;
 using NCommandBarsManager = Nevron.UI.WinForm.Controls.NCommandBarsManager;
 using File = System.IO.File;
-using Util = Owen.General.Util;
-using Executable = ProgramRelayFBD.InfrastructureLayer.Details.Executable;
-using FilePath = ProgramRelayFBD.InfrastructureLayer.Details.FilePath;
 using UnhandledExceptionEventArgs = System.UnhandledExceptionEventArgs;
 using ProgramRelayFBD.DomainLayer.Project;
 

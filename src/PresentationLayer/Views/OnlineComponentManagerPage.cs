@@ -6,7 +6,6 @@ using System.Drawing;
 using Owen.ExternalInterfaces;
 using System.Linq;
 using Owen.General.Interfaces;
-using Owen.General.OnlineDescriptions.Helpers;
 using Owen.General.OnlineDescriptions;
 
 using ProgramRelayFBD.ApplicationLayer;

@@ -10,7 +10,6 @@ using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Compiling;
 
 using ProgramRelayFBD.Calibrating.PR200.Presenters;
 using ProgramRelayFBD.Properties;

@@ -9,8 +9,6 @@ using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Calibrating;
-using Owen.ExternalInterfaces.Compiling;
 
 using ProgramRelayFBD.Properties;
 

@@ -36,7 +36,7 @@ internal class CdmCalibrationStepsFactory : CalibrationStepsFactory
     /// are used instead. userInput must hold at least six values: items 0..2 are the low range
     /// points and items 3..5 the high range points.
     /// </summary>
-    public override IEnumerable<(Action Stage, string Message, int Channel)> CreateSteps(int channel,
+    public override IEnumerable<(Action Step, string Name, int ProgressValue)> CreateSteps(int channel,
         List<float> userInput, IInputIndexer _)
     {
         var measurePositiveVoltageStep =

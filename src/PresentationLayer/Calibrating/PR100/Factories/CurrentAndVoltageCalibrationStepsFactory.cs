@@ -41,7 +41,7 @@ namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Factories
 		/// ArgumentOutOfRangeException. Values beyond the third are still normalized and passed to
 		/// the calculation.
 		/// </summary>
-		public override IEnumerable<(Action Action, string UserInput, int Channel)> CreateSteps(
+		public override IEnumerable<(Action Step, string Name, int ProgressValue)> CreateSteps(
 			int channel,
 			List<float> userInput,
 			IInputIndexer indexer)
