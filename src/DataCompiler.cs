@@ -3,7 +3,6 @@ using Nevron.Diagram;
 using ProgramRelayFBD.DomainLayer;
 using Owen.Compiling;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Annotations;
 using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD;

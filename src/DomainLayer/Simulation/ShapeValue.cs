@@ -8,7 +8,7 @@ using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using Owen.Compiling.OnlineDebugging;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Annotations;
+using ProgramRelayFBD.Annotations;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
