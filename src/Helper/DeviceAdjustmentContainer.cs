@@ -35,6 +35,14 @@ namespace ProgramRelayFBD.Helper
             return;
         }
 
+        /// <summary>
+        /// The node only groups the device's settings and has no model, so there is nothing to take.
+        /// </summary>
+        public void UpdateModelFromParameters(out string error)
+        {
+            error = string.Empty;
+        }
+
         public NTreeNode GetTreeNode()
         {
             return _treeNode;
