@@ -6,14 +6,11 @@ using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Owen.Compiling;
-using Owen.Exceptions;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.Diagrams.FBD.Elements.Wizards;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.FormatterServices;
-using ProgramRelayFBD.Logic;
 using ProgramRelayFBD.Properties;
 using Simulator;
 

@@ -3,7 +3,6 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
-using Nevron.Presentation.WinForms;
 using Owen.Compiling;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
@@ -21,7 +20,6 @@ using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Timers;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.Programbox;
 using System.Globalization;
 using Simulator;
 

@@ -1,3 +1,8 @@
+using Owen.Compiling;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Factories;
+
 namespace ProgramRelayFBD;
 
 /// <summary>

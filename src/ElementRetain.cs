@@ -1,3 +1,7 @@
+using Nevron.Diagram;
+using Nevron.GraphicsCore;
+using Owen.ProgrammableRelay;
+
 namespace ProgramRelayFBD;
 
 [Serializable]

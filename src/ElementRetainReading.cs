@@ -1,5 +1,14 @@
-using Nevron.Drawing;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Reflection;
+using System.Runtime.Serialization;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.Properties;
+using Owen.Compiling;
+using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD;
 

@@ -1,5 +1,4 @@
 using Nevron.Dom;
-using Nevron.Presentation;
 using Owen.ExternalInterfaces;
 using Owen.General.Interfaces;
 using ProgramRelayFBD.DomainLayer;
@@ -13,22 +12,9 @@ using System.Reflection;
 using System.Windows.Forms;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.Blocks;
-using Owen.ProgrammableRelay.Blocks.ArrayProcessing;
-using Owen.ProgrammableRelay.Blocks.TimersBlocks.Frequency;
-using Owen.ProgrammableRelay.Blocks.TimersBlocks.Period;
-using Owen.ProgrammableRelay.Blocks.TimersBlocks.Registrators;
-using Owen.ProgrammableRelay.DeviceBuilding.InternalPrograms;
-using Owen.ProgrammableRelay.MMS;
 using Owen.General;
-using Owen.General.Converters;
 using ProgramRelayFBD.Properties;
-using Owen.ProgrammableRelay.Blocks.RelayFunction;
 using Owen.ProgrammableRelay.Attributes;
-using Data.Modbus;
-using Owen.ProgrammableRelay.Converters;
-using Owen.ProgrammableRelay.Blocks.Arifmetics;
-using Owen.DeviceProperty;
 using AddOn.Messages;
 using Nevron.Diagram;
 
@@ -54,7 +40,7 @@ namespace ProgramRelayFBD
         TypeConverter(typeof(BooleanTypeConverter)),
         IsEditMacro,
         RefreshProperties(RefreshProperties.All),
-        DependentBrowsable(NameProperty = nameof(ListDisplayNameProperties) + "." + nameof(ListDisplayNameProperties.Count), Value = 0, IsNegative = true, ExclusiveType = new Type[] { typeof(ArrayProperty) })]
+        DependentBrowsable(NameProperty = nameof(Element.PropertyElement.ListDisplayNameProperties) + "." + nameof(List<ListPropertiesControl.Item>.Count), Value = 0, IsNegative = true, ExclusiveType = new Type[] { typeof(ArrayProperty) })]
         public bool IsAddToMacroProperty
         {
             get => isAddToMacroProperty;

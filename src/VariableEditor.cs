@@ -9,13 +9,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using Element;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.PresentationLayer;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using static ProgramRelayFBD.Element;
 
 namespace ProgramRelayFBD
 {

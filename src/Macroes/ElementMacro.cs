@@ -1,3 +1,4 @@
+using ProgramRelayFBD.Factories.ElementBuilders;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
@@ -22,11 +23,9 @@ using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.Interfaces;
 using ProgramRelayFBD.Properties;
 using Nevron.Filters;
 
-using Owen.ExternalInterfaces.UI;
 using Owen.Compiling;
 using System.Drawing;
 

@@ -29,46 +29,27 @@ using Nevron.UI.WinForm.Docking;
 using Ninject;
 using Ninject.Syntax;
 using Owen.ControlLibrary;
-using Owen.ControlLibrary.Animation;
-using Owen.ControlLibrary.ColumnedList;
-using Owen.ControlLibrary.FBDScheme;
-using Owen.ContentUpdater;
-using Owen.DeviceContainers;
-using Owen.DeviceContainers.AutomationInterfaces;
-using Owen.DeviceContainers.VisualData.PropertyList.Data;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Dialogs;
-using Owen.ExternalInterfaces.Helpers;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.Project.Device;
 using ProgramRelayFbd.Messages;
 using ProgramRelayFBD.ApplicationLayer;
-using ProgramRelayFBD.ApplicationLayer.AutoUpdate;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
-using ProgramRelayFBD.ApplicationLayer.DeviceReportData;
 using ProgramRelayFBD.ApplicationLayer.OnlineResources;
-using ProgramRelayFBD.DomainLayer.Compiling;
-using ProgramRelayFBD.DomainLayer.Compiling.EventManaging;
 using ProgramRelayFBD.DomainLayer.Entities.Commands;
-using ProgramRelayFBD.DomainLayer.MemoryParams;
 using ProgramRelayFBD.DomainLayer.Project;
-using ProgramRelayFBD.DomainLayer.Serializing.CompositeFunctions;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Commands;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.InfrastructureLayer.Details.OnlineResources;
 using ProgramRelayFBD.InfrastructureLayer.PresentationLayer;
-using ProgramRelayFBD.Logging;
 using ProgramRelayFBD.PresentationLayer.Presenters;
 using ProgramRelayFBD.Properties;
 using STContext.Messages;
 using Svg;
-using AQteck.InterfaceRs485.Adapters;
 using AQteck.TransportLevel;
 using FormPresenter = ProgramRelayFBD.InfrastructureLayer.Adapters.FormPresenter;
 
@@ -650,7 +631,7 @@ namespace ProgramRelayFBD.PresentationLayer
 			// The create-macro icon is switched to its 24-pixel version to match the toolbar's
 			// image size.
 			menuNewMacro.Properties.ImageInfo.Image = Resources.MacrosCreate_24;
-			result.Commands.AddRange(CreateUserFunctionCommands().ToArray());
+			result.Commands.AddRange(GetExperimentalCommands().ToArray());
 			return result;
 		}
 		#endregion

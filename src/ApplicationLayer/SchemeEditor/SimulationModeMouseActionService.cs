@@ -5,10 +5,8 @@ using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Exceptions;
 using Owen.General;
 using Owen.ProgrammableRelay;
-using Owen.ProgrammableRelay.VirtualDevice;
 using ProgramRelayFBD.ApplicationLayer.Commands;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 

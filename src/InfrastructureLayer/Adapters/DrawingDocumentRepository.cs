@@ -29,7 +29,6 @@ using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
-using ProgramRelayFBD.DomainLayer.Containers;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.VariableReferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.VariableReferences;
@@ -38,6 +37,7 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Pro
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {
@@ -348,7 +348,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         private static DrawingDocumentSnapshot CreateDocumentSnapshot(DrawingDocumentStoreModel m, DeviceDescription deviceDescription)
         {
             return new DrawingDocumentSnapshot(m.UniqueId, new NRectangleF(m.Bounds), m.ApplicationVersionCreated,
-                                               m.Variables.Select(VariableTranslator.From), m.LastChangingApplicationVersion,
+                                               m.Variables.Select(Serialization.VariableTranslator.From), m.LastChangingApplicationVersion,
                                                deviceDescription, new NRectangleF(m.WorkRectangle), m.KeyFileName);
         }
 

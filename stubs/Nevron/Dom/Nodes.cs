@@ -4,6 +4,7 @@ using Nevron.Filters;
 namespace Nevron.Collections
 {
     /// <summary>The library's list of nodes, base of the node lists.</summary>
+    [Serializable]
     public class NList : List<Nevron.Dom.INNode>
     {
         public NList() { }
@@ -86,11 +87,18 @@ namespace Nevron.Dom
     }
 
     /// <summary>A list of nodes, filtered as the caller asks.</summary>
+    [Serializable]
     public class NNodeList : Nevron.Collections.NList
     {
         public NNodeList() { }
 
         public NNodeList(IEnumerable<INNode> nodes) : base(nodes ?? Enumerable.Empty<INNode>()) { }
+
+        /// <summary>A list of the nodes among the objects.</summary>
+        public NNodeList(System.Collections.IEnumerable objects) : base(objects?.OfType<INNode>() ?? Enumerable.Empty<INNode>()) { }
+
+        /// <summary>Sorts with a comparer of objects.</summary>
+        public void Sort(System.Collections.IComparer comparer) => Sort((a, b) => comparer.Compare(a, b));
 
         /// <summary>The nodes that the filter accepts.</summary>
         public NNodeList Filter(INFilter filter) => filter == null ? new NNodeList(this) : new NNodeList(this.Where(filter.Filter));

@@ -58,7 +58,7 @@ namespace Owen.DeviceContainersVer2.Entities
 
         public string GetStringsLineNumber() => DescriptorNode.GetPropertyValue(StringsProperty);
 
-        public void SetStringsLineNumber(int lineNumber) => DescriptorNode.SetPropertyValue(StringsProperty, lineNumber.ToString(CultureInfo.InvariantCulture));
+        public void SetStringsLineNumber(string lineNumber) => DescriptorNode.SetPropertyValue(StringsProperty, lineNumber);
 
         /// <summary>Name of the parameter in the current language, or in any language the descriptor has.</summary>
         public string GetCurrentCultureDisplayName() =>
@@ -85,7 +85,8 @@ namespace Owen.DeviceContainersVer2.Entities
     {
         private const string TypeProperty = "TYPE";
         private const string SizeProperty = "SIZE";
-        private const string AccessProperty = "ACCESS";
+        private const string ReadProperty = "READ";
+        private const string WriteProperty = "WRITE";
         private const string InputProperty = "INPUT";
         private const string FullValueProperty = "FULL_VALUE";
 
@@ -109,10 +110,9 @@ namespace Owen.DeviceContainersVer2.Entities
 
         public string GetParameterTypeSize() => GetParameterTypeSize(PropertyNode);
 
-        /// <summary>Access as written: R, W or RW.</summary>
-        public bool CanRead() => (PropertyNode.GetPropertyValue(AccessProperty) ?? "RW").IndexOf('R') >= 0;
+        public bool CanRead() => PropertyNode.GetPropertyValue(ReadProperty)?.Contains("YES") ?? false;
 
-        public bool CanWrite() => (PropertyNode.GetPropertyValue(AccessProperty) ?? "RW").IndexOf('W') >= 0;
+        public bool CanWrite() => PropertyNode.GetPropertyValue(WriteProperty)?.Contains("YES") ?? false;
 
         public PropertySection SetFullValue(string value)
         {
@@ -121,14 +121,24 @@ namespace Owen.DeviceContainersVer2.Entities
         }
     }
 
-    /// <summary>The AUTOPARAM item of a container: which parameters the device sets up by itself.</summary>
+    /// <summary>Where the parameters of a container's instances lie: the first instance's register and the step from one to the next.</summary>
     public class AutoParamSettings
     {
-        public AutoParamSettings(DescriptionItem node)
+        public AutoParamSettings(int startModbusRegister, int expOffset)
         {
-            Node = node ?? throw new ArgumentNullException(nameof(node));
+            StartModbusRegister = startModbusRegister;
+            ExpOffset = expOffset;
         }
 
-        public DescriptionItem Node { get; }
+        public int StartModbusRegister { get; }
+
+        public int ExpOffset { get; }
+
+        /// <summary>Reads the START_MODBUS_REGISTER and EXP_OFFSET properties of a container's AUTOPARAM item.</summary>
+        public static AutoParamSettings FromAutoParamDescriptionItem(DescriptionItem node) =>
+            node == null
+                ? null
+                : new AutoParamSettings((int)DescriptorSection.ParseNumber(node.GetPropertyValue("START_MODBUS_REGISTER") ?? "0"),
+                    (int)DescriptorSection.ParseNumber(node.GetPropertyValue("EXP_OFFSET") ?? "0"));
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Nevron.UI;
 using Owen.ExternalInterfaces.Interfaces;
 
 namespace Owen.ExternalInterfaces
@@ -16,6 +17,9 @@ namespace Owen.ExternalInterfaces
         IDocumentContainer GetFocusedView();
 
         IEnumerable<IDocumentContainer> GetAllViews();
+
+        /// <summary>Called when the panel's tab is about to close; setting Cancel keeps it open.</summary>
+        void OnClosing(NCancelEventArgs args);
     }
 
     /// <summary>A view told when it becomes the active one and when it stops being it.</summary>
@@ -51,6 +55,9 @@ namespace Owen.ExternalInterfaces
     {
         private readonly Action _action;
 
+        /// <summary>A command that does nothing.</summary>
+        public static ActionCommand Empty { get; } = new ActionCommand(() => { });
+
         public ActionCommand(Action action)
         {
             _action = action ?? throw new ArgumentNullException(nameof(action));
@@ -63,6 +70,9 @@ namespace Owen.ExternalInterfaces
     public sealed class ActionCommand<T> : ICommand<T>
     {
         private readonly Action<T> _action;
+
+        /// <summary>A command that does nothing.</summary>
+        public static ActionCommand<T> Empty { get; } = new ActionCommand<T>(_ => { });
 
         public ActionCommand(Action<T> action)
         {
@@ -101,6 +111,17 @@ namespace Owen.ExternalInterfaces
         {
             _all = this.ToList();
         }
+
+        public void AddRange(IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                Add(item);
+            }
+        }
+
+        /// <summary>Every item the list holds, shown or not.</summary>
+        public IReadOnlyList<T> GetOriginalItems() => _all.ToList();
 
         /// <summary>Shows the items, of all given, that pass the filter; null shows them all.</summary>
         public void Filter(Func<T, bool> filter)
@@ -161,6 +182,9 @@ namespace Owen.ExternalInterfaces
 
         void SetProgressMaxValue(int value);
 
+        /// <summary>Writes the program's frames to the device.</summary>
+        void WriteStreamToDevice(Stream framesStream, IDeviceCommunication deviceCommunication);
+
         void WriteConfiguration(ref int valueProgress, IDeviceCommunication deviceCommunication, CancellationToken cancellationToken);
 
         void WriteConfigurationWithoutProtectionParameter(ref int valueProgress, IDeviceCommunication deviceCommunication, CancellationToken cancellationToken);
@@ -187,6 +211,9 @@ namespace Owen.ExternalInterfaces.Interfaces
     public interface IDocumentContainer
     {
         IDocument Document { get; }
+
+        /// <summary>Whether the view takes the user's input.</summary>
+        bool Enabled { get; set; }
 
         /// <summary>Shows the library of components that fit documents of the given type.</summary>
         void InitializeLibrary(Type typeLibraryDocument);

@@ -1,5 +1,6 @@
 // Stand-in for the maker's framework: device families with containers, and what their descriptions hold (Owen.ProgrammableRelay.ContainersVer2).
 using Owen.ProgrammableRelay.Containers;
+using DescriptionItemNames = Owen.DeviceContainersVer2.DescriptionItem;
 
 namespace Owen.ProgrammableRelay.ContainersVer2
 {
@@ -22,6 +23,22 @@ namespace Owen.ProgrammableRelay.ContainersVer2
         public RamCalculatingInfo Ram { get; set; }
 
         public List<InterfaceDescription> DeviceInterfaces { get; set; } = new();
+    }
+
+    /// <summary>Searches over the families of devices.</summary>
+    public static class ContainersVer2SystemExtensions
+    {
+        /// <summary>The family that has the named container, and the container's description.</summary>
+        public static (ContainersVer2System system, ContainerDescription container) FindContainerDescriptionByName(this IEnumerable<ContainersVer2System> systems, string containerName)
+        {
+            foreach (var system in systems)
+            {
+                var container = system.GetContainerDescriptionByName(DescriptionItemNames.GetTemplateContainerName(containerName));
+                if (container != null) return (system, container);
+            }
+
+            throw new KeyNotFoundException(containerName);
+        }
     }
 
     /// <summary>Sizes the system's RAM is counted from.</summary>
@@ -59,7 +76,7 @@ namespace Owen.ProgrammableRelay.ContainersVer2
     /// <summary>Where a parameter stands: its container and its id there.</summary>
     public class ParameterLocation : IEquatable<ParameterLocation>
     {
-        public ParameterLocation(string containerName, uint parameterId)
+        public ParameterLocation(string containerName, int parameterId)
         {
             ContainerName = containerName;
             ParameterId = parameterId;
@@ -67,14 +84,14 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
         public string ContainerName { get; }
 
-        public uint ParameterId { get; }
+        public int ParameterId { get; }
 
         public bool Equals(ParameterLocation other) =>
             other != null && ContainerName == other.ContainerName && ParameterId == other.ParameterId;
 
         public override bool Equals(object obj) => Equals(obj as ParameterLocation);
 
-        public override int GetHashCode() => (ContainerName ?? string.Empty).GetHashCode() ^ (int)ParameterId;
+        public override int GetHashCode() => (ContainerName ?? string.Empty).GetHashCode() ^ ParameterId;
 
         public override string ToString() => $"{ContainerName}:{ParameterId}";
     }
@@ -120,5 +137,11 @@ namespace Owen.ProgrammableRelay.Series200
         public string HardwareDev { get; set; }
 
         public string Name { get; set; }
+
+        /// <summary>Library, relative to the program's folder, that holds the module's factory.</summary>
+        public string Library { get; set; }
+
+        /// <summary>Full name of the factory type in that library.</summary>
+        public string ModuleFactory { get; set; }
     }
 }

@@ -2,6 +2,7 @@
 using System.IO;
 using System.Xml.Serialization;
 using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay.Containers;
 using Owen.ProgrammableRelay.ContainersVer2;
 using Owen.ProgrammableRelay.Series200;
@@ -10,10 +11,12 @@ namespace Owen.ProgrammableRelay
 {
     /// <summary>
     /// What the program knows of one device: its names, family, memory, inputs and outputs and the blocks it runs.
-    /// Device-description files (<c>*.tag</c>) hold it as XML with the root element <c>DeviceDescription</c>.
+    /// Device-description files (<c>*.tag</c>) hold it as XML with the root element <c>DeviceDescription</c>, every property an
+    /// element, the family's kind in <c>xsi:type</c>.
     /// </summary>
     [Serializable]
     [XmlRoot("DeviceDescription")]
+    [XmlInclude(typeof(ContainersVer2.InputOutputDescriptions.InputOutputDescription))]
     public class DeviceDescription
     {
         private static readonly XmlSerializer Serializer = new(typeof(DeviceDescription));
@@ -45,6 +48,12 @@ namespace Owen.ProgrammableRelay
 
         public int ExtensionSlotCount { get; set; }
 
+        /// <summary>Number of slots for interface modules.</summary>
+        public int SlotCount { get; set; }
+
+        /// <summary>How the device is debugged on line, or null when it cannot be.</summary>
+        public OnlineDebugProtocolDescription OnlineDebugProtocolDescription { get; set; }
+
         public TypeCalibration TypeCalibration { get; set; } = TypeCalibration.NotCalibration;
 
         public bool CanSetTime { get; set; }
@@ -54,6 +63,8 @@ namespace Owen.ProgrammableRelay
         public bool CanFilterInput { get; set; }
 
         public bool CanFloat { get; set; } = true;
+
+        public bool CanString { get; set; }
 
         public bool StSupported { get; set; }
 
@@ -102,11 +113,13 @@ namespace Owen.ProgrammableRelay
 
         public int GetDiscreteInputCount() => InputDescriptions.Count(item => item.PinType == InOutPinType.Digital);
 
-        public int GetAnalogInputCount() => InputDescriptions.Count(item => item.PinType == InOutPinType.Analog);
+        public int GetAnalogInputCount() => InputDescriptions.Count(item => item.PinType != InOutPinType.Digital);
+
+        public int GetAnalogueInputCount() => GetAnalogInputCount();
 
         public int GetDiscreteOutputCount() => OutputDescriptions.Count(item => item.PinType == InOutPinType.Digital);
 
-        public int GetAnalogOutputCount() => OutputDescriptions.Count(item => item.PinType == InOutPinType.Analog);
+        public int GetAnalogOutputCount() => OutputDescriptions.Count(item => item.PinType != InOutPinType.Digital);
 
         /// <summary>Numbers the inputs in their order, from 0.</summary>
         public void AssignInputVariableIndexes()
@@ -148,6 +161,26 @@ namespace Owen.ProgrammableRelay
         public override int GetHashCode() => (Dev ?? string.Empty).ToUpperInvariant().GetHashCode() ^ Id;
 
         public override string ToString() => Name;
+    }
+
+    /// <summary>The description of an extension module, in the same file format as a device's.</summary>
+    [Serializable]
+    public class ModuleDescription : DeviceDescription
+    {
+        private static readonly XmlSerializer ModuleSerializer = new(typeof(ModuleDescription), new XmlRootAttribute("DeviceDescription"));
+
+        public static new ModuleDescription LoadDescription(Stream stream)
+        {
+            if (stream == null) throw new ArgumentNullException(nameof(stream));
+            try
+            {
+                return (ModuleDescription)ModuleSerializer.Deserialize(stream);
+            }
+            catch (InvalidOperationException ex)
+            {
+                throw new Exceptions.DeviceDescriptionException(ex.GetBaseException().Message);
+            }
+        }
     }
 
     /// <summary>Family of devices: what its devices share.</summary>
@@ -252,7 +285,7 @@ namespace Owen.ProgrammableRelay
     {
         public string AddressRegister { get; set; }
 
-        public uint Count { get; set; }
+        public long Count { get; set; }
 
         public int Index { get; set; }
 
@@ -261,18 +294,19 @@ namespace Owen.ProgrammableRelay
         internal int FirstRegister => Convert.ToInt32(AddressRegister ?? "0", 16);
 
         /// <summary>Adds to <paramref name="list"/> one entry per register of the range.</summary>
-        public void Generation(uint count, List<AddressOutside> list, StorageType storageType)
+        public void Generation(long count, List<AddressOutside> list, StorageType storageType)
         {
             for (var i = 0; i < count; i++)
                 list.Add(new AddressOutside { AddressRegister = (FirstRegister + i).ToString("X"), Count = 1, Index = list.Count, Description = Description });
         }
     }
 
-    /// <summary>Kind of an input or output pin.</summary>
-    public enum InOutPinType
+    /// <summary>Types of the values of input and output pins: digital pins carry a bit, analog ones a number.</summary>
+    public static class InOutPinType
     {
-        Digital,
-        Analog,
+        public const VariableType Digital = VariableType.Bool;
+
+        public const VariableType Analog = VariableType.Float;
     }
 
     /// <summary>What callers read of an input or output of a device.</summary>
@@ -282,7 +316,7 @@ namespace Owen.ProgrammableRelay
 
         string Description { get; }
 
-        InOutPinType PinType { get; }
+        VariableType PinType { get; }
 
         int VariableIndex { get; }
 
@@ -301,26 +335,56 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class InOutDescription : IInputOutputDescription
     {
+        private VariableType? _realVariableType;
+
         public string Title { get; set; }
 
         public string Description { get; set; }
 
-        public InOutPinType PinType { get; set; }
+        [XmlIgnore]
+        public VariableType PinType { get; set; }
+
+        /// <summary>The pin type as files write it: Digital, Analog or the name of a variable type.</summary>
+        [XmlElement("PinType")]
+        public string PinTypeText
+        {
+            get => PinType.ToString();
+            set => PinType = value switch
+            {
+                "Digital" => InOutPinType.Digital,
+                "Analog" or "Analogue" => InOutPinType.Analog,
+                _ => (VariableType)Enum.Parse(typeof(VariableType), value),
+            };
+        }
 
         public int VariableIndex { get; set; }
 
-        public VariableType RealVariableType { get; set; } = VariableType.Bool;
+        /// <summary>Container and parameter that hold the pin's settings, on devices with containers.</summary>
+        public string ContainerName { get; set; }
+
+        public int ParameterId { get; set; }
+
+        /// <summary>Type of the pin's variable; the pin's type when the file gives none.</summary>
+        public VariableType RealVariableType
+        {
+            get => _realVariableType ?? PinType;
+            set => _realVariableType = value;
+        }
 
         public string ModuleName { get; set; }
 
         public string Company { get; set; }
 
+        [XmlIgnore]
         public bool? UsedBitMask { get; set; }
 
-        [XmlIgnore]
+        /// <summary>What else the pin's description says, e.g. that its type follows a parameter of the module.</summary>
+        [XmlArrayItem(typeof(VariableTypeExtension))]
         public List<object> Extensions { get; set; } = new();
 
         IEnumerable<object> IInputOutputDescription.Extensions => Extensions;
+
+        public ParameterLocation CreateContainerParameterLocation() => new(ContainerName, ParameterId);
 
         public override string ToString() => Title;
     }
@@ -331,7 +395,17 @@ namespace Owen.ProgrammableRelay
     {
         public string NameType { get; set; }
 
+        /// <summary>Group of the library the block stands in.</summary>
+        public string NameGroup { get; set; }
+
         public FB TypeFB { get; set; }
+    }
+
+    /// <summary>The protocol a device is debugged on line with.</summary>
+    [Serializable]
+    public class OnlineDebugProtocolDescription
+    {
+        public int Version { get; set; }
     }
 
     /// <summary>What a device offers as a Modbus master.</summary>

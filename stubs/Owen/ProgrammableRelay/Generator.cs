@@ -1,5 +1,8 @@
 // Stand-in for the maker's framework: the code generator that places variables in the device's memory (Owen.ProgrammableRelay).
 using System.IO;
+using Owen.General;
+using Owen.MxProtocolCommon.Cryptography;
+using Owen.ProgrammableRelay.ContainersVer2.Events;
 using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Helper;
 using Owen.ProgrammableRelay.Series200;
@@ -54,6 +57,9 @@ namespace Owen.ProgrammableRelay
 
         public int GetUsedRam() => GetUsed(StorageType.Ram) + GetUsed(StorageType.RAM) + GetUsed(StorageType.Global) + GetUsed(StorageType.Static)
             + GetUsed(StorageType.local) + GetUsed(StorageType.Calculation);
+
+        /// <summary>A new, empty program for this generator's device.</summary>
+        public ProgramCode CreateProgram() => new(this, DeviceDescription.Architecture?.StackCellSize ?? 4);
 
         public BaseVariable GetVariable(int id) => _variables.TryGetValue(id, out var variable) ? variable : null;
 
@@ -115,7 +121,10 @@ namespace Owen.ProgrammableRelay
             var header = BitConverter.GetBytes(code.Length);
             stream.Write(header, 0, header.Length);
             stream.Write(code, 0, code.Length);
+            DomainEvents.Raise(new ProgramCrcCalculatedEvent(ProgramCrc.Compute(code)));
         }
+
+        private static readonly CrcGenerator ProgramCrc = new(0x04C11DB7, 0xFFFFFFFF);
 
         private int GetUsed(StorageType storage) => _used.TryGetValue(storage, out var used) ? used : 0;
 
@@ -180,7 +189,7 @@ namespace Owen.ProgrammableRelay.Series200
         public StorageType Determine(IEnumerable<BaseReferenceToVariableDescriptor> references)
         {
             var list = references?.ToList() ?? new List<BaseReferenceToVariableDescriptor>();
-            return list.Any(item => item.ReferenceType != ReferenceToDocumentType.Document) ? StorageType.Global : StorageType.Ram;
+            return list.Any(item => item.ReferenceType == ReferenceToDocumentType.External) ? StorageType.Global : StorageType.Ram;
         }
     }
 }

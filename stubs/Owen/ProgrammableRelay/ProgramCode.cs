@@ -7,7 +7,7 @@ namespace Owen.ProgrammableRelay
     /// The user program being compiled: elements append operation codes, variable accesses and constants,
     /// and the simulator works on its value stack. Code is kept one byte to an entry.
     /// </summary>
-    public class ProgramCode : IProgram
+    public class ProgramCode : Owen.General.IProgram
     {
         private readonly List<int> _code = new();
         private readonly List<KeyValuePair<int, Func<IEnumerable<int>>>> _lazyCode = new();
@@ -221,7 +221,6 @@ namespace Owen.ProgrammableRelay
     public class FunctionalBlockInstance
     {
         private readonly Generator _generator;
-        private readonly Dictionary<string, object> _values = new();
 
         public FunctionalBlockInstance(object owner, FB block, BaseVariable instance, Generator generator)
         {
@@ -239,15 +238,25 @@ namespace Owen.ProgrammableRelay
         public BaseVariable Instance { get; }
 
         /// <summary>Sets the initial value of a named field of the instance.</summary>
-        public void SetValue(string name, object value) => _values[name] = value;
+        public void SetValue(string name, object value)
+        {
+            var index = Array.FindIndex(FunctionalBlocks.GetBlock(Block).Variables, item => item.Name == name);
+            if (index >= 0 && value != null) GetVariables()[index].SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, GetVariables()[index].Template.ValueType));
+        }
 
-        public object GetValue(string name) => _values.TryGetValue(name, out var value) ? value : null;
-
-        /// <summary>Variables of the instance's fields, in the order they were named, made on first use.</summary>
+        /// <summary>Variables of the instance's fields, in the order of the block's template, placed on first use.</summary>
         public List<BaseVariable> GetVariables()
         {
-            while (_fields.Count < Math.Max(3, _values.Count))
-                _fields.Add(_generator.CreateVariable(_generator.NextFreeVariableId(), VariableType.Int, StorageType.Static, null));
+            if (_fields.Count == 0)
+            {
+                foreach (var field in FunctionalBlocks.GetBlock(Block).Variables)
+                {
+                    var variable = _generator.CreateVariable(_generator.NextFreeVariableId(), field.ValueType, field.StorageType, null);
+                    variable.Template.Name = field.Name;
+                    _fields.Add(variable);
+                }
+            }
+
             return _fields;
         }
 

@@ -10,12 +10,8 @@ using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Compiling;
-using Owen.Language;
 
-using ProgramRelayFBD.Calibrating.Model;
 using ProgramRelayFBD.Calibrating.PR200.Presenters;
-using ProgramRelayFBD.Calibrating.PR200.Proxies;
 using ProgramRelayFBD.Properties;
 
 using IWizardPage = Owen.ExternalInterfaces.IWizardPage;

@@ -7,17 +7,14 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
     using System.Security.Cryptography;
     using Owen.DeviceContainersVer2;
     using Owen.DeviceContainersVer2.Services;
-    using Owen.Extensions;
     using Owen.General;
     using Owen.ProgrammableRelay.Containers;
     using DomainLayer.ContainersVer2;
     using DomainLayer.ContainersVer2.Exceptions;
     using DomainLayer.ContainersVer2.Model;
-    using DomainLayer.DescriptionItemsQuery;
-    using DomainLayer.DescriptionItemsQuery.Specifications;
     using ProgramRelayFBD.Elements.DynamicElements;
     using Owen.ProgrammableRelay.ContainersVer2;
-    using Owen.ProgrammableRelay.Extensions.ContainersVer2;
+    using Owen.ProgrammableRelay;
 
     public class ContainerRepository : IContainerRepository
     {

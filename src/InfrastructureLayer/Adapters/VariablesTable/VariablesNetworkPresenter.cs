@@ -11,11 +11,13 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors;
+using ProgramRelayFBD.MVP;
 using ProgramRelayFBD.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable
 {

@@ -2,6 +2,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Macros;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
 
@@ -41,5 +42,5 @@ public sealed class DocumentConverter : JsonConverter<BaseDocumentStoreModel>
     }
 
     public override void Write(Utf8JsonWriter writer, BaseDocumentStoreModel value, JsonSerializerOptions options)
-        => JsonSerializer.Serialize(writer, value, options);
+        => JsonSerializer.Serialize<object>(writer, value, options);
 }
