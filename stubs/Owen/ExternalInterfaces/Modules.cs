@@ -183,19 +183,6 @@ namespace Owen.ExternalInterfaces.Interfaces
         public const VariableType Boolean = VariableType.Bool;
     }
 
-    /// <summary>The type of a variable changed.</summary>
-    public sealed class VariableTypeChangedEventArgs : EventArgs
-    {
-        public VariableTypeChangedEventArgs(VariableType oldType, VariableType newType)
-        {
-            OldType = oldType;
-            NewType = newType;
-        }
-
-        public VariableType OldType { get; }
-
-        public VariableType NewType { get; }
-    }
 
     /// <summary>Sets the values of parameters of the device's containers.</summary>
     public interface IContainerParameterUpdater
