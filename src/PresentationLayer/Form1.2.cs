@@ -1,7 +1,6 @@
 using AQteck.MessageBox;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
-using Nevron.Presentation;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
