@@ -20,6 +20,20 @@ namespace Owen.ProgrammableRelay.Events
         public Guid VariableInfoGuid { get; }
     }
 
+    /// <summary>Arguments of a change of a variable model's type.</summary>
+    public class VariableTypeChangedEventArgs : EventArgs
+    {
+        public VariableTypeChangedEventArgs(VariableType oldValue, VariableType newValue)
+        {
+            OldValue = oldValue;
+            NewValue = newValue;
+        }
+
+        public VariableType OldValue { get; }
+
+        public VariableType NewValue { get; }
+    }
+
     /// <summary>A variable's name changed.</summary>
     public class VariableNameChangedEvent : DomainEvent
     {
