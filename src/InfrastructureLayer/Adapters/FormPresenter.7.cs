@@ -8,6 +8,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
     using Owen.ExternalInterfaces;
+    using Owen.ExternalInterfaces.Interfaces;
     using Owen.General;
     using Owen.ProgrammableRelay;
     using Owen.ProgrammableRelay.Events;

@@ -3,7 +3,6 @@ using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
-using Nevron.Presentation;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Properties;
@@ -17,7 +16,6 @@ using Owen.ExternalInterfaces.Validators;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using Owen.General;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
-using ProgramRelayFbd.Messages.VariableTable.VariablesView;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable
 {
