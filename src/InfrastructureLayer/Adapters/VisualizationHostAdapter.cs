@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using System.Runtime.Serialization;
 using Owen.ProgrammableRelay;
 using Owen.ExternalInterfaces.Interfaces;
-using Managers;
 using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
@@ -28,6 +27,7 @@ using ProgramRelayFBD.Proxies;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.Models;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.Managers;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {
