@@ -43,6 +43,15 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     {
         private sealed partial class HandlerRegistrations
         {
+            private readonly FormPresenter presenter;
+            private readonly DrawingDocument projectDocument;
+
+            internal HandlerRegistrations(FormPresenter presenter, DrawingDocument projectDocument)
+            {
+                this.presenter = presenter;
+                this.projectDocument = projectDocument;
+            }
+
             /// <summary>
             /// This is an iterator, so the handlers are created and registered only when the
             /// sequence is enumerated, and a second enumeration registers them again.
