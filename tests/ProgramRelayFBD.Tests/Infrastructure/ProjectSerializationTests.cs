@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.Linker;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.DeviceDifferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.VariableReferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
@@ -18,7 +20,7 @@ namespace ProgramRelayFBD.Tests.Infrastructure
     {
         private static JsonSerializerOptions Options() => new()
         {
-            Converters = { new ObjectToInferredTypesConverter(), new ExternalVariableReferenceConverter() }
+            Converters = { new ObjectToInferredTypesConverter(), new ExternalVariableReferenceConverter(), new DeviceDifferencesConverter() }
         };
 
         [Theory]
@@ -73,6 +75,31 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             var fromMaster = Assert.IsType<VariableReferenceFromMasterModbusStoreModel>(loaded[1]);
             Assert.Equal(remote, fromMaster.RemoteVariableModelUId);
             Assert.Equal(1, fromMaster.ReferenceAction);
+        }
+
+        [Fact]
+        public void DeviceSettingsThatDifferFromTheDefaults_ComeBackByKind()
+        {
+            BaseDeviceDifferencesStoreModel[] saved =
+            {
+                new ContainerChangesStoreModel
+                {
+                    ContainerName = "AI1",
+                    ValueModels = new[] { new DescriptionNodeValueStoreModel { Name = "Filter", PropertyName = "Value", ParameterId = 7, Value = "20" } }
+                },
+                new LinkerStoreModel { Action = LinkerChangeAction.Remove, ContainerName = "AO1", ParameterId = 9, Modifier = "m", Value = "1" }
+            };
+
+            var json = JsonSerializer.Serialize(saved, Options());
+            var loaded = JsonSerializer.Deserialize<BaseDeviceDifferencesStoreModel[]>(json, Options())!;
+
+            var container = Assert.IsType<ContainerChangesStoreModel>(loaded[0]);
+            Assert.Equal("AI1", container.ContainerName);
+            Assert.Equal("20", Assert.Single(container.ValueModels).Value);
+            var linker = Assert.IsType<LinkerStoreModel>(loaded[1]);
+            Assert.Equal(LinkerChangeAction.Remove, linker.Action);
+            Assert.Equal(9, linker.ParameterId);
+            Assert.Equal("AO1", linker.ContainerName);
         }
 
         [Theory]
