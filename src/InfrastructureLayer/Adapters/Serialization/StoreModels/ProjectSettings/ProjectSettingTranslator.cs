@@ -63,7 +63,7 @@ public sealed class ProjectSettingTranslator
    {
       DeviceModel main => MainDeviceStoreModel.From(main.CreateSnapshot()),
       DateTimeModel dateTime => DateTimeStoreModel.From(dateTime.CreateSnapshot()),
-      MappingParameterStoreModel setting => MappingParametersStoreModel.From(setting),
+      DomainLayer.ContainersVer2.Model.MappingParameterStoreModel setting => MappingParametersStoreModel.From(setting),
       InterfaceRs485Model rsInterface => Rs485InterfaceStoreModel.From(rsInterface.CreateSnapshot()),
       OldInterfaceRs485Model rsInterface => Rs485InterfaceStoreModel.From(rsInterface.CreateSnapshot()),
       RemoteSlaveDeviceModel remote => RemoteDeviceStoreModel.From(remote.CreateSnapshot()),
