@@ -8,6 +8,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
     using Owen.ExternalInterfaces;
+    using Owen.ExternalInterfaces.Interfaces;
     using Owen.General;
     using Owen.ProgrammableRelay;
     using Owen.ProgrammableRelay.Events;
@@ -42,6 +43,15 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     {
         private sealed partial class HandlerRegistrations
         {
+            private readonly FormPresenter presenter;
+            private readonly DrawingDocument projectDocument;
+
+            internal HandlerRegistrations(FormPresenter presenter, DrawingDocument projectDocument)
+            {
+                this.presenter = presenter;
+                this.projectDocument = projectDocument;
+            }
+
             /// <summary>
             /// This is an iterator, so the handlers are created and registered only when the
             /// sequence is enumerated, and a second enumeration registers them again.
