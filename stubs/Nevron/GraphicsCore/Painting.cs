@@ -19,6 +19,9 @@ namespace Nevron.GraphicsCore
 
         public Graphics Graphics { get; }
 
+        /// <summary>The device painted on, when the caller gives one.</summary>
+        public N2DDeviceGDI Device { get; set; }
+
         public NMatrix2DF SceneToDevice { get; }
 
         public NTextPainter TextRenderer { get; }

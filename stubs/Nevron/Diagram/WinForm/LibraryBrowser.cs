@@ -1,6 +1,7 @@
 // Stand-in for the diagram library's library browser (Nevron.Diagram.WinForm): groups of masters shown in lists that masters are dragged from.
 using System.Drawing;
 using Nevron.Dom;
+using Nevron.UI.WinForm.Controls;
 
 namespace Nevron.Diagram.WinForm
 {
@@ -65,7 +66,7 @@ namespace Nevron.Diagram.WinForm
     }
 
     /// <summary>A band of the browser: one library document and its view.</summary>
-    public class NLibraryGroup : IDisposable
+    public class NLibraryGroup : NNavigationPaneBand, IDisposable
     {
         private NLibraryDocument _document;
 
@@ -112,7 +113,29 @@ namespace Nevron.Diagram.WinForm
 
         public NLibraryGroup[] Bands => _bands.ToArray();
 
-        public LibraryViewStyle ViewStyle { get; set; }
+        public LibraryViewStyle ViewStyle
+        {
+            get => _viewStyle;
+            set
+            {
+                _viewStyle = value;
+                var view = value == LibraryViewStyle.Detail ? System.Windows.Forms.View.Details : value == LibraryViewStyle.Thumbnail ? System.Windows.Forms.View.LargeIcon : System.Windows.Forms.View.List;
+                foreach (var band in _bands) band.View.View = view;
+            }
+        }
+
+        private LibraryViewStyle _viewStyle = LibraryViewStyle.List;
+
+        public NPalette Palette { get; } = new NPalette();
+
+        /// <summary>The caption shown above the bands.</summary>
+        public Nevron.UI.NImageAndTextItem CaptionItem { get; } = new Nevron.UI.NImageAndTextItem();
+
+        /// <summary>The context menu of the groups, if any.</summary>
+        public NContextMenu ContextMenuGroup { get; set; }
+
+        /// <summary>Whether the browser offers its display options command.</summary>
+        public bool DisplayOptionsCommand { get; set; }
 
         public bool IsCollapsible { get; set; }
 
