@@ -1,4 +1,3 @@
-using Nevron.Drawing;
 using ProgramRelayFBD.Properties;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;

@@ -7,7 +7,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     using Microsoft.Win32;
     using ProgramRelayFBD.MVP;
     using Nevron.Diagram;
-    using Nevron.Drawing;
     using Owen.ExternalInterfaces.PlcTypes.PlcMemarr;
     using Owen.General;
     using Owen.General.Enums;
