@@ -1,8 +1,8 @@
+using ProgramRelayFBD.Annotations;
 using Nevron.Diagram;
 using ProgramRelayFBD.DomainLayer;
 using Owen.Compiling;
 using Owen.ExternalInterfaces;
-using Owen.ExternalInterfaces.Annotations;
 using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD;

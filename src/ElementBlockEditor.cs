@@ -2,8 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Element;
 using Nevron.Filters;
+using static ProgramRelayFBD.Element;
 
 namespace ProgramRelayFBD
 {

@@ -1,5 +1,10 @@
+using System.Collections;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.DomainLayer.ContainersVer2;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
+using ProgramRelayFBD.Factories;
 
 namespace ProgramRelayFBD;
 

@@ -1,3 +1,11 @@
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Reflection;
+using System.Runtime.Serialization;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.Properties;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;

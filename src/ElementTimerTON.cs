@@ -1,4 +1,9 @@
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Factories;
 
 namespace ProgramRelayFBD;
 
@@ -279,7 +284,7 @@ public class ElementTimerTON : ElementTimerTP, IBuilderContract
         return p.TimeImpulse.GetValueMs();
     }
 
-    public object GetValueToBuilder(string nameProperty, Owen.General.IProgram program)
+    public object GetValueToBuilder(string nameProperty, IProgram program)
     {
         // Only the Time name is answered. Any other name throws NotSupportedException.
         if (nameProperty == nameof(Owen.General.Aliases.PropertyNames.Time))

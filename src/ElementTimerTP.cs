@@ -1,5 +1,13 @@
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using Nevron.Diagram;
+using Nevron.Dom;
 using Owen.Compiling;
+using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.DomainLayer.Interfaces;
+using ProgramRelayFBD.Factories;
 
 namespace ProgramRelayFBD;
 
@@ -144,7 +152,7 @@ public class ElementTimerTP : ElementBlock, IElementInitializator, IExclusiveEle
     /// every use checks it for null.
     /// </summary>
     [NonSerialized]
-    protected Simulation.ShapeValue shapeCount;
+    protected DomainLayer.Simulation.ShapeValue shapeCount;
 
     [NonSerialized]
     private static List<string> _loadVariableFbNames;
@@ -232,7 +240,7 @@ public class ElementTimerTP : ElementBlock, IElementInitializator, IExclusiveEle
         }
     }
 
-    internal override void CreateValueShapes(NNodeList shapes, Simulation.FormatValue formatValue, INServiceProvider serviceProvider)
+    internal override void CreateValueShapes(NNodeList shapes, DomainLayer.Simulation.FormatValue formatValue, INServiceProvider serviceProvider)
     {
         base.CreateValueShapes(shapes, formatValue, serviceProvider);
 
@@ -318,7 +326,7 @@ public class ElementTimerTP : ElementBlock, IElementInitializator, IExclusiveEle
         return true;
     }
 
-    public object GetValueToBuilder(string nameProperty, Owen.General.IProgram program)
+    public object GetValueToBuilder(string nameProperty, IProgram program)
     {
         // Only the Time name is answered. Any other name throws NotSupportedException.
         if (nameProperty == nameof(Owen.General.Aliases.PropertyNames.Time))

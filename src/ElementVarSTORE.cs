@@ -3,7 +3,6 @@ using Nevron.Dom;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;
-using Nevron.Presentation;
 using Owen.Compiling;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.TypeConverters;
@@ -31,7 +30,6 @@ using System.Windows.Forms;
 using EventArgs = System.EventArgs;
 using ExtensionMethods = Owen.ExternalInterfaces.ExtensionMethods;
 using ICommand = Owen.ExternalInterfaces.ICommand;
-using IPropertyChangedEventHandler = Owen.ExternalInterfaces.IPropertyChangedEventHandler;
 using Resources = ProgramRelayFBD.Properties.Resources;
 using Simulator;
 

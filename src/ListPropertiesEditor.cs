@@ -4,8 +4,7 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using Element;
-using ListPropertiesControl = ProgramRelayFBD.PresentationLayer.Tools.ListPropertiesControl;
+using static ProgramRelayFBD.Element;
 
 namespace ProgramRelayFBD
 {

@@ -6,14 +6,11 @@ using System.Drawing;
 using Owen.ExternalInterfaces;
 using System.Linq;
 using Owen.General.Interfaces;
-using Owen.General.OnlineDescriptions.Helpers;
 using Owen.General.OnlineDescriptions;
 
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
-using ProgramRelayFBD.PresentationLayer.Adapters;
-using ProgramRelayFBD.PresentationLayer.MessageBoxExInstances;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using ProgramRelayFBD.Properties;

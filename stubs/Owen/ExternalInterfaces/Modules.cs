@@ -36,12 +36,6 @@ namespace Owen.ExternalInterfaces
         INodeContainer CreateNodeContainer(IModelInfo model);
     }
 
-    /// <summary>A module that makes the models of inputs and outputs from their descriptions.</summary>
-    public interface IInOutModelFactory
-    {
-        IModelInfo CreateModel(IInputOutputDescription description);
-    }
-
     /// <summary>A module that makes new models of devices.</summary>
     public interface IModelFactory
     {
@@ -167,6 +161,28 @@ namespace Owen.ExternalInterfaces.Interfaces
     public interface IDocumentContainerWithLibraryComponents : IDocumentContainer
     {
     }
+
+    /// <summary>A module that makes the models of inputs and outputs from their descriptions.</summary>
+    public interface IInOutModelFactory
+    {
+        IModelInfo CreateModel(IInputOutputDescription description);
+    }
+
+    /// <summary>The project, as far as it can be marked modified.</summary>
+    public interface IProjectModifier
+    {
+        void SetModifiedProject();
+    }
+
+    /// <summary>The types of the network variables of RS-485 devices, as values of the program's variable types.</summary>
+    public static class Rs485VariableType
+    {
+        /// <summary>A single bit of a register.</summary>
+        public const VariableType Bit = VariableType.Bool;
+
+        public const VariableType Boolean = VariableType.Bool;
+    }
+
 
     /// <summary>Sets the values of parameters of the device's containers.</summary>
     public interface IContainerParameterUpdater
