@@ -7,7 +7,6 @@ using Owen.ProgrammableRelay;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Factories;
 using ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Views;
 using ProgramRelayFBD.Properties;
-using IInput = Owen.ExternalInterfaces.IInput;
 
 namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Presenters
 {
