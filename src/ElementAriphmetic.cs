@@ -10,7 +10,6 @@ using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
-using ProgramRelayFBD.FormatterServices;
 using ProgramRelayFBD.Properties;
 using Simulator;
 

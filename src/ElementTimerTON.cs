@@ -4,6 +4,7 @@ using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
+using Owen.ExternalInterfaces.TypeConverters;
 
 namespace ProgramRelayFBD;
 

@@ -8,6 +8,7 @@ using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Factories;
+using Owen.ExternalInterfaces.TypeConverters;
 
 namespace ProgramRelayFBD;
 

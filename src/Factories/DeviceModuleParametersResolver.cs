@@ -8,6 +8,7 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Series200;
 using ProgramRelayFBD.Helper;
 using Owen.General;
+using Owen.ProgrammableRelay.LowLevelStructures;
 
 namespace ProgramRelayFBD.Factories
 {

@@ -1,5 +1,6 @@
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.LowLevelStructures;
 
 namespace ProgramRelayFBD.Factories
 {
