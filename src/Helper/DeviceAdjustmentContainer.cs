@@ -53,14 +53,6 @@ namespace ProgramRelayFBD.Helper
             return null;
         }
 
-        /// <summary>
-        /// The container has no model and no editors, so there is nothing to take.
-        /// </summary>
-        public void UpdateModelFromParameters(out string error)
-        {
-            error = null;
-        }
-
         public ValidationResult ValidateData()
         {
             return ValidationResult.Success;
