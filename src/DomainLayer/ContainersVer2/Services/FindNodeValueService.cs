@@ -5,7 +5,8 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
 namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Services;
 
 /// <summary>
-/// Reads the VALUE (the address in the container) of the node at an index found by <see cref="FindNodeIndexService"/>.
+/// Reads the VALUE of the node at an index found by <see cref="FindNodeIndexService"/>: the name a link writes after
+/// the index (its attribute holds the node's address).
 /// </summary>
 public sealed class FindNodeValueService : IFindNodeValueService
 {
@@ -16,6 +17,6 @@ public sealed class FindNodeValueService : IFindNodeValueService
 	{
 		var node = index < 0 ? null : FindNodeIndexService.GetNodes(containerDescriptor).ElementAtOrDefault(index);
 
-		return node?.GetPropertyAttribute("VALUE") ?? throw new ArgumentOutOfRangeException(nameof(index));
+		return node?.GetPropertyValue("VALUE") ?? throw new ArgumentOutOfRangeException(nameof(index));
 	}
 }
