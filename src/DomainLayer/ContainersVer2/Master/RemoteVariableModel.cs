@@ -41,7 +41,7 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Master
         /// Empty accessors: subscriptions are ignored and this event never fires. Type changes go
         /// out through DomainEvents instead.
         /// </summary>
-        public event EventHandler<VariableTypeChangedEventArgs>? TypeChanged { add { } remove { } }
+        public event EventHandler<Owen.ProgrammableRelay.Events.VariableTypeChangedEventArgs>? TypeChanged { add { } remove { } }
 
         public Guid UniqueId { get; }
         

@@ -76,7 +76,7 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Model
         }
 
         [field: NonSerialized]
-        public event EventHandler<VariableTypeChangedEventArgs> TypeChanged;
+        public event EventHandler<Owen.ProgrammableRelay.Events.VariableTypeChangedEventArgs> TypeChanged;
 
         public Guid VariableId
         {
