@@ -91,7 +91,8 @@ namespace Owen.ExternalInterfaces
     {
         event EventHandler SelectionHeaderChanged;
 
-        bool CheckState { get; set; }
+        /// <summary>True when every row is selected, false when none is, null when some are.</summary>
+        bool? CheckState { get; set; }
     }
 
     /// <summary>A command that a menu shows with a title and a description.</summary>
@@ -135,10 +136,6 @@ namespace Owen.ExternalInterfaces.Interfaces
     /// <summary>What interface modules ask of the program.</summary>
     public interface IModuleInterfaceHost : IModuleHost
     {
-        void RemoveInterface(TreeNodeEx ownerNode);
-
-        void ReplaceInterface(IInterfaceModule newInterface, TreeNodeEx oldTreeNode);
-
         void OnSlotNumberSwaped(INodeContainer sender, int oldNumber, int newNumber);
 
         NetworkVariableFunctionManager GetVariableFunctionManager();
@@ -211,8 +208,6 @@ namespace Owen.ExternalInterfaces.Interfaces
         void SaveContainerStoreModels(IEnumerable<IModelInfo> storeModels, Guid deviceInstanceUId);
 
         ValidationResult Update(object value, int parameterId, Guid deviceInstanceUId);
-
-        VariableType GetPreferedType(VariableType variableType);
 
         IVariableDescriptor SelectVariableForInputParameter(string parameterType, string typeSize, IVariableDescriptor currentVariable);
 

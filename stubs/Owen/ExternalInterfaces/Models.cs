@@ -35,16 +35,17 @@ namespace Owen.ExternalInterfaces
     /// <summary>A node of the settings tree, with the view of its model and its context commands.</summary>
     public class TreeNodeEx : NTreeNode
     {
-        public TreeNodeEx(INodeContainer paramsContainer, NCommand[] contextCommands = null)
+        public TreeNodeEx(INodeContainer paramsContainer, IEnumerable<NCommand> contextCommands = null)
         {
             ParamsContainer = paramsContainer;
-            ContextCommands = contextCommands ?? new NCommand[0];
+            ContextCommands = new List<NCommand>(contextCommands ?? Enumerable.Empty<NCommand>());
         }
 
         /// <summary>The view of the node's model.</summary>
         public INodeContainer ParamsContainer { get; }
 
-        public NCommand[] ContextCommands { get; }
+        /// <summary>The commands of the node's context menu; callers add to them after the node is made.</summary>
+        public List<NCommand> ContextCommands { get; }
     }
 
     /// <summary>An RS-485 interface of the device.</summary>

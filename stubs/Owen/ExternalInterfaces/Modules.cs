@@ -91,7 +91,11 @@ namespace Owen.ExternalInterfaces
     {
         IDynamicElementProperties Properties { get; }
 
-        void SetPortType(VariableType newType, int portId);
+        /// <summary>The element's ports.</summary>
+        NPortCollection Ports { get; }
+
+        /// <summary>Sets the type of the port with the given id, or of every port when the id is negative.</summary>
+        void SetPortType(VariableType newType, int portId = -1);
     }
 
     /// <summary>The properties of a dynamic input or output: its model, its comment and its parameters.</summary>
@@ -174,6 +178,13 @@ namespace Owen.ExternalInterfaces.Interfaces
         void SetModifiedProject();
     }
 
+    /// <summary>The holder of the project's macro templates.</summary>
+    public interface IMacroesLoader
+    {
+        /// <summary>Drops every macro template the project has loaded.</summary>
+        void RemoveAllMacroTemplates();
+    }
+
     /// <summary>The types of the network variables of RS-485 devices, as values of the program's variable types.</summary>
     public static class Rs485VariableType
     {
@@ -188,8 +199,6 @@ namespace Owen.ExternalInterfaces.Interfaces
     public interface IContainerParameterUpdater
     {
         ValidationResult Update(object newValue, int parameterId, Guid deviceInstanceUId);
-
-        IEnumerable<IDynamicElement> GetDynamicElementsByExtensionModuleInstanceUId(Guid deviceInstanceUId);
     }
 
     /// <summary>Keeps the project's network variables in step with the interfaces, devices and variables of the settings.</summary>
@@ -203,15 +212,11 @@ namespace Owen.ExternalInterfaces.Interfaces
 
         void RemoveDeviceInfo(IRs485DeviceInfo deviceInfo);
 
-        void RemoveDevice(IRs485DeviceInfo deviceInfo);
-
         void RemoveVariable(IRs485VariableInfo variableModel);
 
         IVariableDescriptor AddVariableDescriptorFromModel(IRs485DeviceInfo deviceInfo, IRs485VariableInfo variableModel, IModuleInterfaceHost moduleInterfaceHost);
 
         bool CanChangeTypeVariable(Guid variableId, VariableType newType);
-
-        bool CanRemoveModelInfo(IModelInfo modelInfo);
     }
 
     /// <summary>A parameter of a module's model, as the element sees it.</summary>

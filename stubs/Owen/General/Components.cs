@@ -300,7 +300,7 @@ namespace Owen.General.OnlineDescriptions
             {
                 foreach (var item in _items)
                 {
-                    item.IsSelected = _view.CheckState;
+                    item.IsSelected = _view.CheckState.GetValueOrDefault();
                 }
             }
             finally
@@ -315,13 +315,14 @@ namespace Owen.General.OnlineDescriptions
             {
                 return;
             }
-            var allSelected = _items.Count > 0 && _items.All(item => item.IsSelected);
-            if (_view.CheckState != allSelected)
+            var selected = _items.Where(item => item.IsSelected).Count();
+            bool? state = selected == 0 ? false : selected == _items.Count ? true : null;
+            if (_view.CheckState != state)
             {
                 _updating = true;
                 try
                 {
-                    _view.CheckState = allSelected;
+                    _view.CheckState = state;
                 }
                 finally
                 {
