@@ -69,8 +69,14 @@ namespace Owen.Compiling
         void HandleFinishBuilding();
     }
 
+    /// <summary>Tells whether a program in the device is the one the project builds.</summary>
+    public interface IProgramVerification
+    {
+        bool CheckProgramByHash(uint programHash);
+    }
+
     /// <summary>A program with the elements, in order, that make it.</summary>
-    public class ProgramItem
+    public class ProgramItem : IProgramVerification
     {
         public ProgramItem(ProgramCode program, IEnumerable<IBuildingElement> elements, Guid documentUniqueId)
         {
@@ -84,6 +90,10 @@ namespace Owen.Compiling
         public IReadOnlyList<IBuildingElement> Elements { get; }
 
         public Guid DocumentUniqueId { get; }
+
+        /// <summary>True when the hash the device gives is the CRC-32 of this program's code.</summary>
+        public bool CheckProgramByHash(uint programHash) =>
+            programHash == new Owen.MxProtocolCommon.Cryptography.CrcGenerator(0x04C11DB7, 0xFFFFFFFF).Compute(Program.GetCodeBytes());
     }
 
     /// <summary>Builds the elements of a program one by one through the compiler's state and writes the result.</summary>

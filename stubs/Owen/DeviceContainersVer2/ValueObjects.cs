@@ -234,3 +234,83 @@ namespace Owen.DeviceContainersVer2.ValueObjects
         public string Name { get; }
     }
 }
+
+namespace Owen.DeviceContainersVer2.ValueObjects
+{
+    /// <summary>A value of an enumerated parameter: its index among the values, and the line of the strings table where the names of the values start.</summary>
+    public readonly struct EnumValuePointer : IEquatable<EnumValuePointer>
+    {
+        /// <summary>No value: what a name that the table lacks points to.</summary>
+        public static readonly EnumValuePointer Empty = new(-1, -1);
+
+        public EnumValuePointer(int valueIndex, int firstStringIndex)
+        {
+            ValueIndex = valueIndex;
+            FirstStringIndex = firstStringIndex;
+        }
+
+        public int ValueIndex { get; }
+
+        public int FirstStringIndex { get; }
+
+        /// <summary>The line of the strings table that names this value.</summary>
+        public int StringIndex => FirstStringIndex + ValueIndex;
+
+        public bool Equals(EnumValuePointer other) => ValueIndex == other.ValueIndex && FirstStringIndex == other.FirstStringIndex;
+
+        public override bool Equals(object obj) => obj is EnumValuePointer other && Equals(other);
+
+        public override int GetHashCode() => ValueIndex * 397 ^ FirstStringIndex;
+
+        public static bool operator ==(EnumValuePointer left, EnumValuePointer right) => left.Equals(right);
+
+        public static bool operator !=(EnumValuePointer left, EnumValuePointer right) => !left.Equals(right);
+    }
+
+    /// <summary>Names the values of enumerated parameters from the device's strings table.</summary>
+    public interface IEnumValueProvider
+    {
+        string GetString(EnumValuePointer pointer);
+
+        /// <summary>The value named by the text among the given number of values, or <see cref="EnumValuePointer.Empty"/>.</summary>
+        EnumValuePointer GetEnumValuePointer(string text, int firstStringIndex, int valuesCount);
+
+        /// <summary>The names of the values from the first pointer to the last, both included.</summary>
+        IEnumerable<string> GetStringRange(EnumValuePointer first, EnumValuePointer last);
+    }
+
+    /// <summary>Names enumerated values by their lines in a strings table held in memory.</summary>
+    public class EnumValueProvider : IEnumValueProvider
+    {
+        private readonly IReadOnlyList<string> _strings;
+
+        public EnumValueProvider(IEnumerable<string> strings)
+        {
+            _strings = strings?.ToList() ?? new List<string>();
+        }
+
+        /// <summary>The value's name; its number when the table has no such line.</summary>
+        public string GetString(EnumValuePointer pointer) =>
+            pointer.StringIndex >= 0 && pointer.StringIndex < _strings.Count ? _strings[pointer.StringIndex] : pointer.ValueIndex.ToString();
+
+        public EnumValuePointer GetEnumValuePointer(string text, int firstStringIndex, int valuesCount)
+        {
+            for (var index = 0; index < valuesCount && firstStringIndex + index < _strings.Count; index++)
+            {
+                if (firstStringIndex + index >= 0 && string.Equals(_strings[firstStringIndex + index], text, StringComparison.Ordinal))
+                {
+                    return new EnumValuePointer(index, firstStringIndex);
+                }
+            }
+            return EnumValuePointer.Empty;
+        }
+
+        public IEnumerable<string> GetStringRange(EnumValuePointer first, EnumValuePointer last)
+        {
+            for (var index = first.ValueIndex; index <= last.ValueIndex; index++)
+            {
+                yield return GetString(new EnumValuePointer(index, first.FirstStringIndex));
+            }
+        }
+    }
+}

@@ -133,6 +133,32 @@ namespace Owen.ExternalInterfaces
 
 namespace Owen.ExternalInterfaces.Interfaces
 {
+    /// <summary>What add-ons ask of the project's variables: the lists of each kind, their indexes, and a build of the project.</summary>
+    public interface IProjectVariablesHost
+    {
+        string GetDeviceName();
+
+        IEnumerable<IVariableDescriptor> GetRamVariableDescriptors();
+
+        IEnumerable<IVariableDescriptor> GetOwnNetworkVariableDescriptors();
+
+        IEnumerable<IVariableDescriptor> GetRemoteNetworkVariableDescriptors();
+
+        IEnumerable<IVariableDescriptor> GetServiceVariableDescriptors();
+
+        /// <summary>The variable's index in the last compiled program.</summary>
+        int GetIndexVariable(IVariableDescriptor variableDescriptor);
+
+        Task CompileProject();
+    }
+
+    /// <summary>Lets the user pick a project variable of one of the given types.</summary>
+    public interface ISelectVariableDescriptor
+    {
+        /// <summary>The chosen variable; the current one when the choice is dropped.</summary>
+        IVariableDescriptor SelectVariableDescriptor(IEnumerable<VariableType> variableTypes, IVariableDescriptor current);
+    }
+
     /// <summary>What interface modules ask of the program.</summary>
     public interface IModuleInterfaceHost : IModuleHost
     {

@@ -178,6 +178,27 @@ namespace Owen.ExternalInterfaces.Interfaces
         void SetModifiedProject();
     }
 
+    /// <summary>Records a changed value of a container parameter in the project's settings.</summary>
+    public interface IUpdateStoreModelService
+    {
+        void Update(string containerName, int parameterUId, string propertyName, string value);
+    }
+
+    /// <summary>The properties of a dynamic element whose pin type follows a mode parameter of a container.</summary>
+    public interface IDynamicContainerProperty
+    {
+        /// <summary>The description of the input or output the properties belong to.</summary>
+        Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions.InputOutputDescription GetInputOutputIdentificator();
+
+        bool ContainsParameter(int parameterId);
+
+        /// <summary>Sets the mode parameter and, through it, the pin type.</summary>
+        ValidationResult SetModeParameterValue(int parameterId, object newValue, DeviceDescription deviceDescription);
+
+        /// <summary>Writes the mode parameter that matches the element's current pin type.</summary>
+        void UpdateModeParameterByPinType(IUpdateStoreModelService updateStoreModelService, DeviceDescription deviceDescription);
+    }
+
     /// <summary>The holder of the project's macro templates.</summary>
     public interface IMacroesLoader
     {

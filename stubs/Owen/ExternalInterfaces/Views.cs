@@ -98,8 +98,15 @@ namespace Owen.ExternalInterfaces
         public Task ExecuteAsync(CancellationToken token) => _action(token);
     }
 
+    /// <summary>A collection that can show only the items that pass a filter.</summary>
+    public interface IFilterable<out T>
+    {
+        /// <summary>Shows the items that pass the filter; null shows them all.</summary>
+        void Filter(Func<T, bool> filter);
+    }
+
     /// <summary>A bindable list that can show only the items that pass a filter; the others are kept for the next filter.</summary>
-    public class SourceList<T> : BindingList<T>
+    public class SourceList<T> : BindingList<T>, IFilterable<T>
     {
         private readonly List<T> _all;
 

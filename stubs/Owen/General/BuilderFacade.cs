@@ -17,4 +17,10 @@ namespace Owen.General.Interfaces
 
         void SetVisualRoot(IVisualObject visualObject);
     }
+
+    /// <summary>The builder of a program with screens: it also links screen values to the project's variables.</summary>
+    public interface IVisualizationBuilderFacade : IBuilderFacade
+    {
+        void BuildLinkFromVariable(Owen.ProgrammableRelay.IVariableDescriptor variableDescriptor, string containerName, int nodeIndex);
+    }
 }
