@@ -149,6 +149,14 @@ namespace Owen.ExternalInterfaces.Interfaces
         List<Guid> OutputIdentificators { get; }
     }
 
+    /// <summary>A module on the device's bus: its address there and its description.</summary>
+    public interface IDeviceModuleInfo
+    {
+        uint Address { get; }
+
+        DeviceDescription DeviceDescription { get; }
+    }
+
     /// <summary>A device on an RS-485 bus, with its network variables.</summary>
     public interface IRs485DeviceInfo : IModelInfo, IVariableDescriptorContainer
     {

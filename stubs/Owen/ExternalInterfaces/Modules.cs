@@ -199,6 +199,12 @@ namespace Owen.ExternalInterfaces.Interfaces
         void UpdateModeParameterByPinType(IUpdateStoreModelService updateStoreModelService, DeviceDescription deviceDescription);
     }
 
+    /// <summary>The entry class of an interface module's assembly: it makes the module for an interface of the device.</summary>
+    public interface IInterfaceModuleFactory
+    {
+        IInterfaceModule CreateInterfaceModule(Rs485InterfaceDescription description, IModuleInterfaceHost host);
+    }
+
     /// <summary>The holder of the project's macro templates.</summary>
     public interface IMacroesLoader
     {

@@ -226,6 +226,27 @@ namespace Owen.ExternalInterfaces.Interfaces
         void InitializeLibrary(Type typeLibraryDocument);
     }
 
+    /// <summary>A group of components of a view's library.</summary>
+    public interface ILibraryGroupDescriptor
+    {
+    }
+
+    /// <summary>A component of the library that groups other components and opens on a double click.</summary>
+    public interface ILibraryMaster
+    {
+        IEnumerable<Nevron.Diagram.NMaster> GetChildElements();
+
+        void AddChildElement(Nevron.Diagram.NMaster master);
+
+        /// <summary>The cursor shown over the component.</summary>
+        Cursor Cursor { get; }
+
+        /// <summary>Raises <see cref="DoubleClick"/>.</summary>
+        void ProcessDoubleClick();
+
+        event EventHandler DoubleClick;
+    }
+
     /// <summary>An object whose properties the property grid shows.</summary>
     public interface ISelectableElement
     {

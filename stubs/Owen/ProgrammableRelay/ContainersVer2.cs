@@ -68,9 +68,22 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
         public int OutputNumber { get; set; } = -1;
 
-        public string InterfaceModeParameter { get; set; }
+        /// <summary>The parameter that sets the interface's mode: master or slave.</summary>
+        public ParameterDescription InterfaceModeParameter { get; set; } = new();
 
-        public string IntervalBetweenRequests { get; set; }
+        /// <summary>The parameter that sets the pause between the master's requests.</summary>
+        public ParameterDescription IntervalBetweenRequests { get; set; } = new();
+    }
+
+    /// <summary>A parameter of a container named by the container and the parameter's id; empty when the description names none.</summary>
+    [Serializable]
+    public class ParameterDescription
+    {
+        public string ContainerName { get; set; }
+
+        public uint ParameterUId { get; set; }
+
+        public bool IsEmpty() => string.IsNullOrEmpty(ContainerName);
     }
 
     /// <summary>Where a parameter stands: its container and its id there.</summary>
@@ -127,7 +140,7 @@ namespace Owen.ProgrammableRelay.Series200
     {
         public List<DeviceModuleDescription> DeviceModules { get; set; } = new();
 
-        public List<Owen.ProgrammableRelay.ContainersVer2.InterfaceDescription> DeviceInterfaces { get; set; } = new();
+        public List<Rs485InterfaceDescription> DeviceInterfaces { get; set; } = new();
     }
 
     /// <summary>An extension module the family supports, by the DEV of its hardware.</summary>

@@ -187,6 +187,7 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     [XmlInclude(typeof(ContainersVer2System))]
     [XmlInclude(typeof(Series200System))]
+    [XmlInclude(typeof(DefaultSystem))]
     public class DeviceFamily
     {
         public string Name { get; set; }
@@ -207,6 +208,26 @@ namespace Owen.ProgrammableRelay
 
         public ContainerDescription GetContainerDescriptionByName(string name) =>
             ContainerDescriptions.FirstOrDefault(item => string.Equals(item.Name, name, StringComparison.Ordinal));
+    }
+
+    /// <summary>A family of plain relays: no containers, no extension modules, only its network interfaces.</summary>
+    [Serializable]
+    public class DefaultSystem : DeviceFamily
+    {
+        public List<Rs485InterfaceDescription> DeviceInterfaces { get; set; } = new();
+    }
+
+    /// <summary>An RS-485 interface of a device family, and the module that shows it: the assembly beside the program and the factory class in it.</summary>
+    [Serializable]
+    public class Rs485InterfaceDescription
+    {
+        public string Name { get; set; }
+
+        /// <summary>Path of the module's assembly, from the program's folder.</summary>
+        public string Library { get; set; }
+
+        /// <summary>Full name of the module's <see cref="Owen.ExternalInterfaces.Interfaces.IInterfaceModuleFactory"/> class.</summary>
+        public string ClassName { get; set; }
     }
 
     /// <summary>Memory and stack of a device.</summary>
