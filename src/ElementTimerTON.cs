@@ -27,7 +27,7 @@ public class ElementTimerTON : ElementTimerTP, IBuilderContract
 
         [MyCategory(nameof(Properties.Resources.String55))]
         [MyDisplayName(nameof(Properties.Resources.String81))]
-        [TypeConverter(typeof(EnumTypeStandartValuesConverter))]
+        [TypeConverter(typeof(Owen.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
         public TimeScale ScaleTime
         {
             get => scaleTime;

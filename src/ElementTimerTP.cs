@@ -33,7 +33,7 @@ public class ElementTimerTP : ElementBlock, IElementInitializator, IExclusiveEle
 
         [MyCategory(nameof(Properties.Resources.String55))]
         [MyDisplayName(nameof(Properties.Resources.String81))]
-        [TypeConverter(typeof(EnumTypeStandartValuesConverter))]
+        [TypeConverter(typeof(Owen.ExternalInterfaces.TypeConverters.EnumTypeStandartValuesConverter))]
         public TimeScale ScaleTime
         {
             get => scaleTime;

@@ -13,6 +13,13 @@ using Owen.ProgrammableRelay;
 
 namespace Owen.ExternalInterfaces
 {
+    /// <summary>The holder of the project's macro templates.</summary>
+    public interface IMacroesLoader
+    {
+        /// <summary>Drops every macro template the project has loaded.</summary>
+        void RemoveAllMacroTemplates();
+    }
+
     /// <summary>What a module exports about itself: its name and its maker (under the current and the former name).</summary>
     public interface IExportMetadata
     {
@@ -203,13 +210,6 @@ namespace Owen.ExternalInterfaces.Interfaces
     public interface IInterfaceModuleFactory
     {
         IInterfaceModule CreateInterfaceModule(Rs485InterfaceDescription description, IModuleInterfaceHost host);
-    }
-
-    /// <summary>The holder of the project's macro templates.</summary>
-    public interface IMacroesLoader
-    {
-        /// <summary>Drops every macro template the project has loaded.</summary>
-        void RemoveAllMacroTemplates();
     }
 
     /// <summary>The types of the network variables of RS-485 devices, as values of the program's variable types.</summary>

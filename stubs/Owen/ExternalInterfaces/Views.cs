@@ -9,6 +9,27 @@ using Owen.ExternalInterfaces.Interfaces;
 
 namespace Owen.ExternalInterfaces
 {
+    /// <summary>A group of components of a view's library.</summary>
+    public interface ILibraryGroupDescriptor
+    {
+    }
+
+    /// <summary>A component of the library that groups other components and opens on a double click.</summary>
+    public interface ILibraryMaster
+    {
+        IEnumerable<Nevron.Diagram.NMaster> GetChildElements();
+
+        void AddChildElement(Nevron.Diagram.NMaster master);
+
+        /// <summary>The cursor shown over the component.</summary>
+        Cursor Cursor { get; }
+
+        /// <summary>Raises <see cref="DoubleClick"/>.</summary>
+        void ProcessDoubleClick();
+
+        event EventHandler DoubleClick;
+    }
+
     /// <summary>A panel of views of one document: the main view and others.</summary>
     public interface IViewPanel
     {
@@ -214,6 +235,14 @@ namespace Owen.ExternalInterfaces.Interfaces
         IHistoryService GetHistoryService();
     }
 
+    /// <summary>The library panel: it shows the components that fit the documents of the given views.</summary>
+    public interface ILibraryController
+    {
+        void InitializeLibrary(IDocumentContainer documentContainer);
+
+        void InitializeLibrary(IEnumerable<IDocumentContainer> documentContainers);
+    }
+
     /// <summary>A view of a document.</summary>
     public interface IDocumentContainer
     {
@@ -224,27 +253,6 @@ namespace Owen.ExternalInterfaces.Interfaces
 
         /// <summary>Shows the library of components that fit documents of the given type.</summary>
         void InitializeLibrary(Type typeLibraryDocument);
-    }
-
-    /// <summary>A group of components of a view's library.</summary>
-    public interface ILibraryGroupDescriptor
-    {
-    }
-
-    /// <summary>A component of the library that groups other components and opens on a double click.</summary>
-    public interface ILibraryMaster
-    {
-        IEnumerable<Nevron.Diagram.NMaster> GetChildElements();
-
-        void AddChildElement(Nevron.Diagram.NMaster master);
-
-        /// <summary>The cursor shown over the component.</summary>
-        Cursor Cursor { get; }
-
-        /// <summary>Raises <see cref="DoubleClick"/>.</summary>
-        void ProcessDoubleClick();
-
-        event EventHandler DoubleClick;
     }
 
     /// <summary>An object whose properties the property grid shows.</summary>

@@ -420,6 +420,16 @@ namespace Owen.ProgrammableRelay
         public string NameGroup { get; set; }
 
         public FB TypeFB { get; set; }
+
+        /// <summary>The kind of document the block may be placed in.</summary>
+        public TypeDocument TypeDocument { get; set; }
+    }
+
+    /// <summary>A kind of document that blocks of a device are placed in.</summary>
+    public enum TypeDocument
+    {
+        /// <summary>The program's scheme.</summary>
+        TypeProc
     }
 
     /// <summary>The protocol a device is debugged on line with.</summary>
