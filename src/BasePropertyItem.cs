@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Nevron.Diagram;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.DomainLayer.Factories.ElementBuilders;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD

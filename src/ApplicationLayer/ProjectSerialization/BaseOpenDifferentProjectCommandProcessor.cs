@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Owen.General;
 using Owen.General.Interfaces;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.DomainLayer.Factories.ElementBuilders;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 
 namespace ProgramRelayFBD.ApplicationLayer.ProjectSerialization
