@@ -14,6 +14,16 @@ namespace Owen.ExternalInterfaces
     {
     }
 
+    /// <summary>What a document says about itself: its author, its group in the library and its description.</summary>
+    public interface IDocumentInfo
+    {
+        string Author { get; }
+
+        string GroupName { get; }
+
+        string Descriptor { get; }
+    }
+
     /// <summary>A component of the library that groups other components and opens on a double click.</summary>
     public interface ILibraryMaster
     {
