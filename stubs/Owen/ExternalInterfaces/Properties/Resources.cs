@@ -14,6 +14,9 @@ namespace Owen.ExternalInterfaces.Properties
         /// <summary>{0}: the least value, {1}: the greatest.</summary>
         public static string RangeError => "The value must be between {0} and {1}.";
 
+        /// <summary>Followed by the name of the parameter that could not be read.</summary>
+        public static string ReadFromParameterError => "Could not read the parameter";
+
         /// <summary>{0}: the object, {1}: the interface it lacks.</summary>
         public static string InterfaceNotImplement => "{0} does not implement the interface {1}";
 
