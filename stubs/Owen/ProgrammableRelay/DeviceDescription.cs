@@ -354,7 +354,7 @@ namespace Owen.ProgrammableRelay
 
     /// <summary>An input or output of a device.</summary>
     [Serializable]
-    public class InOutDescription : IInputOutputDescription
+    public class InOutDescription : IInputOutputDescription, Owen.ExternalInterfaces.IExportMetadata
     {
         private VariableType? _realVariableType;
 
@@ -395,6 +395,9 @@ namespace Owen.ProgrammableRelay
         public string ModuleName { get; set; }
 
         public string Company { get; set; }
+
+        /// <summary>The maker's former name, under which older modules were exported.</summary>
+        public string Company_old { get; set; }
 
         [XmlIgnore]
         public bool? UsedBitMask { get; set; }
