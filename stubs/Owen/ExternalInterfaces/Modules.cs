@@ -13,6 +13,13 @@ using Owen.ProgrammableRelay;
 
 namespace Owen.ExternalInterfaces
 {
+    /// <summary>The holder of the project's macro templates.</summary>
+    public interface IMacroesLoader
+    {
+        /// <summary>Drops every macro template the project has loaded.</summary>
+        void RemoveAllMacroTemplates();
+    }
+
     /// <summary>What a module exports about itself: its name and its maker (under the current and the former name).</summary>
     public interface IExportMetadata
     {
@@ -178,11 +185,31 @@ namespace Owen.ExternalInterfaces.Interfaces
         void SetModifiedProject();
     }
 
-    /// <summary>The holder of the project's macro templates.</summary>
-    public interface IMacroesLoader
+    /// <summary>Records a changed value of a container parameter in the project's settings.</summary>
+    public interface IUpdateStoreModelService
     {
-        /// <summary>Drops every macro template the project has loaded.</summary>
-        void RemoveAllMacroTemplates();
+        void Update(string containerName, int parameterUId, string propertyName, string value);
+    }
+
+    /// <summary>The properties of a dynamic element whose pin type follows a mode parameter of a container.</summary>
+    public interface IDynamicContainerProperty
+    {
+        /// <summary>The description of the input or output the properties belong to.</summary>
+        Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions.InputOutputDescription GetInputOutputIdentificator();
+
+        bool ContainsParameter(int parameterId);
+
+        /// <summary>Sets the mode parameter and, through it, the pin type.</summary>
+        ValidationResult SetModeParameterValue(int parameterId, object newValue, DeviceDescription deviceDescription);
+
+        /// <summary>Writes the mode parameter that matches the element's current pin type.</summary>
+        void UpdateModeParameterByPinType(IUpdateStoreModelService updateStoreModelService, DeviceDescription deviceDescription);
+    }
+
+    /// <summary>The entry class of an interface module's assembly: it makes the module for an interface of the device.</summary>
+    public interface IInterfaceModuleFactory
+    {
+        IInterfaceModule CreateInterfaceModule(Rs485InterfaceDescription description, IModuleInterfaceHost host);
     }
 
     /// <summary>The types of the network variables of RS-485 devices, as values of the program's variable types.</summary>

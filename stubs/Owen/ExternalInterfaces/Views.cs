@@ -9,6 +9,27 @@ using Owen.ExternalInterfaces.Interfaces;
 
 namespace Owen.ExternalInterfaces
 {
+    /// <summary>A group of components of a view's library.</summary>
+    public interface ILibraryGroupDescriptor
+    {
+    }
+
+    /// <summary>A component of the library that groups other components and opens on a double click.</summary>
+    public interface ILibraryMaster
+    {
+        IEnumerable<Nevron.Diagram.NMaster> GetChildElements();
+
+        void AddChildElement(Nevron.Diagram.NMaster master);
+
+        /// <summary>The cursor shown over the component.</summary>
+        Cursor Cursor { get; }
+
+        /// <summary>Raises <see cref="DoubleClick"/>.</summary>
+        void ProcessDoubleClick();
+
+        event EventHandler DoubleClick;
+    }
+
     /// <summary>A panel of views of one document: the main view and others.</summary>
     public interface IViewPanel
     {
@@ -98,8 +119,15 @@ namespace Owen.ExternalInterfaces
         public Task ExecuteAsync(CancellationToken token) => _action(token);
     }
 
+    /// <summary>A collection that can show only the items that pass a filter.</summary>
+    public interface IFilterable<out T>
+    {
+        /// <summary>Shows the items that pass the filter; null shows them all.</summary>
+        void Filter(Func<T, bool> filter);
+    }
+
     /// <summary>A bindable list that can show only the items that pass a filter; the others are kept for the next filter.</summary>
-    public class SourceList<T> : BindingList<T>
+    public class SourceList<T> : BindingList<T>, IFilterable<T>
     {
         private readonly List<T> _all;
 
@@ -205,6 +233,14 @@ namespace Owen.ExternalInterfaces.Interfaces
         string GetTooltipDocument();
 
         IHistoryService GetHistoryService();
+    }
+
+    /// <summary>The library panel: it shows the components that fit the documents of the given views.</summary>
+    public interface ILibraryController
+    {
+        void InitializeLibrary(IDocumentContainer documentContainer);
+
+        void InitializeLibrary(IEnumerable<IDocumentContainer> documentContainers);
     }
 
     /// <summary>A view of a document.</summary>
