@@ -49,6 +49,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Timer = System.Timers.Timer;
 using ProgramRelayFBD.InfrastructureLayer;
+using ProgramRelayFBD.InfrastructureLayer.Details.OnlineResources;
 using ProgramRelayFBD.Models;
 using NCommand = Nevron.UI.WinForm.Controls.NCommand;
 using NCommandBarsManager = Nevron.UI.WinForm.Controls.NCommandBarsManager;
