@@ -171,7 +171,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                         if (result == null)
                             throw new OperationCanceledException();
                     }
-                    var doc = _view.Presenter.AddTabOfMacroDocument(macro, macro.Title, isMark: false);
+                    var doc = _view.Presenter.AddTabOfMacroDocument(macro, macro.Title, isNewDocument: false);
                     // The view is detached from modification events while ports, styles and
                     // identifiers are fixed up. This keeps the loading edits from marking the
                     // macro modified.
