@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO.Ports;
 using System.Text;
 using AQteck.TransportLevel.Converters;
+using Modbus.IO;
 
 namespace AQteck.TransportLevel
 {
@@ -86,7 +87,7 @@ namespace AQteck.TransportLevel
 
         private static IEnumerable<byte> ToText(List<byte> frame)
         {
-            var crc = Crc16(frame);
+            var crc = ModbusRtuTransport.Crc16(frame.ToArray(), frame.Count);
             frame.Add((byte)crc);
             frame.Add((byte)(crc >> 8));
             var text = "#" + string.Concat(frame.Select(b => b.ToString("X2"))) + "\r";
@@ -102,22 +103,10 @@ namespace AQteck.TransportLevel
             var frame = new List<byte>();
             for (var i = start + 1; i < text.Length; i += 2)
                 frame.Add(Convert.ToByte(text.Substring(i, 2), 16));
-            var crc = Crc16(frame.Take(frame.Count - 2));
+            var crc = ModbusRtuTransport.Crc16(frame.ToArray(), frame.Count - 2);
             if (frame[frame.Count - 2] != (byte)crc || frame[frame.Count - 1] != (byte)(crc >> 8))
                 throw new FormatException("The answer fails its CRC.");
             return frame;
-        }
-
-        private static ushort Crc16(IEnumerable<byte> data)
-        {
-            ushort crc = 0xFFFF;
-            foreach (var b in data)
-            {
-                crc ^= b;
-                for (var bit = 0; bit < 8; bit++)
-                    crc = (crc & 1) != 0 ? (ushort)((crc >> 1) ^ 0xA001) : (ushort)(crc >> 1);
-            }
-            return crc;
         }
     }
 

@@ -93,7 +93,7 @@ namespace Owen.Compiling
 
         /// <summary>True when the hash the device gives is the CRC-32 of this program's code.</summary>
         public bool CheckProgramByHash(uint programHash) =>
-            programHash == new Owen.MxProtocolCommon.Cryptography.CrcGenerator(0x04C11DB7, 0xFFFFFFFF).Compute(Program.GetCodeBytes());
+            programHash == Generator.ProgramCrc.Compute(Program.GetCodeBytes());
     }
 
     /// <summary>Builds the elements of a program one by one through the compiler's state and writes the result.</summary>

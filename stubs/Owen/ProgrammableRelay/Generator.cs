@@ -124,7 +124,8 @@ namespace Owen.ProgrammableRelay
             DomainEvents.Raise(new ProgramCrcCalculatedEvent(ProgramCrc.Compute(code)));
         }
 
-        private static readonly CrcGenerator ProgramCrc = new(0x04C11DB7, 0xFFFFFFFF);
+        /// <summary>The CRC-32 the device checks a written program by.</summary>
+        internal static readonly CrcGenerator ProgramCrc = new(0x04C11DB7, 0xFFFFFFFF);
 
         private int GetUsed(StorageType storage) => _used.TryGetValue(storage, out var used) ? used : 0;
 
