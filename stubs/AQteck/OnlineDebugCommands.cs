@@ -1,4 +1,6 @@
 // Stand-in for the online debugging library's commands to the device (AQteck.OnlineDebugOpenHost.Commands).
+using Owen.General;
+
 namespace AQteck.OnlineDebugOpenHost.Commands
 {
     /// <summary>
@@ -11,7 +13,8 @@ namespace AQteck.OnlineDebugOpenHost.Commands
         ReadDebugInfo = 2,
         StartDebugMode = 3,
         UpdateData = 4,
-        ReadData = 5
+        ReadData = 5,
+        WriteCommandBlock = 6
     }
 
     /// <summary>
@@ -73,14 +76,21 @@ namespace AQteck.OnlineDebugOpenHost.Commands
             _parser = parser ?? throw new ArgumentNullException(nameof(parser));
         }
 
-        internal async Task<byte[]> Send(DebugCommandCode code, IAttemptTimeoutProvider attempts, CancellationToken token)
+        internal Task<byte[]> Send(DebugCommandCode code, IAttemptTimeoutProvider attempts, CancellationToken token)
         {
+            return Send(code, Enumerable.Empty<byte>(), attempts, token);
+        }
+
+        /// <summary>Sends the code followed by its operands.</summary>
+        internal async Task<byte[]> Send(DebugCommandCode code, IEnumerable<byte> operands, IAttemptTimeoutProvider attempts, CancellationToken token)
+        {
+            var request = new[] { (byte)code }.Concat(operands).ToArray();
             var waits = attempts?.GetTimeoutBetweenAttempts().ToList() ?? new List<int>();
             for (var attempt = 0; ; attempt++)
             {
                 try
                 {
-                    var response = await _transport.SendData(new[] { (byte)code }, token).ConfigureAwait(false);
+                    var response = await _transport.SendData(request, token).ConfigureAwait(false);
                     return _parser.Parse((byte)code, response);
                 }
                 catch (Exception exception) when ((exception is TimeoutException || exception is IOException) && attempt < waits.Count)
@@ -169,6 +179,51 @@ namespace AQteck.OnlineDebugOpenHost.Commands
         {
             var data = await Send(DebugCommandCode.ReadData, attempts, token).ConfigureAwait(false);
             return (data[0], BitConverter.ToInt32(data, 1), data.Skip(5).ToArray());
+        }
+    }
+
+    /// <summary>
+    /// Raised when the device has taken a whole command block.
+    /// </summary>
+    public sealed class CommandBlockWasWrited : DomainEvent
+    {
+    }
+
+    /// <summary>
+    /// Writes a command block to the device, fragment by fragment: each request carries the block's number, the fragment's
+    /// offset in the block (two bytes, low first) and its bytes. A block whose bytes are those last written is not written
+    /// again.
+    /// </summary>
+    public sealed class WriteUserProgramCommandBlock : DebugCommand
+    {
+        private readonly DeviceDebugInfo _debugInfo;
+        private byte[]? _lastWritten;
+
+        public WriteUserProgramCommandBlock(IDebuggingTransport transport, CommandResponceParser parser, DeviceDebugInfo debugInfo)
+            : base(transport, parser)
+        {
+            _debugInfo = debugInfo ?? throw new ArgumentNullException(nameof(debugInfo));
+        }
+
+        public bool ShouldWriteCommandBlock(IUserProgramCommandBlock commandBlock)
+        {
+            return _lastWritten == null || !_lastWritten.SequenceEqual(Bytes(commandBlock));
+        }
+
+        public async Task Execute(IUserProgramCommandBlock commandBlock, byte commandBlockNumber, IAttemptTimeoutProvider attempts, CancellationToken token)
+        {
+            foreach (var fragment in commandBlock.Pack(_debugInfo.CommandBufferSize))
+            {
+                var operands = new[] { commandBlockNumber, (byte)fragment.Address, (byte)(fragment.Address >> 8) }.Concat(fragment.Data);
+                await Send(DebugCommandCode.WriteCommandBlock, operands, attempts, token).ConfigureAwait(false);
+            }
+            _lastWritten = Bytes(commandBlock);
+            DomainEvents.Raise(new CommandBlockWasWrited());
+        }
+
+        private byte[] Bytes(IUserProgramCommandBlock commandBlock)
+        {
+            return commandBlock.Pack(_debugInfo.CommandBufferSize).SelectMany(item => item.Data).ToArray();
         }
     }
 }

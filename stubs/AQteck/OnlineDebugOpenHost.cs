@@ -48,4 +48,29 @@ namespace AQteck.OnlineDebugOpenHost
 
         public DebugCommandStatus CommandStatus { get; }
     }
+
+    /// <summary>
+    /// A block of debugging commands that is sent to the device in fragments.
+    /// </summary>
+    public interface IUserProgramCommandBlock
+    {
+        /// <summary>The block's bytes in fragments of at most <paramref name="maxFragmentSize"/> bytes.</summary>
+        IEnumerable<FragmentCommandBlock> Pack(int maxFragmentSize);
+    }
+
+    /// <summary>
+    /// A piece of a command block: its bytes and their offset in the block.
+    /// </summary>
+    public sealed class FragmentCommandBlock
+    {
+        public FragmentCommandBlock(IEnumerable<byte> data, ushort address)
+        {
+            Data = data.ToArray();
+            Address = address;
+        }
+
+        public byte[] Data { get; }
+
+        public ushort Address { get; }
+    }
 }
