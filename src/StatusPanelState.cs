@@ -27,22 +27,22 @@ namespace ProgramRelayFBD
             switch (typePanel)
             {
                 case TypeStatusPanel.Ram:
-                    state = value ? state | VisibledStatusPanel.ram : state & ~VisibledStatusPanel.ram;
+                    state = value ? state | VisibledStatusPanel.Ram : state & ~VisibledStatusPanel.Ram;
                     break;
                 case TypeStatusPanel.Rom:
-                    state = value ? state | VisibledStatusPanel.rom : state & ~VisibledStatusPanel.rom;
+                    state = value ? state | VisibledStatusPanel.Rom : state & ~VisibledStatusPanel.Rom;
                     break;
                 case TypeStatusPanel.Retain:
-                    state = value ? state | VisibledStatusPanel.retain : state & ~VisibledStatusPanel.retain;
+                    state = value ? state | VisibledStatusPanel.Retain : state & ~VisibledStatusPanel.Retain;
                     break;
                 case TypeStatusPanel.Stack:
-                    state = value ? state | VisibledStatusPanel.stack : state & ~VisibledStatusPanel.stack;
+                    state = value ? state | VisibledStatusPanel.Stack : state & ~VisibledStatusPanel.Stack;
                     break;
                 case TypeStatusPanel.Variable:
-                    state = value ? state | VisibledStatusPanel.variable : state & ~VisibledStatusPanel.variable;
+                    state = value ? state | VisibledStatusPanel.Variable : state & ~VisibledStatusPanel.Variable;
                     break;
                 case TypeStatusPanel.FunctionalBlock:
-                    state = value ? state | VisibledStatusPanel.function : state & ~VisibledStatusPanel.function;
+                    state = value ? state | VisibledStatusPanel.FunctionalBlock : state & ~VisibledStatusPanel.FunctionalBlock;
                     break;
                 // A panel type with no matching flag throws, so a new TypeStatusPanel value needs
                 // a case here.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Managers;
 using ProgramRelayFBD.Properties;

@@ -262,7 +262,7 @@ namespace ProgramRelayFBD.Calibrating
             this.textMaxMeasure = new Nevron.UI.WinForm.Controls.NTextBox();
             this.labelMinMeasure = new System.Windows.Forms.Label();
             this.labelMaximum = new Nevron.UI.WinForm.Controls.NRichTextLabel();
-            this.gifImage1 = new ProgramRelayFBD.Calibrating.GifImage(this.components);
+            this.gifImage1 = new ProgramRelayFBD.GifImage(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.labelChannel)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.labelMaximum)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.gifImage1)).BeginInit();

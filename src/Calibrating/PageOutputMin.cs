@@ -183,7 +183,7 @@ namespace ProgramRelayFBD.Calibrating
             this.labelMinMeasure = new System.Windows.Forms.Label();
             this.labelMinimum = new Nevron.UI.WinForm.Controls.NRichTextLabel();
             this.labelChannel = new Nevron.UI.WinForm.Controls.NRichTextLabel();
-            this.gifImage1 = new ProgramRelayFBD.Calibrating.GifImage(this.components);
+            this.gifImage1 = new ProgramRelayFBD.GifImage(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.labelMinimum)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.labelChannel)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.gifImage1)).BeginInit();

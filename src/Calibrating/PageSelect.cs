@@ -256,7 +256,7 @@ namespace ProgramRelayFBD.Calibrating
                         // ArgumentException; that output is skipped rather than failing the whole
                         // list.
                         TypeOutputEnum pouType = (TypeOutputEnum)Enum.Parse(typeof(TypeOutputEnum), p.Value);
-                        if (pouType != TypeOutputEnum.Discrete)
+                        if (pouType != TypeOutputEnum.Discret)
                             listOutputs.AddRange([
                                 new PageOutputMin(string.Format("<b>{1} {0}</b>", p.Index + description.GetDiscreteOutputCount() + 1, Properties.Resources.Prm200Output), p.Index, pouType, _device),
                                 new PageOutputMax(string.Format("<b>{1} {0}</b>", p.Index + description.GetDiscreteOutputCount() + 1, Properties.Resources.Prm200Output), p.Index, pouType, _device)

@@ -29,7 +29,9 @@ namespace ProgramRelayFBD.PresentationLayer.Presenters
         {
             // The value lies in [0, int.MaxValue) and is written as at least 8 lowercase hex
             // digits, e.g. 255 becomes "000000ff".
-            _keyValue = RandomNumberGenerator.GetInt32(int.MaxValue).ToString("x8");
+            var bytes = new byte[4];
+            using (var generator = RandomNumberGenerator.Create()) generator.GetBytes(bytes);
+            _keyValue = ((BitConverter.ToInt32(bytes, 0) & int.MaxValue) % int.MaxValue).ToString("x8");
             OnPropertyChanged(() => KeyValue);
         }
 

@@ -34,6 +34,13 @@ namespace Owen.ExternalInterfaces
             ErrorInfo = errorInfo;
         }
 
+        public BindingEx(string propertyName, object dataSource, string dataMember, IDataErrorInfo errorInfo,
+            bool formattingEnabled, DataSourceUpdateMode dataSourceUpdateMode)
+            : base(propertyName, dataSource, dataMember, formattingEnabled, dataSourceUpdateMode)
+        {
+            ErrorInfo = errorInfo;
+        }
+
         public IDataErrorInfo ErrorInfo { get; }
 
         /// <summary>The error the data source reports for the bound property, or an empty text.</summary>

@@ -1,6 +1,7 @@
-// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes.
+// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes, a control's parents.
 using System.Net;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
 
 namespace Owen.ExternalInterfaces
 {
@@ -23,8 +24,15 @@ namespace Owen.ExternalInterfaces
             return html == null ? null : WebUtility.HtmlDecode(Tag.Replace(LineBreak.Replace(html, Environment.NewLine), string.Empty));
         }
 
-        /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
-        public static string ToDisplayName(this Enum value) => EnumTypeConverter.GetDisplayName(value);
+        /// <summary>The control's parents, nearest first, up to the top-level control.</summary>
+        [Obsolete]
+        public static IEnumerable<Control> GetParents(this Control control)
+        {
+            for (var parent = control.Parent; parent != null; parent = parent.Parent)
+            {
+                yield return parent;
+            }
+        }
 
         /// <summary>
         /// Finds the lowest index from <paramref name="start"/> on, among <paramref name="count"/> candidates, that

@@ -1,4 +1,4 @@
-// Stand-in for the maker's general helpers (Owen.General): expression, byte, cancellation and task extensions.
+// Stand-in for the maker's general helpers (Owen.General): expression, enum, byte, cancellation and task extensions.
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,6 +7,9 @@ namespace Owen.General
 {
     public static class ExtensionMethods
     {
+        /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
+        public static string ToDisplayName(this Enum value) => Owen.ExternalInterfaces.EnumTypeConverter.GetDisplayName(value);
+
         /// <summary>Name of the property or field that the expression reads, e.g. <c>() => x.Name</c> gives "Name".</summary>
         public static string GetPropertyName<T>(this Expression<Func<T>> expression)
         {
@@ -41,6 +44,23 @@ namespace Owen.General
         public static Task<T> GetCompletedTask<T>(this TaskCompletionSource<T> source, T result)
         {
             source.SetResult(result);
+            return source.Task;
+        }
+
+        /// <summary>Completes the source with the default result after the delay, or cancels it when the token is cancelled first; returns its task.</summary>
+        public static Task<T> Delay<T>(this TaskCompletionSource<T> source, int millisecondsDelay, CancellationToken cancellationToken)
+        {
+            Task.Delay(millisecondsDelay, cancellationToken).ContinueWith(t =>
+            {
+                if (t.IsCanceled)
+                {
+                    source.TrySetCanceled();
+                }
+                else
+                {
+                    source.TrySetResult(default);
+                }
+            }, TaskScheduler.Default);
             return source.Task;
         }
 

@@ -394,6 +394,9 @@ namespace Owen.ProgrammableRelay
 
         public string ModuleName { get; set; }
 
+        /// <summary>How the input is calibrated; standard unless the file says otherwise.</summary>
+        public IOCalibrationType CalibrationType { get; set; }
+
         public string Company { get; set; }
 
         /// <summary>The maker's former name, under which older modules were exported.</summary>
@@ -411,6 +414,13 @@ namespace Owen.ProgrammableRelay
         public ParameterLocation CreateContainerParameterLocation() => new(ContainerName, ParameterId);
 
         public override string ToString() => Title;
+    }
+
+    /// <summary>How an input of a device is calibrated: by the standard routine or through a conductivity measuring module.</summary>
+    public enum IOCalibrationType
+    {
+        Standard,
+        CDMMEASURINGMODULE
     }
 
     /// <summary>A block a device runs: the element's type name and its operation code.</summary>

@@ -4,6 +4,7 @@ using ProgramRelayFBD.Properties;
 using System.Globalization;
 using System.Collections.Generic;
 using System.Reflection;
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.PresentationLayer.Calibrating;
 
@@ -236,7 +237,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Presenters
 
                 p = new Parameter("in.m", typeof(byte), c, Resources.String620, false)
                 {
-                    Value = ((int)InputWorkModeEnum.Main).ToString(CultureInfo.CurrentCulture)
+                    Value = ((int)TypeInputEnum.Analogue).ToString(CultureInfo.CurrentCulture)
                 };
                 AnalogInputsPresenter.WriteParameter(device, p);
             }

@@ -151,10 +151,10 @@ namespace ProgramRelayFBD.Calibrating.PR200.Presenters
         {
             foreach (var parameter in _model.Parameters["pou"])
             {
-                // Each value must parse as TypeOutputEnum, otherwise this throws; unused outputs
+                // Each value must parse as TypeOutputEnum, otherwise this throws; discrete outputs
                 // give no pages, the others give a minimum and a maximum page.
                 var typeOutput = (TypeOutputEnum)Enum.Parse(typeof(TypeOutputEnum), parameter.Value);
-                if (typeOutput != TypeOutputEnum.NotUsed)
+                if (typeOutput != TypeOutputEnum.Discret)
                 {
                     yield return new PageOutputMin($"<b>{Resources.String64} AO{parameter.Index + 1}</b>", parameter.Index, typeOutput, _device);
                     yield return new PageOutputMax($"<b>{Resources.String64} AO{parameter.Index + 1}</b>", parameter.Index, typeOutput, _device);

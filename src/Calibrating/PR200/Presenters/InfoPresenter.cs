@@ -95,10 +95,10 @@ namespace ProgramRelayFBD.Calibrating.PR200.Presenters
 
             foreach (int channel in channels)
             {
-                // Channels in temperature mode get a different line naming their input type;
+                // Channels in discrete mode get a different line naming their input type;
                 // InputsWorkMode must already hold the device's modes, or every channel reads as
                 // mode zero.
-                if (_model.InputsWorkMode[channel] == (int) TypeInputEnum.Temperature)
+                if (_model.InputsWorkMode[channel] == (int) TypeInputEnum.Discret)
                 {
                     // Channels are numbered from one for the user, so channel index 0 is shown as
                     // 1.

@@ -119,7 +119,7 @@ public sealed class CalibrationPoint
 
 internal sealed class Calibrator : ICalibrator
 {
-    public IEnumerable<(Action step, string message, int percent)> Steps { get; }
+    public IEnumerable<(Action action, string description, int group)> Steps { get; }
 
     /// <summary>
     /// Cancelling restores the device state captured before calibration.

@@ -67,7 +67,7 @@ namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100
             if (!_wasSaved)
                 throw new InvalidOperationException();
 
-            bool[] writeResults = _communication.OpenAndWrite(_parameters);
+            bool[] writeResults = _communication.OpenAndWrite(_parameters).ToArray();
             // A false entry means a parameter failed to write; the others may already be written,
             // so the device can end up partly restored.
             if (writeResults.Any(res => !res))
@@ -84,7 +84,7 @@ namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100
                 throw new InvalidOperationException();
 
             // Writes only the on-error set; the parameters saved for Restore stay untouched.
-            bool[] writeResults = _communication.OpenAndWrite(_onErrorParameters);
+            bool[] writeResults = _communication.OpenAndWrite(_onErrorParameters).ToArray();
             if (writeResults.Any(res => !res))
                 throw new InvalidOperationException(Resources.Calibration_CannotWriteMultipleParametersRetry);
         }

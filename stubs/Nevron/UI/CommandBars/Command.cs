@@ -388,7 +388,7 @@ namespace Nevron.UI.WinForm.Controls
         private NComboBox ComboBox => (NComboBox)HostedControl;
 
         /// <summary>The entries of the combo box.</summary>
-        public ComboBox.ObjectCollection Items => ComboBox.Items;
+        public NListBoxItemCollection Items => ComboBox.Items;
 
         /// <summary>Whether a text can be typed into the combo box.</summary>
         public bool Editable

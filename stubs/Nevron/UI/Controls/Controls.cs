@@ -1,4 +1,5 @@
 // Stand-in for the UI suite's WinForms controls (Nevron.UI.WinForm.Controls): each derives from the matching Windows Forms control.
+using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using Nevron.UI;
@@ -62,7 +63,7 @@ namespace Nevron.UI.WinForm.Controls
     /// <summary>A check box with a palette.</summary>
     public class NCheckBox : CheckBox
     {
-        public NPalette Palette { get; } = new NPalette();
+        public NPalette Palette { get; set; } = new NPalette();
         public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
     }
 
@@ -81,9 +82,66 @@ namespace Nevron.UI.WinForm.Controls
     /// <summary>A combo box with a palette and list settings.</summary>
     public class NComboBox : ComboBox
     {
+        public NComboBox()
+        {
+            Items = new NListBoxItemCollection(base.Items);
+        }
+
+        /// <summary>The items, added as any objects or sequences of them.</summary>
+        public new NListBoxItemCollection Items { get; }
+
         public NPalette Palette { get; } = new NPalette();
         public NListProperties ListProperties { get; } = new NListProperties();
         public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
+    }
+
+    /// <summary>The items of a combo box; an item added as a list box item is read back as one.</summary>
+    public class NListBoxItemCollection : IList
+    {
+        private readonly ComboBox.ObjectCollection _items;
+
+        internal NListBoxItemCollection(ComboBox.ObjectCollection items)
+        {
+            _items = items;
+        }
+
+        public NListBoxItem this[int index] => (NListBoxItem)_items[index];
+
+        object IList.this[int index]
+        {
+            get => _items[index];
+            set => _items[index] = value;
+        }
+
+        public int Count => _items.Count;
+
+        public int Add(object item) => _items.Add(item);
+
+        public void AddRange(IEnumerable items) => _items.AddRange(items.Cast<object>().ToArray());
+
+        public void Clear() => _items.Clear();
+
+        public bool Contains(object item) => _items.Contains(item);
+
+        public int IndexOf(object item) => _items.IndexOf(item);
+
+        public void Insert(int index, object item) => _items.Insert(index, item);
+
+        public void Remove(object item) => _items.Remove(item);
+
+        public void RemoveAt(int index) => _items.RemoveAt(index);
+
+        public IEnumerator GetEnumerator() => _items.GetEnumerator();
+
+        bool IList.IsReadOnly => false;
+
+        bool IList.IsFixedSize => false;
+
+        object ICollection.SyncRoot => ((ICollection)_items).SyncRoot;
+
+        bool ICollection.IsSynchronized => false;
+
+        void ICollection.CopyTo(Array array, int index) => ((ICollection)_items).CopyTo(array, index);
     }
 
     /// <summary>A numeric up-down box with a palette.</summary>
@@ -179,7 +237,7 @@ namespace Nevron.UI.WinForm.Controls
     /// <summary>A data grid view with a palette.</summary>
     public class NDataGridView : DataGridView
     {
-        public NPalette Palette { get; } = new NPalette();
+        public NPalette Palette { get; set; } = new NPalette();
     }
 
     /// <summary>A horizontal line that separates parts of a form.</summary>

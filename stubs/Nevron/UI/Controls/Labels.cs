@@ -45,10 +45,11 @@ namespace Nevron.UI.WinForm.Controls
             set => Padding = value.ToPadding();
         }
 
-        /// <summary>Sizes the label to its text.</summary>
-        public void SizeToContent()
+        /// <summary>Whether the label sizes itself to its text.</summary>
+        public bool SizeToContent
         {
-            Size = GetPreferredSize(Size.Empty);
+            get => AutoSize;
+            set => AutoSize = value;
         }
 
         private void ShowItem()

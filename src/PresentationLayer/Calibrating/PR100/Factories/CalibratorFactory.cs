@@ -255,9 +255,9 @@ namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Factories
 			var onErrorParameters = new List<Parameter>();
 			foreach (var channel in model.SelectedChannels)
 			{
-				var indexer1 = new ResistanceIndexCalculator(channel, point: 0);
-				var indexer2 = new ResistanceIndexCalculator(channel, point: 1);
-				var indexer3 = new ResistanceIndexCalculator(channel, point: 2);
+				var indexer1 = new ResistanceIndexCalculator(channel, rangeIndex: 0);
+				var indexer2 = new ResistanceIndexCalculator(channel, rangeIndex: 1);
+				var indexer3 = new ResistanceIndexCalculator(channel, rangeIndex: 2);
 
 				onErrorParameters.Add(new Parameter("AdC.d", typeof(float), indexer1.Index));
 				onErrorParameters.Add(new Parameter("AdC.d", typeof(float), indexer2.Index));
@@ -313,19 +313,19 @@ namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Factories
 			{
 				var coefLowerPositiveIndexer = new CdmCoefficientIndexCalculator(
 					channelIndex: channel,
-					coefNumber: 0,
+					rangeIndex: 0,
 					CdmVoltagePolarity.Positive);
 				var coefLowerNegativeIndexer = new CdmCoefficientIndexCalculator(
 					channelIndex: channel,
-					coefNumber: 0,
+					rangeIndex: 0,
 					CdmVoltagePolarity.Negative);
 				var coefUpperPositiveIndexer = new CdmCoefficientIndexCalculator(
 					channelIndex: channel,
-					coefNumber: 1,
+					rangeIndex: 1,
 					CdmVoltagePolarity.Positive);
 				var coefUpperNegativeIndexer = new CdmCoefficientIndexCalculator(
 					channelIndex: channel,
-					coefNumber: 1,
+					rangeIndex: 1,
 					CdmVoltagePolarity.Negative);
 				
 				yield return new Parameter(

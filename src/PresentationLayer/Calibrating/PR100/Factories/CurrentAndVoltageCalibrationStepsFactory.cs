@@ -60,19 +60,19 @@ namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Factories
 				measurement,
 				userInput[0],
 				measured,
-				pointIndex: 0);
+				calibrationMeasureIndex: 0);
 
 			var measure2 = Measure(
 				measurement,
 				userInput[1],
 				measured,
-				pointIndex: 1);
+				calibrationMeasureIndex: 1);
 
 			var measure3 = Measure(
 				measurement,
 				userInput[2],
 				measured,
-				pointIndex: 2);
+				calibrationMeasureIndex: 2);
 
 			var calculation = new CurrentAndVoltageCoefficientCalculation(
 				new ReadOnlyCollection<float>(
