@@ -12,8 +12,9 @@ namespace Simulator
     /// <summary>
     /// The simulator's operations. A block's inputs are on the stack in the order of its pins, the last one on top; it takes
     /// them off and pushes its output. Cells hold 32-bit values: a bit as 0 or 1, an integer unsigned, a real as a float.
-    /// Blocks with state (triggers, counters, timers, PID) keep it from one simulated cycle to the next, keyed by their
-    /// instance, until <see cref="SetFirstRun"/> starts a new run.
+    /// Blocks with state (triggers, counters, timers, PID) keep it from one simulated cycle to the next: counters in the fields
+    /// of their instance, the others keyed by their instance until <see cref="SetFirstRun"/> starts a new run. Presets are read
+    /// from the instance's fields, where the block's builder put them.
     /// </summary>
     public static class Methods
     {
@@ -200,7 +201,6 @@ namespace Simulator
             return Arg(args, 0) switch
             {
                 byte[] bytes => bytes,
-                FunctionalBlockInstance instance => instance.Instance.Value,
                 BaseVariable variable => variable.Value,
                 null => NullBytes,
                 IConvertible value => BitConverter.GetBytes(value.ToInt32(null)),
@@ -300,16 +300,19 @@ namespace Simulator
             };
 
         /// <summary>
-        /// The preset number <paramref name="index"/> of a block: the 32-bit values that its builder put in its instance's memory.
+        /// The block instance that an element names by its memory variable or by the memory offset its builder gave.
         /// </summary>
-        private static uint Preset(BaseVariable instance, int index)
-        {
-            var value = instance?.Value ?? NullBytes;
-            return value.Length >= (index + 1) * 4 ? BitConverter.ToUInt32(value, index * 4) : 0;
-        }
+        private static FunctionalBlockInstance BlockInstance(ProgramCode program, object key) =>
+            program.BlockInstances.FirstOrDefault(item => key is BaseVariable variable ? item.Instance == variable : item.Instance.Address == Convert.ToInt32(key))
+            ?? throw new ArgumentException($"{key} is not a block instance of the program.");
 
-        private static BaseVariable InstanceAt(ProgramCode program, int offset) =>
-            program.Generator.GetVariables().FirstOrDefault(v => v.Address == offset && v.Template.ValueType == VariableType.FunctionBlock);
+        /// <summary>
+        /// The field number <paramref name="index"/> of a block instance as a 32-bit value, e.g. a preset its builder put there.
+        /// </summary>
+        private static uint Field(FunctionalBlockInstance instance, int index) => ToUInt(new StackCell(instance.GetVariables()[index].Value, null));
+
+        private static void SetField(FunctionalBlockInstance instance, int index, uint value) =>
+            instance.GetVariables()[index].SetSimulationValue(BitConverter.GetBytes(value));
 
         private sealed class TriggerState
         {
@@ -375,58 +378,66 @@ namespace Simulator
         }
 
         /// <summary>
-        /// Inputs up, down, reset: counts the rising edges of up and down, reset to 0 wins; pushes the count.
+        /// Inputs up, down, reset: counts the rising edges of up and down, up to the preset count (field 3) where one is given
+        /// and down to 0; reset to the reset value (field 0) wins. The inputs of the last cycle are field 1, the count field 2;
+        /// the count is pushed.
         /// </summary>
         private static void UpDownCounter(ProgramCode program, object[] args)
         {
-            var state = State(FB.CTCFB, InstanceId(program, args), 3);
+            var instance = BlockInstance(program, Arg(args, 0));
+            var previous = Field(instance, 1);
+            var count = Field(instance, 2);
+            var preset = Field(instance, 3);
             var reset = PopUInt(program) != 0;
             var down = PopUInt(program) != 0;
             var up = PopUInt(program) != 0;
             if (reset)
-                state[0] = 0;
+                count = Field(instance, 0);
             else
             {
-                if (up && state[1] == 0)
-                    state[0]++;
-                if (down && state[2] == 0 && state[0] > 0)
-                    state[0]--;
+                if (up && (previous & 1) == 0 && (preset == 0 || count < preset))
+                    count++;
+                if (down && (previous & 2) == 0 && count > 0)
+                    count--;
             }
-            state[1] = up ? 1u : 0u;
-            state[2] = down ? 1u : 0u;
-            Push(program, state[0]);
+            SetField(instance, 1, (up ? 1u : 0u) | (down ? 2u : 0u));
+            SetField(instance, 2, count);
+            Push(program, count);
         }
 
         /// <summary>
-        /// Input C: counts its rising edges; the output is 1 from the preset count on.
+        /// Input C: counts its rising edges up to the preset count (field 0); C of the last cycle is field 1, the count field 2.
+        /// The output is 1 once the preset is reached.
         /// </summary>
         private static void Counter(ProgramCode program, object[] args)
         {
-            var instance = Arg(args, 0) as BaseVariable;
-            var state = State(FB.CTC, InstanceId(program, args), 2);
+            var instance = BlockInstance(program, Arg(args, 0));
+            var count = Field(instance, 2);
+            var preset = Field(instance, 0);
             var c = PopUInt(program) != 0;
-            if (c && state[1] == 0)
-                state[0]++;
-            state[1] = c ? 1u : 0u;
-            Push(program, state[0] >= Preset(instance, 0) ? 1u : 0u);
+            if (c && Field(instance, 1) == 0 && count < preset)
+                count++;
+            SetField(instance, 1, c ? 1u : 0u);
+            SetField(instance, 2, count);
+            Push(program, count >= preset ? 1u : 0u);
         }
 
         private delegate bool TimerStep(bool input, uint now, uint preset, uint[] state, out uint counted);
 
         /// <summary>
         /// A timer: args are its memory offset, the simulated time in ms, the value that gets the counted time and the callback
-        /// that asks for a simulated point after the remaining time. The preset (ms) is the first value of its instance.
+        /// that asks for a simulated point after the remaining time. The preset (ms) is the first field of its instance.
         /// </summary>
         private static Block Timer(TimerStep step) =>
             (program, args) =>
             {
-                var offset = Convert.ToInt32(Arg(args, 0));
+                var instance = BlockInstance(program, Arg(args, 0));
                 var now = Convert.ToUInt32(Arg(args, 1));
                 var counted = (CallbackValue<uint>)Arg(args, 2);
                 var fill = (Action<uint>)Arg(args, 3);
-                var preset = Preset(InstanceAt(program, offset), 0);
+                var preset = Field(instance, 0);
                 // State: running (0/1), start time, output, previous input.
-                var state = State(FB.TimerOn, offset, 4);
+                var state = State(FB.TimerOn, instance.Instance.Id, 4);
                 var input = PopUInt(program) != 0;
                 var output = step(input, now, preset, state, out var time);
                 state[3] = input ? 1u : 0u;
@@ -502,19 +513,18 @@ namespace Simulator
 
         /// <summary>
         /// Input I: while it is 1 the output is 1 for the first preset (ms) and 0 for the second, over and over. args are the
-        /// memory offset, the time, the values that get the counted high and low times and the callback for the next point.
+        /// memory offset, the time, the values that get the counted low and high times and the callback for the next point.
         /// </summary>
         private static void Blink(ProgramCode program, object[] args)
         {
-            var offset = Convert.ToInt32(Arg(args, 0));
+            var instance = BlockInstance(program, Arg(args, 0));
             var now = Convert.ToUInt32(Arg(args, 1));
-            var countedHigh = (CallbackValue<uint>)Arg(args, 2);
-            var countedLow = (CallbackValue<uint>)Arg(args, 3);
+            var countedLow = (CallbackValue<uint>)Arg(args, 2);
+            var countedHigh = (CallbackValue<uint>)Arg(args, 3);
             var fill = (Action<uint>)Arg(args, 4);
-            var instance = InstanceAt(program, offset);
-            var high = Preset(instance, 0);
-            var low = Preset(instance, 1);
-            var state = State(FB.BLINK, offset, 2);
+            var high = Field(instance, 0);
+            var low = Field(instance, 1);
+            var state = State(FB.BLINK, instance.Instance.Id, 2);
             var input = PopUInt(program) != 0;
             var output = false;
             if (!input || high + low == 0)

@@ -121,9 +121,10 @@ namespace Owen.Compiling
             _lastProgram = programItem.Program;
         }
 
-        /// <summary>Builds the elements in order; the state decides how each is built.</summary>
+        /// <summary>Builds the elements in order, the code from its start; the state decides how each is built.</summary>
         public void CompilingElements(ProgramCode program, IEnumerable<IBuildingElement> elements, CancellationToken cancellationToken)
         {
+            program.RestartCode();
             State.HandleStartBuilding();
             try
             {
@@ -147,7 +148,11 @@ namespace Owen.Compiling
         }
     }
 
-    /// <summary>Builders of the blocks that need more than their operation code: each reserves the block's memory and adds its code.</summary>
+    /// <summary>
+    /// Builders of the blocks that need more than their operation code: each reserves the block's memory and adds its code.
+    /// A block's instance is made on the first pass over the program with the presets its element gives (a timer's times in
+    /// ms from the seconds the element holds, a counter's count) in its fields, and kept from then on.
+    /// </summary>
     public static class BuilderFactory
     {
         public static readonly IReadOnlyDictionary<FB, Func<ProgramCode, IBuilderContract, object>> Builders =
@@ -161,19 +166,55 @@ namespace Owen.Compiling
                     var value = ToBytes(element.GetValueToBuilder("Value", program));
                     program.AddConstantBlockToCode(value);
                     return value;
+                case FB.RS:
+                    // A bit constant: the operation sets (1) or resets (0) the cell it pushes.
+                    var bit = ToBytes(element.GetValueToBuilder("Value", program));
+                    program.AddVariableBlockToCode(BitConverter.ToInt32(bit, 0) != 0 ? 1 : 0, block);
+                    return bit;
                 case FB.TimerPuls:
                 case FB.TimerOn:
                 case FB.TOF:
+                    return AddInstance(program, element, block, () => new[] { Milliseconds(element.GetValueToBuilder("Time", program)) }).Instance.Address;
                 case FB.BLINK:
-                    var timer = program.CreateBlockInstance(element, block);
-                    program.AddFunctionalBlockToCode(timer);
-                    return timer.Instance.Address;
+                    return AddInstance(program, element, block, () => new[]
+                    {
+                        Milliseconds(element.GetValueToBuilder("TimeOn", program)),
+                        Milliseconds(element.GetValueToBuilder("TimeOff", program)),
+                    }).Instance.Address;
+                case FB.CTC:
+                    return AddInstance(program, element, block, () => new[] { Count(element.GetValueToBuilder("Value", program)) });
+                case FB.CTCFB:
+                    return AddInstance(program, element, block, () => new[] { 0u, 0u, 0u, Count(element.GetValueToBuilder("Value", program)) });
+                case FB.Сохранить:
+                    // Writing to a block: the instance is the linked block's, which must be built before.
+                    var linked = element.GetValueToBuilder("ValueType", program);
+                    return program.BlockInstances.FirstOrDefault(item => ReferenceEquals(item.Owner, linked))
+                        ?? throw new InvalidOperationException($"{linked} has no instance in the program yet.");
                 default:
-                    var instance = program.CreateBlockInstance(element, block);
-                    program.AddFunctionalBlockToCode(instance);
-                    return instance;
+                    return AddInstance(program, element, block, Array.Empty<uint>);
             }
         }
+
+        /// <summary>Adds the block and its instance; an instance made now gets the presets in its first fields.</summary>
+        private static FunctionalBlockInstance AddInstance(ProgramCode program, IBuilderContract element, FB block, Func<uint[]> presets)
+        {
+            var instance = program.GetOrCreateBlockInstance(element, block, out var created);
+            if (created)
+            {
+                var fields = instance.GetVariables();
+                var values = presets();
+                for (var index = 0; index < values.Length; index++)
+                    fields[index].SetSimulationValue(BitConverter.GetBytes(values[index]));
+            }
+
+            program.AddFunctionalBlockToCode(instance);
+            return instance;
+        }
+
+        /// <summary>Milliseconds, rounded, of a time in seconds.</summary>
+        private static uint Milliseconds(object seconds) => (uint)Math.Floor(Convert.ToSingle(seconds) * 1000 + 0.5);
+
+        private static uint Count(object value) => Convert.ToUInt32(value);
 
         private static byte[] ToBytes(object value) => value switch
         {

@@ -306,8 +306,6 @@ namespace Owen.ProgrammableRelay
         TO_BIT,
         TO_INT,
         TO_FLOAT,
-        CT,
-        CTN,
         TO,
         FROM,
         INTI,
@@ -326,7 +324,13 @@ namespace Owen.ProgrammableRelay
         AndConst,
         ToBitConst,
         GetVariable,
-        SetVariable
+        SetVariable,
+
+        /// <summary>The counter CT, as saved projects name its block.</summary>
+        CT = CTC,
+
+        /// <summary>The counter CTN, as saved projects name its block.</summary>
+        CTN = CTCFB,
     }
 
     /// <summary>Memory area that holds a program variable.</summary>

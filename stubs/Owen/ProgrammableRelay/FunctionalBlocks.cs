@@ -22,10 +22,13 @@ namespace Owen.ProgrammableRelay
 
         static FunctionalBlocks()
         {
-            Add(new[] { FB.CTU, FB.CT, FB.CTN, FB.CTC, FB.CTCFB }, ("RV", VariableType.Int), ("R", VariableType.Bool), ("CV", VariableType.Int));
-            Add(new[] { FB.TimerPuls, FB.TimerOn, FB.TOF }, ("IN", VariableType.Bool), ("PT", VariableType.Int), ("ET", VariableType.Int), ("Q", VariableType.Bool));
+            // Presets where the editor reads and writes them: the count of CT and the time (ms) of a timer at 0, the count of the
+            // up/down counter at 3, after its reset value; counters keep their inputs of the last cycle at 1 and their count at 2.
+            Add(new[] { FB.CTC }, ("PV", VariableType.Int), ("PREV", VariableType.Int), ("CV", VariableType.Int));
+            Add(new[] { FB.CTCFB }, ("RV", VariableType.Int), ("PREV", VariableType.Int), ("CV", VariableType.Int), ("PV", VariableType.Int));
+            Add(new[] { FB.TimerPuls, FB.TimerOn, FB.TOF }, ("PT", VariableType.Int), ("ET", VariableType.Int), ("Q", VariableType.Bool));
             Add(new[] { FB.BLINK }, ("TON", VariableType.Int), ("TOFF", VariableType.Int), ("ET", VariableType.Int), ("Q", VariableType.Bool));
-            Add(new[] { FB.RS, FB.TriggerRs, FB.TriggerSr }, ("Q", VariableType.Bool));
+            Add(new[] { FB.TriggerRs, FB.TriggerSr }, ("Q", VariableType.Bool));
             Add(new[] { FB.RTrigger, FB.FTrigger, FB.DTRIG }, ("PREV", VariableType.Bool), ("Q", VariableType.Bool));
             Add(new[] { FB.PID }, ("SP", VariableType.Float), ("PV", VariableType.Float), ("KP", VariableType.Float), ("TI", VariableType.Float),
                 ("TD", VariableType.Float), ("OUT", VariableType.Float), ("INTEGRAL", VariableType.Float), ("PREV_ERROR", VariableType.Float));

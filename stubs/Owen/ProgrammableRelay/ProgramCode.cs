@@ -11,6 +11,7 @@ namespace Owen.ProgrammableRelay
     {
         private readonly List<int> _code = new();
         private readonly List<KeyValuePair<int, Func<IEnumerable<int>>>> _lazyCode = new();
+        private readonly List<FunctionalBlockInstance> _blockInstances = new();
         private readonly int _stackCellSize;
         private int _nextVariableIndex;
 
@@ -111,11 +112,35 @@ namespace Owen.ProgrammableRelay
         /// <summary>Id of the variable of the device's output number <paramref name="outputNumber"/>.</summary>
         public int GetOutput(int outputNumber) => Generator.GetOutputVariable(outputNumber).Id;
 
-        /// <summary>Creates the memory of one instance of a block with state.</summary>
-        public FunctionalBlockInstance CreateBlockInstance(object owner, FB block)
+        /// <summary>
+        /// The memory of the owner's instance of a block with state. It is made on the first pass over the elements and the
+        /// same one is given on every later pass, so that the block keeps its state from one cycle to the next.
+        /// </summary>
+        public FunctionalBlockInstance CreateBlockInstance(object owner, FB block) => GetOrCreateBlockInstance(owner, block, out _);
+
+        /// <summary>The owner's instance of the block; <paramref name="created"/> tells whether it was made now.</summary>
+        internal FunctionalBlockInstance GetOrCreateBlockInstance(object owner, FB block, out bool created)
         {
-            var instance = Generator.CreateVariable(Generator.NextFreeVariableId(), VariableType.FunctionBlock, StorageType.Static, null);
-            return new FunctionalBlockInstance(owner, block, instance, Generator);
+            var instance = _blockInstances.FirstOrDefault(item => ReferenceEquals(item.Owner, owner) && item.Block == block);
+            created = instance == null;
+            if (created)
+            {
+                var memory = Generator.CreateVariable(Generator.NextFreeVariableId(), VariableType.FunctionBlock, StorageType.Static, null);
+                instance = new FunctionalBlockInstance(owner, block, memory, Generator);
+                _blockInstances.Add(instance);
+            }
+
+            return instance;
+        }
+
+        /// <summary>The block instances of the program, in the order they were made.</summary>
+        internal IReadOnlyList<FunctionalBlockInstance> BlockInstances => _blockInstances;
+
+        /// <summary>Starts a new pass over the elements: the code is appended from its start again; variables and block instances stay.</summary>
+        internal void RestartCode()
+        {
+            _code.Clear();
+            _lazyCode.Clear();
         }
 
         public void PushStackValue(byte[] value, Func<string> description) => Stack.PushCell(new StackCell(value, description?.Invoke()));
