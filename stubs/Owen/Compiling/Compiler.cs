@@ -171,44 +171,66 @@ namespace Owen.Compiling
                     var bit = ToBytes(element.GetValueToBuilder("Value", program));
                     program.AddVariableBlockToCode(BitConverter.ToInt32(bit, 0) != 0 ? 1 : 0, block);
                     return bit;
-                case FB.TimerPuls:
-                case FB.TimerOn:
-                case FB.TOF:
-                    return AddInstance(program, element, block, () => new[] { Milliseconds(element.GetValueToBuilder("Time", program)) }).Instance.Address;
-                case FB.BLINK:
-                    return AddInstance(program, element, block, () => new[]
-                    {
-                        Milliseconds(element.GetValueToBuilder("TimeOn", program)),
-                        Milliseconds(element.GetValueToBuilder("TimeOff", program)),
-                    }).Instance.Address;
-                case FB.CTC:
-                    return AddInstance(program, element, block, () => new[] { Count(element.GetValueToBuilder("Value", program)) });
-                case FB.CTCFB:
-                    return AddInstance(program, element, block, () => new[] { 0u, 0u, 0u, Count(element.GetValueToBuilder("Value", program)) });
                 case FB.Сохранить:
                     // Writing to a block: the instance is the linked block's, which must be built before.
                     var linked = element.GetValueToBuilder("ValueType", program);
                     return program.BlockInstances.FirstOrDefault(item => ReferenceEquals(item.Owner, linked))
                         ?? throw new InvalidOperationException($"{linked} has no instance in the program yet.");
+                case FB.TimerPuls:
+                case FB.TimerOn:
+                case FB.TOF:
+                case FB.BLINK:
+                    return AddInstance(program, element, block).Instance.Address;
                 default:
-                    return AddInstance(program, element, block, Array.Empty<uint>);
+                    return AddInstance(program, element, block);
             }
         }
 
-        /// <summary>Adds the block and its instance; an instance made now gets the presets in its first fields.</summary>
-        private static FunctionalBlockInstance AddInstance(ProgramCode program, IBuilderContract element, FB block, Func<uint[]> presets)
+        /// <summary>
+        /// The element's instance of a block apart from the program's code: with shared data the instance that the code uses,
+        /// otherwise a new one; an instance made now gets its presets.
+        /// </summary>
+        internal static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element, FB block)
+        {
+            if (isShareData)
+            {
+                var shared = program.GetOrCreateBlockInstance(element, block, out var created);
+                if (created)
+                    SetPresets(shared, program);
+                return shared;
+            }
+
+            var memory = program.Generator.CreateVariable(program.Generator.NextFreeVariableId(), VariableType.FunctionBlock, StorageType.Static, null);
+            var instance = new FunctionalBlockInstance(element, block, memory, program.Generator);
+            SetPresets(instance, program);
+            return instance;
+        }
+
+        /// <summary>Adds the block and its instance to the code; an instance made now gets its presets.</summary>
+        private static FunctionalBlockInstance AddInstance(ProgramCode program, IBuilderContract element, FB block)
         {
             var instance = program.GetOrCreateBlockInstance(element, block, out var created);
             if (created)
-            {
-                var fields = instance.GetVariables();
-                var values = presets();
-                for (var index = 0; index < values.Length; index++)
-                    fields[index].SetSimulationValue(BitConverter.GetBytes(values[index]));
-            }
-
+                SetPresets(instance, program);
             program.AddFunctionalBlockToCode(instance);
             return instance;
+        }
+
+        /// <summary>Puts the presets that the instance's element gives in the fields where the block reads them.</summary>
+        private static void SetPresets(FunctionalBlockInstance instance, ProgramCode program)
+        {
+            var element = (IBuilderContract)instance.Owner;
+            var presets = instance.Block switch
+            {
+                FB.TimerPuls or FB.TimerOn or FB.TOF => new[] { Milliseconds(element.GetValueToBuilder("Time", program)) },
+                FB.BLINK => new[] { Milliseconds(element.GetValueToBuilder("TimeOn", program)), Milliseconds(element.GetValueToBuilder("TimeOff", program)) },
+                FB.CTC => new[] { Count(element.GetValueToBuilder("Value", program)) },
+                FB.CTCFB => new[] { 0u, 0u, 0u, Count(element.GetValueToBuilder("Value", program)) },
+                _ => Array.Empty<uint>(),
+            };
+            var fields = instance.GetVariables();
+            for (var index = 0; index < presets.Length; index++)
+                fields[index].SetSimulationValue(BitConverter.GetBytes(presets[index]));
         }
 
         /// <summary>Milliseconds, rounded, of a time in seconds.</summary>
