@@ -206,10 +206,11 @@ namespace Owen.Compiling
             return instance;
         }
 
-        /// <summary>Adds the block and its instance to the code; an instance made now gets its presets.</summary>
+        /// <summary>Adds the block and its instance to the code; an instance made now gets its presets, a counter's in retained memory when its element asks.</summary>
         private static FunctionalBlockInstance AddInstance(ProgramCode program, IBuilderContract element, FB block)
         {
-            var instance = program.GetOrCreateBlockInstance(element, block, out var created);
+            var retained = block is FB.CTC or FB.CTCFB && Convert.ToBoolean(element.GetValueToBuilder("IsUseRetain", program));
+            var instance = program.GetOrCreateBlockInstance(element, block, out var created, retained ? StorageType.Retain : StorageType.Static);
             if (created)
                 SetPresets(instance, program);
             program.AddFunctionalBlockToCode(instance);

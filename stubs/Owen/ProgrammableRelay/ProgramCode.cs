@@ -118,14 +118,16 @@ namespace Owen.ProgrammableRelay
         /// </summary>
         public FunctionalBlockInstance CreateBlockInstance(object owner, FB block) => GetOrCreateBlockInstance(owner, block, out _);
 
-        /// <summary>The owner's instance of the block; <paramref name="created"/> tells whether it was made now.</summary>
-        internal FunctionalBlockInstance GetOrCreateBlockInstance(object owner, FB block, out bool created)
+        /// <summary>
+        /// The owner's instance of the block, made in <paramref name="storage"/>; <paramref name="created"/> tells whether it was made now.
+        /// </summary>
+        internal FunctionalBlockInstance GetOrCreateBlockInstance(object owner, FB block, out bool created, StorageType storage = StorageType.Static)
         {
             var instance = _blockInstances.FirstOrDefault(item => ReferenceEquals(item.Owner, owner) && item.Block == block);
             created = instance == null;
             if (created)
             {
-                var memory = Generator.CreateVariable(Generator.NextFreeVariableId(), VariableType.FunctionBlock, StorageType.Static, null);
+                var memory = Generator.CreateVariable(Generator.NextFreeVariableId(), VariableType.FunctionBlock, storage, null);
                 instance = new FunctionalBlockInstance(owner, block, memory, Generator);
                 _blockInstances.Add(instance);
             }
@@ -269,14 +271,14 @@ namespace Owen.ProgrammableRelay
             if (index >= 0 && value != null) GetVariables()[index].SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, GetVariables()[index].Template.ValueType));
         }
 
-        /// <summary>Variables of the instance's fields, in the order of the block's template, placed on first use.</summary>
+        /// <summary>Variables of the instance's fields, in the order of the block's template, placed on first use where the instance's memory is.</summary>
         public List<BaseVariable> GetVariables()
         {
             if (_fields.Count == 0)
             {
                 foreach (var field in FunctionalBlocks.GetBlock(Block).Variables)
                 {
-                    var variable = _generator.CreateVariable(_generator.NextFreeVariableId(), field.ValueType, field.StorageType, null);
+                    var variable = _generator.CreateVariable(_generator.NextFreeVariableId(), field.ValueType, Instance.Template.StorageType, null);
                     variable.Template.Name = field.Name;
                     _fields.Add(variable);
                 }

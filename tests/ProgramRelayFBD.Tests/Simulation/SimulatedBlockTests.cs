@@ -70,7 +70,7 @@ namespace ProgramRelayFBD.Tests.Simulation
         [Fact]
         public void Counter_CountsRisingEdgesUpToItsPreset_KeepingTheCountTheElementShows()
         {
-            var counter = new CounterElement(count: 2);
+            var counter = new CounterElement(count: 2, isUseRetain: true);
             var simulation = new Simulation();
             foreach (var input in "1101010")
             {
@@ -80,6 +80,8 @@ namespace ProgramRelayFBD.Tests.Simulation
 
             Assert.Equal("0001111", string.Concat(counter.Outputs));
             Assert.Equal(new[] { 1, 1, 1, 2, 2, 2, 2 }, counter.Shown);
+            // Its memory and three fields of four bytes, placed once in retained memory.
+            Assert.Equal(16, simulation.Program.Generator.ReservedRetain);
         }
 
         [Theory]
@@ -296,22 +298,28 @@ namespace ProgramRelayFBD.Tests.Simulation
             }
         }
 
-        /// <summary>ElementCounterCT: input C, the count to reach; it shows the count its instance keeps.</summary>
+        /// <summary>ElementCounterCT: input C, the count to reach and whether it is kept over a power cut; it shows the count its instance keeps.</summary>
         private sealed class CounterElement : Block
         {
             private readonly int _count;
+            private readonly bool _isUseRetain;
 
-            public CounterElement(int count)
+            public CounterElement(int count, bool isUseRetain)
             {
                 _count = count;
+                _isUseRetain = isUseRetain;
             }
 
             public bool Input { get; set; }
 
             public List<int> Shown { get; } = new();
 
-            public override object GetValueToBuilder(string nameProperty, IProgram program) =>
-                nameProperty == "Value" ? _count : base.GetValueToBuilder(nameProperty, program);
+            public override object GetValueToBuilder(string nameProperty, IProgram program) => nameProperty switch
+            {
+                "Value" => _count,
+                "IsUseRetain" => _isUseRetain,
+                _ => base.GetValueToBuilder(nameProperty, program),
+            };
 
             protected override IEnumerable<bool> GetInputs() => new[] { Input };
 
