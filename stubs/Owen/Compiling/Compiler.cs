@@ -172,10 +172,13 @@ namespace Owen.Compiling
                     program.AddVariableBlockToCode(BitConverter.ToInt32(bit, 0) != 0 ? 1 : 0, block);
                     return bit;
                 case FB.Сохранить:
-                    // Writing to a block: the instance is the linked block's, which must be built before.
+                    // Writing to a field of the linked block, whose instance must be built before: the operation stores into the
+                    // field's variable.
                     var linked = element.GetValueToBuilder("ValueType", program);
-                    return program.BlockInstances.FirstOrDefault(item => ReferenceEquals(item.Owner, linked))
+                    var target = program.BlockInstances.FirstOrDefault(item => ReferenceEquals(item.Owner, linked))
                         ?? throw new InvalidOperationException($"{linked} has no instance in the program yet.");
+                    program.AddVariableBlockToCode(target.GetVariables()[Convert.ToInt32(element.GetValueToBuilder("Value", program))].Id, block);
+                    return target;
                 case FB.TimerPuls:
                 case FB.TimerOn:
                 case FB.TOF:

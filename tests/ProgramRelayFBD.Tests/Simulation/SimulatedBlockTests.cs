@@ -55,6 +55,20 @@ namespace ProgramRelayFBD.Tests.Simulation
         }
 
         [Fact]
+        public void WritingToABlock_ChangesItsPresetFromTheNextPass_OnceTheBlockIsBuiltBeforeIt()
+        {
+            var timer = new TimerElement(FB.TimerOn, seconds: 10f) { Input = true };
+            var write = new WriteToBlockElement(timer, index: 0, value: 500);
+
+            Assert.Throws<InvalidOperationException>(() => new Simulation(write, timer));
+
+            var simulation = new Simulation(timer, write);
+            simulation.Step(500);
+
+            Assert.Equal(new uint[] { 0, 1 }, timer.Outputs);
+        }
+
+        [Fact]
         public void Blink_IsOnForItsFirstPresetAndOffForItsSecond_CountingEachPhaseWhereTheElementReadsIt()
         {
             var blink = new BlinkElement(timeOn: 1f, timeOff: 0.5f);
@@ -213,8 +227,11 @@ namespace ProgramRelayFBD.Tests.Simulation
                 foreach (var input in GetInputs())
                     program.Stack.PushValue(BitConverter.GetBytes(input ? 1 : 0));
                 BuildToProgram(program, compiler);
-                Outputs.Add(BitConverter.ToUInt32(program.Stack.Pop().Value, 0));
+                if (HasOutput)
+                    Outputs.Add(BitConverter.ToUInt32(program.Stack.Pop().Value, 0));
             }
+
+            protected virtual bool HasOutput => true;
 
             public void SimulationInput(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
             {
@@ -260,6 +277,39 @@ namespace ProgramRelayFBD.Tests.Simulation
                 var value = new CallbackValue<uint>();
                 Methods.Blocks[_block](program, offset, cycleTime, value, fill);
                 Counted.Add(value.Argument);
+            }
+        }
+
+        /// <summary>ElementStoreFB: writes the value on its input to a field of the block it is linked to.</summary>
+        private sealed class WriteToBlockElement : Block
+        {
+            private readonly IBuilderContract _linked;
+            private readonly int _index;
+            private readonly uint _value;
+
+            public WriteToBlockElement(IBuilderContract linked, int index, uint value)
+            {
+                _linked = linked;
+                _index = index;
+                _value = value;
+            }
+
+            protected override bool HasOutput => false;
+
+            public override object GetValueToBuilder(string nameProperty, IProgram program) => nameProperty switch
+            {
+                "ValueType" => _linked,
+                "Value" => _index,
+                _ => base.GetValueToBuilder(nameProperty, program),
+            };
+
+            protected override IEnumerable<bool> GetInputs() => Enumerable.Empty<bool>();
+
+            protected override void BuildToProgram(ProgramCode program, ICompiler compiler)
+            {
+                program.Stack.PushValue(BitConverter.GetBytes(_value));
+                var instanceBlock = (FunctionalBlockInstance)BuilderFactory.Builders[FB.Сохранить](program, this);
+                Methods.Blocks[FB.Сохранить](program, new object[] { instanceBlock, _index });
             }
         }
 
