@@ -43,12 +43,12 @@ namespace ProgramRelayFBD.Tests.Simulation
         [InlineData(FB.TimerPuls, "10111", "11000")]
         public void Timers_HoldTheirOutputForTheirPreset(FB block, string inputs, string outputs)
         {
-            var timer = new TimerElement(block, seconds: 1f);
-            var simulation = new Simulation();
-            foreach (var input in inputs)
+            var timer = new TimerElement(block, seconds: 1f) { Input = inputs[0] == '1' };
+            var simulation = new Simulation(timer);
+            foreach (var input in inputs.Skip(1))
             {
                 timer.Input = input == '1';
-                simulation.Run(timer, 500);
+                simulation.Step(500);
             }
 
             Assert.Equal(outputs, string.Concat(timer.Outputs));
@@ -84,12 +84,12 @@ namespace ProgramRelayFBD.Tests.Simulation
         [Fact]
         public void Counter_CountsRisingEdgesUpToItsPreset_KeepingTheCountTheElementShows()
         {
-            var counter = new CounterElement(count: 2, isUseRetain: true);
-            var simulation = new Simulation();
-            foreach (var input in "1101010")
+            var counter = new CounterElement(count: 2, isUseRetain: true) { Input = true };
+            var simulation = new Simulation(counter);
+            foreach (var input in "101010")
             {
                 counter.Input = input == '1';
-                simulation.Run(counter, 100);
+                simulation.Step(100);
             }
 
             Assert.Equal("0001111", string.Concat(counter.Outputs));
@@ -103,12 +103,13 @@ namespace ProgramRelayFBD.Tests.Simulation
         [InlineData(FB.TriggerSr, "10 00 11 01 00", "11100")]
         public void Triggers_KeepTheirOutput_ResetWinningInRsAndSetInSr(FB block, string inputs, string outputs)
         {
-            var trigger = new TriggerElement(block);
-            var simulation = new Simulation();
-            foreach (var pins in inputs.Split(' '))
+            var pinsOfPasses = inputs.Split(' ').Select(pins => pins.Select(pin => pin == '1').ToArray()).ToList();
+            var trigger = new TriggerElement(block) { Inputs = pinsOfPasses[0] };
+            var simulation = new Simulation(trigger);
+            foreach (var pins in pinsOfPasses.Skip(1))
             {
-                trigger.Inputs = pins.Select(pin => pin == '1').ToArray();
-                simulation.Run(trigger, 100);
+                trigger.Inputs = pins;
+                simulation.Step(100);
             }
 
             Assert.Equal(outputs, string.Concat(trigger.Outputs));
@@ -133,7 +134,7 @@ namespace ProgramRelayFBD.Tests.Simulation
         {
             private readonly IntermediateSimulatorTool _points;
             private readonly ProgramLinker _linker;
-            private List<IBuildingElement> _elements;
+            private readonly IBuildingElement[] _elements;
             private uint _time;
 
             public Simulation(params IBuildingElement[] elements)
@@ -143,13 +144,10 @@ namespace ProgramRelayFBD.Tests.Simulation
                 Program = generator.CreateProgram();
                 _points = new IntermediateSimulatorTool(this);
                 _linker = new ProgramLinker(this, new DefaultCompilerState());
-                _elements = elements.ToList();
-                if (_elements.Count > 0)
-                {
-                    Methods.SetFirstRun(true);
-                    Pass();
-                    Methods.SetFirstRun(false);
-                }
+                _elements = elements;
+                Methods.SetFirstRun(true);
+                Pass();
+                Methods.SetFirstRun(false);
             }
 
             public ProgramCode Program { get; }
@@ -165,21 +163,6 @@ namespace ProgramRelayFBD.Tests.Simulation
                     _time += interval;
                     Pass();
                 }
-            }
-
-            /// <summary>One pass over <paramref name="element"/> (the first of a run on the first call), then a cycle.</summary>
-            public void Run(IBuildingElement element, uint cycle)
-            {
-                if (_elements.Count == 0)
-                {
-                    _elements = new List<IBuildingElement> { element };
-                    Methods.SetFirstRun(true);
-                    Pass();
-                    Methods.SetFirstRun(false);
-                    return;
-                }
-
-                Step(cycle);
             }
 
             private void Pass()
