@@ -449,5 +449,8 @@ namespace Owen.ProgrammableRelay
         public List<Rs485ReadFunction> ReadFunctions { get; set; } = new();
 
         public List<Rs485WriteFunction> WriteFunctions { get; set; } = new();
+
+        /// <summary>How many requests the master may send in one cycle; a negative value means no limit.</summary>
+        public int MaxRequestCount { get; set; } = -1;
     }
 }

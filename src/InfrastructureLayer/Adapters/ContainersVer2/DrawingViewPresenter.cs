@@ -2,7 +2,6 @@ using AQteck.MessageBox;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
-using Nevron.Presentation;
 using Owen.DeviceContainersVer2.ValueObjects;
 using Owen.ExternalInterfaces;
 using Owen.General;

@@ -1,0 +1,9 @@
+namespace ProgramRelayFBD.ApplicationLayer
+{
+    /// <summary>
+    /// Hands the requests of the Modbus master's variables on to its command processor.
+    /// </summary>
+    public interface IMasterModbusOutputAdapter
+    {
+    }
+}
