@@ -1,6 +1,7 @@
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 namespace ProgramRelayFBD
@@ -14,6 +15,32 @@ namespace ProgramRelayFBD
             return intOutDescriptions
                 .Select(item => item.CreateContainerParameterLocation())
                 .Distinct();
+        }
+
+        /// <summary>
+        /// Copies the files of the directory into <paramref name="destinationDirectory"/>, which is created when missing,
+        /// overwriting files of the same name; with <paramref name="copySubDirectories"/> its sub-directories are copied the same way.
+        /// </summary>
+        public static void DirectoryCopy(this DirectoryInfo source, string destinationDirectory, bool copySubDirectories)
+        {
+            if (!source.Exists)
+            {
+                throw new DirectoryNotFoundException(source.FullName);
+            }
+
+            Directory.CreateDirectory(destinationDirectory);
+            foreach (var file in source.GetFiles())
+            {
+                file.CopyTo(Path.Combine(destinationDirectory, file.Name), true);
+            }
+
+            if (copySubDirectories)
+            {
+                foreach (var directory in source.GetDirectories())
+                {
+                    directory.DirectoryCopy(Path.Combine(destinationDirectory, directory.Name), true);
+                }
+            }
         }
     }
 }

@@ -52,6 +52,11 @@ namespace ProgramRelayFBD.Properties
 			get { return ResourceManager.GetString("Prm200Output", resourceCulture); }
 		}
 
+		public static string ProjectWasNotCompiled
+		{
+			get { return ResourceManager.GetString("ProjectWasNotCompiled", resourceCulture); }
+		}
+
 		public static string SConfigurationIsNoteCorrectCoonectTheDeviceWOutputs
 		{
 			get { return ResourceManager.GetString("SConfigurationIsNoteCorrectCoonectTheDeviceWOutputs", resourceCulture); }

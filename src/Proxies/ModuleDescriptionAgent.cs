@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.Proxies

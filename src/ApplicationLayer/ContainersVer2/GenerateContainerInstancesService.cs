@@ -1,4 +1,5 @@
 using Owen.DeviceContainersVer2;
+using Owen.DeviceContainersVer2.Entities;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Containers;
 using Owen.ProgrammableRelay.ContainersVer2;

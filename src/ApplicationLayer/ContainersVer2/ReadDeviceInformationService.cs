@@ -205,7 +205,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 					case MappingTypeEnum.IpAddress when d is ulong u && realLength == 4:
 						// Restoring an unsigned value into an IP address string:
 						// First, we get the address as a uint bytes; then invert the bytes and create an IPAddress object out of the bytes.
-						return new IPAddress(BitConverter.GetBytes((uint) u).Reverse().ToArray()).ToString();
+						return new IPAddress(Enumerable.Reverse(BitConverter.GetBytes((uint) u)).ToArray()).ToString();
 
 					case MappingTypeEnum.Binary when d is ulong u:
 						return GetBinaryString(u, realLength);

@@ -45,7 +45,7 @@ internal class UpdateLinkNodesService : IUpdateLinkNodesService
         {
             // Only deleted linker changes are handled; any other action stops the update with
             // NotSupportedException, and changes already applied are kept.
-            if (linkerChange.Action is ModificationAction.Deleted)
+            if (linkerChange.Action is LinkerChangeAction.Remove)
             {
                 // Only handle deleted scenario
                 var container = containerRepository.LoadContainerByName(linkerChange.ParameterLocation.ContainerName);

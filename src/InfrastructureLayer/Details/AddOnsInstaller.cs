@@ -93,7 +93,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
                     {
                         CreateNoWindow = true,
                         UseShellExecute = false,
-                        Arguments = $"{Environment.ProcessId} \"{_runTimeDir}\"",
+                        Arguments = $"{Process.GetCurrentProcess().Id} \"{_runTimeDir}\"",
                         FileName = "AddonCleanUp.exe"
                     });
                 }

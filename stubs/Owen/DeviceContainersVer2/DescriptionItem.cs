@@ -182,6 +182,23 @@ namespace Owen.DeviceContainersVer2
         public static string GetContainerName(this IEnumerable<DescriptionItem> items) =>
             items.GetNodes(ContainerTag).Select(item => item.GetPropertyValue(NameProperty) ?? item.OpeningAttributes).FirstOrDefault() ?? string.Empty;
 
+        /// <summary>Renames the container the items describe, where <see cref="GetContainerName"/> reads its name.</summary>
+        public static void SetContainerName(this IEnumerable<DescriptionItem> items, string name)
+        {
+            foreach (var container in items.GetNodes(ContainerTag))
+            {
+                if (container.GetPropertyValue(NameProperty) != null) container.SetPropertyValue(NameProperty, name);
+                else container.OpeningAttributes = name;
+            }
+        }
+
+        /// <summary>The first DESCRIPTOR item, the one that describes the root of the container's parameter tree.</summary>
+        public static Entities.DescriptorSection GetRootDescriptorSection(this IEnumerable<DescriptionItem> items)
+        {
+            var node = items.GetNodes("DESCRIPTOR").FirstOrDefault() ?? throw new InvalidOperationException("The container has no descriptor.");
+            return new Entities.DescriptorSection(node, null);
+        }
+
         public static int GetContainerId(this IEnumerable<DescriptionItem> items) =>
             int.TryParse(items.GetNodes(ContainerTag).Select(item => item.GetPropertyValue(IdProperty)).FirstOrDefault(), out var id) ? id : 0;
 

@@ -30,12 +30,20 @@ namespace Owen.DeviceContainersVer2.ValueObjects
         ЗаписьСмен,
     }
 
-    /// <summary>Data type of a container parameter.</summary>
-    public enum DataType
+    /// <summary>A type a container parameter is stored or shown as, with the mapping that formats it.</summary>
+    public sealed class DataType
     {
-        Bool,
-        Dword,
-        Real,
+        public DataType(Type type, MappingTypeEnum mappingType)
+        {
+            Type = type ?? throw new ArgumentNullException(nameof(type));
+            MappingType = mappingType;
+        }
+
+        public Type Type { get; }
+
+        public MappingTypeEnum MappingType { get; }
+
+        public override string ToString() => $"{Type.Name} ({MappingType})";
     }
 
     /// <summary>Attributes of a parameter, written as names joined by '|'.</summary>

@@ -299,5 +299,7 @@ namespace Owen.General.UnitOfWork
     /// <summary>A unit of work that changes are made in.</summary>
     public interface ISession
     {
+        /// <summary>Keeps an action that undoes a change; the actions run when the session is rolled back.</summary>
+        void RegisterRollbackAction(Action rollbackAction);
     }
 }

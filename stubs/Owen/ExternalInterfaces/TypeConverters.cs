@@ -2,6 +2,7 @@
 using System.ComponentModel;
 using System.Globalization;
 using System.Reflection;
+using System.Text;
 
 namespace Owen.ExternalInterfaces
 {
@@ -237,6 +238,97 @@ namespace Owen.ExternalInterfaces.TypeConverters
 
         protected override string Format(object number) =>
             Convert.ToString((long)Convert.ToUInt64(number), 2).PadLeft(System.Runtime.InteropServices.Marshal.SizeOf(NumberType) * 8, '0');
+    }
+
+    /// <summary>Floating-point numbers in their shortest form, the exponent where needed; a comma is read as the decimal point.</summary>
+    public class FloatStringConverter : TypeConverter
+    {
+        public static readonly FloatStringConverter Instance = new("R");
+
+        private readonly string _format;
+
+        protected FloatStringConverter(string format)
+        {
+            _format = format;
+        }
+
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) => true;
+
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType) => true;
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value) =>
+            value is string text
+                ? float.Parse(text.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture)
+                : Convert.ToSingle(value, CultureInfo.InvariantCulture);
+
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            var number = value is string text ? (float)ConvertFrom(context, culture, text) : Convert.ToSingle(value ?? 0f, CultureInfo.InvariantCulture);
+            return destinationType == typeof(string)
+                ? number.ToString(_format, CultureInfo.InvariantCulture)
+                : Convert.ChangeType(number, destinationType, CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>Floating-point numbers as fractions: fixed-point digits, never an exponent.</summary>
+    public class StringFloatConverter : FloatStringConverter
+    {
+        public new static readonly StringFloatConverter Instance = new();
+
+        private StringFloatConverter() : base("0.0#######")
+        {
+        }
+    }
+
+    /// <summary>A date and time kept as the seconds since 1 January 1970 (UTC) in an unsigned number, shown as a date.</summary>
+    public class DateTimeUIntConverter : TypeConverter
+    {
+        private static readonly DateTime Epoch = new(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) => true;
+
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType) => true;
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value) =>
+            value switch
+            {
+                string text => checked((uint)(DateTime.Parse(text, culture ?? CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal) - Epoch).TotalSeconds),
+                DateTime date => checked((uint)(date.ToUniversalTime() - Epoch).TotalSeconds),
+                _ => Convert.ToUInt32(value, CultureInfo.InvariantCulture),
+            };
+
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            var date = Epoch.AddSeconds(value is string text ? (uint)ConvertFrom(context, culture, text) : Convert.ToUInt32(value ?? 0u, CultureInfo.InvariantCulture));
+            if (destinationType == typeof(string)) return date.ToString(culture ?? CultureInfo.CurrentCulture);
+            return destinationType == typeof(DateTime) ? date : Convert.ChangeType((date - Epoch).TotalSeconds, destinationType, CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>A text parameter the device keeps in its code page: text with characters the code page lacks is refused.</summary>
+    public class StringCodePageConverter : StringConverter
+    {
+        private readonly Encoding _encoding;
+
+        public StringCodePageConverter(int codePage)
+        {
+            _encoding = Encoding.GetEncoding(codePage, EncoderFallback.ExceptionFallback, DecoderFallback.ReplacementFallback);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            if (value is string text)
+            {
+                _encoding.GetBytes(text);
+                return text;
+            }
+            return base.ConvertFrom(context, culture, value);
+        }
+    }
+
+    /// <summary>A description shown as it is written.</summary>
+    public class StringValueConverter : StringConverter
+    {
     }
 
     /// <summary>A device address on a bus: a whole number from 1 to 255.</summary>

@@ -79,14 +79,14 @@ namespace Owen.ExternalInterfaces.InternalVisualization.Messages.Events
     /// <summary>The screens' build made a file that goes into the device with the program: where it goes, its name and its bytes.</summary>
     public sealed class VisualizationResourceRecordCreatedEvent : DomainEvent
     {
-        public VisualizationResourceRecordCreatedEvent(uint address, string name, byte[] data)
+        public VisualizationResourceRecordCreatedEvent(ushort address, string name, byte[] data)
         {
             Address = address;
             Name = name;
             Data = data;
         }
 
-        public uint Address { get; }
+        public ushort Address { get; }
 
         public string Name { get; }
 

@@ -41,6 +41,9 @@ namespace Owen.General
     [Serializable]
     public abstract class Entity<TKey>
     {
+        /// <summary>The version of the entity's state, set by the repository that hands it out.</summary>
+        public int Version { get; set; }
+
         protected abstract TKey GetUniqueAttribute();
 
         public override bool Equals(object? obj)

@@ -14,7 +14,8 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
         public string VisualizationContainerName { get; set; }
 
-        public uint SlotParameterId { get; set; }
+        /// <summary>Id of the parameter (M0x0d) that holds the slot number of an extension module.</summary>
+        public string SlotParameterId { get; set; }
 
         public uint ProgramCrcParameterId { get; set; }
 

@@ -46,7 +46,7 @@ namespace Owen.ProgrammableRelay
 
         public ushort LoaderDeviceVersion { get; set; }
 
-        public int ExtensionSlotCount { get; set; }
+        public uint ExtensionSlotCount { get; set; }
 
         /// <summary>Number of slots for interface modules.</summary>
         public int SlotCount { get; set; }

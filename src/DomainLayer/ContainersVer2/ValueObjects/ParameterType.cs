@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Owen.DeviceContainersVer2;
 using Owen.DeviceContainersVer2.ValueObjects;
 using Owen.General;
 using Owen.ProgrammableRelay;
@@ -20,22 +23,67 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects
         public string TypeName { get; }
         public int Size { get; }
 
+        /// <summary>The type the device stores the value in, with the parameter's mapping.</summary>
+        public DataType ValueType { get; }
+
+        /// <summary>The type the value is shown as: a pointer into the strings for ENUM, a date for DATETIME, else the stored type.</summary>
+        public DataType DisplayType { get; }
+
+        /// <summary>The smallest value the stored type holds; null for strings.</summary>
+        public object MinValue { get; }
+
+        /// <summary>The largest value the stored type holds (for ENUM, of as many bits as its size); null for strings.</summary>
+        public object MaxValue { get; }
+
+        /// <summary>The size as the container gives it: bytes, or bits for ENUM.</summary>
+        public int TypeSize => Size;
+
+        /// <summary>Whether the limits are worth showing: numbers are, enumerations, dates and strings are not.</summary>
+        public bool DisplayMinMax => MinValue != null && DisplayType.Type == ValueType.Type;
+
         #endregion
 
         #region Constructor
 
-        private ParameterType(string typeName, int size)
+        private ParameterType(string typeName, int size, MappingTypeEnum mappingType = default)
         {
             if (size < 0)
                 throw new ArgumentOutOfRangeException("size");
 
             this.TypeName = typeName ?? throw new ArgumentNullException("typeName");
             this.Size = size;
+
+            var valueType = ParameterTypeConverter.ConvertTo(typeName, size.ToString(CultureInfo.InvariantCulture));
+            ValueType = new DataType(valueType, mappingType);
+            DisplayType = typeName.ToUpperInvariant() switch
+            {
+                "ENUM" => new DataType(typeof(EnumValuePointer), mappingType),
+                "DATETIME" => new DataType(typeof(DateTime), mappingType),
+                _ => ValueType,
+            };
+            if (valueType != typeof(string))
+            {
+                MinValue = valueType.GetField(nameof(int.MinValue)).GetValue(null);
+                MaxValue = DisplayType.Type == typeof(EnumValuePointer) && size < 32
+                    ? Convert.ChangeType((1UL << size) - 1, valueType, CultureInfo.InvariantCulture)
+                    : valueType.GetField(nameof(int.MaxValue)).GetValue(null);
+            }
         }
 
         #endregion
 
         #region Methods
+
+        /// <summary>
+        /// The type a container's PROPERTY item gives (its TYPE and SIZE, the size decimal or 0x-prefixed) with the mapping
+        /// its DESCRIPTOR names; a mapping that names no <see cref="MappingTypeEnum"/> member, such as an alignment code, is the default one.
+        /// </summary>
+        public static ParameterType Create(string typeName, string typeSize, string mappingMode)
+        {
+            var mapping = Enum.GetNames(typeof(MappingTypeEnum)).FirstOrDefault(item => string.Equals(item, mappingMode?.Trim(), StringComparison.OrdinalIgnoreCase));
+            return new ParameterType(typeName?.ToUpperInvariant(), (typeSize ?? throw new ArgumentNullException(nameof(typeSize))).ParseWithHexRecognitionAsInt(),
+                mapping == null ? MappingTypeEnum.Default : (MappingTypeEnum)Enum.Parse(typeof(MappingTypeEnum), mapping));
+        }
 
         public static ParameterType FromVariableType(VariableType variableType, MappingTypeEnum mappingType = default)
         {

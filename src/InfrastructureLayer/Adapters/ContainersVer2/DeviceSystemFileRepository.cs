@@ -90,7 +90,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 
                 // The stream is disposed only after all of this package's files have been yielded.
                 // Each file is fully extracted before it is yielded.
-                await using (binStream)
+                using (binStream)
                 {
                     // Any package without a readable description aborts the whole scan, even if it
                     // is not the requested device.

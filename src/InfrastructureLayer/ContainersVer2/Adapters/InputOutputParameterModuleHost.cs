@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using Nevron.UI.WinForm.Controls;
 
+using Owen.DeviceContainersVer2;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;

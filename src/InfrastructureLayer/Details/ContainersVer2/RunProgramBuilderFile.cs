@@ -3,6 +3,7 @@ using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Builder;
 using Owen.ProgrammableRelay.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2
 {

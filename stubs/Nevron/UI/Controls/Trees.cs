@@ -194,6 +194,9 @@ namespace Nevron.UI.WinForm.Controls
 
         private TreeNodeCollection ViewNodes => _ownerNode?.View.Nodes ?? _ownerView?.ViewNodes;
 
+        /// <summary>Raised after nodes were removed from the collection.</summary>
+        public event EventHandler AfterRemove;
+
         public void AddRange(NTreeNode[] nodes)
         {
             foreach (var node in nodes)
@@ -246,6 +249,7 @@ namespace Nevron.UI.WinForm.Controls
             item.Owner = null;
             item.Parent = null;
             item.View.Remove();
+            AfterRemove?.Invoke(this, EventArgs.Empty);
         }
 
         protected override void ClearItems()
@@ -255,8 +259,10 @@ namespace Nevron.UI.WinForm.Controls
                 item.Owner = null;
                 item.Parent = null;
             }
+            var removed = Count > 0;
             base.ClearItems();
             ViewNodes?.Clear();
+            if (removed) AfterRemove?.Invoke(this, EventArgs.Empty);
         }
     }
 

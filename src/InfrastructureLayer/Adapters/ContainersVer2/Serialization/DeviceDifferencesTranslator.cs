@@ -25,7 +25,7 @@ public sealed class DeviceDifferencesTranslator
                 ContainerName = containerModel.ContainerName,
                 ValueModels = containerModel.GetValues().Select(item => DescriptionNodeValueStoreModel.From(item.CreateSnapshot())).ToArray()
             },
-            DeviceSettings.LinkerStoreModel linkerStoreModel => linkerStoreModel,
+            LinkerStoreModel linkerStoreModel => linkerStoreModel,
             _ => throw new NotSupportedException(modelInfo.GetType().FullName)
         };
     }
@@ -37,7 +37,7 @@ public sealed class DeviceDifferencesTranslator
         return storeModel switch
         {
             ContainerChangesStoreModel containerChanges => ContainerChanges.FromSnapshot(containerChanges.CreateDifferenceSnapshot()),
-            DeviceSettings.LinkerStoreModel settingsModel => settingsModel,
+            LinkerStoreModel settingsModel => settingsModel,
             _ => throw new NotSupportedException(storeModel.GetType().FullName),
         };
     }
