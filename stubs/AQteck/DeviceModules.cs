@@ -1,4 +1,8 @@
-// Stand-in for the extension modules library's saved model (AQteck.DeviceModules.Models).
+// Stand-in for the extension modules library's model and its saved state (AQteck.DeviceModules.Models).
+using System.ComponentModel;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+
 namespace AQteck.DeviceModules.Models
 {
     /// <summary>
@@ -31,5 +35,61 @@ namespace AQteck.DeviceModules.Models
         public string Name { get; }
 
         public Guid StatusVariableUId { get; }
+    }
+
+    /// <summary>An extension module in a slot of the device: its hardware, name and the ids of its inputs and outputs.</summary>
+    public sealed class DeviceModuleModel : IDeviceModuleModelInfo
+    {
+        private DeviceModuleModel(DeviceModuleModelSnapshot snapshot)
+        {
+            UniqueId = snapshot.UniqueId;
+            HardwareDev = snapshot.HardwareDev;
+            SlotNumber = snapshot.SlotNumber;
+            InputIdentificators = (snapshot.InputIdentificators ?? Array.Empty<Guid>()).ToList();
+            OutputIdentificators = (snapshot.OutputIdentificators ?? Array.Empty<Guid>()).ToList();
+            Name = snapshot.Name;
+            StatusVariableUId = snapshot.StatusVariableUId;
+        }
+
+        [Browsable(false)]
+        public Guid UniqueId { get; }
+
+        public string Name { get; }
+
+        public string HardwareDev { get; }
+
+        public uint SlotNumber { get; set; }
+
+        [Browsable(false)]
+        public List<Guid> InputIdentificators { get; }
+
+        [Browsable(false)]
+        public List<Guid> OutputIdentificators { get; }
+
+        /// <summary>The program variable that gets the state of the exchange with the module.</summary>
+        [Browsable(false)]
+        public Guid StatusVariableUId { get; set; }
+
+        [Browsable(false)]
+        public bool IsModified { get; set; }
+
+        /// <summary>A module is a setting of the device itself.</summary>
+        [Browsable(false)]
+        public IModelInfo ParentModelInfo => null;
+
+        public static DeviceModuleModel FromSnapshot(DeviceModuleModelSnapshot snapshot) =>
+            new(snapshot ?? throw new ArgumentNullException(nameof(snapshot)));
+
+        public DeviceModuleModelSnapshot CreateSnapshot() =>
+            new(UniqueId, HardwareDev, SlotNumber, InputIdentificators.ToArray(), OutputIdentificators.ToArray(), Name, StatusVariableUId);
+
+        public IList<IModelInfo> GetModelChildren() => new List<IModelInfo>();
+
+        public INodeContainer CreateNodeContainer(IModuleHost host) => new ModelNodeContainer(this, host, () => $"{Name} ({SlotNumber})");
+
+        /// <summary>A module's settings go to the device with its inputs and outputs, not as parameters of their own.</summary>
+        public IEnumerable<IParameter> GetDeviceParameters(IDeviceParameterFactory parameterFactory) => Enumerable.Empty<IParameter>();
+
+        public override string ToString() => Name;
     }
 }

@@ -13,6 +13,7 @@ using AQteck.InterfaceRs485.Models;
 using AQteck.DeviceModules.Models;
 using AQteck.InterfaceRs485;
 using AQteck.SymbolScreen.Factories;
+using AQteck.SymbolScreen.Models;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.ProjectSettings;
 
