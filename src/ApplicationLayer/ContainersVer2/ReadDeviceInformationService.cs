@@ -22,6 +22,8 @@ using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 {
+	using Parameter = Owen.DeviceContainersVer2.Entities.Parameter;
+
 	/// <summary>
 	/// Reads fixed identification registers, then optional per-container parameters listed by the
 	/// device family; a failed read of one value leaves its label with no value instead of failing

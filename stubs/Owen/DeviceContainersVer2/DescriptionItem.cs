@@ -202,9 +202,10 @@ namespace Owen.DeviceContainersVer2
         public static int GetContainerId(this IEnumerable<DescriptionItem> items) =>
             int.TryParse(items.GetNodes(ContainerTag).Select(item => item.GetPropertyValue(IdProperty)).FirstOrDefault(), out var id) ? id : 0;
 
-        /// <summary>Lines of the STRINGS section in the given language (LANG property), or of the first one.</summary>
-        public static IEnumerable<string> GetStrings(this IEnumerable<DescriptionItem> items, string languageId)
+        /// <summary>Lines of the STRINGS section in the given language (LANG property), or of the first one; the program's language when none is given.</summary>
+        public static IEnumerable<string> GetStrings(this IEnumerable<DescriptionItem> items, string languageId = null)
         {
+            languageId ??= Services.CurrentLanguageService.Instance.GetCurrentLanguageValue();
             var sections = items.GetNodes("STRINGS").ToList();
             var section = sections.FirstOrDefault(item => string.Equals(item.GetPropertyValue("LANG"), languageId, StringComparison.OrdinalIgnoreCase))
                 ?? sections.FirstOrDefault();
@@ -234,6 +235,9 @@ namespace Owen.DeviceContainersVer2
 
         /// <summary>Reads a number written in decimal or, after 0x, in hexadecimal.</summary>
         public static int ParseWithHexRecognitionAsInt(this string text) => (int)Entities.DescriptorSection.ParseNumber(text);
+
+        /// <summary>Reads a non-negative number written in decimal or, after 0x, in hexadecimal.</summary>
+        public static uint ParseWithHexRecognitionAsUint(this string text) => checked((uint)Entities.DescriptorSection.ParseNumber(text));
 
         private static bool IsYes(DescriptionItem item, string name) => item.GetPropertyValue(name)?.Contains("YES") ?? false;
     }

@@ -24,6 +24,32 @@ namespace Owen.ProgrammableRelay.ContainersVer2
         public RamCalculatingInfo Ram { get; set; }
 
         public List<InterfaceDescription> DeviceInterfaces { get; set; } = new();
+
+        /// <summary>The parameters of containers that the device's information shows besides its name, version and number; none when null.</summary>
+        public DeviceInformationOptionalParameters DeviceInformationOptionalParameters { get; set; }
+    }
+
+    /// <summary>The containers whose parameters the device's information shows.</summary>
+    [Serializable]
+    public class DeviceInformationOptionalParameters
+    {
+        public List<DeviceInformationOptionalContainer> Containers { get; set; } = new();
+    }
+
+    /// <summary>A container, by its id in the family, and those of its parameters the device's information shows.</summary>
+    [Serializable]
+    public class DeviceInformationOptionalContainer
+    {
+        public uint Id { get; set; }
+
+        public List<DeviceInformationParameter> DeviceInformationParameters { get; set; } = new();
+    }
+
+    /// <summary>A parameter of a container by its id (M0x0d).</summary>
+    [Serializable]
+    public class DeviceInformationParameter
+    {
+        public int Uid { get; set; }
     }
 
     /// <summary>Searches over the families of devices.</summary>
