@@ -46,7 +46,7 @@ namespace Owen.ProgrammableRelay
 
         public ushort LoaderDeviceVersion { get; set; }
 
-        public int ExtensionSlotCount { get; set; }
+        public uint ExtensionSlotCount { get; set; }
 
         /// <summary>Number of slots for interface modules.</summary>
         public int SlotCount { get; set; }
@@ -449,5 +449,8 @@ namespace Owen.ProgrammableRelay
         public List<Rs485ReadFunction> ReadFunctions { get; set; } = new();
 
         public List<Rs485WriteFunction> WriteFunctions { get; set; } = new();
+
+        /// <summary>How many requests the master may send in one cycle; a negative value means no limit.</summary>
+        public int MaxRequestCount { get; set; } = -1;
     }
 }
