@@ -78,7 +78,8 @@ namespace Owen.ProgrammableRelay
 
     /// <summary>
     /// Cuts a program into the frames the device's loader takes: each frame is its number (two bytes, low first),
-    /// eight bytes of the program and the low byte of their sum.
+    /// eight bytes of the program and the low byte of their sum. The stream holds each frame behind its length (four
+    /// bytes, low first), as the programming presenter reads it.
     /// </summary>
     public class Frames
     {
@@ -89,6 +90,7 @@ namespace Owen.ProgrammableRelay
             if (count % FrameSize != 0) throw new ArgumentException(nameof(count));
             for (var offset = 0; offset < count; offset += FrameSize)
             {
+                writer.Write((uint)(sizeof(ushort) + FrameSize + 1));
                 writer.Write((ushort)(offset / FrameSize));
                 writer.Write(program, offset, FrameSize);
                 writer.Write((byte)program.Skip(offset).Take(FrameSize).Sum(item => item));

@@ -1,0 +1,78 @@
+// Device stand-in (the relay is not rebuilt): starts a relay that answers on a pseudo-terminal and/or a loopback TCP port.
+namespace RelayDevice
+{
+    internal static class Program
+    {
+        private const string Usage =
+            "RelayDevice --tag FILE [--serial PATH] [--tcp PORT] [--address N] [--version TEXT] [--serial-number TEXT]\n" +
+            "            [--clock READ,WRITE,ZONE,TRIGGER] [--debug-buffer BYTES]\n" +
+            "  --tag      a device description (src/Data/Targets/*.tag): the relay is the device it names (Dev)\n" +
+            "  --serial   the relay's end of a pseudo-terminal pair, e.g. /tmp/ttyRelay\n" +
+            "  --tcp      a port on 127.0.0.1 for Modbus TCP (the program uses 502)\n" +
+            "  --address  the slave address on the serial line (16, the program's default)\n" +
+            "  --clock    the holding registers of the clock, when the relay has one\n" +
+            "Runs until its standard input closes or Ctrl+C.";
+
+        private static int Main(string[] args)
+        {
+            Dictionary<string, string> options;
+            try
+            {
+                options = Enumerable.Range(0, args.Length / 2).ToDictionary(i => args[2 * i], i => args[2 * i + 1]);
+            }
+            catch (ArgumentException)
+            {
+                options = new Dictionary<string, string>();
+            }
+            if (args.Length % 2 != 0 || !options.ContainsKey("--tag") || !options.ContainsKey("--serial") && !options.ContainsKey("--tcp"))
+            {
+                Console.Error.WriteLine(Usage);
+                return 2;
+            }
+
+            var relay = Relay.FromDescription(options["--tag"], Option(options, "--version", "1.0"),
+                Option(options, "--serial-number", "00000001"), byte.Parse(Option(options, "--address", "16")));
+            if (options.TryGetValue("--clock", out var clock))
+                relay.ClockRegisters = clock.Split(',').Select(item => Convert.ToUInt16(item.Trim(), item.Trim().StartsWith("0x") ? 16 : 10)).ToArray();
+            relay.Debug.BufferSize = int.Parse(Option(options, "--debug-buffer", "64"));
+
+            using var stop = new CancellationTokenSource();
+            Console.CancelKeyPress += (_, e) =>
+            {
+                e.Cancel = true;
+                stop.Cancel();
+            };
+            var lines = new List<Thread>();
+            if (options.TryGetValue("--serial", out var path))
+                lines.Add(Start(() => new SerialLine(relay, path).Run(stop.Token)));
+            if (options.TryGetValue("--tcp", out var port))
+            {
+                var tcp = new TcpLine(relay, int.Parse(port));
+                lines.Add(Start(() => tcp.Run(stop.Token)));
+                Console.WriteLine($"{relay.Name}: Modbus TCP on 127.0.0.1:{tcp.Port}");
+            }
+            if (path != null)
+                Console.WriteLine($"{relay.Name}: serial line on {path}, address {relay.Address}");
+
+            new Thread(() =>
+            {
+                while (Console.In.ReadLine() != null)
+                {
+                }
+                stop.Cancel();
+            }) { IsBackground = true }.Start();
+            stop.Token.WaitHandle.WaitOne();
+            return 0;
+        }
+
+        private static string Option(Dictionary<string, string> options, string name, string fallback) =>
+            options.TryGetValue(name, out var value) ? value : fallback;
+
+        private static Thread Start(Action run)
+        {
+            var thread = new Thread(() => run()) { IsBackground = true };
+            thread.Start();
+            return thread;
+        }
+    }
+}

@@ -1,0 +1,148 @@
+// Device stand-in (the relay is not rebuilt): what the relay keeps in memory — registers, files, parameters and its program.
+using System.Text;
+using System.Xml.Linq;
+
+namespace RelayDevice
+{
+    /// <summary>
+    /// The relay's memory. Every line (serial or TCP) works on the same instance under its lock.
+    /// </summary>
+    internal sealed class Relay
+    {
+        /// <summary>Holding registers of the device's name, firmware version and serial number: 16 registers each, an ASCII text.</summary>
+        public const ushort NameRegister = 0xF000, VersionRegister = 0xF010, SerialNumberRegister = 0xF084;
+
+        private static readonly DateTime ClockEpoch = new(2000, 1, 1);
+
+        private readonly ushort[] _registers = new ushort[0x10000];
+        private readonly Dictionary<ushort, List<byte[]>> _files = new();
+        private readonly Dictionary<(ushort Hash, int Index), byte[]> _parameters = new();
+        private readonly List<byte> _programImage = new();
+        private TimeSpan _clockOffset;
+
+        public Relay(string name, string version, string serialNumber, byte address)
+        {
+            Name = name;
+            Address = address;
+            WriteText(NameRegister, name);
+            WriteText(VersionRegister, version);
+            WriteText(SerialNumberRegister, serialNumber);
+            var codePage = Encoding.GetEncoding(1251);
+            _parameters[(ParameterFrames.NameHash("DEV"), -1)] = codePage.GetBytes(name);
+            _parameters[(ParameterFrames.NameHash("VER"), -1)] = codePage.GetBytes(version);
+            Debug = new OnlineDebug(this);
+        }
+
+        public object Lock { get; } = new();
+
+        public string Name { get; }
+
+        /// <summary>Slave address on the serial line (the program's default is 16).</summary>
+        public byte Address { get; }
+
+        public OnlineDebug Debug { get; }
+
+        /// <summary>Registers of the clock (read, write, zone, trigger), or null when the device has none.</summary>
+        public ushort[]? ClockRegisters { get; set; }
+
+        /// <summary>
+        /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>.
+        /// </summary>
+        public static Relay FromDescription(string tagPath, string version, string serialNumber, byte address)
+        {
+            var dev = XDocument.Load(tagPath).Root?.Element("Dev")?.Value;
+            if (string.IsNullOrEmpty(dev))
+                throw new InvalidDataException($"{tagPath} names no device (Dev).");
+            return new Relay(dev!, version, serialNumber, address);
+        }
+
+        public ushort[] ReadRegisters(int start, int count)
+        {
+            UpdateClock(start, count);
+            return _registers.Skip(start).Take(count).ToArray();
+        }
+
+        public void WriteRegisters(int start, IReadOnlyList<ushort> values)
+        {
+            for (var i = 0; i < values.Count; i++)
+                _registers[start + i] = values[i];
+            var clock = ClockRegisters;
+            if (clock != null && start <= clock[3] && clock[3] < start + values.Count && _registers[clock[3]] != 0)
+            {
+                // The trigger sets the clock to the time in the write registers; the device clears it once taken.
+                _clockOffset = ClockEpoch.AddSeconds((uint)(_registers[clock[1]] << 16 | _registers[clock[1] + 1])) - DateTime.Now;
+                _registers[clock[3]] = 0;
+            }
+        }
+
+        /// <summary>The record of the file; empty past the file's end or when there is no such file.</summary>
+        public byte[] ReadFileRecord(ushort file, int record) =>
+            _files.TryGetValue(file, out var records) && record < records.Count ? records[record] : Array.Empty<byte>();
+
+        /// <summary>
+        /// Writes a record: record 0 starts the file anew, a later record replaces the file from there on.
+        /// </summary>
+        /// <returns>False when the record would leave a gap.</returns>
+        public bool WriteFileRecord(ushort file, int record, byte[] data)
+        {
+            if (!_files.TryGetValue(file, out var records) || record == 0)
+                _files[file] = records = new List<byte[]>();
+            if (record > records.Count)
+                return false;
+            records.RemoveRange(record, records.Count - record);
+            records.Add(data);
+            return true;
+        }
+
+        public byte[]? ReadParameter(ushort hash, int index) => _parameters.TryGetValue((hash, index), out var value) ? value : null;
+
+        public void WriteParameter(ushort hash, int index, byte[] value) => _parameters[(hash, index)] = value;
+
+        /// <summary>
+        /// Puts a frame of the program written by the loader in its place; frame 0 starts a new program.
+        /// </summary>
+        public void WriteProgramFrame(int frameNumber, byte[] data)
+        {
+            var offset = frameNumber * data.Length;
+            if (frameNumber == 0)
+                _programImage.Clear();
+            while (_programImage.Count < offset + data.Length)
+                _programImage.Add(0xFF);
+            for (var i = 0; i < data.Length; i++)
+                _programImage[offset + i] = data[i];
+            Debug.Reset();
+        }
+
+        /// <summary>
+        /// The code of the program in memory: the image starts with the code's length (four bytes, low first); null when
+        /// no whole program is there.
+        /// </summary>
+        public byte[]? GetProgramCode()
+        {
+            if (_programImage.Count < 4)
+                return null;
+            var length = BitConverter.ToInt32(_programImage.Take(4).ToArray(), 0);
+            return length >= 0 && 4 + length <= _programImage.Count ? _programImage.Skip(4).Take(length).ToArray() : null;
+        }
+
+        private void WriteText(ushort register, string text)
+        {
+            var bytes = new byte[32];
+            var ascii = Encoding.ASCII.GetBytes(text);
+            Array.Copy(ascii, bytes, Math.Min(ascii.Length, bytes.Length));
+            for (var i = 0; i < 16; i++)
+                _registers[register + i] = (ushort)(bytes[2 * i] << 8 | bytes[2 * i + 1]);
+        }
+
+        /// <summary>Puts the running time, seconds since 2000-01-01, in the clock's read registers when they are read.</summary>
+        private void UpdateClock(int start, int count)
+        {
+            var clock = ClockRegisters;
+            if (clock == null || clock[0] + 1 < start || clock[0] >= start + count)
+                return;
+            var seconds = (uint)(DateTime.Now + _clockOffset - ClockEpoch).TotalSeconds;
+            _registers[clock[0]] = (ushort)(seconds >> 16);
+            _registers[clock[0] + 1] = (ushort)seconds;
+        }
+    }
+}
