@@ -42,25 +42,27 @@ namespace RelayDevice
                 e.Cancel = true;
                 stop.Cancel();
             };
-            var lines = new List<Thread>();
             if (options.TryGetValue("--serial", out var path))
-                lines.Add(Start(() => new SerialLine(relay, path).Run(stop.Token)));
+            {
+                var serial = new SerialLine(relay, path);
+                Start(() => serial.Run(stop.Token));
+            }
             if (options.TryGetValue("--tcp", out var port))
             {
                 var tcp = new TcpLine(relay, int.Parse(port));
-                lines.Add(Start(() => tcp.Run(stop.Token)));
+                Start(() => tcp.Run(stop.Token));
                 Console.WriteLine($"{relay.Name}: Modbus TCP on 127.0.0.1:{tcp.Port}");
             }
             if (path != null)
                 Console.WriteLine($"{relay.Name}: serial line on {path}, address {relay.Address}");
 
-            new Thread(() =>
+            Start(() =>
             {
                 while (Console.In.ReadLine() != null)
                 {
                 }
                 stop.Cancel();
-            }) { IsBackground = true }.Start();
+            });
             stop.Token.WaitHandle.WaitOne();
             return 0;
         }
@@ -68,11 +70,6 @@ namespace RelayDevice
         private static string Option(Dictionary<string, string> options, string name, string fallback) =>
             options.TryGetValue(name, out var value) ? value : fallback;
 
-        private static Thread Start(Action run)
-        {
-            var thread = new Thread(() => run()) { IsBackground = true };
-            thread.Start();
-            return thread;
-        }
+        private static void Start(Action run) => new Thread(() => run()) { IsBackground = true }.Start();
     }
 }

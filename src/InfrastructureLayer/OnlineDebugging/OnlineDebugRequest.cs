@@ -70,7 +70,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.OnlineDebugging
             yield return _functionCode;
 
             // Размер данных передаётся старшим байтом вперёд.
-            var dataSize = BitConverter.GetBytes((ushort) _data.Count).Reverse();
+            var dataSize = BitConverter.GetBytes((ushort) _data.Count).AsEnumerable().Reverse();
             foreach (var b in dataSize.Concat(_data))
             {
                 yield return b;

@@ -23,6 +23,10 @@ namespace Owen.ExternalInterfaces
             return html == null ? null : WebUtility.HtmlDecode(Tag.Replace(LineBreak.Replace(html, Environment.NewLine), string.Empty));
         }
 
+        /// <summary>Runs the action on the scheduler once the delay (milliseconds) has passed.</summary>
+        public static Task Delay(this TaskScheduler scheduler, int millisecondsDelay, Action action) =>
+            Task.Delay(millisecondsDelay).ContinueWith(_ => action(), CancellationToken.None, TaskContinuationOptions.None, scheduler);
+
         /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
         public static string ToDisplayName(this Enum value) => EnumTypeConverter.GetDisplayName(value);
 

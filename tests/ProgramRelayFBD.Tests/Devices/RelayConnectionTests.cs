@@ -1,18 +1,25 @@
 using System.Diagnostics;
+using System.IO.Ports;
 using System.Net;
+using AQteck.OnlineDebugOpenHost.Commands;
+using AQteck.TransportLevel;
+using Owen.General;
+using Owen.ProgrammableRelay;
 using Owen.MxProtocolCommon.Connections;
 using Owen.MxProtocolCommon.Cryptography;
 using Owen.MxProtocolCommon.DataConverters;
 using Owen.ProgrammableRelay.Modbus;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Devices
 {
     /// <summary>
-    /// The program's Modbus TCP line (the Ethernet connection of a device) talking to the relay's stand-in
-    /// (stubs/Device), started as its own process on a loopback port.
+    /// The program's lines to a device talking to the relay's stand-in (stubs/Device), started as its own process: Modbus
+    /// TCP on a loopback port (the Ethernet connection) and the serial line on a pseudo-terminal pair made by socat (Mono
+    /// opens it with the configuration of stubs/Device/mono-pty-config.sh in MONO_CONFIG).
     /// </summary>
     public class RelayConnectionTests
     {
@@ -31,6 +38,90 @@ namespace ProgramRelayFBD.Tests.Devices
 
             await parameters.WriteParameter<object>(0x0120, 70000u, new UnsignedConverter(4));
             Assert.Equal(70000u, await parameters.ReadParameter(0x0120, 4, typeof(uint)));
+        }
+
+        [Fact]
+        public async Task OnlineDebuggingChecksTheProgramTheLoaderWrote_ByItsHash()
+        {
+            var code = Enumerable.Range(1, 21).Select(i => (byte)(i * 7)).ToArray();
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start("relay8.tag", "--serial", line.RelayEnd);
+            using var port = new SerialPort(line.ProgramEnd, 115200) { ReadTimeout = 2000, WriteTimeout = 2000 };
+            using var transport = new ModbusSerialPort(port, 16);
+            transport.OpenConnection();
+
+            var parser = new CommandResponceParser();
+            var refused = await Assert.ThrowsAsync<AQteck.OnlineDebugOpenHost.DebugCommandException>(() => new VerifyCommand(transport, parser).Execute(CancellationToken.None));
+            Assert.Equal(AQteck.OnlineDebugOpenHost.DebugCommandStatus.DeviceDoesNotContainProgram, refused.CommandStatus);
+
+            // The loader takes the compiled program (its length, then its code) in frames of eight bytes, padded with 0xFF.
+            var image = BitConverter.GetBytes(code.Length).Concat(code).ToList();
+            while (image.Count % 8 != 0)
+                image.Add(0xFF);
+            using var frames = new MemoryStream();
+            new Frames().MakeFrames(new DeviceDescription(), image.ToArray(), image.Count, new BinaryWriter(frames));
+            frames.Position = 0;
+            var reader = new BinaryReader(frames);
+            while (frames.Position < frames.Length)
+            {
+                var request = LoaderProtocol.Encode(reader.ReadBytes((int)reader.ReadUInt32())).ToArray();
+                port.Write(request, 0, request.Length);
+                var answer = new List<byte>();
+                do
+                    answer.Add((byte)port.ReadByte());
+                while (answer[answer.Count - 1] != LoaderProtocol.EndByte);
+                LoaderProtocol.Decode(answer);
+            }
+
+            Assert.Equal(new CrcGenerator(0x04C11DB7, 0xFFFFFFFF).Compute(code), await new VerifyCommand(transport, parser).Execute(CancellationToken.None));
+            await new StartDebugModeCommand(transport, parser).Execute(CancellationToken.None);
+            await new UpdateDataCommand(transport, parser).Execute(null, CancellationToken.None);
+            var (_, remaining, data) = await new ReadDataCommand(transport, parser).Execute(null, CancellationToken.None);
+            Assert.Equal(0, remaining);
+            Assert.Empty(data);
+            transport.CloseConnection();
+        }
+    }
+
+    /// <summary>A pair of pseudo-terminals joined by socat: one end for the relay, one for the program.</summary>
+    internal sealed class PseudoTerminalPair : IDisposable
+    {
+        private readonly Process _socat;
+
+        private PseudoTerminalPair(Process socat, string relayEnd, string programEnd)
+        {
+            _socat = socat;
+            RelayEnd = relayEnd;
+            ProgramEnd = programEnd;
+        }
+
+        public string RelayEnd { get; }
+
+        public string ProgramEnd { get; }
+
+        public static PseudoTerminalPair Create()
+        {
+            var name = Path.Combine(Path.GetTempPath(), "relay-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            var socat = Process.Start(new ProcessStartInfo("socat",
+                $"pty,raw,echo=0,link={name}-relay pty,raw,echo=0,link={name}-program") { UseShellExecute = false })!;
+            var pair = new PseudoTerminalPair(socat, name + "-relay", name + "-program");
+            for (var wait = 0; !(File.Exists(pair.RelayEnd) && File.Exists(pair.ProgramEnd)); wait += 50)
+            {
+                if (wait > 5000 || socat.HasExited)
+                {
+                    pair.Dispose();
+                    throw new InvalidOperationException("socat made no pseudo-terminals.");
+                }
+                Thread.Sleep(50);
+            }
+            return pair;
+        }
+
+        public void Dispose()
+        {
+            if (!_socat.HasExited)
+                _socat.Kill();
+            _socat.Dispose();
         }
     }
 
