@@ -8,8 +8,8 @@ namespace RelayDevice
 {
     /// <summary>
     /// The serial line. Three kinds of frame share it: the parameter exchange ('#' up to a carriage return), Modbus RTU
-    /// (the relay's address, a known function and a good CRC) and the boot loader's frames, which end with 0x55. A frame
-    /// left incomplete when the line falls silent is dropped.
+    /// (the relay's address, a known function and a good CRC) and the boot loader's frames, which end with 0x55. When the
+    /// line falls silent, what is left is taken as a loader frame if it ends like one, else dropped.
     /// </summary>
     internal sealed class SerialLine
     {
@@ -31,28 +31,44 @@ namespace RelayDevice
         public void Run(CancellationToken token)
         {
             new Thread(ReadLine) { IsBackground = true, Name = "serial line" }.Start();
-            while (!token.IsCancellationRequested)
+            while (!token.IsCancellationRequested && !_received.IsCompleted)
             {
                 if (!_received.TryTake(out var chunk, FrameTimeout))
                 {
+                    // What looked like the start of another frame may have been a loader frame.
+                    var loaderEnd = _buffer.LastIndexOf(LoaderEnd);
+                    if (loaderEnd >= 0)
+                        Send(LoadFrame(Take(loaderEnd + 1)));
                     _buffer.Clear();
                     continue;
                 }
                 _buffer.AddRange(chunk);
                 while (_buffer.Count > 0 && TakeFrame() is { } answer)
-                {
-                    _port.Write(answer, 0, answer.Length);
-                    _port.Flush();
-                }
+                    Send(answer);
             }
         }
 
+        private void Send(byte[] answer)
+        {
+            _port.Write(answer, 0, answer.Length);
+            _port.Flush();
+        }
+
+        /// <summary>Reads the line until it closes (socat ended).</summary>
         private void ReadLine()
         {
             var chunk = new byte[512];
-            int read;
-            while ((read = _port.Read(chunk, 0, chunk.Length)) > 0)
-                _received.Add(chunk.Take(read).ToArray());
+            try
+            {
+                int read;
+                while ((read = _port.Read(chunk, 0, chunk.Length)) > 0)
+                    _received.Add(chunk.Take(read).ToArray());
+            }
+            catch (IOException e)
+            {
+                Console.Error.WriteLine("The serial line closed: " + e.Message);
+            }
+            _received.CompleteAdding();
         }
 
         /// <summary>Takes the first whole frame from the buffer and gives its answer (empty when none is due); null to wait for more bytes.</summary>
