@@ -95,7 +95,7 @@ namespace ProgramRelayFBD.PresentationLayer
             _stContextProcessorProxy = new StContextProcessorProxy(_eventAggregator);
 
             var commandFactory = new InfrastructureLayer.Details.ContextCommandFactory(this);
-            _componentsLibraryProgress = new Presenters.ProgressViewModel();
+            _componentsLibraryProgress = new ProgramRelayFBD.Presenters.ProgressViewModel();
             _presenterLibrary = new LibraryPresenter(this, this, libraryBrowser,
                 stFunctionRepository, _stContextProcessorProxy,
                 commandFactory, drawingDocumentRepo, _componentsLibraryProgress);
@@ -109,7 +109,7 @@ namespace ProgramRelayFBD.PresentationLayer
             );
 
             // In hidden mode no progress form is shown, because no window is visible to own it.
-            IOpenProjectCommandProcessor<OpenProjectCommand> openProjectCommandProcessor =
+            IOpenProjectCommandProcessor<ApplicationLayer.ProjectSerialization.OpenProjectCommand> openProjectCommandProcessor =
                 commandLineParser.IsHide()
                     ? CreateProcessor(drawingDocumentRepo, stFunctionRepository, projectSettingsModelRepo)
                     : new OpenProjectWithProgressCommandProcessor(
@@ -149,7 +149,7 @@ namespace ProgramRelayFBD.PresentationLayer
             _selectedCulture = GetSelectedCulture();
             _commandLineParser.AddOpenFileCommand(() => OpenCommandLineProjectAsync(_commandLineParser));
             _commandLineParser.AddInfoLineCommand(() => CheckUpdatesAsync());
-            _commandLineParser.AddPipeLineCommand((pipe) => _stContextProcessorProxy.PublishCommand(StatementSTCommand.Create(pipe)));
+            _commandLineParser.AddPipeLineCommand(CreateNamedPipe);
             _presenter.IsTestUpdate = _commandLineParser.IsTestUpdate();
             _watchPanel = new NDockingPanel {Text = ProgramRelayFBD.Properties.Resources.WatchPanelTitle};
 

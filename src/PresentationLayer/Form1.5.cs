@@ -509,7 +509,7 @@ namespace ProgramRelayFBD.PresentationLayer
 
             // Documents are closed in reverse order, last opened first. The copy also keeps the
             // loop independent of the manager's list while documents are removed.
-            var documents = dockManager.DocumentManager.Documents.Reverse().ToArray();
+            var documents = Enumerable.Reverse(dockManager.DocumentManager.Documents).ToArray();
 
             return CloseDocumentsAsync(documents);
         }

@@ -100,7 +100,7 @@ namespace ProgramRelayFBD.PresentationLayer
             if (!e.Command.Checked)
             {
                 (e.Command.Context.Properties.Tag as MenuGroup)?.ResetCommandsWithClick();
-                element = ElementLoadFB.Create("Read from FB");
+                element = ElementLoadFB.Create("Read from FB", FB.Загрузить);
             }
 
             this.EnableVariableTool(!e.Command.Checked, e.Command.Context, element);

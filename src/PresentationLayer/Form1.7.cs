@@ -417,9 +417,9 @@ namespace ProgramRelayFBD.PresentationLayer
 			var deviceSettingsView = new DeviceSettingsView();
 			try {
 				_presenter.ShowDeviceSettings(
-					settingsView: deviceSettingsView,
-					owner: this,
-					progress: new ShowProgressForm(this, deviceSettingsView)
+					view: deviceSettingsView,
+					wnd: this,
+					showProgressForm: new ShowProgressForm(this, deviceSettingsView)
 				);
 
 				propertyGrid.Refresh();
@@ -483,7 +483,7 @@ namespace ProgramRelayFBD.PresentationLayer
 			switch(panelProperty.DockState) {
 			case DockState.AutoHideLeft:
 			case DockState.AutoHideRight:
-				_presenter.FlashControl(propertyGrid, GetActiveView());
+				_presenter.FlashControl(propertyGrid, (Control)GetActiveView());
 				break;
 			case DockState.Docked:
 				panelProperty.Activate();

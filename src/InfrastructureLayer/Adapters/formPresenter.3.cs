@@ -508,7 +508,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 
 		public IPipeCommand GetOpenProjectCommand(string fileName)
 		{
-			return new OpenProjectCommand(fileName, OnOpenProject);
+			return new ProgramRelayFBD.Factories.OpenProjectCommand(fileName, OnOpenProject);
 		}
 
 		public IEnumerable<IParameter> GetConfigurationParameters()

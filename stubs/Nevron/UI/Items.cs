@@ -83,6 +83,22 @@ namespace Nevron.UI
         public SmoothingMode TextSmoothingMode { get; set; }
         public NFillStyle TextFillStyle { get; set; }
         public NRectShape Glyph { get; set; }
+        public NThemeFontInfo FontInfo { get; set; }
+    }
+
+    /// <summary>The font of a themed item: family name, size in points and style.</summary>
+    public class NThemeFontInfo
+    {
+        public NThemeFontInfo(string name, float size, FontStyleEx style)
+        {
+            Name = name;
+            Size = size;
+            Style = style;
+        }
+
+        public string Name { get; }
+        public float Size { get; }
+        public FontStyleEx Style { get; }
     }
 
     /// <summary>

@@ -147,6 +147,8 @@ namespace Owen.ExternalInterfaces.Interfaces
     {
         bool IsEnabledSimulator { get; }
 
+        bool IsEnabledTimerSimulator { get; }
+
         bool IsEnabledClockSimulator { get; }
 
         bool IsEnabledFeedbacksTool { get; }
@@ -160,6 +162,8 @@ namespace Owen.ExternalInterfaces.Interfaces
         bool IsEnabledVariableTool(NCommand command);
 
         INService GetServiceOfType(Type type);
+
+        void StopSimulator();
     }
 
     /// <summary>Fills the library of components that a view shows.</summary>

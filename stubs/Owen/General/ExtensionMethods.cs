@@ -1,4 +1,5 @@
-// Stand-in for the maker's general helpers (Owen.General): expression, byte, cancellation and task extensions.
+// Stand-in for the maker's general helpers (Owen.General): expression, byte, exception, culture, cancellation and task extensions.
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -22,6 +23,21 @@ namespace Owen.General
             return bytes.Take(count).Concat(Enumerable.Repeat((byte)0, count)).Take(count);
         }
 
+        /// <summary>The first inner exception at its root: what actually went wrong inside the aggregate.</summary>
+        public static Exception GetBaseInnerException(this AggregateException exception)
+        {
+            return exception.InnerException?.GetBaseException() ?? exception;
+        }
+
+        /// <summary>
+        /// Makes the culture the default of every thread that starts later, as setting it on the current thread alone does not.
+        /// </summary>
+        public static void SetDefaultCultureForAllThreads(this Thread thread, CultureInfo culture)
+        {
+            CultureInfo.DefaultThreadCurrentCulture = culture;
+            CultureInfo.DefaultThreadCurrentUICulture = culture;
+        }
+
         /// <summary>Requests cancellation; a source that was already disposed is left alone.</summary>
         public static void TryCancel(this CancellationTokenSource source)
         {
@@ -42,6 +58,18 @@ namespace Owen.General
         {
             source.SetResult(result);
             return source.Task;
+        }
+
+        /// <summary>
+        /// Hands a failure of the task to the handler, on the caller's synchronization context (the UI thread) where there is one.
+        /// </summary>
+        public static Task HandleException(this Task task, Action<Exception> handler)
+        {
+            var scheduler = SynchronizationContext.Current != null
+                ? TaskScheduler.FromCurrentSynchronizationContext()
+                : TaskScheduler.Current;
+            return task.ContinueWith(t => handler(t.Exception),
+                CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, scheduler);
         }
 
         public static Task WhenAll(this TaskFactory factory, params Task[] tasks) => Task.WhenAll(tasks);

@@ -16,7 +16,7 @@ namespace Nevron.UI.WinForm.Docking
     }
 
     /// <summary>Arguments of a document event that a handler may cancel.</summary>
-    public class DocumentCancelEventArgs : CancelEventArgs
+    public class DocumentCancelEventArgs : NCancelEventArgs
     {
         public DocumentCancelEventArgs(NUIDocument document)
         {

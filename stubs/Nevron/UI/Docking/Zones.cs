@@ -349,6 +349,13 @@ namespace Nevron.UI.WinForm.Docking
             _floatingWindow.Show();
         }
 
+        /// <summary>Shows the panel in a tool window of its own, placed at the given bounds.</summary>
+        public void Float(Rectangle bounds)
+        {
+            Float();
+            _floatingWindow.Bounds = bounds;
+        }
+
         /// <summary>
         /// Shows the panel: in front of its host's other panels while it is docked, back in the host it was closed from, or in its
         /// preferred state (floating); a panel with no place stays hidden.
