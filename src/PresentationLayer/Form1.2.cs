@@ -63,6 +63,7 @@ namespace ProgramRelayFBD.PresentationLayer
 
             _device = DomainLayer.ConfigApplication.Instance.Device;
             _simulatorDateTimeProvider = new SimulatorDateTimeProvider();
+            _messageSender = HandleProgrammingException;
 
             // The image list and context menu below are added to this container and are disposed
             // with it.
@@ -179,6 +180,7 @@ namespace ProgramRelayFBD.PresentationLayer
             // records the screen position and sets _wasOffSetSet. A later move to a different
             // position starts drag-drop and clears isActivePanel, so the offset block below is
             // skipped for that event.
+            _panelTimeSimulatorHelper = new PanelTimeSimulatorHelper(panelTimeSimulator, _simulatorDateTimeProvider);
             panelTimeSimulator.MouseMove += (_, args) =>
             {
                 var isActivePanel = ActiveControl == panelTimeSimulator;
@@ -197,7 +199,7 @@ namespace ProgramRelayFBD.PresentationLayer
                         // both tooltips keep their previous values.
                         if (point != null)
                         {
-                            _simulatorDateTimeProvider.DateTime = _panelTimeSimulatorHelper.DateTime;
+                            _simulatorDateTimeProvider.ResetTo(_panelTimeSimulatorHelper.DateTime);
                             panelTimeSimulator.ToolTipText = _panelTimeSimulatorHelper.ToolText;
                             panelTimeSimulator.ButtonProperties.TooltipInfo.ContentText = _panelTimeSimulatorHelper.ToolText;
                         }

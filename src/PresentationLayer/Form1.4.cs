@@ -104,12 +104,18 @@ namespace ProgramRelayFBD.PresentationLayer
                 // ConfigureAwait(true) resumes on the UI thread, which the status bar update
                 // needs.
                 if (await presenter.UpdateProgramAsync(reqProject, this, cancellationToken).ConfigureAwait(true))
-                    ShowStatusMessage(Resources.String578);
+                    SetStatusMessage(Resources.String578);
             }
             catch (OperationCanceledException)
             {
             }
 
+        }
+
+        /// <summary>The project's program, to be built into memory.</summary>
+        private ProgramFileMemoryAdapter CreateProgramFileMemoryAdapter()
+        {
+            return new ProgramFileMemoryAdapter(GetProjectDocument(), _presenter);
         }
 
         public DomainLayer.Interfaces.IDateTimeProvider GetSimulatorDateTimeProvider()

@@ -167,6 +167,14 @@ namespace ProgramRelayFBD.PresentationLayer
         }
 
         /// <summary>
+        /// The elements selected in the active scheme view; none when the active view is not a scheme.
+        /// </summary>
+        private IEnumerable<Element> GetSelectedElements()
+        {
+            return (GetActiveView() as DrawingView)?.Selection.Nodes.OfType<Element>() ?? Enumerable.Empty<Element>();
+        }
+
+        /// <summary>
         /// Получить перечисление команд, для которых обновлять состояние.
         /// </summary>
         /// <returns>Перечисление команд, для которых обновлять состояние.</returns>

@@ -107,6 +107,13 @@ namespace ProgramRelayFBD.PresentationLayer
 		}
 
 		/// <summary>
+		/// Shows the date and time being set by dragging the time panel on the panel's tooltip.
+		/// </summary>
+		private void UpdateTimePanel() {
+			panelTimeSimulator.ToolTipText = _panelTimeSimulatorHelper.ToolText;
+		}
+
+		/// <summary>
 		/// Сделать видимым чтение по сети.
 		/// </summary>
 		public void SetVisibleNetReading(bool visibled) {

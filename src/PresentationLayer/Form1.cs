@@ -479,6 +479,12 @@ namespace ProgramRelayFBD.PresentationLayer
 		private readonly TaskScheduler _currentTaskScheduler;
 		private readonly NDockingPanel _variablesPanel;
 		private readonly SimulatorDateTimeProvider _simulatorDateTimeProvider;
+		private readonly PanelTimeSimulatorHelper _panelTimeSimulatorHelper;
+		/// <summary>Shows a failure of the background build of the program in the status bar.</summary>
+		private readonly Func<Exception, CancellationToken, ProgramRelayFBD.DomainLayer.Compilers.BaseCompiler, bool> _messageSender;
+		/// <summary>Where the last move over the time panel was, and whether the drag of the panel has started there.</summary>
+		private System.Drawing.Point _lastPositionFromScreen;
+		private bool _wasOffSetSet;
 		private readonly UpdateToolbarService _updateToolbarService;
 		private readonly CommandLineParser _commandLineParser;
 		private readonly IInitializeElementService _initializeElementService;

@@ -6,6 +6,8 @@ using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
 using ProgramRelayFBD.DomainLayer.Project;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.PresentationLayer;
+using ProgramRelayFBD.PresentationLayer.Views;
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters;
 
 using AddOn.Messages;
@@ -49,16 +51,16 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>,
             TypeCalibration.TableUsing => new Calibrating.PageSelect(deviceDescription, device),
             TypeCalibration.AdcDetails or TypeCalibration.AdcDetailsEx => new Calibrating.PR200.Views.ElementSelectionPage(
                 new Calibrating.PR200.Presenters.ElementSelectionPresenter(new Calibrating.PR200.Models.CalibratingDataModel(deviceDescription), device), device),
-            TypeCalibration.DatDetails => new PresentationLayer.Calibrating.PR100.Presenters.ElementSelectionPage(device,
-                new PresentationLayer.Calibrating.PR100.Presenters.DatElementSelectionPresenter(
+            TypeCalibration.DatDetails => new ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Presenters.ElementSelectionPage(device,
+                new ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Presenters.DatElementSelectionPresenter(
                     deviceDescription,
                     device,
                     new Calibrating.PR200.Models.CalibratingDataModel(deviceDescription))),
             TypeCalibration.PrmDetails => new Calibrating.PR200.Views.ElementSelectionPage(
                 new Calibrating.PRMx3.PrmElementSelectionPresenter(
                     new Calibrating.PR200.Models.CalibratingDataModel(deviceDescription), device, deviceDescription.Name), device),
-            TypeCalibration.ModuleCalibrationWithDat => new PresentationLayer.Calibrating.ConductWithDat.ConductElementSelectionPage(device,
-                deviceDescription, new PresentationLayer.Calibrating.PR100.Presenters.DatElementSelectionPresenter(
+            TypeCalibration.ModuleCalibrationWithDat => new ProgramRelayFBD.PresentationLayer.Calibrating.ConductWithDat.ConductElementSelectionPage(device,
+                deviceDescription, new ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Presenters.DatElementSelectionPresenter(
                     deviceDescription,
                     device,
                     new Calibrating.PR200.Models.CalibratingDataModel(deviceDescription))),

@@ -442,7 +442,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
             DisableOnlineDebugMode(schemeView);
 
             using(CancellationTokenSource cancellation = new CancellationTokenSource())
-            using(PresentationLayer.DeviceNotAnsweredView dlg = new PresentationLayer.DeviceNotAnsweredView(
+            using(ProgramRelayFBD.PresentationLayer.DeviceNotAnsweredView dlg = new ProgramRelayFBD.PresentationLayer.DeviceNotAnsweredView(
                 new ApplicationLayer.OnlineDebugging.DeviceNotAnsweredPresenter(DiscoveryDevice, cancellation)))
             {
                 DialogResult result = dlg.ShowDialog(_view.Window);

@@ -92,7 +92,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                 // Message mode lets each client write form one read unit. Up to three instances of
                 // this pipe name may exist at once, and the asynchronous option is required for
                 // the awaited connect and read calls.
-                await using (var pipeServer = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 3, PipeTransmissionMode.Message, PipeOptions.Asynchronous))
+                using (var pipeServer = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 3, PipeTransmissionMode.Message, PipeOptions.Asynchronous))
                 {
                     // A new factory per connection means nothing it holds carries over from one
                     // client to the next.

@@ -368,7 +368,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 
 		internal Task CreateNamedPipeAsync(string pipeName)
 		{
-			return StartPipeServer(pipeName);
+			return RunPipeServerAsync(pipeName);
 		}
 
 		private static void WriteAsync(NamedPipeServerStream pipeServer, string message)
@@ -412,7 +412,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 							HandleCompilationCompletedEvent)))
 				using (var memory = new MemoryStream())
 				{
-					await compiler.RunAsync(memory);
+					await compiler.RunAsync(memory, false);
 				}
 
 				callback("OpenProject " + fileName);
@@ -436,7 +436,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 							if (task.Result == null)
 								throw new InvalidOperationException();
 
-							serializing = ((DrawingDocument)task.Result).SerializeAsync(streamOut);
+							serializing = _serializationPresenter.SaveProject((DrawingDocument)task.Result, false);
 						}
 						catch (Exception e)
 						{

@@ -1,4 +1,4 @@
-// Stand-in for the maker's property grid (Owen.ExternalInterfaces.PropertyGridEx): the WinForms grid with its own toolbar icons, and the check of an edited value.
+// Stand-in for the maker's property grid (Owen.ExternalInterfaces.PropertyGridEx): the WinForms grid with its own toolbar icons, the kinds of grid objects that have nothing to reset, and the check of an edited value.
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -16,6 +16,16 @@ namespace Owen.ExternalInterfaces
 
         /// <summary>The icon of the button that sorts alphabetically.</summary>
         public Image SortIcon { get; set; }
+    }
+
+    /// <summary>An object of a property grid whose properties tell their own changes; it has no values to reset.</summary>
+    public interface IModifiedProperty
+    {
+    }
+
+    /// <summary>An object of a property grid that only shows a control's state; it has no values to reset.</summary>
+    public interface IDisplayControl
+    {
     }
 
     /// <summary>Reads the error that the object shown in a property grid gives for one of its properties.</summary>

@@ -51,6 +51,9 @@ namespace Owen.ProgrammableRelay
         /// <summary>Number of slots for interface modules.</summary>
         public int SlotCount { get; set; }
 
+        /// <summary>Number of modules the device is configured with.</summary>
+        public int ModulesCount { get; set; }
+
         /// <summary>How the device is debugged on line, or null when it cannot be.</summary>
         public OnlineDebugProtocolDescription OnlineDebugProtocolDescription { get; set; }
 

@@ -1,4 +1,3 @@
-using Nevron.System;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.ApplicationLayer;

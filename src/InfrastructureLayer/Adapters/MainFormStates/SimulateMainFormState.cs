@@ -1,6 +1,7 @@
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.InfrastructureLayer.Details.ContextMenuToolState;
 using ProgramRelayFBD.PresentationLayer;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;

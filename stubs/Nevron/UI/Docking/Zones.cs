@@ -243,6 +243,7 @@ namespace Nevron.UI.WinForm.Docking
         void PerformDock(NDockZone zone, DockStyle style);
         void AutoHide(AutoHideLocation location);
         void Float();
+        void Float(Rectangle bounds);
         void Display();
         void Activate();
         void Close();

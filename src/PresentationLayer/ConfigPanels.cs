@@ -1,7 +1,8 @@
 using System.IO;
 using System.Windows.Forms;
+using ProgramRelayFBD.InfrastructureLayer.Details;
 
-namespace ProgramRelayFBD.InfrastructureLayer.Details
+namespace ProgramRelayFBD.PresentationLayer
 {
     /// <summary>
     /// Keeps the layout of the docking panels of the main window between sessions, in a file of the user's
