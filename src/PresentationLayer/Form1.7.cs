@@ -107,6 +107,13 @@ namespace ProgramRelayFBD.PresentationLayer
 		}
 
 		/// <summary>
+		/// Shows the date and time being set by dragging the time panel on the panel's tooltip.
+		/// </summary>
+		private void UpdateTimePanel() {
+			panelTimeSimulator.ToolTipText = _panelTimeSimulatorHelper.ToolText;
+		}
+
+		/// <summary>
 		/// Сделать видимым чтение по сети.
 		/// </summary>
 		public void SetVisibleNetReading(bool visibled) {
@@ -417,9 +424,9 @@ namespace ProgramRelayFBD.PresentationLayer
 			var deviceSettingsView = new DeviceSettingsView();
 			try {
 				_presenter.ShowDeviceSettings(
-					settingsView: deviceSettingsView,
-					owner: this,
-					progress: new ShowProgressForm(this, deviceSettingsView)
+					view: deviceSettingsView,
+					wnd: this,
+					showProgressForm: new ShowProgressForm(this, deviceSettingsView)
 				);
 
 				propertyGrid.Refresh();
@@ -483,7 +490,7 @@ namespace ProgramRelayFBD.PresentationLayer
 			switch(panelProperty.DockState) {
 			case DockState.AutoHideLeft:
 			case DockState.AutoHideRight:
-				_presenter.FlashControl(propertyGrid, GetActiveView());
+				_presenter.FlashControl(propertyGrid, (Control)GetActiveView());
 				break;
 			case DockState.Docked:
 				panelProperty.Activate();

@@ -325,12 +325,13 @@ namespace Owen.ProgrammableRelay
         ToBitConst,
         GetVariable,
         SetVariable,
+        Загрузить,
 
         /// <summary>The counter CT, as saved projects name its block.</summary>
         CT = CTC,
 
         /// <summary>The counter CTN, as saved projects name its block.</summary>
-        CTN = CTCFB,
+        CTN = CTCFB
     }
 
     /// <summary>Memory area that holds a program variable.</summary>
