@@ -39,9 +39,9 @@ public sealed class ComponentManagerOnlineProxy : IDisposable {
     // Name chosen before the copy so the catch block can delete a partial file.
     localFileName = GenerateTempFileName();
     try {
-      await using var memoryStream = new MemoryStream();
+      using var memoryStream = new MemoryStream();
       await source.CopyToAsync(memoryStream);
-      await File.WriteAllBytesAsync(localFileName, memoryStream.ToArray());
+      await Task.Run(() => File.WriteAllBytes(localFileName, memoryStream.ToArray()));
       // Cache maps are updated on the context thread, guarding against a parallel download of the
       // same file adding a duplicate key.
       context.Post(_ => {

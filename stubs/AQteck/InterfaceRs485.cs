@@ -1,4 +1,5 @@
-// Stand-in for the RS-485 interface library's saved variables and the events it raises while a project loads (AQteck.InterfaceRs485.Models).
+// Stand-in for the RS-485 interface library's saved variables, device templates and the events it raises while a project loads (AQteck.InterfaceRs485.Models).
+using System.Windows.Forms;
 using Owen.General;
 using Owen.ProgrammableRelay;
 
@@ -129,5 +130,90 @@ namespace AQteck.InterfaceRs485.Models
         public object Target { get; }
 
         public BaseReferenceToVariableDescriptor ReferenceToVariable { get; }
+    }
+}
+
+namespace AQteck.InterfaceRs485.Models
+{
+    /// <summary>
+    /// A variable that a device template describes: its name, type, first register and comment.
+    /// </summary>
+    public sealed class DeviceMetaDataVariable
+    {
+        public DeviceMetaDataVariable(string name, VariableType dataType, uint register, string comment)
+        {
+            Name = name;
+            DataType = dataType;
+            Register = register;
+            Comment = comment;
+        }
+
+        public string Name { get; }
+
+        public VariableType DataType { get; }
+
+        public uint Register { get; }
+
+        public string Comment { get; }
+    }
+
+    /// <summary>
+    /// The saved metadata of a device template: the component's description and the variables.
+    /// </summary>
+    public sealed class DeviceMetaDataSnapshot
+    {
+        public DeviceMetaDataSnapshot(ComponentMetaDataSnapshot componentMetaData, IEnumerable<DeviceMetaDataVariable> variables)
+        {
+            ComponentMetaData = componentMetaData;
+            Variables = variables.ToArray();
+        }
+
+        public ComponentMetaDataSnapshot ComponentMetaData { get; }
+
+        public IReadOnlyList<DeviceMetaDataVariable> Variables { get; }
+    }
+
+    /// <summary>
+    /// The metadata of a template of a device on the RS-485 line, as the component managers list it.
+    /// </summary>
+    public sealed class DeviceMetaData : ComponentMetaDataBase
+    {
+        public DeviceMetaData(DeviceMetaDataSnapshot snapshot)
+            : base(snapshot.ComponentMetaData.Image, snapshot.ComponentMetaData.Tags, snapshot.ComponentMetaData.CreationDateTime,
+                snapshot.ComponentMetaData.ModificationDateTime)
+        {
+            UniqueId = snapshot.ComponentMetaData.UniqueId;
+            ModificationId = snapshot.ComponentMetaData.ModificationId;
+            Name = snapshot.ComponentMetaData.Name;
+            Description = snapshot.ComponentMetaData.Description;
+            Author = snapshot.ComponentMetaData.Author;
+            GroupName = snapshot.ComponentMetaData.GroupName;
+            Variables = snapshot.Variables;
+        }
+
+        public override ComponentTypesEnum Type => ComponentTypesEnum.Device;
+
+        public IReadOnlyList<DeviceMetaDataVariable> Variables { get; }
+
+        public DeviceMetaDataSnapshot CreateSnapshot() => new DeviceMetaDataSnapshot(CreateMetaDataSnapshot(), Variables);
+
+        /// <summary>A list of the template's variables under its description.</summary>
+        public override Control CreateMetaDataView()
+        {
+            var list = new ListView { View = View.Details, Dock = DockStyle.Top, Height = 200, FullRowSelect = true };
+            list.Columns.Add(nameof(DeviceMetaDataVariable.Name), 120);
+            list.Columns.Add(nameof(DeviceMetaDataVariable.DataType), 60);
+            list.Columns.Add(nameof(DeviceMetaDataVariable.Register), 60);
+            list.Columns.Add(nameof(DeviceMetaDataVariable.Comment), 200);
+            foreach (var variable in Variables)
+            {
+                list.Items.Add(new ListViewItem(new[] { variable.Name, variable.DataType.ToString(), variable.Register.ToString(), variable.Comment }));
+            }
+
+            var panel = new Panel { Dock = DockStyle.Top, AutoSize = true };
+            panel.Controls.Add(list);
+            panel.Controls.Add(new Label { Text = Description, Dock = DockStyle.Top, AutoSize = true });
+            return panel;
+        }
     }
 }

@@ -71,6 +71,79 @@ namespace STContext.Messages.Commands
 
         public object Editor { get; }
     }
+
+    /// <summary>
+    /// Asks the add-on for a new function; it returns the function and its editor.
+    /// </summary>
+    public sealed class CreateFunctionCommand : Command
+    {
+    }
+
+    /// <summary>
+    /// Opens the function in the add-on's editor.
+    /// </summary>
+    public sealed class EditFunctionCommand : Command
+    {
+        public EditFunctionCommand(Function function)
+        {
+            Function = function;
+        }
+
+        public Function Function { get; }
+    }
+
+    /// <summary>
+    /// Compiles every function, for the device whose stack cells have the size given.
+    /// </summary>
+    public sealed class CompileFunctionsCommand : Command
+    {
+        public CompileFunctionsCommand(int stackCellSize)
+        {
+            StackCellSize = stackCellSize;
+        }
+
+        public int StackCellSize { get; }
+    }
+
+    /// <summary>
+    /// Asks for the places that call the function and keeps them followed until
+    /// <see cref="EndObserveFunctionUsagesCommand"/>.
+    /// </summary>
+    public sealed class BeginObserveFunctionUsagesCommand : Command
+    {
+        public BeginObserveFunctionUsagesCommand(Guid functionUId)
+        {
+            FunctionUId = functionUId;
+        }
+
+        public Guid FunctionUId { get; }
+    }
+
+    /// <summary>
+    /// Takes back the last change made in the function's editor.
+    /// </summary>
+    public sealed class UndoCommand : Command
+    {
+        public UndoCommand(Guid functionId)
+        {
+            FunctionId = functionId;
+        }
+
+        public Guid FunctionId { get; }
+    }
+
+    /// <summary>
+    /// Makes again the last change taken back in the function's editor.
+    /// </summary>
+    public sealed class RedoCommand : Command
+    {
+        public RedoCommand(Guid functionId)
+        {
+            FunctionId = functionId;
+        }
+
+        public Guid FunctionId { get; }
+    }
 }
 
 namespace STContext.Messages.CommandResults
@@ -96,5 +169,47 @@ namespace STContext.Messages.CommandResults
         }
 
         public byte[] Stack { get; }
+    }
+
+    /// <summary>
+    /// A function made by the add-on and the editor it is shown in.
+    /// </summary>
+    public sealed class CreateFunctionResult : CommandResult
+    {
+        public CreateFunctionResult(Function function, object editor)
+        {
+            Function = function;
+            Editor = editor;
+        }
+
+        public Function Function { get; }
+
+        public object Editor { get; }
+    }
+
+    /// <summary>
+    /// The editor the function is shown in.
+    /// </summary>
+    public sealed class EditFunctionResult : CommandResult
+    {
+        public EditFunctionResult(object editor)
+        {
+            Editor = editor;
+        }
+
+        public object Editor { get; }
+    }
+
+    /// <summary>
+    /// The code compiled from each function.
+    /// </summary>
+    public sealed class CompileFunctionsResult : CommandResult
+    {
+        public CompileFunctionsResult(CompiledFunction[] functions)
+        {
+            Functions = functions;
+        }
+
+        public CompiledFunction[] Functions { get; }
     }
 }

@@ -14,6 +14,7 @@ using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
 using Owen.General.OnlineDescriptions;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.Interfaces;
 using ProgramRelayFBD.ApplicationLayer.Macros;
 using ProgramRelayFBD.ApplicationLayer.OnlineResources;
@@ -21,8 +22,10 @@ using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.HyperLinks;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.Models;
+using ProgramRelayFBD.PresentationLayer.Presenters;
 using Svg;
 
 #nullable enable
@@ -138,6 +141,33 @@ public sealed class ImportComponentToProjectService : IImportMacroToProjectServi
         // duplicate.
         _deviceTemplateRepository.RemoveTemplate(templateId);
         _deviceTemplateRepository.AddTemplate(templateId, templateFileName);
+    }
+
+    /// <summary>
+    /// Registers every device template of the user's device folder under the id its metadata
+    /// carries, so the component managers see which templates the project already has. A template
+    /// whose metadata cannot be read is reported in the log and left out.
+    /// </summary>
+    public async Task InitializeDeviceTemplates(HidingOuputLogPresenter logPresenter, IReadFromFileService readFromFileService,
+        DeviceMetaDataReader deviceMetaDataReader)
+    {
+        _deviceTemplateRepository.RemoveAllTemplates();
+        if (!Directory.Exists(Brand.Current.LocalNetDevicesPath))
+            return;
+
+        foreach (var templateFile in Directory.GetFiles(Brand.Current.LocalNetDevicesPath, "*.dvtp*"))
+        {
+            try
+            {
+                var metaData = await readFromFileService.Read(templateFile,
+                    stream => deviceMetaDataReader.ReadFromZipStreamAsync(stream));
+                AddDeviceTemplate(metaData.UniqueId, templateFile);
+            }
+            catch (Exception)
+            {
+                logPresenter.AddError(string.Format(Properties.Resources.ComponentMetaDataMissingFileError, Path.GetFileName(templateFile)));
+            }
+        }
     }
 
     /// <summary>

@@ -83,6 +83,8 @@ namespace Nevron.UI
         public SmoothingMode TextSmoothingMode { get; set; }
         public NFillStyle TextFillStyle { get; set; }
         public NRectShape Glyph { get; set; }
+        /// <summary>Layout of the text: trimming, alignment and margins.</summary>
+        public NRichTextFormat RichTextFormat { get; set; }
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the maker's general helpers (Owen.General): expression, byte, cancellation and task extensions.
+// Stand-in for the maker's general helpers (Owen.General): expression, byte, cancellation, folder and task extensions.
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -31,6 +31,31 @@ namespace Owen.General
             }
             catch (ObjectDisposedException)
             {
+            }
+        }
+
+        /// <summary>
+        /// Copies the folder's files to <paramref name="destination"/>, made if missing, replacing files of the same
+        /// name; with <paramref name="copySubDirectories"/> its sub-folders are copied the same way.
+        /// </summary>
+        public static void DirectoryCopy(this DirectoryInfo source, string destination, bool copySubDirectories)
+        {
+            if (!source.Exists)
+            {
+                throw new DirectoryNotFoundException(source.FullName);
+            }
+            Directory.CreateDirectory(destination);
+            foreach (var file in source.GetFiles())
+            {
+                file.CopyTo(Path.Combine(destination, file.Name), true);
+            }
+            if (!copySubDirectories)
+            {
+                return;
+            }
+            foreach (var directory in source.GetDirectories())
+            {
+                directory.DirectoryCopy(Path.Combine(destination, directory.Name), true);
             }
         }
     }

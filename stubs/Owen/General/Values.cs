@@ -33,16 +33,19 @@ namespace Owen.General
         }
     }
 
-    /// <summary>The kinds of library components.</summary>
+    /// <summary>
+    /// The kinds of library components. The type filter and the component lists name the same kinds twice: a
+    /// network device is a device template, a macro device a macro.
+    /// </summary>
     public enum ComponentTypesEnum
     {
         All,
         Device,
         Macro,
-        NetDevice,
-        MacroDevice,
-        DeviceTemplate,
-        Folder
+        Folder,
+        NetDevice = Device,
+        MacroDevice = Macro,
+        DeviceTemplate = Device
     }
 
     /// <summary>

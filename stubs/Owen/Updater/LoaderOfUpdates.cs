@@ -29,20 +29,20 @@ namespace Owen.Updater
         /// <summary>Folder the updates are kept in on this machine.</summary>
         public string LocalPath { get; }
 
-        public Task<Stream> OpenFileAsync(string fileName) => OpenFileAsync(_address, fileName);
+        public Task<LoadedFileStream> OpenFileAsync(string fileName) => OpenFileAsync(_address, fileName);
 
         /// <summary>Opens a file of the site or folder at <paramref name="address"/>; the whole file is read into memory.</summary>
-        public static async Task<Stream> OpenFileAsync(string address, string fileName)
+        public static async Task<LoadedFileStream> OpenFileAsync(string address, string fileName)
         {
             if (Uri.TryCreate(address, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
             {
                 var bytes = await Client.GetByteArrayAsync(new Uri(new Uri(address.EndsWith("/") ? address : address + "/"), fileName)).ConfigureAwait(false);
-                return new MemoryStream(bytes);
+                return new LoadedFileStream(bytes);
             }
 
             var path = Path.Combine(address, fileName);
             using var file = File.OpenRead(path);
-            var memory = new MemoryStream();
+            var memory = new LoadedFileStream();
             await file.CopyToAsync(memory).ConfigureAwait(false);
             memory.Position = 0;
             return memory;
@@ -63,6 +63,25 @@ namespace Owen.Updater
         }
 
         public IEnumerable<ExecutableParameters> GetExecutableParameters() => _executables;
+    }
+
+    /// <summary>A file read from a library or update site, held in memory; callers release it with <c>await using</c>.</summary>
+    public sealed class LoadedFileStream : MemoryStream, IAsyncDisposable
+    {
+        public LoadedFileStream()
+        {
+        }
+
+        public LoadedFileStream(byte[] buffer)
+            : base(buffer)
+        {
+        }
+
+        public ValueTask DisposeAsync()
+        {
+            Dispose();
+            return default;
+        }
     }
 
     /// <summary>A build of the program the update site offers.</summary>

@@ -43,5 +43,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels
             CreationDateTime = snapshot.CreationDateTime.ToBinary(),
             ModificationDateTime = snapshot.ModificationDateTime.ToBinary()
         };
+
+        internal ComponentMetaDataSnapshot CreateSnapshot() =>
+            new(UniqueId, ModificationId, Name, Description, Author, GroupName, Tags ?? Array.Empty<string>(), Image,
+                DateTime.FromBinary(CreationDateTime), DateTime.FromBinary(ModificationDateTime));
     }
 }
