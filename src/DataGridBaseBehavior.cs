@@ -37,7 +37,7 @@ namespace ProgramRelayFBD
         /// Оставляет видимыми строки, переменные которых удовлетворяют спецификации и фильтру;
         /// пустой фильтр не ограничивает
         /// </summary>
-        public void Filter<T>(SourceList<T> source, Func<T, bool>? filter = null)
+        public void Filter<T>(IFilterable<T> source, Func<T, bool>? filter = null)
             where T : VariableInfoBaseDecorator
         {
             source.Filter(item => (_specification == null || _specification.IsSatisfied(item.InfoVariable))

@@ -48,7 +48,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.SchemeEditor
             DrawingDocument drawing, bool isSelectedModeOnly)
         {
             // In selected mode the pages show only the selection instead of every variable.
-            var mode = isSelectedModeOnly ? VariablePageMode.Selected : VariablePageMode.Common; 
+            var mode = isSelectedModeOnly ? VariablePageMode.SelectOnly : VariablePageMode.Default; 
             yield return pagesFactory.CreateRamVariablesPage(DataGridDefaultBehavior.Instance, mode);
             // The service page is optional and is skipped when the factory returns null.
             var servicePage = pagesFactory.CreateServiceVariablesPage(true);

@@ -55,10 +55,10 @@ namespace ProgramRelayFBD.PresentationLayer.Views
             this.DescriptionColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.ModificationDateColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.ProjectStateColumn = new ProgramRelayFBD.ApplicationLayer.DataGridViewGifColumn();
-            this._textFilterView = new ProgramRelayFBD.PresentationLayer.Views.TextFilterView();
+            this._textFilterView = new ProgramRelayFBD.TextFilterView();
             this.categoryFilterView = new ProgramRelayFBD.PresentationLayer.Views.CategoryFilterView();
-            this.typesComboBox = new ProgramRelayFBD.PresentationLayer.Views.ValueBindingNComboBox();
-            this.valueBindingNComboBox = new ProgramRelayFBD.PresentationLayer.Views.ValueBindingNComboBox();
+            this.typesComboBox = new ProgramRelayFBD.ValueBindingNComboBox();
+            this.valueBindingNComboBox = new ProgramRelayFBD.ValueBindingNComboBox();
             this.nuiPanel1.SuspendLayout();
             this.tableLayoutPanel2.SuspendLayout();
             this.nGroupBox1.SuspendLayout();

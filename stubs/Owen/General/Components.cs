@@ -1,4 +1,4 @@
-// Stand-in for the maker's library component descriptions (Owen.General, Owen.General.OnlineDescriptions): metadata of macros and devices, online catalog entries, categories and selection.
+// Stand-in for the maker's library component descriptions (Owen.General, Owen.General.OnlineDescriptions): metadata of macros and devices, online catalog entries and selection.
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -160,22 +160,6 @@ namespace Owen.General.OnlineDescriptions
     public interface IViewableMetaData
     {
         Control CreateMetaDataView();
-    }
-
-    /// <summary>A category of components, with how many components have it.</summary>
-    public sealed class Category
-    {
-        public Category(string name, int count)
-        {
-            Name = name;
-            Count = count;
-        }
-
-        public string Name { get; }
-
-        public int Count { get; }
-
-        public override string ToString() => $"{Name} ({Count})";
     }
 
     /// <summary>An entry of an online catalog of components, read from the catalog's XML.</summary>

@@ -19,6 +19,9 @@ namespace Owen.General
         }
 
         public T Value { get; set; }
+
+        /// <summary>Set by a handler to stop the action the event announces.</summary>
+        public bool Canceled { get; set; }
     }
 
     /// <summary>The screens of the device could not be built into the program.</summary>
@@ -46,46 +49,6 @@ namespace Owen.General
         NetDevice = Device,
         MacroDevice = Macro,
         DeviceTemplate = Device
-    }
-
-    /// <summary>
-    /// The components of a form or control that, when disposed, first unbind the controls of their owner, so no
-    /// binding reads a list that is being disposed.
-    /// </summary>
-    public sealed class ContainerThatFirstClearBindings : Container
-    {
-        private readonly Control _owner;
-
-        public ContainerThatFirstClearBindings(Control owner)
-        {
-            _owner = owner;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && _owner != null)
-            {
-                ClearBindings(_owner);
-            }
-            base.Dispose(disposing);
-        }
-
-        private static void ClearBindings(Control control)
-        {
-            control.DataBindings.Clear();
-            if (control is DataGridView grid)
-            {
-                grid.DataSource = null;
-            }
-            else if (control is ListControl list)
-            {
-                list.DataSource = null;
-            }
-            foreach (Control child in control.Controls)
-            {
-                ClearBindings(child);
-            }
-        }
     }
 
     /// <summary>Loads plug-in modules: an assembly file and a class in it.</summary>

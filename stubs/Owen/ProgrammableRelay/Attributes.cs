@@ -34,6 +34,16 @@ namespace Owen.ProgrammableRelay.Attributes
             return IsNegative ? !matches : matches;
         }
     }
+}
+
+namespace Owen.ProgrammableRelay
+{
+    /// <summary>Marks the properties shown only for devices with retained memory.</summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    public sealed class BrowsableOfRetainAttribute : Attribute
+    {
+        public bool IsBrowsable(DeviceDescription description) => DeviceDescription.ExistTypeStorage(description, StorageType.Retain);
+    }
 
     /// <summary>Marks the types of values that only devices able to compute with floats take.</summary>
     [AttributeUsage(AttributeTargets.Field)]
@@ -45,15 +55,5 @@ namespace Owen.ProgrammableRelay.Attributes
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class BrowsableStringAttribute : Attribute
     {
-    }
-}
-
-namespace Owen.ProgrammableRelay
-{
-    /// <summary>Marks the properties shown only for devices with retained memory.</summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-    public sealed class BrowsableOfRetainAttribute : Attribute
-    {
-        public bool IsBrowsable(DeviceDescription description) => DeviceDescription.ExistTypeStorage(description, StorageType.Retain);
     }
 }

@@ -7,6 +7,7 @@ using Owen.General;
 using Owen.General.Interfaces;
 using Owen.General.OnlineDescriptions;
 using ProgramRelayFBD.Properties;
+using Category = ProgramRelayFBD.PresentationLayer.Views.CategoryFilterView.Category;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources
 {

@@ -381,13 +381,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources
             }
             
             // FileMode.Create overwrites a file that already exists at the indexed path.
-            await using var libraryFileStream = new FileStream(fullName, new FileStreamOptions
-            {
-                Options = FileOptions.Asynchronous,
-                Access = FileAccess.Write,
-                Mode = FileMode.Create,
-                Share = FileShare.Write
-            });
+            using var libraryFileStream = new FileStream(fullName, FileMode.Create, FileAccess.Write, FileShare.Write, 4096,
+                FileOptions.Asynchronous);
 
             await stream.CopyToAsync(libraryFileStream);
             return fullName;
@@ -403,7 +398,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources
             // The root gets a trailing separator so that a sibling folder sharing the prefix does
             // not pass. For example, root "C:\Lib" becomes "C:\Lib\", and "C:\Library\x.xml" no
             // longer matches.
-            if (!root.EndsWith(Path.DirectorySeparatorChar) && !root.EndsWith(Path.AltDirectorySeparatorChar))
+            if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()) && !root.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
             {
                 root += Path.DirectorySeparatorChar;
             }

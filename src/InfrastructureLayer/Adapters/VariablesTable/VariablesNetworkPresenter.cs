@@ -7,6 +7,7 @@ using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
+using ProgramRelayFBD.DomainLayer.Behaviors;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Events;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;

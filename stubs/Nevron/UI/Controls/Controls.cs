@@ -142,6 +142,9 @@ namespace Nevron.UI.WinForm.Controls
         public NPalette Palette { get; } = new NPalette();
         public bool Selectable { get; set; } = true;
 
+        /// <summary>Room between the tab strip and the pages, on each side.</summary>
+        public new Padding Padding { get; set; }
+
         /// <summary>The selected page.</summary>
         public new NTabPage SelectedTab
         {
