@@ -84,6 +84,8 @@ namespace Nevron.UI
         public NFillStyle TextFillStyle { get; set; }
         public NRectShape Glyph { get; set; }
         public NThemeFontInfo FontInfo { get; set; }
+        /// <summary>Layout of the text: trimming, alignment and margins.</summary>
+        public NRichTextFormat RichTextFormat { get; set; }
     }
 
     /// <summary>The font of a themed item: family name, size in points and style.</summary>
