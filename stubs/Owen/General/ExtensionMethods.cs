@@ -1,4 +1,4 @@
-// Stand-in for the maker's general helpers (Owen.General): expression, byte, exception, culture, cancellation, folder and task extensions.
+// Stand-in for the maker's general helpers (Owen.General): expression, enum, byte, exception, culture, cancellation, folder and task extensions.
 using System.Globalization;
 using System.Linq.Expressions;
 using System.Threading;
@@ -8,6 +8,9 @@ namespace Owen.General
 {
     public static class ExtensionMethods
     {
+        /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
+        public static string ToDisplayName(this Enum value) => Owen.ExternalInterfaces.EnumTypeConverter.GetDisplayName(value);
+
         /// <summary>Name of the property or field that the expression reads, e.g. <c>() => x.Name</c> gives "Name".</summary>
         public static string GetPropertyName<T>(this Expression<Func<T>> expression)
         {
@@ -95,6 +98,23 @@ namespace Owen.General
                 : TaskScheduler.Current;
             return task.ContinueWith(t => handler(t.Exception),
                 CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, scheduler);
+        }
+
+        /// <summary>Completes the source with the default result after the delay, or cancels it when the token is cancelled first; returns its task.</summary>
+        public static Task<T> Delay<T>(this TaskCompletionSource<T> source, int millisecondsDelay, CancellationToken cancellationToken)
+        {
+            Task.Delay(millisecondsDelay, cancellationToken).ContinueWith(t =>
+            {
+                if (t.IsCanceled)
+                {
+                    source.TrySetCanceled();
+                }
+                else
+                {
+                    source.TrySetResult(default);
+                }
+            }, TaskScheduler.Default);
+            return source.Task;
         }
 
         public static Task WhenAll(this TaskFactory factory, params Task[] tasks) => Task.WhenAll(tasks);
