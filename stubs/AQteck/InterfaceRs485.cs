@@ -1,4 +1,5 @@
-// Stand-in for the RS-485 interface library's saved variables and the events it raises while a project loads (AQteck.InterfaceRs485.Models).
+// Stand-in for the RS-485 interface library's saved variables, device templates and the events it raises while a project loads (AQteck.InterfaceRs485.Models).
+using System.Windows.Forms;
 using Owen.General;
 using Owen.ProgrammableRelay;
 

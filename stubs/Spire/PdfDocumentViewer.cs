@@ -1,32 +1,31 @@
-// Stand-in for the PDF viewer control (Spire.PdfViewer.Forms): names the loaded document and hands printing to the system.
+// Stand-in for the PDF viewer control (Spire.PdfViewer.Forms): no PDF renderer is served, so the control names the loaded file and hands it to the system's viewer.
 using System.Diagnostics;
-using System.Drawing;
-using System.IO;
-using System.Windows.Forms;
 
 namespace Spire.PdfViewer.Forms
 {
-    /// <summary>How the viewer fits the pages into its window.</summary>
+    /// <summary>How the pages are fitted into the control.</summary>
     public enum ZoomMode
     {
         Default,
         FitPage,
-        FitWidth,
+        FitWidth
     }
 
     /// <summary>
-    /// A panel that shows which PDF file is loaded; the pages themselves are not rendered.
+    /// A viewer of one PDF document. It shows the name of the file it loaded; printing opens the file
+    /// in the viewer the system has for it.
     /// </summary>
-    public class PdfDocumentViewer : Panel
+    public class PdfDocumentViewer : UserControl
     {
-        private readonly Label _label = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter };
+        private readonly LinkLabel _fileLabel = new LinkLabel { Dock = DockStyle.Top, AutoSize = true };
 
         public PdfDocumentViewer()
         {
-            Controls.Add(_label);
+            Controls.Add(_fileLabel);
+            _fileLabel.LinkClicked += (_, _) => PrintDoc();
         }
 
-        /// <summary>The path of the loaded document, null before one is loaded.</summary>
+        /// <summary>The file loaded last, or null.</summary>
         public string FileName { get; private set; }
 
         public int MultiPagesThreshold { get; set; }
@@ -35,27 +34,22 @@ namespace Spire.PdfViewer.Forms
 
         public ZoomMode ZoomMode { get; set; }
 
-        /// <summary>Loads a PDF file; a missing file throws FileNotFoundException.</summary>
         public void LoadFromFile(string fileName)
         {
             if (!File.Exists(fileName))
             {
-                throw new FileNotFoundException(fileName, fileName);
+                throw new FileNotFoundException(null, fileName);
             }
-
             FileName = fileName;
-            _label.Text = Path.GetFileName(fileName);
+            _fileLabel.Text = Path.GetFileName(fileName);
         }
 
-        /// <summary>Sends the loaded document to the system's print handler for PDF files.</summary>
         public void PrintDoc()
         {
-            if (FileName == null)
+            if (FileName != null)
             {
-                return;
+                Process.Start(new ProcessStartInfo(FileName) { UseShellExecute = true });
             }
-
-            Process.Start(new ProcessStartInfo(FileName) { Verb = "print", UseShellExecute = true });
         }
     }
 }

@@ -121,9 +121,10 @@ namespace Owen.Compiling
             _lastProgram = programItem.Program;
         }
 
-        /// <summary>Builds the elements in order; the state decides how each is built.</summary>
+        /// <summary>Builds the elements in order, the code from its start; the state decides how each is built.</summary>
         public void CompilingElements(ProgramCode program, IEnumerable<IBuildingElement> elements, CancellationToken cancellationToken)
         {
+            program.RestartCode();
             State.HandleStartBuilding();
             try
             {
@@ -147,7 +148,11 @@ namespace Owen.Compiling
         }
     }
 
-    /// <summary>Builders of the blocks that need more than their operation code: each reserves the block's memory and adds its code.</summary>
+    /// <summary>
+    /// Builders of the blocks that need more than their operation code: each reserves the block's memory and adds its code.
+    /// A block's instance is made on the first pass over the program with the presets its element gives (a timer's times in
+    /// ms from the seconds the element holds, a counter's count) in its fields, and kept from then on.
+    /// </summary>
     public static class BuilderFactory
     {
         public static readonly IReadOnlyDictionary<FB, Func<ProgramCode, IBuilderContract, object>> Builders =
@@ -161,19 +166,81 @@ namespace Owen.Compiling
                     var value = ToBytes(element.GetValueToBuilder("Value", program));
                     program.AddConstantBlockToCode(value);
                     return value;
+                case FB.RS:
+                    // A bit constant: the operation sets (1) or resets (0) the cell it pushes.
+                    var bit = ToBytes(element.GetValueToBuilder("Value", program));
+                    program.AddVariableBlockToCode(BitConverter.ToInt32(bit, 0) != 0 ? 1 : 0, block);
+                    return bit;
+                case FB.Сохранить:
+                    // Writing to a field of the linked block, whose instance must be built before: the operation stores into the
+                    // field's variable.
+                    var linked = element.GetValueToBuilder("ValueType", program);
+                    var target = program.BlockInstances.FirstOrDefault(item => ReferenceEquals(item.Owner, linked))
+                        ?? throw new InvalidOperationException($"{linked} has no instance in the program yet.");
+                    program.AddVariableBlockToCode(target.GetVariables()[Convert.ToInt32(element.GetValueToBuilder("Value", program))].Id, block);
+                    return target;
                 case FB.TimerPuls:
                 case FB.TimerOn:
                 case FB.TOF:
                 case FB.BLINK:
-                    var timer = program.CreateBlockInstance(element, block);
-                    program.AddFunctionalBlockToCode(timer);
-                    return timer.Instance.Address;
+                    return AddInstance(program, element, block).Instance.Address;
                 default:
-                    var instance = program.CreateBlockInstance(element, block);
-                    program.AddFunctionalBlockToCode(instance);
-                    return instance;
+                    return AddInstance(program, element, block);
             }
         }
+
+        /// <summary>
+        /// The element's instance of a block apart from the program's code: with shared data the instance that the code uses,
+        /// otherwise a new one; an instance made now gets its presets.
+        /// </summary>
+        internal static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element, FB block)
+        {
+            if (isShareData)
+            {
+                var shared = program.GetOrCreateBlockInstance(element, block, out var created);
+                if (created)
+                    SetPresets(shared, program);
+                return shared;
+            }
+
+            var memory = program.Generator.CreateVariable(program.Generator.NextFreeVariableId(), VariableType.FunctionBlock, StorageType.Static, null);
+            var instance = new FunctionalBlockInstance(element, block, memory, program.Generator);
+            SetPresets(instance, program);
+            return instance;
+        }
+
+        /// <summary>Adds the block and its instance to the code; an instance made now gets its presets, a counter's in retained memory when its element asks.</summary>
+        private static FunctionalBlockInstance AddInstance(ProgramCode program, IBuilderContract element, FB block)
+        {
+            var retained = block is FB.CTC or FB.CTCFB && Convert.ToBoolean(element.GetValueToBuilder("IsUseRetain", program));
+            var instance = program.GetOrCreateBlockInstance(element, block, out var created, retained ? StorageType.Retain : StorageType.Static);
+            if (created)
+                SetPresets(instance, program);
+            program.AddFunctionalBlockToCode(instance);
+            return instance;
+        }
+
+        /// <summary>Puts the presets that the instance's element gives in the fields where the block reads them.</summary>
+        private static void SetPresets(FunctionalBlockInstance instance, ProgramCode program)
+        {
+            var element = (IBuilderContract)instance.Owner;
+            var presets = instance.Block switch
+            {
+                FB.TimerPuls or FB.TimerOn or FB.TOF => new[] { Milliseconds(element.GetValueToBuilder("Time", program)) },
+                FB.BLINK => new[] { Milliseconds(element.GetValueToBuilder("TimeOn", program)), Milliseconds(element.GetValueToBuilder("TimeOff", program)) },
+                FB.CTC => new[] { Count(element.GetValueToBuilder("Value", program)) },
+                FB.CTCFB => new[] { 0u, 0u, 0u, Count(element.GetValueToBuilder("Value", program)) },
+                _ => Array.Empty<uint>(),
+            };
+            var fields = instance.GetVariables();
+            for (var index = 0; index < presets.Length; index++)
+                fields[index].SetSimulationValue(BitConverter.GetBytes(presets[index]));
+        }
+
+        /// <summary>Milliseconds, rounded, of a time in seconds.</summary>
+        private static uint Milliseconds(object seconds) => (uint)Math.Floor(Convert.ToSingle(seconds) * 1000 + 0.5);
+
+        private static uint Count(object value) => Convert.ToUInt32(value);
 
         private static byte[] ToBytes(object value) => value switch
         {

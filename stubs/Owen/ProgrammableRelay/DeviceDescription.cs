@@ -46,10 +46,13 @@ namespace Owen.ProgrammableRelay
 
         public ushort LoaderDeviceVersion { get; set; }
 
-        public int ExtensionSlotCount { get; set; }
+        public uint ExtensionSlotCount { get; set; }
 
         /// <summary>Number of slots for interface modules.</summary>
         public int SlotCount { get; set; }
+
+        /// <summary>Number of modules the device is configured with.</summary>
+        public int ModulesCount { get; set; }
 
         /// <summary>How the device is debugged on line, or null when it cannot be.</summary>
         public OnlineDebugProtocolDescription OnlineDebugProtocolDescription { get; set; }
@@ -459,5 +462,8 @@ namespace Owen.ProgrammableRelay
         public List<Rs485ReadFunction> ReadFunctions { get; set; } = new();
 
         public List<Rs485WriteFunction> WriteFunctions { get; set; } = new();
+
+        /// <summary>How many requests the master may send in one cycle; a negative value means no limit.</summary>
+        public int MaxRequestCount { get; set; } = -1;
     }
 }

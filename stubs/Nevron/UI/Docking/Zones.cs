@@ -243,6 +243,7 @@ namespace Nevron.UI.WinForm.Docking
         void PerformDock(NDockZone zone, DockStyle style);
         void AutoHide(AutoHideLocation location);
         void Float();
+        void Float(Rectangle bounds);
         void Display();
         void Activate();
         void Close();
@@ -347,6 +348,13 @@ namespace Nevron.UI.WinForm.Docking
             Visible = true;
             DockState = DockState.Floating;
             _floatingWindow.Show();
+        }
+
+        /// <summary>Shows the panel in a tool window of its own, placed at the given bounds.</summary>
+        public void Float(Rectangle bounds)
+        {
+            Float();
+            _floatingWindow.Bounds = bounds;
         }
 
         /// <summary>
