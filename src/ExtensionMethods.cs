@@ -1,8 +1,10 @@
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 
 namespace ProgramRelayFBD
 {
@@ -15,6 +17,18 @@ namespace ProgramRelayFBD
             return intOutDescriptions
                 .Select(item => item.CreateContainerParameterLocation())
                 .Distinct();
+        }
+
+        /// <summary>
+        /// The control's parents, nearest first, up to the top-level control.
+        /// </summary>
+        [Obsolete]
+        public static IEnumerable<Control> GetParents(this Control control)
+        {
+            for (var parent = control.Parent; parent != null; parent = parent.Parent)
+            {
+                yield return parent;
+            }
         }
 
         /// <summary>

@@ -118,7 +118,7 @@ public sealed class VariablesNetworkPage : UserControl, IVariablesTablePage, IFi
             commentColumn.CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleLeft;
         }
 
-        _presenter.InitiliazeDataGrid(dataGrid);
+        _presenter.InitiliazeDataGrid<NetworkVariableDecorator>(dataGrid);
 
         dataGrid.DataError += OnDataGridDataError;
         dataGrid.MouseUp += DataGridOnMouseUp;
@@ -393,7 +393,7 @@ public sealed class VariablesNetworkPage : UserControl, IVariablesTablePage, IFi
         // In CreateOnly mode the references and delete commands are created disabled, while
         // duplicate stays enabled.
         var enabled = _mode != VariablePageMode.CreateOnly;
-        var controller = new VariableController(_presenter.Document.ManagerInfoVariables, _projectSettingsModelRepo);
+        var controller = new DocumentVariablesController(_presenter.Document.ManagerInfoVariables, _projectSettingsModelRepo);
 
         var variableReferencesCommand = ManagerVariablesCommandFactory.GetVariableReferencesCommand(SelectedVariableDecorator.InfoVariable, ParentForm, _variableReferenceService, enabled);
         var duplicateVariableCommand = ManagerVariablesCommandFactory.GetDuplicateCommand(DuplicateVariable);

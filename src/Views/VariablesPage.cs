@@ -126,7 +126,7 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
         ((Control)(object)dataGrid).MouseUp += OnDataGridMouseUp;
         ((DataGridView)(object)dataGrid).Sorted += OnDataGridSorted;
         _presenter.InitiliazeDataGrid<RamVariableInfoDecorator>(dataGrid);
-        VariableController variableController = new VariableController(document.ManagerInfoVariables, _projectSettingsModelRepo);
+        DocumentVariablesController variableController = new DocumentVariablesController(document.ManagerInfoVariables, _projectSettingsModelRepo);
         _addVariableCommand = ManagerVariablesCommandFactory.GetAddCommand(CreateNewVariable);
         _duplicateVariableCommand = ManagerVariablesCommandFactory.GetDuplicateCommand(DuplicateVariable);
         _deleteVariableCommand = ManagerVariablesCommandFactory.GetDeleteCommand(_presenter.Document, this, variableController, _variableReferenceService);
@@ -387,7 +387,7 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
     {
         // In CreateOnly mode references are shown with a false flag and delete is disabled.
         bool flag = _mode != VariablePageMode.CreateOnly;
-        VariableController variableController = new VariableController(_presenter.Document.ManagerInfoVariables, _projectSettingsModelRepo);
+        DocumentVariablesController variableController = new DocumentVariablesController(_presenter.Document.ManagerInfoVariables, _projectSettingsModelRepo);
         NCommand variableReferencesCommand = ManagerVariablesCommandFactory.GetVariableReferencesCommand(SelectedVariableDecorator.InfoVariable, ParentForm, _variableReferenceService, flag);
         NCommand duplicateCommand = ManagerVariablesCommandFactory.GetDuplicateCommand(DuplicateVariable);
         NCommand deleteCommand = ManagerVariablesCommandFactory.GetDeleteCommand(_presenter.Document, this, variableController, _variableReferenceService);

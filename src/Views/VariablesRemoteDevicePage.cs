@@ -145,7 +145,7 @@ namespace ProgramRelayFBD.Views
 			((DataGridView)dataGrid).Sorted += OnDataGridSorted;
 			// Every variable on this page needs the master's read and write function lists.
 			// Without a Modbus master the page cannot be built.
-			MasterModbus masterModbus = presenter.Document.DeviceDescription.MasterModbus;
+			Owen.ProgrammableRelay.MasterModbus masterModbus = presenter.Document.DeviceDescription.MasterModbus;
 			if (masterModbus == null)
 			{
 				throw new ArgumentNullException("DeviceDescription.MasterModbus", Properties.Resources.MasterModbusError);
@@ -887,7 +887,7 @@ namespace ProgramRelayFBD.Views
 
 		public void UpdateCommandsStatus(Managers.CommandCollection collection)
 		{
-			foreach (NCommand item in (List<NCommand>)collection)
+			foreach (NCommand item in collection)
 			{
 				if (item.Equals(_deleteVariableCommand))
 				{

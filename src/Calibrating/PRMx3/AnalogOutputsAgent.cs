@@ -101,7 +101,7 @@ namespace ProgramRelayFBD.Calibrating.PRMx3
                 var manager = new PrmOutputsCalibrationManager(typeOutput, channel, _prmOutputsCalibrationSettings);
                 // Channels are zero based, so channel 0 is labelled AO1.
                 yield return new PageOutputMin($"<b>{Properties.Resources.Prm200Output} AO{channel + 1}</b>", manager, _device, this);
-                yield return new PageOutputMax($"<b>{Properties.Resources.Prm200Output} AO{channel + 1}</b>", manager, _device, this);
+                yield return new Views.PageOutputMax($"<b>{Properties.Resources.Prm200Output} AO{channel + 1}</b>", manager, _device, this);
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.PresentationLayer.Presenters;
 
 namespace ProgramRelayFBD.PresentationLayer.Views

@@ -1,7 +1,6 @@
-// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes, a control's parents.
+// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes, delays on a scheduler.
 using System.Net;
 using System.Text.RegularExpressions;
-using System.Windows.Forms;
 
 namespace Owen.ExternalInterfaces
 {
@@ -27,19 +26,6 @@ namespace Owen.ExternalInterfaces
         /// <summary>Runs the action on the scheduler once the delay (milliseconds) has passed.</summary>
         public static Task Delay(this TaskScheduler scheduler, int millisecondsDelay, Action action) =>
             Task.Delay(millisecondsDelay).ContinueWith(_ => action(), CancellationToken.None, TaskContinuationOptions.None, scheduler);
-
-        /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
-        public static string ToDisplayName(this Enum value) => EnumTypeConverter.GetDisplayName(value);
-
-        /// <summary>The control's parents, nearest first, up to the top-level control.</summary>
-        [Obsolete]
-        public static IEnumerable<Control> GetParents(this Control control)
-        {
-            for (var parent = control.Parent; parent != null; parent = parent.Parent)
-            {
-                yield return parent;
-            }
-        }
 
         /// <summary>
         /// Finds the lowest index from <paramref name="start"/> on, among <paramref name="count"/> candidates, that

@@ -327,6 +327,9 @@ namespace Owen.ProgrammableRelay
         SetVariable,
         Загрузить,
 
+        /// <summary>The block that reports the device's events.</summary>
+        FBEvents,
+
         /// <summary>The counter CT, as saved projects name its block.</summary>
         CT = CTC,
 

@@ -274,6 +274,27 @@ namespace Nevron.UI.WinForm.Controls
         public NBorder Border { get; } = new NBorder();
     }
 
+    /// <summary>Whether a scroll bar of a control shows; VisibleChanged follows it.</summary>
+    public class NScrollBarState
+    {
+        private bool _visible;
+
+        public bool Visible
+        {
+            get => _visible;
+            set
+            {
+                if (_visible != value)
+                {
+                    _visible = value;
+                    VisibleChanged?.Invoke(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        public event EventHandler VisibleChanged;
+    }
+
     /// <summary>
     /// A tree view of light nodes: it reports selection (a handler may cancel a change), clicks, hovering and tooltips through
     /// ItemNotify.
@@ -293,6 +314,14 @@ namespace Nevron.UI.WinForm.Controls
         public NPalette Palette { get; } = new NPalette();
 
         public NBorder Border { get; } = new NBorder();
+
+        public NStrokeInfo StrokeInfo { get; } = new NStrokeInfo();
+
+        /// <summary>The vertical scroll bar: whether it shows, and when that changes.</summary>
+        public NScrollBarState VerticalScroll { get; } = new NScrollBarState();
+
+        /// <summary>The area the items are drawn in, without the scroll bars.</summary>
+        public Rectangle ViewRectangle => ClientRectangle;
 
         public ItemDragDropMode ItemDragDropMode { get; set; }
 
@@ -317,6 +346,13 @@ namespace Nevron.UI.WinForm.Controls
             var data = new NLightUIItemNotifyData(node, code);
             ItemNotify?.Invoke(this, data);
             return data;
+        }
+
+        /// <summary>The scroll bar takes its width from the client area while it shows.</summary>
+        protected override void OnClientSizeChanged(EventArgs e)
+        {
+            base.OnClientSizeChanged(e);
+            VerticalScroll.Visible = Width - ClientSize.Width >= SystemInformation.VerticalScrollBarWidth;
         }
 
         protected override void OnBeforeSelect(TreeViewCancelEventArgs e)
