@@ -323,6 +323,11 @@ namespace Nevron.UI.WinForm.Controls
         /// <summary>The area the items are drawn in, without the scroll bars.</summary>
         public Rectangle ViewRectangle => ClientRectangle;
 
+        /// <summary>Stops repainting until Resume, so that many changes show at once.</summary>
+        public void Suspend() => BeginUpdate();
+
+        public void Resume() => EndUpdate();
+
         public ItemDragDropMode ItemDragDropMode { get; set; }
 
         public ItemTextProcessMode ItemTextProcessMode { get; set; }
