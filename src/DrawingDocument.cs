@@ -1295,7 +1295,7 @@ namespace ProgramRelayFBD
 			{
 				if (node is Element element && element.Style != null && element.Style.StrokeStyle == NativeMethods.StyleHighlight)
 				{
-					element.Deselect();
+					element.Deselect(false);
 				}
 			}
 		}
@@ -1317,7 +1317,7 @@ namespace ProgramRelayFBD
 					continue;
 				}
 
-				el.Deselect();
+				el.Deselect(false);
 
 				NNodeList list = new NNodeList(el.GetConnectors().ToArray());
 				NBatchDelete batchDelete = new NBatchDelete(this, list);
@@ -2155,7 +2155,7 @@ namespace ProgramRelayFBD
 				to.Location
 			};
 
-			var connector = factory.Create(points, from, to);
+			var connector = factory.Create(points, from, to, false);
 			ActiveLayer.AddChild(connector);
 			connector.ConnectTo(from, to);
 		}

@@ -38,6 +38,7 @@ using ProgramRelayFBD.DomainLayer.Simulation;
 using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Details;
+using ProgramRelayFBD.InfrastructureLayer.Details.ContextMenuToolState;
 using ProgramRelayFBD.InfrastructureLayer.Details.DeviceSettings;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
 using ProgramRelayFBD.Presenters;
@@ -394,7 +395,7 @@ public sealed class DrawingView : NDrawingView, IActivatedView, InfrastructureLa
     /// </summary>
     private void VariableTool_VariableInserted(object sender, EventArgs e)
     {
-        _viewForm.EnableVariableTool(false, VariableTool.MenuCreateVariable);
+        _viewForm.EnableVariableTool(false, VariableTool.MenuCreateVariable, null);
     }
 
     /// <summary>
@@ -1214,7 +1215,7 @@ public sealed class DrawingView : NDrawingView, IActivatedView, InfrastructureLa
         // The program is compiled into a throwaway memory stream; only the returned ProgramItem is
         // kept.
         using var memory = new MemoryStream();
-        return await compiler.CompilingAsync(memory, false, cancellationToken);
+        return await compiler.CompilingAsync(memory, false, cancellationToken, null);
     }
 
     private static void HideAllValueShapesFromDocument(IEnumerable<ShapeValue> shapes)

@@ -1603,6 +1603,9 @@ namespace ProgramRelayFBD
 			protected ValueProperty comment;
 			protected Element element;
 
+		    /// <summary>Элемент, которому принадлежат свойства.</summary>
+		    internal Element Element => element;
+
 		    internal Element ParentElement
 		    {
 				get { return element; }

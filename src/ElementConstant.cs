@@ -18,6 +18,7 @@ using ProgramRelayFBD.Behaviors;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.Factories;
+using ElementBuilders = ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD

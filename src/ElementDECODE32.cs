@@ -6,6 +6,7 @@ using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
+using ElementBuilders = ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Properties;
 using Simulator;
 

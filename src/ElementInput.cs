@@ -49,7 +49,7 @@ namespace ProgramRelayFBD
             var typeVar = snapshot.ElementSnapshot.Ports.Single(item => item.TypePort == PortType.Output).TypeLine;
             // The director gets the same variable type as the variable info below, so the drawn
             // port and the program variable agree.
-            var directorBuilder = new InputOutputDirector(ElementBuilder.Instance, ElementBlock.FontName, snapshot.ElementSnapshot.FontSize, inputVariableType: typeVar);
+            var directorBuilder = new InputOutputDirector(ElementBuilder.Instance, ElementBlock.FontName, snapshot.ElementSnapshot.FontSize, null, typeVar);
             var result = new ElementInput(snapshot, directorBuilder);
             result.property = new Element.PropertyElement(result, snapshot.ElementSnapshot);
             result._variableInfo = new InputVariableInfo(snapshot.Index)

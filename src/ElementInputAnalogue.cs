@@ -127,7 +127,7 @@ namespace ProgramRelayFBD
             // variable type, so both match on load.
             var variableType = PropertyInputAnalogue.GetVariableType(snapshot.InputType);
             var directorBuilder = new InputOutputDirector(ElementBuilder.Instance, ElementBlock.FontName,
-                snapshot.ElementInputSnapshot.ElementSnapshot.FontSize, inputVariableType: variableType);
+                snapshot.ElementInputSnapshot.ElementSnapshot.FontSize, null, variableType);
             var result = new ElementInputAnalogue(snapshot, directorBuilder);
             var propertyInput = new PropertyInputAnalogue(result, snapshot);
 

@@ -3,6 +3,7 @@ using Nevron.GraphicsCore;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
+using ElementBuilders = ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Properties;
 using Simulator;
 

@@ -1,10 +1,14 @@
 using System.ComponentModel;
+using System.Globalization;
+using System.Reflection;
 using System.Runtime.Serialization;
+using Owen.Compiling;
 using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
 using Owen.ExternalInterfaces.TypeConverters;
+using Compiling = Owen.Compiling;
 
 namespace ProgramRelayFBD;
 
@@ -76,7 +80,7 @@ public class ElementTimerTON : ElementTimerTP, IBuilderContract
         public PropertyElementTON() { }
 
         internal PropertyElementTON(Element element)
-            : base(element, null)
+            : base(element, (string)null)
         {
             // A new block starts at zero, with the allowed range fixed between 0 and 4147200.
             timeImpulse = new ValuePropertyScale(0f, 0f, 4147200f);

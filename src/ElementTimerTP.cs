@@ -1,7 +1,10 @@
 using System.ComponentModel;
+using System.Reflection;
 using System.Runtime.Serialization;
+using Nevron;
 using Nevron.Diagram;
 using Nevron.Dom;
+using Nevron.GraphicsCore;
 using Owen.Compiling;
 using Owen.ExternalInterfaces;
 using Owen.General;
@@ -9,6 +12,7 @@ using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Factories;
 using Owen.ExternalInterfaces.TypeConverters;
+using Compiling = Owen.Compiling;
 
 namespace ProgramRelayFBD;
 
@@ -79,7 +83,7 @@ public class ElementTimerTP : ElementBlock, IElementInitializator, IExclusiveEle
         public PropertyElementTP() { }
 
         internal PropertyElementTP(Element element)
-            : base(element, null)
+            : base(element, (string)null)
         {
             // A new block starts at zero, with the allowed range fixed between 0 and 4233600.
             timeImpulse = new ValuePropertyScale(0f, 0f, 4233600f);

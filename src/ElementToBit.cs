@@ -4,6 +4,7 @@ using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.Factories;
+using ElementBuilders = ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Properties;
 using Simulator;
 

@@ -2,6 +2,7 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 
 namespace ProgramRelayFBD
 {
@@ -14,6 +15,17 @@ namespace ProgramRelayFBD
             return intOutDescriptions
                 .Select(item => item.CreateContainerParameterLocation())
                 .Distinct();
+        }
+
+        /// <summary>
+        /// The parents of the control, nearest first, up to the top-level form.
+        /// </summary>
+        public static IEnumerable<Control> GetParents(this Control control)
+        {
+            for (var parent = control.Parent; parent != null; parent = parent.Parent)
+            {
+                yield return parent;
+            }
         }
     }
 }

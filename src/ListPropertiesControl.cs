@@ -16,7 +16,7 @@ namespace ProgramRelayFBD
         /// Свойство элемента и его отображаемое имя в макросе.
         /// </summary>
         [Serializable]
-        public class Item
+        public class Item : ICloneable
         {
             public Item(string name, string oldDisplayName, string newDisplayName)
             {
@@ -47,6 +47,11 @@ namespace ProgramRelayFBD
             public bool IsModified { get; set; }
 
             public override string ToString() => NewDisplayName;
+
+            /// <summary>
+            /// Копия элемента, чтобы имя в копии правилось отдельно от исходного.
+            /// </summary>
+            public object Clone() => MemberwiseClone();
         }
 
         private readonly List<Item> _items;

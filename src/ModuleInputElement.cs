@@ -13,6 +13,7 @@ using Owen.Compiling;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
+using Owen.General.Extensins;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Events;
@@ -55,7 +56,7 @@ namespace ProgramRelayFBD
             ElementBaseDirector director,
             NPointF pointTopLeft,
             IDeviceModuleModelInfo deviceModuleModel)
-        : base(title, director, pointTopLeft)
+        : base(title, director, pointTopLeft, false, FB.SB)
         {
             // The module must also build models, so one that does not is rejected here instead of
             // failing later.
@@ -114,12 +115,12 @@ namespace ProgramRelayFBD
             // The restored block has exactly one output port, and its line type decides the
             // selector pin type; Single throws if there is none or several.
             var variableType = snapshot.ElementSnapshot.Ports.Single(item => item.TypePort == PortType.Output).TypeLine;
-            var director = new DomainLayer.Factories.ElementBuilders.InputOutputDirector(
+            var director = new Factories.ElementBuilders.InputOutputDirector(
                 Factories.ElementBuilder.Instance,
                 fontName: ElementBlock.FontName,
                 fontSize: ElementBlock.FontSize,
-                controlPinType: null,
-                selectorPinType: variableType,
+                typeInput: null,
+                typeOutput: variableType,
                 width: 10);
                                        
             // Order matters: the constructor builds the model and variable info, then the snapshot

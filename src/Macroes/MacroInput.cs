@@ -134,7 +134,7 @@ namespace ProgramRelayFBD.Macroes
             {
             }
 
-            public PropertyMacroInput(Element element) : base(element, null)
+            public PropertyMacroInput(Element element) : base(element, (string)null)
             {
                 // A new pin starts with its title as its name.
                 this.nameInput = element.Title;

@@ -113,8 +113,8 @@ public sealed class MacroOutput : ElementOutput, IMacroIO, IReorderablePlug
                         ElementBuilder.Instance, 
                         fontName: ElementBlock.FontName, 
                         fontSize: snapshot.ElementOutputSnapshot.ElementSnapshot.FontSize,
-                        variableInput: variableType, 
-                        defaultVariableOutput: null, 
+                        typeInput: variableType, 
+                        typeOutput: null, 
                         width: 30f));
         
         // The property object has to be attached before InitializeBySnapshot runs, because

@@ -29,7 +29,7 @@ internal sealed class ElementLoadService
         if (writingElement != null)
         {
             Element.Unlink(writingElement, element);
-            writingElement.Deselect(isPermanent: false);
+            writingElement.Deselect(false);
         }
     }
 

@@ -100,7 +100,7 @@ namespace ProgramRelayFBD.Elements.DynamicElements
 		/// </summary>
 		/// <param name="newType">Новый тип.</param>
 		/// <param name="portId">Id порта.</param>
-		public void SetPortType(VariableType newType, int portId)
+		public void SetPortType(VariableType newType, int portId = -1)
 		{
 			// A negative port id means every connection port; a non-negative id means only that
 			// one port.

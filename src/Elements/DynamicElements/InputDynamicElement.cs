@@ -12,6 +12,7 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
+using Owen.General.Extensins;
 using Owen.ProgrammableRelay;
 using Owen.Compiling;
 using ProgramRelayFBD.DomainLayer;

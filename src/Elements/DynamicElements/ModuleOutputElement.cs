@@ -152,7 +152,7 @@ namespace ProgramRelayFBD.Elements.DynamicElements
 			// The snapshot must hold exactly one input port; its line type sets how the element is
 			// built.
 			VariableType variableType = snapshot.ElementSnapshot.Ports.Single(item => item.TypePort == PortType.Input).TypeLine;
-			var inputOutputDirector = new InputOutputDirector(ElementBuilder.Instance, ElementBlock.FontName, ElementBlock.FontSize, variableType);
+			var inputOutputDirector = new InputOutputDirector(ElementBuilder.Instance, ElementBlock.FontName, ElementBlock.FontSize, variableType, null);
 			var element = new ModuleOutputElement(snapshot, moduleInfo, inputOutputDirector);
 			// The snapshot is applied after construction, so everything the constructor builds is
 			// already in place.

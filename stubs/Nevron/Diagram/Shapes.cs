@@ -371,7 +371,7 @@ namespace Nevron.Diagram
 
     /// <summary>Base of the shape's element collections (primitives, ports, labels, plugs).</summary>
     [Serializable]
-    public abstract class NShapeElementsCollection : NDiagramElementContainer
+    public abstract class NShapeElementsCollection : NDiagramElementCollection
     {
         /// <summary>The shape that holds this collection.</summary>
         public NShape Shape => ParentNode as NShape;

@@ -253,6 +253,13 @@ namespace Nevron.GraphicsCore
 
         public Font CreateFont() => new Font(Name, EmSize.Value > 0 ? EmSize.Value : 9f, Style);
 
+        /// <summary>The font, its size brought to points by the converter.</summary>
+        public Font CreateFont(NMeasurementUnitConverter converter)
+        {
+            var size = converter.ConvertY(EmSize.MeasurementUnit ?? NGraphicsUnit.Point, NGraphicsUnit.Point, EmSize.Value);
+            return new Font(Name, size > 0 ? size : 9f, Style);
+        }
+
         public virtual object Clone() => MemberwiseClone();
     }
 

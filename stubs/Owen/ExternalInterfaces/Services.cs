@@ -142,12 +142,16 @@ namespace Owen.ExternalInterfaces
             }
         }
 
-        public static void PauseServices(this IEnumerable<INService> services)
+        /// <summary>Pauses the services and returns the status each had before, for <see cref="ResumeServices(IEnumerable{INService}, IList{ServiceStatus})"/>.</summary>
+        public static List<ServiceStatus> PauseServices(this IEnumerable<INService> services)
         {
+            var statuses = new List<ServiceStatus>();
             foreach (var service in services)
             {
+                statuses.Add(service.Status);
                 service.Pause();
             }
+            return statuses;
         }
 
         public static void ResumeServices(this IEnumerable<INService> services)
@@ -157,6 +161,29 @@ namespace Owen.ExternalInterfaces
                 service.Resume();
             }
         }
+
+        /// <summary>Resumes the services that were running before <see cref="PauseServices"/>, by position.</summary>
+        public static void ResumeServices(this IEnumerable<INService> services, IList<ServiceStatus> previousStatuses)
+        {
+            var index = 0;
+            foreach (var service in services)
+            {
+                var previous = index < previousStatuses.Count ? previousStatuses[index] : ServiceStatus.Started;
+                index++;
+                if (previous != ServiceStatus.Paused && previous != ServiceStatus.Stopped)
+                {
+                    service.Resume();
+                }
+            }
+        }
+
+        /// <summary>The line alignment of a string format for a vertical text alignment.</summary>
+        public static StringAlignment ConvertVerticalAlignment(this Nevron.VertAlign alignment) =>
+            alignment == Nevron.VertAlign.Top ? StringAlignment.Near : alignment == Nevron.VertAlign.Bottom ? StringAlignment.Far : StringAlignment.Center;
+
+        /// <summary>The alignment of a string format for a horizontal text alignment.</summary>
+        public static StringAlignment ConvertHorizonalAlignment(this Nevron.HorzAlign alignment) =>
+            alignment == Nevron.HorzAlign.Left ? StringAlignment.Near : alignment == Nevron.HorzAlign.Right ? StringAlignment.Far : StringAlignment.Center;
 
         public static NNodeList ToNNodeList<T>(this IEnumerable<T> nodes) where T : INNode
         {

@@ -411,6 +411,12 @@ namespace Owen.ProgrammableRelay
         public ParameterLocation CreateContainerParameterLocation() => new(ContainerName, ParameterId);
 
         public override string ToString() => Title;
+
+        /// <summary>The logical kinds of pins, as pin types.</summary>
+        public static class LogicalPinType
+        {
+            public const VariableType Discret = InOutPinType.Digital;
+        }
     }
 
     /// <summary>A block a device runs: the element's type name and its operation code.</summary>

@@ -157,11 +157,11 @@ namespace Owen.ProgrammableRelay
         }
 
         /// <summary>Pushes a value, widened or cut to the size of one cell.</summary>
-        public void PushValue(byte[] value)
+        public void PushValue(byte[] value, Func<string> description = null)
         {
             var cell = new byte[_cellSize];
             if (value != null) Array.Copy(value, cell, Math.Min(value.Length, cell.Length));
-            PushCell(new StackCell(cell, null));
+            PushCell(new StackCell(cell, description?.Invoke()));
         }
 
         /// <summary>Pushes the simulated value of a variable.</summary>
@@ -175,6 +175,9 @@ namespace Owen.ProgrammableRelay
         }
 
         public new StackCell Pop() => (StackCell)base.Pop();
+
+        /// <summary>The cells from the top of the stack down.</summary>
+        public new IEnumerator<StackCell> GetEnumerator() => this.Cast<StackCell>().GetEnumerator();
     }
 
     /// <summary>One cell of the value stack.</summary>

@@ -41,14 +41,14 @@ namespace ProgramRelayFBD.DomainLayer.SchemeModels.Elements
 
         #region Methods
 
-        public static ElementSnapshot FromPorts(NPortCollection portCollection, Guid uniqueId, string title, NPointF location, string descriptor, bool isInvertOutput, float fontSize, string comment,
-            IEnumerable<ListPropertiesControl.Item> nameOverrides, FB fbType,
-            IEnumerable<NPrimitiveModel> primitives, bool isAddToMacroProperty, int zOrder)
+        public static ElementSnapshot FromPorts(NPortCollection ports, Guid uniqueId, string title, NPointF location, string descriptor, bool isInvertOutput, float sizeFontTitle, string comment,
+            IEnumerable<ListPropertiesControl.Item> displayNameOverrides, FB fbType,
+            IEnumerable<NPrimitiveModel> primitives, bool addToMacro, int zOrder)
         {
             // Cast throws InvalidCastException if any node in the collection is not a
             // PortConnection, so every port node must be of that type.
-            return new ElementSnapshot(uniqueId, title, location, descriptor, isInvertOutput, fontSize, comment, nameOverrides, fbType, primitives, portCollection.Nodes.Cast<PortConnection>(),
-                isAddToMacroProperty, zOrder);
+            return new ElementSnapshot(uniqueId, title, location, descriptor, isInvertOutput, sizeFontTitle, comment, displayNameOverrides, fbType, primitives, ports.Nodes.Cast<PortConnection>(),
+                addToMacro, zOrder);
         }
 
         #endregion

@@ -193,6 +193,12 @@ namespace Nevron.Diagram.WinForm
     {
         private NServiceManager _serviceManager = new NServiceManager();
 
+        /// <summary>Makes what is not serialized: the service manager, through <see cref="CreateNonSerializedObjects"/>.</summary>
+        protected NView()
+        {
+            CreateNonSerializedObjects();
+        }
+
         public NServiceManager ServiceManager
         {
             get => _serviceManager;
@@ -215,6 +221,11 @@ namespace Nevron.Diagram.WinForm
 
         /// <summary>Recreates what is not serialized.</summary>
         public virtual void CreateNonSerializedObjects()
+        {
+        }
+
+        /// <summary>Adds the services the view runs itself to its service manager; the stand-in view runs none of its own.</summary>
+        protected virtual void CreateServices()
         {
         }
     }
