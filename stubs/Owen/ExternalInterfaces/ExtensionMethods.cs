@@ -31,16 +31,6 @@ namespace Owen.ExternalInterfaces
         /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
         public static string ToDisplayName(this Enum value) => EnumTypeConverter.GetDisplayName(value);
 
-        /// <summary>The control's parents, nearest first, up to the top-level control.</summary>
-        [Obsolete]
-        public static IEnumerable<Control> GetParents(this Control control)
-        {
-            for (var parent = control.Parent; parent != null; parent = parent.Parent)
-            {
-                yield return parent;
-            }
-        }
-
         /// <summary>
         /// Finds the lowest index from <paramref name="start"/> on, among <paramref name="count"/> candidates, that
         /// <paramref name="usedIndexes"/> does not hold; false when every candidate is taken.
