@@ -417,6 +417,12 @@ namespace Owen.ProgrammableRelay
         public ParameterLocation CreateContainerParameterLocation() => new(ContainerName, ParameterId);
 
         public override string ToString() => Title;
+
+        /// <summary>The logical kinds of pins, as pin types.</summary>
+        public static class LogicalPinType
+        {
+            public const VariableType Discret = InOutPinType.Digital;
+        }
     }
 
     /// <summary>How an input of a device is calibrated: by the standard routine or through a conductivity measuring module.</summary>
