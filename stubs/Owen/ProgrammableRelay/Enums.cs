@@ -327,7 +327,7 @@ namespace Owen.ProgrammableRelay
         SetVariable,
         Загрузить,
 
-        /// <summary>The block that reports the device's events.</summary>
+        /// <summary>The block of events, whose variables include the event service variables.</summary>
         FBEvents,
 
         /// <summary>The counter CT, as saved projects name its block.</summary>
