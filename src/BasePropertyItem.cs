@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Nevron.Diagram;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories.ElementBuilders;
 using ProgramRelayFBD.Properties;
