@@ -6,7 +6,7 @@ using ProgramRelayFBD.DomainLayer.Interfaces;
 
 namespace ProgramRelayFBD.PresentationLayer.Presenters
 {
-    internal sealed class VariableCollectionViewModel : MVP.BaseViewModel, IVariableCollectionViewModel
+    internal class VariableCollectionViewModel : MVP.BaseViewModel, IVariableCollectionViewModel
     {
         private readonly List<VariableInfoBaseDecorator> _variableDecorators;
         private VariableInfoBaseDecorator _selectedVariableDescription;

@@ -119,6 +119,12 @@ namespace Owen.ExternalInterfaces.Interfaces
         ValidationResult ValidateData();
     }
 
+    /// <summary>A view that keeps the user's edits until the settings are accepted, then writes them to its model.</summary>
+    public interface ICommitUserChanges
+    {
+        void Commit();
+    }
+
     /// <summary>Makes the views of models.</summary>
     public interface INodeContainerFactory
     {
