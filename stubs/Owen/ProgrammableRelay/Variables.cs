@@ -84,6 +84,9 @@ namespace Owen.ProgrammableRelay
             DomainEvents.Raise(new VariableValueChangedEvent(this, ValueSimulator));
         }
 
+        /// <summary>Sets the simulated value from its text, read as a value of the variable's type; text that is none throws.</summary>
+        public void SetSimulationValue(string value) => SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, Template.ValueType));
+
         public override string ToString() => $"{Template.Name ?? Id.ToString()} ({Template.ValueType}, {Template.StorageType}:{Address})";
     }
 
