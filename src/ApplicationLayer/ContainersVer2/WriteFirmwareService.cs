@@ -149,7 +149,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
             }
             finally
             {
-                await firmwareStream.DisposeAsync();
+                firmwareStream.Dispose();
             }
             return DialogResult.No;
         }

@@ -21,6 +21,19 @@ namespace Nevron.Diagram
         public INView View { get; }
     }
 
+    /// <summary>Walks from a node up to the root of its document.</summary>
+    public static class NNodeExtensions
+    {
+        /// <summary>The node, then its parent, its parent's parent and so on up to the root.</summary>
+        public static IEnumerable<INNode> GetSelfAndParentNodes(this INNode node)
+        {
+            for (var current = node; current != null; current = current.ParentNode)
+            {
+                yield return current;
+            }
+        }
+    }
+
     /// <summary>A mouse event on a node in a view.</summary>
     public class NMouseEventArgs : NViewEventArgs
     {

@@ -33,6 +33,9 @@ namespace Owen.DeviceContainersVer2
 
         public List<DescriptionItem> Children { get; } = new();
 
+        /// <summary>The text the item holds besides its properties, such as the lines of a STRINGS section.</summary>
+        public string Value { get; set; }
+
         /// <summary>Names of the properties, in their order.</summary>
         public IEnumerable<string> PropertyNames => _properties.Select(item => item.Name);
 
@@ -99,7 +102,7 @@ namespace Owen.DeviceContainersVer2
         /// <summary>A copy of the item and all it holds.</summary>
         public DescriptionItem Clone()
         {
-            var clone = new DescriptionItem(Tag) { OpeningAttributes = OpeningAttributes };
+            var clone = new DescriptionItem(Tag) { OpeningAttributes = OpeningAttributes, Value = Value };
             foreach (var property in _properties) clone._properties.Add(new DescriptionProperty(property.Name) { Value = property.Value, Attribute = property.Attribute });
             clone.Children.AddRange(Children.Select(item => item.Clone()));
             return clone;
@@ -152,6 +155,26 @@ namespace Owen.DeviceContainersVer2
         public string Attribute { get; set; }
     }
 
+    /// <summary>Makes the NODE items of a catalog: the node's value, with the address of its variable (0x and four hex digits) as the value's attribute, its PROPERTY and its DESCRIPTOR.</summary>
+    public static class NodeFactory
+    {
+        public static DescriptionItem Create(string nodeValue, ushort address, string propertyName, string descriptorName) =>
+            new DescriptionItem("NODE")
+                .SetPropertyValue("PROPERTY", propertyName)
+                .SetPropertyValue("VALUE", nodeValue)
+                .SetPropertyAttribute("VALUE", $"0x{address:X4}")
+                .SetPropertyValue("DESCRIPTOR", descriptorName);
+    }
+
+    /// <summary>Makes the NODE_KAT items that group nodes: the catalog's PROPERTY and DESCRIPTOR.</summary>
+    public static class NodeCatalogFactory
+    {
+        public static DescriptionItem Create(string propertyName, string descriptorName) =>
+            new DescriptionItem("NODE_KAT")
+                .SetPropertyValue("PROPERTY", propertyName)
+                .SetPropertyValue("DESCRIPTOR", descriptorName);
+    }
+
     /// <summary>Gives the name of the variable a container is seen under in the linker.</summary>
     public interface IGenerateVariableNameService
     {
@@ -173,6 +196,19 @@ namespace Owen.DeviceContainersVer2
                 yield return item;
                 foreach (var child in item.Children.GetItemWithChildren()) yield return child;
             }
+        }
+
+        /// <summary>The place of the first NODE item that matches, counting only the NODE items; -1 when none matches.</summary>
+        public static int FindNodeWithValueIndex(this IEnumerable<DescriptionItem> items, Func<DescriptionItem, bool> predicate)
+        {
+            var index = 0;
+            foreach (var node in items.GetNodes("NODE"))
+            {
+                if (predicate(node)) return index;
+                index++;
+            }
+
+            return -1;
         }
 
         public static IEnumerable<DescriptionItem> GetNodes(this IEnumerable<DescriptionItem> items, string tag) =>
@@ -202,14 +238,28 @@ namespace Owen.DeviceContainersVer2
         public static int GetContainerId(this IEnumerable<DescriptionItem> items) =>
             int.TryParse(items.GetNodes(ContainerTag).Select(item => item.GetPropertyValue(IdProperty)).FirstOrDefault(), out var id) ? id : 0;
 
-        /// <summary>Lines of the STRINGS section in the given language (LANG property), or of the first one; the program's language when none is given.</summary>
+        /// <summary>
+        /// The strings of the STRINGS section of the given language (named after the section's tag, or in its LANG property), or of
+        /// the first one; the program's language when none is given. The section's text holds a string a line, quoted and followed by a
+        /// comma; a section without text has a child item a string.
+        /// </summary>
         public static IEnumerable<string> GetStrings(this IEnumerable<DescriptionItem> items, string languageId = null)
         {
             languageId ??= Services.CurrentLanguageService.Instance.GetCurrentLanguageValue();
             var sections = items.GetNodes("STRINGS").ToList();
-            var section = sections.FirstOrDefault(item => string.Equals(item.GetPropertyValue("LANG"), languageId, StringComparison.OrdinalIgnoreCase))
+            var section = sections.FirstOrDefault(item => string.Equals(item.OpeningAttributes, languageId, StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(item.GetPropertyValue("LANG"), languageId, StringComparison.OrdinalIgnoreCase))
                 ?? sections.FirstOrDefault();
-            return section?.Children.Select(item => item.OpeningAttributes) ?? Enumerable.Empty<string>();
+            if (section?.Value == null)
+            {
+                return section?.Children.Select(item => item.OpeningAttributes) ?? Enumerable.Empty<string>();
+            }
+
+            return section.Value.Split('\n')
+                .Select(line => line.Trim().TrimEnd(','))
+                .Where(line => line.Length > 0)
+                .Select(line => line.Length > 1 && line[0] == '"' && line[line.Length - 1] == '"' ? line.Substring(1, line.Length - 2) : line)
+                .ToList();
         }
 
         public static List<DescriptionItem> Clone(this IEnumerable<DescriptionItem> items) => items.Select(item => item.Clone()).ToList();
@@ -244,10 +294,12 @@ namespace Owen.DeviceContainersVer2
 
     /// <summary>
     /// Text form of item lists, as container files hold them. An item is its tag and attributes on a line, then
-    /// its properties (<c>NAME(attribute) = value</c>) and children between braces.
+    /// its text (<c>= text</c>), its properties (<c>NAME(attribute) = value</c>) and children between braces.
     /// </summary>
     public static class DescriptionItemSerializer
     {
+        private const string ValueMark = "= ";
+
         public static IEnumerable<byte> Serialize(IEnumerable<DescriptionItem> items)
         {
             var text = new StringBuilder();
@@ -272,6 +324,7 @@ namespace Owen.DeviceContainersVer2
             if (!string.IsNullOrEmpty(item.OpeningAttributes)) text.Append(' ').Append(Escape(item.OpeningAttributes));
             text.AppendLine();
             text.Append(indent).AppendLine("{");
+            if (item.Value != null) text.Append(indent).Append("  ").Append(ValueMark).AppendLine(Escape(item.Value));
             foreach (var property in item.Properties)
             {
                 text.Append(indent).Append("  ").Append(property.Name);
@@ -296,6 +349,13 @@ namespace Owen.DeviceContainersVer2
             while (lines[position].Trim() != "}")
             {
                 var line = lines[position];
+                if (line.StartsWith(ValueMark, StringComparison.Ordinal))
+                {
+                    item.Value = Unescape(line.Substring(ValueMark.Length));
+                    position++;
+                    continue;
+                }
+
                 var equals = line.IndexOf(" =", StringComparison.Ordinal);
                 if (equals >= 0 && (position + 1 >= lines.Count || lines[position + 1].Trim() != "{"))
                 {

@@ -17,11 +17,11 @@ namespace Owen.DeviceContainersVer2.Entities
         private const string AttributesProperty = "ATTRIBUTES";
         private const string MappingProperty = "MAPPING";
         private const string StringsProperty = "STRINGS";
-        private const string DisplayNamePrefix = "NAME_";
+        private const string DisplayNamePrefix = "M";
 
         private readonly IGetCurrentLanguage _currentLanguage;
 
-        public DescriptorSection(DescriptionItem descriptorNode, IGetCurrentLanguage currentLanguage)
+        public DescriptorSection(DescriptionItem descriptorNode, IGetCurrentLanguage currentLanguage = null)
         {
             DescriptorNode = descriptorNode ?? throw new ArgumentNullException(nameof(descriptorNode));
             _currentLanguage = currentLanguage ?? CurrentLanguageService.Instance;
@@ -64,10 +64,14 @@ namespace Owen.DeviceContainersVer2.Entities
         /// <summary>Name of the parameter in the current language, or in any language the descriptor has.</summary>
         public string GetCurrentCultureDisplayName() =>
             DescriptorNode.GetPropertyValue(DisplayNamePrefix + _currentLanguage.GetCurrentLanguageValue())
-            ?? DescriptorNode.PropertyNames.Where(item => item.StartsWith(DisplayNamePrefix, StringComparison.Ordinal)).Select(DescriptorNode.GetPropertyValue).FirstOrDefault();
+            ?? DescriptorNode.PropertyNames.Where(IsDisplayNameProperty).Select(DescriptorNode.GetPropertyValue).FirstOrDefault();
 
         public void SetCurrentCultureDisplayName(string displayName) =>
             DescriptorNode.SetPropertyValue(DisplayNamePrefix + _currentLanguage.GetCurrentLanguageValue(), displayName);
+
+        /// <summary>A name is kept under M and the two letters of its language (MRU, MEN, ...), apart from the M0x.. properties.</summary>
+        private static bool IsDisplayNameProperty(string name) =>
+            name.Length == DisplayNamePrefix.Length + 2 && name.StartsWith(DisplayNamePrefix, StringComparison.Ordinal) && name.Skip(1).All(char.IsLetter);
 
         internal static long ParseNumber(string text)
         {

@@ -53,12 +53,11 @@ namespace Owen.DeviceContainersVer2.ValueObjects
         public static readonly CustomAttributes None = new(0);
         public static readonly CustomAttributes Invisible = new(1);
         public static readonly CustomAttributes Archivable = new(2);
-        public static readonly CustomAttributes Join = new(4);
         public static readonly CustomAttributes ReadOnlyByNetwork = new(8);
 
         private static readonly (string Name, CustomAttributes Value)[] Names =
         {
-            ("INVISIBLE", Invisible), ("ARCHIVABLE", Archivable), ("JOIN", Join), ("READONLY_BY_NETWORK", ReadOnlyByNetwork),
+            ("INVISIBLE", Invisible), ("ARCHIVABLE", Archivable), ("JOIN", new(4)), ("READONLY_BY_NETWORK", ReadOnlyByNetwork),
         };
 
         private readonly int _flags;
@@ -83,6 +82,9 @@ namespace Owen.DeviceContainersVer2.ValueObjects
         public bool Contains(CustomAttributes attributes) => (_flags & attributes._flags) == attributes._flags;
 
         public CustomAttributes Or(CustomAttributes attributes) => new(_flags | attributes._flags);
+
+        /// <summary>All the given attributes together; <see cref="None"/> for none.</summary>
+        public static CustomAttributes Join(IEnumerable<CustomAttributes> attributes) => attributes.Aggregate(None, (result, item) => result.Or(item));
 
         public bool Equals(CustomAttributes other) => other != null && _flags == other._flags;
 

@@ -22,6 +22,12 @@ namespace Owen.General
             return bytes.Take(count).Concat(Enumerable.Repeat((byte)0, count)).Take(count);
         }
 
+        /// <summary>The exception at the root of the first inner exception (the aggregate itself when it holds none).</summary>
+        public static Exception GetBaseInnerException(this AggregateException exception)
+        {
+            return exception.InnerExceptions.FirstOrDefault()?.GetBaseException() ?? exception;
+        }
+
         /// <summary>Requests cancellation; a source that was already disposed is left alone.</summary>
         public static void TryCancel(this CancellationTokenSource source)
         {

@@ -202,7 +202,10 @@ namespace Owen.ProgrammableRelay
 
         public bool IsSupportedModules { get; set; }
 
-        public bool HasVisualizationModule { get; set; }
+        /// <summary>Whether the family's devices have screens that the visualization module edits.</summary>
+        public bool IsVisualizationSupported { get; set; }
+
+        public bool HasVisualizationModule() => IsVisualizationSupported;
 
         public List<ContainerDescription> ContainerDescriptions { get; set; } = new();
 

@@ -32,7 +32,7 @@ internal sealed class ParameterDescriptorFactory
         // Convert.ToUInt16 throws OverflowException for an address below 0 or above 65535, before
         // any node is built.
         return new ParameterDescriptor(
-            parameterNode: NodeFactory.Create(nodeValue, Convert.ToUInt16(variableAddress),
+            node: NodeFactory.Create(nodeValue, Convert.ToUInt16(variableAddress),
                 propertyNode.OpeningAttributes, descriptorNode.OpeningAttributes),
             propertyNode: propertyNode,
             descriptorNode: descriptorNode);

@@ -105,13 +105,12 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
 
             // The file is opened for asynchronous reading, and other readers are still allowed
             // while the entry is unpacked.
-            await using FileStream file = new FileStream(fileName, new FileStreamOptions()
-            {
-                Options = FileOptions.Asynchronous,
-                Access = FileAccess.Read,
-                Mode = FileMode.Open,
-                Share = FileShare.Read
-            });
+            using FileStream file = new FileStream(fileName,
+                FileMode.Open,
+                FileAccess.Read,
+                FileShare.Read,
+                4096,
+                FileOptions.Asynchronous);
             string tempFileName = Path.Combine(Path.GetDirectoryName(fileName), ("~StFunctions.tmp"));
             FileStream f = File.Create(tempFileName);
             try
@@ -128,7 +127,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
             }
             finally
             {
-                await f.DisposeAsync();
+                f.Dispose();
                 File.Delete(tempFileName);
             }
         }
@@ -163,8 +162,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
             // Compression runs on the thread pool so that the caller's thread is not blocked.
             await Task.Run(() => Zipper.Compress(entriesBuilder.GetResult(), tempArchiveFileName))
                 .WithAggregatedExceptions();
-            // With overwrite set to true, an existing project file of the same name is replaced.
-            File.Move(tempArchiveFileName, fileName, true);
+            // An existing project file of the same name is replaced.
+            File.Delete(fileName);
+            File.Move(tempArchiveFileName, fileName);
             // After the move the temporary file no longer exists, so both calls only clean up if
             // that step was skipped.
             DeleteIfFileExists(tempArchiveFileName);
@@ -205,11 +205,10 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
         /// </summary>
         private async Task<EntryFile> CreateProjectEntry(string fileName)
         {
-            await using (FileStream stream = new FileStream(fileName, new FileStreamOptions()
-            {
-                Access = FileAccess.Write, Mode = FileMode.Create, Options = FileOptions.Asynchronous,
-                Share = FileShare.Write
-            }))
+            using (FileStream stream = new FileStream(fileName,
+                FileMode.Create, FileAccess.Write,
+                FileShare.Write, 4096, FileOptions.Asynchronous
+            ))
             {
                 await _drawingDocumentRepo.SerializeToStream(stream);
                 await stream.FlushAsync();
@@ -220,12 +219,11 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
 
         private static async Task CreateTemporaryFile(string tempFileName, string data)
         {
-            await using FileStream tmpFile = new FileStream(tempFileName, new FileStreamOptions()
-            {
-                Access = FileAccess.Write, Mode = FileMode.Create, Options = FileOptions.Asynchronous,
-                Share = FileShare.Write
-            });
-            await using (var writer = new StreamWriter(tmpFile))
+            using FileStream tmpFile = new FileStream(tempFileName,
+                FileMode.Create, FileAccess.Write,
+                FileShare.Write, 4096, FileOptions.Asynchronous
+            );
+            using (var writer = new StreamWriter(tmpFile))
             {
                 await writer.WriteAsync(data);
                 await writer.FlushAsync();
@@ -241,11 +239,10 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
         {
             return Task.Run(async () =>
             {
-                await using FileStream tmpFile = new FileStream(tempFileName, new FileStreamOptions()
-                {
-                    Access = FileAccess.Write, Mode = FileMode.Create, Share = FileShare.Write
-                });
-                await using (var writer = new BinaryWriter(tmpFile))
+                using FileStream tmpFile = new FileStream(tempFileName,
+                    FileMode.Create, FileAccess.Write, FileShare.Write
+                );
+                using (var writer = new BinaryWriter(tmpFile))
                 {
                     writer.Write(data);
                     writer.Flush();
