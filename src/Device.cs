@@ -61,7 +61,7 @@ namespace ProgramRelayFBD
 			// the service that last succeeded can be moved to the front.
 			_discoveringSerialDeviceServices = new List<IDiscoveringDeviceService>
 			{
-				new DiscoverOwenDeviceService(),
+				new DiscoverJalmenexDeviceService(),
 				new DiscoverModbusSerialPortDeviceService(_modbusSerialMaster),
 			};
 

@@ -15,6 +15,17 @@ namespace Modbus
         {
         }
     }
+
+    /// <summary>
+    /// A request the Modbus exchange cannot carry, e.g. one whose data does not fit a frame.
+    /// </summary>
+    public class InvalidModbusRequestException : Exception
+    {
+        public InvalidModbusRequestException(string message)
+            : base(message)
+        {
+        }
+    }
 }
 
 namespace Modbus.Message

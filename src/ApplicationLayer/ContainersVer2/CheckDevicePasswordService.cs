@@ -62,7 +62,7 @@ public sealed class CheckDevicePasswordService : ICheckDevicePasswordService
         // Encoded in code page 1251; on .NET 6 this needs a registered code-pages provider, or
         // GetEncoding throws.
         using var stream = new System.IO.MemoryStream(Encoding.GetEncoding(1251).GetBytes(newPassword));
-        await device.WriteFileByModbus(stream, 0x10, password: oldPassword, token: token);
+        await device.WriteFileByModbus(stream, 0x10, null, password: oldPassword, token: token);
         // Stored only after the write succeeds, so a failed write keeps the old password in the
         // repository.
         _devicesPasswordRepository.StorePassword(device.SerialNumber, newPassword);

@@ -131,7 +131,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
         {
             foreach (var record in additionalFileRecordRepo.GetAllRecords())
             {
-                using var memory = new MemoryStream(record.Data);
+                using var memory = new MemoryStream(record.Data.ToArray());
                 // Each record goes to its own Modbus file address, cast to ushort, so addresses
                 // above 65535 wrap.
                 await _device.WriteFileByModbus(memory, (ushort)record.ModbusAddress, null, password, token).WithAggregatedExceptions();

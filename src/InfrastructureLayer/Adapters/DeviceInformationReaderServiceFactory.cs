@@ -32,7 +32,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
             {
                 ContainersVer2System => CreateCs2Service(),
                 null => new NotConnectedDeviceInformationReaderService(),
-                _ => new ReadDeviceInformationByOwenProtocolService(
+                _ => new ReadDeviceInformationByJalmenexProtocolService(
                     project.DeviceDescription,
                     connectedDescription,
                     project,

@@ -43,7 +43,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2
             frame.Add((byte)length);
             // BitConverter writes little-endian on the usual platforms; reversing puts the high
             // byte first, so package 0x0102 is sent as 01 02.
-            frame.AddRange(BitConverter.GetBytes(packageNumber).Reverse());
+            frame.AddRange(BitConverter.GetBytes(packageNumber).AsEnumerable().Reverse());
             frame.AddRange(buffer);
             ProtocolDataUnit = frame.ToArray();
             // The message frame is the slave address followed by the PDU, with no checksum added

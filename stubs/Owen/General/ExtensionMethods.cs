@@ -1,4 +1,4 @@
-// Stand-in for the maker's general helpers (Owen.General): expression, byte, cancellation and task extensions.
+// Stand-in for the maker's general helpers (Owen.General): expression, byte, exception, cancellation and task extensions.
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -21,6 +21,10 @@ namespace Owen.General
         {
             return bytes.Take(count).Concat(Enumerable.Repeat((byte)0, count)).Take(count);
         }
+
+        /// <summary>The innermost exception of the aggregate's first inner exception; the aggregate itself when it holds none.</summary>
+        public static Exception GetBaseInnerException(this AggregateException exception) =>
+            exception.InnerException?.GetBaseException() ?? exception;
 
         /// <summary>Requests cancellation; a source that was already disposed is left alone.</summary>
         public static void TryCancel(this CancellationTokenSource source)

@@ -3,6 +3,7 @@ using System.IO;
 using Owen.General;
 using Owen.MxProtocolCommon.Cryptography;
 using Owen.ProgrammableRelay.ContainersVer2.Events;
+using Owen.ProgrammableRelay.Events;
 using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Helper;
 using Owen.ProgrammableRelay.Series200;
@@ -95,13 +96,19 @@ namespace Owen.ProgrammableRelay
         /// <summary>Memory area of a variable with the given references.</summary>
         public virtual StorageType DetermineVariableStorage(IEnumerable<BaseReferenceToVariableDescriptor> references) => StorageType.Global;
 
-        /// <summary>Reserves <paramref name="size"/> bytes of a memory area, aligned; returns the address of the block.</summary>
+        /// <summary>
+        /// Reserves <paramref name="size"/> bytes of a memory area, aligned; returns the address of the block. Raises
+        /// <see cref="OutOfMemoryEvent"/> when the area the device describes is too small for it.
+        /// </summary>
         public int ReserveMemoryBlock(StorageType storage, int size)
         {
             var alignment = Math.Max(1, DeviceDescription.Architecture?.Alignment ?? 1);
             var used = GetUsed(storage);
             var address = (used + alignment - 1) / alignment * alignment;
             _used[storage] = address + size;
+            var available = DeviceDescription.Architecture?.StorageDescriptions.FirstOrDefault(item => item.StorageType == storage)?.Size ?? -1;
+            if (available >= 0 && address + size > available)
+                DomainEvents.Raise(new OutOfMemoryEvent($"The program needs {address + size} bytes of {storage} memory; the device has {available}."));
             return address;
         }
 
