@@ -75,7 +75,7 @@ namespace ProgramRelayFBD
             // LenData and bPS hold their numeric meaning as enum values, e.g. baud_9600 = 9600, so
             // the conversion gives the raw number the device expects.
             _device.DataBits = Convert.ToInt32(SerialSetting.LenData);
-            _device.Parity = SerialSetting.Prty;
+            _device.Parity = (System.IO.Ports.Parity)SerialSetting.Prty;
             _device.BaudRate = Convert.ToInt32(SerialSetting.bPS);
             _device.StopBits = SerialSetting.StopBit;
             _device.AddressDevice = SerialSetting.AddressDevice;
@@ -96,7 +96,7 @@ namespace ProgramRelayFBD
             // The device numbers are cast straight to the enums; a value with no matching member,
             // e.g. 6 data bits, still casts but shows no Description.
             SerialSetting.LenData = (DataBits)_device.DataBits;
-            SerialSetting.Prty = _device.Parity;
+            SerialSetting.Prty = (Parity)_device.Parity;
             SerialSetting.bPS = (BaudRate)_device.BaudRate;
             SerialSetting.StopBit = _device.StopBits;
             SerialSetting.AddressDevice = _device.AddressDevice;

@@ -49,7 +49,7 @@ namespace ProgramRelayFBD.ApplicationLayer.DeviceDiscovery
             // Slots are numbered from 1; slot 0 is reserved for the main device.
             for (uint slotNumber = 1; slotNumber <= mainDeviceDescription.ExtensionSlotCount; slotNumber++)
             {
-                IDevice inSlotDevice = switchToDeviceService.SwitchToDevice(slotNumber);
+                IDevice inSlotDevice = switchToDeviceService.SwitchToDevice(slotNumber, null);
                 Parameter inSlotDev = inSlotDevice.Dev;
                 Parameter inSlotVer = inSlotDevice.Ver;
                 // Slots that cannot be opened or read are skipped silently, so the output may have
