@@ -1,6 +1,7 @@
-// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes.
+// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes, a control's parents.
 using System.Net;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
 
 namespace Owen.ExternalInterfaces
 {

@@ -1,4 +1,4 @@
-// Stand-in for the maker's framework: the memory layout of the blocks that keep state, and the simulator's native sizes (Owen.ProgrammableRelay).
+// Stand-in for the maker's framework: the memory layout of the blocks that keep state, the timers' instance builders and the simulator's native sizes (Owen.ProgrammableRelay).
 namespace Owen.ProgrammableRelay
 {
     /// <summary>The fields of the memory of a block with state, in their order.</summary>
@@ -22,10 +22,13 @@ namespace Owen.ProgrammableRelay
 
         static FunctionalBlocks()
         {
-            Add(new[] { FB.CTU, FB.CT, FB.CTN, FB.CTC, FB.CTCFB }, ("RV", VariableType.Int), ("R", VariableType.Bool), ("CV", VariableType.Int));
-            Add(new[] { FB.TimerPuls, FB.TimerOn, FB.TOF }, ("IN", VariableType.Bool), ("PT", VariableType.Int), ("ET", VariableType.Int), ("Q", VariableType.Bool));
+            // Presets where the editor reads and writes them: the count of CT and the time (ms) of a timer at 0, the count of the
+            // up/down counter at 3, after its reset value; counters keep their inputs of the last cycle at 1 and their count at 2.
+            Add(new[] { FB.CTC }, ("PV", VariableType.Int), ("PREV", VariableType.Int), ("CV", VariableType.Int));
+            Add(new[] { FB.CTCFB }, ("RV", VariableType.Int), ("PREV", VariableType.Int), ("CV", VariableType.Int), ("PV", VariableType.Int));
+            Add(new[] { FB.TimerPuls, FB.TimerOn, FB.TOF }, ("PT", VariableType.Int), ("ET", VariableType.Int), ("Q", VariableType.Bool));
             Add(new[] { FB.BLINK }, ("TON", VariableType.Int), ("TOFF", VariableType.Int), ("ET", VariableType.Int), ("Q", VariableType.Bool));
-            Add(new[] { FB.RS, FB.TriggerRs, FB.TriggerSr }, ("Q", VariableType.Bool));
+            Add(new[] { FB.TriggerRs, FB.TriggerSr }, ("Q", VariableType.Bool));
             Add(new[] { FB.RTrigger, FB.FTrigger, FB.DTRIG }, ("PREV", VariableType.Bool), ("Q", VariableType.Bool));
             Add(new[] { FB.PID }, ("SP", VariableType.Float), ("PV", VariableType.Float), ("KP", VariableType.Float), ("TI", VariableType.Float),
                 ("TD", VariableType.Float), ("OUT", VariableType.Float), ("INTEGRAL", VariableType.Float), ("PREV_ERROR", VariableType.Float));
@@ -41,6 +44,30 @@ namespace Owen.ProgrammableRelay
                 Templates[block] = new FunctionalBlockTemplate(block,
                     fields.Select(item => new VariableTemplate { Name = item.Name, ValueType = item.Type, StorageType = StorageType.Static }).ToArray());
         }
+    }
+
+    /// <summary>Builds the instance of an on-delay timer apart from its code.</summary>
+    public static class TonBuilder
+    {
+        /// <summary>The element's timer instance with its preset: with shared data the one the program's code uses, otherwise a new one.</summary>
+        public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
+            Compiling.BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TimerOn);
+    }
+
+    /// <summary>Builds the instance of an off-delay timer apart from its code.</summary>
+    public static class TofBuilder
+    {
+        /// <summary>The element's timer instance with its preset: with shared data the one the program's code uses, otherwise a new one.</summary>
+        public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
+            Compiling.BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TOF);
+    }
+
+    /// <summary>Builds the instance of a pulse timer apart from its code.</summary>
+    public static class TpBuilder
+    {
+        /// <summary>The element's timer instance with its preset: with shared data the one the program's code uses, otherwise a new one.</summary>
+        public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
+            Compiling.BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TimerPuls);
     }
 
     /// <summary>Sizes of what the simulator keeps for blocks it runs natively.</summary>
