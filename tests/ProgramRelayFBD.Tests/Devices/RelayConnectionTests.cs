@@ -122,6 +122,8 @@ namespace ProgramRelayFBD.Tests.Devices
             if (!_socat.HasExited)
                 _socat.Kill();
             _socat.Dispose();
+            File.Delete(RelayEnd);
+            File.Delete(ProgramEnd);
         }
     }
 
