@@ -36,6 +36,17 @@ namespace ProgramRelayFBD
     static partial class ExtensionMethods
     {
         /// <summary>
+        /// The controls that hold this one, from its parent up to the top form.
+        /// </summary>
+        internal static IEnumerable<Control> GetParents(this Control control)
+        {
+            for (var parent = control.Parent; parent != null; parent = parent.Parent)
+            {
+                yield return parent;
+            }
+        }
+
+        /// <summary>
         /// Walks depth-first in pre-order: each model comes before all of its descendants.
         /// </summary>
         internal static IEnumerable<IModelInfo> GetAllModelInfos(this IEnumerable<IModelInfo> collection)

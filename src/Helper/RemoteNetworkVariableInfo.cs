@@ -1,5 +1,6 @@
 using Owen.ExternalInterfaces.Domain;
 using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Events;
 using ProgramRelayFBD.DomainLayer.SchemeModels;

@@ -80,6 +80,19 @@ namespace STContext.Messages.Commands
     }
 
     /// <summary>
+    /// Hands the add-on the functions of a project that was opened, in place of those it held.
+    /// </summary>
+    public sealed class InitializeFunctionsCommand : Command
+    {
+        public InitializeFunctionsCommand(Function[] functions)
+        {
+            Functions = functions;
+        }
+
+        public Function[] Functions { get; }
+    }
+
+    /// <summary>
     /// Opens the function in the add-on's editor.
     /// </summary>
     public sealed class EditFunctionCommand : Command

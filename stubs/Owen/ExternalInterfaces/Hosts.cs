@@ -37,15 +37,31 @@ namespace Owen.ExternalInterfaces
     /// </summary>
     public sealed class MenuGroup
     {
-        private readonly NCommandContext[] _commands;
+        private readonly NCommandContext[] _contexts;
+        private readonly NCommand[] _commands;
 
         public MenuGroup(params NCommandContext[] commands)
         {
+            _contexts = commands;
+            _commands = Array.Empty<NCommand>();
+        }
+
+        private MenuGroup(NCommand[] commands)
+        {
+            _contexts = Array.Empty<NCommandContext>();
             _commands = commands;
         }
 
         /// <summary>Gives <paramref name="owner"/> the group of the other commands.</summary>
         public static MenuGroup Create(NCommandContext owner, params NCommandContext[] commands)
+        {
+            var group = new MenuGroup(commands.Where(item => item != owner).ToArray());
+            owner.Properties.Tag = group;
+            return group;
+        }
+
+        /// <summary>Gives <paramref name="owner"/>, a command of a toolbar, the group of the other commands.</summary>
+        public static MenuGroup Create(NCommand owner, params NCommand[] commands)
         {
             var group = new MenuGroup(commands.Where(item => item != owner).ToArray());
             owner.Properties.Tag = group;
@@ -61,24 +77,32 @@ namespace Owen.ExternalInterfaces
         /// <summary>Unchecks the checked commands of the group.</summary>
         public void ResetCommands()
         {
-            foreach (var command in _commands.Where(item => item.GetChecked()))
+            foreach (var command in _contexts.Where(item => item.GetChecked()))
             {
                 command.SetChecked(false);
+            }
+            foreach (var command in _commands.Where(item => item.Checked))
+            {
+                command.Checked = false;
             }
         }
 
         /// <summary>Unchecks the checked commands of the group and runs each, so that it turns its mode off.</summary>
         public void ResetCommandsWithClick()
         {
-            foreach (var command in _commands.Where(item => item.GetChecked()).ToList())
+            foreach (var command in _contexts.Where(item => item.GetChecked()).ToList())
             {
                 command.SetChecked(false);
                 command.Execute();
             }
+            foreach (var command in _commands.Where(item => item.Checked).ToList())
+            {
+                command.Checked = false;
+                command.PerformClick();
+            }
         }
     }
 
-    /// <summary>An object that gives the device parameters of its configuration and checks them on the device.</summary>
     public interface IConfigurationParameters
     {
         IEnumerable<IParameter> GetConfigurationParameters();

@@ -327,3 +327,20 @@ namespace Owen.ExternalInterfaces.Domain
             && (RegisterCount > 1 || other.RegisterCount > 1 || Bit == other.Bit);
     }
 }
+
+namespace Owen.ExternalInterfaces
+{
+    /// <summary>The kinds of Modbus registers of a network variable, as values of the program's variable types.</summary>
+    public static class EModbusVariableType
+    {
+        /// <summary>A single bit: a coil.</summary>
+        public const VariableType Coil = VariableType.Bool;
+    }
+
+    /// <summary>The kinds of registers of a variable of an RS-485 device, as values of the program's variable types.</summary>
+    public static class Rs485RegisterType
+    {
+        /// <summary>A discrete output: a single bit.</summary>
+        public const VariableType DiscreteOut = VariableType.Bool;
+    }
+}

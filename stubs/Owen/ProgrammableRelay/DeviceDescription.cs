@@ -202,7 +202,11 @@ namespace Owen.ProgrammableRelay
 
         public bool IsSupportedModules { get; set; }
 
-        public bool HasVisualizationModule { get; set; }
+        /// <summary>Whether the family's devices have a screen whose visualization the project holds.</summary>
+        [XmlElement("HasVisualizationModule")]
+        public bool VisualizationModule { get; set; }
+
+        public bool HasVisualizationModule() => VisualizationModule;
 
         public List<ContainerDescription> ContainerDescriptions { get; set; } = new();
 

@@ -326,7 +326,8 @@ namespace Owen.ProgrammableRelay
         AndConst,
         ToBitConst,
         GetVariable,
-        SetVariable
+        SetVariable,
+        FBEvents
     }
 
     /// <summary>Memory area that holds a program variable.</summary>

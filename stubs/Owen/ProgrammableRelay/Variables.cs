@@ -74,6 +74,9 @@ namespace Owen.ProgrammableRelay
             }
         }
 
+        /// <summary>Sets the simulated value from a number, its low bytes first.</summary>
+        public void SetSimulationValue(int value) => SetSimulationValue(BitConverter.GetBytes(value));
+
         /// <summary>Sets the simulated value, widened or cut to the size of the variable; a change is announced.</summary>
         public void SetSimulationValue(byte[] value)
         {
