@@ -29,7 +29,7 @@ namespace ProgramRelayFBD.Helper
             }
             catch (Exception exception)
             {
-                error = $"<b>{Properties.Resources.ReadFromParameterError} {_propertyName}.</b> {exception.Message}";
+                error = $"<b>{Owen.ExternalInterfaces.Properties.Resources.ReadFromParameterError} {_propertyName}.</b> {exception.Message}";
                 result = false;
             }
             return result;

@@ -42,7 +42,12 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ST
         #endregion
 
         #region IViewPanel
-        public IDocument Document => _document;
+        /// <summary>
+        /// The function's document, so callers read its FunctionId without a cast.
+        /// </summary>
+        public Document Document => _document;
+
+        IDocument IDocumentContainer.Document => _document;
 
         public void InitializeLibrary(Type typeLibraryDocument)
         {
