@@ -46,10 +46,13 @@ namespace Owen.ProgrammableRelay
 
         public ushort LoaderDeviceVersion { get; set; }
 
-        public int ExtensionSlotCount { get; set; }
+        public uint ExtensionSlotCount { get; set; }
 
         /// <summary>Number of slots for interface modules.</summary>
         public int SlotCount { get; set; }
+
+        /// <summary>Number of modules the device is configured with.</summary>
+        public int ModulesCount { get; set; }
 
         /// <summary>How the device is debugged on line, or null when it cannot be.</summary>
         public OnlineDebugProtocolDescription OnlineDebugProtocolDescription { get; set; }
@@ -401,6 +404,9 @@ namespace Owen.ProgrammableRelay
 
         public string ModuleName { get; set; }
 
+        /// <summary>How the input is calibrated; standard unless the file says otherwise.</summary>
+        public IOCalibrationType CalibrationType { get; set; }
+
         public string Company { get; set; }
 
         /// <summary>The maker's former name, under which older modules were exported.</summary>
@@ -418,6 +424,19 @@ namespace Owen.ProgrammableRelay
         public ParameterLocation CreateContainerParameterLocation() => new(ContainerName, ParameterId);
 
         public override string ToString() => Title;
+
+        /// <summary>The logical kinds of pins, as pin types.</summary>
+        public static class LogicalPinType
+        {
+            public const VariableType Discret = InOutPinType.Digital;
+        }
+    }
+
+    /// <summary>How an input of a device is calibrated: by the standard routine or through a conductivity measuring module.</summary>
+    public enum IOCalibrationType
+    {
+        Standard,
+        CDMMEASURINGMODULE
     }
 
     /// <summary>A block a device runs: the element's type name and its operation code.</summary>
@@ -456,5 +475,8 @@ namespace Owen.ProgrammableRelay
         public List<Rs485ReadFunction> ReadFunctions { get; set; } = new();
 
         public List<Rs485WriteFunction> WriteFunctions { get; set; } = new();
+
+        /// <summary>How many requests the master may send in one cycle; a negative value means no limit.</summary>
+        public int MaxRequestCount { get; set; } = -1;
     }
 }

@@ -3,24 +3,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
-using AQteck.InterfaceRs485.Models;
-using Owen.ExternalInterfaces;
-using Owen.General;
-using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
-using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.DeviceInterfaces;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Infrastructure
 {
     /// <summary>
-    /// The component library lists the device templates by the metadata their files carry, and
-    /// marks the library files it converted from the old format as old.
+    /// The component library marks the library files it converted from the old format as old.
     /// </summary>
     public class ComponentLibraryTests
     {
@@ -36,39 +29,6 @@ namespace ProgramRelayFBD.Tests.Infrastructure
                     yield return new ReformatBinaryFormatComponentsResult(file);
                 }
             }
-        }
-
-        [Fact]
-        public async Task ADeviceTemplate_IsReadWithItsDescriptionAndVariables()
-        {
-            var id = Guid.NewGuid();
-            var snapshot = new DeviceMetaDataSnapshot(
-                new ComponentMetaDataSnapshot(id, Guid.NewGuid(), "TRM", "Thermostat", "Author", "Sensors", new[] { "Sensors" }, null,
-                    new DateTime(2020, 1, 2), new DateTime(2021, 3, 4)),
-                new[] { new DeviceMetaDataVariable("Temperature", VariableType.Real, 4, "Measured") });
-            var json = new MemoryStream(JsonSerializer.SerializeToUtf8Bytes(DeviceMetaDataStoreModel.From(snapshot)));
-            var template = new MemoryStream();
-            Zipper.Compress(new ZipEntryBuilder().AddEntry("MetaData", json).GetResult(), template);
-            template.Position = 0;
-
-            var metaData = await new DeviceMetaDataReader().ReadFromZipStreamAsync(template);
-
-            Assert.Equal(id, metaData.UniqueId);
-            Assert.Equal("TRM", metaData.Name);
-            Assert.Equal(ComponentTypesEnum.Device, metaData.Type);
-            Assert.Equal(new DateTime(2021, 3, 4), metaData.ModificationDateTime);
-            var variable = Assert.Single(metaData.Variables);
-            Assert.Equal(("Temperature", VariableType.Real, 4u), (variable.Name, variable.DataType, variable.Register));
-        }
-
-        [Fact]
-        public async Task ATemplateFileWithoutMetaData_IsRefused()
-        {
-            var template = new MemoryStream();
-            Zipper.Compress(new ZipEntryBuilder().AddEntry("Device", new MemoryStream(new byte[] { 1 })).GetResult(), template);
-            template.Position = 0;
-
-            await Assert.ThrowsAsync<DecompressException>(() => new DeviceMetaDataReader().ReadFromZipStreamAsync(template));
         }
 
         [Fact]

@@ -44,8 +44,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels
             ModificationDateTime = snapshot.ModificationDateTime.ToBinary()
         };
 
-        internal ComponentMetaDataSnapshot CreateSnapshot() =>
-            new(UniqueId, ModificationId, Name, Description, Author, GroupName, Tags ?? Array.Empty<string>(), Image,
-                DateTime.FromBinary(CreationDateTime), DateTime.FromBinary(ModificationDateTime));
+        public ComponentMetaDataSnapshot CreateSnapshot() => new(UniqueId, ModificationId, Name, Description, Author, GroupName,
+            Tags ?? Array.Empty<string>(), Image, DateTime.FromBinary(CreationDateTime), DateTime.FromBinary(ModificationDateTime));
     }
 }
