@@ -6,6 +6,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
+using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 using ProgramRelayFBD.DomainLayer.Entities;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Macros
