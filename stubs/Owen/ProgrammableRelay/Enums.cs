@@ -326,6 +326,7 @@ namespace Owen.ProgrammableRelay
         GetVariable,
         SetVariable,
         Загрузить,
+        FBEvents,
 
         /// <summary>The counter CT, as saved projects name its block.</summary>
         CT = CTC,
