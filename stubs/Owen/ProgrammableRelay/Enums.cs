@@ -328,6 +328,9 @@ namespace Owen.ProgrammableRelay
         Загрузить,
         FBEvents,
 
+        /// <summary>The block of events, whose variables include the event service variables.</summary>
+        FBEvents,
+
         /// <summary>The counter CT, as saved projects name its block.</summary>
         CT = CTC,
 
