@@ -235,7 +235,7 @@ namespace ProgramRelayFBD
 				ProgramRelayFBD.Factories.ElementBuilder.Instance,
 				Array.Empty<ProgramRelayFBD.Factories.ElementBuilders.InputDescription>(),
 				new Tuple<string, VariableType>(string.Empty, outputPortType),
-				fEnablePortCreating: false);
+				isFloatingOutputPort: false);
 		}
 
         [Serializable]

@@ -111,7 +111,7 @@ namespace ProgramRelayFBD
             {
                 var shape = OutputValueShapes[0];
 
-                if (shape.TypeValue == WireframeValue.EnumValueType.BOOL)
+                if (shape.TypeValue == VariableType.Bool)
                 {
                     // For BOOL display only the lowest bit of the first four bytes is kept, e.g.
                     // 0x00000003 shows as 1.
@@ -161,6 +161,6 @@ namespace ProgramRelayFBD
 
         private static Factories.ElementBaseDirector CreateDirector(IEnumerable<VariableType> inputPinTypes, VariableType outputPinType = VariableType.Unknown) =>
             new Factories.SimpleFunctionsDirector(Factories.ElementBuilder.Instance, GetInputDescriptors(inputPinTypes),
-                new Tuple<string, VariableType>(string.Empty, outputPinType), showCompensationButton: true);
+                new Tuple<string, VariableType>(string.Empty, outputPinType), isFloatingOutputPort: true);
     }
 }

@@ -527,7 +527,7 @@ namespace ProgramRelayFBD
                     DrawingDocument document = element.Drawing as DrawingDocument;
                     if (document == null)
                         return EmptyVariableInfo.Instance;
-                    return document.GetVariableDescriptor(_variableId) ?? EmptyVariableInfo.Instance;
+                    return (BaseVariableInfo)document.GetVariableDescriptor(_variableId) ?? EmptyVariableInfo.Instance;
                 }
                 set
                 {

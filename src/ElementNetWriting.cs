@@ -1,10 +1,17 @@
 using System.Collections;
+using Nevron.GraphicsCore;
 using Owen.Compiling;
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Behaviors;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Variables;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.Factories;
+using ProgramRelayFBD.Factories.ElementBuilders;
+using ProgramRelayFBD.Macroes;
+using ProgramRelayFBD.Properties;
+using Simulator;
 
 namespace ProgramRelayFBD;
 
@@ -97,7 +104,7 @@ internal class ElementNetWriting : ElementNetReading
 
     public override IRealVariable GetVariable(ProgramCode program)
     {
-        var variableInfo = this.GetProperty<PropertyElementNet>().VariableDescriptor;
+        var variableInfo = GetProperty<PropertyElementNet>(this).VariableDescriptor;
         // A negative index means analysis assigned no temporary variable, so the network variable
         // itself is used.
         if (_intermediateVariableIndex < 0)

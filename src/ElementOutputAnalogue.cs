@@ -314,7 +314,7 @@ namespace ProgramRelayFBD
 				return true;
 			}
 			internal static VariableType GetVariableType(TypeInputEnum outputType, ModeDiscreteOutput typeDiscreteMode)
-				=> outputType == TypeInputEnum.Discret && typeDiscreteMode == ModeDiscreteOutput.STEP
+				=> outputType == TypeInputEnum.Discret && typeDiscreteMode == ModeDiscreteOutput.Discret
 					? VariableType.Discret
 					: VariableType.AnalogueSignedInteger32;
 

@@ -1,6 +1,7 @@
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD;
 

@@ -23,7 +23,7 @@ namespace ProgramRelayFBD
             if (document != null)
             {
                 var children = document.ActiveLayer.Children(new Nevron.Filters.NInstanceOfTypeFilter(typeof(ElementRetainReading)));
-                foreach (Element.Element elementVarStore in children)
+                foreach (Element elementVarStore in children)
                 {
                     if (!string.IsNullOrEmpty(elementVarStore.ToString()))
                         yield return elementVarStore;

@@ -245,7 +245,7 @@ public sealed class ElementRetainReading : ElementRetain, IPreBuilding
 
     public override string ToString()
     {
-        return this.GetProperty<PropertyRetainReading>().Name.ToString();
+        return GetProperty<PropertyRetainReading>(this).Name.ToString();
     }
 }
 

@@ -82,7 +82,7 @@ public sealed class ElementToBit : Element
     {
         foreach (PortConnection port in this.Ports)
         {
-            if (port.TypePort == Ports.PortType.Input)
+            if (port.TypePort == PortType.Input)
             {
                 var type = port.TypeLine;
                 switch (type)

@@ -68,7 +68,7 @@ namespace ProgramRelayFBD
         {
             foreach (PortConnection item in Ports)
             {
-                if (item.TypePort is TypePort.Input)
+                if (item.TypePort is PortType.Input)
                 {
                     switch (item.TypeLine)
                     {

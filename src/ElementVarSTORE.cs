@@ -658,7 +658,7 @@ namespace ProgramRelayFBD
 
         protected override string GetToolTipContent()
         {
-            return ExtensionMethods.ToHtml(((PropertyElement)GetProperties()).Comment?.ToString());
+            return Owen.ExternalInterfaces.ExtensionMethods.ToHtml(((PropertyElement)GetProperties()).Comment?.ToString());
         }
 
         public override IEnumerable<IVariableDescriptor> GetVariableDescriptors()

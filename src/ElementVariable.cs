@@ -1,3 +1,4 @@
+using Nevron;
 using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
@@ -711,7 +712,7 @@ namespace ProgramRelayFBD
                         return EmptyVariableInfo.Instance;
                     if (!(element.Drawing is DrawingDocument doc))
                         return EmptyVariableInfo.Instance;
-                    return doc.GetVariableDescriptor(idVariable) ?? EmptyVariableInfo.Instance;
+                    return (BaseVariableInfo)doc.GetVariableDescriptor(idVariable) ?? EmptyVariableInfo.Instance;
                 }
                 set
                 {

@@ -291,6 +291,17 @@ namespace ProgramRelayFBD
         }
 
         /// <summary>
+        /// Задаёт всем текстам один размер шрифта.
+        /// </summary>
+        internal static void ChangeFontSize(this IEnumerable<NTextPrimitive> texts, float fontSize)
+        {
+            foreach (var text in texts)
+            {
+                text.Style.TextStyle.FontStyle.EmSize = new NLength(fontSize);
+            }
+        }
+
+        /// <summary>
         /// Выполняет соединение портов между собой
         /// </summary>
         public static void ConnectTo(this NRoutableConnector connector, PortConnection fromPort, PortConnection toPort)

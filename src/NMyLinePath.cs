@@ -4,6 +4,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Runtime.Serialization;
+using static ProgramRelayFBD.Connector;
 
 namespace ProgramRelayFBD
 {

@@ -304,7 +304,7 @@ namespace ProgramRelayFBD
         public object GetValueToBuilder(string nameProperty, IProgram program)
         {
             PropertyPid property = (PropertyPid)this.property;
-            if (string.Equals(nameProperty, nameof(property.Storages)))
+            if (string.Equals(nameProperty, "Storages"))
             {
                 // Each linked store element marks its variable as an output. A negative index
                 // means no variable was chosen, and a compiler error is raised pointing at that

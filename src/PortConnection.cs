@@ -1,4 +1,5 @@
 using Nevron.Diagram;
+using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
@@ -7,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using static ProgramRelayFBD.Connector;
 
 namespace ProgramRelayFBD
 {

@@ -17,7 +17,7 @@ namespace ProgramRelayFBD.Behaviors
         private readonly HorizontalAlignment _horizontalAlignment;
         private readonly NSizeF _minSize;
 
-        public TextPrimitiveAutoSizeBehavior(NSizeF minSize, HorizontalAlignment horizontalAlignment)
+        public TextPrimitiveAutoSizeBehavior(NSizeF minSize, HorizontalAlignment horizontalAlignment = HorizontalAlignment.Left)
         {
             _horizontalAlignment = horizontalAlignment;
             _minSize = minSize;

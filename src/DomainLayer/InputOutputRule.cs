@@ -246,7 +246,7 @@ namespace ProgramRelayFBD.DomainLayer
             }
 
 
-            var connector = ExtensionMethods.RecreateConnection(data.Item1, newPort, sourcePort);
+            var connector = ProgramRelayFBD.ExtensionMethods.RecreateConnection(data.Item1, newPort, sourcePort);
 
             // The connector is added to the layer before ConnectTo joins the ports.
             project.ActiveLayer.AddChild(connector);

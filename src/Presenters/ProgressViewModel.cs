@@ -78,5 +78,13 @@ namespace ProgramRelayFBD.Presenters
         {
             Value = Math.Max(0, Math.Min(value, MaxValue));
         }
+
+        /// <summary>
+        /// Advances the value by one step.
+        /// </summary>
+        public void Report()
+        {
+            Report(Value + 1);
+        }
     }
 }

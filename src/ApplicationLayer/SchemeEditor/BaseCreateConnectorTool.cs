@@ -60,7 +60,7 @@ public abstract class BaseCreateConnectorTool : NCreateConnectorTool
     protected sealed override bool ValidateFromPort(NPort port)
     {
         // An output that already has a plug cannot start another connection.
-        if (port is null || ((PortConnection)port).TypePort == PortConnection.TypeOfPort.Out && port.Plugs?.Count > 0)
+        if (port is null || ((PortConnection)port).TypePort == PortType.Output && port.Plugs?.Count > 0)
         {
             return false;
         }
@@ -80,7 +80,7 @@ public abstract class BaseCreateConnectorTool : NCreateConnectorTool
 
         if (port is PortConnection currentPort)
         {
-            var isOutPort = currentPort.TypePort == PortConnection.TypeOfPort.Out && currentPort.Plugs?.Count > 0;
+            var isOutPort = currentPort.TypePort == PortType.Output && currentPort.Plugs?.Count > 0;
             bool isDuplicateFromPortType;
             // Connecting two ports of the same kind, for example an output to an output, is
             // refused.

@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Linq;
 using System.Windows.Forms;
 using Nevron.Diagram;
 using Nevron.Diagram.Batches;
@@ -29,6 +31,20 @@ internal class DragDropDefaultService : IDragDropElementService
 
 internal partial class DragDropFromNevronLibraryService : IDragDropElementService
 {
+    /// <summary>
+    /// The element of the dragged library master, copied with new ids so that it can be placed on the scheme; null when
+    /// the data holds no master or the master holds no element.
+    /// </summary>
+    private static Element ExtractElement(IDataObject data)
+    {
+        if (data?.GetData(NLibraryDataObject.Format) is not NLibraryDataObject libraryData)
+        {
+            return null;
+        }
+
+        return (Element)libraryData.Master.Children(null).OfType<Element>().FirstOrDefault()?.CloneWithNewUniqueId(new Hashtable());
+    }
+
     /// <summary>
     /// The allowed area for the element being dragged, taken on enter. Empty means no limit is
     /// enforced.

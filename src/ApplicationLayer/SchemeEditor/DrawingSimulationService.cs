@@ -334,7 +334,7 @@ namespace ProgramRelayFBD.ApplicationLayer.SchemeEditor
 			{
 				return;
 			}
-			shape.SetBackgroundColor(_simulatorSettings.ColorBackgroundValue.Value);
+			shape.SetBackgroundColor((System.Drawing.Color)_simulatorSettings.ColorBackgroundValue.Value);
 		}
 
 		public void SetShapeBackgroundAsUnmodified(ShapeValue shape)

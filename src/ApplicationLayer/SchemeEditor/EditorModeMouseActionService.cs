@@ -10,6 +10,7 @@ using Nevron.GraphicsCore;
 using Nevron.Diagram;
 using Macroes;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
+using Owen.ExternalInterfaces;
 
 using Interfaces;
 

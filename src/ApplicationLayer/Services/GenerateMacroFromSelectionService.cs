@@ -92,7 +92,7 @@ namespace ProgramRelayFBD.ApplicationLayer.Services
                     // pasted element share the same size.
                     macro.SizeToContent(new NSizeF(20, 100), new NMargins(0));
 
-                    macro.ResizeDocument();
+                    macro.ResizeDocument(true);
 
                     model.Reset(Resources.SavingMacro, 1);
 
@@ -169,7 +169,7 @@ namespace ProgramRelayFBD.ApplicationLayer.Services
                     // only by the exact overflow.
                     document.Width += widthDelta + 10;
 
-                    document.ResizeDocument();
+                    document.ResizeDocument(true);
                 }
 
                 float heightDelta = elementMacro.Bounds.Bottom - document.Bounds.Bottom;

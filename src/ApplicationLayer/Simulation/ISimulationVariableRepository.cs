@@ -18,7 +18,7 @@ public interface ISimulationVariableRepository
     /// <summary>
     /// Returns every variable paired with its current value as a boxed object.
     /// </summary>
-    IEnumerable<(BaseVariableInfo, object)> GetAllWithValues();
+    IEnumerable<(BaseVariableInfo info, object value)> GetAllWithValues();
 
     void Clear();
 }

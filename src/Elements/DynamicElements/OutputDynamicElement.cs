@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;

@@ -34,7 +34,7 @@ internal sealed class SimulationVariableRepository : ISimulationVariableReposito
     /// Each value is read from the real variable at enumeration time, so results reflect the
     /// current simulator state.
     /// </summary>
-    public IEnumerable<(BaseVariableInfo, object)> GetAllWithValues() => _variableInfos.Select(item => (item.Value, (object)item.Key.ValueSimulator));
+    public IEnumerable<(BaseVariableInfo info, object value)> GetAllWithValues() => _variableInfos.Select(item => (item.Value, (object)item.Key.ValueSimulator));
 
     private readonly Dictionary<BaseVariable, BaseVariableInfo> _variableInfos = new();
 }

@@ -80,7 +80,7 @@ namespace Nevron.Diagram
             set => _serviceManager = value ?? throw new ArgumentNullException(nameof(value));
         }
 
-        public NDocumentEventSinkService EventSinkService => _eventSinkService;
+        public new NDocumentEventSinkService EventSinkService => _eventSinkService;
 
         public NHistoryService HistoryService => _historyService;
 

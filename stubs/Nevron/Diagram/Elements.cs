@@ -39,6 +39,9 @@ namespace Nevron.Diagram
         /// <summary>The drawing document this node belongs to.</summary>
         public NDrawingDocument Drawing => Document as NDrawingDocument;
 
+        /// <summary>The event sink service of the node's document; null while the node is in no document.</summary>
+        public NDocumentEventSinkService EventSinkService => Document?.EventSinkService;
+
         /// <summary>The top node of the tree this node is in.</summary>
         public INNode RootNode
         {

@@ -98,6 +98,9 @@ namespace Owen.ExternalInterfaces
     {
         IDynamicElementProperties Properties { get; }
 
+        /// <summary>Index of the device's input or output that the element stands for.</summary>
+        int Index { get; }
+
         /// <summary>The element's ports.</summary>
         NPortCollection Ports { get; }
 
@@ -118,6 +121,18 @@ namespace Owen.ExternalInterfaces
 
         /// <summary>Called once the element that owns the properties has been read back.</summary>
         void OnDeserialized(IExportMetadata element);
+    }
+
+    /// <summary>Properties that can copy their settings to other properties of the same kind.</summary>
+    public interface ICopyable
+    {
+        void CopyTo(object target);
+    }
+
+    /// <summary>Properties of a module's output that tell from the output's simulated value whether it is on.</summary>
+    public interface IOutputStateProperty
+    {
+        bool IsOn(byte[] simulationValue);
     }
 
     /// <summary>The plug-in module of the device's screens.</summary>

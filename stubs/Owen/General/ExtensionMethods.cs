@@ -22,6 +22,15 @@ namespace Owen.General
             return bytes.Take(count).Concat(Enumerable.Repeat((byte)0, count)).Take(count);
         }
 
+        /// <summary>
+        /// The innermost exception of the first inner exception, e.g. the error a failed task threw; the aggregate's own base
+        /// exception when it holds none.
+        /// </summary>
+        public static Exception GetBaseInnerException(this AggregateException exception)
+        {
+            return exception.InnerExceptions.Count > 0 ? exception.InnerExceptions[0].GetBaseException() : exception.GetBaseException();
+        }
+
         /// <summary>Requests cancellation; a source that was already disposed is left alone.</summary>
         public static void TryCancel(this CancellationTokenSource source)
         {

@@ -156,5 +156,8 @@ namespace Owen.ProgrammableRelay.Series200
 
         /// <summary>Full name of the factory type in that library.</summary>
         public string ModuleFactory { get; set; }
+
+        /// <summary>Full name of the type in that library that makes the module's parameters; empty when it has none.</summary>
+        public string ParametersFactory { get; set; }
     }
 }

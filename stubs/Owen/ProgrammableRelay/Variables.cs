@@ -27,6 +27,16 @@ namespace Owen.ProgrammableRelay
     /// <summary>Name, type and memory area of a placed variable.</summary>
     public class VariableTemplate
     {
+        public VariableTemplate()
+        {
+        }
+
+        public VariableTemplate(VariableType valueType, StorageType storageType)
+        {
+            ValueType = valueType;
+            StorageType = storageType;
+        }
+
         public string Name { get; set; }
 
         public VariableType ValueType { get; set; }
@@ -84,7 +94,19 @@ namespace Owen.ProgrammableRelay
             DomainEvents.Raise(new VariableValueChangedEvent(this, ValueSimulator));
         }
 
+        /// <summary>Sets the simulated value from its text, read as a value of the variable's type.</summary>
+        public void SetSimulationValue(string value) => SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, Template.ValueType));
+
         public override string ToString() => $"{Template.Name ?? Id.ToString()} ({Template.ValueType}, {Template.StorageType}:{Address})";
+    }
+
+    /// <summary>A variable of the device that the generator has not placed: it has no id and no address, only its template and simulated value.</summary>
+    public class DeviceVariable : BaseVariable
+    {
+        public DeviceVariable(VariableTemplate template)
+            : base(-1, -1, template)
+        {
+        }
     }
 
     /// <summary>The simulated value of a variable changed.</summary>

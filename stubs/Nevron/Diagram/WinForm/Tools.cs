@@ -380,6 +380,12 @@ namespace Nevron.Diagram.WinForm
             View?.Invalidate();
         }
 
+        /// <summary>The shape of the port the connector starts from, or null.</summary>
+        protected NShape GetFromShape() => _fromPort?.Shape;
+
+        /// <summary>The shape of the port the connector goes to, or null while it is over none.</summary>
+        protected NShape GetToShape() => _toPort?.Shape;
+
         protected virtual bool ValidateFromPort(NPort port) => port != null;
 
         protected virtual bool ValidateToPort(NPort port) => port != null;
@@ -405,9 +411,6 @@ namespace Nevron.Diagram.WinForm
         {
             Name = NDWFR.ToolCreateText;
         }
-
-        /// <summary>Whether texts get a backplane shape.</summary>
-        public bool BackplaneShape { get; set; }
 
         public override bool ProcessMouseDown(MouseEventArgs e)
         {

@@ -41,6 +41,12 @@ namespace Nevron.UI.WinForm.Docking
 
         /// <summary>Redraws the tab strip.</summary>
         public void NotifyTabStripUpdate() => Invalidate();
+
+        /// <summary>Stops laying out the documents until <see cref="Resume"/>.</summary>
+        public void Suspend() => SuspendLayout();
+
+        /// <summary>Lays out the documents again after <see cref="Suspend"/>.</summary>
+        public void Resume() => ResumeLayout(true);
     }
 
     /// <summary>The owner of the document view.</summary>

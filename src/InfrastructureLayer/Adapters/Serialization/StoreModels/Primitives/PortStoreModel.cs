@@ -45,7 +45,7 @@ public class PortStoreModel
    public PortConnection CreatePort()
    {
       var result = new PortConnection(AnchorUniqueId, Name, (Nevron.Diagram.PointIndexMode)Enum.ToObject(typeof(Nevron.Diagram.PointIndexMode), PointIndexMode),
-         0, (Models.PortType) Enum.ToObject(typeof(Models.PortType), PortType),
+         0, (ProgramRelayFBD.PortType) Enum.ToObject(typeof(ProgramRelayFBD.PortType), PortType),
          ((Owen.ProgrammableRelay.VariableType) Enum.ToObject(typeof(Owen.ProgrammableRelay.VariableType), DataType)))
       {
          UniqueId = UniqueId,
