@@ -167,6 +167,14 @@ namespace ProgramRelayFBD.PresentationLayer
         }
 
         /// <summary>
+        /// The elements selected in the active scheme view; none when the active view is not a scheme.
+        /// </summary>
+        private IEnumerable<Element> GetSelectedElements()
+        {
+            return (GetActiveView() as DrawingView)?.Selection.Nodes.OfType<Element>() ?? Enumerable.Empty<Element>();
+        }
+
+        /// <summary>
         /// Получить перечисление команд, для которых обновлять состояние.
         /// </summary>
         /// <returns>Перечисление команд, для которых обновлять состояние.</returns>
@@ -509,7 +517,7 @@ namespace ProgramRelayFBD.PresentationLayer
 
             // Documents are closed in reverse order, last opened first. The copy also keeps the
             // loop independent of the manager's list while documents are removed.
-            var documents = dockManager.DocumentManager.Documents.Reverse().ToArray();
+            var documents = Enumerable.Reverse(dockManager.DocumentManager.Documents).ToArray();
 
             return CloseDocumentsAsync(documents);
         }

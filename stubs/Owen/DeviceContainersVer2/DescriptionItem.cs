@@ -182,12 +182,30 @@ namespace Owen.DeviceContainersVer2
         public static string GetContainerName(this IEnumerable<DescriptionItem> items) =>
             items.GetNodes(ContainerTag).Select(item => item.GetPropertyValue(NameProperty) ?? item.OpeningAttributes).FirstOrDefault() ?? string.Empty;
 
+        /// <summary>Renames the container the items describe, where <see cref="GetContainerName"/> reads its name.</summary>
+        public static void SetContainerName(this IEnumerable<DescriptionItem> items, string name)
+        {
+            foreach (var container in items.GetNodes(ContainerTag))
+            {
+                if (container.GetPropertyValue(NameProperty) != null) container.SetPropertyValue(NameProperty, name);
+                else container.OpeningAttributes = name;
+            }
+        }
+
+        /// <summary>The first DESCRIPTOR item, the one that describes the root of the container's parameter tree.</summary>
+        public static Entities.DescriptorSection GetRootDescriptorSection(this IEnumerable<DescriptionItem> items)
+        {
+            var node = items.GetNodes("DESCRIPTOR").FirstOrDefault() ?? throw new InvalidOperationException("The container has no descriptor.");
+            return new Entities.DescriptorSection(node, null);
+        }
+
         public static int GetContainerId(this IEnumerable<DescriptionItem> items) =>
             int.TryParse(items.GetNodes(ContainerTag).Select(item => item.GetPropertyValue(IdProperty)).FirstOrDefault(), out var id) ? id : 0;
 
-        /// <summary>Lines of the STRINGS section in the given language (LANG property), or of the first one.</summary>
-        public static IEnumerable<string> GetStrings(this IEnumerable<DescriptionItem> items, string languageId)
+        /// <summary>Lines of the STRINGS section in the given language (LANG property), or of the first one; the program's language when none is given.</summary>
+        public static IEnumerable<string> GetStrings(this IEnumerable<DescriptionItem> items, string languageId = null)
         {
+            languageId ??= Services.CurrentLanguageService.Instance.GetCurrentLanguageValue();
             var sections = items.GetNodes("STRINGS").ToList();
             var section = sections.FirstOrDefault(item => string.Equals(item.GetPropertyValue("LANG"), languageId, StringComparison.OrdinalIgnoreCase))
                 ?? sections.FirstOrDefault();
@@ -217,6 +235,9 @@ namespace Owen.DeviceContainersVer2
 
         /// <summary>Reads a number written in decimal or, after 0x, in hexadecimal.</summary>
         public static int ParseWithHexRecognitionAsInt(this string text) => (int)Entities.DescriptorSection.ParseNumber(text);
+
+        /// <summary>Reads a non-negative number written in decimal or, after 0x, in hexadecimal.</summary>
+        public static uint ParseWithHexRecognitionAsUint(this string text) => checked((uint)Entities.DescriptorSection.ParseNumber(text));
 
         private static bool IsYes(DescriptionItem item, string name) => item.GetPropertyValue(name)?.Contains("YES") ?? false;
     }

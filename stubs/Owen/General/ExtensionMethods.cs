@@ -1,4 +1,5 @@
-// Stand-in for the maker's general helpers (Owen.General): expression, byte, cancellation and task extensions.
+// Stand-in for the maker's general helpers (Owen.General): expression, enum, byte, exception, culture, cancellation, folder and task extensions.
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,6 +8,9 @@ namespace Owen.General
 {
     public static class ExtensionMethods
     {
+        /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
+        public static string ToDisplayName(this Enum value) => Owen.ExternalInterfaces.EnumTypeConverter.GetDisplayName(value);
+
         /// <summary>Name of the property or field that the expression reads, e.g. <c>() => x.Name</c> gives "Name".</summary>
         public static string GetPropertyName<T>(this Expression<Func<T>> expression)
         {
@@ -22,13 +26,19 @@ namespace Owen.General
             return bytes.Take(count).Concat(Enumerable.Repeat((byte)0, count)).Take(count);
         }
 
-        /// <summary>
-        /// The innermost exception of the first inner exception, e.g. the error a failed task threw; the aggregate's own base
-        /// exception when it holds none.
-        /// </summary>
+        /// <summary>The first inner exception at its root: what actually went wrong inside the aggregate.</summary>
         public static Exception GetBaseInnerException(this AggregateException exception)
         {
-            return exception.InnerExceptions.Count > 0 ? exception.InnerExceptions[0].GetBaseException() : exception.GetBaseException();
+            return exception.InnerException?.GetBaseException() ?? exception;
+        }
+
+        /// <summary>
+        /// Makes the culture the default of every thread that starts later, as setting it on the current thread alone does not.
+        /// </summary>
+        public static void SetDefaultCultureForAllThreads(this Thread thread, CultureInfo culture)
+        {
+            CultureInfo.DefaultThreadCurrentCulture = culture;
+            CultureInfo.DefaultThreadCurrentUICulture = culture;
         }
 
         /// <summary>Requests cancellation; a source that was already disposed is left alone.</summary>
@@ -42,6 +52,31 @@ namespace Owen.General
             {
             }
         }
+
+        /// <summary>
+        /// Copies the folder's files to <paramref name="destination"/>, made if missing, replacing files of the same
+        /// name; with <paramref name="copySubDirectories"/> its sub-folders are copied the same way.
+        /// </summary>
+        public static void DirectoryCopy(this DirectoryInfo source, string destination, bool copySubDirectories)
+        {
+            if (!source.Exists)
+            {
+                throw new DirectoryNotFoundException(source.FullName);
+            }
+            Directory.CreateDirectory(destination);
+            foreach (var file in source.GetFiles())
+            {
+                file.CopyTo(Path.Combine(destination, file.Name), true);
+            }
+            if (!copySubDirectories)
+            {
+                return;
+            }
+            foreach (var directory in source.GetDirectories())
+            {
+                directory.DirectoryCopy(Path.Combine(destination, directory.Name), true);
+            }
+        }
     }
 
     public static class TaskExtensions
@@ -50,6 +85,35 @@ namespace Owen.General
         public static Task<T> GetCompletedTask<T>(this TaskCompletionSource<T> source, T result)
         {
             source.SetResult(result);
+            return source.Task;
+        }
+
+        /// <summary>
+        /// Hands a failure of the task to the handler, on the caller's synchronization context (the UI thread) where there is one.
+        /// </summary>
+        public static Task HandleException(this Task task, Action<Exception> handler)
+        {
+            var scheduler = SynchronizationContext.Current != null
+                ? TaskScheduler.FromCurrentSynchronizationContext()
+                : TaskScheduler.Current;
+            return task.ContinueWith(t => handler(t.Exception),
+                CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, scheduler);
+        }
+
+        /// <summary>Completes the source with the default result after the delay, or cancels it when the token is cancelled first; returns its task.</summary>
+        public static Task<T> Delay<T>(this TaskCompletionSource<T> source, int millisecondsDelay, CancellationToken cancellationToken)
+        {
+            Task.Delay(millisecondsDelay, cancellationToken).ContinueWith(t =>
+            {
+                if (t.IsCanceled)
+                {
+                    source.TrySetCanceled();
+                }
+                else
+                {
+                    source.TrySetResult(default);
+                }
+            }, TaskScheduler.Default);
             return source.Task;
         }
 
