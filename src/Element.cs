@@ -184,6 +184,14 @@ namespace ProgramRelayFBD
         #region Варианты построений блоков
 
         /// <summary>
+        /// Перестраивает блок построителем при текущем размере.
+        /// </summary>
+        internal void Resize()
+        {
+            Resize(sizeElement.Width, sizeElement.Height);
+        }
+
+        /// <summary>
         /// Строит блок в зависимости от переданных параметров
         /// </summary>
         /// <param name="width"></param>

@@ -30,7 +30,7 @@ namespace ProgramRelayFBD
                     // The change is reported only when a form view is found among the main view's
                     // parents; otherwise it is silently skipped.
                     var view = (propertyElement.ParentElement.Drawing?.GetMainView()?.GetParents() ?? Enumerable.Empty<Control>())
-                        .OfType<PresentationLayer.IFormView>()
+                        .OfType<IFormView>()
                         .FirstOrDefault();
                     if (view != null)
                         propertyElement.OnPropertyChanged(view);

@@ -6,6 +6,7 @@ namespace ProgramRelayFBD.DomainLayer
     using ProgramRelayFBD.Models;
     using System;
     using System.Collections.Generic;
+    using Owen.ExternalInterfaces;
     using Owen.ProgrammableRelay;
     using System.Linq;
     using Owen.General;

@@ -71,7 +71,7 @@ namespace ProgramRelayFBD.Helper
             2 => dateTime.Hour,
             4 => dateTime.Day,
             5 => dateTime.Month,
-            6 => int.Parse(new string(dateTime.Year.ToString().ToCharArray().Reverse().Take(2).Reverse().ToArray())),
+            6 => int.Parse(new string(dateTime.Year.ToString().ToCharArray().AsEnumerable().Reverse().Take(2).Reverse().ToArray())),
             _ => throw new NotSupportedException(),
         };
     }

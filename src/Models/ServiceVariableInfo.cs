@@ -101,7 +101,7 @@ namespace ProgramRelayFBD.Models
 
 		public string GetVariableStyle()
 		{
-			return nameof(ServiceVariableStyle);
+			return "ServiceVariableStyle";
 		}
 
 		protected override VariableType GetVariableType()

@@ -152,6 +152,32 @@ namespace AQteck.TransportLevel
     }
 }
 
+namespace AQteck.TransportLevel
+{
+    /// <summary>
+    /// The type of the device's real-time clock parameter: its text is a date and time in the current culture; in a frame
+    /// it is the seconds, minutes, hours, day, month and year within the century, one byte each.
+    /// </summary>
+    public sealed class TypeRealTime
+    {
+        private TypeRealTime()
+        {
+        }
+
+        internal static byte[] ToBytes(string text)
+        {
+            var time = DateTime.Parse(text, CultureInfo.CurrentCulture);
+            return new[] { (byte)time.Second, (byte)time.Minute, (byte)time.Hour, (byte)time.Day, (byte)time.Month, (byte)(time.Year % 100) };
+        }
+
+        internal static string FromBytes(byte[] data)
+        {
+            var time = new DateTime(2000 + data[5], data[4], data[3], data[2], data[1], data[0]);
+            return time.ToString(CultureInfo.CurrentCulture);
+        }
+    }
+}
+
 namespace AQteck.TransportLevel.Converters
 {
     /// <summary>
@@ -166,7 +192,7 @@ namespace AQteck.TransportLevel.Converters
 
     /// <summary>
     /// The converters of the parameter types: integers big-endian in their own size, enums as their underlying integer,
-    /// float as its IEEE bytes big-endian, string in code page 1251, void as no bytes.
+    /// float as its IEEE bytes big-endian, string in code page 1251, void as no bytes, the clock as in <see cref="TypeRealTime"/>.
     /// </summary>
     public static class Converters
     {
@@ -176,6 +202,8 @@ namespace AQteck.TransportLevel.Converters
                 return new ValueConverter(_ => Array.Empty<byte>(), _ => null);
             if (type == typeof(string))
                 return new ValueConverter(t => Encoding.GetEncoding(1251).GetBytes(t), d => Encoding.GetEncoding(1251).GetString(d));
+            if (type == typeof(TypeRealTime))
+                return new ValueConverter(TypeRealTime.ToBytes, TypeRealTime.FromBytes);
             if (type == typeof(float))
                 return new ValueConverter(
                     t => BitConverter.GetBytes(float.Parse(t, CultureInfo.InvariantCulture)).Reverse().ToArray(),

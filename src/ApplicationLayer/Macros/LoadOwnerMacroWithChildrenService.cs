@@ -28,7 +28,7 @@ namespace ProgramRelayFBD.ApplicationLayer.Macros
 
             // Except uses default equality to drop the owner, and the rest are de-duplicated by
             // unique id, so only the first macro with each id is yielded.
-            foreach (var macro in macroes.Except(Enumerable.Repeat(ownerMacro, 1)).Distinct(UniqueIdComparer.Instance))
+            foreach (Macro macro in macroes.Except(Enumerable.Repeat(ownerMacro, 1)).Distinct(UniqueIdComparer.Instance))
             {
                 yield return macro;
             }

@@ -247,7 +247,7 @@ namespace ProgramRelayFBD.DomainLayer.SchemeAnalyzer
             AddElementParameters(siteElement, _configParameters);
             // Each nested element gets a copy of the route, so sibling branches do not see each
             // other's nodes.
-            foreach (var element in siteElement.GetElementsForAnalysis(data))
+            foreach (INNode element in siteElement.GetElementsForAnalysis(data))
                 CreateListComponent(program, element, routeNodes.ToList(), data, cancellationToken, callback);
             var analyzingInputPorts = siteElement.GetAnalyzingInputPorts(data).ToList();
             if (analyzingInputPorts.Count > 0)
@@ -365,7 +365,7 @@ namespace ProgramRelayFBD.DomainLayer.SchemeAnalyzer
         /// <returns>Первая найденная точка соединения.</returns>
         private static NPlug GetPlugFromInputPort(PortConnection port)
         {
-            if (port.TypePort != PortLocation.Input)
+            if (port.TypePort != PortType.Input)
                 throw new InvalidOperationException();
             NNodeList pluglist = port.Plugs;
             if (pluglist == null)
@@ -459,7 +459,7 @@ namespace ProgramRelayFBD.DomainLayer.SchemeAnalyzer
             // The warning is shown on the containing macro, since the loop lies inside it.
             _syncContext.Post(a =>
             {
-                _projectDocument.HighlightWarningElement(rootElement);
+                _projectDocument.HighlightWarningElement(rootElement, Resources.ShouldSetDelayLine);
             }, null);
             return true;
         }

@@ -1,4 +1,5 @@
 using Nevron.Dom;
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer.Events;

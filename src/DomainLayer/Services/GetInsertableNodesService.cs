@@ -37,7 +37,7 @@ public sealed class GetInsertableNodesService
         List<ElementVariable> wrongElements = availableElements.OfType<ElementVariable>()
             .Where(v =>
             {
-                IVariableDescriptor[] variableDescriptors = v.GetVariableDescriptors();
+                IVariableDescriptor[] variableDescriptors = v.GetVariableDescriptors().ToArray();
                 return variableDescriptors.Any(d => d is ServiceVariableInfo);
             }).ToList();
         

@@ -131,7 +131,7 @@ namespace ProgramRelayFBD.DomainLayer.Simulation
             // UpdateValue does nothing.
             switch(formatValue)
             {
-                case FormatValue.Uint:
+                case FormatValue.UInt32:
                     _updateValue = UpdateValueAsUint;
                     break;
                 case FormatValue.Hex:

@@ -26,7 +26,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     /// Adapts the drawing view to simulation, clipboard copy and paste, macro generation and
     /// connector cleanup, passing the presenter itself to services that call back into it.
     /// </summary>
-    internal sealed class DrawingViewPresenter : IDrawingViewPresenter
+    internal sealed class DrawingViewPresenter : IDrawingViewPresenter, ApplicationLayer.Interfaces.IDrawingViewPresenter
     {
         private readonly ISimulationComponent _simulationComponent;
         private readonly CopyPasteTool _copyPasteService;

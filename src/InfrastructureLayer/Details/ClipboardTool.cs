@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Owen.ExternalInterfaces;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.Properties;

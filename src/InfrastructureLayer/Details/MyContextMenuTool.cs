@@ -7,6 +7,7 @@ using Nevron.Diagram.WinForm;
 using Nevron.Filters;
 using Nevron.UI.WinForm.Controls;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using ProgramRelayFBD.InfrastructureLayer.Details.ContextMenuToolState;
 
 #endregion
 

@@ -11,7 +11,10 @@ namespace Owen.ExternalInterfaces
         SlaveMaster,
         InterfaceMaster,
         MasterModbus,
-        Client
+        Client,
+
+        /// <summary>The device takes no part in the exchange.</summary>
+        None
     }
 
     /// <summary>A date and time read from or written to a device, with the device's time zone.</summary>

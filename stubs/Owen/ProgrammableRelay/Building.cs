@@ -25,6 +25,20 @@ namespace Owen.ProgrammableRelay
     [Serializable]
     public class VariableDescription
     {
+        public VariableDescription()
+        {
+        }
+
+        /// <summary>The description a snapshot saved.</summary>
+        public VariableDescription(VariableDescriptionSnapshot snapshot)
+        {
+            Name = snapshot.Name;
+            DisplayName = snapshot.DisplayName;
+            Type = snapshot.Type;
+            IsReadOnly = snapshot.IsReadOnly;
+            VariableGetter = VariableGetterDescription.Parse(snapshot.VariableGetter);
+        }
+
         public string Name { get; set; }
 
         public string DisplayName { get; set; }
@@ -33,10 +47,10 @@ namespace Owen.ProgrammableRelay
 
         public bool IsReadOnly { get; set; }
 
-        /// <summary>Name of what reads the variable's value in the device.</summary>
-        public string VariableGetter { get; set; }
+        /// <summary>What reads the variable's value while the program is simulated.</summary>
+        public VariableGetterDescription VariableGetter { get; set; }
 
-        public VariableDescriptionSnapshot CreateSnapshot() => new(Name, DisplayName, Type, IsReadOnly, VariableGetter);
+        public VariableDescriptionSnapshot CreateSnapshot() => new(Name, DisplayName, Type, IsReadOnly, VariableGetter?.ToString());
 
         public override bool Equals(object obj) => obj is VariableDescription other && Name == other.Name && Type == other.Type;
 
@@ -66,9 +80,32 @@ namespace Owen.ProgrammableRelay
 
         public bool IsReadOnly { get; }
 
+        /// <summary>The getter as text: see <see cref="VariableGetterDescription.ToString"/>.</summary>
         public string VariableGetter { get; }
+    }
 
-        public VariableDescription Restore() => new() { Name = Name, DisplayName = DisplayName, Type = Type, IsReadOnly = IsReadOnly, VariableGetter = VariableGetter };
+    /// <summary>What gives a service variable its value: the full name of a getter type and the text of its arguments.</summary>
+    [Serializable]
+    public class VariableGetterDescription
+    {
+        private const char Separator = ';';
+
+        public string Type { get; set; }
+
+        public string Arguments { get; set; }
+
+        /// <summary>The getter read back from its text; null for empty text.</summary>
+        public static VariableGetterDescription Parse(string text)
+        {
+            if (string.IsNullOrEmpty(text)) return null;
+            var index = text.IndexOf(Separator);
+            return index < 0
+                ? new VariableGetterDescription { Type = text }
+                : new VariableGetterDescription { Type = text.Substring(0, index), Arguments = text.Substring(index + 1) };
+        }
+
+        /// <summary>The type name, then the arguments after a semicolon.</summary>
+        public override string ToString() => Arguments == null ? Type : Type + Separator + Arguments;
     }
 }
 

@@ -438,6 +438,9 @@ namespace Owen.ProgrammableRelay
     {
         public string NameType { get; set; }
 
+        /// <summary>Title the block is shown and created with.</summary>
+        public string Title { get; set; }
+
         /// <summary>Group of the library the block stands in.</summary>
         public string NameGroup { get; set; }
 

@@ -327,6 +327,9 @@ namespace Owen.ProgrammableRelay
         SetVariable,
         Загрузить,
 
+        /// <summary>The block of events, whose variables include the event service variables.</summary>
+        FBEvents,
+
         /// <summary>The counter CT, as saved projects name its block.</summary>
         CT = CTC,
 
@@ -376,12 +379,13 @@ namespace Owen.ProgrammableRelay
         None
     }
 
-    /// <summary>What a reference does with the variable it points at.</summary>
+    /// <summary>What a reference does with the variable it points at; reading and writing are flags that combine.</summary>
+    [Flags]
     public enum ReferenceAction
     {
-        Read,
-        Write,
-        ReadWrite,
+        Read = 1,
+        Write = 2,
+        ReadWrite = Read | Write,
         Both,
         SimpleUpdate,
         ProtectedUpdate,

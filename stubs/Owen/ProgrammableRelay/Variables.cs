@@ -94,8 +94,8 @@ namespace Owen.ProgrammableRelay
             DomainEvents.Raise(new VariableValueChangedEvent(this, ValueSimulator));
         }
 
-        /// <summary>Sets the simulated value from its text, read as a value of the variable's type.</summary>
-        public void SetSimulationValue(string value) => SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, Template.ValueType));
+        /// <summary>Sets the simulated value from a number or its text, read as a value of the variable's type.</summary>
+        public void SetSimulationValue(object value) => SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, Template.ValueType));
 
         public override string ToString() => $"{Template.Name ?? Id.ToString()} ({Template.ValueType}, {Template.StorageType}:{Address})";
     }
@@ -107,6 +107,29 @@ namespace Owen.ProgrammableRelay
             : base(-1, -1, template)
         {
         }
+    }
+
+    /// <summary>Whether a module's variable stands for one of its inputs or one of its outputs.</summary>
+    public enum VariableInputOutputType
+    {
+        Input,
+        Output
+    }
+
+    /// <summary>A placed variable of an input or output of an extension module on the device's bus.</summary>
+    public class DeviceModuleVariable : BaseVariable
+    {
+        public DeviceModuleVariable(int id, int address, VariableTemplate template, VariableInputOutputType inputOutputType, Owen.ExternalInterfaces.Interfaces.IDeviceModuleInfo moduleInfo)
+            : base(id, address, template)
+        {
+            InputOutputType = inputOutputType;
+            ModuleInfo = moduleInfo ?? throw new ArgumentNullException(nameof(moduleInfo));
+        }
+
+        public VariableInputOutputType InputOutputType { get; }
+
+        /// <summary>The module the variable belongs to, with its address on the bus.</summary>
+        public Owen.ExternalInterfaces.Interfaces.IDeviceModuleInfo ModuleInfo { get; }
     }
 
     /// <summary>The simulated value of a variable changed.</summary>
@@ -171,6 +194,9 @@ namespace Owen.ProgrammableRelay
         bool IsRetain { get; set; }
 
         bool IsVirtual { get; }
+
+        /// <summary>True for the descriptor that stands for no variable.</summary>
+        bool IsEmpty { get; }
 
         BaseVariable GetRealVariable(ProgramCode program);
 

@@ -6,10 +6,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Owen.ExternalInterfaces.Interfaces;
-using Properties = ProgramRelayFBD.Properties.Resources;
 
 namespace ProgramRelayFBD.DomainLayer.Services.PasteToDiagram
 {
+	using Properties = ProgramRelayFBD.Properties.Resources;
+
 	/// <summary>
 	/// Pairs a predicate with the message logged when a pasted variable fails it; an empty or
 	/// whitespace message fails silently.

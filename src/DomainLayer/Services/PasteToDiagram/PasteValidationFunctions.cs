@@ -1,3 +1,4 @@
+using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.Interfaces;
@@ -50,7 +51,7 @@ namespace ProgramRelayFBD.DomainLayer.Services.PasteToDiagram
 			var currentModelSlot = networkVariable.VariableModel.DeviceModelInfo.GetSlotNumber();
 			return networkDevicesInfo
 				.GetDeviceOptions<IRs485DeviceInfo>()
-				.Where(d => d.Mode != DeviceMode.None)
+				.Where(d => d.Mode != Rs485Mode.None)
 				.Any(d => d.GetSlotNumber() == currentModelSlot);
 		}
 

@@ -38,7 +38,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 	/// Adapts the drawing view to the simulation, copy-paste and macro services; most members
 	/// forward to one of the injected services.
 	/// </summary>
-	internal sealed class DrawingViewPresenter : IDrawingViewPresenter
+	internal sealed class DrawingViewPresenter : IDrawingViewPresenter, ApplicationLayer.Interfaces.IDrawingViewPresenter
 	{
 		private readonly IDomainEventHandler<NetworkVariableAddedEvent> _domainEventHandler;
 		private readonly ISimulationComponent _simulationComponent;

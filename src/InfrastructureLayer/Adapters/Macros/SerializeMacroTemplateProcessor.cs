@@ -6,6 +6,8 @@ using Owen.ExternalInterfaces;
 using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
+using ProgramRelayFBD.DomainLayer.Entities;
+using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Macros
 {
@@ -41,7 +43,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Macros
             var templateStream = new MemoryStream();
             // AutoFlush makes the text reach templateStream before the entry is added, since the
             // writer is disposed only at method end.
-            await using var writer = new StreamWriter(templateStream)
+            using var writer = new StreamWriter(templateStream)
             {
                 AutoFlush = true,
             };

@@ -38,7 +38,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.Macros
             {
                 // The stream must be closed before the delete below, otherwise the open handle
                 // keeps the file locked.
-                await stream.DisposeAsync();
+                stream.Dispose();
 
                 if (File.Exists(command.FileName))
                 {
@@ -51,7 +51,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.Macros
             }
             finally
             {
-                await stream.DisposeAsync();
+                stream.Dispose();
             }
         }
 
@@ -64,7 +64,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.Macros
             var macroElement = ElementMacro.Create(macro);
             macroElement.Initialize(null);
             var master = new NMaster(macroElement,NGraphicsUnit.Millimeter, macro.DocumentName, macro.Descriptor);
-            return _imageGenerator.GenerateImage(master, imageSize);
+            return (Bitmap)_imageGenerator.GenerateImage(master, imageSize);
         }
     }
 }

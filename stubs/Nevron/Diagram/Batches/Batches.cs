@@ -30,13 +30,17 @@ namespace Nevron.Diagram.Batches
     {
         public NBatchInsert(NDocument document, NNodeList nodes) : base(document, nodes) { }
 
-        public bool CanInsert(INElementContainer container, int index, bool record = false) => container != null && Nodes.Count > 0;
+        public bool CanInsert(INElementContainer container, int index, bool extendSelection = false) => container != null && Nodes.Count > 0;
 
-        public NTransactionResult Insert(INElementContainer container, int index, bool record = false) => Run("Insert", () =>
+        public NTransactionResult Insert(INElementContainer container, int index, bool extendSelection = false) => Run("Insert", () =>
         {
             int i = Math.Max(0, Math.Min(index, container.ChildrenCount(null)));
             foreach (var node in Nodes) container.InsertChild(i++, node);
         });
+
+        /// <summary>Inserts the nodes after the container's last child.</summary>
+        public NTransactionResult Append(INElementContainer container, bool extendSelection = false) =>
+            Insert(container, container.ChildrenCount(null), extendSelection);
     }
 
     /// <summary>Deletes nodes from their containers.</summary>
