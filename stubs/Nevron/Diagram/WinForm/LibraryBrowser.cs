@@ -18,6 +18,7 @@ namespace Nevron.Diagram.WinForm
             Dock = DockStyle.Fill;
             MultiSelect = false;
             Selection = new NSelection(_ => { }, _ => { });
+            Tools.Add(new NLibraryMoveTool { Name = NDWFR.ToolLibraryMove });
         }
 
         public NLibraryDocument Document
@@ -60,8 +61,18 @@ namespace Nevron.Diagram.WinForm
         protected override void OnItemDrag(ItemDragEventArgs e)
         {
             base.OnItemDrag(e);
-            if ((e.Item as ListViewItem)?.Tag is NMaster master)
-                DoDragDrop(new DataObject(NLibraryDataObject.Format, new NLibraryDataObject(master)), DragDropEffects.Copy);
+            if ((e.Item as ListViewItem)?.Tag is NMaster master && Tools.OfType<NLibraryMoveTool>().FirstOrDefault(t => t.Enabled) is { } tool)
+                tool.StartDrag(this, master);
+        }
+    }
+
+    /// <summary>The tool of a library view that drags a master out of the view, onto a drawing.</summary>
+    public class NLibraryMoveTool : NTool
+    {
+        /// <summary>Starts dragging a copy of the master.</summary>
+        public virtual void StartDrag(NLibraryView view, NMaster master)
+        {
+            view.DoDragDrop(new DataObject(NLibraryDataObject.Format, new NLibraryDataObject(master)), DragDropEffects.Copy);
         }
     }
 
