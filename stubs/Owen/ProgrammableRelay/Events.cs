@@ -3,6 +3,17 @@ using Owen.General;
 
 namespace Owen.ProgrammableRelay.Events
 {
+    /// <summary>A memory area of the device was too small for the program being generated.</summary>
+    public class OutOfMemoryEvent : DomainEvent
+    {
+        public OutOfMemoryEvent(string message)
+        {
+            Message = message;
+        }
+
+        public string Message { get; }
+    }
+
     /// <summary>A variable's type changed.</summary>
     public class VariableTypeChangedEvent : DomainEvent
     {

@@ -33,6 +33,16 @@ namespace Owen.ProgrammableRelay
 
 namespace Owen.ProgrammableRelay.Exceptions
 {
+    /// <summary>A variable's reference points at what the program does not hold.</summary>
+    [Serializable]
+    public class InvalidReferenceException : ProgrammableRelayException
+    {
+        public InvalidReferenceException(string message)
+            : base(message)
+        {
+        }
+    }
+
     /// <summary>A device description is wrong or repeated.</summary>
     [Serializable]
     public class DeviceDescriptionException : ProgrammableRelayException

@@ -102,6 +102,11 @@ namespace Owen.ProgrammableRelay
             var used = GetUsed(storage);
             var address = (used + alignment - 1) / alignment * alignment;
             _used[storage] = address + size;
+            var limit = DeviceDescription.Architecture?.StorageDescriptions.Find(item => item.StorageType == storage)?.Size ?? -1;
+            if (limit > 0 && address + size > limit)
+            {
+                DomainEvents.Raise(new Events.OutOfMemoryEvent($"The {storage} memory of the device is too small: the program needs {address + size} bytes, {limit} are available."));
+            }
             return address;
         }
 
