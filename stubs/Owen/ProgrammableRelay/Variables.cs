@@ -27,6 +27,16 @@ namespace Owen.ProgrammableRelay
     /// <summary>Name, type and memory area of a placed variable.</summary>
     public class VariableTemplate
     {
+        public VariableTemplate()
+        {
+        }
+
+        public VariableTemplate(VariableType valueType, StorageType storageType)
+        {
+            ValueType = valueType;
+            StorageType = storageType;
+        }
+
         public string Name { get; set; }
 
         public VariableType ValueType { get; set; }
@@ -74,9 +84,6 @@ namespace Owen.ProgrammableRelay
             }
         }
 
-        /// <summary>Sets the simulated value from a number, its low bytes first.</summary>
-        public void SetSimulationValue(int value) => SetSimulationValue(BitConverter.GetBytes(value));
-
         /// <summary>Sets the simulated value, widened or cut to the size of the variable; a change is announced.</summary>
         public void SetSimulationValue(byte[] value)
         {
@@ -87,10 +94,42 @@ namespace Owen.ProgrammableRelay
             DomainEvents.Raise(new VariableValueChangedEvent(this, ValueSimulator));
         }
 
-        /// <summary>Sets the simulated value from its text, read as a value of the variable's type; text that is none throws.</summary>
-        public void SetSimulationValue(string value) => SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, Template.ValueType));
+        /// <summary>Sets the simulated value from a number or its text, read as a value of the variable's type.</summary>
+        public void SetSimulationValue(object value) => SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, Template.ValueType));
 
         public override string ToString() => $"{Template.Name ?? Id.ToString()} ({Template.ValueType}, {Template.StorageType}:{Address})";
+    }
+
+    /// <summary>A variable of the device that the generator has not placed: it has no id and no address, only its template and simulated value.</summary>
+    public class DeviceVariable : BaseVariable
+    {
+        public DeviceVariable(VariableTemplate template)
+            : base(-1, -1, template)
+        {
+        }
+    }
+
+    /// <summary>Whether a module's variable stands for one of its inputs or one of its outputs.</summary>
+    public enum VariableInputOutputType
+    {
+        Input,
+        Output
+    }
+
+    /// <summary>A placed variable of an input or output of an extension module on the device's bus.</summary>
+    public class DeviceModuleVariable : BaseVariable
+    {
+        public DeviceModuleVariable(int id, int address, VariableTemplate template, VariableInputOutputType inputOutputType, Owen.ExternalInterfaces.Interfaces.IDeviceModuleInfo moduleInfo)
+            : base(id, address, template)
+        {
+            InputOutputType = inputOutputType;
+            ModuleInfo = moduleInfo ?? throw new ArgumentNullException(nameof(moduleInfo));
+        }
+
+        public VariableInputOutputType InputOutputType { get; }
+
+        /// <summary>The module the variable belongs to, with its address on the bus.</summary>
+        public Owen.ExternalInterfaces.Interfaces.IDeviceModuleInfo ModuleInfo { get; }
     }
 
     /// <summary>The simulated value of a variable changed.</summary>
@@ -155,6 +194,9 @@ namespace Owen.ProgrammableRelay
         bool IsRetain { get; set; }
 
         bool IsVirtual { get; }
+
+        /// <summary>True for the descriptor that stands for no variable.</summary>
+        bool IsEmpty { get; }
 
         BaseVariable GetRealVariable(ProgramCode program);
 
@@ -244,35 +286,18 @@ namespace Owen.ProgrammableRelay
         public override string ToString() => GetPath();
     }
 
-    /// <summary>Hands out ids one after another, from <see cref="MinId"/> up to a greatest one.</summary>
+    /// <summary>Hands out ids one after another from a first value.</summary>
     public class UniqueIdManager
     {
-        private readonly long _maxId;
-        private long? _next;
+        private long _next;
 
-        /// <param name="maxId">The id past which no more are handed out.</param>
-        public UniqueIdManager(long maxId)
+        public UniqueIdManager(long first)
         {
-            _maxId = maxId;
+            _next = first;
         }
 
-        /// <summary>The first id handed out.</summary>
-        public long MinId { get; set; }
+        public int GetNextId() => (int)_next++;
 
-        public int GetNextId() => (int)Next();
-
-        public uint GetNextIdAsUnsigned() => (uint)Next();
-
-        private long Next()
-        {
-            var id = _next ?? MinId;
-            if (id > _maxId)
-            {
-                throw new OverflowException($"No id is left between {MinId} and {_maxId}.");
-            }
-
-            _next = id + 1;
-            return id;
-        }
+        public uint GetNextIdAsUnsigned() => (uint)_next++;
     }
 }
