@@ -29,6 +29,7 @@ using ProgramRelayFBD.ApplicationLayer.Simulation;
 using ProgramRelayFBD.ApplicationLayer.ST;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Entities.Commands;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
 using ProgramRelayFBD.DomainLayer.Helper;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.Project;

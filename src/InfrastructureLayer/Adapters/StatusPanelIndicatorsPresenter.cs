@@ -216,6 +216,13 @@ public sealed class StatusPanelIndicatorsPresenter : ApplicationLayer.SchemeEdit
 	}
 	
 	/// <summary>
+	/// Tells in the status bar that the program is being debugged on line in the device.
+	/// </summary>
+	public void ShowOnlineDebugEnabled() {
+		_mainView.SetStatusMessage(Resources.OnlineDebugPanelName);
+	}
+
+	/// <summary>
 	/// The service calls back into this presenter, so the maximums and visibility are set through
 	/// the same methods used at runtime.
 	/// </summary>

@@ -1,8 +1,10 @@
-// Stand-in for the maker's controls (Owen.ExternalInterfaces): a tree view that hints where a dragged item goes, and a binding that knows the errors of its source.
+// Stand-in for the maker's controls (Owen.ExternalInterfaces): a tree view that hints where a dragged item goes, a binding that knows the errors of its source, and a grid column of variables.
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
+using Owen.ExternalInterfaces.Settings;
+using Owen.ProgrammableRelay;
 
 namespace Owen.ExternalInterfaces
 {
@@ -38,5 +40,39 @@ namespace Owen.ExternalInterfaces
 
         /// <summary>The error the data source reports for the bound property, or an empty text.</summary>
         public string Error => ErrorInfo?[BindingMemberInfo.BindingField] ?? string.Empty;
+    }
+
+    /// <summary>A grid column whose cells show the variable of their row; a double click on a cell picks another.</summary>
+    public class VariableDescriptorColumn : DataGridViewColumn
+    {
+        public VariableDescriptorColumn(ILabelButtonEditingPresenterFactory presenterFactory)
+            : base(new VariableDescriptorCell())
+        {
+            PresenterFactory = presenterFactory;
+        }
+
+        public ILabelButtonEditingPresenterFactory PresenterFactory { get; }
+    }
+
+    /// <summary>A cell that shows the name of a variable.</summary>
+    public class VariableDescriptorCell : DataGridViewTextBoxCell
+    {
+        protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle,
+            TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+        {
+            return value is IVariableDescriptor variable ? variable.NameVariable : value?.ToString() ?? string.Empty;
+        }
+
+        /// <summary>Lets the user pick the variable of the row through the column's presenter.</summary>
+        protected override void OnDoubleClick(DataGridViewCellEventArgs e)
+        {
+            base.OnDoubleClick(e);
+            if (OwningColumn is not VariableDescriptorColumn column || DataGridView.Rows[e.RowIndex].DataBoundItem is not { } item)
+                return;
+            var presenter = column.PresenterFactory.Create(item);
+            presenter.DataBoundItem = item;
+            presenter.SelectNewValue();
+            DataGridView.InvalidateCell(this);
+        }
     }
 }

@@ -135,6 +135,9 @@ namespace Owen.ExternalInterfaces
 
         void DeserializeFromJson(byte[] data);
 
+        /// <summary>Makes the screens of a new project; with <paramref name="showFirstScreen"/> the device starts on the first of them.</summary>
+        void InitializeScreensManager(bool showFirstScreen);
+
         /// <summary>Reads the screens of a project of the older, binary format.</summary>
         void Deserialize(IEnumerable<byte> data);
     }

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Nevron.UI;
+using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces.Interfaces;
 
 namespace Owen.ExternalInterfaces
@@ -51,6 +52,14 @@ namespace Owen.ExternalInterfaces
 
         /// <summary>Called when the panel's tab is about to close; setting Cancel keeps it open.</summary>
         void OnClosing(NCancelEventArgs args);
+    }
+
+    /// <summary>Finds the tab of an open document.</summary>
+    public static class ViewPanelExtensions
+    {
+        /// <summary>The tab whose panel's main view shows the document with the id, or null.</summary>
+        public static NUIDocument FindAmongOpenedDocuments(this IEnumerable<NUIDocument> documents, Guid documentId) =>
+            documents.FirstOrDefault(document => (document.Client as IViewPanel)?.GetMainView()?.Document?.UniqueId == documentId);
     }
 
     /// <summary>A view told when it becomes the active one and when it stops being it.</summary>

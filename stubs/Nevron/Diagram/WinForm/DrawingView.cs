@@ -25,6 +25,16 @@ namespace Nevron.Diagram.WinForm
 
     public enum GridStyle { Lines, Dots }
 
+    /// <summary>No node of the view's document has the identifier asked for.</summary>
+    [Serializable]
+    public class ElementNotFoundException : Exception
+    {
+        public ElementNotFoundException(Guid uniqueId)
+            : base($"The element {uniqueId} is not in the document.")
+        {
+        }
+    }
+
     /// <summary>The grid drawn under the document.</summary>
     public class NGrid
     {
@@ -377,7 +387,7 @@ namespace Nevron.Diagram.WinForm
         /// <summary>Scrolls so that the node with the id is in the middle of the view.</summary>
         public override void ScrollClientRectangleToNode(Guid uniqueId)
         {
-            if (_document?.GetElementFromUniqueId(uniqueId) is not NModel model) return;
+            if (_document?.GetElementFromUniqueId(uniqueId) is not NModel model) throw new ElementNotFoundException(uniqueId);
             var viewport = Viewport.Bounds;
             ScrollTo(new NPointF(model.Center.X - viewport.Width / 2f, model.Center.Y - viewport.Height / 2f));
         }
