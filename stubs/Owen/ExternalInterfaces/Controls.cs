@@ -1,4 +1,4 @@
-// Stand-in for the maker's controls (Owen.ExternalInterfaces): a tree view that hints where a dragged item goes, a binding that knows the errors of its source, and a grid column of variables.
+// Stand-in for the maker's controls (Owen.ExternalInterfaces): a tree view that hints where a dragged item goes, a binding that knows the errors of its source, a panel that holds a view under its toolbar, and a grid column of variables.
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -32,6 +32,13 @@ namespace Owen.ExternalInterfaces
     {
         public BindingEx(string propertyName, object dataSource, string dataMember, IDataErrorInfo errorInfo)
             : base(propertyName, dataSource, dataMember, true, DataSourceUpdateMode.OnPropertyChanged)
+        {
+            ErrorInfo = errorInfo;
+        }
+
+        public BindingEx(string propertyName, object dataSource, string dataMember, IDataErrorInfo errorInfo,
+            bool formattingEnabled, DataSourceUpdateMode dataSourceUpdateMode)
+            : base(propertyName, dataSource, dataMember, formattingEnabled, dataSourceUpdateMode)
         {
             ErrorInfo = errorInfo;
         }

@@ -1,6 +1,7 @@
-// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes.
+// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes, a control's parents.
 using System.Net;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
 
 namespace Owen.ExternalInterfaces
 {
@@ -22,6 +23,10 @@ namespace Owen.ExternalInterfaces
         {
             return html == null ? null : WebUtility.HtmlDecode(Tag.Replace(LineBreak.Replace(html, Environment.NewLine), string.Empty));
         }
+
+        /// <summary>Runs the action on the scheduler once the delay (milliseconds) has passed.</summary>
+        public static Task Delay(this TaskScheduler scheduler, int millisecondsDelay, Action action) =>
+            Task.Delay(millisecondsDelay).ContinueWith(_ => action(), CancellationToken.None, TaskContinuationOptions.None, scheduler);
 
         /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
         public static string ToDisplayName(this Enum value) => EnumTypeConverter.GetDisplayName(value);
