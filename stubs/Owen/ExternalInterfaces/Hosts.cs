@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Nevron.Diagram.WinForm;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces.Interfaces;
@@ -157,6 +158,69 @@ namespace Owen.ExternalInterfaces.Interfaces
     {
         /// <summary>The chosen variable; the current one when the choice is dropped.</summary>
         IVariableDescriptor SelectVariableDescriptor(IEnumerable<VariableType> variableTypes, IVariableDescriptor current);
+    }
+
+    /// <summary>What the module of screens (visualization) asks of the program that hosts it.</summary>
+    public interface IHostContract : ISelectVariableDescriptor
+    {
+        IVariableDescriptor EmptyVariableDescriptor { get; }
+
+        string DevicePackageLocation { get; }
+
+        NLibraryBrowser LibraryBrowser { get; }
+
+        CommandProcessor.BaseCommandProcessor CreateLogicCommandProcessor(CommandProcessor.ICommandProcessor externalVisualizationProcessor);
+
+        void OnNameScreenChanged(string name, NUIDocument documentTab);
+
+        void RemoveContainer(NUIDocument tab);
+
+        void ActivateContainer(NUIDocument tab);
+
+        void AddContainer(Control container, string title);
+
+        IEnumerable<NUIDocument> GetDocumentTabs();
+
+        void OnGridEnabled(object drawingView);
+
+        void SelectPropertyElement(ISelectableElement selectableElement);
+
+        void SetTooltipElement(NDrawingView view, string title = null, string content = null);
+
+        void ResetTooltipElement();
+
+        void ReinitializeLibrary(IViewPanel panel);
+
+        void SetModifiedProject();
+
+        ISourceData GetSourceData();
+
+        IModifiedEventHandler GetModifiedEventHandler();
+
+        void UpdateTitleDocument(IDocument doc);
+
+        IVariableSource GetVariableSource();
+
+        IVariableDescriptor GetVariableDescriptor(Guid idVariableDescriptor);
+
+        void UpdateUserProgram();
+
+        IVariableDescriptor AddVariable(IVariableDescriptor variable);
+
+        void ShowWarningToUser(string message);
+
+        CommandProcessor.IEventHandler GetVariableEventHandler();
+
+        string PackVariablesToString(IEnumerable<IVariableDescriptor> variables);
+
+        Task<IEnumerable<IVariableDescriptor>> UnpackVariablesFromString(string variables);
+
+        System.Runtime.Serialization.ISurrogateSelector CreateVariableSurrogateSelector();
+    }
+
+    /// <summary>A view of a screen of the module of screens.</summary>
+    public interface IVisualizationItemView : IDocumentContainer
+    {
     }
 
     /// <summary>What interface modules ask of the program.</summary>
