@@ -17,6 +17,7 @@ using System.Security;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Forms;
+using AQteck.InterfaceRs485.Models;
 using AQteck.MessageBox;
 using AQteck.SymbolScreen;
 using Microsoft.Win32;

@@ -539,7 +539,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 
                 // A document without a history service cannot undo. The resulting exception is
                 // shown through the same error dialog as any other failure.
-                HistoryService historyService = document.GetHistoryService() ?? throw new InvalidOperationException();
+                IHistoryService historyService = document.GetHistoryService() ?? throw new InvalidOperationException();
 
                 historyService.Undo();
 
@@ -558,7 +558,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                 if(document == null)
                     throw new ArgumentNullException(nameof(document));
 
-                HistoryService historyService = document.GetHistoryService() ?? throw new InvalidOperationException();
+                IHistoryService historyService = document.GetHistoryService() ?? throw new InvalidOperationException();
                 // As with undo, only NDocument views are refreshed after the redo. Other document
                 // kinds are left for their own views to update.
                 historyService.Redo();

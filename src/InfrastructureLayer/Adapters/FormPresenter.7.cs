@@ -82,6 +82,41 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         }
 
         /// <summary>
+        /// Keeps the variables panel and the scheme in step with the renames and retypes made in the variables table;
+        /// projects with containers also pass them on to the containers.
+        /// </summary>
+        private IEnumerable<IDisposable> RegisterTablesLinkageOn(DrawingDocument drawingDocument)
+        {
+            var registrations = new HandlerRegistrations(this, drawingDocument);
+            return _currentDeviceDescription.DeviceFamily.VersionContainers == 2
+                ? registrations.RegisterContainerHandlers()
+                : registrations.RegisterTableHandlers();
+        }
+
+        /// <summary>Turns on the analysis of the variable changes of the project, which updates the program.</summary>
+        private IEnumerable<IDisposable> RegisterAnalyzerOn()
+        {
+            return RegisterVariableChangeHandlers(_view.GetProjectDocument());
+        }
+
+        /// <summary>
+        /// While the variables table is open, the changes made in it to the variables of the slave devices reach their
+        /// models; a device without a Modbus master has none.
+        /// </summary>
+        private IEnumerable<IDisposable> ManagerVariablesPresenterEventHandlerRegistration(VariableTable.ManagerVariablesPresenter manager,
+            DomainLayer.ContainersVer2.Master.IRemoteVariableModelRepository remoteVariableModelRepo)
+        {
+            var masterModbus = _currentDeviceDescription.MasterModbus;
+            if (masterModbus == null)
+                yield break;
+            var functionManager = new NetworkVariableFunctionManager(masterModbus.ReadFunctions, masterModbus.WriteFunctions);
+            var updateRemoteVariableService = new ApplicationLayer.ContainersVer2.Master.UpdateRemoteVariableService(remoteVariableModelRepo,
+                _view.GetProjectDocument().ManagerInfoVariables, Details.DeviceSettingsPresenterBuilder.CreateValidatorChain(functionManager),
+                new ContainersVer2.Master.AdapterToMasterContext(_eventAggregator));
+            yield return _eventAggregator.RegisterHandler(new ContainersVer2.Master.RemoteVariableEventsHandler(updateRemoteVariableService));
+        }
+
+        /// <summary>
         /// Serves one client at a time and never returns; after a client disconnects, the pipe
         /// instance is disposed and a fresh one is created for the next connection.
         /// </summary>

@@ -169,7 +169,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
         /// Each validator wraps the next, so a variable passes through address, bit, register
         /// range, read function and write function checks in turn.
         /// </summary>
-        private static BaseValidator<IRs485VariableInfo> CreateValidatorChain(
+        internal static BaseValidator<IRs485VariableInfo> CreateValidatorChain(
             NetworkVariableFunctionManager functionManager)
         {
             return new NetworkVariableAddressValidator(

@@ -42,7 +42,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ST
         #endregion
 
         #region IViewPanel
-        public IDocument Document => _document;
+        public Document Document => _document;
+
+        IDocument IDocumentContainer.Document => _document;
 
         public void InitializeLibrary(Type typeLibraryDocument)
         {
