@@ -685,7 +685,7 @@ namespace ProgramRelayFBD.PresentationLayer
 
         private async void OnImportMacro(object sender, CommandContextEventArgs e)
         {
-            var serviceImportMacro = new ImportMacroFromFileService(this, new ShowProgressForm(this), new GetAvailableFileNameService(),
+            var serviceImportMacro = new ImportMacroFromFileService(this, new ShowProgressForm(this), new IndexFileNameIfNeededService(),
                                                                     new MoveFileService());
             await _serializationPresenter.ImportMacro(serviceImportMacro, _importComponentToProjectService);
         }

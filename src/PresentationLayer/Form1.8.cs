@@ -194,7 +194,7 @@ public partial class Form1 : NForm, ILibraryView, IFormView, IWindow,
                             null
                         )
                     ),
-                    new GetAvailableFileNameService()
+                    new IndexFileNameIfNeededService()
                 ),
                 new CopyFileService()
             )

@@ -8,7 +8,7 @@ namespace ProgramRelayFBD.Presenters
     /// State of a progress display (a progress form or the library progress bar of the main window):
     /// its text, whether it is shown, the current value and the maximum, or a marquee with no value.
     /// </summary>
-    public class ProgressViewModel : BaseViewModel, IProgress<int>, IProgressHost<int>
+    public class ProgressViewModel : BaseViewModel, IProgress<int>, IProgressHost<int>, ApplicationLayer.ProjectSerialization.IProgressPresenter
     {
         private string _text;
         private bool _isMarqueStyle;

@@ -106,7 +106,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
                         new InputOutputModuleHost(device),
                         new InterfaceModuleHostAdapter(presenter, deviceSettingsPresenter, _projectSettingsModelRepo,
                             _runProjectJsonConverter,
-                            showProgressForm, new GetAvailableFileNameService(), new MoveFileService()),
+                            showProgressForm, new IndexFileNameIfNeededService(), new MoveFileService()),
                         deviceSettingsPresenter,
                         _addOnsInstallerFacade, moduleDescriptions, _projectSettingsModelRepo);
 

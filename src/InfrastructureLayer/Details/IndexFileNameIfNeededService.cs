@@ -11,8 +11,11 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
     /// <summary>
     /// Finds a free file name by adding " (n)" before the extension.
     /// </summary>
-    public class IndexFileNameIfNeededService : IIndexFileNameIfNeededService
+    public class IndexFileNameIfNeededService : IIndexFileNameIfNeededService, IGetAvailableFileNameService
     {
+        public string Get(string fullFileName) => Index(fullFileName);
+
+
         public string Index(string sourceFileName)
         {
             var sourceDirectory = Path.GetDirectoryName(sourceFileName) ?? throw new InvalidOperationException();

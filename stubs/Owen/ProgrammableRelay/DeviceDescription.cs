@@ -205,7 +205,11 @@ namespace Owen.ProgrammableRelay
 
         public bool IsSupportedModules { get; set; }
 
-        public bool HasVisualizationModule { get; set; }
+        /// <summary>Whether the devices of the family have screens, made with the module of screens (as the description file says).</summary>
+        [XmlElement("HasVisualizationModule")]
+        public bool VisualizationModule { get; set; }
+
+        public bool HasVisualizationModule() => VisualizationModule;
 
         public List<ContainerDescription> ContainerDescriptions { get; set; } = new();
 
