@@ -7,6 +7,7 @@ using System.Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Owen.ExternalInterfaces;
 using Owen.General;
 using ProgramRelayFBD.MVP;
 

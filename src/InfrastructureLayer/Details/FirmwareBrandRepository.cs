@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.FirmwareAggregate;

@@ -196,7 +196,7 @@ namespace Nevron.UI.WinForm.Controls
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public NCommandProperties Properties { get; } = new NCommandProperties();
+        public NCommandProperties Properties { get; set; } = new NCommandProperties();
 
         /// <summary>The range (group) of the context in the manager.</summary>
         public int RangeID { get; set; } = -1;
