@@ -265,7 +265,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 			IAnalyzeContainerChangesService analyzeContainerChangesService =
 				new AnalyzeContainerChangesService(containersSettingsRepo, _containerTemplateRepository, deviceDescriptionRepo, findDescriptorService);
 
-			ISaveContainersStoreModelsService saveContainerStoreModelsService =
+			ISaveContainerStoreModelsService saveContainerStoreModelsService =
 				new SaveContainerStoreModelsService(containersSettingsRepo,
 					new LinkerDescriptionItemRepository(_descriptionItemRepository, _currentDeviceDescription.DeviceFamily as ContainersVer2System),
 					_containerTemplateRepository, new DomainLayer.ContainersVer2.Services.FindNodeIndexService(), new DomainLayer.ContainersVer2.Services.FindNodeValueService(), deviceDescriptionRepo);

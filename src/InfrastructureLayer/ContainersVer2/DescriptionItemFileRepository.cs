@@ -25,11 +25,19 @@ namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2
             File.WriteAllBytes(fileName, DescriptionItemSerializer.Serialize(descriptionItems).ToArray());
         }
 
+        /// <exception cref="FileTemplateNotCreatedException">The file's template could not be made.</exception>
         public void StoreToFileWithTemplateCreating(IEnumerable<DescriptionItem> descriptionItems, string fileName)
         {
             var templateName = GetTemplateName(fileName);
-            if (File.Exists(fileName) && !File.Exists(templateName))
-                File.Copy(fileName, templateName);
+            try
+            {
+                if (File.Exists(fileName) && !File.Exists(templateName))
+                    File.Copy(fileName, templateName);
+            }
+            catch (Exception exception) when (exception is IOException or UnauthorizedAccessException)
+            {
+                throw new FileTemplateNotCreatedException();
+            }
             StoreToFile(descriptionItems, fileName);
         }
 
