@@ -23,7 +23,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2
         /// take them; the containers generator reads the device only through the generator facade.
         /// </summary>
         public ContainersGeneratorVer2Factory(IGeneratorFacade generatorFacade, IAdditionalVariableRepository additionalVariableRepository,
-            IProjectSettingsModelRepository projectSettingsModelRepository, MainPresenterFacade mainPresenterFacade)
+            IProjectSettingsModelRepository projectSettingsModelRepository, Owen.ProgrammableRelay.Interfaces.IUserInterfaceFacade mainPresenterFacade)
         {
             _generatorFacade = generatorFacade;
             _additionalVariableRepository = additionalVariableRepository;

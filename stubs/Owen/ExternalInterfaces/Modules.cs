@@ -135,6 +135,9 @@ namespace Owen.ExternalInterfaces
 
         void DeserializeFromJson(byte[] data);
 
+        /// <summary>The memory the screens take in the device with the given screen and constant data.</summary>
+        int GetAllocatedSize(ICollection<byte> visualizationData, ICollection<byte> constantData);
+
         /// <summary>Makes the screens of a new project; with <paramref name="showFirstScreen"/> the device starts on the first of them.</summary>
         void InitializeScreensManager(bool showFirstScreen);
 

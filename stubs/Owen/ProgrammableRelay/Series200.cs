@@ -169,6 +169,16 @@ namespace Owen.ProgrammableRelay.Interfaces
         int GetVisualizationAllocatedSize(ICollection<byte> visualizationData, ICollection<byte> constantData);
     }
 
+    /// <summary>A slave device that a Modbus master of the device polls.</summary>
+    public interface IModbusDeviceInfo
+    {
+    }
+
+    /// <summary>The model of an extension module of a series 200 device.</summary>
+    public interface IDeviceModuleModel
+    {
+    }
+
     /// <summary>The builder of a series 200 program, as analyzers use it.</summary>
     public interface ISeries200BuilderFacade : IBuilderFacade
     {
@@ -235,7 +245,7 @@ namespace Owen.ProgrammableRelay.MasterModbusStructures
             Generator = generator;
         }
 
-        public int SlotNumber { get; set; }
+        public uint SlotNumber { get; set; }
 
         public IReadOnlyList<object> Devices { get; }
 
@@ -283,16 +293,16 @@ namespace Owen.ProgrammableRelay.MasterModbusStructures
 
         public CompositeGenerator Generator { get; }
 
-        public int Address { get; set; }
+        public uint Address { get; set; }
 
         public uint Function { get; set; }
 
         public byte[] VerValue { get; set; }
 
-        /// <summary>Checks that the module's slot is one the program can address.</summary>
+        /// <summary>Checks the module against the program being built.</summary>
         public void Analyze(ISeries200BuilderFacade builderFacade)
         {
-            if (Address < 0) throw new InvalidOperationException();
+            if (builderFacade == null) throw new ArgumentNullException(nameof(builderFacade));
         }
     }
 }
