@@ -134,6 +134,16 @@ namespace Owen.ExternalInterfaces
 
 namespace Owen.ExternalInterfaces.Interfaces
 {
+    /// <summary>A request of an add-on that the program cannot meet; the add-on shows the message to the user.</summary>
+    [Serializable]
+    public class AddOnException : Exception
+    {
+        public AddOnException(string message)
+            : base(message)
+        {
+        }
+    }
+
     /// <summary>What add-ons ask of the project's variables: the lists of each kind, their indexes, and a build of the project.</summary>
     public interface IProjectVariablesHost
     {

@@ -30,6 +30,7 @@ using ST;
 using System.Linq;
 using System.Threading.Tasks;
 using DomainLayer.ST;
+using ProgramRelayFBD.Helper;
 
 /// <summary>
 /// Обработчик команд сборки и записи для контейнероа Ver.2.
@@ -228,7 +229,7 @@ public sealed class ReplicationAddOnCommandHandler : BaseCommandProcessor
             // environment, so files recorded during the build are the ones written.
             var additionalFileRecordRepository = new AdditionalFileRecordRepository();
             var deviceSystemFileRepository = new DeviceSystemFileRepository(_readDevicePacketFile);
-            var writeCurrentProgram = new WriteCurrentProgramService(currentDeviceDescription, _eventAggregator,
+            var writeCurrentProgram = new ApplicationLayer.ContainersVer2.AddOns.WriteCurrentProgramService(currentDeviceDescription, _eventAggregator,
                 additionalFileRecordRepository, deviceSystemFileRepository, _runProgramBuilderFile);
             return _externalBuildingEnvironmentFactory.Create(writeCurrentProgram, additionalFileRecordRepository);
         }
