@@ -326,10 +326,6 @@ namespace Owen.ProgrammableRelay
         GetVariable,
         SetVariable,
         Загрузить,
-        FBEvents,
-
-        /// <summary>The block of events, whose variables include the event service variables.</summary>
-        FBEvents,
 
         /// <summary>The block of events, whose variables include the event service variables.</summary>
         FBEvents,

@@ -93,17 +93,6 @@ namespace Owen.ProgrammableRelay.Events
 
 namespace Owen.ProgrammableRelay.ContainersVer2.Events
 {
-    /// <summary>The program being built does not fit in a memory area of the device; the message tells which.</summary>
-    public class OutOfMemoryEvent : DomainEvent
-    {
-        public OutOfMemoryEvent(string message)
-        {
-            Message = message;
-        }
-
-        public string Message { get; }
-    }
-
     /// <summary>The checksum of a built program is known; it is raised when the program is written.</summary>
     public class ProgramCrcCalculatedEvent : DomainEvent
     {
