@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
 using ProgramRelayFBD.Properties;
@@ -24,8 +23,8 @@ namespace ProgramRelayFBD.Views
 
             var nameLabel = new Label { Text = Resources.String56, Left = 12, Top = 12, AutoSize = true };
             _nameTextBox = new NTextBox { Left = 12, Top = 32, Width = 296 };
-            var okButton = new NButton { Text = "OK", DialogResult = DialogResult.OK, Left = 152, Top = 62, Enabled = false };
-            var cancelButton = new NButton { Text = "Cancel", DialogResult = DialogResult.Cancel, Left = 233, Top = 62 };
+            var okButton = new NButton { Text = Resources.Ok, DialogResult = DialogResult.OK, Left = 152, Top = 62, Enabled = false };
+            var cancelButton = new NButton { Text = Resources.String383, DialogResult = DialogResult.Cancel, Left = 233, Top = 62 };
             _nameTextBox.TextChanged += (s, e) => okButton.Enabled = !string.IsNullOrWhiteSpace(_nameTextBox.Text);
 
             Controls.AddRange(new Control[] { nameLabel, _nameTextBox, okButton, cancelButton });

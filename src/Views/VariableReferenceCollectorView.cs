@@ -22,7 +22,7 @@ namespace ProgramRelayFBD.Views
             var textLabel = new Label { Text = presenter.DisplayedText, Dock = DockStyle.Top, AutoSize = false, Height = 40, Padding = new Padding(4) };
             _referencesList = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false, HorizontalScrollbar = true };
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 34 };
-            var closeButton = new NButton { Text = "OK" };
+            var closeButton = new NButton { Text = Properties.Resources.Ok };
             closeButton.Click += (s, e) => _presenter.Close();
             buttons.Controls.Add(closeButton);
             if (allowEdit)
