@@ -44,7 +44,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
                 if (varMan.ShowDialog(owner) != DialogResult.OK)
                     throw new OperationCanceledException();
 
-                return varMan.SelectedPage.SelectedVariableDecorator;
+                return ((IVariablesTablePage)varMan.SelectedPage).SelectedVariableDecorator;
             }
             finally
             {
