@@ -150,6 +150,12 @@ namespace Owen.ExternalInterfaces
 
         void DeserializeFromJson(byte[] data);
 
+        /// <summary>The memory the screens take in the device with the given screen and constant data.</summary>
+        int GetAllocatedSize(ICollection<byte> visualizationData, ICollection<byte> constantData);
+
+        /// <summary>Makes the screens of a new project; with <paramref name="showFirstScreen"/> the device starts on the first of them.</summary>
+        void InitializeScreensManager(bool showFirstScreen);
+
         /// <summary>Reads the screens of a project of the older, binary format.</summary>
         void Deserialize(IEnumerable<byte> data);
     }
@@ -344,5 +350,22 @@ namespace Owen.ExternalInterfaces.Domain
         public bool Intersects(NetworkVariableValuePointer other) =>
             Register < other.Register + other.RegisterCount && other.Register < Register + RegisterCount
             && (RegisterCount > 1 || other.RegisterCount > 1 || Bit == other.Bit);
+    }
+}
+
+namespace Owen.ExternalInterfaces
+{
+    /// <summary>The kinds of Modbus registers of a network variable, as values of the program's variable types.</summary>
+    public static class EModbusVariableType
+    {
+        /// <summary>A single bit: a coil.</summary>
+        public const VariableType Coil = VariableType.Bool;
+    }
+
+    /// <summary>The kinds of registers of a variable of an RS-485 device, as values of the program's variable types.</summary>
+    public static class Rs485RegisterType
+    {
+        /// <summary>A discrete output: a single bit.</summary>
+        public const VariableType DiscreteOut = VariableType.Bool;
     }
 }

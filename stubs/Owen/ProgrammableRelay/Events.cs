@@ -3,7 +3,7 @@ using Owen.General;
 
 namespace Owen.ProgrammableRelay.Events
 {
-    /// <summary>A memory area of the device was too small for the program being generated.</summary>
+    /// <summary>A memory area of the device cannot hold what the program places in it.</summary>
     public class OutOfMemoryEvent : DomainEvent
     {
         public OutOfMemoryEvent(string message)
