@@ -177,15 +177,6 @@ namespace Owen.ExternalInterfaces
             }
         }
 
-        /// <summary>The node and its parents, nearest first, up to the root.</summary>
-        public static IEnumerable<INNode> GetSelfAndParentNodes(this INNode node)
-        {
-            for (var current = node; current != null; current = current.ParentNode)
-            {
-                yield return current;
-            }
-        }
-
         /// <summary>The line alignment of a string format for a vertical text alignment.</summary>
         public static StringAlignment ConvertVerticalAlignment(this Nevron.VertAlign alignment) =>
             alignment == Nevron.VertAlign.Top ? StringAlignment.Near : alignment == Nevron.VertAlign.Bottom ? StringAlignment.Far : StringAlignment.Center;
