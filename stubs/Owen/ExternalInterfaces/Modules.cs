@@ -123,6 +123,13 @@ namespace Owen.ExternalInterfaces
         void OnDeserialized(IExportMetadata element);
     }
 
+    /// <summary>Properties of a discrete input that filter its signal when the device can.</summary>
+    public interface IDiscreteInputProperties
+    {
+        /// <summary>Whether the device can filter the input.</summary>
+        bool CanFilter { set; }
+    }
+
     /// <summary>Properties that can copy their settings to other properties of the same kind.</summary>
     public interface ICopyable
     {
