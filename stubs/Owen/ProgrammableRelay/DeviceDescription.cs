@@ -210,6 +210,9 @@ namespace Owen.ProgrammableRelay
 
         public bool HasVisualizationModule() => IsVisualizationSupported;
 
+        /// <summary>The modules that add the family's screens to the device settings.</summary>
+        public List<DeviceScreenDescription> DeviceScreens { get; set; } = new();
+
         public List<ContainerDescription> ContainerDescriptions { get; set; } = new();
 
         public ContainerDescription GetContainerDescriptionByName(string name) =>
@@ -233,6 +236,17 @@ namespace Owen.ProgrammableRelay
         public string Library { get; set; }
 
         /// <summary>Full name of the module's <see cref="Owen.ExternalInterfaces.Interfaces.IInterfaceModuleFactory"/> class.</summary>
+        public string ClassName { get; set; }
+    }
+
+    /// <summary>A module that adds screens of a device family to its settings: the assembly beside the program and the module's class in it.</summary>
+    [Serializable]
+    public class DeviceScreenDescription
+    {
+        /// <summary>Path of the module's assembly, from the program's folder.</summary>
+        public string Library { get; set; }
+
+        /// <summary>Full name of the module's class.</summary>
         public string ClassName { get; set; }
     }
 
