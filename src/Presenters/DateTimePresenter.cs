@@ -1,94 +1,105 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.InfrastructureLayer.ContainersVer2;
 using ProgramRelayFBD.Models;
 using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.Presenters
 {
     /// <summary>
-    /// Страница часов реального времени в настройках устройства: дата и время и коррекция хода часов. Дату и время можно
-    /// прочитать из подключённого устройства; в модель значения попадают при <see cref="UpdateModelFromParameters"/>.
+    /// The device settings page of the real-time clock: the date and time written to the device
+    /// with the project, and the clock correction. Values read from the device reach the model
+    /// through its parameter converters.
     /// </summary>
     internal sealed class DateTimePresenter : INodeContainer
     {
         private readonly DateTimeModel _model;
-        private readonly Device _device;
-        private readonly DeviceDescription _deviceDescription;
-        private readonly TreeNodeEx _treeNode;
-        private readonly FlowLayoutPanel _content;
-        private readonly DateTimePicker _dateTimePicker;
-        private readonly NumericUpDown _correction;
-        private bool _disposed;
+        private readonly Panel _content;
+        private readonly Label _title;
+        private readonly NDateTimePicker _dateTimePicker;
+        private readonly NNumericUpDown _correctionBox;
+        private TreeNodeEx _treeNode;
 
         public DateTimePresenter(DateTimeModel model, Device device, DeviceDescription deviceDescription)
         {
             _model = model ?? throw new ArgumentNullException(nameof(model));
-            _device = device;
-            _deviceDescription = deviceDescription;
-            _treeNode = new TreeNodeEx(this, new NCommand[] { }) { Text = Resources.String638 };
-
-            _dateTimePicker = new DateTimePicker { Format = DateTimePickerFormat.Custom, CustomFormat = Resources.String204, Width = 200, Value = model.DateTime < DateTimePicker.MinimumDateTime ? DateTime.Now : model.DateTime };
-            _correction = new NumericUpDown { Minimum = decimal.MinValue, Maximum = decimal.MaxValue, DecimalPlaces = 2, Value = (decimal)model.Correction };
-            var read = new Button { Text = Resources.ReadDateAndTime, AutoSize = true };
-            read.Click += async (_, _) =>
+            if (device == null)
             {
-                read.Enabled = false;
-                try
-                {
-                    var container = new TimeContainerFactory(_deviceDescription, new DescriptionItemFileRepository()).CreateTimeContainer();
-                    _dateTimePicker.Value = (await _device.ReadDateTimeAsync(container)).Date;
-                }
-                catch (Exception exception)
-                {
-                    MessageBoxEx.Show(exception.GetBaseException().Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, _content);
-                }
-                finally
-                {
-                    read.Enabled = true;
-                }
-            };
-            _content = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, Dock = DockStyle.Fill, Padding = new Padding(8) };
-            _content.Controls.AddRange(new Control[] { _dateTimePicker, _correction, read });
+                throw new ArgumentNullException(nameof(device));
+            }
+
+            _title = new Label { Text = $"{Resources.String638}: {deviceDescription?.Name}", AutoSize = true, Padding = new Padding(4) };
+            _dateTimePicker = new NDateTimePicker { Left = 12, Top = 12, Width = 200, Format = DateTimePickerFormat.Custom, CustomFormat = "dd.MM.yyyy HH:mm:ss" };
+            _correctionBox = new NNumericUpDown { Left = 12, Top = 44, Width = 120, DecimalPlaces = 2, Minimum = -1000, Maximum = 1000 };
+            _content = new Panel();
+            _content.Controls.Add(_dateTimePicker);
+            _content.Controls.Add(_correctionBox);
+            ShowModel();
+
+            _dateTimePicker.ValueChanged += (s, e) => _model.DateTime = _dateTimePicker.Value;
+            _correctionBox.ValueChanged += (s, e) => _model.Correction = (float)_correctionBox.Value;
         }
 
-        public Control TopControl => null;
+        public Control TopControl => _title;
 
         public Control Content => _content;
 
-        public NTreeNode GetTreeNode() => _treeNode;
+        public NTreeNode GetTreeNode()
+        {
+            return _treeNode ??= new TreeNodeEx(this) { Text = Resources.String638 };
+        }
 
-        public IModelInfo GetModelInfo() => _model;
+        public IModelInfo GetModelInfo()
+        {
+            return _model;
+        }
 
         /// <summary>
-        /// Название узла постоянно, обновлять нечего.
+        /// The node text is a fixed resource, so there is nothing to refresh.
         /// </summary>
         public void UpdateTreeNodeText()
         {
         }
 
+        /// <summary>
+        /// Every converter of the last parameters read from the device updates the model; the
+        /// errors of all of them are joined.
+        /// </summary>
         public void UpdateModelFromParameters(out string error)
         {
-            error = string.Empty;
-            _model.DateTime = _dateTimePicker.Value;
-            _model.Correction = (float)_correction.Value;
+            var errors = (_model.ParameterValueConverters ?? Enumerable.Empty<ParameterValueBaseConverter>())
+                .Select(converter => converter.UpdateModel(out var converterError) ? null : converterError)
+                .Where(item => !string.IsNullOrEmpty(item))
+                .ToList();
+            error = string.Join(Environment.NewLine, errors);
+            ShowModel();
         }
 
-        public ValidationResult ValidateData() => ValidationResult.Success;
+        public ValidationResult ValidateData()
+        {
+            return ValidationResult.Success;
+        }
 
         public void Dispose()
         {
-            if (_disposed)
-            {
-                return;
-            }
-            _treeNode.Dispose();
+            _treeNode?.Dispose();
+            _title.Dispose();
             _content.Dispose();
-            _disposed = true;
+        }
+
+        private void ShowModel()
+        {
+            // The picker cannot show dates outside its own range.
+            var dateTime = _model.DateTime;
+            if (dateTime >= _dateTimePicker.MinDate && dateTime <= _dateTimePicker.MaxDate)
+            {
+                _dateTimePicker.Value = dateTime;
+            }
+            _correctionBox.Value = Math.Max(_correctionBox.Minimum, Math.Min(_correctionBox.Maximum, (decimal)_model.Correction));
         }
     }
 }
