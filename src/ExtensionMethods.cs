@@ -1,6 +1,8 @@
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;
+using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 
@@ -15,6 +17,34 @@ namespace ProgramRelayFBD
             return intOutDescriptions
                 .Select(item => item.CreateContainerParameterLocation())
                 .Distinct();
+        }
+
+        /// <summary>Splits a dictionary entry into its key and value, as <c>foreach (var (key, value) in dictionary)</c> does.</summary>
+        public static void Deconstruct<TKey, TValue>(this KeyValuePair<TKey, TValue> pair, out TKey key, out TValue value)
+        {
+            key = pair.Key;
+            value = pair.Value;
+        }
+
+        /// <summary>
+        /// The value the converter reads from the text; <paramref name="defaultValue"/> when there is no text or the converter cannot read it.
+        /// </summary>
+        public static object ConvertFromStringOrDefault(this TypeConverter converter, string text, object defaultValue)
+        {
+            if (string.IsNullOrWhiteSpace(text))
+            {
+                return defaultValue;
+            }
+
+            try
+            {
+                return converter.ConvertFromString(text) ?? defaultValue;
+            }
+            catch (Exception exception) when (exception is FormatException || exception is NotSupportedException
+                                              || exception is OverflowException || exception.InnerException is FormatException)
+            {
+                return defaultValue;
+            }
         }
 
         /// <summary>

@@ -30,5 +30,5 @@ public interface ISelectVariableService {
     /// <param name="textNullablePage">Текст переменной</param>
     /// <param name="owner">Окно родитель</param>
     VariableInfoBaseDecorator SelectVariableFromProjectDocument(IEnumerable<IVariablesTablePage> pages,
-        BaseVariableInfo currentVariableInfo, string textNullablePage, IWin32Window owner);
+        BaseVariableInfo currentVariableInfo, string textNullablePage, IWin32Window owner = null);
 }

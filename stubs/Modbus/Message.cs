@@ -17,6 +17,18 @@ namespace Modbus
     }
 }
 
+namespace Modbus
+{
+    /// <summary>The slave answered a request with a frame of another function: the exchange does not fit the request.</summary>
+    public class InvalidModbusRequestException : System.IO.IOException
+    {
+        public InvalidModbusRequestException(string message)
+            : base(message)
+        {
+        }
+    }
+}
+
 namespace Modbus.Message
 {
     /// <summary>

@@ -32,7 +32,7 @@ namespace Modbus.IO
             if (functionCode == (request.FunctionCode | 0x80))
                 throw new SlaveException($"Slave {slaveAddress} answered function {request.FunctionCode} with exception code {exceptionCode}.");
             if (functionCode != request.FunctionCode)
-                throw new IOException($"Response to function {functionCode}, expected {request.FunctionCode}.");
+                throw new InvalidModbusRequestException($"Response to function {functionCode}, expected {request.FunctionCode}.");
         }
     }
 

@@ -21,7 +21,7 @@ namespace ProgramRelayFBD.ApplicationLayer.DeviceDiscovery
             _loadedTargetRepo = loadedTargetRepo;
         }
 
-        public IEnumerable<(uint slotNumber, IDevice device, DeviceDescription description)> DetectStartingFromMainDevice(
+        public IEnumerable<(uint slotAddress, IDevice device, DeviceDescription deviceDescription)> DetectStartingFromMainDevice(
             Device mainDevice,
             Action<string> deviceNotFound)
         {
@@ -49,7 +49,7 @@ namespace ProgramRelayFBD.ApplicationLayer.DeviceDiscovery
             // Slots are numbered from 1; slot 0 is reserved for the main device.
             for (uint slotNumber = 1; slotNumber <= mainDeviceDescription.ExtensionSlotCount; slotNumber++)
             {
-                IDevice inSlotDevice = switchToDeviceService.SwitchToDevice(slotNumber);
+                IDevice inSlotDevice = switchToDeviceService.SwitchToDevice(slotNumber, null);
                 Parameter inSlotDev = inSlotDevice.Dev;
                 Parameter inSlotVer = inSlotDevice.Ver;
                 // Slots that cannot be opened or read are skipped silently, so the output may have

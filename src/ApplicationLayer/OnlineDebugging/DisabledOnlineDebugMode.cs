@@ -6,6 +6,7 @@ using AQteck.DeviceModules.Models;
 using AQteck.OnlineDebugOpenHost;
 using AQteck.OnlineDebugOpenHost.Commands;
 using Owen.Compiling;
+using Owen.ExternalInterfaces;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;

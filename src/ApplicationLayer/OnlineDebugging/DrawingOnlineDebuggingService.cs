@@ -69,8 +69,8 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
             _visibleElementSpecification = visibleElementSpecification;
             _debugValueRepository = debugValueRepository;
             _stFunctionBuildingEventHandler = stFunctionBuildingEventHandler;
-            // Each command block built by this service is limited to 32767 in message size.
-            _buildProgramCommandBlockService = new BuildCommandBlockService(limitMessageSize: 32767);
+            // In each command block built by this service, no gap between instructions exceeds 32767.
+            _buildProgramCommandBlockService = new BuildCommandBlockService(maxInstructionNumber: 32767);
             _setPinShapeStyleService = new SetPinShapeStyleService();
         }
 

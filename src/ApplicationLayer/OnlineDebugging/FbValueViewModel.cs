@@ -74,7 +74,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging
                 case VariableType.Bool:
                     return new FbValueViewModel<uint>(newValue, valueType)
                     {
-                        ValueRange = new ValueRange<uint>(min: 0, max: 1)
+                        ValueRange = new ValueRange<uint>(minValue: 0, maxValue: 1)
                     };
                 case VariableType.Int:
                     // Net writing elements are limited to 0..65535; other Int values take the

@@ -15,7 +15,7 @@ namespace Owen.Compiling.OnlineDebugging
     }
 
     /// <summary>A command that reads or writes a cell of the program's stack at one instruction.</summary>
-    public interface IUserProgramStackCommand
+    public interface IUserProgramStackCommand : IUserProgramCommand
     {
         long NextInstructionNumber { get; }
 

@@ -4,6 +4,8 @@ namespace Owen.General.Interfaces
     /// <summary>A visual object of the device's screens.</summary>
     public interface IVisualObject
     {
+        /// <summary>Writes the object and all it holds into the device's memory image from <paramref name="offset"/> on.</summary>
+        void BuildToMemory(IDataWriter writer, int offset);
     }
 
     /// <summary>The builder of a program, as analyzers use it: memory to reserve and the root of the screens.</summary>

@@ -42,7 +42,7 @@ namespace Owen.General
     public abstract class Entity<TKey>
     {
         /// <summary>The version of the entity's state, set by the repository that hands it out.</summary>
-        public int Version { get; set; }
+        public uint Version { get; set; }
 
         protected abstract TKey GetUniqueAttribute();
 

@@ -14,6 +14,12 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
         public string VisualizationContainerName { get; set; }
 
+        /// <summary>The family's file of links between containers, from the folder of device packages.</summary>
+        public string LinkFileName { get; set; }
+
+        /// <summary>The name of the module that shows the family's containers of parameters.</summary>
+        public string ContainerParametersModuleName { get; set; }
+
         /// <summary>Id of the parameter (M0x0d) that holds the slot number of an extension module.</summary>
         public string SlotParameterId { get; set; }
 

@@ -447,4 +447,18 @@ namespace Owen.ProgrammableRelay
         ModuleCalibrationWithDat,
         NotCalibration
     }
+
+    /// <summary>The kind of an output as the device names it in its POU parameter: discrete, or analog (two names of the older and newer devices).</summary>
+    public enum TypeOutputEnum
+    {
+        TOE_DISC,
+        TOE_ANLG,
+        TOE_ANALOG
+    }
+
+    /// <summary>A device's position on the bus: None for the main device, then the extension modules one after another (slot + 1).</summary>
+    public enum DevicePositionOnBus : uint
+    {
+        None = 0
+    }
 }

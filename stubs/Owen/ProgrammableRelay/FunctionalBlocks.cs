@@ -81,7 +81,7 @@ namespace Owen.ProgrammableRelay
     }
 
     /// <summary>Alignment of addresses in the device's memory.</summary>
-    public static class MemoryAlignment
+    public static class Bingo
     {
         /// <summary>Bytes to add to <paramref name="address"/> to reach a multiple of <paramref name="alignment"/>.</summary>
         public static int GetPadding(this int address, int alignment) =>

@@ -8,8 +8,8 @@ namespace Owen.ProgrammableRelay.ContainersVer2.InputOutputDescriptions
         /// <summary>Id of the parameter that chooses the pin's mode, if it has one.</summary>
         public int? ModeParamId { get; set; }
 
-        /// <summary>Ids of the parameters shown among the quick settings.</summary>
-        public List<int> QuickSettingParameterIDs { get; set; }
+        /// <summary>Ids of the parameters shown among the quick settings, split by semicolons or commas.</summary>
+        public string QuickSettingParameterIDs { get; set; }
 
         public ParameterMap ParameterMap { get; set; } = new();
     }

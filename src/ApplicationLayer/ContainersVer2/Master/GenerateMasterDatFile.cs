@@ -90,7 +90,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master
             IEnumerable<string> packMasterMode = MasterModbusPacker.PackMasterMode(new DeviceMasterMode(slaveDevices, deviceInterfaces, 32));
             // Each packed record is terminated by a NUL separator, including the last one, so the
             // file ends with a separator. Code page 1251 is used to turn the records into bytes.
-            byte[] rowDataMaster = Encoding.GetEncoding(1251).GetBytes(string.Join(DeviceSeparator, packMasterMode) + DeviceSeparator);
+            byte[] rowDataMaster = Encoding.GetEncoding(1251).GetBytes(string.Join(DeviceSeparator.ToString(), packMasterMode) + DeviceSeparator);
             await _writeDataToFileService.WriteAsync(rowDataMaster, Path.Combine(MelviDexFolderPath.MelviDexBinDevicePath, filename + ".dat_simple")).WithAggregatedExceptions();
         }
 

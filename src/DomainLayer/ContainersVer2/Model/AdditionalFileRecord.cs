@@ -17,7 +17,7 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Model
 		/// <summary>
 		/// The bytes are copied, so later changes to the source do not alter the record.
 		/// </summary>
-		public IReadOnlyCollection<byte> Data { get; }
+		public byte[] Data { get; }
 
 		public AdditionalFileRecord(ushort modbusAddress, string name, IEnumerable<byte> data)
 		{

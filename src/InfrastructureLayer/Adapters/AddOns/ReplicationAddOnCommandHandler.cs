@@ -172,7 +172,7 @@ public sealed class ReplicationAddOnCommandHandler : BaseCommandProcessor
 
 
         var task = _mainView.Presenter.RunCompilationTask(async () => await _mainView.Presenter.WriteUserProgramAsync(mainDeviceDescription, 
-                                                     compiler, buildEnvironment, programmingController, programmingView, errorStreamOut));
+                                                     compiler, buildEnvironment, programmingController, programmingView, errorStreamOut), null);
 
         // Runs on the UI synchronization context, so this method must be called from the UI
         // thread. Flatten merges nested aggregate exceptions into one list.
@@ -228,7 +228,7 @@ public sealed class ReplicationAddOnCommandHandler : BaseCommandProcessor
             // environment, so files recorded during the build are the ones written.
             var additionalFileRecordRepository = new AdditionalFileRecordRepository();
             var deviceSystemFileRepository = new DeviceSystemFileRepository(_readDevicePacketFile);
-            var writeCurrentProgram = new WriteCurrentProgramService(currentDeviceDescription, _eventAggregator,
+            var writeCurrentProgram = new ApplicationLayer.ContainersVer2.AddOns.WriteCurrentProgramService(currentDeviceDescription, _eventAggregator,
                 additionalFileRecordRepository, deviceSystemFileRepository, _runProgramBuilderFile);
             return _externalBuildingEnvironmentFactory.Create(writeCurrentProgram, additionalFileRecordRepository);
         }
