@@ -28,7 +28,7 @@ namespace ProgramRelayFBD.ApplicationLayer
 
 		private readonly Dictionary<string, ICommand> _hyperLinkCommands;
 
-		public MessageItem(string title, string message, object target) : this(title, message, target, Enumerable.Empty<(string item, ICommand)>())
+		public MessageItem(string title, string message, object target = null) : this(title, message, target, Enumerable.Empty<(string item, ICommand)>())
 		{
 		}
 

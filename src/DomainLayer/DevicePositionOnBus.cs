@@ -6,6 +6,9 @@ namespace ProgramRelayFBD.DomainLayer
     /// </summary>
     public struct DevicePositionOnBus
     {
+        /// <summary>The position of the main device; extension modules follow it, one a slot.</summary>
+        public static readonly DevicePositionOnBus None = new DevicePositionOnBus(0);
+
         public uint PositionOnBus => _devicePosition;
         private readonly uint _devicePosition;
 

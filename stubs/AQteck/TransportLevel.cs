@@ -54,12 +54,12 @@ namespace AQteck.TransportLevel
                     else if (e.MoveNext() && (e.Current == 1 || e.Current == 2))
                         data.Add(e.Current == 1 ? EndByte : Escape);
                     else
-                        throw new InvalidDataException("Bad escape in a loader frame.");
+                        throw new InvalidResponseException("Bad escape in a loader frame.");
                 }
             }
 
             if (data.Count == 0)
-                throw new InvalidDataException("Empty loader frame.");
+                throw new InvalidResponseException("Empty loader frame.");
             switch (data[0])
             {
                 case Accepted:
@@ -67,8 +67,19 @@ namespace AQteck.TransportLevel
                 case VersionMismatch when data.Count >= 5:
                     throw new LoaderProtocolException((ushort)(data[1] << 8 | data[2]), (ushort)(data[3] << 8 | data[4]));
                 default:
-                    throw new InvalidDataException($"The loader answered with status {data[0]}.");
+                    throw new InvalidResponseException($"The loader answered with status {data[0]}.");
             }
+        }
+    }
+
+    /// <summary>
+    /// The device's answer is not a frame the protocol knows.
+    /// </summary>
+    public class InvalidResponseException : IOException
+    {
+        public InvalidResponseException(string message)
+            : base(message)
+        {
         }
     }
 

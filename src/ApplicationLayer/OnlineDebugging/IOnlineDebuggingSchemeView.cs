@@ -18,6 +18,10 @@ public interface IOnlineDebuggingSchemeView : INView, INServiceProvider, IDocume
 {
     Rectangle GetVisibleClientRectangle();
     /// <summary>
+    /// Redraws the view with the values read last.
+    /// </summary>
+    void Refresh();
+    /// <summary>
     /// Enables debug mode with the program item, the allowed mode and settings, and a handler for
     /// ST function building events.
     /// </summary>

@@ -13,7 +13,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
     /// <summary>
     /// Drives the drawing view for simulation, copy, paste and macro creation.
     /// </summary>
-    public interface IDrawingViewPresenter
+    public interface IDrawingViewPresenter : ApplicationLayer.Interfaces.IDrawingViewPresenter
     {
         /// <summary>
         /// The value shapes service adds the shapes that show simulated values on the diagram.

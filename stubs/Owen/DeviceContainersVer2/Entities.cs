@@ -33,6 +33,12 @@ namespace Owen.DeviceContainersVer2.Entities
 
         public int GetUniqueId() => (int)ParseNumber(DescriptorNode.GetPropertyValue(IdProperty));
 
+        public DescriptorSection SetUniqueId(int uniqueId)
+        {
+            DescriptorNode.SetPropertyValue(IdProperty, uniqueId.ToString(CultureInfo.InvariantCulture));
+            return this;
+        }
+
         public string GetDefaultValue() => DescriptorNode.GetPropertyValue(DefaultProperty);
 
         public void SetDefaultValue(string value) => DescriptorNode.SetPropertyValue(DefaultProperty, value);

@@ -297,9 +297,36 @@ namespace Owen.General.Interfaces
 namespace Owen.General.UnitOfWork
 {
     /// <summary>A unit of work that changes are made in.</summary>
-    public interface ISession
+    public interface ISession : IDisposable
     {
         /// <summary>Keeps an action that undoes a change; the actions run when the session is rolled back.</summary>
         void RegisterRollbackAction(Action rollbackAction);
+
+        /// <summary>Keeps the changes made in the session.</summary>
+        void Commit();
+    }
+
+    /// <summary>Starts units of work.</summary>
+    public static class Session
+    {
+        /// <summary>A session whose changes are undone, last first, when it is disposed without a commit.</summary>
+        public static ISession BeginTransaction() => new Transaction();
+
+        private sealed class Transaction : ISession
+        {
+            private readonly Stack<Action> _rollbackActions = new();
+
+            public void RegisterRollbackAction(Action rollbackAction) => _rollbackActions.Push(rollbackAction);
+
+            public void Commit() => _rollbackActions.Clear();
+
+            public void Dispose()
+            {
+                while (_rollbackActions.Count > 0)
+                {
+                    _rollbackActions.Pop().Invoke();
+                }
+            }
+        }
     }
 }

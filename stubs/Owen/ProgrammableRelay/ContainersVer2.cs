@@ -145,6 +145,13 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
 namespace Owen.ProgrammableRelay.Containers
 {
+    /// <summary>Ids of the containers whose job the program knows, as the family's container descriptions give them.</summary>
+    public enum ContainerDescriptionIdEnum
+    {
+        /// <summary>The container that holds the names and hashes of the files written with the program.</summary>
+        SetupConsistenceData = 100
+    }
+
     /// <summary>A container of parameters a device family has.</summary>
     [Serializable]
     public class ContainerDescription

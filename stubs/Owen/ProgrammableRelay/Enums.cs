@@ -455,10 +455,4 @@ namespace Owen.ProgrammableRelay
         TOE_ANLG,
         TOE_ANALOG
     }
-
-    /// <summary>A device's position on the bus: None for the main device, then the extension modules one after another (slot + 1).</summary>
-    public enum DevicePositionOnBus : uint
-    {
-        None = 0
-    }
 }

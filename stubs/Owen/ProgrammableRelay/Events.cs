@@ -3,6 +3,17 @@ using Owen.General;
 
 namespace Owen.ProgrammableRelay.Events
 {
+    /// <summary>The program needs more memory of a kind than the device has; the message says which and how much.</summary>
+    public class OutOfMemoryEvent : DomainEvent
+    {
+        public OutOfMemoryEvent(string message)
+        {
+            Message = message;
+        }
+
+        public string Message { get; }
+    }
+
     /// <summary>A variable's type changed.</summary>
     public class VariableTypeChangedEvent : DomainEvent
     {

@@ -102,6 +102,12 @@ namespace Owen.ProgrammableRelay
             var used = GetUsed(storage);
             var address = (used + alignment - 1) / alignment * alignment;
             _used[storage] = address + size;
+            var capacity = DeviceDescription.Architecture?.StorageDescriptions.FirstOrDefault(item => item.StorageType == storage)?.Size ?? 0;
+            if (capacity > 0 && address + size > capacity)
+            {
+                DomainEvents.Raise(new Events.OutOfMemoryEvent($"The program needs {address + size} bytes of {storage} memory; the device has {capacity}."));
+            }
+
             return address;
         }
 
