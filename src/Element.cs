@@ -184,6 +184,14 @@ namespace ProgramRelayFBD
         #region Варианты построений блоков
 
         /// <summary>
+        /// Перестраивает блок построителем при текущем размере.
+        /// </summary>
+        internal void Resize()
+        {
+            Resize(sizeElement.Width, sizeElement.Height);
+        }
+
+        /// <summary>
         /// Строит блок в зависимости от переданных параметров
         /// </summary>
         /// <param name="width"></param>
@@ -1602,6 +1610,9 @@ namespace ProgramRelayFBD
 
 			protected ValueProperty comment;
 			protected Element element;
+
+		    /// <summary>Элемент, которому принадлежат свойства.</summary>
+		    internal Element Element => element;
 
 		    internal Element ParentElement
 		    {

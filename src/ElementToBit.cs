@@ -4,6 +4,7 @@ using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.SchemeModels;
 using ProgramRelayFBD.Factories;
+using ElementBuilders = ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.Properties;
 using Simulator;
 
@@ -81,7 +82,7 @@ public sealed class ElementToBit : Element
     {
         foreach (PortConnection port in this.Ports)
         {
-            if (port.TypePort == Ports.PortType.Input)
+            if (port.TypePort == PortType.Input)
             {
                 var type = port.TypeLine;
                 switch (type)

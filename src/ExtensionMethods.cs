@@ -3,8 +3,8 @@ using Owen.ProgrammableRelay.ContainersVer2;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 
 namespace ProgramRelayFBD
 {
@@ -17,13 +17,6 @@ namespace ProgramRelayFBD
             return intOutDescriptions
                 .Select(item => item.CreateContainerParameterLocation())
                 .Distinct();
-        }
-
-        /// <summary>Splits a dictionary entry into its key and value, as <c>foreach (var (key, value) in dictionary)</c> does.</summary>
-        public static void Deconstruct<TKey, TValue>(this KeyValuePair<TKey, TValue> pair, out TKey key, out TValue value)
-        {
-            key = pair.Key;
-            value = pair.Value;
         }
 
         /// <summary>
@@ -48,28 +41,13 @@ namespace ProgramRelayFBD
         }
 
         /// <summary>
-        /// Copies the files of the directory into <paramref name="destinationDirectory"/>, which is created when missing,
-        /// overwriting files of the same name; with <paramref name="copySubDirectories"/> its sub-directories are copied the same way.
+        /// The parents of the control, nearest first, up to the top-level form.
         /// </summary>
-        public static void DirectoryCopy(this DirectoryInfo source, string destinationDirectory, bool copySubDirectories)
+        public static IEnumerable<Control> GetParents(this Control control)
         {
-            if (!source.Exists)
+            for (var parent = control.Parent; parent != null; parent = parent.Parent)
             {
-                throw new DirectoryNotFoundException(source.FullName);
-            }
-
-            Directory.CreateDirectory(destinationDirectory);
-            foreach (var file in source.GetFiles())
-            {
-                file.CopyTo(Path.Combine(destinationDirectory, file.Name), true);
-            }
-
-            if (copySubDirectories)
-            {
-                foreach (var directory in source.GetDirectories())
-                {
-                    directory.DirectoryCopy(Path.Combine(destinationDirectory, directory.Name), true);
-                }
+                yield return parent;
             }
         }
     }

@@ -63,6 +63,7 @@ namespace ProgramRelayFBD.PresentationLayer
 
             _device = DomainLayer.ConfigApplication.Instance.Device;
             _simulatorDateTimeProvider = new SimulatorDateTimeProvider();
+            _messageSender = HandleProgrammingException;
 
             // The image list and context menu below are added to this container and are disposed
             // with it.
@@ -95,7 +96,7 @@ namespace ProgramRelayFBD.PresentationLayer
             _stContextProcessorProxy = new StContextProcessorProxy(_eventAggregator);
 
             var commandFactory = new InfrastructureLayer.Details.ContextCommandFactory(this);
-            _componentsLibraryProgress = new Presenters.ProgressViewModel();
+            _componentsLibraryProgress = new ProgramRelayFBD.Presenters.ProgressViewModel();
             _presenterLibrary = new LibraryPresenter(this, this, libraryBrowser,
                 stFunctionRepository, _stContextProcessorProxy,
                 commandFactory, drawingDocumentRepo, _componentsLibraryProgress);
@@ -109,7 +110,7 @@ namespace ProgramRelayFBD.PresentationLayer
             );
 
             // In hidden mode no progress form is shown, because no window is visible to own it.
-            IOpenProjectCommandProcessor<OpenProjectCommand> openProjectCommandProcessor =
+            IOpenProjectCommandProcessor<ApplicationLayer.ProjectSerialization.OpenProjectCommand> openProjectCommandProcessor =
                 commandLineParser.IsHide()
                     ? CreateProcessor(drawingDocumentRepo, stFunctionRepository, projectSettingsModelRepo)
                     : new OpenProjectWithProgressCommandProcessor(
@@ -149,7 +150,7 @@ namespace ProgramRelayFBD.PresentationLayer
             _selectedCulture = GetSelectedCulture();
             _commandLineParser.AddOpenFileCommand(() => OpenCommandLineProjectAsync(_commandLineParser));
             _commandLineParser.AddInfoLineCommand(() => CheckUpdatesAsync());
-            _commandLineParser.AddPipeLineCommand((pipe) => _stContextProcessorProxy.PublishCommand(StatementSTCommand.Create(pipe)));
+            _commandLineParser.AddPipeLineCommand(CreateNamedPipe);
             _presenter.IsTestUpdate = _commandLineParser.IsTestUpdate();
             _watchPanel = new NDockingPanel {Text = ProgramRelayFBD.Properties.Resources.WatchPanelTitle};
 
@@ -179,6 +180,7 @@ namespace ProgramRelayFBD.PresentationLayer
             // records the screen position and sets _wasOffSetSet. A later move to a different
             // position starts drag-drop and clears isActivePanel, so the offset block below is
             // skipped for that event.
+            _panelTimeSimulatorHelper = new PanelTimeSimulatorHelper(panelTimeSimulator, _simulatorDateTimeProvider);
             panelTimeSimulator.MouseMove += (_, args) =>
             {
                 var isActivePanel = ActiveControl == panelTimeSimulator;
@@ -197,7 +199,7 @@ namespace ProgramRelayFBD.PresentationLayer
                         // both tooltips keep their previous values.
                         if (point != null)
                         {
-                            _simulatorDateTimeProvider.DateTime = _panelTimeSimulatorHelper.DateTime;
+                            _simulatorDateTimeProvider.ResetTo(_panelTimeSimulatorHelper.DateTime);
                             panelTimeSimulator.ToolTipText = _panelTimeSimulatorHelper.ToolText;
                             panelTimeSimulator.ButtonProperties.TooltipInfo.ContentText = _panelTimeSimulatorHelper.ToolText;
                         }

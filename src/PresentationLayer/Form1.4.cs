@@ -104,12 +104,18 @@ namespace ProgramRelayFBD.PresentationLayer
                 // ConfigureAwait(true) resumes on the UI thread, which the status bar update
                 // needs.
                 if (await presenter.UpdateProgramAsync(reqProject, this, cancellationToken).ConfigureAwait(true))
-                    ShowStatusMessage(Resources.String578);
+                    SetStatusMessage(Resources.String578);
             }
             catch (OperationCanceledException)
             {
             }
 
+        }
+
+        /// <summary>The project's program, to be built into memory.</summary>
+        private ProgramFileMemoryAdapter CreateProgramFileMemoryAdapter()
+        {
+            return new ProgramFileMemoryAdapter(GetProjectDocument(), _presenter);
         }
 
         public DomainLayer.Interfaces.IDateTimeProvider GetSimulatorDateTimeProvider()
@@ -679,7 +685,7 @@ namespace ProgramRelayFBD.PresentationLayer
 
         private async void OnImportMacro(object sender, CommandContextEventArgs e)
         {
-            var serviceImportMacro = new ImportMacroFromFileService(this, new ShowProgressForm(this), new GetAvailableFileNameService(),
+            var serviceImportMacro = new ImportMacroFromFileService(this, new ShowProgressForm(this), new IndexFileNameIfNeededService(),
                                                                     new MoveFileService());
             await _serializationPresenter.ImportMacro(serviceImportMacro, _importComponentToProjectService);
         }

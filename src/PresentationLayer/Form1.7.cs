@@ -17,6 +17,7 @@ using System.Security;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Forms;
+using AQteck.InterfaceRs485.Models;
 using AQteck.MessageBox;
 using AQteck.SymbolScreen;
 using Microsoft.Win32;
@@ -104,6 +105,13 @@ namespace ProgramRelayFBD.PresentationLayer
 		public void UpdatePanelTimeSimulator(TimeSpan time) {
 			// Invariant culture keeps the time format the same whatever the UI language.
 			panelTimeSimulator.Text = string.Format(CultureInfo.InvariantCulture, Resources.String202, time.Days, time.Hours, time.Minutes, time.Seconds, time.Milliseconds);
+		}
+
+		/// <summary>
+		/// Shows the date and time being set by dragging the time panel on the panel's tooltip.
+		/// </summary>
+		private void UpdateTimePanel() {
+			panelTimeSimulator.ToolTipText = _panelTimeSimulatorHelper.ToolText;
 		}
 
 		/// <summary>
@@ -417,9 +425,9 @@ namespace ProgramRelayFBD.PresentationLayer
 			var deviceSettingsView = new DeviceSettingsView();
 			try {
 				_presenter.ShowDeviceSettings(
-					settingsView: deviceSettingsView,
-					owner: this,
-					progress: new ShowProgressForm(this, deviceSettingsView)
+					view: deviceSettingsView,
+					wnd: this,
+					showProgressForm: new ShowProgressForm(this, deviceSettingsView)
 				);
 
 				propertyGrid.Refresh();
@@ -483,7 +491,7 @@ namespace ProgramRelayFBD.PresentationLayer
 			switch(panelProperty.DockState) {
 			case DockState.AutoHideLeft:
 			case DockState.AutoHideRight:
-				_presenter.FlashControl(propertyGrid, GetActiveView());
+				_presenter.FlashControl(propertyGrid, (Control)GetActiveView());
 				break;
 			case DockState.Docked:
 				panelProperty.Activate();

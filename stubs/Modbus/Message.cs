@@ -15,12 +15,11 @@ namespace Modbus
         {
         }
     }
-}
 
-namespace Modbus
-{
-    /// <summary>The slave answered a request with a frame of another function: the exchange does not fit the request.</summary>
-    public class InvalidModbusRequestException : System.IO.IOException
+    /// <summary>
+    /// A request the Modbus exchange cannot carry, e.g. one whose data does not fit a frame.
+    /// </summary>
+    public class InvalidModbusRequestException : Exception
     {
         public InvalidModbusRequestException(string message)
             : base(message)

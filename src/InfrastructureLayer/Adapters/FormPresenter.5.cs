@@ -71,7 +71,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         /// Запускает переданную задачу с возможностью отмены
         /// </summary>
         internal Task<TResult> RunCompilationTask<TResult>(
-            Func<Task<TResult>> task, CancellationTokenSource cancellation)
+            Func<Task<TResult>> task, CancellationTokenSource cancellation = null)
         {
             return _compilationTaskLauncher.CancelPreviousTaskAndRunNext(task, cancellation);
         }
@@ -442,7 +442,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
             DisableOnlineDebugMode(schemeView);
 
             using(CancellationTokenSource cancellation = new CancellationTokenSource())
-            using(PresentationLayer.DeviceNotAnsweredView dlg = new PresentationLayer.DeviceNotAnsweredView(
+            using(ProgramRelayFBD.PresentationLayer.DeviceNotAnsweredView dlg = new ProgramRelayFBD.PresentationLayer.DeviceNotAnsweredView(
                 new ApplicationLayer.OnlineDebugging.DeviceNotAnsweredPresenter(DiscoveryDevice, cancellation)))
             {
                 DialogResult result = dlg.ShowDialog(_view.Window);
@@ -539,7 +539,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 
                 // A document without a history service cannot undo. The resulting exception is
                 // shown through the same error dialog as any other failure.
-                HistoryService historyService = document.GetHistoryService() ?? throw new InvalidOperationException();
+                IHistoryService historyService = document.GetHistoryService() ?? throw new InvalidOperationException();
 
                 historyService.Undo();
 
@@ -558,7 +558,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                 if(document == null)
                     throw new ArgumentNullException(nameof(document));
 
-                HistoryService historyService = document.GetHistoryService() ?? throw new InvalidOperationException();
+                IHistoryService historyService = document.GetHistoryService() ?? throw new InvalidOperationException();
                 // As with undo, only NDocument views are refreshed after the redo. Other document
                 // kinds are left for their own views to update.
                 historyService.Redo();

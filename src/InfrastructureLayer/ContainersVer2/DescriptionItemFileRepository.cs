@@ -1,75 +1,71 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-
 using Owen.DeviceContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 
 namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2
 {
     /// <summary>
-    /// Keeps the descriptions of containers in files in the text form of <see cref="DescriptionItemSerializer"/>. The first
-    /// time a file is written over, its original is kept beside it as "*.template": loads prefer the template, and a roll
-    /// back puts it back in the file's place.
+    /// Description items in container files, in the text form of <see cref="DescriptionItemSerializer"/>. The template of a
+    /// file is its copy as it stood before the program first changed it (<c>&lt;file&gt;.template</c>): loading prefers it,
+    /// and a rollback puts it back in place of the file.
     /// </summary>
-    public class DescriptionItemFileRepository : IDescriptionItemRepository
+    public sealed class DescriptionItemFileRepository : IDescriptionItemRepository
     {
-        private const string TemplateExtension = ".template";
+        private static string GetTemplateName(string fileName) => fileName + ".template";
 
         public void StoreToFile(IEnumerable<DescriptionItem> descriptionItems, string fileName)
         {
             var directory = Path.GetDirectoryName(fileName);
             if (!string.IsNullOrEmpty(directory))
-            {
                 Directory.CreateDirectory(directory);
-            }
-
             File.WriteAllBytes(fileName, DescriptionItemSerializer.Serialize(descriptionItems).ToArray());
         }
 
+        /// <exception cref="FileTemplateNotCreatedException">The file's template could not be made.</exception>
         public void StoreToFileWithTemplateCreating(IEnumerable<DescriptionItem> descriptionItems, string fileName)
         {
-            var templateFileName = fileName + TemplateExtension;
-            if (File.Exists(fileName) && !File.Exists(templateFileName))
+            var templateName = GetTemplateName(fileName);
+            try
             {
-                File.Copy(fileName, templateFileName);
+                if (File.Exists(fileName) && !File.Exists(templateName))
+                    File.Copy(fileName, templateName);
             }
-
+            catch (Exception exception) when (exception is IOException or UnauthorizedAccessException)
+            {
+                throw new FileTemplateNotCreatedException();
+            }
             StoreToFile(descriptionItems, fileName);
         }
 
-        /// <summary>
-        /// A missing file throws <see cref="FileNotFoundException"/>.
-        /// </summary>
+        /// <exception cref="FileNotFoundException">The file does not exist.</exception>
         public IEnumerable<DescriptionItem> Load(string fileName)
         {
-            using var stream = File.OpenRead(fileName);
-            return DescriptionItemSerializer.Deserialize(stream);
+            using (var stream = File.OpenRead(fileName))
+                return DescriptionItemSerializer.Deserialize(stream);
         }
 
         public IEnumerable<DescriptionItem> LoadFromTemplateIfExist(string fileName)
         {
-            var templateFileName = fileName + TemplateExtension;
-            return Load(File.Exists(templateFileName) ? templateFileName : fileName);
+            var templateName = GetTemplateName(fileName);
+            return Load(File.Exists(templateName) ? templateName : fileName);
         }
 
-        public Task<IEnumerable<DescriptionItem>> LoadFromTemplateIfExistAsync(string fileName) =>
-            Task.Run(() => LoadFromTemplateIfExist(fileName));
+        public Task<IEnumerable<DescriptionItem>> LoadFromTemplateIfExistAsync(string fileName)
+        {
+            return Task.Run(() => LoadFromTemplateIfExist(fileName));
+        }
 
-        /// <summary>
-        /// A file that was never written over has no template and stays as it is.
-        /// </summary>
         public void RollBackToTemplate(string fileName)
         {
-            var templateFileName = fileName + TemplateExtension;
-            if (!File.Exists(templateFileName))
-            {
+            var templateName = GetTemplateName(fileName);
+            if (!File.Exists(templateName))
                 return;
-            }
-
-            File.Copy(templateFileName, fileName, true);
-            File.Delete(templateFileName);
+            File.Copy(templateName, fileName, true);
+            File.Delete(templateName);
         }
     }
 }

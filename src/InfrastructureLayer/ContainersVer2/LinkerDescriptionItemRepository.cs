@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
-
 using Owen.DeviceContainersVer2;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;
@@ -10,29 +9,26 @@ using ProgramRelayFBD.DomainLayer.ContainersVer2;
 namespace ProgramRelayFBD.InfrastructureLayer.ContainersVer2
 {
     /// <summary>
-    /// Keeps the links between the containers of a device family in the family's link file, in the folder of device
-    /// packages: loads read the original links, saves write the file over and keep the original as its template.
+    /// The linker file of a device family (its containers and the links between them and the logic), in the folder of
+    /// device utilities; it is read from its template when there is one, and the template is made on the first save.
     /// </summary>
-    public class LinkerDescriptionItemRepository : ILinkerDescriptionItemRepository
+    public sealed class LinkerDescriptionItemRepository : ILinkerDescriptionItemRepository
     {
         private readonly IDescriptionItemRepository _descriptionItemRepository;
-        private readonly ContainersVer2System _deviceFamily;
+        private readonly string _fileName;
 
         public LinkerDescriptionItemRepository(IDescriptionItemRepository descriptionItemRepository, ContainersVer2System deviceFamily)
         {
-            _descriptionItemRepository = descriptionItemRepository ?? throw new ArgumentNullException(nameof(descriptionItemRepository));
-            _deviceFamily = deviceFamily ?? throw new ArgumentNullException(nameof(deviceFamily));
+            _descriptionItemRepository = descriptionItemRepository;
+            _fileName = Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, deviceFamily.LinkFileName);
         }
 
-        private string LinkFilePath => Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, _deviceFamily.LinkFileName);
+        public IEnumerable<DescriptionItem> LoadLinkDescriptionItems() => _descriptionItemRepository.LoadFromTemplateIfExist(_fileName);
 
-        public IEnumerable<DescriptionItem> LoadLinkDescriptionItems() =>
-            _descriptionItemRepository.LoadFromTemplateIfExist(LinkFilePath);
+        public Task<IEnumerable<DescriptionItem>> LoadLinkDescriptionItemsAsync() => _descriptionItemRepository.LoadFromTemplateIfExistAsync(_fileName);
 
-        public Task<IEnumerable<DescriptionItem>> LoadLinkDescriptionItemsAsync() =>
-            _descriptionItemRepository.LoadFromTemplateIfExistAsync(LinkFilePath);
-
+        /// <exception cref="FileTemplateNotCreatedException">The template of the file could not be made.</exception>
         public void SaveLinkDescriptionItems(IEnumerable<DescriptionItem> logicDescriptionItems) =>
-            _descriptionItemRepository.StoreToFileWithTemplateCreating(logicDescriptionItems, LinkFilePath);
+            _descriptionItemRepository.StoreToFileWithTemplateCreating(logicDescriptionItems, _fileName);
     }
 }

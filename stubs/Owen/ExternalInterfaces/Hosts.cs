@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Nevron.Diagram.WinForm;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using Owen.ExternalInterfaces.Interfaces;
@@ -37,15 +38,31 @@ namespace Owen.ExternalInterfaces
     /// </summary>
     public sealed class MenuGroup
     {
-        private readonly NCommandContext[] _commands;
+        private readonly NCommandContext[] _contexts;
+        private readonly NCommand[] _commands;
 
         public MenuGroup(params NCommandContext[] commands)
         {
+            _contexts = commands;
+            _commands = Array.Empty<NCommand>();
+        }
+
+        private MenuGroup(NCommand[] commands)
+        {
+            _contexts = Array.Empty<NCommandContext>();
             _commands = commands;
         }
 
         /// <summary>Gives <paramref name="owner"/> the group of the other commands.</summary>
         public static MenuGroup Create(NCommandContext owner, params NCommandContext[] commands)
+        {
+            var group = new MenuGroup(commands.Where(item => item != owner).ToArray());
+            owner.Properties.Tag = group;
+            return group;
+        }
+
+        /// <summary>Gives <paramref name="owner"/>, a command of a toolbar, the group of the other commands.</summary>
+        public static MenuGroup Create(NCommand owner, params NCommand[] commands)
         {
             var group = new MenuGroup(commands.Where(item => item != owner).ToArray());
             owner.Properties.Tag = group;
@@ -61,24 +78,32 @@ namespace Owen.ExternalInterfaces
         /// <summary>Unchecks the checked commands of the group.</summary>
         public void ResetCommands()
         {
-            foreach (var command in _commands.Where(item => item.GetChecked()))
+            foreach (var command in _contexts.Where(item => item.GetChecked()))
             {
                 command.SetChecked(false);
+            }
+            foreach (var command in _commands.Where(item => item.Checked))
+            {
+                command.Checked = false;
             }
         }
 
         /// <summary>Unchecks the checked commands of the group and runs each, so that it turns its mode off.</summary>
         public void ResetCommandsWithClick()
         {
-            foreach (var command in _commands.Where(item => item.GetChecked()).ToList())
+            foreach (var command in _contexts.Where(item => item.GetChecked()).ToList())
             {
                 command.SetChecked(false);
                 command.Execute();
             }
+            foreach (var command in _commands.Where(item => item.Checked).ToList())
+            {
+                command.Checked = false;
+                command.PerformClick();
+            }
         }
     }
 
-    /// <summary>An object that gives the device parameters of its configuration and checks them on the device.</summary>
     public interface IConfigurationParameters
     {
         IEnumerable<IParameter> GetConfigurationParameters();
@@ -133,6 +158,16 @@ namespace Owen.ExternalInterfaces
 
 namespace Owen.ExternalInterfaces.Interfaces
 {
+    /// <summary>A request of an add-on that the program cannot meet; the add-on shows the message to the user.</summary>
+    [Serializable]
+    public class AddOnException : Exception
+    {
+        public AddOnException(string message)
+            : base(message)
+        {
+        }
+    }
+
     /// <summary>What add-ons ask of the project's variables: the lists of each kind, their indexes, and a build of the project.</summary>
     public interface IProjectVariablesHost
     {
@@ -157,6 +192,69 @@ namespace Owen.ExternalInterfaces.Interfaces
     {
         /// <summary>The chosen variable; the current one when the choice is dropped.</summary>
         IVariableDescriptor SelectVariableDescriptor(IEnumerable<VariableType> variableTypes, IVariableDescriptor current);
+    }
+
+    /// <summary>What the module of screens (visualization) asks of the program that hosts it.</summary>
+    public interface IHostContract : ISelectVariableDescriptor
+    {
+        IVariableDescriptor EmptyVariableDescriptor { get; }
+
+        string DevicePackageLocation { get; }
+
+        NLibraryBrowser LibraryBrowser { get; }
+
+        CommandProcessor.BaseCommandProcessor CreateLogicCommandProcessor(CommandProcessor.ICommandProcessor externalVisualizationProcessor);
+
+        void OnNameScreenChanged(string name, NUIDocument documentTab);
+
+        void RemoveContainer(NUIDocument tab);
+
+        void ActivateContainer(NUIDocument tab);
+
+        void AddContainer(Control container, string title);
+
+        IEnumerable<NUIDocument> GetDocumentTabs();
+
+        void OnGridEnabled(object drawingView);
+
+        void SelectPropertyElement(ISelectableElement selectableElement);
+
+        void SetTooltipElement(NDrawingView view, string title = null, string content = null);
+
+        void ResetTooltipElement();
+
+        void ReinitializeLibrary(IViewPanel panel);
+
+        void SetModifiedProject();
+
+        ISourceData GetSourceData();
+
+        IModifiedEventHandler GetModifiedEventHandler();
+
+        void UpdateTitleDocument(IDocument doc);
+
+        IVariableSource GetVariableSource();
+
+        IVariableDescriptor GetVariableDescriptor(Guid idVariableDescriptor);
+
+        void UpdateUserProgram();
+
+        IVariableDescriptor AddVariable(IVariableDescriptor variable);
+
+        void ShowWarningToUser(string message);
+
+        CommandProcessor.IEventHandler GetVariableEventHandler();
+
+        string PackVariablesToString(IEnumerable<IVariableDescriptor> variables);
+
+        Task<IEnumerable<IVariableDescriptor>> UnpackVariablesFromString(string variables);
+
+        System.Runtime.Serialization.ISurrogateSelector CreateVariableSurrogateSelector();
+    }
+
+    /// <summary>A view of a screen of the module of screens.</summary>
+    public interface IVisualizationItemView : IDocumentContainer
+    {
     }
 
     /// <summary>What interface modules ask of the program.</summary>

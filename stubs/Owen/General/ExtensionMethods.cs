@@ -1,4 +1,5 @@
-// Stand-in for the maker's general helpers (Owen.General): expression, byte, cancellation and task extensions.
+// Stand-in for the maker's general helpers (Owen.General): expression, enum, byte, exception, culture, cancellation, folder and task extensions.
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,6 +8,9 @@ namespace Owen.General
 {
     public static class ExtensionMethods
     {
+        /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
+        public static string ToDisplayName(this Enum value) => Owen.ExternalInterfaces.EnumTypeConverter.GetDisplayName(value);
+
         /// <summary>Name of the property or field that the expression reads, e.g. <c>() => x.Name</c> gives "Name".</summary>
         public static string GetPropertyName<T>(this Expression<Func<T>> expression)
         {
@@ -22,10 +26,34 @@ namespace Owen.General
             return bytes.Take(count).Concat(Enumerable.Repeat((byte)0, count)).Take(count);
         }
 
-        /// <summary>The exception at the root of the first inner exception (the aggregate itself when it holds none).</summary>
+        /// <summary>The first inner exception at its root: what actually went wrong inside the aggregate.</summary>
         public static Exception GetBaseInnerException(this AggregateException exception)
         {
-            return exception.InnerExceptions.FirstOrDefault()?.GetBaseException() ?? exception;
+            return exception.InnerException?.GetBaseException() ?? exception;
+        }
+
+        /// <summary>
+        /// Makes the culture the default of every thread that starts later, as setting it on the current thread alone does not.
+        /// </summary>
+        public static void SetDefaultCultureForAllThreads(this Thread thread, CultureInfo culture)
+        {
+            CultureInfo.DefaultThreadCurrentCulture = culture;
+            CultureInfo.DefaultThreadCurrentUICulture = culture;
+        }
+
+        /// <summary>True when the other version (text such as "2.5.1.0") is newer in its major or minor number.</summary>
+        public static bool IsLessByMajorMinor(this Version version, string other)
+        {
+            var newer = Version.Parse(other);
+            return version.Major < newer.Major || version.Major == newer.Major && version.Minor < newer.Minor;
+        }
+
+        /// <summary>True when the other version has the same major and minor numbers and a newer build or revision.</summary>
+        public static bool IsLessByBuildRevision(this Version version, string other)
+        {
+            var newer = Version.Parse(other);
+            return version.Major == newer.Major && version.Minor == newer.Minor &&
+                   (version.Build < newer.Build || version.Build == newer.Build && version.Revision < newer.Revision);
         }
 
         /// <summary>Requests cancellation; a source that was already disposed is left alone.</summary>
@@ -39,6 +67,31 @@ namespace Owen.General
             {
             }
         }
+
+        /// <summary>
+        /// Copies the folder's files to <paramref name="destination"/>, made if missing, replacing files of the same
+        /// name; with <paramref name="copySubDirectories"/> its sub-folders are copied the same way.
+        /// </summary>
+        public static void DirectoryCopy(this DirectoryInfo source, string destination, bool copySubDirectories)
+        {
+            if (!source.Exists)
+            {
+                throw new DirectoryNotFoundException(source.FullName);
+            }
+            Directory.CreateDirectory(destination);
+            foreach (var file in source.GetFiles())
+            {
+                file.CopyTo(Path.Combine(destination, file.Name), true);
+            }
+            if (!copySubDirectories)
+            {
+                return;
+            }
+            foreach (var directory in source.GetDirectories())
+            {
+                directory.DirectoryCopy(Path.Combine(destination, directory.Name), true);
+            }
+        }
     }
 
     public static class TaskExtensions
@@ -47,6 +100,35 @@ namespace Owen.General
         public static Task<T> GetCompletedTask<T>(this TaskCompletionSource<T> source, T result)
         {
             source.SetResult(result);
+            return source.Task;
+        }
+
+        /// <summary>
+        /// Hands a failure of the task to the handler, on the caller's synchronization context (the UI thread) where there is one.
+        /// </summary>
+        public static Task HandleException(this Task task, Action<Exception> handler)
+        {
+            var scheduler = SynchronizationContext.Current != null
+                ? TaskScheduler.FromCurrentSynchronizationContext()
+                : TaskScheduler.Current;
+            return task.ContinueWith(t => handler(t.Exception),
+                CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, scheduler);
+        }
+
+        /// <summary>Completes the source with the default result after the delay, or cancels it when the token is cancelled first; returns its task.</summary>
+        public static Task<T> Delay<T>(this TaskCompletionSource<T> source, int millisecondsDelay, CancellationToken cancellationToken)
+        {
+            Task.Delay(millisecondsDelay, cancellationToken).ContinueWith(t =>
+            {
+                if (t.IsCanceled)
+                {
+                    source.TrySetCanceled();
+                }
+                else
+                {
+                    source.TrySetResult(default);
+                }
+            }, TaskScheduler.Default);
             return source.Task;
         }
 

@@ -14,7 +14,7 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
         public string VisualizationContainerName { get; set; }
 
-        /// <summary>The family's file of links between containers, from the folder of device packages.</summary>
+        /// <summary>The linker file of the family's containers, under the folder of device utilities.</summary>
         public string LinkFileName { get; set; }
 
         /// <summary>The name of the module that shows the family's containers of parameters.</summary>
@@ -196,5 +196,8 @@ namespace Owen.ProgrammableRelay.Series200
 
         /// <summary>Full name of the factory type in that library.</summary>
         public string ModuleFactory { get; set; }
+
+        /// <summary>Full name of the type in that library that makes the module's parameters; empty when it has none.</summary>
+        public string ParametersFactory { get; set; }
     }
 }

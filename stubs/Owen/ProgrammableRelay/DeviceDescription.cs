@@ -51,6 +51,9 @@ namespace Owen.ProgrammableRelay
         /// <summary>Number of slots for interface modules.</summary>
         public int SlotCount { get; set; }
 
+        /// <summary>Number of modules the device is configured with.</summary>
+        public int ModulesCount { get; set; }
+
         /// <summary>How the device is debugged on line, or null when it cannot be.</summary>
         public OnlineDebugProtocolDescription OnlineDebugProtocolDescription { get; set; }
 
@@ -397,6 +400,9 @@ namespace Owen.ProgrammableRelay
 
         public string ModuleName { get; set; }
 
+        /// <summary>How the input is calibrated; standard unless the file says otherwise.</summary>
+        public IOCalibrationType CalibrationType { get; set; }
+
         public string Company { get; set; }
 
         /// <summary>The maker's former name, under which older modules were exported.</summary>
@@ -414,6 +420,19 @@ namespace Owen.ProgrammableRelay
         public ParameterLocation CreateContainerParameterLocation() => new(ContainerName, ParameterId);
 
         public override string ToString() => Title;
+
+        /// <summary>The logical kinds of pins, as pin types.</summary>
+        public static class LogicalPinType
+        {
+            public const VariableType Discret = InOutPinType.Digital;
+        }
+    }
+
+    /// <summary>How an input of a device is calibrated: by the standard routine or through a conductivity measuring module.</summary>
+    public enum IOCalibrationType
+    {
+        Standard,
+        CDMMEASURINGMODULE
     }
 
     /// <summary>A block a device runs: the element's type name and its operation code.</summary>
@@ -421,6 +440,9 @@ namespace Owen.ProgrammableRelay
     public class ItemElements
     {
         public string NameType { get; set; }
+
+        /// <summary>Title the block is shown and created with.</summary>
+        public string Title { get; set; }
 
         /// <summary>Group of the library the block stands in.</summary>
         public string NameGroup { get; set; }

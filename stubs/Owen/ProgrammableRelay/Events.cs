@@ -3,7 +3,7 @@ using Owen.General;
 
 namespace Owen.ProgrammableRelay.Events
 {
-    /// <summary>The program needs more memory of a kind than the device has; the message says which and how much.</summary>
+    /// <summary>A memory area of the device cannot hold what the program places in it.</summary>
     public class OutOfMemoryEvent : DomainEvent
     {
         public OutOfMemoryEvent(string message)

@@ -30,6 +30,7 @@ using ST;
 using System.Linq;
 using System.Threading.Tasks;
 using DomainLayer.ST;
+using ProgramRelayFBD.Helper;
 
 /// <summary>
 /// Обработчик команд сборки и записи для контейнероа Ver.2.

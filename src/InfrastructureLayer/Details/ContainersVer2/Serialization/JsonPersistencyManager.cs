@@ -105,11 +105,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
 
             // The file is opened for asynchronous reading, and other readers are still allowed
             // while the entry is unpacked.
-            using FileStream file = new FileStream(fileName,
-                FileMode.Open,
-                FileAccess.Read,
-                FileShare.Read,
-                4096,
+            using FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read, 4096,
                 FileOptions.Asynchronous);
             string tempFileName = Path.Combine(Path.GetDirectoryName(fileName), ("~StFunctions.tmp"));
             FileStream f = File.Create(tempFileName);
@@ -162,9 +158,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
             // Compression runs on the thread pool so that the caller's thread is not blocked.
             await Task.Run(() => Zipper.Compress(entriesBuilder.GetResult(), tempArchiveFileName))
                 .WithAggregatedExceptions();
-            // An existing project file of the same name is replaced.
-            File.Delete(fileName);
-            File.Move(tempArchiveFileName, fileName);
+            // With overwrite set to true, an existing project file of the same name is replaced; the
+            // temporary archive is deleted below.
+            File.Copy(tempArchiveFileName, fileName, true);
             // After the move the temporary file no longer exists, so both calls only clean up if
             // that step was skipped.
             DeleteIfFileExists(tempArchiveFileName);
@@ -205,10 +201,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
         /// </summary>
         private async Task<EntryFile> CreateProjectEntry(string fileName)
         {
-            using (FileStream stream = new FileStream(fileName,
-                FileMode.Create, FileAccess.Write,
-                FileShare.Write, 4096, FileOptions.Asynchronous
-            ))
+            using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.Write, 4096,
+                FileOptions.Asynchronous))
             {
                 await _drawingDocumentRepo.SerializeToStream(stream);
                 await stream.FlushAsync();
@@ -219,10 +213,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
 
         private static async Task CreateTemporaryFile(string tempFileName, string data)
         {
-            using FileStream tmpFile = new FileStream(tempFileName,
-                FileMode.Create, FileAccess.Write,
-                FileShare.Write, 4096, FileOptions.Asynchronous
-            );
+            using FileStream tmpFile = new FileStream(tempFileName, FileMode.Create, FileAccess.Write, FileShare.Write, 4096,
+                FileOptions.Asynchronous);
             using (var writer = new StreamWriter(tmpFile))
             {
                 await writer.WriteAsync(data);
@@ -239,9 +231,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
         {
             return Task.Run(async () =>
             {
-                using FileStream tmpFile = new FileStream(tempFileName,
-                    FileMode.Create, FileAccess.Write, FileShare.Write
-                );
+                using FileStream tmpFile = new FileStream(tempFileName, FileMode.Create, FileAccess.Write, FileShare.Write);
                 using (var writer = new BinaryWriter(tmpFile))
                 {
                     writer.Write(data);

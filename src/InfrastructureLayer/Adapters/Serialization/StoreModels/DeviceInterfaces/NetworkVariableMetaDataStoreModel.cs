@@ -1,10 +1,10 @@
 using AQteck.InterfaceRs485.Models;
 
-namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels
+namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.DeviceInterfaces
 {
     /// <summary>
-    /// Stored description of a variable that a network device's template offers; the data type is
-    /// kept as its integer enum value.
+    /// Stored description of a variable of a device template; the data type is kept as the plain
+    /// integer of VariableType.
     /// </summary>
     public class NetworkVariableMetaDataStoreModel
     {
@@ -21,7 +21,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels
             Name = variable.Name,
             DataType = (int)variable.DataType,
             Register = variable.Register,
-            Comment = variable.Comment
+            Comment = variable.Comment,
         };
     }
 }

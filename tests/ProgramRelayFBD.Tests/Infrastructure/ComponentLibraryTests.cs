@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using ProgramRelayFBD.ApplicationLayer;
+using ProgramRelayFBD.InfrastructureLayer.Details;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Infrastructure
+{
+    /// <summary>
+    /// The component library marks the library files it converted from the old format as old.
+    /// </summary>
+    public class ComponentLibraryTests
+    {
+        /// <summary>Reports every old file of the command as converted.</summary>
+        private sealed class ConvertEverything : ICommandAsyncEnumeratorProcessor<ReformatBinaryFormatComponentsCommand, ReformatBinaryFormatComponentsResult>
+        {
+            public async IAsyncEnumerable<ReformatBinaryFormatComponentsResult> Handle(ReformatBinaryFormatComponentsCommand command,
+                [EnumeratorCancellation] CancellationToken token = default)
+            {
+                foreach (var file in command.MacroComponentFiles.Concat(command.DeviceComponentFiles))
+                {
+                    await Task.Yield();
+                    yield return new ReformatBinaryFormatComponentsResult(file);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task ConvertedOldComponents_AreMarkedOld_SoTheNextScanPassesThemBy()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "resources2-" + Guid.NewGuid())).FullName;
+            try
+            {
+                var macro = Path.Combine(folder, "Pump.tpl");
+                File.WriteAllText(macro, "old");
+
+                await new RenameComponentFileAsOldProcessor(new IndexFileNameIfNeededService(), new ConvertEverything())
+                    .Handle(new ReformatBinaryFormatComponentsCommand(new List<string> { macro }, new List<string>()));
+
+                Assert.False(File.Exists(macro));
+                Assert.True(File.Exists(Path.Combine(folder, "Pump (old).tpl")));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
