@@ -10,6 +10,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
 	using Owen.DeviceContainersVer2;
 	using Owen.ProgrammableRelay;
 	using Resources = ProgramRelayFBD.Properties.Resources;
+	using Exceptions = DomainLayer.ContainersVer2.Exceptions;
 
 	/// <summary>
 	/// Builds one parameter descriptor per logic variable and adds it to the supplied repository,

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Owen.ExternalInterfaces.InternalVisualization.Messages.Events;
+using Owen.DeviceContainersVer2;
 using Owen.General;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Containers;

@@ -286,18 +286,35 @@ namespace Owen.ProgrammableRelay
         public override string ToString() => GetPath();
     }
 
-    /// <summary>Hands out ids one after another from a first value.</summary>
+    /// <summary>Hands out ids one after another, from <see cref="MinId"/> up to a greatest one.</summary>
     public class UniqueIdManager
     {
-        private long _next;
+        private readonly long _maxId;
+        private long? _next;
 
-        public UniqueIdManager(long first)
+        /// <param name="maxId">The id past which no more are handed out.</param>
+        public UniqueIdManager(long maxId)
         {
-            _next = first;
+            _maxId = maxId;
         }
 
-        public int GetNextId() => (int)_next++;
+        /// <summary>The first id handed out.</summary>
+        public long MinId { get; set; }
 
-        public uint GetNextIdAsUnsigned() => (uint)_next++;
+        public int GetNextId() => (int)Next();
+
+        public uint GetNextIdAsUnsigned() => (uint)Next();
+
+        private long Next()
+        {
+            var id = _next ?? MinId;
+            if (id > _maxId)
+            {
+                throw new OverflowException($"No id is left between {MinId} and {_maxId}.");
+            }
+
+            _next = id + 1;
+            return id;
+        }
     }
 }

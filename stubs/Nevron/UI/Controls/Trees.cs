@@ -197,6 +197,9 @@ namespace Nevron.UI.WinForm.Controls
         /// <summary>Raised after nodes were removed from the collection.</summary>
         public event EventHandler AfterRemove;
 
+        /// <summary>Raised after nodes were added to, removed from or replaced in the collection.</summary>
+        public event EventHandler Changed;
+
         public void AddRange(NTreeNode[] nodes)
         {
             foreach (var node in nodes)
@@ -234,6 +237,7 @@ namespace Nevron.UI.WinForm.Controls
             item.Owner = this;
             item.Parent = _ownerNode;
             ViewNodes?.Insert(index, item.View);
+            Changed?.Invoke(this, EventArgs.Empty);
         }
 
         protected override void SetItem(int index, NTreeNode item)
@@ -250,6 +254,7 @@ namespace Nevron.UI.WinForm.Controls
             item.Parent = null;
             item.View.Remove();
             AfterRemove?.Invoke(this, EventArgs.Empty);
+            Changed?.Invoke(this, EventArgs.Empty);
         }
 
         protected override void ClearItems()
@@ -262,7 +267,11 @@ namespace Nevron.UI.WinForm.Controls
             var removed = Count > 0;
             base.ClearItems();
             ViewNodes?.Clear();
-            if (removed) AfterRemove?.Invoke(this, EventArgs.Empty);
+            if (removed)
+            {
+                AfterRemove?.Invoke(this, EventArgs.Empty);
+                Changed?.Invoke(this, EventArgs.Empty);
+            }
         }
     }
 
