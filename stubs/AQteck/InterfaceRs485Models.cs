@@ -404,7 +404,7 @@ namespace AQteck.InterfaceRs485.Models
 
         public IEnumerable<IRs485VariableInfo> GetDeviceVariables() => _variables;
 
-        public int GetSlotNumber() => (int)((ParentModelInfo as IRs485InterfaceInfo)?.SlotNumber ?? 0);
+        public int GetSlotNumber() => (ParentModelInfo as IRs485InterfaceInfo)?.SlotNumber ?? 0;
 
         /// <summary>The device's id stands for the group its variables are listed under.</summary>
         public string GetGroupName() => UniqueId.ToString();
@@ -574,7 +574,7 @@ namespace AQteck.InterfaceRs485.Models
             UniqueId = snapshot.UniqueId;
             Description = snapshot.Description;
             Comment = snapshot.Comment;
-            SlotNumber = snapshot.SlotNumber;
+            SlotNumber = (int)snapshot.SlotNumber;
             Mode = snapshot.Rs485Mode;
             Protocol = snapshot.Protocol;
             Speed = snapshot.Speed;
@@ -597,7 +597,7 @@ namespace AQteck.InterfaceRs485.Models
 
         public string Comment { get; set; }
 
-        public uint SlotNumber { get; set; }
+        public int SlotNumber { get; set; }
 
         public Rs485Mode Mode { get; }
 
@@ -632,7 +632,7 @@ namespace AQteck.InterfaceRs485.Models
         protected abstract uint Version { get; }
 
         public Rs485InterfaceSnapshot CreateSnapshot() =>
-            new(UniqueId, Version, _devices, Description, Comment, SlotNumber, Mode, Protocol, Speed, StopBitCount, Parity, DataBits, Timeout, IsComment);
+            new(UniqueId, Version, _devices, Description, Comment, (uint)SlotNumber, Mode, Protocol, Speed, StopBitCount, Parity, DataBits, Timeout, IsComment);
 
         /// <summary>The devices on the line; a device put in here gets the interface as its parent.</summary>
         public IList<IModelInfo> GetModelChildren() => _devices;

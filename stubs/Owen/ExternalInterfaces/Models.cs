@@ -51,7 +51,7 @@ namespace Owen.ExternalInterfaces
     /// <summary>An RS-485 interface of the device.</summary>
     public interface IRs485InterfaceInfo : IModelInfo
     {
-        uint SlotNumber { get; set; }
+        int SlotNumber { get; set; }
 
         Rs485Mode Mode { get; }
     }
@@ -87,7 +87,7 @@ namespace Owen.ExternalInterfaces
 namespace Owen.ExternalInterfaces.BoundaryObjects
 {
     /// <summary>Where a new module model goes: its slot (-1 for none).</summary>
-    public sealed class DeviceInfo
+    public class DeviceInfo
     {
         public DeviceInfo(int slotNumber)
         {
@@ -95,6 +95,18 @@ namespace Owen.ExternalInterfaces.BoundaryObjects
         }
 
         public int SlotNumber { get; }
+    }
+
+    /// <summary>Where a module's model goes: a device of the project (the main device or an extension module) and a slot.</summary>
+    public sealed class DeviceInstanceInfo : DeviceInfo
+    {
+        public DeviceInstanceInfo(Guid deviceInstanceUId, int slotNumber)
+            : base(slotNumber)
+        {
+            DeviceInstanceUId = deviceInstanceUId;
+        }
+
+        public Guid DeviceInstanceUId { get; }
     }
 }
 

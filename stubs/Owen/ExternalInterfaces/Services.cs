@@ -245,6 +245,18 @@ namespace Owen.ExternalInterfaces
             }
         }
 
+        /// <summary>Every node below the node, depth first; the node itself is left out.</summary>
+        public static IEnumerable<NTreeNode> GetAllChildTreeNodes(this NTreeNode node) => node.Nodes.GetAllTreeNodes();
+
+        /// <summary>Disposes every node (a node's view goes with it); the list is taken first, so disposing cannot change it.</summary>
+        public static void DisposeTreeNodes(this IEnumerable<NTreeNode> nodes)
+        {
+            foreach (var node in nodes.ToList())
+            {
+                node.Dispose();
+            }
+        }
+
         /// <summary>True when nothing is connected to the port.</summary>
         public static bool IsAvailable(this NPort port) => port.Plugs == null || port.Plugs.Count == 0;
 

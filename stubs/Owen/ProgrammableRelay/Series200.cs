@@ -245,7 +245,7 @@ namespace Owen.ProgrammableRelay.MasterModbusStructures
             Generator = generator;
         }
 
-        public uint SlotNumber { get; set; }
+        public int SlotNumber { get; set; }
 
         public IReadOnlyList<object> Devices { get; }
 

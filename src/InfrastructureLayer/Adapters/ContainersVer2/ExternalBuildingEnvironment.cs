@@ -109,7 +109,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
 					_additionalFileRecordRepository, _updateLinkNodesService, _deviceDescriptionRepository, containerRepository);
 				var remoteSlaveDeviceModelRepository = new RemoteSlaveDeviceModelRepository(_projectSettingsModelRepo);
 				var compilationCompletedEventHandler = new CompilationCompletedEventHandler(buildCompilerFilesService,
-					_additionalFileRecordRepository, new WriteToFileService(), remoteSlaveDeviceModelRepository, compiler,
+					_additionalFileRecordRepository, new Details.WriteToFileService(), remoteSlaveDeviceModelRepository, compiler,
 					_networkVariableToParameterDataRepository, _deviceDescriptionRepository, containerRepository);
 				var programCrcCalculatedEventHandler = new ProgramCrcCalculatedEventHandler(containerRepository,
 					new FindDescriptorSectionService(), _deviceDescriptionRepository);
