@@ -231,6 +231,12 @@ namespace Owen.ExternalInterfaces.Interfaces
         void UpdateModeParameterByPinType(IUpdateStoreModelService updateStoreModelService, DeviceDescription deviceDescription);
     }
 
+    /// <summary>The entry class of an extension module's assembly: it makes the module of the hardware it is given.</summary>
+    public interface IDeviceModuleFactory
+    {
+        IModule CreateDeviceModule(string hardwareDev, IModuleHost host);
+    }
+
     /// <summary>The entry class of an interface module's assembly: it makes the module for an interface of the device.</summary>
     public interface IInterfaceModuleFactory
     {
