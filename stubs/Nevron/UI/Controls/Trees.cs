@@ -197,7 +197,7 @@ namespace Nevron.UI.WinForm.Controls
         /// <summary>Raised after nodes were removed from the collection.</summary>
         public event EventHandler AfterRemove;
 
-        /// <summary>Raised after nodes were added to, removed from or replaced in the collection.</summary>
+        /// <summary>Raised after nodes were added to or removed from the collection.</summary>
         public event EventHandler Changed;
 
         public void AddRange(NTreeNode[] nodes)
@@ -267,11 +267,9 @@ namespace Nevron.UI.WinForm.Controls
             var removed = Count > 0;
             base.ClearItems();
             ViewNodes?.Clear();
-            if (removed)
-            {
-                AfterRemove?.Invoke(this, EventArgs.Empty);
-                Changed?.Invoke(this, EventArgs.Empty);
-            }
+            if (!removed) return;
+            AfterRemove?.Invoke(this, EventArgs.Empty);
+            Changed?.Invoke(this, EventArgs.Empty);
         }
     }
 
