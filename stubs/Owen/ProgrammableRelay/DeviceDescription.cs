@@ -218,9 +218,6 @@ namespace Owen.ProgrammableRelay
 
         public List<ContainerDescription> ContainerDescriptions { get; set; } = new();
 
-        /// <summary>The modules that show the settings of the device's screens; none when the family has no screens.</summary>
-        public List<DeviceScreenDescription> DeviceScreens { get; set; } = new();
-
         public ContainerDescription GetContainerDescriptionByName(string name) =>
             ContainerDescriptions.FirstOrDefault(item => string.Equals(item.Name, name, StringComparison.Ordinal));
     }
@@ -230,17 +227,6 @@ namespace Owen.ProgrammableRelay
     public class DefaultSystem : DeviceFamily
     {
         public List<Rs485InterfaceDescription> DeviceInterfaces { get; set; } = new();
-    }
-
-    /// <summary>The module that shows the settings of a device's screen: the assembly beside the program and the module class in it.</summary>
-    [Serializable]
-    public class DeviceScreenDescription
-    {
-        /// <summary>Path of the module's assembly, from the program's folder.</summary>
-        public string Library { get; set; }
-
-        /// <summary>Full name of the module's <see cref="Owen.ExternalInterfaces.Interfaces.IModule"/> class.</summary>
-        public string ClassName { get; set; }
     }
 
     /// <summary>An RS-485 interface of a device family, and the module that shows it: the assembly beside the program and the factory class in it.</summary>
