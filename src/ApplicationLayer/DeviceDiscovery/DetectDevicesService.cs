@@ -21,7 +21,7 @@ namespace ProgramRelayFBD.ApplicationLayer.DeviceDiscovery
             _loadedTargetRepo = loadedTargetRepo;
         }
 
-        public IEnumerable<(uint slotNumber, IDevice device, DeviceDescription description)> DetectStartingFromMainDevice(
+        public IEnumerable<(uint slotAddress, IDevice device, DeviceDescription deviceDescription)> DetectStartingFromMainDevice(
             Device mainDevice,
             Action<string> deviceNotFound)
         {

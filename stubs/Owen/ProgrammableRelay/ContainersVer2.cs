@@ -17,6 +17,9 @@ namespace Owen.ProgrammableRelay.ContainersVer2
         /// <summary>The linker file of the family's containers, under the folder of device utilities.</summary>
         public string LinkFileName { get; set; }
 
+        /// <summary>The name of the module that shows the family's containers of parameters.</summary>
+        public string ContainerParametersModuleName { get; set; }
+
         /// <summary>Id of the parameter (M0x0d) that holds the slot number of an extension module.</summary>
         public string SlotParameterId { get; set; }
 
@@ -142,6 +145,13 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
 namespace Owen.ProgrammableRelay.Containers
 {
+    /// <summary>Ids of the containers whose job the program knows, as the family's container descriptions give them.</summary>
+    public enum ContainerDescriptionIdEnum
+    {
+        /// <summary>The container that holds the names and hashes of the files written with the program.</summary>
+        SetupConsistenceData = 100
+    }
+
     /// <summary>A container of parameters a device family has.</summary>
     [Serializable]
     public class ContainerDescription

@@ -452,4 +452,12 @@ namespace Owen.ProgrammableRelay
         ModuleCalibrationWithDat,
         NotCalibration
     }
+
+    /// <summary>The kind of an output as the device names it in its POU parameter: discrete, or analog (two names of the older and newer devices).</summary>
+    public enum TypeOutputEnum
+    {
+        TOE_DISC,
+        TOE_ANLG,
+        TOE_ANALOG
+    }
 }

@@ -173,7 +173,7 @@ public sealed class ReplicationAddOnCommandHandler : BaseCommandProcessor
 
 
         var task = _mainView.Presenter.RunCompilationTask(async () => await _mainView.Presenter.WriteUserProgramAsync(mainDeviceDescription, 
-                                                     compiler, buildEnvironment, programmingController, programmingView, errorStreamOut));
+                                                     compiler, buildEnvironment, programmingController, programmingView, errorStreamOut), null);
 
         // Runs on the UI synchronization context, so this method must be called from the UI
         // thread. Flatten merges nested aggregate exceptions into one list.
