@@ -11,7 +11,7 @@ using ProgramRelayFBD.Proxies;
 
 namespace ProgramRelayFBD.AntiCorruptionLayer
 {
-    public sealed class InputOutputModuleHost : IModuleHost
+    public sealed class InputOutputModuleHost : IModuleHost, IModuleDescriptionSource
     {
         private readonly DeviceDescription _deviceDescription;
 

@@ -7,6 +7,7 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.General;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.Elements.DynamicElements;
 using ProgramRelayFBD.Models;

@@ -205,11 +205,15 @@ namespace Owen.ExternalInterfaces.Interfaces
         Task<IEnumerable<string>> RunDeviceTemplateConverter(IEnumerable<string> fileNames);
     }
 
-    /// <summary>What extension-module views ask of the program.</summary>
-    public interface IDeviceModuleHost : IModuleHost
+    /// <summary>A host that knows the descriptions of the extension modules the device takes.</summary>
+    public interface IModuleDescriptionSource
     {
         IEnumerable<DeviceDescription> GetModuleDescriptions();
+    }
 
+    /// <summary>What extension-module views ask of the program.</summary>
+    public interface IDeviceModuleHost : IModuleHost, IModuleDescriptionSource
+    {
         INodeContainer GetDeviceModuleContainer();
 
         void AddDeviceModule(IModelInfo deviceModuleModel);

@@ -390,6 +390,9 @@ namespace Owen.ProgrammableRelay
 
         public int VariableIndex { get; set; }
 
+        /// <summary>Name of the group the pin is listed under in the device settings; it may hold texts of several languages.</summary>
+        public string GroupName { get; set; }
+
         /// <summary>Container and parameter that hold the pin's settings, on devices with containers.</summary>
         public string ContainerName { get; set; }
 
