@@ -38,7 +38,7 @@ namespace AQteck.DeviceModules.Models
     }
 
     /// <summary>An extension module in a slot of the device: its hardware, name and the ids of its inputs and outputs.</summary>
-    public sealed class DeviceModuleModel : IDeviceModuleModelInfo
+    public sealed class DeviceModuleModel : IDeviceModuleModel
     {
         private DeviceModuleModel(DeviceModuleModelSnapshot snapshot)
         {

@@ -321,7 +321,7 @@ namespace AQteck.InterfaceRs485.Models
     }
 
     /// <summary>A device polled on an RS-485 interface, with its network variables.</summary>
-    public abstract class BaseRs485DeviceModel : IRs485DeviceInfo
+    public abstract class BaseRs485DeviceModel : IModbusDeviceInfo
     {
         private readonly List<Rs485VariableModel> _variables;
         private readonly INodeContainerFactory _presenterFactory;

@@ -1,4 +1,4 @@
-// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, free indexes, a control's parents.
+// Stand-in for the maker's interface helpers (Owen.ExternalInterfaces): text to and from the markup of its message boxes and tool tips, texts of several languages, free indexes, a control's parents.
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -9,6 +9,23 @@ namespace Owen.ExternalInterfaces
     {
         private static readonly Regex LineBreak = new Regex(@"<br\s*/?>|</p>|</div>|</li>", RegexOptions.IgnoreCase);
         private static readonly Regex Tag = new Regex("<[^>]*>");
+
+        /// <summary>
+        /// The part of a text of several languages for the culture's language. Such a text is written as parts
+        /// "language=text" split by ';' (e.g. "en=Inputs;ru=Входы"); with no part for the language the first part is
+        /// taken, and a text without parts is itself.
+        /// </summary>
+        public static string SubString(this string text, System.Globalization.CultureInfo culture)
+        {
+            if (string.IsNullOrEmpty(text) || text.IndexOf('=') < 0)
+            {
+                return text;
+            }
+            var parts = text.Split(';').Select(item => item.Split(new[] { '=' }, 2)).Where(item => item.Length == 2).ToList();
+            var part = parts.FirstOrDefault(item => string.Equals(item[0].Trim(), culture.TwoLetterISOLanguageName, StringComparison.OrdinalIgnoreCase))
+                       ?? parts.FirstOrDefault();
+            return part?[1].Trim() ?? text;
+        }
 
         /// <summary>Plain text as markup: special characters escaped, line breaks as &lt;br/&gt;. Null stays null.</summary>
         public static string ToHtml(this string text)

@@ -149,6 +149,11 @@ namespace Owen.ExternalInterfaces.Interfaces
         List<Guid> OutputIdentificators { get; }
     }
 
+    /// <summary>The model of an extension module that the program's structures describe to the device.</summary>
+    public interface IDeviceModuleModel : IDeviceModuleModelInfo
+    {
+    }
+
     /// <summary>A module on the device's bus: its address there and its description.</summary>
     public interface IDeviceModuleInfo
     {
@@ -193,6 +198,11 @@ namespace Owen.ExternalInterfaces.Interfaces
         IModelInfo GetInterfaceRs485Model();
 
         void SerializeAsTemplate(Stream stream);
+    }
+
+    /// <summary>A device on an RS-485 line that the device polls as a Modbus master.</summary>
+    public interface IModbusDeviceInfo : IRs485DeviceInfo
+    {
     }
 
     /// <summary>A network variable of a device on an RS-485 bus: where it lies and how it is read and written.</summary>

@@ -137,6 +137,9 @@ namespace Owen.ExternalInterfaces
 
         /// <summary>Reads the screens of a project of the older, binary format.</summary>
         void Deserialize(IEnumerable<byte> data);
+
+        /// <summary>Bytes of the device's memory that the built screens and their constants take.</summary>
+        int GetAllocatedSize(ICollection<byte> visualizationData, ICollection<byte> constantData);
     }
 }
 

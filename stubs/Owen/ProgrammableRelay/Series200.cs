@@ -235,7 +235,7 @@ namespace Owen.ProgrammableRelay.MasterModbusStructures
             Generator = generator;
         }
 
-        public int SlotNumber { get; set; }
+        public uint SlotNumber { get; set; }
 
         public IReadOnlyList<object> Devices { get; }
 
@@ -283,16 +283,16 @@ namespace Owen.ProgrammableRelay.MasterModbusStructures
 
         public CompositeGenerator Generator { get; }
 
-        public int Address { get; set; }
+        public uint Address { get; set; }
 
         public uint Function { get; set; }
 
         public byte[] VerValue { get; set; }
 
-        /// <summary>Checks that the module's slot is one the program can address.</summary>
+        /// <summary>Checks the module against the program being built.</summary>
         public void Analyze(ISeries200BuilderFacade builderFacade)
         {
-            if (Address < 0) throw new InvalidOperationException();
+            if (builderFacade == null) throw new ArgumentNullException(nameof(builderFacade));
         }
     }
 }
