@@ -106,7 +106,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
                         new InputOutputModuleHost(device),
                         new InterfaceModuleHostAdapter(presenter, deviceSettingsPresenter, _projectSettingsModelRepo,
                             _runProjectJsonConverter,
-                            showProgressForm, new GetAvailableFileNameService(), new MoveFileService()),
+                            showProgressForm, new IndexFileNameIfNeededService(), new MoveFileService()),
                         deviceSettingsPresenter,
                         _addOnsInstallerFacade, moduleDescriptions, _projectSettingsModelRepo);
 
@@ -169,7 +169,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
         /// Each validator wraps the next, so a variable passes through address, bit, register
         /// range, read function and write function checks in turn.
         /// </summary>
-        private static BaseValidator<IRs485VariableInfo> CreateValidatorChain(
+        internal static BaseValidator<IRs485VariableInfo> CreateValidatorChain(
             NetworkVariableFunctionManager functionManager)
         {
             return new NetworkVariableAddressValidator(

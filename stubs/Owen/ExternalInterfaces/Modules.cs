@@ -98,6 +98,9 @@ namespace Owen.ExternalInterfaces
     {
         IDynamicElementProperties Properties { get; }
 
+        /// <summary>Index of the device's input or output that the element stands for.</summary>
+        int Index { get; }
+
         /// <summary>The element's ports.</summary>
         NPortCollection Ports { get; }
 
@@ -120,6 +123,18 @@ namespace Owen.ExternalInterfaces
         void OnDeserialized(IExportMetadata element);
     }
 
+    /// <summary>Properties that can copy their settings to other properties of the same kind.</summary>
+    public interface ICopyable
+    {
+        void CopyTo(object target);
+    }
+
+    /// <summary>Properties of a module's output that tell from the output's simulated value whether it is on.</summary>
+    public interface IOutputStateProperty
+    {
+        bool IsOn(byte[] simulationValue);
+    }
+
     /// <summary>The plug-in module of the device's screens.</summary>
     public interface IModuleVisualization
     {
@@ -135,11 +150,14 @@ namespace Owen.ExternalInterfaces
 
         void DeserializeFromJson(byte[] data);
 
+        /// <summary>The memory the screens take in the device with the given screen and constant data.</summary>
+        int GetAllocatedSize(ICollection<byte> visualizationData, ICollection<byte> constantData);
+
+        /// <summary>Makes the screens of a new project; with <paramref name="showFirstScreen"/> the device starts on the first of them.</summary>
+        void InitializeScreensManager(bool showFirstScreen);
+
         /// <summary>Reads the screens of a project of the older, binary format.</summary>
         void Deserialize(IEnumerable<byte> data);
-
-        /// <summary>Bytes of the device's memory that the built screens and their constants take.</summary>
-        int GetAllocatedSize(ICollection<byte> visualizationData, ICollection<byte> constantData);
     }
 }
 

@@ -184,9 +184,6 @@ namespace Owen.ProgrammableRelay
                 throw new Exceptions.DeviceDescriptionException(ex.GetBaseException().Message);
             }
         }
-
-        /// <summary>Writes the module's description in the format <see cref="LoadDescription"/> reads.</summary>
-        public void SaveDescription(Stream stream) => ModuleSerializer.Serialize(stream, this);
     }
 
     /// <summary>Family of devices: what its devices share.</summary>
@@ -208,11 +205,10 @@ namespace Owen.ProgrammableRelay
 
         public bool IsSupportedModules { get; set; }
 
-        /// <summary>Whether the family's devices have a screen whose visualization the project holds.</summary>
-        [XmlElement("HasVisualizationModule")]
-        public bool VisualizationModule { get; set; }
+        /// <summary>Whether the family's devices have screens that the visualization module edits.</summary>
+        public bool IsVisualizationSupported { get; set; }
 
-        public bool HasVisualizationModule() => VisualizationModule;
+        public bool HasVisualizationModule() => IsVisualizationSupported;
 
         public List<ContainerDescription> ContainerDescriptions { get; set; } = new();
 
@@ -447,6 +443,9 @@ namespace Owen.ProgrammableRelay
     public class ItemElements
     {
         public string NameType { get; set; }
+
+        /// <summary>Title the block is shown and created with.</summary>
+        public string Title { get; set; }
 
         /// <summary>Group of the library the block stands in.</summary>
         public string NameGroup { get; set; }

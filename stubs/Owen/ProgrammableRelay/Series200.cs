@@ -169,6 +169,16 @@ namespace Owen.ProgrammableRelay.Interfaces
         int GetVisualizationAllocatedSize(ICollection<byte> visualizationData, ICollection<byte> constantData);
     }
 
+    /// <summary>A slave device that a Modbus master of the device polls.</summary>
+    public interface IModbusDeviceInfo
+    {
+    }
+
+    /// <summary>The model of an extension module of a series 200 device.</summary>
+    public interface IDeviceModuleModel
+    {
+    }
+
     /// <summary>The builder of a series 200 program, as analyzers use it.</summary>
     public interface ISeries200BuilderFacade : IBuilderFacade
     {
