@@ -9,7 +9,6 @@ using System.IO;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
-using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Connectors;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Macros;
 using Nevron.GraphicsCore;

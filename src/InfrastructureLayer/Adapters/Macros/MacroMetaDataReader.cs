@@ -6,7 +6,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
-using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 using ProgramRelayFBD.DomainLayer.Entities;
 using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 

@@ -1,7 +1,6 @@
 using ProgramRelayFBD.ApplicationLayer.Macros;
 using ProgramRelayFBD.DomainLayer.Macroes;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
-using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Macros;
 using Owen.ExternalInterfaces;
 using System.IO;
