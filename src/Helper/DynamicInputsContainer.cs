@@ -143,7 +143,7 @@ internal sealed class DynamicInputsContainer : INodeContainer
 
                     // Device inputs that are not module inputs get slot -1, so they are listed
                     // before every module slot.
-                    var slotGroups = elementGroup.GroupBy(key => key is ModuleInputElement module ? module.DeviceModuleModel.SlotNumber : -1).OrderBy(key => key.Key);
+                    var slotGroups = elementGroup.GroupBy(key => key is ModuleInputElement module ? (int)module.DeviceModuleModel.SlotNumber : -1).OrderBy(key => key.Key);
                     foreach (var slotGroup in slotGroups)
                     {
                         foreach (var element in slotGroup.OrderBy(key => key.Index))

@@ -18,12 +18,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
         /// </summary>
         public async Task Read(string fileName, Func<Stream, Task> action)
         {
-            await using var stream = new FileStream(fileName, new FileStreamOptions
-            {
-                Access = FileAccess.Read,
-                Mode = FileMode.Open,
-                Options = FileOptions.Asynchronous
-            });
+            using var stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read, 4096,
+                FileOptions.Asynchronous);
             // The action must finish using the stream before its task completes, since the stream
             // is closed right after.
             await action(stream);
@@ -34,12 +30,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
         /// </summary>
         public async Task<TResult> Read<TResult>(string fileName, Func<Stream, Task<TResult>> action)
         {
-            await using var stream = new FileStream(fileName, new FileStreamOptions
-            {
-                Access = FileAccess.Read,
-                Mode = FileMode.Open,
-                Options = FileOptions.Asynchronous
-            });
+            using var stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read, 4096,
+                FileOptions.Asynchronous);
             return await action(stream);
         }
     }

@@ -184,6 +184,9 @@ namespace Owen.ProgrammableRelay
                 throw new Exceptions.DeviceDescriptionException(ex.GetBaseException().Message);
             }
         }
+
+        /// <summary>Writes the module's description in the format <see cref="LoadDescription"/> reads.</summary>
+        public void SaveDescription(Stream stream) => ModuleSerializer.Serialize(stream, this);
     }
 
     /// <summary>Family of devices: what its devices share.</summary>
