@@ -1,4 +1,4 @@
-using System.Globalization;
+using System;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Models;
 using ProgramRelayFBD.Properties;
@@ -6,42 +6,50 @@ using ProgramRelayFBD.Properties;
 namespace ProgramRelayFBD.Presenters
 {
     /// <summary>
-    /// Edits the time of the input filter of the device: the value is taken into the model only when
-    /// it fits a byte of milliseconds, as the device is sent it.
+    /// Edits the filter time of the discrete inputs: the text is checked against the byte range
+    /// the device takes and reaches the model only when it is committed.
     /// </summary>
     internal sealed class InputFilterPresenter
     {
-        private readonly InputFilterModel _model;
+        private const int MaxValueTime = byte.MaxValue;
 
         public InputFilterPresenter(InputFilterModel model)
         {
-            _model = model;
+            Model = model ?? throw new ArgumentNullException(nameof(model));
             ValueTime = model.ValueTime;
         }
 
-        /// <summary>The filter time being edited, in milliseconds.</summary>
+        public InputFilterModel Model { get; }
+
+        /// <summary>
+        /// The filter time being edited, in milliseconds.
+        /// </summary>
         public string ValueTime { get; set; }
-
-        public string Caption => Resources.Time_filtering;
-
-        public InputFilterModel Model => _model;
 
         public ValidationResult Validate()
         {
-            return byte.TryParse(ValueTime, NumberStyles.None, CultureInfo.InvariantCulture, out _)
+            return byte.TryParse(ValueTime, out _)
                 ? ValidationResult.Success
-                : new ValidationResult(false, string.Format(Owen.ExternalInterfaces.Properties.Resources.RangeError, byte.MinValue, byte.MaxValue));
+                : new ValidationResult(false, string.Format(Resources.ValueRangeString, 0, MaxValueTime));
         }
 
-        /// <summary>Takes the edited time into the model when it is valid; otherwise the error says why not.</summary>
-        public void UpdateModel(out string error)
+        /// <summary>
+        /// Only a changed value is written, so the model is not marked modified for nothing.
+        /// </summary>
+        public void Commit()
         {
-            var result = Validate();
-            error = result.IsSuccessful ? string.Empty : result.Message;
-            if (result.IsSuccessful && ValueTime != _model.ValueTime)
+            if (!string.Equals(ValueTime, Model.ValueTime, StringComparison.Ordinal))
             {
-                _model.ValueTime = ValueTime;
+                Model.ValueTime = ValueTime;
             }
+        }
+
+        /// <summary>
+        /// Drops the edit and shows the model's value again.
+        /// </summary>
+        public void Reload()
+        {
+            ValueTime = Model.ValueTime;
         }
     }
 }
