@@ -9,6 +9,7 @@ using System.IO;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
+using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Connectors;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Macros;
 using Nevron.GraphicsCore;
@@ -38,6 +39,8 @@ using ProgramRelayFBD.Properties;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
+using ProgramRelayFBD.DomainLayer.Entities;
+using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

@@ -1,51 +1,72 @@
 using System;
+using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
-using ProgramRelayFBD.Properties;
 
 namespace ProgramRelayFBD.PresentationLayer.Views
 {
     /// <summary>
-    /// Lets the user choose the macro of the library that takes the place of a macro element; OK is possible once a macro
-    /// is chosen, and a double click on one chooses it at once.
+    /// Окно выбора шаблона макроса из библиотеки макросов проекта. Выбранный шаблон передаётся представителю, когда окно
+    /// закрывается кнопкой «OK».
     /// </summary>
-    internal sealed class MacroSelectionForm : Form
+    public class MacroSelectionForm : Form
     {
+        private readonly MacroSelectionPresenter _presenter;
+        private readonly NLibraryGroup _group;
+        private readonly Button _okButton;
+
         public MacroSelectionForm(MacroSelectionPresenter presenter)
         {
-            if (presenter == null)
-                throw new ArgumentNullException(nameof(presenter));
+            _presenter = presenter ?? throw new ArgumentNullException(nameof(presenter));
 
-            Text = Resources.ReplaceMacroElement;
+            Text = Properties.Resources.String4;
             StartPosition = FormStartPosition.CenterParent;
             ShowInTaskbar = false;
             MinimizeBox = false;
             MaximizeBox = false;
-            Width = 320;
-            Height = 420;
+            ClientSize = new Size(320, 400);
 
             var browser = new NLibraryBrowser { Dock = DockStyle.Fill };
-            var ok = new Button { Text = Resources.Ok, DialogResult = DialogResult.OK, Enabled = false, Dock = DockStyle.Right };
-            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 32, Padding = new Padding(4) };
-            buttons.Controls.Add(ok);
+            _okButton = new Button { Text = Properties.Resources.Ok, DialogResult = DialogResult.OK, Enabled = false };
+            var cancelButton = new Button { Text = Properties.Resources.String383, DialogResult = DialogResult.Cancel };
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
+            buttons.Controls.Add(cancelButton);
+            buttons.Controls.Add(_okButton);
             Controls.Add(browser);
             Controls.Add(buttons);
-            AcceptButton = ok;
+            AcceptButton = _okButton;
+            CancelButton = cancelButton;
 
-            var group = presenter.OpenLibraryGroup(typeof(MyLibraryDocument), browser);
-            group.View.SelectedIndexChanged += (_, _) =>
+            _group = presenter.OpenLibraryGroup(typeof(MyLibraryDocument), browser);
+            _group.View.SelectedIndexChanged += (_, _) => _okButton.Enabled = GetSelectedMaster() != null;
+            _group.View.DoubleClick += (_, _) =>
             {
-                presenter.SelectedComponent = group.View.Selection.AnchorNode as NMaster;
-                ok.Enabled = presenter.SelectedComponent != null;
-            };
-            group.View.DoubleClick += (_, _) =>
-            {
-                if (presenter.SelectedComponent == null)
-                    return;
+                if (GetSelectedMaster() == null) return;
                 DialogResult = DialogResult.OK;
             };
         }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (DialogResult == DialogResult.OK)
+            {
+                _presenter.SelectedComponent = GetSelectedMaster();
+            }
+            base.OnFormClosing(e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _group.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private NMaster GetSelectedMaster() => _group.View.Selection.Nodes.OfType<NMaster>().FirstOrDefault();
     }
 }

@@ -98,6 +98,9 @@ namespace Owen.ExternalInterfaces
     {
         IDynamicElementProperties Properties { get; }
 
+        /// <summary>Index of the device's input or output that the element stands for.</summary>
+        int Index { get; }
+
         /// <summary>The element's ports.</summary>
         NPortCollection Ports { get; }
 
@@ -118,6 +121,18 @@ namespace Owen.ExternalInterfaces
 
         /// <summary>Called once the element that owns the properties has been read back.</summary>
         void OnDeserialized(IExportMetadata element);
+    }
+
+    /// <summary>Properties that can copy their settings to other properties of the same kind.</summary>
+    public interface ICopyable
+    {
+        void CopyTo(object target);
+    }
+
+    /// <summary>Properties of a module's output that tell from the output's simulated value whether it is on.</summary>
+    public interface IOutputStateProperty
+    {
+        bool IsOn(byte[] simulationValue);
     }
 
     /// <summary>The plug-in module of the device's screens.</summary>
@@ -335,5 +350,22 @@ namespace Owen.ExternalInterfaces.Domain
         public bool Intersects(NetworkVariableValuePointer other) =>
             Register < other.Register + other.RegisterCount && other.Register < Register + RegisterCount
             && (RegisterCount > 1 || other.RegisterCount > 1 || Bit == other.Bit);
+    }
+}
+
+namespace Owen.ExternalInterfaces
+{
+    /// <summary>The kinds of Modbus registers of a network variable, as values of the program's variable types.</summary>
+    public static class EModbusVariableType
+    {
+        /// <summary>A single bit: a coil.</summary>
+        public const VariableType Coil = VariableType.Bool;
+    }
+
+    /// <summary>The kinds of registers of a variable of an RS-485 device, as values of the program's variable types.</summary>
+    public static class Rs485RegisterType
+    {
+        /// <summary>A discrete output: a single bit.</summary>
+        public const VariableType DiscreteOut = VariableType.Bool;
     }
 }

@@ -205,11 +205,10 @@ namespace Owen.ProgrammableRelay
 
         public bool IsSupportedModules { get; set; }
 
-        /// <summary>Whether the devices of the family have screens, made with the module of screens (as the description file says).</summary>
-        [XmlElement("HasVisualizationModule")]
-        public bool VisualizationModule { get; set; }
+        /// <summary>Whether the family's devices have screens that the visualization module edits.</summary>
+        public bool IsVisualizationSupported { get; set; }
 
-        public bool HasVisualizationModule() => VisualizationModule;
+        public bool HasVisualizationModule() => IsVisualizationSupported;
 
         public List<ContainerDescription> ContainerDescriptions { get; set; } = new();
 
@@ -441,6 +440,9 @@ namespace Owen.ProgrammableRelay
     public class ItemElements
     {
         public string NameType { get; set; }
+
+        /// <summary>Title the block is shown and created with.</summary>
+        public string Title { get; set; }
 
         /// <summary>Group of the library the block stands in.</summary>
         public string NameGroup { get; set; }

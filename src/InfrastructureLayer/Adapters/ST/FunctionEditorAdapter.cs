@@ -42,6 +42,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ST
         #endregion
 
         #region IViewPanel
+        /// <summary>
+        /// The function's document, so callers read its FunctionId without a cast.
+        /// </summary>
         public Document Document => _document;
 
         IDocument IDocumentContainer.Document => _document;
