@@ -8,7 +8,6 @@ using Owen.ExternalInterfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
 using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 using ProgramRelayFBD.DomainLayer.Entities;
-using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Macros
 {

@@ -8,7 +8,6 @@ using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
 using ProgramRelayFBD.DomainLayer.Entities;
-using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Macros
 {
