@@ -71,7 +71,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         /// Запускает переданную задачу с возможностью отмены
         /// </summary>
         internal Task<TResult> RunCompilationTask<TResult>(
-            Func<Task<TResult>> task, CancellationTokenSource cancellation = null)
+            Func<Task<TResult>> task, CancellationTokenSource cancellation)
         {
             return _compilationTaskLauncher.CancelPreviousTaskAndRunNext(task, cancellation);
         }

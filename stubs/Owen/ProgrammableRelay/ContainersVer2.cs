@@ -14,7 +14,7 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
         public string VisualizationContainerName { get; set; }
 
-        /// <summary>The linker file of the family's containers, under the folder of device utilities.</summary>
+        /// <summary>The family's file of links between containers, from the folder of device packages.</summary>
         public string LinkFileName { get; set; }
 
         /// <summary>Id of the parameter (M0x0d) that holds the slot number of an extension module.</summary>
