@@ -23,6 +23,7 @@ using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
 using static Owen.General.DomainEvents;
 using ProgramRelayFBD.Helper;
 using System;
+using System.ComponentModel;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -284,8 +285,18 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 
 			IEnumerable<ParameterPropertyDescriptor> propertyDescriptors = 
 				data?.Select(dynamicPropertyData =>
-				new ParameterPropertyDescriptor(containerProperty, analyzeContainerChangesService, saveContainerStoreModelsService,
-					dynamicPropertyData));
+				new ParameterPropertyDescriptor(dynamicPropertyData.ParameterModel,
+					new Attribute[]
+					{
+						new DisplayNameAttribute(dynamicPropertyData.DisplayName), new CategoryAttribute(dynamicPropertyData.CatalogName),
+						new DescriptionAttribute(dynamicPropertyData.Description),
+						dynamicPropertyData.IsReadOnly ? ReadOnlyAttribute.Yes : ReadOnlyAttribute.No
+					},
+					dynamicPropertyData.DisplayTypeConverter, dynamicPropertyData.ValueTypeConverter, dynamicPropertyData.ParameterType,
+					dynamicPropertyData.MinValue, dynamicPropertyData.MaxValue, this,
+					new ParameterValueChangedHandler(dynamicPropertyData.DeviceInstanceUId, analyzeContainerChangesService,
+						dynamicPropertyData.ContainerName, saveContainerStoreModelsService, dynamicPropertyData.Command, this,
+						(IDynamicElement)element, dynamicPropertyData.InputOutputDescription)));
 			
 			// Any dynamic container property must also implement IDynamicElementProperties;
 			// otherwise selection throws NotSupportedException.
