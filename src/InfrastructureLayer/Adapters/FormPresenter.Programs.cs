@@ -390,6 +390,13 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 			};
 		}
 
+		/// <summary>Registers the handler for the events of its kind until the returned remover is disposed.</summary>
+		private static DomainEvents.DomainEventRegistrationRemover RegisterHandler<T>(IDomainEventHandler<T> handler) where T : DomainEvent
+			=> DomainEvents.RegisterHandler<T>(handler.Handle);
+
+		private static DomainEvents.DomainEventRegistrationRemover RegisterHandler<T>(Action<T> handler) where T : DomainEvent
+			=> DomainEvents.RegisterHandler(handler);
+
 		private IEnumerable<IDisposable> RegisterVariableChangeHandlers(DrawingDocument projectDocument)
 		{
 			// Container versions 0 and 1 track changes from both the logic variables and the

@@ -34,8 +34,11 @@ namespace Owen.General
             public Func<object, Task?> Handler;
         }
 
-        /// <summary>Removes the registrations it holds when disposed; removers combine with <see cref="Union"/>.</summary>
-        public sealed class DomainEventRegistrationRemover : IDisposable
+        /// <summary>
+        /// Removes the registrations it holds when disposed; removers combine with <see cref="Union"/>, and enumerate as
+        /// one remover a registration.
+        /// </summary>
+        public sealed class DomainEventRegistrationRemover : IDisposable, IEnumerable<IDisposable>
         {
             private readonly List<Registration> _registrations;
 
@@ -49,6 +52,11 @@ namespace Owen.General
             {
                 return new DomainEventRegistrationRemover(_registrations.Concat(other._registrations));
             }
+
+            public IEnumerator<IDisposable> GetEnumerator() =>
+                _registrations.Select(registration => (IDisposable)new DomainEventRegistrationRemover(new[] { registration })).GetEnumerator();
+
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
             public void Dispose()
             {
