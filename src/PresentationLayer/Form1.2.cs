@@ -251,6 +251,8 @@ namespace ProgramRelayFBD.PresentationLayer
 
             toolbarSimulator.Commands.Add(_watchPanelCommand);
             InitializeMenuCommands();
+            _pluginsCommand.Click += OnPluginDialogCommand;
+            _pluginsGroupCommand.Commands.Add(_pluginsCommand);
 
             ContextMenuStrip contextMenu = new ContextMenuStrip(components);
 

@@ -316,8 +316,8 @@ namespace ProgramRelayFBD.PresentationLayer
             _commandDateTime.PrefferedWidth = 156;
             _commandDateTime.HostedControl.Leave += CommandDateTime_Leave;
             _commandDateTime.Click += commandDateTime_Click;
-            // Index 2 assumes toolbarClock already holds at least two commands.
-            toolbarClock.Commands.Insert(2, _commandDateTime);
+            // The picker goes third on the clock toolbar, or last when the toolbar holds fewer commands (only its label).
+            toolbarClock.Commands.Insert(Math.Min(2, toolbarClock.Commands.Count), _commandDateTime);
 
             // If createKeyFileCommand is not in the menu, IndexOf gives -1 and the command is
             // inserted first.

@@ -761,8 +761,8 @@ namespace ProgramRelayFBD.PresentationLayer
 		private Nevron.UI.WinForm.Controls.NCommand offlineModeCommand;
 		private Nevron.UI.WinForm.Controls.NCommand createKeyFileCommand;
 		private Nevron.UI.WinForm.Controls.NCommandContext projectPropertiesContext;
-		private Nevron.UI.WinForm.Controls.NCommand _pluginsGroupCommand;
-		private Nevron.UI.WinForm.Controls.NCommand _pluginsCommand;
+		private Nevron.UI.WinForm.Controls.NCommand _pluginsGroupCommand = new Nevron.UI.WinForm.Controls.NCommand { Properties = { Text = Resources.Plugins } };
+		private Nevron.UI.WinForm.Controls.NCommand _pluginsCommand = new Nevron.UI.WinForm.Controls.NCommand { Properties = { Text = Resources.PluginManager } };
 		private Nevron.UI.WinForm.Controls.NCommand onlineDebuggingCommand;
 		private Nevron.UI.WinForm.Controls.NCommandContext menuOpenRecent;
 

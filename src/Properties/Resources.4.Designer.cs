@@ -169,6 +169,18 @@ namespace ProgramRelayFBD.Properties {
             }
         }
         
+        public static string PluginManager {
+            get {
+                return ResourceManager.GetString("PluginManager", resourceCulture);
+            }
+        }
+        
+        public static string Plugins {
+            get {
+                return ResourceManager.GetString("Plugins", resourceCulture);
+            }
+        }
+        
         public static string PorogSpParameterDescription {
             get {
                 return ResourceManager.GetString("PorogSpParameterDescription", resourceCulture);

@@ -11,7 +11,7 @@ namespace ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 public interface IMainPresenter
 {
     void UpdateTitleDocument(IDocument doc);
-    void AddNewTabByStFunction(Guid functionId, UIElement control, string title);
+    void AddNewTabByStFunction(Guid functionId, object control, string title);
     void RemoveTabByFunctionId(Guid functionId);
     void AddTabOfProjectDocument(DrawingDocument document, string nameDocument, bool isNewDocument);
     void ShowDocumentByFunctionId(Guid functionId);

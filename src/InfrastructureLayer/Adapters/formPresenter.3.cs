@@ -140,7 +140,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 			}
 		}
 
-		public void AddNewTabByStFunction(Guid functionId, UIElement control, string title)
+		public void AddNewTabByStFunction(Guid functionId, object control, string title)
 		{
 			if (control == null)
 			{
@@ -148,7 +148,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 			}
 
 			var tabFunction = new FunctionEditorAdapter(new Document(functionId, new HistoryService(functionId, _stContextProcessor)),
-				_view) { Child = control, Dock = DockStyle.Fill };
+				_view) { Child = (System.Windows.UIElement)control, Dock = DockStyle.Fill };
 			var document = new NUIDocument(title) { Client = tabFunction };
 			_view.DockManager.DocumentManager.AddDocument(document);
 		}

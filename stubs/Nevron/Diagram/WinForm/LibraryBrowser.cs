@@ -111,7 +111,7 @@ namespace Nevron.Diagram.WinForm
     }
 
     /// <summary>Shows library groups one above the other; the selected group shows its masters.</summary>
-    public class NLibraryBrowser : Panel
+    public class NLibraryBrowser : Panel, System.ComponentModel.ISupportInitialize
     {
         private readonly List<NLibraryGroup> _bands = new List<NLibraryGroup>();
         private readonly FlowLayoutPanel _buttons = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, FlowDirection = FlowDirection.TopDown, WrapContents = false };
@@ -121,6 +121,11 @@ namespace Nevron.Diagram.WinForm
         {
             Controls.Add(_buttons);
         }
+
+        /// <summary>Holds the layout back while a designer sets the browser up.</summary>
+        public void BeginInit() => SuspendLayout();
+
+        public void EndInit() => ResumeLayout();
 
         public NLibraryGroup[] Bands => _bands.ToArray();
 
