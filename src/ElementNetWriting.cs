@@ -1,4 +1,5 @@
 using System.Collections;
+using Simulator;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;

@@ -111,6 +111,7 @@ namespace Simulator
             Add(Swap, FB.F2);
             Add(Binary((count, reached) => count != 0 && reached == 0 ? 1u : 0u), FB.RC);
             Add(SetStorageContainerValue, FB.SET_SC_IN_VALUE);
+            Add(LoadFromBlock, FB.Загрузить);
             Add(StoreToBlock, FB.Сохранить);
 
             // Blocks with state.
@@ -265,6 +266,16 @@ namespace Simulator
             var difference = isReal ? Math.Abs(ToReal(newValue) - ToReal(oldValue)) : Math.Abs((double)newValue - oldValue);
             if (difference > (isReal ? ToReal(tolerance) : tolerance))
                 parameter.SetSimulationValue(value);
+        }
+
+        /// <summary>
+        /// Pushes the variable number <c>args[1]</c> of the block instance <c>args[0]</c>.
+        /// </summary>
+        private static void LoadFromBlock(ProgramCode program, object[] args)
+        {
+            var instance = (FunctionalBlockInstance)Arg(args, 0);
+            var field = instance.GetVariables()[Convert.ToInt32(Arg(args, 1))];
+            program.Stack.PushVariable(field, field.ToString);
         }
 
         /// <summary>

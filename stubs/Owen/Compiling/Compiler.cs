@@ -171,9 +171,10 @@ namespace Owen.Compiling
                     var bit = ToBytes(element.GetValueToBuilder("Value", program));
                     program.AddVariableBlockToCode(BitConverter.ToInt32(bit, 0) != 0 ? 1 : 0, block);
                     return bit;
+                case FB.Загрузить:
                 case FB.Сохранить:
-                    // Writing to a field of the linked block, whose instance must be built before: the operation stores into the
-                    // field's variable.
+                    // Reading or writing a field of the linked block, whose instance must be built before: the operation loads
+                    // or stores the field's variable.
                     var linked = element.GetValueToBuilder("ValueType", program);
                     var target = program.BlockInstances.FirstOrDefault(item => ReferenceEquals(item.Owner, linked))
                         ?? throw new InvalidOperationException($"{linked} has no instance in the program yet.");

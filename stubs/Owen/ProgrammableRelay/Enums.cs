@@ -325,6 +325,7 @@ namespace Owen.ProgrammableRelay
         ToBitConst,
         GetVariable,
         SetVariable,
+        FBEvents,
         Загрузить,
 
         /// <summary>The counter CT, as saved projects name its block.</summary>

@@ -27,6 +27,16 @@ namespace Owen.ProgrammableRelay
     /// <summary>Name, type and memory area of a placed variable.</summary>
     public class VariableTemplate
     {
+        public VariableTemplate()
+        {
+        }
+
+        public VariableTemplate(VariableType valueType, StorageType storageType)
+        {
+            ValueType = valueType;
+            StorageType = storageType;
+        }
+
         public string Name { get; set; }
 
         public VariableType ValueType { get; set; }
@@ -74,10 +84,10 @@ namespace Owen.ProgrammableRelay
             }
         }
 
-        /// <summary>Sets the simulated value, widened or cut to the size of the variable; a change is announced.</summary>
+        /// <summary>Sets the simulated value, widened or cut to the size of the variable's type; a change is announced.</summary>
         public void SetSimulationValue(byte[] value)
         {
-            var cell = new byte[Value.Length];
+            var cell = new byte[Architecture.SizeOf(Template.ValueType)];
             if (value != null) Array.Copy(value, cell, Math.Min(value.Length, cell.Length));
             if (cell.SequenceEqual(Value)) return;
             Value = cell;
@@ -88,6 +98,15 @@ namespace Owen.ProgrammableRelay
         public void SetSimulationValue(string value) => SetSimulationValue(VariableValueConverter.Instance.ConvertFrom(value, Template.ValueType));
 
         public override string ToString() => $"{Template.Name ?? Id.ToString()} ({Template.ValueType}, {Template.StorageType}:{Address})";
+    }
+
+    /// <summary>A variable of the device that no program places, such as one a macro shows while it is simulated.</summary>
+    public class DeviceVariable : BaseVariable
+    {
+        public DeviceVariable(VariableTemplate template)
+            : base(-1, -1, template)
+        {
+        }
     }
 
     /// <summary>The simulated value of a variable changed.</summary>

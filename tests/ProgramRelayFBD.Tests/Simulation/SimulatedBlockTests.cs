@@ -55,16 +55,18 @@ namespace ProgramRelayFBD.Tests.Simulation
         }
 
         [Fact]
-        public void WritingToABlock_ChangesItsPresetFromTheNextPass_OnceTheBlockIsBuiltBeforeIt()
+        public void ReadingAndWritingABlock_ReachItsPreset_OnceTheBlockIsBuiltBeforeThem()
         {
             var timer = new TimerElement(FB.TimerOn, seconds: 10f) { Input = true };
-            var write = new WriteToBlockElement(timer, index: 0, value: 500);
+            var read = new BlockFieldElement(FB.Загрузить, timer, index: 0);
+            var write = new BlockFieldElement(FB.Сохранить, timer, index: 0) { Value = 500 };
 
             Assert.Throws<InvalidOperationException>(() => new Simulation(write, timer));
 
-            var simulation = new Simulation(timer, write);
+            var simulation = new Simulation(timer, read, write);
             simulation.Step(500);
 
+            Assert.Equal(new uint[] { 10000, 500 }, read.Outputs);
             Assert.Equal(new uint[] { 0, 1 }, timer.Outputs);
         }
 
@@ -263,21 +265,26 @@ namespace ProgramRelayFBD.Tests.Simulation
             }
         }
 
-        /// <summary>ElementStoreFB: writes the value on its input to a field of the block it is linked to.</summary>
-        private sealed class WriteToBlockElement : Block
+        /// <summary>
+        /// ElementLoadFB (FB.Загрузить), which reads a field of the block it is linked to, and ElementStoreFB (FB.Сохранить),
+        /// which writes the value on its input there.
+        /// </summary>
+        private sealed class BlockFieldElement : Block
         {
+            private readonly FB _block;
             private readonly IBuilderContract _linked;
             private readonly int _index;
-            private readonly uint _value;
 
-            public WriteToBlockElement(IBuilderContract linked, int index, uint value)
+            public BlockFieldElement(FB block, IBuilderContract linked, int index)
             {
+                _block = block;
                 _linked = linked;
                 _index = index;
-                _value = value;
             }
 
-            protected override bool HasOutput => false;
+            public uint Value { get; set; }
+
+            protected override bool HasOutput => _block == FB.Загрузить;
 
             public override object GetValueToBuilder(string nameProperty, IProgram program) => nameProperty switch
             {
@@ -290,9 +297,10 @@ namespace ProgramRelayFBD.Tests.Simulation
 
             protected override void BuildToProgram(ProgramCode program, ICompiler compiler)
             {
-                program.Stack.PushValue(BitConverter.GetBytes(_value));
-                var instanceBlock = (FunctionalBlockInstance)BuilderFactory.Builders[FB.Сохранить](program, this);
-                Methods.Blocks[FB.Сохранить](program, new object[] { instanceBlock, _index });
+                if (_block == FB.Сохранить)
+                    program.Stack.PushValue(BitConverter.GetBytes(Value));
+                var instanceBlock = (FunctionalBlockInstance)BuilderFactory.Builders[_block](program, this);
+                Methods.Blocks[_block](program, new object[] { instanceBlock, _index });
             }
         }
 
