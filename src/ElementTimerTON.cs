@@ -227,7 +227,7 @@ public class ElementTimerTON : ElementTimerTP, IBuilderContract
     {
         // The builder registers the block in the program and returns its offset. The simulator
         // routine below must be bound to that same offset.
-        int offset = (int)Owen.Compiling.BuilderFactory.Builders[TypeFB](program, this);
+        int offset = (int)Compiling.BuilderFactory.Builders[TypeFB](program, this);
 
         uint cycleTime = 0;
         Action<uint> fill = null;

@@ -284,7 +284,7 @@ public class ElementTimerTP : ElementBlock, IElementInitializator, IExclusiveEle
     protected override void BuildToProgram(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
     {
         // The returned offset must be the one passed to the simulator routine below.
-        int offset = (int)Owen.Compiling.BuilderFactory.Builders[typeFB](program, this);
+        int offset = (int)Compiling.BuilderFactory.Builders[typeFB](program, this);
 
         uint cycleTime = 0;
         Action<uint> fill = null;

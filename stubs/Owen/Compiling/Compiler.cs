@@ -261,42 +261,25 @@ namespace Owen.Compiling
         public static void Build(ProgramCode program, object element) => program.AddFunctionalBlockToCode(FB.DD);
     }
 
-    /// <summary>Builds the alternate block of an on-delay timer (see <see cref="TimerBlockBuilder"/>).</summary>
+    /// <summary>Builds the alternate block of an on-delay timer (see <see cref="BuilderFactory.CreateAlternateBlock"/>).</summary>
     public static class TonBuilder
     {
         public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
-            TimerBlockBuilder.CreateAlternateBlock(program, isShareData, element);
+            BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TimerOn);
     }
 
-    /// <summary>Builds the alternate block of a pulse timer (see <see cref="TimerBlockBuilder"/>).</summary>
+    /// <summary>Builds the alternate block of a pulse timer (see <see cref="BuilderFactory.CreateAlternateBlock"/>).</summary>
     public static class TpBuilder
     {
         public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
-            TimerBlockBuilder.CreateAlternateBlock(program, isShareData, element);
+            BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TimerPuls);
     }
 
-    /// <summary>Builds the alternate block of an off-delay timer (see <see cref="TimerBlockBuilder"/>).</summary>
+    /// <summary>Builds the alternate block of an off-delay timer (see <see cref="BuilderFactory.CreateAlternateBlock"/>).</summary>
     public static class TofBuilder
     {
         public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
-            TimerBlockBuilder.CreateAlternateBlock(program, isShareData, element);
-    }
-
-    /// <summary>
-    /// A new instance of the timer's block for the element; unless it shares its data with the element's block,
-    /// its preset time (PT) is the element's time.
-    /// </summary>
-    internal static class TimerBlockBuilder
-    {
-        internal static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element)
-        {
-            var instance = program.CreateBlockInstance(element, (FB)element.IdFB);
-            if (!isShareData)
-            {
-                instance.SetValue("PT", element.GetValueToBuilder("Time", program));
-            }
-            return instance;
-        }
+            BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TOF);
     }
 }
 

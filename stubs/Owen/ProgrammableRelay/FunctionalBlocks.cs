@@ -1,4 +1,4 @@
-// Stand-in for the maker's framework: the memory layout of the blocks that keep state, the timers' instance builders and the simulator's native sizes (Owen.ProgrammableRelay).
+// Stand-in for the maker's framework: the memory layout of the blocks that keep state, and the simulator's native sizes (Owen.ProgrammableRelay).
 namespace Owen.ProgrammableRelay
 {
     /// <summary>The fields of the memory of a block with state, in their order.</summary>
@@ -44,30 +44,6 @@ namespace Owen.ProgrammableRelay
                 Templates[block] = new FunctionalBlockTemplate(block,
                     fields.Select(item => new VariableTemplate { Name = item.Name, ValueType = item.Type, StorageType = StorageType.Static }).ToArray());
         }
-    }
-
-    /// <summary>Builds the instance of an on-delay timer apart from its code.</summary>
-    public static class TonBuilder
-    {
-        /// <summary>The element's timer instance with its preset: with shared data the one the program's code uses, otherwise a new one.</summary>
-        public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
-            Compiling.BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TimerOn);
-    }
-
-    /// <summary>Builds the instance of an off-delay timer apart from its code.</summary>
-    public static class TofBuilder
-    {
-        /// <summary>The element's timer instance with its preset: with shared data the one the program's code uses, otherwise a new one.</summary>
-        public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
-            Compiling.BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TOF);
-    }
-
-    /// <summary>Builds the instance of a pulse timer apart from its code.</summary>
-    public static class TpBuilder
-    {
-        /// <summary>The element's timer instance with its preset: with shared data the one the program's code uses, otherwise a new one.</summary>
-        public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
-            Compiling.BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TimerPuls);
     }
 
     /// <summary>Sizes of what the simulator keeps for blocks it runs natively.</summary>
