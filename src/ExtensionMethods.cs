@@ -18,6 +18,17 @@ namespace ProgramRelayFBD
         }
 
         /// <summary>
+        /// The node and its parents, nearest first, up to the root of its document.
+        /// </summary>
+        public static IEnumerable<Nevron.Dom.INNode> GetSelfAndParentNodes(this Nevron.Dom.INNode node)
+        {
+            for (var current = node; current != null; current = current.ParentNode)
+            {
+                yield return current;
+            }
+        }
+
+        /// <summary>
         /// The parents of the control, nearest first, up to the top-level form.
         /// </summary>
         public static IEnumerable<Control> GetParents(this Control control)
