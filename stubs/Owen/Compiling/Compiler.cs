@@ -260,27 +260,6 @@ namespace Owen.Compiling
     {
         public static void Build(ProgramCode program, object element) => program.AddFunctionalBlockToCode(FB.DD);
     }
-
-    /// <summary>Builds the alternate block of an on-delay timer (see <see cref="BuilderFactory.CreateAlternateBlock"/>).</summary>
-    public static class TonBuilder
-    {
-        public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
-            BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TimerOn);
-    }
-
-    /// <summary>Builds the alternate block of a pulse timer (see <see cref="BuilderFactory.CreateAlternateBlock"/>).</summary>
-    public static class TpBuilder
-    {
-        public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
-            BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TimerPuls);
-    }
-
-    /// <summary>Builds the alternate block of an off-delay timer (see <see cref="BuilderFactory.CreateAlternateBlock"/>).</summary>
-    public static class TofBuilder
-    {
-        public static FunctionalBlockInstance CreateAlternateBlock(ProgramCode program, bool isShareData, IBuilderContract element) =>
-            BuilderFactory.CreateAlternateBlock(program, isShareData, element, FB.TOF);
-    }
 }
 
 namespace Owen.Compiling.Export

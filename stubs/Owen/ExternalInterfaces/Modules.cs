@@ -98,6 +98,9 @@ namespace Owen.ExternalInterfaces
     {
         IDynamicElementProperties Properties { get; }
 
+        /// <summary>Index of the device's input or output that the element stands for.</summary>
+        int Index { get; }
+
         /// <summary>The element's ports.</summary>
         NPortCollection Ports { get; }
 
@@ -120,6 +123,18 @@ namespace Owen.ExternalInterfaces
         void OnDeserialized(IExportMetadata element);
     }
 
+    /// <summary>Properties that can copy their settings to other properties of the same kind.</summary>
+    public interface ICopyable
+    {
+        void CopyTo(object target);
+    }
+
+    /// <summary>Properties of a module's output that tell from the output's simulated value whether it is on.</summary>
+    public interface IOutputStateProperty
+    {
+        bool IsOn(byte[] simulationValue);
+    }
+
     /// <summary>The plug-in module of the device's screens.</summary>
     public interface IModuleVisualization
     {
@@ -134,6 +149,12 @@ namespace Owen.ExternalInterfaces
         IEnumerable<byte> SerializeToJson();
 
         void DeserializeFromJson(byte[] data);
+
+        /// <summary>The memory the screens take in the device with the given screen and constant data.</summary>
+        int GetAllocatedSize(ICollection<byte> visualizationData, ICollection<byte> constantData);
+
+        /// <summary>Makes the screens of a new project; with <paramref name="showFirstScreen"/> the device starts on the first of them.</summary>
+        void InitializeScreensManager(bool showFirstScreen);
 
         /// <summary>Reads the screens of a project of the older, binary format.</summary>
         void Deserialize(IEnumerable<byte> data);
@@ -329,5 +350,22 @@ namespace Owen.ExternalInterfaces.Domain
         public bool Intersects(NetworkVariableValuePointer other) =>
             Register < other.Register + other.RegisterCount && other.Register < Register + RegisterCount
             && (RegisterCount > 1 || other.RegisterCount > 1 || Bit == other.Bit);
+    }
+}
+
+namespace Owen.ExternalInterfaces
+{
+    /// <summary>The kinds of Modbus registers of a network variable, as values of the program's variable types.</summary>
+    public static class EModbusVariableType
+    {
+        /// <summary>A single bit: a coil.</summary>
+        public const VariableType Coil = VariableType.Bool;
+    }
+
+    /// <summary>The kinds of registers of a variable of an RS-485 device, as values of the program's variable types.</summary>
+    public static class Rs485RegisterType
+    {
+        /// <summary>A discrete output: a single bit.</summary>
+        public const VariableType DiscreteOut = VariableType.Bool;
     }
 }
