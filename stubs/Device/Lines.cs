@@ -8,8 +8,8 @@ namespace RelayDevice
 {
     /// <summary>
     /// The serial line. Three kinds of frame share it: the parameter exchange ('#' up to a carriage return), Modbus RTU
-    /// (the relay's address, a known function and a good CRC) and the boot loader's frames, which end with 0x55. When the
-    /// line falls silent, what is left is taken as a loader frame if it ends like one, else dropped.
+    /// (a known function and a good CRC; answered when sent to the relay's address) and the boot loader's frames, which
+    /// end with 0x55. When the line falls silent, what is left is taken as a loader frame if it ends like one, else dropped.
     /// </summary>
     internal sealed class SerialLine
     {
@@ -17,15 +17,20 @@ namespace RelayDevice
         private const byte LoaderEnd = 0x55, LoaderEscape = 0x5A;
 
         private readonly Relay _relay;
-        private readonly FileStream _port;
+        private readonly FileStream _input;
+        private readonly FileStream _output;
         private readonly BlockingCollection<byte[]> _received = new();
         private readonly List<byte> _buffer = new();
 
-        /// <param name="path">The device's end of a pseudo-terminal pair, opened as a plain file (raw mode is socat's).</param>
+        /// <param name="path">
+        /// The device's end of a pseudo-terminal pair, opened as a plain file (raw mode is socat's), once to read and once to
+        /// write: a file stream's buffer must not be shared by the reading thread and the writing one.
+        /// </param>
         public SerialLine(Relay relay, string path)
         {
             _relay = relay;
-            _port = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+            _input = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
+            _output = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
         }
 
         public void Run(CancellationToken token)
@@ -50,8 +55,8 @@ namespace RelayDevice
 
         private void Send(byte[] answer)
         {
-            _port.Write(answer, 0, answer.Length);
-            _port.Flush();
+            _output.Write(answer, 0, answer.Length);
+            _output.Flush();
         }
 
         /// <summary>Reads the line until it closes (socat ended).</summary>
@@ -61,7 +66,7 @@ namespace RelayDevice
             try
             {
                 int read;
-                while ((read = _port.Read(chunk, 0, chunk.Length)) > 0)
+                while ((read = _input.Read(chunk, 0, chunk.Length)) > 0)
                     _received.Add(chunk.Take(read).ToArray());
             }
             catch (IOException e)
@@ -82,13 +87,16 @@ namespace RelayDevice
                 var text = Encoding.ASCII.GetString(Take(end + 1));
                 return ParameterFrames.Answer(_relay, text) ?? Array.Empty<byte>();
             }
-            if (_buffer[0] == _relay.Address && _buffer.Count >= 2 && RtuLength() is { } length)
+            if (_buffer.Count >= 2 && RtuLength() is { } length)
             {
                 if (_buffer.Count < length)
                     return null;
                 if (Checksums.HasValidCrc16(_buffer.Take(length).ToList()))
                 {
+                    // A request to another address is for another device on the line.
                     var frame = Take(length);
+                    if (frame[0] != _relay.Address)
+                        return Array.Empty<byte>();
                     var pdu = ModbusSlave.Answer(_relay, frame.Skip(1).Take(length - 3).ToArray());
                     return Checksums.WithCrc16(new[] { _relay.Address }.Concat(pdu));
                 }
