@@ -174,10 +174,9 @@ namespace ProgramRelayFBD
 				WriteTimeout = ReadTimeout,
 				Handshake = Handshake.None,
 				Encoding = System.Text.Encoding.GetEncoding(1251),
-				DiscardNull = false,
+				// DiscardNull (false) and ParityReplace (0) are not set: Mono's serial port throws when either is set at all.
 				RtsEnable = false,
-				DtrEnable = false,
-				ParityReplace = 0
+				DtrEnable = false
 			};
 		}
 
