@@ -250,12 +250,6 @@ namespace Owen.ExternalInterfaces.Interfaces
         IInterfaceModule CreateInterfaceModule(Rs485InterfaceDescription description, IModuleInterfaceHost host);
     }
 
-    /// <summary>The entry class of an extension module's assembly: it makes the module for the hardware DEV it is given.</summary>
-    public interface IDeviceModuleFactory
-    {
-        IModule CreateDeviceModule(string hardwareDev, IModuleHost host);
-    }
-
     /// <summary>The types of the network variables of RS-485 devices, as values of the program's variable types.</summary>
     public static class Rs485VariableType
     {
