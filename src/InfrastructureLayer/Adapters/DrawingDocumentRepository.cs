@@ -39,6 +39,7 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 using ProgramRelayFBD.DomainLayer.Entities;
+using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

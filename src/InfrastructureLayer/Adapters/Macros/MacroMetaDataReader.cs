@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
 using ProgramRelayFBD.DomainLayer.Entities;
+using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Macros
 {

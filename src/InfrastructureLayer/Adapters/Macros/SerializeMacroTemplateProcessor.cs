@@ -7,6 +7,7 @@ using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
 using ProgramRelayFBD.DomainLayer.Entities;
+using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Macros
 {
