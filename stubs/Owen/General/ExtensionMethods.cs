@@ -11,6 +11,9 @@ namespace Owen.General
         /// <summary>The display name of an enum value: its description, else its display name, else its name.</summary>
         public static string ToDisplayName(this Enum value) => Owen.ExternalInterfaces.EnumTypeConverter.GetDisplayName(value);
 
+        /// <summary>Runs the action on the item.</summary>
+        public static void Do<T>(this T item, Action<T> action) => action(item);
+
         /// <summary>Name of the property or field that the expression reads, e.g. <c>() => x.Name</c> gives "Name".</summary>
         public static string GetPropertyName<T>(this Expression<Func<T>> expression)
         {

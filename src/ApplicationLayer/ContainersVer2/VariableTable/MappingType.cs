@@ -17,5 +17,7 @@ public enum MappingType
     Binary,
 
     [MyDescription("VariableTable_EnumMappingType")]
-    Enum
+    Enum,
+
+    String
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using Nevron.UI;
+using Owen.ExternalInterfaces;
 using Owen.General;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.Models;

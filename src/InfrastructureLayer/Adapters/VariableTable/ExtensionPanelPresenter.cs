@@ -9,12 +9,13 @@ using ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
-using Properties = ProgramRelayFBD.Properties.Resources;
 using ProgramRelayFBD.Annotations;
 using static System.String;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
 {
+    using Properties = ProgramRelayFBD.Properties.Resources;
+
     /// <summary>
     /// Panel presenter for one mapping parameter. It also serves as the service provider for
     /// validation and as the source of path hints through GetAll.

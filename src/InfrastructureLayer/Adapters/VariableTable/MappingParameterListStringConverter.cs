@@ -39,7 +39,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
             var attrs = new Attribute[] { new ReadOnlyAttribute(true) };
 
             return new PropertyDescriptorCollection((from pair in mappingParameterViewModel.EnumValues
-                                                     select new EnumValuePropertyDescriptor(pair.number.ToString(CultureInfo.InvariantCulture), pair.value, attrs)).Cast<PropertyDescriptor>().ToArray(), true);
+                                                     select new EnumValuePropertyDescriptor(pair.Key.ToString(CultureInfo.InvariantCulture), pair.Value, attrs)).Cast<PropertyDescriptor>().ToArray(), true);
         }
 
         /// <summary>

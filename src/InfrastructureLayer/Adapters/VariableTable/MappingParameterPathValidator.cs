@@ -1,10 +1,11 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using ProgramRelayFBD.ApplicationLayer.Services;
-using Properties = ProgramRelayFBD.Properties.Resources;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
 {
+    using Properties = ProgramRelayFBD.Properties.Resources;
+
     public sealed class MappingParameterPathValidator : ValidationAttribute
     {
         /// <summary>

@@ -22,6 +22,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
                 MappingTypeEnum.SignHex => MappingType.Hex, 
                 MappingTypeEnum.Bitmask => MappingType.Binary, 
                 MappingTypeEnum.Enum => MappingType.Enum,
+                MappingTypeEnum.String => MappingType.String,
                 _ => throw new NotSupportedException(),
             };
         }
@@ -38,6 +39,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable
                 MappingType.Hex => MappingTypeEnum.SignHex, 
                 MappingType.Binary => MappingTypeEnum.Bitmask, 
                 MappingType.Enum => MappingTypeEnum.Enum,
+                MappingType.String => MappingTypeEnum.String,
                 _ => throw new NotSupportedException(),
             };
         }
