@@ -89,7 +89,7 @@ internal sealed class ContainersCompilerVer2Factory : ICompilerFactory
         var generateMultiplexerOfOutputsService = new GenerateMultiplexerOfOutputsService(new MultiplexerFactory(), inputOutputParameterLocationService);
         // Selects variables that have any external reference, or are remote network variables
         // referenced from a document, and that are not already compiled.
-        IAnalyzeVariablesWithReferences analyze = new AnalizeVariablesWithReferences(generateElementServices,
+        IAnalizeVariableService analyze = new AnalizeVariablesWithReferences(generateElementServices,
             new AnalizeVariablesWithExternalReferencesOnly(new AndSpecification<BaseVariableInfo>(new OrSpecification<BaseVariableInfo>(new VariableWithAnyExternalReferences(),
                 new AndSpecification<BaseVariableInfo>(new VariableOfTypeSpecification<RemoteNetworkVariableInfo>(), new VariableWithReferenceOfTypeSpecification<VariableReferenceFromDocument>())),
                                                                             new NotSpecification<BaseVariableInfo>(new VariableIsCompiledSpecification(compilingVariableRepo))), null));
