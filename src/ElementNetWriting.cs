@@ -1,4 +1,5 @@
 using System.Collections;
+using Simulator;
 using Nevron.GraphicsCore;
 using Owen.Compiling;
 using Owen.ExternalInterfaces;

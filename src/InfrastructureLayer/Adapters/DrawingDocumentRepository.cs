@@ -9,7 +9,6 @@ using System.IO;
 using ProgramRelayFBD.Macroes;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
-using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Connectors;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Macros;
 using Nevron.GraphicsCore;
@@ -40,6 +39,7 @@ using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels;
 using ProgramRelayFBD.DomainLayer.Entities;
+using ImageConverter = ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters.ImageConverter;
 
 namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 {

@@ -14,7 +14,7 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
         public string VisualizationContainerName { get; set; }
 
-        /// <summary>The linker file of the family's containers, under the folder of device utilities.</summary>
+        /// <summary>The family's file of links between containers, from the folder of device packages.</summary>
         public string LinkFileName { get; set; }
 
         /// <summary>The name of the module that shows the family's containers of parameters.</summary>

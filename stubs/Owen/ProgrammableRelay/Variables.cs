@@ -84,10 +84,10 @@ namespace Owen.ProgrammableRelay
             }
         }
 
-        /// <summary>Sets the simulated value, widened or cut to the size of the variable; a change is announced.</summary>
+        /// <summary>Sets the simulated value, widened or cut to the size of the variable's type; a change is announced.</summary>
         public void SetSimulationValue(byte[] value)
         {
-            var cell = new byte[Value.Length];
+            var cell = new byte[Architecture.SizeOf(Template.ValueType)];
             if (value != null) Array.Copy(value, cell, Math.Min(value.Length, cell.Length));
             if (cell.SequenceEqual(Value)) return;
             Value = cell;
