@@ -1,0 +1,48 @@
+using Owen.Compiling;
+using Owen.General;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Helper;
+using ProgramRelayFBD.DomainLayer.ContainersVer2;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.Model;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.References;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2;
+
+/// <summary>
+/// For a remote variable that the master writes to another device (a write function is set), adds an additional
+/// output variable, copies the variable into it at the program end and marks the variable compiled.
+/// </summary>
+public sealed class GenerateAdditionalOutputOfRemoteVariable : IGenerateAdditionalLogicElementsService
+{
+    private readonly IAdditionalVariableRepository _additionalVariableRepository;
+    private readonly ICompilingVariableInfoRepository _compilingVariableRepository;
+    private readonly ISpecification<RemoteNetworkVariableInfo> _specification = new WriteToVariableByModbusSpecification();
+
+    public GenerateAdditionalOutputOfRemoteVariable(
+        IAdditionalVariableRepository additionalVariableRepository,
+        ICompilingVariableInfoRepository compilingVariableRepository)
+    {
+        _additionalVariableRepository = additionalVariableRepository;
+        _compilingVariableRepository = compilingVariableRepository;
+    }
+
+    public IEnumerable<IBuildingElement> Generate(BaseVariableInfo variableInfo, DataCompiler data)
+    {
+        if (!(variableInfo is RemoteNetworkVariableInfo remoteVariable) || !_specification.IsSatisfied(remoteVariable))
+        {
+            yield break;
+        }
+
+        var additionalVariable = AdditionalOutputVariable.FromRemoteVariable(remoteVariable);
+        _additionalVariableRepository.Store(additionalVariable);
+
+        var element = new ElementThatCopyBetweenVariableDescriptors(remoteVariable, additionalVariable, additionalVariable);
+        data.AddElementToProgramEnd(element);
+        _compilingVariableRepository.Store(remoteVariable, element);
+        yield return element;
+    }
+}
