@@ -3,17 +3,12 @@
 # pseudo-terminal refuses that with ENOTTY (older kernels said EINVAL, which Mono lets pass). This writes a copy of
 # Mono's configuration in which that one call (set_signal) does nothing, and prints its path for MONO_CONFIG:
 #     MONO_CONFIG=$(sh stubs/Device/mono-pty-config.sh) mono ...
-# A library mapped entry by entry gives only the entries named, so every other one that the framework's assemblies
-# import from the helper library is named too.
+# A library mapped entry by entry gives only the entries named, so every other function the helper library exports
+# (nm, from binutils) is named too.
 out=${1:-${TMPDIR:-/tmp}/mono-pty.config}
 helper=$(ls /usr/lib/libMonoPosixHelper.so /usr/lib/*/libMonoPosixHelper.so 2>/dev/null | head -n 1)
 entries=""
-for f in open_serial close_serial read_serial write_serial poll_serial discard_buffer get_bytes_in_buffer \
-         is_baud_rate_legal set_attributes get_signals breakprop \
-         CreateZStream CloseZStream ReadZStream WriteZStream Flush CreateNLSocket ReadEvents CloseNLSocket \
-         zipOpen2 zipOpenNewFileInZip zipWriteInFileInZip zipCloseFileInZip zipClose unzOpen2 unzClose \
-         unzGoToFirstFile unzGoToNextFile unzLocateFile unzGetCurrentFileInfo unzOpenCurrentFile2 \
-         unzReadCurrentFile unzCloseCurrentFile unztell; do
+for f in $(nm -D --defined-only "$helper" | awk '$2 == "T" && $3 != "set_signal" { print $3 }'); do
     entries="$entries<dllentry dll=\"$helper\" name=\"$f\" target=\"$f\"/>"
 done
 entries="$entries<dllentry dll=\"libc.so.6\" name=\"set_signal\" target=\"abs\"/>"

@@ -40,6 +40,30 @@ namespace ProgramRelayFBD.Tests.Devices
         }
 
         [Fact]
+        public async Task FindsTheDeviceOnTheSerialLine_AndWritesItsParametersAndFiles()
+        {
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd, "--version", "3.4");
+            using var device = new Device { PortName = line.ProgramEnd };
+
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+            Assert.Equal("relay12", device.Dev.Value);
+            Assert.Equal("3.4", device.Ver.Value);
+
+            var logic = new Parameter("plc.l", typeof(byte)) { Value = "1" };
+            Assert.True(device.OpenAndWrite(logic));
+            logic.Value = string.Empty;
+            Assert.True(device.OpenAndRead(logic));
+            Assert.Equal("1", logic.Value);
+            Assert.False(device.OpenAndRead(new Parameter("cycl", typeof(ushort))));
+
+            // A file written with a password opens only with it: that is how the program tells a device's password.
+            await device.WriteFileByModbus(new MemoryStream(Enumerable.Range(0, 150).Select(i => (byte)i).ToArray()), 1, null, "1234", CancellationToken.None);
+            Assert.True(await device.IsPasswordMatch("1234", CancellationToken.None));
+            Assert.False(await device.IsPasswordMatch("4321", CancellationToken.None));
+        }
+
+        [Fact]
         public async Task OnlineDebuggingChecksTheProgramTheLoaderWrote_ByItsHash()
         {
             var code = Enumerable.Range(1, 21).Select(i => (byte)(i * 7)).ToArray();
