@@ -33,42 +33,25 @@ namespace ProgramRelayFBD.ApplicationLayer.VariablesTable
         {
             // SingleOrDefault throws if two variables share the unique id. An unknown id is
             // ignored.
-            var variableInfo = _variableManager.GetVariables()
-                .SingleOrDefault(vi => vi.UniqueId == @event.VariableInfoGuid);
-            if (variableInfo == null)
-            {
-                return;
-            }
-            _updateVariablePanelNode.UpdateNodeTextByVariable(variableInfo);
-
-            var allElements = GetElementsByVariableInfo(variableInfo);
-
-            foreach (var element in allElements)
-            {
-                element.Title = variableInfo.NameVariable;
-            }
-
-            _projectDocument.SmartRefreshAllViews();
+            Rename(_variableManager.GetVariables().SingleOrDefault(vi => vi.UniqueId == @event.VariableInfoGuid));
         }
 
         public void Handle(RemoteVariableNameChangedEvent @event)
         {
             // Only remote network variables are searched, so a matching id on any other kind of
             // variable is ignored.
-            var variableInfo = _variableManager
-                .GetVariables()
-                .OfType<RemoteNetworkVariableInfo>()
-                .SingleOrDefault(vi => vi.UniqueId == @event.VariableUniqueId);
+            Rename(_variableManager.GetVariables().OfType<RemoteNetworkVariableInfo>().SingleOrDefault(vi => vi.UniqueId == @event.VariableUniqueId));
+        }
 
+        private void Rename(BaseVariableInfo variableInfo)
+        {
             if (variableInfo == null)
             {
                 return;
             }
             _updateVariablePanelNode.UpdateNodeTextByVariable(variableInfo);
 
-            var allElements = GetElementsByVariableInfo(variableInfo);
-
-            foreach (var element in allElements)
+            foreach (var element in GetElementsByVariableInfo(variableInfo))
             {
                 element.Title = variableInfo.NameVariable;
             }

@@ -34,8 +34,18 @@ namespace ProgramRelayFBD.ApplicationLayer.VariablesTable
 
         public void Handle(VariableTypeChangedEvent @event)
         {
-            var variableInfo = _variableManager.GetVariables()
-                .SingleOrDefault(vi => vi.UniqueId == @event.VariableInfoGuid);
+            Retype(_variableManager.GetVariables().SingleOrDefault(vi => vi.UniqueId == @event.VariableInfoGuid),
+                @event.OldValue, @event.NewValue);
+        }
+
+        public void Handle(RemoteVariableTypeChangedEvent @event)
+        {
+            Retype(_variableManager.GetVariables().OfType<RemoteNetworkVariableInfo>().SingleOrDefault(vi => vi.UniqueId == @event.VariableInfoGuid),
+                @event.OldValue, @event.NewValue);
+        }
+
+        private void Retype(BaseVariableInfo variableInfo, VariableType oldValue, VariableType newValue)
+        {
             if (variableInfo == null)
                 return;
             // Unnamed variables are skipped entirely: no undo record, no element update and no
@@ -56,7 +66,7 @@ namespace ProgramRelayFBD.ApplicationLayer.VariablesTable
             if (_drawingDocument.GetServiceOfType(typeof(HistoryManager)) is HistoryManager historyService &&
                 historyService.Recorded)
             {
-                historyService.Record(new VariableTypeChangedAction(variableInfo, @event.OldValue, @event.NewValue, this));
+                historyService.Record(new VariableTypeChangedAction(variableInfo, oldValue, newValue, this));
             }
 
             if (allElements.Count > 0)
@@ -67,39 +77,6 @@ namespace ProgramRelayFBD.ApplicationLayer.VariablesTable
 
             _updateVariablePanelNode.UpdateNodeImageByVariable(variableInfo);
             // The program is marked for rebuild even when no element uses the variable.
-            _drawingDocument.SetNeedUpdateProgram();
-        }
-
-        public void Handle(RemoteVariableTypeChangedEvent @event)
-        {
-            var variableInfo = _variableManager
-                .GetVariables()
-                .OfType<RemoteNetworkVariableInfo>()
-                .SingleOrDefault(vi => vi.UniqueId == @event.VariableInfoGuid);
-            if (variableInfo == null)
-                return;
-            if (string.IsNullOrEmpty(variableInfo.NameVariable))
-                return;
-
-            var allElements = variableInfo
-                .GetReadVariables()
-                .Concat(Enumerable.Repeat(variableInfo.WritingElement, 1))
-                .Where(item => item != null)
-                .ToList();
-
-            if (_drawingDocument.GetServiceOfType(typeof(HistoryManager)) is HistoryManager historyService &&
-                historyService.Recorded)
-            {
-                historyService.Record(new VariableTypeChangedAction(variableInfo, @event.OldValue, @event.NewValue, this));
-            }
-
-            if (allElements.Count > 0)
-            {
-                UpdateVariableElementsPortType(allElements, variableInfo.TypeVariable);
-                _drawingDocument.SmartRefreshAllViews();
-            }
-
-            _updateVariablePanelNode.UpdateNodeImageByVariable(variableInfo);
             _drawingDocument.SetNeedUpdateProgram();
         }
 
