@@ -291,6 +291,7 @@ namespace Nevron.Diagram
             _layers.AddChild(layer);
             ActiveLayerUniqueId = layer.UniqueId;
             IsModified = false;
+            CreateNonSerializedObjects();
         }
 
         protected NDrawingDocument(SerializationInfo info, StreamingContext context) : base(info, context)

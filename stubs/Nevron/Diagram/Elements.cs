@@ -232,9 +232,12 @@ namespace Nevron.Diagram
 
         public int IndexOfChild(INNode node) => _children.IndexOf(node);
 
-        public virtual void AddChild(INNode node) => InsertChild(_children.Count, node);
+        /// <summary>Appends a child; it does not go through <see cref="InsertChild"/>, which a container may refuse.</summary>
+        public virtual void AddChild(INNode node) => Insert(_children.Count, node);
 
-        public virtual void InsertChild(int index, INNode node)
+        public virtual void InsertChild(int index, INNode node) => Insert(index, node);
+
+        private void Insert(int index, INNode node)
         {
             if (node == null) throw new ArgumentNullException(nameof(node));
             var document = Document;

@@ -127,9 +127,8 @@ namespace Owen.ExternalInterfaces
                 {
                     break;
                 }
-                var property = current.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    ?? throw new ArgumentException($"'{current.GetType().Name}' has no property '{name}'.", nameof(component));
-                current = property.GetValue(current, null);
+                // A component without that property reads as null, as the property grid of a base class's objects needs.
+                current = current.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(current, null);
             }
             var equals = Equals(current, Value)
                 || (current != null && Value != null && current.GetType() != Value.GetType() && Value is IConvertible

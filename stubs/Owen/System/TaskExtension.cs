@@ -5,7 +5,7 @@ namespace System.Threading.Tasks
     {
         /// <summary>
         /// Awaits the task and, when it fails, throws its whole <see cref="AggregateException"/> rather than
-        /// the first inner exception that a plain await would throw.
+        /// the first inner exception that a plain await would throw; a cancelled task throws its cancellation wrapped alike.
         /// </summary>
         public static async Task WithAggregatedExceptions(this Task task)
         {
@@ -13,9 +13,9 @@ namespace System.Threading.Tasks
             {
                 await task;
             }
-            catch when (task.Exception != null)
+            catch (Exception e)
             {
-                throw task.Exception;
+                throw task.Exception ?? new AggregateException(e);
             }
         }
 
@@ -26,9 +26,9 @@ namespace System.Threading.Tasks
             {
                 return await task;
             }
-            catch when (task.Exception != null)
+            catch (Exception e)
             {
-                throw task.Exception;
+                throw task.Exception ?? new AggregateException(e);
             }
         }
     }

@@ -139,7 +139,7 @@ namespace Owen.SystemToolkit.BoundaryObjects
             get
             {
                 var assembly = System.Reflection.Assembly.GetEntryAssembly();
-                var type = assembly?.GetTypes().FirstOrDefault(item => item.Name == "Resources" && item.Namespace?.EndsWith(".Properties", StringComparison.Ordinal) == true);
+                var type = assembly?.GetType(assembly.GetName().Name + ".Properties.Resources");
                 return type?.GetProperty(_resourceName, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
                     ?.GetValue(null) as string ?? _resourceName;
             }
