@@ -142,7 +142,7 @@ namespace Nevron.Diagram
 
         public NTransactionResult Commit()
         {
-            IsModified = true;
+            if (!IsInitializing) IsModified = true;
             EndUpdate();
             return new NTransactionResult(string.Empty);
         }

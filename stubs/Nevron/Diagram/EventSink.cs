@@ -72,7 +72,7 @@ namespace Nevron.Diagram
 
     public delegate void NodeMouseEventHandler(NNodeMouseEventArgs args);
 
-    /// <summary>Raises the document's events; while paused it raises none.</summary>
+    /// <summary>Raises the document's events; while paused it raises none. Changes made while the document is being initialized do not mark it modified.</summary>
     public class NDocumentEventSinkService : INService
     {
         private readonly NDocument _document;
@@ -134,7 +134,7 @@ namespace Nevron.Diagram
 
         internal void OnChildInserted(INNode parent, INNode child, int index)
         {
-            _document.IsModified = true;
+            if (!_document.IsInitializing) _document.IsModified = true;
             if (Active) NodeInserted?.Invoke(new NChildNodeEventArgs(parent, child, index));
             _document.SmartRefreshAllViews();
         }
@@ -149,7 +149,7 @@ namespace Nevron.Diagram
 
         internal void OnChildRemoved(INNode parent, INNode child, int index)
         {
-            _document.IsModified = true;
+            if (!_document.IsInitializing) _document.IsModified = true;
             if (Active) NodeRemoved?.Invoke(new NChildNodeEventArgs(parent, child, index));
             _document.SmartRefreshAllViews();
         }
@@ -164,7 +164,7 @@ namespace Nevron.Diagram
 
         internal void OnBoundsChanged(INNode node)
         {
-            _document.IsModified = true;
+            if (!_document.IsInitializing) _document.IsModified = true;
             if (Active) NodeBoundsChanged?.Invoke(new NNodeEventArgs(node));
             _document.SmartRefreshAllViews();
         }
@@ -181,7 +181,7 @@ namespace Nevron.Diagram
         {
             var args = new NNodePropertyEventArgs(node, property, oldValue, newValue);
             node.RaisePropertyChanged(args);
-            _document.IsModified = true;
+            if (!_document.IsInitializing) _document.IsModified = true;
             if (Active) NodePropertyChanged?.Invoke(args);
             _document.SmartRefreshAllViews();
         }
@@ -196,13 +196,13 @@ namespace Nevron.Diagram
 
         internal void OnConnected(NConnectionPoint plug, NPort port)
         {
-            _document.IsModified = true;
+            if (!_document.IsInitializing) _document.IsModified = true;
             if (Active) Connected?.Invoke(new NConnectionEventArgs(_document, plug.UniqueId, port.UniqueId));
         }
 
         internal void OnDisconnected(NPlug plug, NPort port)
         {
-            _document.IsModified = true;
+            if (!_document.IsInitializing) _document.IsModified = true;
             if (Active) Disconnected?.Invoke(new NConnectionEventArgs(_document, plug.UniqueId, port.UniqueId));
         }
 

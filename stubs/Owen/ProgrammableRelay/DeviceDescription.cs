@@ -350,7 +350,7 @@ namespace Owen.ProgrammableRelay
     {
         public const VariableType Digital = VariableType.Bool;
 
-        public const VariableType Analog = VariableType.Float;
+        public const VariableType Analog = VariableType.Analog;
     }
 
     /// <summary>What callers read of an input or output of a device.</summary>

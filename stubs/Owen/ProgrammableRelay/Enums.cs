@@ -32,8 +32,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Bit32UNS,
         [Browsable(false)]
-        Bit,
-        [Browsable(false)]
         Bit32INT,
         [Browsable(false)]
         Unknown,
@@ -42,15 +40,9 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Dint,
         [Browsable(false)]
-        Discret,
-        [Browsable(false)]
-        AnalogueSignedInteger32,
-        [Browsable(false)]
         Boolean,
         [Browsable(false)]
         U32,
-        [Browsable(false)]
-        Analog,
         [Browsable(false)]
         AUTO_VARIABLE,
         [Browsable(false)]
@@ -74,8 +66,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Uint16,
         [Browsable(false)]
-        Discrete,
-        [Browsable(false)]
         Numeric,
         [Browsable(false)]
         TCNT,
@@ -89,10 +79,6 @@ namespace Owen.ProgrammableRelay
         Единый,
         [Browsable(false)]
         Конфигурационный,
-        [Browsable(false)]
-        Аналоговый,
-        [Browsable(false)]
-        Двоичный,
         [Browsable(false)]
         DWord,
         [Browsable(false)]
@@ -164,8 +150,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Float32,
         [Browsable(false)]
-        UnsignedInteger4,
-        [Browsable(false)]
         BitMaskArray,
         [Browsable(false)]
         BitFieldU2,
@@ -200,7 +184,27 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         INT8,
         [Browsable(false)]
-        BOOL
+        BOOL,
+        /// <summary>A discrete pin's or signal's type: another name of <see cref="Bool"/>, which its value is converted as.</summary>
+        /// <summary>A bit, as input and output variables are redefined to: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        Bit = Bool,
+        [Browsable(false)]
+        Discret = Bool,
+        [Browsable(false)]
+        Discrete = Bool,
+        [Browsable(false)]
+        Двоичный = Bool,
+        /// <summary>An analog pin's or signal's type (an analog output's too): another name of <see cref="Uint32"/>, the integer that a bit is converted to.</summary>
+        [Browsable(false)]
+        Analog = Uint32,
+        [Browsable(false)]
+        Аналоговый = Uint32,
+        [Browsable(false)]
+        AnalogueSignedInteger32 = Uint32,
+        /// <summary>A four-byte unsigned integer, as analog input and output variables are redefined to: another name of <see cref="Uint32"/>.</summary>
+        [Browsable(false)]
+        UnsignedInteger4 = Uint32
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>

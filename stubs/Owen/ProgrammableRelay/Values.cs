@@ -63,7 +63,7 @@ namespace Owen.ProgrammableRelay
                 or VariableType.FloatVar or VariableType.FloatingPoint or VariableType.Single or VariableType.FP32 or VariableType.Float4 => ValueKind.Float,
             VariableType.Int or VariableType.@int or VariableType.Integer or VariableType.Int32 or VariableType.INT32 or VariableType.Dint
                 or VariableType.Signed32Bit or VariableType.SignedInteger or VariableType.SignedDoubleInteger or VariableType.Integer32
-                or VariableType.Bit32INT or VariableType.AnalogueSignedInteger32 => ValueKind.Signed,
+                or VariableType.Bit32INT => ValueKind.Signed,
             _ => ValueKind.Unsigned,
         };
 
