@@ -105,6 +105,9 @@ namespace ProgramRelayFBD.PresentationLayer
                 Height = viewHeight;
 
             BindingSource bindingSource = new BindingSource(components) { presenter };
+            // Mono's BindingSource does not pass on the changes of its item's properties, so the
+            // bindings are refreshed whenever the presenter reports one.
+            presenter.PropertyChanged += (a, args) => bindingSource.ResetBindings(false);
 
             DataBindings.Add(new Binding(
                 "SelectedPage",

@@ -232,7 +232,12 @@ namespace Nevron.UI.WinForm.Controls
         {
             Tabs = new NTabCollection(TabPages);
             Height = ItemSize.Height + 4;
-            SelectedIndexChanged += (_, _) => SelectedTabChanged?.Invoke(this, EventArgs.Empty);
+            // A strip left with no tab selected has no selected tab to announce.
+            base.SelectedIndexChanged += (_, _) =>
+            {
+                if (SelectedIndex >= 0)
+                    SelectedTabChanged?.Invoke(this, EventArgs.Empty);
+            };
         }
 
         public NTabCollection Tabs { get; }
@@ -244,8 +249,8 @@ namespace Nevron.UI.WinForm.Controls
 
         public TabAlign TabAlign
         {
-            get => RightToLeftLayout ? TabAlign.Right : TabAlign.Left;
-            set => RightToLeftLayout = value == TabAlign.Right;
+            get => Alignment == TabAlignment.Right ? TabAlign.Right : TabAlign.Left;
+            set => Alignment = value == TabAlign.Right ? TabAlignment.Right : TabAlignment.Top;
         }
 
         /// <summary>The selected tab.</summary>
@@ -256,6 +261,16 @@ namespace Nevron.UI.WinForm.Controls
         }
 
         public event EventHandler SelectedTabChanged;
+
+        /// <summary>
+        /// The strip announces a new selection through <see cref="SelectedTabChanged"/> only, so a
+        /// binding of <see cref="TabControl.SelectedIndex"/> reads the index and never writes it back.
+        /// </summary>
+        public new event EventHandler SelectedIndexChanged
+        {
+            add { }
+            remove { }
+        }
 
         /// <summary>Redraws the tabs after their texts or images changed.</summary>
         public void UpdateTabs() => Invalidate();
