@@ -24,8 +24,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         UInt16,
         [Browsable(false)]
-        Auto,
-        [Browsable(false)]
         None,
         [Browsable(false)]
         REAL,
@@ -204,7 +202,10 @@ namespace Owen.ProgrammableRelay
         AnalogueSignedInteger32 = Uint32,
         /// <summary>A four-byte unsigned integer, as analog input and output variables are redefined to: another name of <see cref="Uint32"/>.</summary>
         [Browsable(false)]
-        UnsignedInteger4 = Uint32
+        UnsignedInteger4 = Uint32,
+        /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        Auto = Bool
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>

@@ -96,7 +96,7 @@ namespace Nevron.UI.WinForm.Controls
         private string _tooltipText = string.Empty;
         private int _imageIndex = -1;
         private ImageList _imageList;
-        private NShortcut _shortcut;
+        private NShortcut _shortcut = new NShortcut(Keys.None, Keys.None);
         private bool _beginGroup;
         private bool _visible = true;
         private CommandStyle _style;
