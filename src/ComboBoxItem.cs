@@ -19,17 +19,19 @@ namespace ProgramRelayFBD
         public object Value { get; set; }
 
         /// <summary>
-        /// Builds one item per enum value of T. Values marked [Browsable(false)] and values
+        /// Builds one item per enum member of T. Members marked [Browsable(false)] and values
         /// rejected by either predicate are skipped. A null predicate accepts everything.
         /// </summary>
         internal static IEnumerable<ComboBoxItem> GetItems<T>(Func<FieldInfo, bool> predicateFieldInfo, Func<T, bool> predicateValue = null)
         {
             Type type = typeof(T);
 
-            return from item in Enum.GetValues(typeof(T)).Cast<T>()
+            // Each member is read with its own attributes, so a value that stands under several
+            // names is offered once, under the name that is not hidden.
+            return from info in type.GetFields(BindingFlags.Public | BindingFlags.Static)
+                   let item = (T)info.GetValue(null)
                    where predicateValue == null || predicateValue(item)
-                   let name = Enum.GetName(type, item)
-                   let info = type.GetField(name)
+                   let name = info.Name
                    let attr = (DescriptionAttribute)Attribute.GetCustomAttribute(info, typeof(DescriptionAttribute), false)
                    let browsable = (BrowsableAttribute)Attribute.GetCustomAttribute(info, typeof(BrowsableAttribute))
                    where browsable == null || browsable.Browsable

@@ -67,8 +67,6 @@ namespace ProgramRelayFBD
                 case VariableType.Dint:
                 case VariableType.Integer:
                 case VariableType.UnsignedInteger:
-                case VariableType.Uint32:
-                case VariableType.Uint16:
                 case VariableType.U32:
                 case VariableType.Byte:
                     return ColorLong;

@@ -22,8 +22,6 @@ namespace Owen.ProgrammableRelay
         [BrowsableString]
         String,
         [Browsable(false)]
-        UInt16,
-        [Browsable(false)]
         None,
         [Browsable(false)]
         REAL,
@@ -59,8 +57,6 @@ namespace Owen.ProgrammableRelay
         Integer,
         [Browsable(false)]
         UnsignedInteger,
-        [Browsable(false)]
-        Uint32,
         [Browsable(false)]
         Uint16,
         [Browsable(false)]
@@ -123,8 +119,6 @@ namespace Owen.ProgrammableRelay
         VT_INT16,
         [Browsable(false)]
         Int32,
-        [Browsable(false)]
-        UInt32,
         [Browsable(false)]
         Float4,
         [Browsable(false)]
@@ -205,7 +199,15 @@ namespace Owen.ProgrammableRelay
         UnsignedInteger4 = Uint32,
         /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
-        Auto = Bool
+        Auto = Bool,
+        /// <summary>The four-byte unsigned integer under its other names: <see cref="Int"/>, whose values take the whole uint range.</summary>
+        [Browsable(false)]
+        Uint32 = Int,
+        [Browsable(false)]
+        UInt32 = Int,
+        /// <summary>The two-byte unsigned integer under its other name: <see cref="Uint16"/>.</summary>
+        [Browsable(false)]
+        UInt16 = Uint16
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>

@@ -241,6 +241,30 @@ namespace Nevron.UI.WinForm.Controls
     public class NDataGridView : DataGridView
     {
         public NPalette Palette { get; set; } = new NPalette();
+
+        /// <summary>
+        /// Shows a combo box cell's value as the display member of its column's matching item, as
+        /// the framework's grid does (Mono's grid shows the value's own text).
+        /// </summary>
+        protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
+        {
+            base.OnCellFormatting(e);
+            if (e.FormattingApplied || e.RowIndex < 0 || e.ColumnIndex < 0 || e.Value == null
+                || Columns[e.ColumnIndex] is not DataGridViewComboBoxColumn { DataSource: IList items } column
+                || string.IsNullOrEmpty(column.DisplayMember) || string.IsNullOrEmpty(column.ValueMember))
+                return;
+
+            foreach (var item in items)
+            {
+                var properties = TypeDescriptor.GetProperties(item);
+                if (Equals(properties[column.ValueMember]?.GetValue(item), e.Value))
+                {
+                    e.Value = properties[column.DisplayMember]?.GetValue(item);
+                    e.FormattingApplied = true;
+                    return;
+                }
+            }
+        }
     }
 
     /// <summary>A horizontal line that separates parts of a form.</summary>
