@@ -20,7 +20,12 @@ namespace Owen.ExternalInterfaces.Behaviors
             _isKeyCell = isKeyCell ?? throw new ArgumentNullException(nameof(isKeyCell));
             _addNewItem = addNewItem ?? throw new ArgumentNullException(nameof(addNewItem));
             _grid.CellValueChanged += OnCellValueChanged;
-            owner.Disposed += (_, _) => _grid.CellValueChanged -= OnCellValueChanged;
+            _grid.HandleCreated += OnGridHandleCreated;
+            owner.Disposed += (_, _) =>
+            {
+                _grid.CellValueChanged -= OnCellValueChanged;
+                _grid.HandleCreated -= OnGridHandleCreated;
+            };
         }
 
         /// <summary>The item of the last row, once a key cell of that row has been given a value.</summary>
@@ -55,6 +60,20 @@ namespace Owen.ExternalInterfaces.Behaviors
             }
             ItemAdding?.Invoke(this, _grid.Rows[e.RowIndex].DataBoundItem);
             _addNewItem();
+        }
+
+        /// <summary>A list that the grid shows first gets its empty last item, unless the grid only selects.</summary>
+        private void OnGridHandleCreated(object sender, EventArgs e)
+        {
+            if (IsSelectedModeOnly || _grid.DataSource == null)
+            {
+                return;
+            }
+            var last = LastItemRowIndex();
+            if (last < 0 || _grid.Rows[last].Cells.Cast<DataGridViewCell>().Where(_isKeyCell).Any(cell => !IsEmpty(cell.Value)))
+            {
+                _addNewItem();
+            }
         }
 
         private int LastItemRowIndex() => _grid.Rows.Count - (_grid.AllowUserToAddRows ? 2 : 1);

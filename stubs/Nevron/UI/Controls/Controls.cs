@@ -243,6 +243,29 @@ namespace Nevron.UI.WinForm.Controls
         public NPalette Palette { get; set; } = new NPalette();
 
         /// <summary>
+        /// A row that code takes out of a grid bound to a binding source takes its item out of the
+        /// list too, as the framework's grid does (Mono's grid only drops the row); once the
+        /// removal is done, the rows are read again from the list.
+        /// </summary>
+        protected override void OnRowsRemoved(DataGridViewRowsRemovedEventArgs e)
+        {
+            // Rows that a reset of the list clears go all at once and leave none.
+            if (e.RowCount == 1 && Rows.Count > 0 && DataSource is BindingSource source
+                && source.Count > Rows.Cast<DataGridViewRow>().Count(row => !row.IsNewRow))
+            {
+                var item = source[e.RowIndex];
+                BeginInvoke(new Action(() =>
+                {
+                    source.RaiseListChangedEvents = false;
+                    source.Remove(item);
+                    source.RaiseListChangedEvents = true;
+                    source.ResetBindings(false);
+                }));
+            }
+            base.OnRowsRemoved(e);
+        }
+
+        /// <summary>
         /// Shows a combo box cell's value as the display member of its column's matching item, as
         /// the framework's grid does (Mono's grid shows the value's own text).
         /// </summary>
