@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using ProgramRelayFBD.Presenters;
 using ProgramRelayFBD.Properties;
@@ -13,7 +14,7 @@ namespace ProgramRelayFBD.PresentationLayer
     internal sealed class Information : Form
     {
         private readonly InformationPresenter _presenter;
-        private readonly ListBox _lines;
+        private readonly NRichTextLabel _lines;
         private readonly Button _export;
 
         public Information(InformationPresenter presenter)
@@ -35,7 +36,9 @@ namespace ProgramRelayFBD.PresentationLayer
                 SizeMode = PictureBoxSizeMode.Zoom,
                 Image = presenter.Image
             };
-            _lines = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
+            // The device's lines carry the rich-text markup of the suite's label (colours, bold headings).
+            _lines = new NRichTextLabel { Dock = DockStyle.Fill, AutoSize = false };
+            _lines.Item.ContentAlign = ContentAlignment.TopLeft;
             _export = new Button
             {
                 Text = Resources.Export,
@@ -53,7 +56,7 @@ namespace ProgramRelayFBD.PresentationLayer
                 Anchor = AnchorStyles.Right | AnchorStyles.Bottom
             };
             close.Location = new Point(ClientSize.Width - close.Width - 12, 8);
-            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40 };
+            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40, Width = ClientSize.Width };
             buttons.Controls.Add(_export);
             buttons.Controls.Add(close);
 
@@ -67,12 +70,11 @@ namespace ProgramRelayFBD.PresentationLayer
         protected override async void OnShown(EventArgs e)
         {
             base.OnShown(e);
+            IReadOnlyList<string> lines;
             using (new WaitCursor(this))
-            {
-                foreach (var line in await _presenter.ReadInformationAsync(this))
-                    _lines.Items.Add(line);
-            }
-            _export.Enabled = _presenter.IsExportEnabled && _lines.Items.Count > 0;
+                lines = await _presenter.ReadInformationAsync(this);
+            _lines.Item.Text = string.Join(Environment.NewLine, lines);
+            _export.Enabled = _presenter.IsExportEnabled && lines.Count > 0;
         }
     }
 }
