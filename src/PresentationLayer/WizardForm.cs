@@ -56,8 +56,12 @@ namespace ProgramRelayFBD.PresentationLayer
             Controls.Add(buttons);
             CancelButton = _cancel;
 
+            // The pages given find the device they calibrate in their Tag.
             foreach (var page in _pages)
+            {
                 page.Wizard = this;
+                page.Tag = description;
+            }
         }
 
         #region IWizard

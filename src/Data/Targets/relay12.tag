@@ -8,6 +8,7 @@
   <CanSetTime>true</CanSetTime>
   <CanFilterInput>true</CanFilterInput>
   <CanFloat>true</CanFloat>
+  <TypeCalibration>TableUsing</TypeCalibration>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
   </DeviceFamily>

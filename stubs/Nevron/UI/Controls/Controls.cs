@@ -90,6 +90,13 @@ namespace Nevron.UI.WinForm.Controls
         /// <summary>The items, added as any objects or sequences of them.</summary>
         public new NListBoxItemCollection Items { get; }
 
+        /// <summary>The selected item; for a list box item with a tag, the value it stands for (its tag).</summary>
+        public new object SelectedItem
+        {
+            get => base.SelectedItem is NListBoxItem { Tag: { } tag } ? tag : base.SelectedItem;
+            set => base.SelectedItem = value;
+        }
+
         public NPalette Palette { get; } = new NPalette();
         public NListProperties ListProperties { get; } = new NListProperties();
         public NButtonProperties ButtonProperties { get; } = new NButtonProperties();

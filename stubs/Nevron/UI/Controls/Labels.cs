@@ -22,7 +22,7 @@ namespace Nevron.UI.WinForm.Controls
     }
 
     /// <summary>A label that shows a rich text item; a click on a link raises the item's HyperLinkClick.</summary>
-    public class NRichTextLabel : Label, NShadowDecorator
+    public class NRichTextLabel : Label, NShadowDecorator, System.ComponentModel.ISupportInitialize
     {
         public NRichTextLabel()
         {
@@ -60,10 +60,19 @@ namespace Nevron.UI.WinForm.Controls
             ImageAlign = Item.ImageAlign;
             Visible = Item.Visible;
         }
+
+        /// <summary>The designer's initialization needs nothing of the label: its item shows as it changes.</summary>
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
     }
 
     /// <summary>A group box whose header is an item.</summary>
-    public class NGroupBoxEx : GroupBox
+    public class NGroupBoxEx : GroupBox, System.ComponentModel.ISupportInitialize
     {
         public NGroupBoxEx()
         {
@@ -79,10 +88,19 @@ namespace Nevron.UI.WinForm.Controls
         public NFillInfo HeaderFillInfo { get; } = new NFillInfo();
         public NShadowInfo HeaderShadowInfo { get; } = new NShadowInfo();
         public NStrokeInfo HeaderStrokeInfo { get; } = new NStrokeInfo();
+
+        /// <summary>The designer's initialization needs nothing of the group box: its header shows as it changes.</summary>
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
     }
 
-    /// <summary>A label item beside an entry control (a button, a text box ...); a click on either is the container's click.</summary>
-    public class NEntryContainer : Panel
+    /// <summary>A label item beside an entry control (a button, a text box ...); a click on the label is the container's click.</summary>
+    public class NEntryContainer : Panel, System.ComponentModel.ISupportInitialize
     {
         private readonly NRichTextLabel _label = new NRichTextLabel();
         private Control _entryControl;
@@ -98,6 +116,13 @@ namespace Nevron.UI.WinForm.Controls
 
         /// <summary>The label's item.</summary>
         public NImageAndTextItem Item => _label.Item;
+
+        /// <summary>The label's text.</summary>
+        public override string Text
+        {
+            get => Item.Text;
+            set => Item.Text = value;
+        }
         public NPalette Palette { get; } = new NPalette();
         public NFillInfo FillInfo { get; } = new NFillInfo();
         public NShadowInfo ShadowInfo { get; } = new NShadowInfo();
@@ -136,14 +161,10 @@ namespace Nevron.UI.WinForm.Controls
             set
             {
                 if (_entryControl != null)
-                {
-                    _entryControl.Click -= OnPartClick;
                     Controls.Remove(_entryControl);
-                }
                 _entryControl = value;
                 if (_entryControl != null)
                 {
-                    _entryControl.Click += OnPartClick;
                     Controls.Add(_entryControl);
                     _entryControl.BringToFront();
                 }
@@ -151,7 +172,14 @@ namespace Nevron.UI.WinForm.Controls
             }
         }
 
-        /// <summary>A click on the label or the entry control is a click on the container.</summary>
+        /// <summary>Begins the designer's initialization; the parts are laid out when it ends.</summary>
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit() => LayoutParts();
+
+        /// <summary>A click on the label is a click on the container; the entry control's clicks stay its own.</summary>
         private void OnPartClick(object sender, EventArgs e) => OnClick(e);
 
         private void LayoutParts()
