@@ -111,7 +111,8 @@ namespace AQteck.TransportLevel
     }
 
     /// <summary>
-    /// Writes a request to the serial port and reads the answer up to its end byte.
+    /// Writes a request to the serial port, opening it when it is closed (a reboot's check of the device closes it), and
+    /// reads the answer up to its end byte.
     /// </summary>
     public sealed class RequestResponseCommunication
     {
@@ -128,6 +129,8 @@ namespace AQteck.TransportLevel
         public IList<byte> Transmite(IEnumerable<byte> data, byte endByte)
         {
             var request = data.ToArray();
+            if (!_port.IsOpen)
+                _port.Open();
             _port.DiscardInBuffer();
             _port.Write(request, 0, request.Length);
             var answer = new List<byte>();

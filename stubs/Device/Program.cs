@@ -13,7 +13,8 @@ namespace RelayDevice
             "  --clock      the holding registers of the clock, when the relay has one\n" +
             "  --list-port  lists NAME (the program's end of the pair) among the serial ports, as a port's driver does:\n" +
             "               the registry key HKLM\\HARDWARE\\DEVICEMAP\\SERIALCOMM (Mono keeps it under /etc/mono/registry)\n" +
-            "Runs until its standard input closes or Ctrl+C.";
+            "Runs until its standard input closes or Ctrl+C. A line 'ai N VALUE' on its standard input applies a signal to analog\n" +
+            "input N (from 1): mA for a current sensor, V for a voltage one.";
 
         private static int Main(string[] args)
         {
@@ -65,8 +66,18 @@ namespace RelayDevice
 
             Start(() =>
             {
-                while (Console.In.ReadLine() != null)
+                string? line;
+                while ((line = Console.In.ReadLine()) != null)
                 {
+                    var words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (words.Length != 3 || words[0] != "ai" || !int.TryParse(words[1], out var input) ||
+                        !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var signal))
+                        continue;
+                    lock (relay.Lock)
+                    {
+                        if (!relay.Inputs.Apply(input - 1, signal))
+                            Console.Error.WriteLine($"{relay.Name} has no analog input {input}.");
+                    }
                 }
                 stop.Cancel();
             });

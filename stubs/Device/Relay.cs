@@ -20,7 +20,7 @@ namespace RelayDevice
         private readonly List<byte> _programImage = new();
         private TimeSpan _clockOffset;
 
-        public Relay(string name, string version, string serialNumber, byte address)
+        public Relay(string name, string version, string serialNumber, byte address, int analogInputs = 0)
         {
             Name = name;
             Address = address;
@@ -31,6 +31,8 @@ namespace RelayDevice
             _parameters[(ParameterFrames.NameHash("DEV"), -1)] = codePage.GetBytes(name);
             _parameters[(ParameterFrames.NameHash("VER"), -1)] = codePage.GetBytes(version);
             Debug = new OnlineDebug(this);
+            Inputs = new AnalogInputs(analogInputs, (parameter, index) => ReadParameter(ParameterFrames.NameHash(parameter), index),
+                (parameter, index, value) => WriteParameter(ParameterFrames.NameHash(parameter), index, value));
         }
 
         public object Lock { get; } = new();
@@ -42,18 +44,23 @@ namespace RelayDevice
 
         public OnlineDebug Debug { get; }
 
+        public AnalogInputs Inputs { get; }
+
         /// <summary>Registers of the clock (read, write, zone, trigger), or null when the device has none.</summary>
         public ushort[]? ClockRegisters { get; set; }
 
         /// <summary>
-        /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>.
+        /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>, its analog inputs
+        /// the inputs of pin type Analog.
         /// </summary>
         public static Relay FromDescription(string tagPath, string version, string serialNumber, byte address)
         {
-            var dev = XDocument.Load(tagPath).Root?.Element("Dev")?.Value;
+            var root = XDocument.Load(tagPath).Root;
+            var dev = root?.Element("Dev")?.Value;
             if (string.IsNullOrEmpty(dev))
                 throw new InvalidDataException($"{tagPath} names no device (Dev).");
-            return new Relay(dev!, version, serialNumber, address);
+            var analogInputs = root!.Element("InputDescriptions")?.Elements("InOutDescription").Count(pin => pin.Element("PinType")?.Value == "Analog") ?? 0;
+            return new Relay(dev!, version, serialNumber, address, analogInputs);
         }
 
         public ushort[] ReadRegisters(int start, int count)
@@ -94,7 +101,8 @@ namespace RelayDevice
             return true;
         }
 
-        public byte[]? ReadParameter(ushort hash, int index) => _parameters.TryGetValue((hash, index), out var value) ? value : null;
+        public byte[]? ReadParameter(ushort hash, int index) =>
+            Inputs?.Read(hash, index) ?? (_parameters.TryGetValue((hash, index), out var value) ? value : null);
 
         public void WriteParameter(ushort hash, int index, byte[] value) => _parameters[(hash, index)] = value;
 
