@@ -64,6 +64,22 @@ namespace ProgramRelayFBD.Tests.Devices
         }
 
         [Fact]
+        public void AfterWaitingForItsReboot_TheDeviceIsReadAgain()
+        {
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd);
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(device.OpenAndTestConnection());
+            device.OpenPort();
+
+            // As calibration does: restart the device, wait until it answers with its name, then read an input's setting.
+            device.SendLoadCmd(true);
+            Assert.True(new ProgramRelayFBD.Behaviors.RebootDeviceStrategy().WaitingReboot(device, 3, null));
+            var filter = new Parameter("f.tau", typeof(float), 0);
+            Assert.True(device.ReadParameter(filter), filter.Error);
+        }
+
+        [Fact]
         public async Task OnlineDebuggingChecksTheProgramTheLoaderWrote_ByItsHash()
         {
             var code = Enumerable.Range(1, 21).Select(i => (byte)(i * 7)).ToArray();

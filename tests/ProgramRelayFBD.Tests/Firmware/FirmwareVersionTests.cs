@@ -1,5 +1,8 @@
 using System;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.DomainLayer.FirmwareAggregate;
+using ProgramRelayFBD.InfrastructureLayer.Details;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Firmware
@@ -43,6 +46,17 @@ namespace ProgramRelayFBD.Tests.Firmware
 
             Assert.True(device.EqualsByMajorMinor(FirmwareVersion.FromString("1.2.7")));
             Assert.False(device.EqualsByMajorMinor(FirmwareVersion.FromString("1.3.3")));
+        }
+
+        [Fact]
+        public void TheFirmwareShippedForTheDevicesLoader_IsFoundWithTheVersionOfTheVersionMap()
+        {
+            var repository = new FirmwareBrandRepository(new LoadDeviceVersionMapService().Load().ToList());
+
+            var firmware = repository.LoadByDeviceDescription(new DeviceDescription { LoaderDeviceVersion = 0 });
+
+            Assert.NotNull(firmware);
+            Assert.Equal(new Version(1, 0), firmware.Version.ToVersion());
         }
     }
 }
