@@ -1,43 +1,35 @@
 using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Ninject;
-using ProgramRelayFBD.DI_Inject_Modules;
+using Nevron.UI.WinForm.Controls;
+using ProgramRelayFBD.ApplicationLayer.DeviceSelection;
+using ProgramRelayFBD.DomainLayer.Project;
 using ProgramRelayFBD.PresentationLayer;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Presentation
 {
     /// <summary>
-    /// The start: the program's own bindings build the main window with its presenter; it opens, loads the device
-    /// targets (it stays disabled until then) and closes through its own closing path.
+    /// The start: the program's Main builds the main window through its own bindings; the window opens and loads the
+    /// device targets (it stays disabled until then). File > New then runs as the user runs it: the device picker is
+    /// answered with OK, and the new project's scheme gets the device's inputs. The window closes through its own
+    /// closing path.
     /// </summary>
     public class MainWindowTests
     {
         [Fact]
-        public void Kernel_BuildsTheMainWindow_WhichOpensLoadsAndCloses()
+        public void Main_OpensTheMainWindow_WhereFileNewCreatesAProject_AndCloses()
         {
             Exception? error = null;
-            var closed = false;
             var thread = new Thread(() =>
             {
                 try
                 {
-                    using var kernel = new StandardKernel(new MainInjectModule(new[] { "/hide" }));
-                    var form = kernel.Get<Form1>();
-                    Assert.Same(form, kernel.Get<Form1>());
-                    Assert.NotNull(form.Presenter);
-                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                    timer.Tick += (_, _) =>
-                    {
-                        if (!form.Enabled)
-                            return;
-                        timer.Stop();
-                        form.Close();
-                    };
-                    form.Shown += (_, _) => timer.Start();
-                    form.FormClosed += (_, _) => closed = true;
-                    Application.Run(form);
+                    typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic)!
+                        .Invoke(null, new object[] { new[] { "/hide" } });
                 }
                 catch (Exception exception)
                 {
@@ -46,10 +38,34 @@ namespace ProgramRelayFBD.Tests.Presentation
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            Assert.True(thread.Join(TimeSpan.FromMinutes(2)), "the main window did not close");
 
+            var form = WaitFor(() => Program.MainForm is { IsHandleCreated: true } main ? main : null);
+            T OnForm<T>(Func<T> read) => (T)form.Invoke(read);
+            WaitFor(() => OnForm(() => form.Enabled) ? form : null);
+
+            var menuNew = (NCommandContext)typeof(Form1).GetField("menuNew", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(form);
+            form.BeginInvoke(new Action(menuNew.Execute));
+            var picker = WaitFor(() => OnForm(() => Application.OpenForms.OfType<SelectDevice>().FirstOrDefault()));
+            form.BeginInvoke(new Action(() => picker.DialogResult = DialogResult.OK));
+            WaitFor(() => OnForm(() => form.Project as OpenedOrCreatedProject));
+            var inputs = OnForm(() => form.GetProjectDocument().Descendants(null, -1).OfType<ElementInput>().Count());
+
+            form.BeginInvoke(new Action(form.Close));
+            Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the main window did not close");
             Assert.Null(error);
-            Assert.True(closed);
+            Assert.True(inputs > 0, "the new project's scheme has no inputs");
+        }
+
+        private static T WaitFor<T>(Func<T?> probe) where T : class
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.Elapsed < TimeSpan.FromMinutes(1))
+            {
+                if (probe() is { } result)
+                    return result;
+                Thread.Sleep(200);
+            }
+            throw new TimeoutException("the main window did not get there in a minute");
         }
     }
 }
