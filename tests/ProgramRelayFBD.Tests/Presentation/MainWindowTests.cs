@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Ninject;
@@ -10,7 +11,8 @@ namespace ProgramRelayFBD.Tests.Presentation
 {
     /// <summary>
     /// The start: the program's own bindings build the main window with its presenter; it opens, loads the device
-    /// targets (it stays disabled until then) and closes through its own closing path.
+    /// targets (it stays disabled until then) and closes through its own closing path. Each menu entry shows its own
+    /// shortcut, though other entries of the same command give another.
     /// </summary>
     public class MainWindowTests
     {
@@ -19,6 +21,7 @@ namespace ProgramRelayFBD.Tests.Presentation
         {
             Exception? error = null;
             var closed = false;
+            string? newShortcut = null;
             var thread = new Thread(() =>
             {
                 try
@@ -33,6 +36,8 @@ namespace ProgramRelayFBD.Tests.Presentation
                         if (!form.Enabled)
                             return;
                         timer.Stop();
+                        newShortcut = form.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.OfType<ToolStripMenuItem>())
+                            .SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).First(i => i.Text == "New").ShortcutKeyDisplayString;
                         form.Close();
                     };
                     form.Shown += (_, _) => timer.Start();
@@ -50,6 +55,7 @@ namespace ProgramRelayFBD.Tests.Presentation
 
             Assert.Null(error);
             Assert.True(closed);
+            Assert.Equal("Ctrl+N", newShortcut);
         }
     }
 }

@@ -15,8 +15,8 @@ namespace Nevron.UI.WinForm.Controls
     }
 
     /// <summary>
-    /// A menu or toolbar entry. It shows its own properties, or those of its context when it has one; a click raises Click and then
-    /// the context's Executed.
+    /// A menu or toolbar entry. It shows its own properties and, where one of them is left unset, that of its context; a click
+    /// raises Click and then the context's Executed.
     /// </summary>
     public class NCommand : Component, INCommandOwner
     {
@@ -46,9 +46,9 @@ namespace Nevron.UI.WinForm.Controls
             _ownProperties.Changed += OnPropertiesChanged;
         }
 
-        /// <summary>The properties the command shows: its context's when it has one.</summary>
+        /// <summary>The command's own properties: several commands of one context each keep their own.</summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public NCommandProperties Properties => _context?.Properties ?? _ownProperties;
+        public NCommandProperties Properties => _ownProperties;
 
         public NCommandContext Context
         {
@@ -188,14 +188,16 @@ namespace Nevron.UI.WinForm.Controls
             if (Item == null)
                 return;
             var properties = Properties;
-            var image = properties.GetImage();
-            Item.Text = properties.Text;
+            var shared = _context?.Properties ?? properties;
+            var image = properties.GetImage() ?? shared.GetImage();
+            var visible = properties.Visible && shared.Visible;
+            Item.Text = string.IsNullOrEmpty(properties.Text) ? shared.Text : properties.Text;
             Item.Image = image;
-            Item.ToolTipText = properties.TooltipText;
+            Item.ToolTipText = string.IsNullOrEmpty(properties.TooltipText) ? shared.TooltipText : properties.TooltipText;
             Item.Enabled = IsEnabled();
-            Item.Visible = properties.Visible;
-            Separator.Visible = properties.BeginGroup && properties.Visible;
-            Item.DisplayStyle = properties.Style switch
+            Item.Visible = visible;
+            Separator.Visible = (properties.BeginGroup || shared.BeginGroup) && visible;
+            Item.DisplayStyle = (properties.Style == CommandStyle.Default ? shared.Style : properties.Style) switch
             {
                 CommandStyle.Text => ToolStripItemDisplayStyle.Text,
                 CommandStyle.Image => ToolStripItemDisplayStyle.Image,
@@ -207,7 +209,7 @@ namespace Nevron.UI.WinForm.Controls
             {
                 case ToolStripMenuItem menuItem:
                     menuItem.Checked = _checked;
-                    menuItem.ShortcutKeyDisplayString = properties.Shortcut?.ToString();
+                    menuItem.ShortcutKeyDisplayString = (properties.Shortcut ?? shared.Shortcut)?.ToString();
                     break;
                 case ToolStripButton button:
                     button.Checked = _checked;
