@@ -33,7 +33,7 @@ namespace ProgramRelayFBD.PresentationLayer
                 Text = string.Join(Environment.NewLine, new[] { title, assembly.GetName().Version?.ToString(), copyright, description })
             };
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Anchor = AnchorStyles.Right | AnchorStyles.Bottom };
-            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40 };
+            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40, Width = ClientSize.Width };
             ok.Location = new Point(ClientSize.Width - ok.Width - 12, 8);
             buttons.Controls.Add(ok);
             Controls.Add(text);

@@ -176,6 +176,7 @@ namespace Nevron.UI.WinForm.Docking
         internal void InsertPanel(int index, NDockingPanel panel)
         {
             panel.Host?.RemovePanel(panel);
+            panel.CloseFloatingWindow();
             panel.Host = this;
             panel.DockState = DockState.Docked;
             _panels.Insert(Math.Min(index, _panels.Count), panel);
@@ -408,7 +409,8 @@ namespace Nevron.UI.WinForm.Docking
             Closed?.Invoke(this, new PanelEventArgs(this));
         }
 
-        private void CloseFloatingWindow()
+        /// <summary>Takes the panel out of its tool window, if it floats, and hides the window.</summary>
+        internal void CloseFloatingWindow()
         {
             if (_floatingWindow == null)
                 return;
