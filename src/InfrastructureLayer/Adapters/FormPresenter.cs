@@ -345,6 +345,25 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 		{
 			var addressOfNewVersion = Brand.Current.GetAddressOfUpdates(_isTestUpdate);
 			var version = Assembly.GetExecutingAssembly().GetName().Version;
+			// The start checks only while "Check for updates automatically" is on (stored by OnAutoCheckUpdatesClick).
+			if (Equals(Microsoft.Win32.Registry.GetValue(NativeMethods.KeyUserData, "IsUpdates", bool.TrueString), bool.FalseString))
+				return;
+
+			// The folders are those of the updates window: new releases under NewRelease/, critical updates under the
+			// current major.minor folder. A newer version shows its notice; a failed check shows nothing.
+			var scheduler = TaskScheduler.FromCurrentSynchronizationContext();
+			var newReleaseAddress = Path.Combine(addressOfNewVersion, "NewRelease/");
+			var criticalUpdateAddress = Path.Combine(addressOfNewVersion, $"{GetMajorMinorVersion()}/");
+			CheckApplicationNewVersionAsync(newReleaseAddress).ContinueWith(task =>
+			{
+				if (version.IsLessByMajorMinor(task.Result))
+					ShowNewReleaseMessage(task.Result, newReleaseAddress, mainForm);
+			}, CancellationToken.None, TaskContinuationOptions.OnlyOnRanToCompletion, scheduler);
+			CheckApplicationNewVersionAsync(criticalUpdateAddress).ContinueWith(task =>
+			{
+				if (version.IsLessByBuildRevision(task.Result))
+					ShowCriticalUpdateMessage(task.Result, criticalUpdateAddress, mainForm);
+			}, CancellationToken.None, TaskContinuationOptions.OnlyOnRanToCompletion, scheduler);
 		}
 
 		/// <summary>

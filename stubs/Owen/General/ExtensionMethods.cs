@@ -44,18 +44,17 @@ namespace Owen.General
             CultureInfo.DefaultThreadCurrentUICulture = culture;
         }
 
-        /// <summary>True when the other version (text such as "2.5.1.0") is newer in its major or minor number.</summary>
+        /// <summary>True when the other version (text such as "2.5.1.0") is newer in its major or minor number; an empty text is none.</summary>
         public static bool IsLessByMajorMinor(this Version version, string other)
         {
-            var newer = Version.Parse(other);
-            return version.Major < newer.Major || version.Major == newer.Major && version.Minor < newer.Minor;
+            return Version.TryParse(other, out var newer) &&
+                   (version.Major < newer.Major || version.Major == newer.Major && version.Minor < newer.Minor);
         }
 
         /// <summary>True when the other version has the same major and minor numbers and a newer build or revision.</summary>
         public static bool IsLessByBuildRevision(this Version version, string other)
         {
-            var newer = Version.Parse(other);
-            return version.Major == newer.Major && version.Minor == newer.Minor &&
+            return Version.TryParse(other, out var newer) && version.Major == newer.Major && version.Minor == newer.Minor &&
                    (version.Build < newer.Build || version.Build == newer.Build && version.Revision < newer.Revision);
         }
 
