@@ -33,7 +33,7 @@ namespace ProgramRelayFBD.PresentationLayer
             var cancel = new Button { Text = "Cancel", Anchor = AnchorStyles.Right | AnchorStyles.Bottom };
             cancel.Click += (sender, e) => _presenter.Cancel();
             cancel.Location = new Point(ClientSize.Width - cancel.Width - 12, 8);
-            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40 };
+            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40, Width = ClientSize.Width };
             buttons.Controls.Add(cancel);
 
             Controls.Add(text);

@@ -53,7 +53,7 @@ namespace ProgramRelayFBD.PresentationLayer
                 Anchor = AnchorStyles.Right | AnchorStyles.Bottom
             };
             close.Location = new Point(ClientSize.Width - close.Width - 12, 8);
-            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40 };
+            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40, Width = ClientSize.Width };
             buttons.Controls.Add(_export);
             buttons.Controls.Add(close);
 

@@ -50,7 +50,7 @@ namespace ProgramRelayFBD.PresentationLayer.Views
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Right | AnchorStyles.Bottom };
             cancel.Location = new Point(ClientSize.Width - cancel.Width - 12, 8);
             ok.Location = new Point(cancel.Left - ok.Width - 8, 8);
-            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40 };
+            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 40, Width = ClientSize.Width };
             buttons.Controls.Add(ok);
             buttons.Controls.Add(cancel);
 
