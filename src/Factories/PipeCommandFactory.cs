@@ -32,7 +32,8 @@ namespace ProgramRelayFBD.Factories
                                 throw new InvalidOperationException(Resources.PortNameNotDefined);
                             }
                            
-                            parameters.Port = valueArray[1];
+                            // The space before the next argument is not part of the port name.
+                            parameters.Port = valueArray[1].Trim();
                         }
                         else if (valueArray[0].IndexOf("bps", StringComparison.InvariantCultureIgnoreCase) >= 0)
                         {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Linq;
+using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Helper;
 using Xunit;
 
@@ -53,6 +55,58 @@ namespace ProgramRelayFBD.Tests.Presentation
             var parser = new CommandLineParser(new[] { argument });
 
             Assert.Throws<ArgumentException>(() => parser.AddPipeLineCommand(name => { }));
+        }
+    }
+
+    /// <summary>
+    /// The remote-control commands that another program writes on the named pipe: each line names one command and its
+    /// arguments; the main window's presenter gets the port settings or the file that the line gives.
+    /// </summary>
+    public class PipeCommandTests
+    {
+        [Fact]
+        public void EachCommandLine_AsksForItsCommandWithItsArguments()
+        {
+            var commands = new RecordingPipeCommands();
+            var factory = new PipeCommandFactory();
+
+            factory.CreatePipeCommands("connecttodevice /port:COM3 /bps:9600", commands).ToList();
+            factory.CreatePipeCommands("OPENPROJECT C:\\projects\\my project.owle", commands).ToList();
+            factory.CreatePipeCommands(" STOREPROJECT out.owle ", commands).ToList();
+            factory.CreatePipeCommands("EXIT", commands).ToList();
+
+            Assert.Equal(new[] { "connect COM3 baud_9600", "open C:\\projects\\my project.owle", "store out.owle", "exit" }, commands.Asked);
+        }
+
+        [Theory]
+        [InlineData("RESET")]
+        [InlineData("OPENPROJECT")]
+        [InlineData("CONNECTTODEVICE /port:")]
+        public void UnknownOrIncompleteCommand_IsRefused(string line)
+        {
+            var commands = new RecordingPipeCommands();
+
+            Assert.ThrowsAny<Exception>(() => new PipeCommandFactory().CreatePipeCommands(line, commands).ToList());
+            Assert.Empty(commands.Asked);
+        }
+
+        private sealed class RecordingPipeCommands : IPipeCommands
+        {
+            public List<string> Asked { get; } = new List<string>();
+
+            public IPipeCommand GetExitCommand() => Record("exit");
+
+            public IPipeCommand GetConnectToDeviceCommand(SettingSerialPort.SettingPort settings) => Record($"connect {settings.Port} {settings.bPS}");
+
+            public IPipeCommand GetStoreProjectCommand(string fileName) => Record("store " + fileName);
+
+            public IPipeCommand GetOpenProjectCommand(string fileName) => Record("open " + fileName);
+
+            private IPipeCommand Record(string what)
+            {
+                Asked.Add(what);
+                return null!;
+            }
         }
     }
 }
