@@ -305,7 +305,6 @@ namespace Nevron.UI.WinForm.Controls
     /// <summary>A command that shows a control (a combo box, a date picker ...) on a toolbar.</summary>
     public class NControlHostCommand : NCommand
     {
-        private ToolStripControlHost _host;
         private int _prefferedWidth = -1;
 
         public NControlHostCommand()
@@ -350,19 +349,16 @@ namespace Nevron.UI.WinForm.Controls
         public void SetControl(Control control)
         {
             HostedControl = control;
-            _host = null;
             PrefferedWidth = _prefferedWidth;
             Owner?.RebuildItems();
         }
 
         internal override ToolStripItem CreateItemCore(bool inMenu)
         {
-            if (_host == null)
-            {
-                _host = new ToolStripControlHost(HostedControl ?? new Control());
-                _host.Click += (_, _) => PerformClick();
-            }
-            return _host;
+            // A new host each time, as for other commands: under Mono a host taken off a shown bar and put back loses its control.
+            var host = new ToolStripControlHost(HostedControl ?? new Control());
+            host.Click += (_, _) => PerformClick();
+            return host;
         }
 
         internal override void UpdateItem()
