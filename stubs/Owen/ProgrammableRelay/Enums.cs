@@ -7,18 +7,17 @@ namespace Owen.ProgrammableRelay
     /// <summary>Type of a program variable; the variable table offers the members not marked [Browsable(false)].</summary>
     public enum VariableType
     {
+        /// <summary>A bit: the discrete type, which a pin built with the default type carries.</summary>
+        Bool,
         [Browsable(false)]
         Empty,
         [Browsable(false)]
         FunctionBlock,
-        [Browsable(false)]
-        Undefined,
         Int,
         [Browsable(false)]
         Dword,
         [BrowsableFloat]
         Float,
-        Bool,
         [BrowsableString]
         String,
         [Browsable(false)]
@@ -34,8 +33,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Bit32INT,
         [Browsable(false)]
-        Unknown,
-        [Browsable(false)]
         Local,
         [Browsable(false)]
         Dint,
@@ -43,12 +40,6 @@ namespace Owen.ProgrammableRelay
         Boolean,
         [Browsable(false)]
         U32,
-        [Browsable(false)]
-        AUTO_VARIABLE,
-        [Browsable(false)]
-        DIGITAL,
-        [Browsable(false)]
-        ANALOG,
         [Browsable(false)]
         INTEGER,
         [Browsable(false)]
@@ -204,7 +195,20 @@ namespace Owen.ProgrammableRelay
         AnalogueSignedInteger32 = Uint32,
         /// <summary>A four-byte unsigned integer, as analog input and output variables are redefined to: another name of <see cref="Uint32"/>.</summary>
         [Browsable(false)]
-        UnsignedInteger4 = Uint32
+        UnsignedInteger4 = Uint32,
+        /// <summary>The type of an untyped line, as a floating pin is reset to (-1): the pin takes the type of the line connected to it.</summary>
+        [Browsable(false)]
+        Undefined = -1,
+        [Browsable(false)]
+        AUTO_VARIABLE = Undefined,
+        [Browsable(false)]
+        Unknown = Undefined,
+        /// <summary>A discrete line's type, as two automatic pins are joined with: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        DIGITAL = Bool,
+        /// <summary>An analog line's type: another name of <see cref="Analog"/>.</summary>
+        [Browsable(false)]
+        ANALOG = Analog
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>
