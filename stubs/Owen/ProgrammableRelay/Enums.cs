@@ -23,8 +23,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         UInt16,
         [Browsable(false)]
-        Auto,
-        [Browsable(false)]
         None,
         [Browsable(false)]
         REAL,
@@ -208,7 +206,10 @@ namespace Owen.ProgrammableRelay
         DIGITAL = Bool,
         /// <summary>An analog line's type: another name of <see cref="Analog"/>.</summary>
         [Browsable(false)]
-        ANALOG = Analog
+        ANALOG = Analog,
+        /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        Auto = Bool
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>
