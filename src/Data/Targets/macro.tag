@@ -12,7 +12,13 @@
     <Name>Relay</Name>
   </DeviceFamily>
   <Architecture>
+    <MaxCountVariable>256</MaxCountVariable>
+    <MaxCountFB>128</MaxCountFB>
     <StorageDescriptions>
+      <StorageDescription>
+        <StorageType>Rom</StorageType>
+        <Size>32768</Size>
+      </StorageDescription>
       <StorageDescription>
         <StorageType>Input</StorageType>
         <Size>32</Size>

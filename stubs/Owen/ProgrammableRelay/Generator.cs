@@ -120,12 +120,16 @@ namespace Owen.ProgrammableRelay
 
         public void CountFunctionalBlock() => UsedCountFB++;
 
-        /// <summary>Writes the finished program: the code of <paramref name="program"/> after a header of its size.</summary>
+        /// <summary>
+        /// Writes the finished program: the code of <paramref name="program"/> after a header of its size. Both are kept
+        /// in the device's program memory (<see cref="StorageType.Rom"/>).
+        /// </summary>
         public virtual void WriteTo(ProgramCode program, Stream stream)
         {
             var code = program.GetCodeBytes();
             UsedDepthStack = Math.Max(UsedDepthStack, program.Stack.MaxDepth);
             var header = BitConverter.GetBytes(code.Length);
+            ReserveMemoryBlock(StorageType.Rom, header.Length + code.Length);
             stream.Write(header, 0, header.Length);
             stream.Write(code, 0, code.Length);
             DomainEvents.Raise(new ProgramCrcCalculatedEvent(ProgramCrc.Compute(code)));
