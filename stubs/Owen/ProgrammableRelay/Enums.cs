@@ -7,6 +7,8 @@ namespace Owen.ProgrammableRelay
     /// <summary>Type of a program variable; the variable table offers the members not marked [Browsable(false)].</summary>
     public enum VariableType
     {
+        /// <summary>A discrete value: the first member, the type that a pin built with the default type carries.</summary>
+        Bool,
         [Browsable(false)]
         Empty,
         [Browsable(false)]
@@ -18,7 +20,6 @@ namespace Owen.ProgrammableRelay
         Dword,
         [BrowsableFloat]
         Float,
-        Bool,
         [BrowsableString]
         String,
         [Browsable(false)]

@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
+using Nevron.GraphicsCore;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Linker;
+using ProgramRelayFBD.Factories;
+using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.DeviceDifferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.VariableReferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.JsonConverters;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels.Elements;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Infrastructure
@@ -123,6 +128,20 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             Assert.Equal(true, loaded[2]);
             Assert.Equal("text", loaded[3]);
             Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), loaded[4]);
+        }
+
+        [Fact]
+        public void DiscreteOutputOfANewProject_SavedAndOpened_KeepsTheTypeOfItsVariable()
+        {
+            // A new project's discrete outputs are built as File > New builds them: their pins carry the default type.
+            var director = new InputOutputDirector(ElementBuilder.Instance, ElementBlock.FontName, 10f, default(VariableType), null, 10f);
+            var output = ElementOutput.Create(new InOutDescription { Title = "Q1" }, 0, new NPointF(284.5f, 0), director);
+            var options = new JsonSerializerOptions { Converters = { new ElementConverter(), new PrimitiveConverter() } };
+
+            var json = JsonSerializer.Serialize(ElementTranslator.To(output), options);
+            var opened = ElementTranslator.From(JsonSerializer.Deserialize<BaseElementStoreModel>(json, options)!, new List<(Element, Guid)>());
+
+            Assert.Equal(output.GetVariableDescriptor().TypeVariable, Assert.IsType<ElementOutput>(opened).GetVariableDescriptor().TypeVariable);
         }
     }
 }

@@ -73,7 +73,12 @@ namespace Nevron.UI.WinForm.Docking
         {
             DocumentViewHost = new NDocumentViewHost(this);
             var view = base.DocumentView;
-            view.SelectedIndexChanged += (_, _) => OnActiveDocumentChanged(new DocumentEventArgs(ActiveDocument));
+            view.SelectedIndexChanged += (_, _) =>
+            {
+                // With no tab left there is no active document to tell about.
+                if (ActiveDocument != null)
+                    OnActiveDocumentChanged(new DocumentEventArgs(ActiveDocument));
+            };
             var closeItem = new ToolStripMenuItem(Nevron.Globalization.NLocalizationManager.Instance.Translate("Close"));
             closeItem.Click += (_, _) => CloseActiveDocument();
             view.ContextMenuStrip = new ContextMenuStrip();
