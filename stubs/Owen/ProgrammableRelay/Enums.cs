@@ -7,24 +7,21 @@ namespace Owen.ProgrammableRelay
     /// <summary>Type of a program variable; the variable table offers the members not marked [Browsable(false)].</summary>
     public enum VariableType
     {
+        /// <summary>A bit: the discrete type, which a pin built with the default type carries.</summary>
+        Bool,
         [Browsable(false)]
         Empty,
         [Browsable(false)]
         FunctionBlock,
-        [Browsable(false)]
-        Undefined,
         Int,
         [Browsable(false)]
         Dword,
         [BrowsableFloat]
         Float,
-        Bool,
         [BrowsableString]
         String,
         [Browsable(false)]
         UInt16,
-        [Browsable(false)]
-        Auto,
         [Browsable(false)]
         None,
         [Browsable(false)]
@@ -32,31 +29,15 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Bit32UNS,
         [Browsable(false)]
-        Bit,
-        [Browsable(false)]
         Bit32INT,
-        [Browsable(false)]
-        Unknown,
         [Browsable(false)]
         Local,
         [Browsable(false)]
         Dint,
         [Browsable(false)]
-        Discret,
-        [Browsable(false)]
-        AnalogueSignedInteger32,
-        [Browsable(false)]
         Boolean,
         [Browsable(false)]
         U32,
-        [Browsable(false)]
-        Analog,
-        [Browsable(false)]
-        AUTO_VARIABLE,
-        [Browsable(false)]
-        DIGITAL,
-        [Browsable(false)]
-        ANALOG,
         [Browsable(false)]
         INTEGER,
         [Browsable(false)]
@@ -74,8 +55,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Uint16,
         [Browsable(false)]
-        Discrete,
-        [Browsable(false)]
         Numeric,
         [Browsable(false)]
         TCNT,
@@ -89,10 +68,6 @@ namespace Owen.ProgrammableRelay
         Единый,
         [Browsable(false)]
         Конфигурационный,
-        [Browsable(false)]
-        Аналоговый,
-        [Browsable(false)]
-        Двоичный,
         [Browsable(false)]
         DWord,
         [Browsable(false)]
@@ -164,8 +139,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Float32,
         [Browsable(false)]
-        UnsignedInteger4,
-        [Browsable(false)]
         BitMaskArray,
         [Browsable(false)]
         BitFieldU2,
@@ -200,7 +173,43 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         INT8,
         [Browsable(false)]
-        BOOL
+        BOOL,
+        /// <summary>A discrete pin's or signal's type: another name of <see cref="Bool"/>, which its value is converted as.</summary>
+        /// <summary>A bit, as input and output variables are redefined to: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        Bit = Bool,
+        [Browsable(false)]
+        Discret = Bool,
+        [Browsable(false)]
+        Discrete = Bool,
+        [Browsable(false)]
+        Двоичный = Bool,
+        /// <summary>An analog pin's or signal's type (an analog output's too): another name of <see cref="Uint32"/>, the integer that a bit is converted to.</summary>
+        [Browsable(false)]
+        Analog = Uint32,
+        [Browsable(false)]
+        Аналоговый = Uint32,
+        [Browsable(false)]
+        AnalogueSignedInteger32 = Uint32,
+        /// <summary>A four-byte unsigned integer, as analog input and output variables are redefined to: another name of <see cref="Uint32"/>.</summary>
+        [Browsable(false)]
+        UnsignedInteger4 = Uint32,
+        /// <summary>The type of an untyped line, as a floating pin is reset to (-1): the pin takes the type of the line connected to it.</summary>
+        [Browsable(false)]
+        Undefined = -1,
+        [Browsable(false)]
+        AUTO_VARIABLE = Undefined,
+        [Browsable(false)]
+        Unknown = Undefined,
+        /// <summary>A discrete line's type, as two automatic pins are joined with: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        DIGITAL = Bool,
+        /// <summary>An analog line's type: another name of <see cref="Analog"/>.</summary>
+        [Browsable(false)]
+        ANALOG = Analog,
+        /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        Auto = Bool
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>
