@@ -29,7 +29,9 @@ namespace ProgramRelayFBD.ApplicationLayer
 			ImageDictionary.Add(ComponentTypesEnum.Folder, Resources.DeviceTemplate_16);
 			// Fails type initialization if an enum value was added without an entry here, so a
 			// missing image shows up at first use rather than as a lookup error while painting.
-			if(ImageDictionary.Keys.Count != Enum.GetNames(typeof(ComponentTypesEnum)).Length)
+			// The library's enum also holds the filter value All, which no component is, and
+			// other names of the same types.
+			if(Enum.GetValues(typeof(ComponentTypesEnum)).Cast<ComponentTypesEnum>().Any(type => type != ComponentTypesEnum.All && !ImageDictionary.ContainsKey(type)))
 				throw new KeyNotFoundException(nameof(ImageDictionary));
 		}
 

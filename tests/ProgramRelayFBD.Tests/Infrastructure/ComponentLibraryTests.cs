@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using Owen.General;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
@@ -13,7 +14,8 @@ using Xunit;
 namespace ProgramRelayFBD.Tests.Infrastructure
 {
     /// <summary>
-    /// The component library marks the library files it converted from the old format as old.
+    /// The component library marks the library files it converted from the old format as old; the component manager's
+    /// grids show each kind of component with its image.
     /// </summary>
     public class ComponentLibraryTests
     {
@@ -50,6 +52,16 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void ComponentTypeColumn_ShowsEveryKindOfComponent_UnderEachOfItsNames()
+        {
+            var column = new DataGridViewComponentTypeColumn();
+
+            Assert.Same(typeof(ComponentTypesEnum), column.CellTemplate.ValueType);
+            Assert.Same(DataGridViewComponentTypeCell.ImageDictionary[ComponentTypesEnum.Macro], DataGridViewComponentTypeCell.ImageDictionary[ComponentTypesEnum.MacroDevice]);
+            Assert.Null(DataGridViewComponentTypeCell.ImageDictionary[ComponentTypesEnum.NetDevice]);
         }
     }
 }
