@@ -8,11 +8,18 @@
   <CanSetTime>true</CanSetTime>
   <CanFilterInput>true</CanFilterInput>
   <CanFloat>true</CanFloat>
+  <TypeCalibration>TableUsing</TypeCalibration>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
   </DeviceFamily>
   <Architecture>
+    <MaxCountVariable>256</MaxCountVariable>
+    <MaxCountFB>128</MaxCountFB>
     <StorageDescriptions>
+      <StorageDescription>
+        <StorageType>Rom</StorageType>
+        <Size>32768</Size>
+      </StorageDescription>
       <StorageDescription>
         <StorageType>Input</StorageType>
         <Size>32</Size>

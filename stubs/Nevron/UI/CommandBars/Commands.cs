@@ -96,7 +96,7 @@ namespace Nevron.UI.WinForm.Controls
         private string _tooltipText = string.Empty;
         private int _imageIndex = -1;
         private ImageList _imageList;
-        private NShortcut _shortcut;
+        private NShortcut _shortcut = new NShortcut(Keys.None, Keys.None);
         private bool _beginGroup;
         private bool _visible = true;
         private CommandStyle _style;
@@ -210,11 +210,12 @@ namespace Nevron.UI.WinForm.Controls
 
         public bool GetEnabled() => _enabled;
 
+        /// <summary>Enables or disables the context and every command linked to it.</summary>
         public void SetEnabled(bool enabled)
         {
             _enabled = enabled;
             foreach (var command in Commands)
-                command.UpdateItem();
+                command.Enabled = enabled;
         }
 
         public bool GetChecked() => _checked;
