@@ -305,7 +305,7 @@ namespace Nevron.UI.WinForm.Docking
                 return null;
             if (panels.Count == 1)
             {
-                panels[0].Dock = DockStyle.Fill;
+                ((Control)panels[0]).Dock = DockStyle.Fill;
                 panels[0].Visible = true;
                 var single = NewLayoutControl(new GroupBox { Text = panels[0].Text });
                 single.Controls.Add(panels[0]);
@@ -315,7 +315,7 @@ namespace Nevron.UI.WinForm.Docking
             foreach (var panel in panels)
             {
                 var page = new TabPage(panel.Text);
-                panel.Dock = DockStyle.Fill;
+                ((Control)panel).Dock = DockStyle.Fill;
                 panel.Visible = true;
                 page.Controls.Add(panel);
                 tabs.TabPages.Add(page);

@@ -263,7 +263,7 @@ namespace Nevron.UI.WinForm.Docking
 
         public NDockingPanel()
         {
-            Dock = DockStyle.Fill;
+            base.Dock = DockStyle.Fill;
         }
 
         public string Key { get; set; }
@@ -274,6 +274,9 @@ namespace Nevron.UI.WinForm.Docking
         public DockState PrefferedState { get; set; } = DockState.Docked;
 
         public DockState DockState { get; internal set; } = DockState.Hidden;
+
+        /// <summary>The side the panel was last docked at; the panel itself fills its place.</summary>
+        public new DockStyle Dock { get; set; } = DockStyle.None;
 
         /// <summary>Whether the panel stands anywhere (docked, auto-hidden or floating) rather than closed.</summary>
         public new bool Visible
@@ -295,6 +298,7 @@ namespace Nevron.UI.WinForm.Docking
         {
             var manager = zone.GetManager() ?? Manager;
             manager?.RegisterDockPanel(this);
+            Dock = style;
             CloseFloatingWindow();
             Host?.RemovePanel(this);
             if (zone is NDockingPanelHost host)
@@ -344,7 +348,7 @@ namespace Nevron.UI.WinForm.Docking
                     Close();
                 };
             }
-            Dock = DockStyle.Fill;
+            base.Dock = DockStyle.Fill;
             _floatingWindow.Controls.Add(this);
             Visible = true;
             DockState = DockState.Floating;
