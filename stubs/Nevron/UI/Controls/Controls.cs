@@ -237,10 +237,16 @@ namespace Nevron.UI.WinForm.Controls
         public object SelectedItemTag => (SelectedItem as NListBoxItem)?.Tag;
     }
 
-    /// <summary>A data grid view with a palette.</summary>
+    /// <summary>A data grid view with a palette. It paints its header cells itself: CellPainting is raised for the data cells.</summary>
     public class NDataGridView : DataGridView
     {
         public NPalette Palette { get; set; } = new NPalette();
+
+        protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
+        {
+            if (e.RowIndex >= 0 && e.ColumnIndex >= 0)
+                base.OnCellPainting(e);
+        }
     }
 
     /// <summary>A horizontal line that separates parts of a form.</summary>
