@@ -199,7 +199,7 @@ namespace AQteck.TransportLevel.Converters
         public static IValueConverter GetValueConverterByType(Type type)
         {
             if (type == typeof(void))
-                return new ValueConverter(_ => Array.Empty<byte>(), _ => null);
+                return new ValueConverter(_ => Array.Empty<byte>(), _ => string.Empty);
             if (type == typeof(string))
                 return new ValueConverter(t => Encoding.GetEncoding(1251).GetBytes(t), d => Encoding.GetEncoding(1251).GetString(d));
             if (type == typeof(TypeRealTime))
@@ -210,10 +210,11 @@ namespace AQteck.TransportLevel.Converters
                     d => BitConverter.ToSingle(d.Reverse().ToArray(), 0));
             if (type.IsEnum)
             {
+                // Read back as the number, the form the program writes and checks an enum parameter in.
                 var integer = GetValueConverterByType(Enum.GetUnderlyingType(type));
                 return new ValueConverter(
                     t => integer.ConvertFrom(Convert.ToInt64(Enum.Parse(type, t)).ToString(CultureInfo.InvariantCulture)).ToArray(),
-                    d => Enum.ToObject(type, integer.ConvertTo(d)));
+                    integer.ConvertTo);
             }
             var size = System.Runtime.InteropServices.Marshal.SizeOf(type);
             return new ValueConverter(

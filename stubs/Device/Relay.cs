@@ -46,14 +46,20 @@ namespace RelayDevice
         public ushort[]? ClockRegisters { get; set; }
 
         /// <summary>
-        /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>.
+        /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>; each of its
+        /// analog outputs is of the voltage type (parameter POU, indexed among the analog outputs, is 1).
         /// </summary>
         public static Relay FromDescription(string tagPath, string version, string serialNumber, byte address)
         {
-            var dev = XDocument.Load(tagPath).Root?.Element("Dev")?.Value;
+            var root = XDocument.Load(tagPath).Root;
+            var dev = root?.Element("Dev")?.Value;
             if (string.IsNullOrEmpty(dev))
                 throw new InvalidDataException($"{tagPath} names no device (Dev).");
-            return new Relay(dev!, version, serialNumber, address);
+            var relay = new Relay(dev!, version, serialNumber, address);
+            var analogOutputs = root!.Elements("OutputDescriptions").Elements().Count(item => item.Element("PinType")?.Value == "Analog");
+            for (var i = 0; i < analogOutputs; i++)
+                relay.WriteParameter(ParameterFrames.NameHash("POU"), i, new byte[] { 0, 0, 0, 1 });
+            return relay;
         }
 
         public ushort[] ReadRegisters(int start, int count)

@@ -8,6 +8,9 @@
   <CanSetTime>true</CanSetTime>
   <CanFilterInput>true</CanFilterInput>
   <CanFloat>true</CanFloat>
+  <OnlineDebugProtocolDescription>
+    <Version>1</Version>
+  </OnlineDebugProtocolDescription>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
   </DeviceFamily>
@@ -21,11 +24,11 @@
       </StorageDescription>
       <StorageDescription>
         <StorageType>Input</StorageType>
-        <Size>32</Size>
+        <Size>64</Size>
       </StorageDescription>
       <StorageDescription>
         <StorageType>Output</StorageType>
-        <Size>32</Size>
+        <Size>64</Size>
       </StorageDescription>
       <StorageDescription>
         <StorageType>Ram</StorageType>
