@@ -11,6 +11,7 @@
   <OnlineDebugProtocolDescription>
     <Version>1</Version>
   </OnlineDebugProtocolDescription>
+  <TypeCalibration>TableUsing</TypeCalibration>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
   </DeviceFamily>
