@@ -51,7 +51,8 @@ namespace RelayDevice
 
         /// <summary>
         /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>, its analog inputs
-        /// the inputs of pin type Analog.
+        /// the inputs of pin type Analog; each of its analog outputs is of the voltage type (parameter POU, indexed among the
+        /// analog outputs, is 1).
         /// </summary>
         public static Relay FromDescription(string tagPath, string version, string serialNumber, byte address)
         {
@@ -60,7 +61,11 @@ namespace RelayDevice
             if (string.IsNullOrEmpty(dev))
                 throw new InvalidDataException($"{tagPath} names no device (Dev).");
             var analogInputs = root!.Element("InputDescriptions")?.Elements("InOutDescription").Count(pin => pin.Element("PinType")?.Value == "Analog") ?? 0;
-            return new Relay(dev!, version, serialNumber, address, analogInputs);
+            var relay = new Relay(dev!, version, serialNumber, address, analogInputs);
+            var analogOutputs = root!.Elements("OutputDescriptions").Elements().Count(item => item.Element("PinType")?.Value == "Analog");
+            for (var i = 0; i < analogOutputs; i++)
+                relay.WriteParameter(ParameterFrames.NameHash("POU"), i, new byte[] { 0, 0, 0, 1 });
+            return relay;
         }
 
         public ushort[] ReadRegisters(int start, int count)
