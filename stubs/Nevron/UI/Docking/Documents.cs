@@ -73,9 +73,9 @@ namespace Nevron.UI.WinForm.Docking
         {
             DocumentViewHost = new NDocumentViewHost(this);
             var view = base.DocumentView;
+            // A change to no active document (the last tab closed) is not an activation and raises nothing.
             view.SelectedIndexChanged += (_, _) =>
             {
-                // With no tab left there is no active document to tell about.
                 if (ActiveDocument != null)
                     OnActiveDocumentChanged(new DocumentEventArgs(ActiveDocument));
             };
