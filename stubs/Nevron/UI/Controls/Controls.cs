@@ -97,6 +97,17 @@ namespace Nevron.UI.WinForm.Controls
             set => base.SelectedItem = value;
         }
 
+        /// <summary>The position of the selected item; a position outside the list (e.g. before it is filled) is ignored.</summary>
+        public new int SelectedIndex
+        {
+            get => base.SelectedIndex;
+            set
+            {
+                if (value >= -1 && value < base.Items.Count)
+                    base.SelectedIndex = value;
+            }
+        }
+
         public NPalette Palette { get; } = new NPalette();
         public NListProperties ListProperties { get; } = new NListProperties();
         public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
