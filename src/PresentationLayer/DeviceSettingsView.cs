@@ -151,6 +151,9 @@ public class DeviceSettingsView: NForm, IDeviceSetingsView
         // any placeholder is swapped in.
         visibleBinding.Format += (_, args) => args.Value = args.Value != null;
         nSplitter2.DataBindings.Add(visibleBinding);
+        // Mono's binding source does not pass a change of the view model's properties on to the
+        // bindings, so they read the view model again on each change.
+        _viewModel.PropertyChanged += (_, _) => Array.ForEach(new[] { readButtonBinding, mainBinding, topBinding }, binding => binding.ReadValue());
         // The continuation runs only when the read fails, and it runs on the UI context so the
         // error dialog is owned by this window.
         readButton.Click +=
