@@ -55,7 +55,7 @@ namespace ProgramRelayFBD.PresentationLayer
         {
             // Enabled states are applied before checked states. Each helper reads the active view
             // again when it is enumerated.
-            _updateToolbarService.UpdateCommandContextEnabledStates(GetUpdatingCommandContexts());
+            _updateToolbarService.UpdateCommandContextEnabledStates(DoCheckProgramming());
             _updateToolbarService.UpdateCommandEnabledStates(GetUpdatingCommands());
             _updateToolbarService.UpdateCommandContextCheckStates(GetUpdatingCheckedCommandContexts());
             _updateToolbarService.UpdateCommandCheckStates(GetUpdatingCheckedCommands());

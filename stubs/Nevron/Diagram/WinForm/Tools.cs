@@ -109,7 +109,7 @@ namespace Nevron.Diagram.WinForm
         }
     }
 
-    /// <summary>Selects the shape clicked, or the shapes in a dragged region.</summary>
+    /// <summary>Selects the shape clicked, or the shapes in a dragged region; either selection ends with the view's MultiSelectionEnded.</summary>
     public class NSelectorTool : NDragTool
     {
         private bool _region;
@@ -126,7 +126,9 @@ namespace Nevron.Diagram.WinForm
             var hit = View.HitTestShape(Controller.MouseInfo.ScenePoint);
             if (hit != null)
             {
-                if (!View.Selection.Contains(hit)) ClickSelect();
+                if (View.Selection.Contains(hit)) return false;
+                ClickSelect();
+                View.RaiseMultiSelectionEnded();
                 return false;
             }
             _region = true;
@@ -407,6 +409,8 @@ namespace Nevron.Diagram.WinForm
     /// <summary>Creates a text where the mouse is released.</summary>
     public class NCreateTextTool : NDragTool
     {
+        private bool _pressed;
+
         public NCreateTextTool() : base(false)
         {
             Name = NDWFR.ToolCreateText;
@@ -416,13 +420,16 @@ namespace Nevron.Diagram.WinForm
         {
             if (e.Button != MouseButtons.Left || View.Document == null) return false;
             RecordStart();
+            _pressed = true;
             Activate();
             return true;
         }
 
+        /// <summary>Creates the text where the mouse was pressed, even when the tool was switched off since.</summary>
         public override bool ProcessMouseUp(MouseEventArgs e)
         {
-            if (!IsActive) return false;
+            if (!_pressed) return false;
+            _pressed = false;
             if (CreateElement(false) is NModel model)
             {
                 if (model.ParentNode == null) Document.ActiveLayer.AddChild(model);

@@ -210,11 +210,12 @@ namespace Nevron.UI.WinForm.Controls
 
         public bool GetEnabled() => _enabled;
 
+        /// <summary>Enables or disables the context and every command linked to it.</summary>
         public void SetEnabled(bool enabled)
         {
             _enabled = enabled;
             foreach (var command in Commands)
-                command.UpdateItem();
+                command.Enabled = enabled;
         }
 
         public bool GetChecked() => _checked;
