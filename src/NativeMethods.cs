@@ -62,12 +62,10 @@ namespace ProgramRelayFBD
                 case VariableType.Int:
                 case VariableType.Dword:
                 case VariableType.UInt16:
-                case VariableType.Bit32UNS:
                 case VariableType.Bit32INT:
                 case VariableType.Dint:
                 case VariableType.Integer:
                 case VariableType.UnsignedInteger:
-                case VariableType.Uint32:
                 case VariableType.Uint16:
                 case VariableType.U32:
                 case VariableType.Byte:

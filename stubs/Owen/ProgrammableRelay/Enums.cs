@@ -27,8 +27,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         REAL,
         [Browsable(false)]
-        Bit32UNS,
-        [Browsable(false)]
         Bit32INT,
         [Browsable(false)]
         Local,
@@ -51,19 +49,11 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         UnsignedInteger,
         [Browsable(false)]
-        Uint32,
-        [Browsable(false)]
         Uint16,
         [Browsable(false)]
         Numeric,
         [Browsable(false)]
         TCNT,
-        [Browsable(false)]
-        @int,
-        [Browsable(false)]
-        float32,
-        [Browsable(false)]
-        @bool,
         [Browsable(false)]
         Единый,
         [Browsable(false)]
@@ -209,7 +199,20 @@ namespace Owen.ProgrammableRelay
         ANALOG = Analog,
         /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
-        Auto = Bool
+        Auto = Bool,
+        /// <summary>The relay's four-byte unsigned integer, as a constant, an analog value and an integer block's pin carry it: other names of <see cref="Dword"/>, which a line corrects to its number type.</summary>
+        [Browsable(false)]
+        Uint32 = Dword,
+        [Browsable(false)]
+        Bit32UNS = Dword,
+        [Browsable(false)]
+        @int = Dword,
+        /// <summary>A constant's floating-point type: another name of <see cref="Float"/>.</summary>
+        [Browsable(false)]
+        float32 = Float,
+        /// <summary>A constant's bit type: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        @bool = Bool
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>

@@ -61,7 +61,7 @@ namespace Owen.ProgrammableRelay
                 or VariableType.BooleanVariable or VariableType.Coil or VariableType.InputStatus or VariableType.VT_BOOL or VariableType.DIGITAL => ValueKind.Bool,
             VariableType.Float or VariableType.REAL or VariableType.Real or VariableType.REALTYPE or VariableType.Float32 or VariableType.float32
                 or VariableType.FloatVar or VariableType.FloatingPoint or VariableType.Single or VariableType.FP32 or VariableType.Float4 => ValueKind.Float,
-            VariableType.Int or VariableType.@int or VariableType.Integer or VariableType.Int32 or VariableType.INT32 or VariableType.Dint
+            VariableType.Int or VariableType.Integer or VariableType.Int32 or VariableType.INT32 or VariableType.Dint
                 or VariableType.Signed32Bit or VariableType.SignedInteger or VariableType.SignedDoubleInteger or VariableType.Integer32
                 or VariableType.Bit32INT => ValueKind.Signed,
             _ => ValueKind.Unsigned,

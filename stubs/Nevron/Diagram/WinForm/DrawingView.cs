@@ -160,10 +160,29 @@ namespace Nevron.Diagram.WinForm
         public MouseButtons Button { get; internal set; }
     }
 
-    /// <summary>The tools of a view, found by name.</summary>
-    public class NToolCollection : List<NTool>
+    /// <summary>The tools of a view, found by name; a tool put in the collection works on the view.</summary>
+    public class NToolCollection : System.Collections.ObjectModel.Collection<NTool>
     {
+        private readonly NDrawingView _view;
+
+        internal NToolCollection(NDrawingView view)
+        {
+            _view = view;
+        }
+
         public NTool GetToolByName(string name) => this.FirstOrDefault(t => t.Name == name);
+
+        protected override void InsertItem(int index, NTool item)
+        {
+            item.View = _view;
+            base.InsertItem(index, item);
+        }
+
+        protected override void SetItem(int index, NTool item)
+        {
+            item.View = _view;
+            base.SetItem(index, item);
+        }
     }
 
     /// <summary>Hands the view's input to the active tool, or to each enabled tool until one takes it.</summary>
@@ -172,11 +191,12 @@ namespace Nevron.Diagram.WinForm
         internal NController(NDrawingView view)
         {
             View = view;
+            Tools = new NToolCollection(view);
         }
 
         public NDrawingView View { get; }
 
-        public NToolCollection Tools { get; } = new NToolCollection();
+        public NToolCollection Tools { get; }
 
         public NMouseInfo MouseInfo { get; } = new NMouseInfo();
 
@@ -254,7 +274,7 @@ namespace Nevron.Diagram.WinForm
             AllowDrop = true;
             Controller = new NController(this);
             Selection = new NSelection(OnNodeSelected, OnNodeDeselected);
-            Controller.Tools.AddRange(new NTool[]
+            foreach (var tool in new NTool[]
             {
                 new NContextMenuTool(),
                 new NCreateConnectorTool(),
@@ -264,8 +284,8 @@ namespace Nevron.Diagram.WinForm
                 new NMoveTool(),
                 new NDragDropTargetTool(),
                 new NKeyboardTool()
-            });
-            foreach (var tool in Controller.Tools) tool.View = this;
+            })
+                Controller.Tools.Add(tool);
         }
 
         public NDrawingDocument Document
@@ -433,9 +453,8 @@ namespace Nevron.Diagram.WinForm
         public void ReplaceTool(string name, NTool tool, bool keepEnabled = false)
         {
             var tools = Controller.Tools;
-            int index = tools.FindIndex(t => t.Name == name);
+            int index = tools.IndexOf(tools.GetToolByName(name));
             tool.Name = name;
-            tool.View = this;
             if (index < 0)
             {
                 tools.Add(tool);
@@ -541,10 +560,13 @@ namespace Nevron.Diagram.WinForm
         }
 
         private NModel _hover;
+        private bool _pressed;
+        private Action _afterMouseUp;
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
+            _pressed = true;
             Focus();
             UpdateMouseInfo(e);
             var hit = HitTestShape(Controller.MouseInfo.ScenePoint);
@@ -585,17 +607,33 @@ namespace Nevron.Diagram.WinForm
             if (hit is NShape shape) shape.OnMouseUp(new NMouseEventArgs(this, hit, e, Controller.MouseInfo.ScenePoint));
             if (hit != null) _document?.EventSinkService.OnMouseUp(hit, this, e);
             Controller.Dispatch(t => t.ProcessMouseUp(e));
+            _pressed = false;
+            var afterMouseUp = _afterMouseUp;
+            _afterMouseUp = null;
+            afterMouseUp?.Invoke();
+        }
+
+        /// <summary>Runs the action after the mouse button is released: the tools see a click after its mouse up, as in Windows, also where the click comes first (Mono).</summary>
+        private void AfterMouseUp(Action action)
+        {
+            if (_pressed) _afterMouseUp += action;
+            else action();
         }
 
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);
-            Controller.Dispatch(t => t.ProcessClick(e));
+            AfterMouseUp(() => Controller.Dispatch(t => t.ProcessClick(e)));
         }
 
         protected override void OnDoubleClick(EventArgs e)
         {
             base.OnDoubleClick(e);
+            AfterMouseUp(() => DoubleClickShape(e));
+        }
+
+        private void DoubleClickShape(EventArgs e)
+        {
             var hit = HitTestShape(Controller.MouseInfo.ScenePoint);
             (hit as NShape)?.OnDoubleClick(new NViewEventArgs(this));
             if (!Controller.Dispatch(t => t.ProcessDoubleClick(e)) && hit is NShape { Protection.InplaceEdit: false } shape && shape.Labels?.DefaultLabel is { } label)
