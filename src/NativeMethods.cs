@@ -62,7 +62,6 @@ namespace ProgramRelayFBD
                 case VariableType.Int:
                 case VariableType.Dword:
                 case VariableType.UInt16:
-                case VariableType.Bit32UNS:
                 case VariableType.Bit32INT:
                 case VariableType.Dint:
                 case VariableType.Integer:

@@ -8,18 +8,28 @@
   <CanSetTime>true</CanSetTime>
   <CanFilterInput>true</CanFilterInput>
   <CanFloat>true</CanFloat>
+  <OnlineDebugProtocolDescription>
+    <Version>1</Version>
+  </OnlineDebugProtocolDescription>
+  <TypeCalibration>TableUsing</TypeCalibration>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
   </DeviceFamily>
   <Architecture>
+    <MaxCountVariable>256</MaxCountVariable>
+    <MaxCountFB>128</MaxCountFB>
     <StorageDescriptions>
       <StorageDescription>
+        <StorageType>Rom</StorageType>
+        <Size>32768</Size>
+      </StorageDescription>
+      <StorageDescription>
         <StorageType>Input</StorageType>
-        <Size>32</Size>
+        <Size>64</Size>
       </StorageDescription>
       <StorageDescription>
         <StorageType>Output</StorageType>
-        <Size>32</Size>
+        <Size>64</Size>
       </StorageDescription>
       <StorageDescription>
         <StorageType>Ram</StorageType>

@@ -7,18 +7,17 @@ namespace Owen.ProgrammableRelay
     /// <summary>Type of a program variable; the variable table offers the members not marked [Browsable(false)].</summary>
     public enum VariableType
     {
+        /// <summary>A bit: the discrete type, which a pin built with the default type carries.</summary>
+        Bool,
         [Browsable(false)]
         Empty,
         [Browsable(false)]
         FunctionBlock,
-        [Browsable(false)]
-        Undefined,
         Int,
         [Browsable(false)]
         Dword,
         [BrowsableFloat]
         Float,
-        Bool,
         [BrowsableString]
         String,
         [Browsable(false)]
@@ -26,11 +25,7 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         REAL,
         [Browsable(false)]
-        Bit32UNS,
-        [Browsable(false)]
         Bit32INT,
-        [Browsable(false)]
-        Unknown,
         [Browsable(false)]
         Local,
         [Browsable(false)]
@@ -39,12 +34,6 @@ namespace Owen.ProgrammableRelay
         Boolean,
         [Browsable(false)]
         U32,
-        [Browsable(false)]
-        AUTO_VARIABLE,
-        [Browsable(false)]
-        DIGITAL,
-        [Browsable(false)]
-        ANALOG,
         [Browsable(false)]
         INTEGER,
         [Browsable(false)]
@@ -63,12 +52,6 @@ namespace Owen.ProgrammableRelay
         Numeric,
         [Browsable(false)]
         TCNT,
-        [Browsable(false)]
-        @int,
-        [Browsable(false)]
-        float32,
-        [Browsable(false)]
-        @bool,
         [Browsable(false)]
         Единый,
         [Browsable(false)]
@@ -197,14 +180,37 @@ namespace Owen.ProgrammableRelay
         /// <summary>A four-byte unsigned integer, as analog input and output variables are redefined to: another name of <see cref="Uint32"/>.</summary>
         [Browsable(false)]
         UnsignedInteger4 = Uint32,
+        /// <summary>The type of an untyped line, as a floating pin is reset to (-1): the pin takes the type of the line connected to it.</summary>
+        [Browsable(false)]
+        Undefined = -1,
+        [Browsable(false)]
+        AUTO_VARIABLE = Undefined,
+        [Browsable(false)]
+        Unknown = Undefined,
+        /// <summary>A discrete line's type, as two automatic pins are joined with: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        DIGITAL = Bool,
+        /// <summary>An analog line's type: another name of <see cref="Analog"/>.</summary>
+        [Browsable(false)]
+        ANALOG = Analog,
         /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         Auto = Bool,
-        /// <summary>The four-byte unsigned integer under its other names: <see cref="Int"/>, whose values take the whole uint range.</summary>
+        /// <summary>The relay's four-byte unsigned integer, as a constant, an analog value, an integer block's pin and the variables table carry it: other names of <see cref="Int"/>, whose values take the whole uint range and which a line corrects to its number type (<see cref="Dword"/> stays a type of its own, which a line corrects alike).</summary>
         [Browsable(false)]
         Uint32 = Int,
         [Browsable(false)]
         UInt32 = Int,
+        [Browsable(false)]
+        Bit32UNS = Int,
+        [Browsable(false)]
+        @int = Int,
+        /// <summary>A constant's floating-point type: another name of <see cref="Float"/>.</summary>
+        [Browsable(false)]
+        float32 = Float,
+        /// <summary>A constant's bit type: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        @bool = Bool,
         /// <summary>The two-byte unsigned integer under its other name: <see cref="Uint16"/>.</summary>
         [Browsable(false)]
         UInt16 = Uint16

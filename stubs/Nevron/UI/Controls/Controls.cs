@@ -90,6 +90,24 @@ namespace Nevron.UI.WinForm.Controls
         /// <summary>The items, added as any objects or sequences of them.</summary>
         public new NListBoxItemCollection Items { get; }
 
+        /// <summary>The selected item; for a list box item with a tag, the value it stands for (its tag).</summary>
+        public new object SelectedItem
+        {
+            get => base.SelectedItem is NListBoxItem { Tag: { } tag } ? tag : base.SelectedItem;
+            set => base.SelectedItem = value;
+        }
+
+        /// <summary>The position of the selected item; a position outside the list (e.g. before it is filled) is ignored.</summary>
+        public new int SelectedIndex
+        {
+            get => base.SelectedIndex;
+            set
+            {
+                if (value >= -1 && value < base.Items.Count)
+                    base.SelectedIndex = value;
+            }
+        }
+
         public NPalette Palette { get; } = new NPalette();
         public NListProperties ListProperties { get; } = new NListProperties();
         public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
@@ -237,10 +255,16 @@ namespace Nevron.UI.WinForm.Controls
         public object SelectedItemTag => (SelectedItem as NListBoxItem)?.Tag;
     }
 
-    /// <summary>A data grid view with a palette.</summary>
+    /// <summary>A data grid view with a palette. It paints its header cells itself: CellPainting is raised for the data cells.</summary>
     public class NDataGridView : DataGridView
     {
         public NPalette Palette { get; set; } = new NPalette();
+
+        protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
+        {
+            if (e.RowIndex >= 0 && e.ColumnIndex >= 0)
+                base.OnCellPainting(e);
+        }
 
         /// <summary>
         /// A row that code takes out of a grid bound to a binding source takes its item out of the

@@ -176,6 +176,7 @@ namespace Nevron.UI.WinForm.Docking
         internal void InsertPanel(int index, NDockingPanel panel)
         {
             panel.Host?.RemovePanel(panel);
+            panel.CloseFloatingWindow();
             panel.Host = this;
             panel.DockState = DockState.Docked;
             _panels.Insert(Math.Min(index, _panels.Count), panel);
@@ -262,7 +263,7 @@ namespace Nevron.UI.WinForm.Docking
 
         public NDockingPanel()
         {
-            Dock = DockStyle.Fill;
+            base.Dock = DockStyle.Fill;
         }
 
         public string Key { get; set; }
@@ -273,6 +274,9 @@ namespace Nevron.UI.WinForm.Docking
         public DockState PrefferedState { get; set; } = DockState.Docked;
 
         public DockState DockState { get; internal set; } = DockState.Hidden;
+
+        /// <summary>The side the panel was last docked at; the panel itself fills its place.</summary>
+        public new DockStyle Dock { get; set; } = DockStyle.None;
 
         /// <summary>Whether the panel stands anywhere (docked, auto-hidden or floating) rather than closed.</summary>
         public new bool Visible
@@ -294,6 +298,7 @@ namespace Nevron.UI.WinForm.Docking
         {
             var manager = zone.GetManager() ?? Manager;
             manager?.RegisterDockPanel(this);
+            Dock = style;
             CloseFloatingWindow();
             Host?.RemovePanel(this);
             if (zone is NDockingPanelHost host)
@@ -343,7 +348,7 @@ namespace Nevron.UI.WinForm.Docking
                     Close();
                 };
             }
-            Dock = DockStyle.Fill;
+            base.Dock = DockStyle.Fill;
             _floatingWindow.Controls.Add(this);
             Visible = true;
             DockState = DockState.Floating;
@@ -408,7 +413,8 @@ namespace Nevron.UI.WinForm.Docking
             Closed?.Invoke(this, new PanelEventArgs(this));
         }
 
-        private void CloseFloatingWindow()
+        /// <summary>Takes the panel out of its tool window, if it floats, and hides the window.</summary>
+        internal void CloseFloatingWindow()
         {
             if (_floatingWindow == null)
                 return;
