@@ -31,8 +31,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Dint,
         [Browsable(false)]
-        Boolean,
-        [Browsable(false)]
         U32,
         [Browsable(false)]
         INTEGER,
@@ -108,8 +106,6 @@ namespace Owen.ProgrammableRelay
         Type5,
         [Browsable(false)]
         Type6,
-        [Browsable(false)]
-        DWORD,
         [Browsable(false)]
         Condensed,
         [Browsable(false)]
@@ -213,7 +209,12 @@ namespace Owen.ProgrammableRelay
         @bool = Bool,
         /// <summary>The two-byte unsigned integer under its other name: <see cref="Uint16"/>.</summary>
         [Browsable(false)]
-        UInt16 = Uint16
+        UInt16 = Uint16,
+        /// <summary>The variables table's bit and integer under the names its CSV export reads them by: <see cref="Bool"/> and <see cref="Int"/>.</summary>
+        [Browsable(false)]
+        Boolean = Bool,
+        [Browsable(false)]
+        DWORD = Int
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>
