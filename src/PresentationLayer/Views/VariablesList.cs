@@ -46,6 +46,9 @@ namespace ProgramRelayFBD.PresentationLayer.Views
             components = new System.ComponentModel.Container();
 
             var presenterSource = new BindingSource(components) { presenter };
+            // Mono's BindingSource does not pass on the changes of its item's properties, so the
+            // bindings are refreshed whenever the presenter reports one.
+            presenter.PropertyChanged += (sender, args) => presenterSource.ResetBindings(false);
 
             var titleBinding = new Binding("Text", presenterSource, "ReferencesTitle", false, DataSourceUpdateMode.OnPropertyChanged)
             {
@@ -80,7 +83,7 @@ namespace ProgramRelayFBD.PresentationLayer.Views
             // The presenter gets the view only after the bindings and handlers are set up.
             _presenter.View = this;
             _splitContainer.SplitterDistance =
-                _splitContainer.Orientation == Orientation.Vertical
+                _splitContainer.Orientation == Orientation.Horizontal
                 ? (int)(_splitContainer.Height * 0.7 )
                 : _splitContainer.Width / 2;
             _splitContainer.Resize += (s, e) => SplitContainerResizing();
@@ -149,17 +152,17 @@ namespace ProgramRelayFBD.PresentationLayer.Views
 
         private void SplitContainerResizing()
         {
-            // Wider than 400 px the panes switch to Horizontal, and at 400 px or less back to
-            // Vertical. The orientation check makes each switch happen once per crossing, not on
-            // every resize.
-            if (_splitContainer.Width > 400 && _splitContainer.Orientation == Orientation.Vertical)
-            {
-                _splitContainer.Orientation = Orientation.Horizontal;
-                _splitContainer.SplitterDistance = _splitContainer.Width / 2;
-            }
-            else if (_splitContainer.Width <= 400 && _splitContainer.Orientation == Orientation.Horizontal)
+            // Wider than 400 px the panes stand side by side (Vertical), and at 400 px or less one
+            // above the other (Horizontal). The orientation check makes each switch happen once per
+            // crossing, not on every resize.
+            if (_splitContainer.Width > 400 && _splitContainer.Orientation == Orientation.Horizontal)
             {
                 _splitContainer.Orientation = Orientation.Vertical;
+                _splitContainer.SplitterDistance = _splitContainer.Width / 2;
+            }
+            else if (_splitContainer.Width <= 400 && _splitContainer.Orientation == Orientation.Vertical)
+            {
+                _splitContainer.Orientation = Orientation.Horizontal;
                 _splitContainer.SplitterDistance = (int)(_splitContainer.Height * 0.7);
             }
         }
