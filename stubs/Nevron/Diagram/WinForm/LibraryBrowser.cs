@@ -16,6 +16,9 @@ namespace Nevron.Diagram.WinForm
         {
             View = System.Windows.Forms.View.List;
             Dock = DockStyle.Fill;
+            // The details view shows the masters' names in a column of its own.
+            Columns.Add(string.Empty, 200);
+            HeaderStyle = ColumnHeaderStyle.None;
             MultiSelect = false;
             Selection = new NSelection(_ => { }, _ => { });
             Tools.Add(new NLibraryMoveTool { Name = NDWFR.ToolLibraryMove });
