@@ -45,8 +45,8 @@ namespace Nevron.Diagram
         {
         }
 
-        /// <summary>True when the node may be removed: no NodeRemoving handler cancels it.</summary>
-        public bool CanRemoveChild(INNode node) => IndexOfChild(node) >= 0 && EventSinkService.OnChildRemoving(this, node, IndexOfChild(node));
+        /// <summary>True when the node may be removed: it is a child of this document (the removing handlers are asked by the removal itself).</summary>
+        public bool CanRemoveChild(INNode node) => IndexOfChild(node) >= 0;
 
         /// <summary>The masters, in order.</summary>
         public IEnumerable<NMaster> Masters => Children(null).OfType<NMaster>();
