@@ -131,6 +131,9 @@ namespace Nevron.UI.WinForm.Docking
         {
             if (!DocumentView.TabPages.Contains(document))
                 return;
+            // The active control leaves the document first: Mono's tab control reads its stale selected index while it moves off a removed tab.
+            if (DocumentView.GetContainerControl() is ContainerControl container && document.Contains(container.ActiveControl))
+                container.ActiveControl = DocumentView;
             DocumentView.TabPages.Remove(document);
             OnDocumentClosed(new DocumentEventArgs(document));
         }
