@@ -35,10 +35,10 @@ public sealed class ComponentManagerOnlineProxy : IDisposable {
       context.Post(_ => callback(localFileName), null);
       return;
       }
-    await using var source = await LoaderOfUpdates.OpenFileAsync(path, fileName);
-    // Name chosen before the copy so the catch block can delete a partial file.
-    localFileName = GenerateTempFileName();
     try {
+      await using var source = await LoaderOfUpdates.OpenFileAsync(path, fileName);
+      // Name chosen before the copy so the catch block can delete a partial file.
+      localFileName = GenerateTempFileName();
       using var memoryStream = new MemoryStream();
       await source.CopyToAsync(memoryStream);
       await Task.Run(() => File.WriteAllBytes(localFileName, memoryStream.ToArray()));
@@ -54,11 +54,12 @@ public sealed class ComponentManagerOnlineProxy : IDisposable {
         callback(localFileName);
         }, null);
       }
-    catch (Exception) {
+    catch (Exception exception) {
       if (string.IsNullOrEmpty(localFileName) == false) {
         File.Delete(localFileName);
         }
-      throw;
+      // A failed download reaches the caller through the error callback, in the given context.
+      context.Post(_ => callbackError(exception), null);
       }
     }
 

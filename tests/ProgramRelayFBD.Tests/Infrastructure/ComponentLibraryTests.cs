@@ -15,7 +15,7 @@ namespace ProgramRelayFBD.Tests.Infrastructure
 {
     /// <summary>
     /// The component library marks the library files it converted from the old format as old; the component manager's
-    /// grids show each kind of component with its image.
+    /// grids show each kind of component with its image, and a catalog or file it cannot fetch is reported to it.
     /// </summary>
     public class ComponentLibraryTests
     {
@@ -62,6 +62,18 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             Assert.Same(typeof(ComponentTypesEnum), column.CellTemplate.ValueType);
             Assert.Same(DataGridViewComponentTypeCell.ImageDictionary[ComponentTypesEnum.Macro], DataGridViewComponentTypeCell.ImageDictionary[ComponentTypesEnum.MacroDevice]);
             Assert.Null(DataGridViewComponentTypeCell.ImageDictionary[ComponentTypesEnum.NetDevice]);
+        }
+
+        [Fact]
+        public async Task FileThatCannotBeFetched_ReachesTheErrorCallback()
+        {
+            using var proxy = new ComponentManagerOnlineProxy();
+            var outcome = new TaskCompletionSource<Exception?>();
+
+            await proxy.GetLocalFileName(Path.Combine(Path.GetTempPath(), "no-site-" + Guid.NewGuid()), "config.cfg",
+                _ => outcome.TrySetResult(null), error => outcome.TrySetResult(error), new SynchronizationContext());
+
+            Assert.IsAssignableFrom<IOException>(await outcome.Task);
         }
     }
 }
