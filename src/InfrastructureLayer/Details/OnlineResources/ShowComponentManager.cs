@@ -27,7 +27,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.OnlineResources
         }
 
         /// <summary>
-        /// The log is a read-only text that follows the log presenter's text.
+        /// The log is a read-only text that follows the log presenter's text (through its change notice, which
+        /// Mono's data bindings do not follow).
         /// </summary>
         private static Control CreateLogControl(HidingOuputLogPresenter logPresenter)
         {
@@ -36,8 +37,15 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.OnlineResources
                 Multiline = true,
                 ReadOnly = true,
                 ScrollBars = ScrollBars.Vertical,
+                Text = logPresenter.LogText
             };
-            textBox.DataBindings.Add(nameof(TextBox.Text), logPresenter, nameof(HidingOuputLogPresenter.LogText), false, DataSourceUpdateMode.Never);
+            System.ComponentModel.PropertyChangedEventHandler onChanged = (_, e) =>
+            {
+                if (e.PropertyName == nameof(HidingOuputLogPresenter.LogText))
+                    textBox.Text = logPresenter.LogText;
+            };
+            logPresenter.PropertyChanged += onChanged;
+            textBox.Disposed += (_, _) => logPresenter.PropertyChanged -= onChanged;
             return textBox;
         }
     }
