@@ -20,7 +20,7 @@ namespace RelayDevice
         private readonly List<byte> _programImage = new();
         private TimeSpan _clockOffset;
 
-        public Relay(string name, string version, string serialNumber, byte address, int analogInputs = 0)
+        public Relay(string name, string version, string serialNumber, byte address, int analogInputs = 0, int analogOutputs = 0)
         {
             Name = name;
             Address = address;
@@ -33,6 +33,9 @@ namespace RelayDevice
             Debug = new OnlineDebug(this);
             Inputs = new AnalogInputs(analogInputs, (parameter, index) => ReadParameter(ParameterFrames.NameHash(parameter), index),
                 (parameter, index, value) => WriteParameter(ParameterFrames.NameHash(parameter), index, value));
+            // The type of each analog output (pou): 1, analog.
+            for (var i = 0; i < analogOutputs; i++)
+                WriteParameter(ParameterFrames.NameHash("pou"), i, new byte[] { 0, 0, 0, 1 });
         }
 
         public object Lock { get; } = new();
@@ -51,7 +54,7 @@ namespace RelayDevice
 
         /// <summary>
         /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>, its analog inputs
-        /// the inputs of pin type Analog.
+        /// and outputs the pins of type Analog.
         /// </summary>
         public static Relay FromDescription(string tagPath, string version, string serialNumber, byte address)
         {
@@ -59,8 +62,8 @@ namespace RelayDevice
             var dev = root?.Element("Dev")?.Value;
             if (string.IsNullOrEmpty(dev))
                 throw new InvalidDataException($"{tagPath} names no device (Dev).");
-            var analogInputs = root!.Element("InputDescriptions")?.Elements("InOutDescription").Count(pin => pin.Element("PinType")?.Value == "Analog") ?? 0;
-            return new Relay(dev!, version, serialNumber, address, analogInputs);
+            int AnalogPins(string pins) => root!.Element(pins)?.Elements("InOutDescription").Count(pin => pin.Element("PinType")?.Value == "Analog") ?? 0;
+            return new Relay(dev!, version, serialNumber, address, AnalogPins("InputDescriptions"), AnalogPins("OutputDescriptions"));
         }
 
         public ushort[] ReadRegisters(int start, int count)
