@@ -83,6 +83,8 @@ namespace ProgramRelayFBD.PresentationLayer
             if (next < 0)
                 return;
             page.OnGoingToNext();
+            // A page hands what it leaves in its Tag on to the next one (the device, the measured point, ...).
+            _pages[next].Tag = page.Tag;
             ShowPage(next);
             _pages[next].OnGoneToNext();
         }

@@ -33,9 +33,13 @@ namespace RelayDevice
             Debug = new OnlineDebug(this);
             Inputs = new AnalogInputs(analogInputs, (parameter, index) => ReadParameter(ParameterFrames.NameHash(parameter), index),
                 (parameter, index, value) => WriteParameter(ParameterFrames.NameHash(parameter), index, value));
-            // The type of each analog output (pou): 1, analog.
+            // Each analog output's type (pou: 1, analog) and the coefficients of its converter (dac.a 1, dac.b 0).
             for (var i = 0; i < analogOutputs; i++)
+            {
                 WriteParameter(ParameterFrames.NameHash("pou"), i, new byte[] { 0, 0, 0, 1 });
+                WriteParameter(ParameterFrames.NameHash("dac.a"), i, BitConverter.GetBytes(1f).Reverse().ToArray());
+                WriteParameter(ParameterFrames.NameHash("dac.b"), i, new byte[4]);
+            }
         }
 
         public object Lock { get; } = new();
