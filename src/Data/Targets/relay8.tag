@@ -8,6 +8,9 @@
   <CanSetTime>true</CanSetTime>
   <CanFilterInput>true</CanFilterInput>
   <CanFloat>true</CanFloat>
+  <OnlineDebugProtocolDescription>
+    <Version>1</Version>
+  </OnlineDebugProtocolDescription>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
   </DeviceFamily>

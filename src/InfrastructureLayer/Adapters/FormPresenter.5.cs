@@ -290,6 +290,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                         .WithAggregatedExceptions();
 
                     _statusPanelIndicatorsPresenter.ShowOnlineDebugEnabled();
+
+                    // The device is polled until debugging is switched off; the switch itself returns now.
+                    _ = StartSchemeToOnlineDebug(debuggingSchemeView, cancellation.Token);
                 }
                 catch (AggregateException ex)
                 {

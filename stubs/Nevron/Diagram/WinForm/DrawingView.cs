@@ -135,19 +135,16 @@ namespace Nevron.Diagram.WinForm
     /// <summary>The part of the scene a view shows.</summary>
     public class NViewport
     {
-        internal NViewport(NRectangleF bounds, Rectangle device)
+        internal NViewport(NRectangleF bounds)
         {
             Bounds = bounds;
-            DeviceBounds = device;
         }
 
         /// <summary>The shown part in scene coordinates.</summary>
         public NRectangleF Bounds { get; }
 
-        /// <summary>The shown part in client pixels.</summary>
-        public Rectangle DeviceBounds { get; }
-
-        public Rectangle ToRectangle() => DeviceBounds;
+        /// <summary>The shown part in scene coordinates, as the shapes' bounds are compared with it.</summary>
+        public Rectangle ToRectangle() => Bounds.ToRectangle();
     }
 
     /// <summary>Where the mouse is, in device and scene coordinates.</summary>
@@ -350,7 +347,7 @@ namespace Nevron.Diagram.WinForm
         }
 
         /// <summary>The part of the scene the view shows.</summary>
-        public NViewport Viewport => new NViewport(SceneToDevice.InvertRect(new NRectangleF(ClientRectangle)), ClientRectangle);
+        public NViewport Viewport => new NViewport(SceneToDevice.InvertRect(new NRectangleF(ClientRectangle)));
 
         public event EventHandler MultiSelectionEnded;
 
