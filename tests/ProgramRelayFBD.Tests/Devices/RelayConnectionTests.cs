@@ -64,6 +64,21 @@ namespace ProgramRelayFBD.Tests.Devices
         }
 
         [Fact]
+        public void WritingAProgramChecksTheAnalogOutputsType_AndErasesRetainMemory()
+        {
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd);
+            using var device = new Device { PortName = line.ProgramEnd };
+            var communication = new ProgramRelayFBD.InfrastructureLayer.DeviceCommunication(device, new DeviceDescription());
+            communication.OpenPort();
+
+            // As the loader does before a program: an analog output's type reads back as the number its check expects,
+            // and the command that erases retain memory carries no value.
+            communication.CheckParameterValue(new Parameter("POU", typeof(TypeOutputEnum), 0, "POU", false), new[] { "2", "1" }, "not analog");
+            communication.WriteParameter(new Parameter("ret.e", typeof(void), "ret.e"), "not erased");
+        }
+
+        [Fact]
         public async Task OnlineDebuggingChecksTheProgramTheLoaderWrote_ByItsHash()
         {
             var code = Enumerable.Range(1, 21).Select(i => (byte)(i * 7)).ToArray();
