@@ -20,7 +20,7 @@ namespace RelayDevice
         private readonly List<byte> _programImage = new();
         private TimeSpan _clockOffset;
 
-        public Relay(string name, string version, string serialNumber, byte address)
+        public Relay(string name, string version, string serialNumber, byte address, int analogInputs = 0)
         {
             Name = name;
             Address = address;
@@ -31,6 +31,8 @@ namespace RelayDevice
             _parameters[(ParameterFrames.NameHash("DEV"), -1)] = codePage.GetBytes(name);
             _parameters[(ParameterFrames.NameHash("VER"), -1)] = codePage.GetBytes(version);
             Debug = new OnlineDebug(this);
+            Inputs = new AnalogInputs(analogInputs, (parameter, index) => ReadParameter(ParameterFrames.NameHash(parameter), index),
+                (parameter, index, value) => WriteParameter(ParameterFrames.NameHash(parameter), index, value));
         }
 
         public object Lock { get; } = new();
@@ -42,12 +44,15 @@ namespace RelayDevice
 
         public OnlineDebug Debug { get; }
 
+        public AnalogInputs Inputs { get; }
+
         /// <summary>Registers of the clock (read, write, zone, trigger), or null when the device has none.</summary>
         public ushort[]? ClockRegisters { get; set; }
 
         /// <summary>
-        /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>; each of its
-        /// analog outputs is of the voltage type (parameter POU, indexed among the analog outputs, is 1).
+        /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>, its analog inputs
+        /// the inputs of pin type Analog; each of its analog outputs is of the voltage type (parameter POU, indexed among the
+        /// analog outputs, is 1).
         /// </summary>
         public static Relay FromDescription(string tagPath, string version, string serialNumber, byte address)
         {
@@ -55,7 +60,8 @@ namespace RelayDevice
             var dev = root?.Element("Dev")?.Value;
             if (string.IsNullOrEmpty(dev))
                 throw new InvalidDataException($"{tagPath} names no device (Dev).");
-            var relay = new Relay(dev!, version, serialNumber, address);
+            var analogInputs = root!.Element("InputDescriptions")?.Elements("InOutDescription").Count(pin => pin.Element("PinType")?.Value == "Analog") ?? 0;
+            var relay = new Relay(dev!, version, serialNumber, address, analogInputs);
             var analogOutputs = root!.Elements("OutputDescriptions").Elements().Count(item => item.Element("PinType")?.Value == "Analog");
             for (var i = 0; i < analogOutputs; i++)
                 relay.WriteParameter(ParameterFrames.NameHash("POU"), i, new byte[] { 0, 0, 0, 1 });
@@ -100,7 +106,8 @@ namespace RelayDevice
             return true;
         }
 
-        public byte[]? ReadParameter(ushort hash, int index) => _parameters.TryGetValue((hash, index), out var value) ? value : null;
+        public byte[]? ReadParameter(ushort hash, int index) =>
+            Inputs?.Read(hash, index) ?? (_parameters.TryGetValue((hash, index), out var value) ? value : null);
 
         public void WriteParameter(ushort hash, int index, byte[] value) => _parameters[(hash, index)] = value;
 

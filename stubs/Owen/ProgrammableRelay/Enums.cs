@@ -21,13 +21,9 @@ namespace Owen.ProgrammableRelay
         [BrowsableString]
         String,
         [Browsable(false)]
-        UInt16,
-        [Browsable(false)]
         None,
         [Browsable(false)]
         REAL,
-        [Browsable(false)]
-        Bit32UNS,
         [Browsable(false)]
         Bit32INT,
         [Browsable(false)]
@@ -51,19 +47,11 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         UnsignedInteger,
         [Browsable(false)]
-        Uint32,
-        [Browsable(false)]
         Uint16,
         [Browsable(false)]
         Numeric,
         [Browsable(false)]
         TCNT,
-        [Browsable(false)]
-        @int,
-        [Browsable(false)]
-        float32,
-        [Browsable(false)]
-        @bool,
         [Browsable(false)]
         Единый,
         [Browsable(false)]
@@ -114,8 +102,6 @@ namespace Owen.ProgrammableRelay
         VT_INT16,
         [Browsable(false)]
         Int32,
-        [Browsable(false)]
-        UInt32,
         [Browsable(false)]
         Float4,
         [Browsable(false)]
@@ -209,7 +195,25 @@ namespace Owen.ProgrammableRelay
         ANALOG = Analog,
         /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
-        Auto = Bool
+        Auto = Bool,
+        /// <summary>The relay's four-byte unsigned integer, as a constant, an analog value, an integer block's pin and the variables table carry it: other names of <see cref="Int"/>, whose values take the whole uint range and which a line corrects to its number type (<see cref="Dword"/> stays a type of its own, which a line corrects alike).</summary>
+        [Browsable(false)]
+        Uint32 = Int,
+        [Browsable(false)]
+        UInt32 = Int,
+        [Browsable(false)]
+        Bit32UNS = Int,
+        [Browsable(false)]
+        @int = Int,
+        /// <summary>A constant's floating-point type: another name of <see cref="Float"/>.</summary>
+        [Browsable(false)]
+        float32 = Float,
+        /// <summary>A constant's bit type: another name of <see cref="Bool"/>.</summary>
+        [Browsable(false)]
+        @bool = Bool,
+        /// <summary>The two-byte unsigned integer under its other name: <see cref="Uint16"/>.</summary>
+        [Browsable(false)]
+        UInt16 = Uint16
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>
