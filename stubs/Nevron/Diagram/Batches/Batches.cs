@@ -48,11 +48,14 @@ namespace Nevron.Diagram.Batches
     {
         public NBatchDelete(NDocument document, NNodeList nodes) : base(document, nodes) { }
 
-        public bool CanDelete(bool record = false) => Nodes.Any(n => n.ParentNode is INElementContainer);
+        /// <summary>The nodes that may be deleted: those in a container whose protection allows it.</summary>
+        private IEnumerable<INNode> Deletable => Nodes.Where(n => n.ParentNode is INElementContainer && (n is not NModel model || !model.Protection.Delete));
+
+        public bool CanDelete(bool record = false) => Deletable.Any();
 
         public NTransactionResult Delete(bool record = false) => Run("Delete", () =>
         {
-            foreach (var node in Nodes.ToList())
+            foreach (var node in Deletable.ToList())
             {
                 if (node is NRoutableConnector connector)
                 {

@@ -555,7 +555,7 @@ namespace Nevron.Diagram.WinForm
         }
     }
 
-    /// <summary>Moves the selection with the arrow keys.</summary>
+    /// <summary>Moves the selection with the arrow keys and deletes it with the Delete key.</summary>
     public class NKeyboardTool : NTool
     {
         public NKeyboardTool()
@@ -567,6 +567,12 @@ namespace Nevron.Diagram.WinForm
 
         public override bool ProcessKeyDown(KeyEventArgs e)
         {
+            if (View.Selection.NodesCount != 0 && e.KeyCode == Keys.Delete && e.Modifiers == Keys.None)
+            {
+                var batch = new Batches.NBatchDelete(Document, new NNodeList(View.Selection.Nodes));
+                if (batch.CanDelete()) View.ProcessTransactionResult(batch.Delete());
+                return true;
+            }
             if (View.Selection.NodesCount == 0 || !IsInputKey(e.KeyCode)) return false;
             switch (e.KeyCode)
             {

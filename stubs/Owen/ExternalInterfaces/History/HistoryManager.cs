@@ -2,6 +2,7 @@
 using Nevron.Dom;
 using Owen.ExternalInterfaces.History;
 using Owen.ExternalInterfaces.Interfaces;
+using System.Windows.Forms;
 
 namespace Owen.ExternalInterfaces
 {
@@ -74,12 +75,33 @@ namespace Owen.ExternalInterfaces
             }
         }
 
-        /// <summary>Opens a transaction: what is recorded until <see cref="Commit"/> is undone as one step.</summary>
+        /// <summary>
+        /// Opens a transaction: what is recorded until <see cref="Commit"/> is undone as one step. A transaction that its opener
+        /// leaves open ends with the user's action: it is committed once the program is idle with no mouse button held.
+        /// </summary>
         public void StartTransaction(GroupAction group)
         {
-            if (Recorded)
+            if (!Recorded)
             {
-                _groups.Push(group);
+                return;
+            }
+            if (!StartedGroup)
+            {
+                Application.Idle += CommitWhenActionEnds;
+            }
+            _groups.Push(group);
+        }
+
+        private void CommitWhenActionEnds(object sender, EventArgs e)
+        {
+            if (Control.MouseButtons != MouseButtons.None)
+            {
+                return;
+            }
+            Application.Idle -= CommitWhenActionEnds;
+            while (StartedGroup)
+            {
+                Commit();
             }
         }
 
