@@ -10,8 +10,6 @@ namespace Owen.ProgrammableRelay
         /// <summary>A bit: the discrete type, which a pin built with the default type carries.</summary>
         Bool,
         [Browsable(false)]
-        Empty,
-        [Browsable(false)]
         FunctionBlock,
         Int,
         [Browsable(false)]
@@ -191,6 +189,9 @@ namespace Owen.ProgrammableRelay
         AUTO_VARIABLE = Undefined,
         [Browsable(false)]
         Unknown = Undefined,
+        /// <summary>The type of the empty variable, which leaves the lines of its element untyped: another name of <see cref="Undefined"/>.</summary>
+        [Browsable(false)]
+        Empty = Undefined,
         /// <summary>A discrete line's type, as two automatic pins are joined with: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         DIGITAL = Bool,
