@@ -8,7 +8,7 @@ namespace Owen.ExternalInterfaces
 {
     /// <summary>
     /// Shows a value holder (an object with Value, MinValue, MaxValue and SetValue, such as the elements' value
-    /// properties) as its value, and takes a typed text into the holder through its SetValue, which checks the range.
+    /// properties) as its value, and takes a typed text into a copy of the holder through its SetValue, which checks the range.
     /// </summary>
     public class ValueTypeConverter : TypeConverter
     {
@@ -24,8 +24,10 @@ namespace Owen.ExternalInterfaces
             {
                 return base.ConvertFrom(context, culture, value);
             }
-            var holder = context?.PropertyDescriptor?.GetValue(context.Instance)
+            var shown = context?.PropertyDescriptor?.GetValue(context.Instance)
                 ?? throw new NotSupportedException("The value holder to set is unknown.");
+            // A copy takes the value, so that the grid sees a new value and hands it to the property's setter.
+            var holder = shown is ICloneable cloneable ? cloneable.Clone() : shown;
             var setValue = holder.GetType().GetMethod("SetValue", BindingFlags.Instance | BindingFlags.Public, null, new[] { typeof(object) }, null)
                 ?? throw new NotSupportedException($"'{holder.GetType().Name}' has no SetValue method.");
             bool accepted;
