@@ -769,7 +769,8 @@ namespace ProgramRelayFBD
             prim = (NTextPrimitive)Primitives.GetChildByName("TextPrimitive");
             if (prim != null)
                 return prim;
-            return null;
+            // A functional block shows its title in its identifier primitive.
+            return (NTextPrimitive)Primitives.GetChildByName(NameIdentificatorPrimitive);
 		}
 
 	    protected virtual void Dispose(bool disposing)

@@ -117,13 +117,17 @@ namespace Nevron.Diagram
             PropertyChanging = null;
         }
 
-        /// <summary>A deep copy with the same unique ids.</summary>
+        /// <summary>A deep copy with the same unique ids: the children are copied, and so is each cloneable value that a derived class keeps.</summary>
         public virtual object Clone()
         {
             var clone = (NDiagramElement)MemberwiseClone();
             clone.ClearEventListeners();
             clone.SetParent(null);
             clone.CloneChildren(this, null);
+            for (var type = GetType(); type.Assembly != typeof(NDiagramElement).Assembly; type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsNotSerialized && field.GetValue(this) is ICloneable value and not string and not Array and not Delegate and not INNode)
+                        field.SetValue(clone, value.Clone());
             return clone;
         }
 
