@@ -598,6 +598,8 @@ namespace Nevron.Diagram.WinForm
         public override bool ProcessMouseUp(MouseEventArgs e)
         {
             if (e.Button != MouseButtons.Right) return false;
+            // The view lets the mouse go first, as it does once a button is up: a menu shown while the view holds it gets no click.
+            View.Capture = false;
             ShowContextMenu();
             return true;
         }

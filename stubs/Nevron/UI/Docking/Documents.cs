@@ -83,7 +83,9 @@ namespace Nevron.UI.WinForm.Docking
             closeItem.Click += (_, _) => CloseActiveDocument();
             view.ContextMenuStrip = new ContextMenuStrip();
             view.ContextMenuStrip.Items.Add(closeItem);
-            view.ContextMenuStrip.Opening += (_, e) => e.Cancel = ActiveDocument == null || manager.DocumentStyle.StripButtons == DocumentStripButtons.None;
+            // The menu belongs to the tab headers: a right click inside a document (which Windows Forms passes up) opens none.
+            view.ContextMenuStrip.Opening += (_, e) => e.Cancel = ActiveDocument == null || manager.DocumentStyle.StripButtons == DocumentStripButtons.None ||
+                                                             !Enumerable.Range(0, view.TabCount).Any(i => view.GetTabRect(i).Contains(view.PointToClient(Control.MousePosition)));
             view.MouseUp += (_, e) =>
             {
                 if (e.Button != MouseButtons.Middle)
