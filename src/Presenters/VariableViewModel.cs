@@ -88,6 +88,16 @@ namespace ProgramRelayFBD.Presenters
         }
 
         /// <summary>
+        /// Whether the row shows <paramref name="variable"/>.
+        /// </summary>
+        internal bool Shows(BaseVariable variable) => ReferenceEquals(_variable, variable);
+
+        /// <summary>
+        /// Shows the variable's value again, once the simulator has written it.
+        /// </summary>
+        internal void RefreshValue() => OnPropertyChanged(nameof(Value));
+
+        /// <summary>
         /// Writes the pending value to the simulated variable.
         /// </summary>
         internal void CommitNewValue()

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.Presenters
@@ -20,6 +22,12 @@ namespace ProgramRelayFBD.Presenters
         private const int ValueColumnIndex = 1;
 
         private ProgramCode _program;
+        private IDisposable _valueChangedHandler;
+
+        /// <summary>
+        /// The thread of the grid that shows the list, on which the rows report their new values.
+        /// </summary>
+        private readonly SynchronizationContext _context = SynchronizationContext.Current;
 
         public VariablesWatchViewModel()
         {
@@ -71,6 +79,8 @@ namespace ProgramRelayFBD.Presenters
         internal void Reset()
         {
             _program = null;
+            _valueChangedHandler?.Dispose();
+            _valueChangedHandler = null;
             foreach (var variableViewModel in SourceVariables)
             {
                 variableViewModel.ValueChanged -= OnVariableValueChanged;
@@ -86,6 +96,9 @@ namespace ProgramRelayFBD.Presenters
         {
             Reset();
             _program = program;
+            // The simulator writes the variables on its own thread; each watched one shows its new value.
+            _valueChangedHandler = DomainEvents.RegisterHandler<VariableValueChangedEvent>(ev =>
+                _context?.Post(_ => SourceVariables.Where(item => item.Shows(ev.Variable)).ToList().ForEach(item => item.RefreshValue()), null));
             AddVariableDescriptors(variableDescriptors);
         }
 
