@@ -97,6 +97,17 @@ namespace Nevron.UI.WinForm.Controls
             set => base.SelectedItem = value;
         }
 
+        /// <summary>The position of the selected item; a position outside the list (e.g. before it is filled) is ignored.</summary>
+        public new int SelectedIndex
+        {
+            get => base.SelectedIndex;
+            set
+            {
+                if (value >= -1 && value < base.Items.Count)
+                    base.SelectedIndex = value;
+            }
+        }
+
         public NPalette Palette { get; } = new NPalette();
         public NListProperties ListProperties { get; } = new NListProperties();
         public NButtonProperties ButtonProperties { get; } = new NButtonProperties();
@@ -253,6 +264,30 @@ namespace Nevron.UI.WinForm.Controls
         {
             if (e.RowIndex >= 0 && e.ColumnIndex >= 0)
                 base.OnCellPainting(e);
+        }
+
+        /// <summary>
+        /// Shows a combo box cell's value as the display member of its column's matching item, as
+        /// the framework's grid does (Mono's grid shows the value's own text).
+        /// </summary>
+        protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
+        {
+            base.OnCellFormatting(e);
+            if (e.FormattingApplied || e.RowIndex < 0 || e.ColumnIndex < 0 || e.Value == null
+                || Columns[e.ColumnIndex] is not DataGridViewComboBoxColumn { DataSource: IList items } column
+                || string.IsNullOrEmpty(column.DisplayMember) || string.IsNullOrEmpty(column.ValueMember))
+                return;
+
+            foreach (var item in items)
+            {
+                var properties = TypeDescriptor.GetProperties(item);
+                if (Equals(properties[column.ValueMember]?.GetValue(item), e.Value))
+                {
+                    e.Value = properties[column.DisplayMember]?.GetValue(item);
+                    e.FormattingApplied = true;
+                    return;
+                }
+            }
         }
     }
 
