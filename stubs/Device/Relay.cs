@@ -20,7 +20,7 @@ namespace RelayDevice
         private readonly List<byte> _programImage = new();
         private TimeSpan _clockOffset;
 
-        public Relay(string name, string version, string serialNumber, byte address, int analogInputs = 0)
+        public Relay(string name, string version, string serialNumber, byte address, int analogInputs = 0, int analogOutputs = 0)
         {
             Name = name;
             Address = address;
@@ -33,6 +33,13 @@ namespace RelayDevice
             Debug = new OnlineDebug(this);
             Inputs = new AnalogInputs(analogInputs, (parameter, index) => ReadParameter(ParameterFrames.NameHash(parameter), index),
                 (parameter, index, value) => WriteParameter(ParameterFrames.NameHash(parameter), index, value));
+            // Each analog output's type (pou: 1, analog) and the coefficients of its converter (dac.a 1, dac.b 0).
+            for (var i = 0; i < analogOutputs; i++)
+            {
+                WriteParameter(ParameterFrames.NameHash("pou"), i, new byte[] { 0, 0, 0, 1 });
+                WriteParameter(ParameterFrames.NameHash("dac.a"), i, BitConverter.GetBytes(1f).Reverse().ToArray());
+                WriteParameter(ParameterFrames.NameHash("dac.b"), i, new byte[4]);
+            }
         }
 
         public object Lock { get; } = new();
@@ -51,8 +58,7 @@ namespace RelayDevice
 
         /// <summary>
         /// A relay described by a device-description file (<c>*.tag</c>): its name is the file's <c>Dev</c>, its analog inputs
-        /// the inputs of pin type Analog; each of its analog outputs is of the voltage type (parameter POU, indexed among the
-        /// analog outputs, is 1).
+        /// and outputs the pins of type Analog.
         /// </summary>
         public static Relay FromDescription(string tagPath, string version, string serialNumber, byte address)
         {
@@ -60,12 +66,8 @@ namespace RelayDevice
             var dev = root?.Element("Dev")?.Value;
             if (string.IsNullOrEmpty(dev))
                 throw new InvalidDataException($"{tagPath} names no device (Dev).");
-            var analogInputs = root!.Element("InputDescriptions")?.Elements("InOutDescription").Count(pin => pin.Element("PinType")?.Value == "Analog") ?? 0;
-            var relay = new Relay(dev!, version, serialNumber, address, analogInputs);
-            var analogOutputs = root!.Elements("OutputDescriptions").Elements().Count(item => item.Element("PinType")?.Value == "Analog");
-            for (var i = 0; i < analogOutputs; i++)
-                relay.WriteParameter(ParameterFrames.NameHash("POU"), i, new byte[] { 0, 0, 0, 1 });
-            return relay;
+            int AnalogPins(string pins) => root!.Element(pins)?.Elements("InOutDescription").Count(pin => pin.Element("PinType")?.Value == "Analog") ?? 0;
+            return new Relay(dev!, version, serialNumber, address, AnalogPins("InputDescriptions"), AnalogPins("OutputDescriptions"));
         }
 
         public ushort[] ReadRegisters(int start, int count)
