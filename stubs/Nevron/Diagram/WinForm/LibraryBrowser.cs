@@ -16,8 +16,6 @@ namespace Nevron.Diagram.WinForm
         {
             View = System.Windows.Forms.View.List;
             Dock = DockStyle.Fill;
-            // The details view shows the masters' names in a column of its own.
-            Columns.Add(string.Empty, 200);
             HeaderStyle = ColumnHeaderStyle.None;
             MultiSelect = false;
             Selection = new NSelection(_ => { }, _ => { });
@@ -45,6 +43,15 @@ namespace Nevron.Diagram.WinForm
             int index = Tools.FindIndex(t => t.Name == name);
             if (index < 0) Tools.Add(tool);
             else Tools[index] = tool;
+        }
+
+        /// <summary>Shows the masters in the view; the details view lists their names in a column of its own.</summary>
+        public void ShowAs(View view)
+        {
+            Columns.Clear();
+            if (view == System.Windows.Forms.View.Details)
+                Columns.Add(string.Empty, Math.Max(ClientSize.Width, 200));
+            View = view;
         }
 
         /// <summary>Shows the document's masters again.</summary>
@@ -138,12 +145,14 @@ namespace Nevron.Diagram.WinForm
             set
             {
                 _viewStyle = value;
-                var view = value == LibraryViewStyle.Detail ? System.Windows.Forms.View.Details : value == LibraryViewStyle.Thumbnail ? System.Windows.Forms.View.LargeIcon : System.Windows.Forms.View.List;
-                foreach (var band in _bands) band.View.View = view;
+                foreach (var band in _bands) band.View.ShowAs(ToView(value));
             }
         }
 
         private LibraryViewStyle _viewStyle = LibraryViewStyle.List;
+
+        private static View ToView(LibraryViewStyle style) => style == LibraryViewStyle.Detail ? System.Windows.Forms.View.Details
+            : style == LibraryViewStyle.Thumbnail ? System.Windows.Forms.View.LargeIcon : System.Windows.Forms.View.List;
 
         public NPalette Palette { get; } = new NPalette();
 
@@ -195,6 +204,7 @@ namespace Nevron.Diagram.WinForm
         public NLibraryGroup OpenLibraryGroup(NLibraryDocument document)
         {
             var group = new NLibraryGroup(document);
+            group.View.ShowAs(ToView(_viewStyle));
             _bands.Add(group);
             var button = new Button { Text = group.Text, AutoSize = true, Tag = group };
             button.Click += (s, e) => SelectedIndex = _bands.IndexOf(group);
