@@ -124,11 +124,25 @@ namespace Nevron.UI.WinForm.Controls
         void INCommandOwner.RebuildItems() => NCommandCollection.FillItems(Strip.Items, Commands, true);
 
         /// <summary>Shows the menu at a point of the screen and returns when it has closed.</summary>
-        public void Show(Point screenPosition)
+        public void Show(Point screenPosition) => Show(null, screenPosition);
+
+        /// <summary>
+        /// Shows the menu for an owner at a point of the screen and returns when it has closed; a menu owned by a control of a
+        /// modal dialog takes the clicks that the dialog lets through.
+        /// </summary>
+        public void Show(object owner, Point screenPosition)
         {
             if (Commands.Count == 0)
                 return;
-            Strip.Show(screenPosition);
+            if (owner is Control control && control.IsHandleCreated)
+            {
+                // A menu shown from a mouse handler of the owner, or of a control in it, gets the clicks that the control's
+                // capture of the mouse would keep.
+                ReleaseCapture(control);
+                Strip.Show(control, control.PointToClient(screenPosition));
+            }
+            else
+                Strip.Show(screenPosition);
             while (Strip.Visible && !Strip.IsDisposed)
             {
                 Application.DoEvents();
@@ -137,8 +151,12 @@ namespace Nevron.UI.WinForm.Controls
             Application.DoEvents();
         }
 
-        /// <summary>Shows the menu for an owner at a point of the screen and returns when it has closed.</summary>
-        public void Show(object owner, Point screenPosition) => Show(screenPosition);
+        private static void ReleaseCapture(Control control)
+        {
+            control.Capture = false;
+            foreach (Control child in control.Controls)
+                ReleaseCapture(child);
+        }
 
         protected override void Dispose(bool disposing)
         {
