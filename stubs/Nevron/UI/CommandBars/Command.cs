@@ -66,7 +66,11 @@ namespace Nevron.UI.WinForm.Controls
                     _context.Properties.Changed += OnPropertiesChanged;
                     _context.Commands.Add(this);
                 }
-                UpdateItem();
+                // A command with children placed before it got its context is shown again, as a split button.
+                if (_context != null && Item is ToolStripDropDownButton && Commands.Count > 0)
+                    Owner?.RebuildItems();
+                else
+                    UpdateItem();
             }
         }
 
@@ -121,7 +125,7 @@ namespace Nevron.UI.WinForm.Controls
             if (!IsEnabled())
                 return;
             OnClick(new CommandEventArgs(this));
-            _context?.Execute();
+            _context?.RaiseExecuted();
         }
 
         protected virtual void OnClick(CommandEventArgs e) => Click?.Invoke(this, e);
@@ -135,8 +139,8 @@ namespace Nevron.UI.WinForm.Controls
             UpdateItem();
         }
 
-        /// <summary>Whether the command and its context are enabled.</summary>
-        internal bool IsEnabled() => _enabled && (_context?.GetEnabled() ?? true);
+        /// <summary>Whether the command is enabled: enabling or disabling its context sets it, and it may be set after.</summary>
+        internal bool IsEnabled() => _enabled;
 
         /// <summary>Makes the item that shows the command in a menu or on a toolbar.</summary>
         internal ToolStripItem CreateItem(bool inMenu)
@@ -173,13 +177,34 @@ namespace Nevron.UI.WinForm.Controls
                 button.Click += (_, _) => PerformClick();
                 return button;
             }
-            if (Properties.ShowArrowStyle == ShowArrowStyle.Separate)
+            // A command that runs its context's action shows it on the button and its children behind a separate arrow.
+            if (Properties.ShowArrowStyle == ShowArrowStyle.Separate || _context != null)
             {
-                var split = new ToolStripSplitButton();
+                var split = new SplitButton();
                 split.ButtonClick += (_, _) => PerformClick();
                 return split;
             }
             return new ToolStripDropDownButton();
+        }
+
+        /// <summary>A split button that tells its button part from its arrow by where on the item it is pressed (Mono's compares the point on the item with the item's place on the bar).</summary>
+        private sealed class SplitButton : ToolStripSplitButton
+        {
+            private bool OnButtonPart(MouseEventArgs e) => e.X < Width - DropDownButtonWidth;
+
+            protected override void OnMouseDown(MouseEventArgs e)
+            {
+                if (!OnButtonPart(e))
+                    base.OnMouseDown(e);
+            }
+
+            protected override void OnClick(EventArgs e)
+            {
+                if (e is MouseEventArgs mouse && OnButtonPart(mouse))
+                    OnButtonClick(EventArgs.Empty);
+                else
+                    base.OnClick(e);
+            }
         }
 
         /// <summary>Shows the command's current properties and state on its item.</summary>

@@ -241,6 +241,9 @@ namespace Nevron.UI.WinForm.Controls
                 OnExecuted(new CommandContextEventArgs(this));
         }
 
+        /// <summary>Runs the Executed handlers for a click on an enabled command of the context.</summary>
+        internal void RaiseExecuted() => OnExecuted(new CommandContextEventArgs(this));
+
         protected virtual void OnExecuted(CommandContextEventArgs e) => Executed?.Invoke(this, e);
     }
 
