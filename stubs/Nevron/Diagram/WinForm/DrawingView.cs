@@ -602,6 +602,8 @@ namespace Nevron.Diagram.WinForm
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
+            // The button is up: the mouse goes free before the tools act, so a menu or dialog that a tool shows gets it.
+            Capture = false;
             UpdateMouseInfo(e);
             var hit = HitTestShape(Controller.MouseInfo.ScenePoint);
             if (hit is NShape shape) shape.OnMouseUp(new NMouseEventArgs(this, hit, e, Controller.MouseInfo.ScenePoint));
