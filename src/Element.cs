@@ -769,8 +769,7 @@ namespace ProgramRelayFBD
             prim = (NTextPrimitive)Primitives.GetChildByName("TextPrimitive");
             if (prim != null)
                 return prim;
-            // A functional block shows its title in its identifier primitive.
-            return (NTextPrimitive)Primitives.GetChildByName(NameIdentificatorPrimitive);
+            return null;
 		}
 
 	    protected virtual void Dispose(bool disposing)

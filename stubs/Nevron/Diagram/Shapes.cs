@@ -99,6 +99,15 @@ namespace Nevron.Diagram
     [Serializable]
     public abstract class NPrimitiveModel : NModel
     {
+        private string _name;
+
+        /// <summary>The primitive's name; one not named yet is named after its type, without the library's N (a text primitive is "TextPrimitive").</summary>
+        public override string Name
+        {
+            get => _name ??= GetType().Name.StartsWith("N") ? GetType().Name.Substring(1) : GetType().Name;
+            set => _name = value;
+        }
+
         /// <summary>Where the figure starts; a box starts at its top left corner.</summary>
         public virtual NPointF StartPoint
         {

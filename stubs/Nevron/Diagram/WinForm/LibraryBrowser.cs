@@ -52,10 +52,11 @@ namespace Nevron.Diagram.WinForm
             foreach (var master in _document.Masters) Items.Add(new ListViewItem(master.Name ?? string.Empty) { Tag = master, ToolTipText = master.Prompt });
         }
 
+        /// <summary>The selection follows the selected items before the view tells of the change.</summary>
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
-            base.OnSelectedIndexChanged(e);
             Selection.SingleSelect(new NNodeList(SelectedItems.Cast<ListViewItem>().Select(i => (INNode)i.Tag)));
+            base.OnSelectedIndexChanged(e);
         }
 
         protected override void OnItemDrag(ItemDragEventArgs e)
