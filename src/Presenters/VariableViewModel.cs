@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.MVP;
 
@@ -8,7 +9,7 @@ namespace ProgramRelayFBD.Presenters
     /// One row of the variables watch list: the variable, its simulated value and its type. A value
     /// typed by the user is kept pending until the simulator commits it before its next step.
     /// </summary>
-    internal sealed class VariableViewModel : BaseViewModel
+    internal sealed class VariableViewModel : BaseViewModel, IVariableDescriptorContainer
     {
         private BaseVariableInfo _infoVariable;
         private BaseVariable _variable;
@@ -86,6 +87,14 @@ namespace ProgramRelayFBD.Presenters
             Program = program;
             _variable = program == null ? null : _infoVariable.GetRealVariable(program);
         }
+
+        /// <summary>
+        /// The watched variable, which the variable picker of the row starts from.
+        /// </summary>
+        public IEnumerable<IVariableDescriptor> GetVariableDescriptors() => new IVariableDescriptor[] { _infoVariable };
+
+        public void SetVariableDescriptor(string propertyName, IVariableDescriptor variableDescriptor) =>
+            InfoVariable = (BaseVariableInfo)variableDescriptor;
 
         /// <summary>
         /// Whether the row shows <paramref name="variable"/>.

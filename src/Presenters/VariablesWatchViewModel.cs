@@ -32,6 +32,7 @@ namespace ProgramRelayFBD.Presenters
         public VariablesWatchViewModel()
         {
             SourceVariables = new SourceList<VariableViewModel>();
+            AddNewVariableViewModel();
         }
 
         /// <summary>
@@ -46,7 +47,7 @@ namespace ProgramRelayFBD.Presenters
         /// </summary>
         public void AddNewVariableViewModel()
         {
-            Add(EmptyVariableInfo.Instance);
+            Add(EmptyVariableInfo.Instance, SourceVariables.Count);
         }
 
         public bool IsVariableDescriptorCell(DataGridViewCell cell)
@@ -74,7 +75,7 @@ namespace ProgramRelayFBD.Presenters
         }
 
         /// <summary>
-        /// Empties the list; the program that was simulated is gone.
+        /// Empties the list but for the row to choose a variable in; the program that was simulated is gone.
         /// </summary>
         internal void Reset()
         {
@@ -86,6 +87,7 @@ namespace ProgramRelayFBD.Presenters
                 variableViewModel.ValueChanged -= OnVariableValueChanged;
             }
             SourceVariables.Clear();
+            AddNewVariableViewModel();
         }
 
         /// <summary>
@@ -96,6 +98,7 @@ namespace ProgramRelayFBD.Presenters
         {
             Reset();
             _program = program;
+            SourceVariables.ToList().ForEach(item => item.Bind(program));
             // The simulator writes the variables on its own thread; each watched one shows its new value.
             _valueChangedHandler = DomainEvents.RegisterHandler<VariableValueChangedEvent>(ev =>
                 _context?.Post(_ => SourceVariables.Where(item => item.Shows(ev.Variable)).ToList().ForEach(item => item.RefreshValue()), null));
@@ -109,16 +112,17 @@ namespace ProgramRelayFBD.Presenters
         {
             foreach (var variableDescriptor in variableDescriptors)
             {
+                // The row to choose a variable in stays the last one.
                 if (SourceVariables.All(item => item.InfoVariable.UniqueId != variableDescriptor.UniqueId))
-                    Add(variableDescriptor);
+                    Add(variableDescriptor, SourceVariables.Count(item => !(item.InfoVariable is EmptyVariableInfo)));
             }
         }
 
-        private void Add(BaseVariableInfo variableDescriptor)
+        private void Add(BaseVariableInfo variableDescriptor, int index)
         {
             var variableViewModel = new VariableViewModel(variableDescriptor, _program);
             variableViewModel.ValueChanged += OnVariableValueChanged;
-            SourceVariables.Add(variableViewModel);
+            SourceVariables.Insert(index, variableViewModel);
         }
 
         private void OnVariableValueChanged(object sender, EventArgs e)

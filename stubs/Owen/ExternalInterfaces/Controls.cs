@@ -56,6 +56,8 @@ namespace Owen.ExternalInterfaces
             : base(new VariableDescriptorCell())
         {
             PresenterFactory = presenterFactory;
+            // The variable is picked, not typed.
+            ReadOnly = true;
         }
 
         public ILabelButtonEditingPresenterFactory PresenterFactory { get; }
@@ -70,7 +72,7 @@ namespace Owen.ExternalInterfaces
             return value is IVariableDescriptor variable ? variable.NameVariable : value?.ToString() ?? string.Empty;
         }
 
-        /// <summary>Lets the user pick the variable of the row through the column's presenter.</summary>
+        /// <summary>Lets the user pick the variable of the row through the column's presenter; the cell takes the one picked.</summary>
         protected override void OnDoubleClick(DataGridViewCellEventArgs e)
         {
             base.OnDoubleClick(e);
@@ -78,8 +80,10 @@ namespace Owen.ExternalInterfaces
                 return;
             var presenter = column.PresenterFactory.Create(item);
             presenter.DataBoundItem = item;
+            var value = presenter.Value;
             presenter.SelectNewValue();
-            DataGridView.InvalidateCell(this);
+            if (!ReferenceEquals(presenter.Value, value))
+                DataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = presenter.Value;
         }
     }
 }
