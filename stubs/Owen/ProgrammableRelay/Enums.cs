@@ -10,8 +10,6 @@ namespace Owen.ProgrammableRelay
         /// <summary>A bit: the discrete type, which a pin built with the default type carries.</summary>
         Bool,
         [Browsable(false)]
-        Empty,
-        [Browsable(false)]
         FunctionBlock,
         Int,
         [Browsable(false)]
@@ -30,8 +28,6 @@ namespace Owen.ProgrammableRelay
         Local,
         [Browsable(false)]
         Dint,
-        [Browsable(false)]
-        Boolean,
         [Browsable(false)]
         U32,
         [Browsable(false)]
@@ -109,8 +105,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Type6,
         [Browsable(false)]
-        DWORD,
-        [Browsable(false)]
         Condensed,
         [Browsable(false)]
         Long,
@@ -187,6 +181,9 @@ namespace Owen.ProgrammableRelay
         AUTO_VARIABLE = Undefined,
         [Browsable(false)]
         Unknown = Undefined,
+        /// <summary>The type of the empty variable, which leaves the lines of its element untyped: another name of <see cref="Undefined"/>.</summary>
+        [Browsable(false)]
+        Empty = Undefined,
         /// <summary>A discrete line's type, as two automatic pins are joined with: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         DIGITAL = Bool,
@@ -213,7 +210,12 @@ namespace Owen.ProgrammableRelay
         @bool = Bool,
         /// <summary>The two-byte unsigned integer under its other name: <see cref="Uint16"/>.</summary>
         [Browsable(false)]
-        UInt16 = Uint16
+        UInt16 = Uint16,
+        /// <summary>The variables table's bit and integer under the names its CSV export reads them by: <see cref="Bool"/> and <see cref="Int"/>.</summary>
+        [Browsable(false)]
+        Boolean = Bool,
+        [Browsable(false)]
+        DWORD = Int
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>
