@@ -52,12 +52,8 @@ namespace Nevron.UI.WinForm.Controls
             set => ButtonProperties.TooltipInfo.ContentText = value;
         }
 
-        /// <summary>Whether the button takes the focus when it is clicked.</summary>
-        public bool Selectable
-        {
-            get => GetStyle(ControlStyles.Selectable);
-            set => SetStyle(ControlStyles.Selectable, value);
-        }
+        /// <summary>Whether the button shows itself selected; it takes the focus when it is clicked either way, as the time panel's drag needs.</summary>
+        public bool Selectable { get; set; } = true;
     }
 
     /// <summary>A check box with a palette.</summary>
