@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
 
 namespace ProgramRelayFBD.Presenters
@@ -20,10 +22,17 @@ namespace ProgramRelayFBD.Presenters
         private const int ValueColumnIndex = 1;
 
         private ProgramCode _program;
+        private IDisposable _valueChangedHandler;
+
+        /// <summary>
+        /// The thread of the grid that shows the list, on which the rows report their new values.
+        /// </summary>
+        private readonly SynchronizationContext _context = SynchronizationContext.Current;
 
         public VariablesWatchViewModel()
         {
             SourceVariables = new SourceList<VariableViewModel>();
+            AddNewVariableViewModel();
         }
 
         /// <summary>
@@ -38,7 +47,7 @@ namespace ProgramRelayFBD.Presenters
         /// </summary>
         public void AddNewVariableViewModel()
         {
-            Add(EmptyVariableInfo.Instance);
+            Add(EmptyVariableInfo.Instance, SourceVariables.Count);
         }
 
         public bool IsVariableDescriptorCell(DataGridViewCell cell)
@@ -66,16 +75,19 @@ namespace ProgramRelayFBD.Presenters
         }
 
         /// <summary>
-        /// Empties the list; the program that was simulated is gone.
+        /// Empties the list but for the row to choose a variable in; the program that was simulated is gone.
         /// </summary>
         internal void Reset()
         {
             _program = null;
+            _valueChangedHandler?.Dispose();
+            _valueChangedHandler = null;
             foreach (var variableViewModel in SourceVariables)
             {
                 variableViewModel.ValueChanged -= OnVariableValueChanged;
             }
             SourceVariables.Clear();
+            AddNewVariableViewModel();
         }
 
         /// <summary>
@@ -86,6 +98,10 @@ namespace ProgramRelayFBD.Presenters
         {
             Reset();
             _program = program;
+            SourceVariables.ToList().ForEach(item => item.Bind(program));
+            // The simulator writes the variables on its own thread; each watched one shows its new value.
+            _valueChangedHandler = DomainEvents.RegisterHandler<VariableValueChangedEvent>(ev =>
+                _context?.Post(_ => SourceVariables.Where(item => item.Shows(ev.Variable)).ToList().ForEach(item => item.RefreshValue()), null));
             AddVariableDescriptors(variableDescriptors);
         }
 
@@ -96,16 +112,17 @@ namespace ProgramRelayFBD.Presenters
         {
             foreach (var variableDescriptor in variableDescriptors)
             {
+                // The row to choose a variable in stays the last one.
                 if (SourceVariables.All(item => item.InfoVariable.UniqueId != variableDescriptor.UniqueId))
-                    Add(variableDescriptor);
+                    Add(variableDescriptor, SourceVariables.Count(item => !(item.InfoVariable is EmptyVariableInfo)));
             }
         }
 
-        private void Add(BaseVariableInfo variableDescriptor)
+        private void Add(BaseVariableInfo variableDescriptor, int index)
         {
             var variableViewModel = new VariableViewModel(variableDescriptor, _program);
             variableViewModel.ValueChanged += OnVariableValueChanged;
-            SourceVariables.Add(variableViewModel);
+            SourceVariables.Insert(index, variableViewModel);
         }
 
         private void OnVariableValueChanged(object sender, EventArgs e)

@@ -19,8 +19,6 @@ namespace Owen.ProgrammableRelay
         [BrowsableString]
         String,
         [Browsable(false)]
-        UInt16,
-        [Browsable(false)]
         None,
         [Browsable(false)]
         REAL,
@@ -30,8 +28,6 @@ namespace Owen.ProgrammableRelay
         Local,
         [Browsable(false)]
         Dint,
-        [Browsable(false)]
-        Boolean,
         [Browsable(false)]
         U32,
         [Browsable(false)]
@@ -103,15 +99,11 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Int32,
         [Browsable(false)]
-        UInt32,
-        [Browsable(false)]
         Float4,
         [Browsable(false)]
         Type5,
         [Browsable(false)]
         Type6,
-        [Browsable(false)]
-        DWORD,
         [Browsable(false)]
         Condensed,
         [Browsable(false)]
@@ -201,19 +193,29 @@ namespace Owen.ProgrammableRelay
         /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         Auto = Bool,
-        /// <summary>The relay's four-byte unsigned integer, as a constant, an analog value and an integer block's pin carry it: other names of <see cref="Dword"/>, which a line corrects to its number type.</summary>
+        /// <summary>The relay's four-byte unsigned integer, as a constant, an analog value, an integer block's pin and the variables table carry it: other names of <see cref="Int"/>, whose values take the whole uint range and which a line corrects to its number type (<see cref="Dword"/> stays a type of its own, which a line corrects alike).</summary>
         [Browsable(false)]
-        Uint32 = Dword,
+        Uint32 = Int,
         [Browsable(false)]
-        Bit32UNS = Dword,
+        UInt32 = Int,
         [Browsable(false)]
-        @int = Dword,
+        Bit32UNS = Int,
+        [Browsable(false)]
+        @int = Int,
         /// <summary>A constant's floating-point type: another name of <see cref="Float"/>.</summary>
         [Browsable(false)]
         float32 = Float,
         /// <summary>A constant's bit type: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
-        @bool = Bool
+        @bool = Bool,
+        /// <summary>The two-byte unsigned integer under its other name: <see cref="Uint16"/>.</summary>
+        [Browsable(false)]
+        UInt16 = Uint16,
+        /// <summary>The variables table's bit and integer under the names its CSV export reads them by: <see cref="Bool"/> and <see cref="Int"/>.</summary>
+        [Browsable(false)]
+        Boolean = Bool,
+        [Browsable(false)]
+        DWORD = Int
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>

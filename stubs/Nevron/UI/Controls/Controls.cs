@@ -52,12 +52,8 @@ namespace Nevron.UI.WinForm.Controls
             set => ButtonProperties.TooltipInfo.ContentText = value;
         }
 
-        /// <summary>Whether the button takes the focus when it is clicked.</summary>
-        public bool Selectable
-        {
-            get => GetStyle(ControlStyles.Selectable);
-            set => SetStyle(ControlStyles.Selectable, value);
-        }
+        /// <summary>Whether the button shows itself selected; it takes the focus when it is clicked either way, as the time panel's drag needs.</summary>
+        public bool Selectable { get; set; } = true;
     }
 
     /// <summary>A check box with a palette.</summary>
@@ -95,6 +91,17 @@ namespace Nevron.UI.WinForm.Controls
         {
             get => base.SelectedItem is NListBoxItem { Tag: { } tag } ? tag : base.SelectedItem;
             set => base.SelectedItem = value;
+        }
+
+        /// <summary>The position of the selected item; a position outside the list (e.g. before it is filled) is ignored.</summary>
+        public new int SelectedIndex
+        {
+            get => base.SelectedIndex;
+            set
+            {
+                if (value >= -1 && value < base.Items.Count)
+                    base.SelectedIndex = value;
+            }
         }
 
         public NPalette Palette { get; } = new NPalette();
@@ -244,10 +251,63 @@ namespace Nevron.UI.WinForm.Controls
         public object SelectedItemTag => (SelectedItem as NListBoxItem)?.Tag;
     }
 
-    /// <summary>A data grid view with a palette.</summary>
+    /// <summary>A data grid view with a palette. It paints its header cells itself: CellPainting is raised for the data cells.</summary>
     public class NDataGridView : DataGridView
     {
         public NPalette Palette { get; set; } = new NPalette();
+
+        protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
+        {
+            if (e.RowIndex >= 0 && e.ColumnIndex >= 0)
+                base.OnCellPainting(e);
+        }
+
+        /// <summary>
+        /// A row that code takes out of a grid bound to a binding source takes its item out of the
+        /// list too, as the framework's grid does (Mono's grid only drops the row); once the
+        /// removal is done, the rows are read again from the list.
+        /// </summary>
+        protected override void OnRowsRemoved(DataGridViewRowsRemovedEventArgs e)
+        {
+            // Rows that a reset of the list clears go all at once and leave none.
+            if (e.RowCount == 1 && Rows.Count > 0 && DataSource is BindingSource source
+                && source.Count > Rows.Cast<DataGridViewRow>().Count(row => !row.IsNewRow))
+            {
+                var item = source[e.RowIndex];
+                BeginInvoke(new Action(() =>
+                {
+                    source.RaiseListChangedEvents = false;
+                    source.Remove(item);
+                    source.RaiseListChangedEvents = true;
+                    source.ResetBindings(false);
+                }));
+            }
+            base.OnRowsRemoved(e);
+        }
+
+        /// <summary>
+        /// Shows a combo box cell's value as the display member of its column's matching item, as
+        /// the framework's grid does (Mono's grid shows the value's own text).
+        /// </summary>
+        protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
+        {
+            base.OnCellFormatting(e);
+            if (e.FormattingApplied || e.RowIndex < 0 || e.ColumnIndex < 0 || e.Value == null
+                || Columns[e.ColumnIndex] is not DataGridViewComboBoxColumn { DataSource: IList items } column
+                || string.IsNullOrEmpty(column.DisplayMember) || string.IsNullOrEmpty(column.ValueMember))
+                return;
+
+            foreach (var item in items)
+            {
+                var properties = TypeDescriptor.GetProperties(item);
+                if (Equals(properties[column.ValueMember]?.GetValue(item), e.Value))
+                {
+                    e.Value = properties[column.DisplayMember]?.GetValue(item);
+                    e.FormattingApplied = true;
+                    return;
+                }
+            }
+        }
     }
 
     /// <summary>A horizontal line that separates parts of a form.</summary>

@@ -83,7 +83,9 @@ namespace Nevron.UI.WinForm.Docking
             closeItem.Click += (_, _) => CloseActiveDocument();
             view.ContextMenuStrip = new ContextMenuStrip();
             view.ContextMenuStrip.Items.Add(closeItem);
-            view.ContextMenuStrip.Opening += (_, e) => e.Cancel = ActiveDocument == null || manager.DocumentStyle.StripButtons == DocumentStripButtons.None;
+            // The menu belongs to the tab headers: a right click inside a document (which Windows Forms passes up) opens none.
+            view.ContextMenuStrip.Opening += (_, e) => e.Cancel = ActiveDocument == null || manager.DocumentStyle.StripButtons == DocumentStripButtons.None ||
+                                                             !Enumerable.Range(0, view.TabCount).Any(i => view.GetTabRect(i).Contains(view.PointToClient(Control.MousePosition)));
             view.MouseUp += (_, e) =>
             {
                 if (e.Button != MouseButtons.Middle)
@@ -131,6 +133,9 @@ namespace Nevron.UI.WinForm.Docking
         {
             if (!DocumentView.TabPages.Contains(document))
                 return;
+            // The active control leaves the document first: Mono's tab control reads its stale selected index while it moves off a removed tab.
+            if (DocumentView.GetContainerControl() is ContainerControl container && document.Contains(container.ActiveControl))
+                container.ActiveControl = DocumentView;
             DocumentView.TabPages.Remove(document);
             OnDocumentClosed(new DocumentEventArgs(document));
         }
