@@ -146,7 +146,9 @@ namespace ProgramRelayFBD.PresentationLayer
                 bindingSource,
                 BaseViewModel.GetPropertyName(() => presenter.CurrentPage),
                 false,
-                DataSourceUpdateMode.OnPropertyChanged);
+                // The title only shows the page: Mono pulls a bound control's changed property back
+                // even while the binding itself sets it, and a title cannot be parsed into a page.
+                DataSourceUpdateMode.Never);
             titleBinding.Format += (a, args) => 
                 args.Value =
                     args.Value is IVariablesTablePage
