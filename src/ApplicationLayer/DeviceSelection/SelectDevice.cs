@@ -77,6 +77,9 @@ namespace ProgramRelayFBD.ApplicationLayer.DeviceSelection
             // disposed.
             components = new ContainerThatFirstClearBindings(this);
             var bindingSource = new BindingSource(components) { presenter };
+            // Mono's BindingSource does not pass on the changes of its item's properties, so the
+            // bindings are refreshed whenever the presenter reports one.
+            presenter.PropertyChanged += (sender, args) => bindingSource.ResetBindings(false);
 
             var selectedItemBinding = new Binding("SelectedItem", bindingSource, "SelectedDescription", true, DataSourceUpdateMode.OnPropertyChanged);
             // OK is enabled only while the bound selection is non-null; Format runs on every push
