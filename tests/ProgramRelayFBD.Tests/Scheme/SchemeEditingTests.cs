@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using Nevron.Diagram;
+using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.Factories;
 using Xunit;
@@ -8,7 +10,8 @@ namespace ProgramRelayFBD.Tests.Scheme
 {
     /// <summary>
     /// Placing and wiring blocks: a device's discrete pin is built with the default line type, a floating pin is reset to the
-    /// untyped line (-1), and a block dropped from the library is a copy with parameters of its own.
+    /// untyped line (-1), a block dropped from the library is a copy with parameters of its own, and a connector taken off
+    /// the scheme (a replaced macro's) leaves the input it fed.
     /// </summary>
     public class SchemeEditingTests
     {
@@ -36,6 +39,28 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.NotSame(master.Property, copy.Property);
             Assert.Same(copy, copy.Property.ParentElement);
             Assert.Equal("0", ((ElementTimerTON.PropertyElementTON)master.Property).TimeImpulse.ToString());
+        }
+
+        [Fact]
+        public void ConnectorRemovedFromTheScheme_LeavesTheInputItFed()
+        {
+            var layer = new NLayer();
+            var from = new ElementTimerTON("TON", FunctionalBlocksDirector.From<ElementTimerTON>());
+            var to = new ElementTimerTON("TON", FunctionalBlocksDirector.From<ElementTimerTON>());
+            from.Initialize();
+            to.Initialize();
+            layer.AddChild(from);
+            layer.AddChild(to);
+            var output = from.Ports.Nodes.OfType<PortConnection>().First(p => p.TypePort == PortType.Output);
+            var input = to.Ports.Nodes.OfType<PortConnection>().First(p => p.TypePort == PortType.Input);
+            var connector = Connector.Factory.Create(new[] { output.Location, input.Location }, output, input, false);
+            layer.AddChild(connector);
+            connector.ConnectTo(output, input);
+            Assert.Single(input.Plugs);
+
+            layer.RemoveChild(connector);
+
+            Assert.Empty(input.Plugs);
         }
     }
 }
