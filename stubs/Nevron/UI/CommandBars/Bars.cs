@@ -352,13 +352,13 @@ namespace Nevron.UI.WinForm.Controls
 
         /// <summary>
         /// Runs the context or bar command whose shortcut is the given key; false when none has it. A context answers a shortcut
-        /// as a menu entry does, through a command of a menu that shows it (the command's own, else the context's): the keys of
-        /// contexts shown only on toolbars are the form's to handle.
+        /// as a menu entry does, through a command of a menu that shows it (the command's own shortcut): the keys of contexts
+        /// shown only on toolbars are the form's to handle.
         /// </summary>
         private bool RunShortcut(Keys keyData)
         {
             var context = Contexts.Flatten().FirstOrDefault(c => c.Commands.Any(command => command.Owner?.IsMenu == true &&
-                                                                 (command.Properties.Shortcut ?? c.Properties.Shortcut)?.Keys == keyData));
+                                                                 command.Properties.Shortcut.Keys == keyData));
             if (context != null)
             {
                 context.Execute();

@@ -234,7 +234,7 @@ namespace Nevron.UI.WinForm.Controls
             {
                 case ToolStripMenuItem menuItem:
                     menuItem.Checked = _checked;
-                    menuItem.ShortcutKeyDisplayString = (properties.Shortcut ?? shared.Shortcut)?.ToString();
+                    menuItem.ShortcutKeyDisplayString = properties.Shortcut.ToString();
                     break;
                 case ToolStripButton button:
                     button.Checked = _checked;
