@@ -161,8 +161,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
             // With overwrite set to true, an existing project file of the same name is replaced; the
             // temporary archive is deleted below.
             File.Copy(tempArchiveFileName, fileName, true);
-            // After the move the temporary file no longer exists, so both calls only clean up if
-            // that step was skipped.
+            // The copy leaves the temporary archive behind: it is deleted here, with the temporary
+            // project file.
             DeleteIfFileExists(tempArchiveFileName);
             DeleteIfFileExists(tempProjectFileName);
         }
