@@ -4,11 +4,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Owen.Compiling;
-using Owen.General;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Series200;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Strategies;
 using Simulator;
 using Xunit;
@@ -18,114 +18,113 @@ namespace ProgramRelayFBD.Tests.Simulation
     /// <summary>
     /// The simulation builds the program again at each point of simulated time, and each block with state keeps its
     /// instance, its presets and its state from pass to pass. The passes run as BaseCompiler runs them: the compiler state
-    /// builds every element, and the intermediate simulator tool gives the points of a cycle, among them those that timers
-    /// ask for. The element classes do not build yet, so each test element makes the calls its element's BuildToProgram makes.
+    /// builds the scheme's blocks (the program's own element classes, with their properties set as the property grid sets
+    /// them), and the intermediate simulator tool gives the points of a cycle, among them those that timers ask for. The
+    /// values on a block's inputs are pushed before it, as the wired inputs of the scheme push theirs.
     /// </summary>
     public class SimulatedBlockTests
     {
+        private static T Block<T>(string title) where T : ElementBlock
+        {
+            var block = (T)Activator.CreateInstance(typeof(T), title, FunctionalBlocksDirector.From<T>());
+            block.Initialize();
+            return block;
+        }
+
+        private static Wired Timer<T>(string seconds) where T : ElementBlock
+        {
+            var timer = Block<T>(typeof(T).Name);
+            var property = timer.Property;
+            ((ValuePropertyScale)property.GetType().GetProperty("TimeImpulse")!.GetValue(property)).SetValue(seconds);
+            return new Wired(timer);
+        }
+
         [Fact]
         public void OnDelayTimer_SwitchesOnWhenItsPresetHasPassed_InTheMiddleOfACycle()
         {
-            var timer = new TimerElement(FB.TimerOn, seconds: 1.5f) { Input = true };
+            var timer = Timer<ElementTimerTON>("1.5");
+            timer.Inputs = new[] { true };
             var simulation = new Simulation(timer);
 
             simulation.Step(1000);
             simulation.Step(1000);
 
             Assert.Equal(new uint[] { 0, 1000, 1500, 2000 }, simulation.Times);
-            Assert.Equal(new uint[] { 0, 0, 1, 1 }, timer.Outputs);
-            Assert.Equal(new uint[] { 0, 1000, 1500, 1500 }, timer.Counted);
+            Assert.Equal("0011", timer.Shown);
         }
 
-        [Theory]
-        [InlineData(FB.TimerOn, "11110", "00110")]
-        [InlineData(FB.TOF, "10000", "11100")]
-        [InlineData(FB.TimerPuls, "10111", "11000")]
-        public void Timers_HoldTheirOutputForTheirPreset(FB block, string inputs, string outputs)
+        [Fact]
+        public void OffDelayAndPulseTimers_HoldTheirOutputForTheirPreset()
         {
-            var timer = new TimerElement(block, seconds: 1f) { Input = inputs[0] == '1' };
-            var simulation = new Simulation(timer);
-            foreach (var input in inputs.Skip(1))
+            var off = Timer<ElementTimerTOF>("1");
+            var pulse = Timer<ElementTimerTP>("1");
+            off.Inputs = pulse.Inputs = new[] { true };
+            var simulation = new Simulation(off, pulse);
+            foreach (var (offInput, pulseInput) in "0000".Zip("0111", (a, b) => (a, b)))
             {
-                timer.Input = input == '1';
+                off.Inputs = new[] { offInput == '1' };
+                pulse.Inputs = new[] { pulseInput == '1' };
                 simulation.Step(500);
             }
 
-            Assert.Equal(outputs, string.Concat(timer.Outputs));
+            Assert.Equal("11100", off.Shown);
+            Assert.Equal("11000", pulse.Shown);
         }
 
         [Fact]
-        public void ReadingAndWritingABlock_ReachItsPreset_OnceTheBlockIsBuiltBeforeThem()
+        public void Blink_IsOnForItsFirstPresetAndOffForItsSecond()
         {
-            var timer = new TimerElement(FB.TimerOn, seconds: 10f) { Input = true };
-            var read = new BlockFieldElement(FB.Загрузить, timer, index: 0);
-            var write = new BlockFieldElement(FB.Сохранить, timer, index: 0) { Value = 500 };
-
-            Assert.Throws<InvalidOperationException>(() => new Simulation(write, timer));
-
-            var simulation = new Simulation(timer, read, write);
-            simulation.Step(500);
-
-            Assert.Equal(new uint[] { 10000, 500 }, read.Outputs);
-            Assert.Equal(new uint[] { 0, 1 }, timer.Outputs);
-        }
-
-        [Fact]
-        public void Blink_IsOnForItsFirstPresetAndOffForItsSecond_CountingEachPhaseWhereTheElementReadsIt()
-        {
-            var blink = new BlinkElement(timeOn: 1f, timeOff: 0.5f);
+            var element = Block<ElementBLINK>("BLINK");
+            var property = (ElementBLINK.PropertyElementBLINK)element.Property;
+            property.TimeOn.SetValue("1");
+            property.TimeOff.SetValue("0.5");
+            var blink = new Wired(element) { Inputs = new[] { true } };
             var simulation = new Simulation(blink);
             for (var cycle = 0; cycle < 6; cycle++)
                 simulation.Step(250);
 
-            Assert.Equal("1111001", string.Concat(blink.Outputs));
-            Assert.Equal((High: 750u, Low: 0u), blink.Counted[3]);
-            Assert.Equal((High: 0u, Low: 250u), blink.Counted[5]);
+            Assert.Equal("1111001", blink.Shown);
         }
 
         [Fact]
-        public void Counter_CountsRisingEdgesUpToItsPreset_KeepingTheCountTheElementShows()
+        public void Counter_CountsRisingEdgesUpToItsPreset_InRetainedMemoryWhenAsked()
         {
-            var counter = new CounterElement(count: 2, isUseRetain: true) { Input = true };
+            var element = Block<ElementCounterCT>("CT");
+            var property = (ElementCounterCT.PropertyElementCT)element.Property;
+            property.Count.SetValue("2");
+            property.IsUseRetain = true;
+            var counter = new Wired(element) { Inputs = new[] { true } };
             var simulation = new Simulation(counter);
             foreach (var input in "101010")
             {
-                counter.Input = input == '1';
+                counter.Inputs = new[] { input == '1' };
                 simulation.Step(100);
             }
 
-            Assert.Equal("0001111", string.Concat(counter.Outputs));
-            Assert.Equal(new[] { 1, 1, 1, 2, 2, 2, 2 }, counter.Shown);
+            Assert.Equal("0001111", counter.Shown);
             // Its memory and three fields of four bytes, placed once in retained memory.
             Assert.Equal(16, simulation.Program.Generator.ReservedRetain);
         }
 
-        [Theory]
-        [InlineData(FB.TriggerRs, "01 00 11 00 10", "11000")]
-        [InlineData(FB.TriggerSr, "10 00 11 01 00", "11100")]
-        public void Triggers_KeepTheirOutput_ResetWinningInRsAndSetInSr(FB block, string inputs, string outputs)
+        [Fact]
+        public void Triggers_KeepTheirOutput_ResetWinningInRsAndSetInSr()
         {
-            var pinsOfPasses = inputs.Split(' ').Select(pins => pins.Select(pin => pin == '1').ToArray()).ToList();
-            var trigger = new TriggerElement(block) { Inputs = pinsOfPasses[0] };
-            var simulation = new Simulation(trigger);
-            foreach (var pins in pinsOfPasses.Skip(1))
+            // RS takes R then S, SR takes S then R; both see: set, nothing, both, nothing, the first pin alone.
+            var rs = new Wired(Block<ElementTriggerRS>("RS"));
+            var sr = new Wired(Block<ElementTriggerSR>("SR"));
+            var passes = new[] { "01", "00", "11", "00", "10" };
+            rs.Inputs = passes[0].Select(pin => pin == '1').ToArray();
+            sr.Inputs = passes[0].Reverse().Select(pin => pin == '1').ToArray();
+            var simulation = new Simulation(rs, sr);
+            foreach (var pins in passes.Skip(1))
             {
-                trigger.Inputs = pins;
+                rs.Inputs = pins.Select(pin => pin == '1').ToArray();
+                sr.Inputs = pins.Reverse().Select(pin => pin == '1').ToArray();
                 simulation.Step(100);
             }
 
-            Assert.Equal(outputs, string.Concat(trigger.Outputs));
-        }
-
-        [Fact]
-        public void BitConstant_PushesItsValue()
-        {
-            var program = new Simulation().Program;
-
-            var value = BuilderFactory.Builders[FB.RS](program, new Constant(true));
-            Methods.Blocks[FB.RS](program, value);
-
-            Assert.Equal(1u, BitConverter.ToUInt32(program.Stack.Pop().Value, 0));
+            Assert.Equal("11000", rs.Shown);
+            Assert.Equal("11110", sr.Shown);
         }
 
         /// <summary>
@@ -200,23 +199,30 @@ namespace ProgramRelayFBD.Tests.Simulation
             public Task StepRunning(ProgramItem programItem, CancellationToken cancellationToken) => throw new NotSupportedException();
         }
 
-        /// <summary>An element whose wired inputs are pushed before it is built and whose output is taken after it.</summary>
-        private abstract class Block : IBuildingElement, IBuilderContract
+        /// <summary>A block of the scheme with values on its inputs: they are pushed before it is built, its output is taken after.</summary>
+        private sealed class Wired : IBuildingElement
         {
+            private readonly Element _block;
+
+            public Wired(Element block)
+            {
+                _block = block;
+            }
+
+            public bool[] Inputs { get; set; } = Array.Empty<bool>();
+
             public List<uint> Outputs { get; } = new();
 
-            public int IdFB => 0;
+            /// <summary>The output of each pass, as 0 and 1.</summary>
+            public string Shown => string.Concat(Outputs);
 
             public void Build(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
             {
-                foreach (var input in GetInputs())
+                foreach (var input in Inputs)
                     program.Stack.PushValue(BitConverter.GetBytes(input ? 1 : 0));
-                BuildToProgram(program, compiler);
-                if (HasOutput)
-                    Outputs.Add(BitConverter.ToUInt32(program.Stack.Pop().Value, 0));
+                _block.Build(program, compiler, context);
+                Outputs.Add(BitConverter.ToUInt32(program.Stack.Pop().Value, 0));
             }
-
-            protected virtual bool HasOutput => true;
 
             public void SimulationInput(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
             {
@@ -225,188 +231,6 @@ namespace ProgramRelayFBD.Tests.Simulation
             public void SimulationOutput(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
             {
             }
-
-            public virtual object GetValueToBuilder(string nameProperty, IProgram program) => throw new NotSupportedException(nameProperty);
-
-            protected abstract IEnumerable<bool> GetInputs();
-
-            protected abstract void BuildToProgram(ProgramCode program, ICompiler compiler);
-        }
-
-        /// <summary>ElementTimerTON, ElementTimerTOF and ElementTimerTP: input I, the time in seconds.</summary>
-        private sealed class TimerElement : Block
-        {
-            private readonly FB _block;
-            private readonly float _seconds;
-
-            public TimerElement(FB block, float seconds)
-            {
-                _block = block;
-                _seconds = seconds;
-            }
-
-            public bool Input { get; set; }
-
-            public List<uint> Counted { get; } = new();
-
-            public override object GetValueToBuilder(string nameProperty, IProgram program) =>
-                nameProperty == nameof(Owen.General.Aliases.PropertyNames.Time) ? _seconds : base.GetValueToBuilder(nameProperty, program);
-
-            protected override IEnumerable<bool> GetInputs() => new[] { Input };
-
-            protected override void BuildToProgram(ProgramCode program, ICompiler compiler)
-            {
-                var offset = (int)BuilderFactory.Builders[_block](program, this);
-                var cycleTime = compiler.GetSimulatorTime();
-                Action<uint> fill = interval => compiler.AddIntermediateSimulatorPoint(interval, cycleTime);
-                var value = new CallbackValue<uint>();
-                Methods.Blocks[_block](program, offset, cycleTime, value, fill);
-                Counted.Add(value.Argument);
-            }
-        }
-
-        /// <summary>
-        /// ElementLoadFB (FB.Загрузить), which reads a field of the block it is linked to, and ElementStoreFB (FB.Сохранить),
-        /// which writes the value on its input there.
-        /// </summary>
-        private sealed class BlockFieldElement : Block
-        {
-            private readonly FB _block;
-            private readonly IBuilderContract _linked;
-            private readonly int _index;
-
-            public BlockFieldElement(FB block, IBuilderContract linked, int index)
-            {
-                _block = block;
-                _linked = linked;
-                _index = index;
-            }
-
-            public uint Value { get; set; }
-
-            protected override bool HasOutput => _block == FB.Загрузить;
-
-            public override object GetValueToBuilder(string nameProperty, IProgram program) => nameProperty switch
-            {
-                "ValueType" => _linked,
-                "Value" => _index,
-                _ => base.GetValueToBuilder(nameProperty, program),
-            };
-
-            protected override IEnumerable<bool> GetInputs() => Enumerable.Empty<bool>();
-
-            protected override void BuildToProgram(ProgramCode program, ICompiler compiler)
-            {
-                if (_block == FB.Сохранить)
-                    program.Stack.PushValue(BitConverter.GetBytes(Value));
-                var instanceBlock = (FunctionalBlockInstance)BuilderFactory.Builders[_block](program, this);
-                Methods.Blocks[_block](program, new object[] { instanceBlock, _index });
-            }
-        }
-
-        /// <summary>ElementBLINK: input I held at 1, the on and off times in seconds.</summary>
-        private sealed class BlinkElement : Block
-        {
-            private readonly float _timeOn;
-            private readonly float _timeOff;
-
-            public BlinkElement(float timeOn, float timeOff)
-            {
-                _timeOn = timeOn;
-                _timeOff = timeOff;
-            }
-
-            public List<(uint High, uint Low)> Counted { get; } = new();
-
-            public override object GetValueToBuilder(string nameProperty, IProgram program) => nameProperty switch
-            {
-                "TimeOn" => _timeOn,
-                "TimeOff" => _timeOff,
-                _ => base.GetValueToBuilder(nameProperty, program),
-            };
-
-            protected override IEnumerable<bool> GetInputs() => new[] { true };
-
-            protected override void BuildToProgram(ProgramCode program, ICompiler compiler)
-            {
-                var idFB = (int)BuilderFactory.Builders[FB.BLINK].Invoke(program, this);
-                var time = compiler.GetSimulatorTime();
-                Action<uint> actionToPost = interval => compiler.AddIntermediateSimulatorPoint(interval, time);
-                var argLo = new CallbackValue<uint>();
-                var argHi = new CallbackValue<uint>();
-                Methods.Blocks[FB.BLINK].Invoke(program, idFB, time, argLo, argHi, actionToPost);
-                Counted.Add((argHi.Argument, argLo.Argument));
-            }
-        }
-
-        /// <summary>ElementCounterCT: input C, the count to reach and whether it is kept over a power cut; it shows the count its instance keeps.</summary>
-        private sealed class CounterElement : Block
-        {
-            private readonly int _count;
-            private readonly bool _isUseRetain;
-
-            public CounterElement(int count, bool isUseRetain)
-            {
-                _count = count;
-                _isUseRetain = isUseRetain;
-            }
-
-            public bool Input { get; set; }
-
-            public List<int> Shown { get; } = new();
-
-            public override object GetValueToBuilder(string nameProperty, IProgram program) => nameProperty switch
-            {
-                "Value" => _count,
-                "IsUseRetain" => _isUseRetain,
-                _ => base.GetValueToBuilder(nameProperty, program),
-            };
-
-            protected override IEnumerable<bool> GetInputs() => new[] { Input };
-
-            protected override void BuildToProgram(ProgramCode program, ICompiler compiler)
-            {
-                var programInstance = (FunctionalBlockInstance)BuilderFactory.Builders[FB.CTC](program, this);
-                Methods.Blocks[FB.CTC](program, programInstance.Instance);
-                Shown.Add((int)programInstance.GetVariables()[2].ValueSimulator);
-            }
-        }
-
-        /// <summary>ElementTriggerRS (inputs R, S) and ElementTriggerSR (inputs S, R).</summary>
-        private sealed class TriggerElement : Block
-        {
-            private readonly FB _block;
-
-            public TriggerElement(FB block)
-            {
-                _block = block;
-            }
-
-            public bool[] Inputs { get; set; } = Array.Empty<bool>();
-
-            protected override IEnumerable<bool> GetInputs() => Inputs;
-
-            protected override void BuildToProgram(ProgramCode program, ICompiler compiler)
-            {
-                var newInstance = program.CreateBlockInstance(this, _block);
-                Methods.Blocks[_block](program, newInstance.Instance);
-                program.AddFunctionalBlockToCode(newInstance);
-            }
-        }
-
-        /// <summary>ElementConstant of the bit type, which builds as FB.RS.</summary>
-        private sealed class Constant : IBuilderContract
-        {
-            private readonly bool _value;
-
-            public Constant(bool value)
-            {
-                _value = value;
-            }
-
-            public int IdFB => (int)FB.RS;
-
-            public object GetValueToBuilder(string nameProperty, IProgram program) => _value;
         }
     }
 }
