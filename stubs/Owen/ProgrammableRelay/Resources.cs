@@ -6,7 +6,7 @@ namespace Owen.ProgrammableRelay.Properties
     {
         public static string String3 => "Bool";
 
-        public static string String4 => "Integer";
+        public static string String4 => "Int";
 
         public static string String5 => "Float";
 
