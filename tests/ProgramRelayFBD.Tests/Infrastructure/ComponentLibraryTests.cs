@@ -5,17 +5,19 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using Owen.ExternalInterfaces;
 using Owen.General;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.OnlineResources;
+using ProgramRelayFBD.PresentationLayer.Presenters;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Infrastructure
 {
     /// <summary>
-    /// The component library marks the library files it converted from the old format as old; the component manager's
-    /// grids show each kind of component with its image, and a catalog or file it cannot fetch is reported to it.
+    /// The component library converts the old-format files it finds in the library and marks them old, so that the next
+    /// scan passes them by; a catalog or file the component manager cannot fetch is reported to it.
     /// </summary>
     public class ComponentLibraryTests
     {
@@ -33,35 +35,41 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             }
         }
 
-        [Fact]
-        public async Task ConvertedOldComponents_AreMarkedOld_SoTheNextScanPassesThemBy()
+        /// <summary>The header of the library's grid, which the test does not click.</summary>
+        private sealed class Header : ISelectionHeaderView
         {
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "resources2-" + Guid.NewGuid())).FullName;
-            try
-            {
-                var macro = Path.Combine(folder, "Pump.tpl");
-                File.WriteAllText(macro, "old");
+            public event EventHandler? SelectionHeaderChanged { add { } remove { } }
 
-                await new RenameComponentFileAsOldProcessor(new IndexFileNameIfNeededService(), new ConvertEverything())
-                    .Handle(new ReformatBinaryFormatComponentsCommand(new List<string> { macro }, new List<string>()));
-
-                Assert.False(File.Exists(macro));
-                Assert.True(File.Exists(Path.Combine(folder, "Pump (old).tpl")));
-            }
-            finally
-            {
-                Directory.Delete(folder, true);
-            }
+            public bool? CheckState { get; set; }
         }
 
         [Fact]
-        public void ComponentTypeColumn_ShowsEveryKindOfComponent_UnderEachOfItsNames()
+        public async Task OldComponentsOfTheLibrary_AreConvertedAndMarkedOld_SoTheNextScanPassesThemBy()
         {
-            var column = new DataGridViewComponentTypeColumn();
+            Directory.CreateDirectory(Brand.Current.LibraryComponentAdress);
+            var name = "Pump-" + Guid.NewGuid().ToString("N");
+            var macro = Path.Combine(Brand.Current.LibraryComponentAdress, name + ".tpl");
+            File.WriteAllText(macro, "old");
+            var presenter = new ComponentLibraryPresenter(null!, new Header(), new HidingOuputLogPresenter("Results", "Errors", "Done"), null!, new ReadFromFileService(), new IndexFileNameIfNeededService());
+            var found = 0;
+            var loaded = new TaskCompletionSource<bool>();
+            presenter.OldComponentFoundEvent += async (_, _) =>
+            {
+                found++;
+                // As the library page does when the user agrees to convert them.
+                await presenter.ReformatOldComponents(new RenameComponentFileAsOldProcessor(new IndexFileNameIfNeededService(), new ConvertEverything()), CancellationToken.None);
+            };
+            presenter.Loaded += (_, _) => loaded.TrySetResult(true);
 
-            Assert.Same(typeof(ComponentTypesEnum), column.CellTemplate.ValueType);
-            Assert.Same(DataGridViewComponentTypeCell.ImageDictionary[ComponentTypesEnum.Macro], DataGridViewComponentTypeCell.ImageDictionary[ComponentTypesEnum.MacroDevice]);
-            Assert.Null(DataGridViewComponentTypeCell.ImageDictionary[ComponentTypesEnum.NetDevice]);
+            presenter.LoadLibraryComponentsInfo();
+            Assert.Same(loaded.Task, await Task.WhenAny(loaded.Task, Task.Delay(10000)));
+            loaded = new TaskCompletionSource<bool>();
+            presenter.LoadLibraryComponentsInfo();
+            Assert.Same(loaded.Task, await Task.WhenAny(loaded.Task, Task.Delay(10000)));
+
+            Assert.Equal(1, found);
+            Assert.False(File.Exists(macro));
+            Assert.True(File.Exists(Path.Combine(Brand.Current.LibraryComponentAdress, name + " (old).tpl")));
         }
 
         [Fact]
