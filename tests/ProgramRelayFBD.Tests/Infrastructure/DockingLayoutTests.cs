@@ -2,43 +2,50 @@ using System.IO;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Docking;
 using ProgramRelayFBD.InfrastructureLayer.Details;
+using ProgramRelayFBD.PresentationLayer;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Infrastructure
 {
     /// <summary>
-    /// The main window saves its docking layout as JSON and puts it back: panels return to the zones
-    /// and places they had, and a window without a form has no layout to save.
+    /// The main window keeps its docking layout between sessions: a panel the user set aside in one session stands there
+    /// in the next, and a window without a form has no layout to save.
     /// </summary>
     public class DockingLayoutTests
     {
+        /// <summary>A window's docking manager with the watch and library panels docked, as a start lays them out.</summary>
+        private sealed class Window : IDockManagerContainer
+        {
+            public Window(Form form)
+            {
+                DockManager = new NDockManager { Form = form };
+                var host = new NDockingPanelHost();
+                DockManager.RootContainer.RootZone.AddChild(host);
+                host.AddChild(Watch);
+                host.AddChild(Library);
+            }
+
+            public NDockManager DockManager { get; }
+
+            public NDockingPanel Watch { get; } = new() { Key = "Watch" };
+
+            public NDockingPanel Library { get; } = new() { Key = "Library" };
+        }
+
         [Fact]
-        public void SavedLayout_PutsThePanelsBackWhereTheyWere()
+        public void APanelSetAsideInOneSession_StandsAsideInTheNext()
         {
             using var form = new Form();
-            var manager = new NDockManager { Form = form };
-            var host = new NDockingPanelHost();
-            manager.RootContainer.RootZone.AddChild(host);
-            var watch = new NDockingPanel { Key = "Watch" };
-            var library = new NDockingPanel { Key = "Library" };
-            host.AddChild(watch);
-            host.AddChild(library);
-            var state = new MyDockingFrameworkState(manager);
-            using var stream = new MemoryStream();
+            var session = new Window(form);
+            session.Watch.AutoHide(AutoHideLocation.Left);
+            ConfigPanels.SaveConfig(session);
 
-            Assert.True(state.Save(stream));
-            manager.ResetLayout();
-            Assert.Equal(DockState.Hidden, watch.DockState);
+            var next = new Window(form);
+            Assert.Equal(DockState.Docked, next.Watch.DockState);
+            ConfigPanels.OpenConfig(next);
 
-            stream.Position = 0;
-            Assert.True(state.Load(stream));
-
-            Assert.Equal(DockState.Docked, watch.DockState);
-            Assert.Equal(DockState.Docked, library.DockState);
-            var layout = (NDockManagerData)manager.GetSerializationData();
-            Assert.Equal(0, layout.PanelStates["Watch"].Index);
-            Assert.Equal(1, layout.PanelStates["Library"].Index);
-            Assert.Equal(layout.PanelStates["Watch"].ZoneID, layout.PanelStates["Library"].ZoneID);
+            Assert.Equal(DockState.AutoHideLeft, next.Watch.DockState);
+            Assert.Equal(DockState.Docked, next.Library.DockState);
         }
 
         [Fact]

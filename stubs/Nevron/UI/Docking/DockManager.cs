@@ -204,7 +204,12 @@ namespace Nevron.UI.WinForm.Docking
                 if (!(GetPanelByKey(entry.Key) is NDockingPanel panel))
                     continue;
                 if (zones.TryGetValue(entry.Value.ZoneID, out var zone) && zone is NDockingPanelHost host)
+                {
                     host.AddChild(panel);
+                    // An auto-hidden panel keeps its place in the zone and its side of the form.
+                    if (entry.Value.State >= DockState.AutoHide)
+                        panel.DockState = entry.Value.State;
+                }
                 else if (entry.Value.State == DockState.Floating)
                     panel.Float();
                 else
