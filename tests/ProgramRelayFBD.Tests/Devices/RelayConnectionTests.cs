@@ -8,6 +8,9 @@ using Owen.MxProtocolCommon.Cryptography;
 using Owen.MxProtocolCommon.DataConverters;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Modbus;
+using Nevron.GraphicsCore;
+using ProgramRelayFBD.Factories;
+using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
@@ -64,18 +67,22 @@ namespace ProgramRelayFBD.Tests.Devices
         }
 
         [Fact]
-        public void WritingAProgramChecksTheAnalogOutputsType_AndErasesRetainMemory()
+        public void WritingAProgram_TakesAnAnalogOutputThatTheRelayHoldsAsAnalog_AndRefusesItAsADiscreteOne()
         {
             using var line = PseudoTerminalPair.Create();
             using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd);
             using var device = new Device { PortName = line.ProgramEnd };
             var communication = new ProgramRelayFBD.InfrastructureLayer.DeviceCommunication(device, new DeviceDescription());
             communication.OpenPort();
+            var director = new InputOutputDirector(ElementBuilder.Instance, ElementBlock.FontName, 10f, default(VariableType), null, 10f);
+            var analog = ElementOutputAnalogue.Create(new InOutDescription { Title = "AO1", PinType = InOutPinType.Analog }, 0, 0, new NPointF(0, 0), director);
+            var discrete = ElementOutputAnalogue.Create(new InOutDescription { Title = "AO1", PinType = InOutPinType.Digital }, 0, 0, new NPointF(0, 0), director);
 
-            // As the loader does before a program: an analog output's type reads back as the number its check expects,
-            // and the command that erases retain memory carries no value.
-            communication.CheckParameterValue(new Parameter("POU", typeof(TypeOutputEnum), 0, "POU", false), new[] { "2", "1" }, "not analog");
-            communication.WriteParameter(new Parameter("ret.e", typeof(void), "ret.e"), "not erased");
+            // As the loader checks each analog output before a program: the relay's outputs are of the voltage type.
+            analog.ValidateParameters(communication);
+            var refused = Assert.Throws<InvalidOperationException>(() => discrete.ValidateParameters(communication));
+
+            Assert.Equal(ProgramRelayFBD.Properties.Resources.String284, refused.Message);
         }
 
         [Fact]
