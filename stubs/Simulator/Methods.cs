@@ -53,7 +53,7 @@ namespace Simulator
             Add(Binary((a, b) => a & b), FB.AND, FB.FbAnd);
             Add(Binary((a, b) => a | b), FB.OR, FB.FbOr);
             Add(Binary((a, b) => a ^ b), FB.XOR, FB.FbXor, FB.Xnor);
-            Add(Unary(a => a == 0 ? 1u : 0u), FB.NOT, FB.Not, FB.FbNot);
+            Add(Unary(a => a == 0 ? 1u : 0u), FB.Not, FB.FbNot);
 
             // Arithmetic on unsigned integers; MulL checks for overflow, division by zero gives 0.
             Add(Binary((a, b) => unchecked(a + b)), FB.Add, FB.FbAdd);
@@ -94,25 +94,31 @@ namespace Simulator
             // Selection: G ? IN0 : IN1.
             Add(Ternary((g, in0, in1) => g != 0 ? in0 : in1), FB.SEL, FB.SEL_AI);
 
-            // Conversions.
+            // Conversions; a value to a bit: 1 unless it is 0.
+            Add(Unary(a => a != 0 ? 1u : 0u), FB.TO_BIT);
             Add(Unary(a => a & 0xFF), FB.ToInt);
             Add(Unary(a => (uint)(int)ToReal(a)), FB.RealToInt, FB.FLT_TO_I32);
             Add(Unary(a => FromReal(a)), FB.ToFloat);
             Add(Binary((value, mask) => value != 0 ? mask : 0), FB.BTOI);
 
-            // Stack and variables.
+            // Stack and variables; a load or a store (LD, ST) given a block instance reads or writes that block's field.
             Add(Duplicate, FB.Pop, FB.DD);
-            Add(Load, FB.LD, FB.GetVariable, FB.Maximum, FB.FBInput, FB.None, FB.ScatteredWriting, FB.LOAD_K_INT);
-            Add(Store, FB.LDN, FB.StoreVariable, FB.SetVariable, FB.Multiply, FB.Store, FB.INS5, FB.INS10);
-            Add((program, args) => Variable(program, args).SetSimulationValue(Peek(program).Value), FB.ST);
+            Add((program, args) => (Arg(args, 0) is FunctionalBlockInstance ? LoadFromBlock : (Block)Load)(program, args), FB.LD);
+            Add(Load, FB.GetVariable, FB.Maximum, FB.FBInput, FB.None, FB.ScatteredWriting, FB.LOAD_K_INT);
+            Add(Store, FB.StoreVariable, FB.SetVariable, FB.Multiply, FB.Store, FB.INS5, FB.INS10);
+            Add((program, args) =>
+            {
+                if (Arg(args, 0) is FunctionalBlockInstance)
+                    StoreToBlock(program, args);
+                else
+                    Variable(program, args).SetSimulationValue(Peek(program).Value);
+            }, FB.ST);
             Add((program, args) => { }, FB.STN, FB.CTU, FB.STOP);
             Add((program, args) => program.Stack.PushValue(Constant(args)), FB.ConstantBlock, FB.Constant, FB.RS, FB.BCON,
                 FB.LOAD_K_TARGET_TOLERANCE);
             Add(Swap, FB.F2);
             Add(Binary((count, reached) => count != 0 && reached == 0 ? 1u : 0u), FB.RC);
             Add(SetStorageContainerValue, FB.SET_SC_IN_VALUE);
-            Add(LoadFromBlock, FB.Загрузить);
-            Add(StoreToBlock, FB.Сохранить);
 
             // Blocks with state.
             Add(Trigger((i, state) => i && !state.Previous), FB.RTrigger);

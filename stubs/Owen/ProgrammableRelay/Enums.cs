@@ -235,7 +235,6 @@ namespace Owen.ProgrammableRelay
         Store,
         EXTRACT_NBIT,
         LD,
-        LDN,
         Shl,
         Shr,
         CTCFB,
@@ -287,7 +286,6 @@ namespace Owen.ProgrammableRelay
         RS,
         Maximum,
         Multiply,
-        Сохранить,
         CTC,
         TriggerSr,
         Выход,
@@ -318,16 +316,12 @@ namespace Owen.ProgrammableRelay
         EXTRACT_B,
         PUTBIT_B,
         DECODE16,
-        TO_BIT,
-        TO_INT,
-        TO_FLOAT,
         TO,
         FROM,
         INTI,
         IFOR,
         INTEG_SUM,
         InputVariable,
-        Register,
         LOAD_K_INT,
         LOAD_K_TARGET_TOLERANCE,
         SET_SC_IN_VALUE,
@@ -340,7 +334,6 @@ namespace Owen.ProgrammableRelay
         ToBitConst,
         GetVariable,
         SetVariable,
-        Загрузить,
 
         /// <summary>The block of events, whose variables include the event service variables.</summary>
         FBEvents,
@@ -349,7 +342,22 @@ namespace Owen.ProgrammableRelay
         CT = CTC,
 
         /// <summary>The counter CTN, as saved projects name its block.</summary>
-        CTN = CTCFB
+        CTN = CTCFB,
+
+        /// <summary>The conversions to a bit, an integer and a real, as saved projects name the blocks that the toolbar builds.</summary>
+        TO_BIT = NOT,
+        TO_INT = ToInt,
+        TO_FLOAT = ToFloat,
+
+        /// <summary>Reading a field of a block (Read FB): a load, as saved projects name its block.</summary>
+        Загрузить = LD,
+
+        /// <summary>Writing a field of a block (Write FB): a store, as saved projects name its block.</summary>
+        Сохранить = ST,
+
+        /// <summary>The store variable that the compiler writes a line's value to (LDN), and a feedback line's (Register).</summary>
+        LDN = StoreVariable,
+        Register = StoreVariable
     }
 
     /// <summary>Memory area that holds a program variable.</summary>
