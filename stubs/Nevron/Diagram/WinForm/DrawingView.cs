@@ -197,6 +197,9 @@ namespace Nevron.Diagram.WinForm
 
         public NMouseInfo MouseInfo { get; } = new NMouseInfo();
 
+        /// <summary>Where a mouse button last went down on the view.</summary>
+        internal Point MouseDownPoint { get; set; }
+
         public NTool ActiveTool { get; internal set; }
 
         /// <summary>The application object the view belongs to.</summary>
@@ -566,6 +569,7 @@ namespace Nevron.Diagram.WinForm
             _pressed = true;
             Focus();
             UpdateMouseInfo(e);
+            Controller.MouseDownPoint = e.Location;
             var hit = HitTestShape(Controller.MouseInfo.ScenePoint);
             if (hit is NShape shape) shape.OnMouseDown(new NMouseEventArgs(this, hit, e, Controller.MouseInfo.ScenePoint));
             if (hit != null) _document?.EventSinkService.OnMouseDown(hit, this, e);

@@ -472,6 +472,13 @@ namespace Nevron.Diagram.WinForm
 
         public MouseEvent EndMouseEvent { get; set; } = MouseEvent.MouseUp;
 
+        /// <summary>Pans from where the mouse was pressed, also when the view starts the tool itself on a later move.</summary>
+        public override void Activate()
+        {
+            _last = Controller?.MouseDownPoint ?? _last;
+            base.Activate();
+        }
+
         public override bool ProcessMouseDown(MouseEventArgs e)
         {
             if (StartMouseEvent != MouseEvent.MouseDown) return false;
