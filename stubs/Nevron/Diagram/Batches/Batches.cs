@@ -62,6 +62,9 @@ namespace Nevron.Diagram.Batches
                     connector.StartPlug?.Disconnect();
                     connector.EndPlug?.Disconnect();
                 }
+                // A deleted shape's ports leave the plugs connected to them, so the document hears of each disconnection.
+                foreach (var plug in (node as NShape)?.Ports?.Children(null).OfType<NPort>().SelectMany(port => port.Plugs.OfType<NPlug>()).ToList() ?? new List<NPlug>())
+                    plug.Disconnect();
                 (node.ParentNode as INElementContainer)?.RemoveChild(node);
             }
         });
