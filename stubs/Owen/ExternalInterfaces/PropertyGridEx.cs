@@ -8,6 +8,13 @@ namespace Owen.ExternalInterfaces
     /// <summary>A property grid whose toolbar buttons carry the program's icons.</summary>
     public class PropertyGridEx : PropertyGrid
     {
+        /// <summary>Mono gives the grid a context menu of its own, which shows before the menu the program gives the grid (as under
+        /// Windows, the grid has none of its own).</summary>
+        public PropertyGridEx()
+        {
+            ContextMenu = null;
+        }
+
         /// <summary>The icon of the button that sorts by category.</summary>
         public Image CategoryIcon { get; set; }
 
