@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Nevron.Diagram;
+using Nevron.GraphicsCore;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Factories;
+using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.DomainLayer.Factories;
+using ProgramRelayFBD.DomainLayer.Interfaces;
+using ProgramRelayFBD.DomainLayer.SchemeAnalyzer;
+using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
+using ProgramRelayFBD.Factories;
+using ProgramRelayFBD.Factories.ElementBuilders;
+using ProgramRelayFBD.InfrastructureLayer;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Scheme
+{
+    /// <summary>
+    /// A scheme of a relay's project as the editor makes it (an input and an output of the device, blocks from the library
+    /// and the element toolbar, wires and a feedback wire): the analyzer and the elements build it into the program, a click
+    /// on a block keeps its wires, and the project's repository saves it and opens it again with every block and wire.
+    /// </summary>
+    public class SchemeRoundTripTests
+    {
+        [Fact]
+        public async Task FeedbackWire_BuildsWithTheBlockItFeedsBack()
+        {
+            var (document, and, _) = Project();
+            var generator = new GeneratorDefault(new DefaultGeneratorParametersFactory(document.DeviceDescription), null, null, false);
+            generator.Initialize();
+
+            var item = await new DefaultSchemeAnalyzer(document, generator, null!, CancellationToken.None)
+                .CreateProgramAsync(new AnalizeVariablesWithExternalReferencesOnly(new VariableWithExternalReferencesOnlySpecification()));
+            var state = new DefaultCompilerState();
+            foreach (var element in item.Elements)
+                state.HandleBuildElement(element, item.Program, null!);
+
+            Assert.Contains(and, item.Elements);
+            Assert.Equal(1, generator.UsedCountFB);
+        }
+
+        [Fact]
+        public void ClickOnAWiredBlock_KeepsItsWires()
+        {
+            var (document, and, wires) = Project();
+
+            and.Select();
+
+            Assert.All(wires, wire => Assert.NotNull(wire.EndPlug.InwardPort));
+            Assert.Same(wires.Last(), document.ActiveLayer.Nodes.Last());
+        }
+
+        [Fact]
+        public async Task SchemeWithEveryElementKind_OpensAgainWithItsBlocksAndWires()
+        {
+            var (document, _, _) = Project();
+            var blocks = new Element[]
+            {
+                Initialized(new ElementLogic("OR", new NPointF(0, 0), false, 2, 1, 0, FB.FbOr)),
+                Initialized(new ElementLogic("NOT", new NPointF(0, 0), true, 1, 1, 0, FB.FbNot)),
+                Initialized(new ElementTimerTON("TON", FunctionalBlocksDirector.From<ElementTimerTON>())),
+                Initialized(new ElementConstant("5", 0)),
+                VariableElementFactory.Instance.CreateWritingElement(string.Empty),
+                VariableElementFactory.Instance.CreateReadingElement(string.Empty),
+                ElementToBit.Create("x→B"), Initialized(new ElementToInt("x→I")), Initialized(new ElementToFloat("x→F")),
+                ElementStoreFB.Create("Write to FB"), ElementLoadFB.Create("Read from FB", FB.Загрузить)
+            };
+            foreach (var block in blocks)
+                document.ActiveLayer.AddChild(block);
+            var targets = new DeviceTargetRepository();
+            targets.AddTarget(new DeviceTarget(document.DeviceDescription, null));
+            var saving = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
+
+            await saving.Store(document);
+            var opening = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
+            opening.Deserialize(saving.Serialize());
+            var opened = (await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!))!;
+
+            Assert.Equal(Kinds(document), Kinds(opened));
+            Assert.Equal(3, opened.ActiveLayer.Nodes.OfType<Connector>().Count(wire => wire.StartPlug.InwardPort != null && wire.EndPlug.InwardPort != null));
+        }
+
+        private static string[] Kinds(DrawingDocument document) =>
+            document.ActiveLayer.Nodes.OfType<Element>().Select(element => element.GetType().Name + " " + element.TypeFB).OrderBy(kind => kind).ToArray();
+
+        private static T Initialized<T>(T element) where T : Element
+        {
+            element.Initialize();
+            return element;
+        }
+
+        /// <summary>
+        /// A new relay 8 project whose first input feeds an AND that feeds the first output and, by a feedback wire, its own
+        /// second input.
+        /// </summary>
+        private static (DrawingDocument Document, ElementLogic And, Connector[] Wires) Project()
+        {
+            DeviceDescription description;
+            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay8.tag")))
+                description = DeviceDescription.LoadDescription(stream);
+            var document = new DrawingDocument.Builder<DrawingDocument>(description)
+                .SetInputsOutputsFactory(new InputOutputDefaultFactory(description)).AddServiceVariableDescriptors().GetResult();
+            var input = ElementInput.Create(description.InputDescriptions[0], 0, new NPointF(0, 0),
+                new InputOutputDirector(ElementBuilder.Instance, ElementBlock.FontName, 10f, null, default(VariableType), 10f));
+            var output = ElementOutput.Create(description.OutputDescriptions[0], 0, new NPointF(200, 0),
+                new InputOutputDirector(ElementBuilder.Instance, ElementBlock.FontName, 10f, default(VariableType), null, 10f));
+            var and = Initialized(new ElementLogic("AND", new NPointF(100, 0), false, 2, 1, 1, FB.FbAnd));
+            foreach (var element in new Element[] { input, output, and })
+                document.ActiveLayer.AddChild(element);
+            var andInputs = Ports(and, PortType.Input);
+            var wires = new[]
+            {
+                Wire(document, Connector.Factory, Ports(input, PortType.Output)[0], andInputs[0]),
+                Wire(document, FeedBackConnector.Factory, Ports(and, PortType.Output)[0], andInputs[1]),
+                Wire(document, Connector.Factory, Ports(and, PortType.Output)[0], Ports(output, PortType.Input)[0])
+            };
+            return (document, and, wires);
+        }
+
+        private static PortConnection[] Ports(Element element, PortType type) =>
+            element.Ports.Nodes.OfType<PortConnection>().Where(port => port.TypePort == type).ToArray();
+
+        private static Connector Wire(DrawingDocument document, IConnectorFactory factory, PortConnection from, PortConnection to)
+        {
+            var wire = (Connector)factory.Create(new[] { from.Location, to.Location }, from, to, false);
+            document.ActiveLayer.AddChild(wire);
+            wire.ConnectTo(from, to);
+            return wire;
+        }
+    }
+}
