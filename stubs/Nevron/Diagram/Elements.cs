@@ -259,6 +259,8 @@ namespace Nevron.Diagram
             if (index < 0) return;
             var document = Document;
             if (document != null && !document.EventSinkService.OnChildRemoving(this, node, index)) return;
+            // A node that leaves the document leaves the selection of its views.
+            foreach (var view in document?.Views.OfType<WinForm.NDrawingView>() ?? Enumerable.Empty<WinForm.NDrawingView>()) view.Selection.Deselect(node);
             // A connector that leaves its container leaves the ports its plugs were connected to.
             foreach (var plug in (node as NShape)?.Plugs?.Children(null).OfType<NPlug>().ToList() ?? new List<NPlug>()) plug.Disconnect();
             DetachChild(node);
