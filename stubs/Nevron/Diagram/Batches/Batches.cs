@@ -57,12 +57,8 @@ namespace Nevron.Diagram.Batches
         {
             foreach (var node in Deletable.ToList())
             {
-                if (node is NRoutableConnector connector)
-                {
-                    connector.StartPlug?.Disconnect();
-                    connector.EndPlug?.Disconnect();
-                }
-                // A deleted shape's ports leave the plugs connected to them, so the document hears of each disconnection.
+                // A deleted connector leaves its ports as it leaves its container, after the document has heard that it is being
+                // removed (and recorded what it was connected to). A deleted shape's ports leave the plugs connected to them, so the document hears of each disconnection.
                 foreach (var plug in (node as NShape)?.Ports?.Children(null).OfType<NPort>().SelectMany(port => port.Plugs.OfType<NPlug>()).ToList() ?? new List<NPlug>())
                     plug.Disconnect();
                 (node.ParentNode as INElementContainer)?.RemoveChild(node);
