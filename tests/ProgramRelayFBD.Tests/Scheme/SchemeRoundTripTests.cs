@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Nevron.Diagram;
+using Nevron.Diagram.Batches;
+using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Factories;
@@ -23,7 +25,8 @@ namespace ProgramRelayFBD.Tests.Scheme
     /// <summary>
     /// A scheme of a relay's project as the editor makes it (an input and an output of the device, blocks from the library
     /// and the element toolbar, wires and a feedback wire): the analyzer and the elements build it into the program, a click
-    /// on a block keeps its wires, and the project's repository saves it and opens it again with every block and wire.
+    /// on a block keeps its wires, deleting a block takes its wires and asks for a new build, and the project's repository
+    /// saves it and opens it again with every block and wire.
     /// </summary>
     public class SchemeRoundTripTests
     {
@@ -53,6 +56,22 @@ namespace ProgramRelayFBD.Tests.Scheme
 
             Assert.All(wires, wire => Assert.NotNull(wire.EndPlug.InwardPort));
             Assert.Same(wires.Last(), document.ActiveLayer.Nodes.Last());
+        }
+
+        [Fact]
+        public void DeletingAClickedBlock_TakesItsWiresAndRebuildsTheProgram()
+        {
+            var (document, and, _) = Project();
+            var rebuilds = new Rebuilds();
+            document.AttachToEvents();
+            document.SetUpdateProgramService(rebuilds);
+            and.Select();
+
+            document.DeleteConnectors(new NNodeList { and });
+            new NBatchDelete(document, new NNodeList { and }).Delete();
+
+            Assert.Empty(document.ActiveLayer.Nodes.OfType<Connector>());
+            Assert.True(rebuilds.Asked > 0);
         }
 
         [Fact]
@@ -120,6 +139,16 @@ namespace ProgramRelayFBD.Tests.Scheme
                 Wire(document, Connector.Factory, Ports(and, PortType.Output)[0], Ports(output, PortType.Input)[0])
             };
             return (document, and, wires);
+        }
+
+        /// <summary>Counts the scheme's requests to build the program again.</summary>
+        private sealed class Rebuilds : IUpdateUserProgramService
+        {
+            public int Asked { get; private set; }
+
+            public void SetNeedUpdateProgram() => Asked++;
+
+            public Task CancelUpdateProgram() => Task.CompletedTask;
         }
 
         private static PortConnection[] Ports(Element element, PortType type) =>
