@@ -25,8 +25,8 @@ namespace ProgramRelayFBD.Tests.Scheme
     /// <summary>
     /// A scheme of a relay's project as the editor makes it (an input and an output of the device, blocks from the library
     /// and the element toolbar, wires and a feedback wire): the analyzer and the elements build it into the program, a click
-    /// on a block keeps its wires, deleting a block takes its wires and asks for a new build, and the project's repository
-    /// saves it and opens it again with every block and wire.
+    /// on a block keeps its wires, deleting a block takes its wires and asks for a new build, a wire taken off the scheme leaves the
+    /// input it fed, and the project's repository saves it and opens it again with every block and wire.
     /// </summary>
     public class SchemeRoundTripTests
     {
@@ -71,6 +71,23 @@ namespace ProgramRelayFBD.Tests.Scheme
             new NBatchDelete(document, new NNodeList { and }).Delete();
 
             Assert.Empty(document.ActiveLayer.Nodes.OfType<Connector>());
+            Assert.True(rebuilds.Asked > 0);
+        }
+
+        [Fact]
+        public void WireTakenOffTheScheme_LeavesTheInputItFed_AndRebuildsTheProgram()
+        {
+            var (document, and, wires) = Project();
+            var rebuilds = new Rebuilds();
+            document.AttachToEvents();
+            document.SetUpdateProgramService(rebuilds);
+            var input = Ports(and, PortType.Input).First(port => port.Plugs.Count > 0);
+
+            // As a replaced macro's wires are taken off the layer before the new macro is wired.
+            foreach (var wire in wires.Where(wire => wire.EndPlug.InwardPort == input))
+                document.ActiveLayer.RemoveChild(wire);
+
+            Assert.Empty(input.Plugs);
             Assert.True(rebuilds.Asked > 0);
         }
 
