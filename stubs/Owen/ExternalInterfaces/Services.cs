@@ -192,27 +192,10 @@ namespace Owen.ExternalInterfaces
             return list;
         }
 
-        /// <summary>Puts the node last among its siblings, so it is drawn over them; the document's events are not raised.</summary>
+        /// <summary>Puts the node last among its siblings, so it is drawn over them; it stays in its container, so a connector keeps its ports, and the document's events are not raised.</summary>
         public static void BringToFront(this INNode node)
         {
-            if (!(node.ParentNode is NDiagramElementContainer container) || container.IndexOfChild(node) == container.ChildrenCount() - 1)
-            {
-                return;
-            }
-            var events = (container as NDiagramElement)?.Document?.EventSinkService;
-            var status = events?.PauseEx();
-            try
-            {
-                container.RemoveChild(node);
-                container.AddChild(node);
-            }
-            finally
-            {
-                if (status.HasValue)
-                {
-                    events.ResumeEx(status.Value);
-                }
-            }
+            (node.ParentNode as NDiagramElementContainer)?.MoveChild(node, int.MaxValue);
         }
 
         public static void BringToFront<T>(this IEnumerable<T> nodes) where T : INNode
