@@ -158,7 +158,12 @@ namespace Nevron.Diagram
         public void RefreshAllViews()
         {
             foreach (var view in _views) view.Refresh();
+            ViewsRefreshed?.Invoke();
         }
+
+        /// <summary>Raised when the views show the document again: library views, which are lists, load its masters anew.</summary>
+        [field: NonSerialized]
+        internal event Action ViewsRefreshed;
 
         public void UpdateAllViews() => RefreshAllViews();
 

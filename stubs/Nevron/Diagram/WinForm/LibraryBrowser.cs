@@ -7,7 +7,7 @@ namespace Nevron.Diagram.WinForm
 {
     public enum LibraryViewStyle { Detail, Details = Detail, Detailed = Detail, List, Thumbnail, Thumbnails = Thumbnail }
 
-    /// <summary>The list of a library document's masters; dragging an item starts a drag of its master.</summary>
+    /// <summary>The list of a library document's masters, loaded again whenever the document's views are refreshed; dragging an item starts a drag of its master.</summary>
     public class NLibraryView : ListView
     {
         private NLibraryDocument _document;
@@ -27,7 +27,9 @@ namespace Nevron.Diagram.WinForm
             get => _document;
             set
             {
+                if (_document != null) _document.ViewsRefreshed -= Reload;
                 _document = value;
+                if (_document != null) _document.ViewsRefreshed += Reload;
                 Reload();
             }
         }
