@@ -253,7 +253,9 @@ namespace Nevron.Diagram
             document?.EventSinkService.OnChildInserted(this, node, _children.IndexOf(node));
         }
 
-        public virtual void RemoveChild(INNode node)
+        public virtual void RemoveChild(INNode node) => Remove(node);
+
+        private void Remove(INNode node)
         {
             int index = _children.IndexOf(node);
             if (index < 0) return;
@@ -271,9 +273,10 @@ namespace Nevron.Diagram
             if (child != null) RemoveChild(child);
         }
 
+        /// <summary>Takes every child off; it does not go through <see cref="RemoveChild"/>, which a container may make do more.</summary>
         public void RemoveAllChildren()
         {
-            foreach (var child in _children.ToArray()) RemoveChild(child);
+            foreach (var child in _children.ToArray()) Remove(child);
         }
 
         public bool Contains(INNode node) => _children.Contains(node);

@@ -71,6 +71,13 @@ namespace Nevron.Diagram.WinForm
             base.OnSelectedIndexChanged(e);
         }
 
+        /// <summary>A double click opens the master under the mouse when it is one that opens, such as a folder of the library.</summary>
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            (GetItemAt(e.X, e.Y)?.Tag as Owen.ExternalInterfaces.ILibraryMaster)?.ProcessDoubleClick();
+        }
+
         protected override void OnItemDrag(ItemDragEventArgs e)
         {
             base.OnItemDrag(e);
