@@ -331,6 +331,7 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>, IConfigura
         IRemoteVariableModelRepository remoteVariableModelRepo = new RemoteVariableModelRepository(_projectSettingsModelRepo);
         List<IDisposable> unsubscribers = ManagerVariablesPresenterEventHandlerRegistration(manager, remoteVariableModelRepo)
             .Concat(RegisterVariableChangeHandlers(drawing))
+            .Concat(RegisterTablesLinkageOn(drawing))
             .ToList();
         try
         {

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Nevron.GraphicsCore;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer.ProjectSession;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.DomainLayer.Factories;
+using ProgramRelayFBD.DomainLayer.Project;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Variables
+{
+    /// <summary>
+    /// Device > Variables table: while the table is open, a variable renamed in it is renamed on the scheme by the
+    /// handlers that also rename it in the Variables panel, as when a variable is picked from the table.
+    /// </summary>
+    public class VariablesTableLinkageTests
+    {
+        [Fact]
+        public void VariableRenamedInTheTable_IsRenamedOnTheScheme()
+        {
+            var drawing = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
+            var variable = new VariableInfo(VariableType.Bool) { NameVariable = "A" };
+            drawing.ManagerInfoVariables.Add(variable);
+            var element = VariableElementFactory.Instance.CreateVariableElement(variable, false, new NPointF(100, 100));
+            drawing.ActiveLayer.AddChild(element);
+            var table = new RenamingTable(variable);
+            var presenter = NewPresenter(table);
+
+            presenter.ShowVariablesTable(drawing, string.Empty);
+
+            Assert.Equal("B", element.Title);
+        }
+
+        /// <summary>The table as the user works it: the variable is renamed while it is open.</summary>
+        private sealed class RenamingTable : IShowVariablesManager
+        {
+            private readonly BaseVariableInfo _variable;
+
+            public RenamingTable(BaseVariableInfo variable) => _variable = variable;
+
+            public void Show(ManagerVariablesPresenter presenter, IVariableReferenceService variableReferenceService, ConfigVariablesViewModel configVariablesViewModel, IWin32Window owner)
+                => _variable.NameVariable = "B";
+
+            public VariableInfoBaseDecorator SelectVariable(ManagerVariablesPresenter presenter, IVariableReferenceService variableReferenceService, ConfigVariablesViewModel configVariablesViewModel, IWin32Window owner)
+                => throw new NotSupportedException();
+        }
+
+        private static FormPresenter NewPresenter(IShowVariablesManager table)
+        {
+            var constructor = typeof(FormPresenter).GetConstructors().Single();
+            var arguments = constructor.GetParameters().Select(p => p.ParameterType == typeof(IShowViewServices)
+                    ? new Fake(p.ParameterType, new Dictionary<string, object> { ["GetShowVariablesManagerService"] = table }).GetTransparentProxy()
+                    : p.ParameterType.IsInterface ? Fake.Of(p.ParameterType)
+                    : p.ParameterType == typeof(StatusPanelIndicatorsPresenter) ? new StatusPanelIndicatorsPresenter(Fake.Of<IInitializeIndicatorsService>(), Fake.Of<IFormView>())
+                    : FormatterServices.GetUninitializedObject(p.ParameterType)).ToArray();
+            var presenter = (FormPresenter)constructor.Invoke(arguments);
+            presenter.Handle(new DeviceTargetWasDeployedEvent((IDeviceTarget)new Fake(typeof(IDeviceTarget), new Dictionary<string, object> { ["GetDeviceDescription"] = new DeviceDescription() }).GetTransparentProxy()));
+            return presenter;
+        }
+
+        /// <summary>An outside party that answers what it is given, another such party where an interface is asked for, and the default of every other call.</summary>
+        private sealed class Fake : RealProxy
+        {
+            private readonly Dictionary<string, object> _answers;
+
+            public Fake(Type type, Dictionary<string, object>? answers = null) : base(type) => _answers = answers ?? new Dictionary<string, object>();
+
+            public static object Of(Type type) => new Fake(type).GetTransparentProxy();
+
+            public static T Of<T>() => (T)Of(typeof(T));
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                var type = ((MethodInfo)call.MethodBase).ReturnType;
+                var value = _answers.TryGetValue(call.MethodName, out var answer) ? answer
+                    : type.IsInterface ? Of(type) : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
+        }
+    }
+}
