@@ -1961,7 +1961,9 @@ namespace ProgramRelayFBD
 				await newElement.OnInsertedElement(deserializedElementService).WithAggregatedExceptions();
 				// The new element keeps the old identifier and properties, so the replaced macro
 				// keeps its place in the numbering.
-				newElement.SetIdentificator(oldElement.Identificator);
+				// Where another instance of the new macro holds that number, it keeps the free one it was given.
+				if (!(ListTypesWithIdentificator.TryGetValue(newElement.NameType, out var numbers) && numbers.TryGetValue(oldElement.Identificator, out var holder) && holder != newElement))
+					newElement.SetIdentificator(oldElement.Identificator);
 				history.Record(new InsertElementAction(newElement, ActiveLayer));
 				ReconnectElement(oldElement, newElement, restoreConnectionDictionary);
 				newElement.CopyProperties(oldElement);
