@@ -91,7 +91,7 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
             // stops the export with an error, leaving outputs before it already changed.
             if (!_typeOutputs.TryGetValue(output.IndexAnaloque, out var type))
             {
-                throw new InvalidOperationException(Resources.String578);
+                throw new InvalidOperationException(Resources.AnalogOutputTypeNotRead);
             }
 
             var variable = (ElementOutputAnalogue.PropertyOutputAnalogue)output.Property;

@@ -167,6 +167,11 @@ namespace ProgramRelayFBD.Properties
 			get { return ResourceManager.GetString("AmpereMilliUnit", resourceCulture); }
 		}
 
+		public static string AnalogOutputTypeNotRead
+		{
+			get { return ResourceManager.GetString("AnalogOutputTypeNotRead", resourceCulture); }
+		}
+
 		public static string AnyDeviceNotFound
 		{
 			get { return ResourceManager.GetString("AnyDeviceNotFound", resourceCulture); }
