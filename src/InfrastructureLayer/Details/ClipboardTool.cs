@@ -22,7 +22,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
             // Throws rather than returning null when no fragment is on the clipboard.
             if (!ContainsData())
             {
-                throw new InvalidOperationException(Resources.String605);
+                throw new InvalidOperationException(string.Format(Resources.NullPasteObject, Brand.Current.AppTitle));
             }
 
             // Data in this format but of another type, for example from a different application
