@@ -102,7 +102,7 @@ namespace ProgramRelayFBD.Macroes
                         // warning and the value is kept.
                         if (port.Plugs != null && port.Plugs.Count > 0)
                         {
-                            MessageBoxEx.Show(Properties.Resources.String160, Brand.Current.AppTitle,
+                            MessageBoxEx.Show(Properties.Resources.String198, Brand.Current.AppTitle,
                                 MessageBoxButtons.OK, OwenSystemImages.Exclamation);
                             return;
                         }

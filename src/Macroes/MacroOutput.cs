@@ -380,7 +380,7 @@ public sealed class MacroOutput : ElementOutput, IMacroIO, IReorderablePlug
                     // value is kept.
                     if (inputPort.Plugs != null && inputPort.Plugs.Count > 0)
                     {
-                        MessageBoxEx.Show(Resources.String160, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation);
+                        MessageBoxEx.Show(Resources.String198, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation);
                         return;
                     }
                     // Raised with the old type before the port changes, so listeners can compare
