@@ -43,6 +43,12 @@ namespace ProgramRelayFBD.Properties {
             }
         }
         
+        public static string KeyFileNotSaved {
+            get {
+                return ResourceManager.GetString("KeyFileNotSaved", resourceCulture);
+            }
+        }
+        
         public static string KeyFilePath {
             get {
                 return ResourceManager.GetString("KeyFilePath", resourceCulture);

@@ -71,7 +71,7 @@ namespace ProgramRelayFBD.PresentationLayer.Views
                 || exception is OverflowException || exception is ArgumentNullException || exception is System.IO.IOException
                 || exception is UnauthorizedAccessException)
             {
-                MessageBoxEx.Show(Resources.KeyFileNotCreated + Environment.NewLine + exception.Message, Brand.Current.AppTitle,
+                MessageBoxEx.Show(Resources.KeyFileNotSaved + Environment.NewLine + exception.Message, Brand.Current.AppTitle,
                     MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
             }
         }
