@@ -101,8 +101,6 @@ namespace ProgramRelayFBD.Elements.DynamicElements
 			_variableInfo = CreateVariableInfo(_indexOutput, title.Replace(Environment.NewLine, " "), outputDescription.PinType);
 			_elementProperties = moduleInfo.CreateElementProperties(this, instanceModelFactory1.CreateModel(outputDescription));
 
-			// This prefix differs from the one OnTitleChanged uses, so the descriptor text changes
-			// after the first rename.
 			descriptor = $"{Resources.String64}{title} {_deviceModuleModel.Name}";
 			// Execution order is one-based: output index 0 gives order 1.
 			orderExecution = _indexOutput + 1;
@@ -281,7 +279,7 @@ namespace ProgramRelayFBD.Elements.DynamicElements
 
 			// The title line may hold line breaks, but this text keeps them, unlike the variable
 			// name.
-			descriptor = $"{Resources.String63}{title} {_deviceModuleModel.Name}";
+			descriptor = $"{Resources.String64}{title} {_deviceModuleModel.Name}";
 		}
 
 		public override IDynamicElementProperties Properties => _elementProperties;
