@@ -352,7 +352,7 @@ namespace ProgramRelayFBD
             private bool ShouldSerializeScaleTimeOn() { return false; }
 
             [MyCategory("String80")]
-            [MyDisplayName("String79")]
+            [MyDisplayName("String78")]
             [MyDescription("String82")]
             [TypeConverter(typeof(ValueTypeConverter))]
             [ExternalProperty("TimeOn")]
@@ -381,7 +381,7 @@ namespace ProgramRelayFBD
             private bool ShouldSerializeScaleTimeOff() { return false; }
 
             [MyCategory("String83")]
-            [MyDisplayName("String78")]
+            [MyDisplayName("String79")]
             [MyDescription("String84")]
             [TypeConverter(typeof(ValueTypeConverter))]
             [ExternalProperty("TimeOff")]
