@@ -8,6 +8,7 @@
   <CanSetTime>true</CanSetTime>
   <CanFilterInput>true</CanFilterInput>
   <CanFloat>true</CanFloat>
+  <DeviceInputOutputFactory>ProgramRelayFBD.Factories.DynamicInputOutputFactory</DeviceInputOutputFactory>
   <OnlineDebugProtocolDescription>
     <Version>1</Version>
   </OnlineDebugProtocolDescription>
@@ -55,72 +56,96 @@
       <PinType>Digital</PinType>
       <VariableIndex>0</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I2</Title>
       <PinType>Digital</PinType>
       <VariableIndex>1</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I3</Title>
       <PinType>Digital</PinType>
       <VariableIndex>2</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I4</Title>
       <PinType>Digital</PinType>
       <VariableIndex>3</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I5</Title>
       <PinType>Digital</PinType>
       <VariableIndex>4</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I6</Title>
       <PinType>Digital</PinType>
       <VariableIndex>5</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I7</Title>
       <PinType>Digital</PinType>
       <VariableIndex>6</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I8</Title>
       <PinType>Digital</PinType>
       <VariableIndex>7</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AI9</Title>
       <PinType>Analog</PinType>
       <VariableIndex>8</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AI10</Title>
       <PinType>Analog</PinType>
       <VariableIndex>9</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AI11</Title>
       <PinType>Analog</PinType>
       <VariableIndex>10</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AI12</Title>
       <PinType>Analog</PinType>
       <VariableIndex>11</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
   </InputDescriptions>
   <OutputDescriptions>
@@ -129,60 +154,80 @@
       <PinType>Digital</PinType>
       <VariableIndex>0</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q2</Title>
       <PinType>Digital</PinType>
       <VariableIndex>1</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q3</Title>
       <PinType>Digital</PinType>
       <VariableIndex>2</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q4</Title>
       <PinType>Digital</PinType>
       <VariableIndex>3</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q5</Title>
       <PinType>Digital</PinType>
       <VariableIndex>4</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q6</Title>
       <PinType>Digital</PinType>
       <VariableIndex>5</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q7</Title>
       <PinType>Digital</PinType>
       <VariableIndex>6</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q8</Title>
       <PinType>Digital</PinType>
       <VariableIndex>7</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AO9</Title>
       <PinType>Analog</PinType>
       <VariableIndex>8</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AO10</Title>
       <PinType>Analog</PinType>
       <VariableIndex>9</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
   </OutputDescriptions>
 </DeviceDescription>

@@ -8,6 +8,7 @@
   <CanSetTime>true</CanSetTime>
   <CanFilterInput>true</CanFilterInput>
   <CanFloat>true</CanFloat>
+  <DeviceInputOutputFactory>ProgramRelayFBD.Factories.DynamicInputOutputFactory</DeviceInputOutputFactory>
   <OnlineDebugProtocolDescription>
     <Version>1</Version>
   </OnlineDebugProtocolDescription>
@@ -54,36 +55,48 @@
       <PinType>Digital</PinType>
       <VariableIndex>0</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I2</Title>
       <PinType>Digital</PinType>
       <VariableIndex>1</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I3</Title>
       <PinType>Digital</PinType>
       <VariableIndex>2</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I4</Title>
       <PinType>Digital</PinType>
       <VariableIndex>3</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I5</Title>
       <PinType>Digital</PinType>
       <VariableIndex>4</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I6</Title>
       <PinType>Digital</PinType>
       <VariableIndex>5</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
   </InputDescriptions>
   <OutputDescriptions>
@@ -92,24 +105,32 @@
       <PinType>Digital</PinType>
       <VariableIndex>0</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q2</Title>
       <PinType>Digital</PinType>
       <VariableIndex>1</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q3</Title>
       <PinType>Digital</PinType>
       <VariableIndex>2</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q4</Title>
       <PinType>Digital</PinType>
       <VariableIndex>3</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
   </OutputDescriptions>
 </DeviceDescription>

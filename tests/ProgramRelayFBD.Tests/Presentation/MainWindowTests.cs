@@ -48,7 +48,7 @@ namespace ProgramRelayFBD.Tests.Presentation
             var picker = WaitFor(() => OnForm(() => Application.OpenForms.OfType<SelectDevice>().FirstOrDefault()));
             form.BeginInvoke(new Action(() => picker.DialogResult = DialogResult.OK));
             WaitFor(() => OnForm(() => form.Project as OpenedOrCreatedProject));
-            var inputs = OnForm(() => form.GetProjectDocument().Descendants(null, -1).OfType<ElementInput>().Count());
+            var inputs = OnForm(() => form.GetProjectDocument().Descendants(null, -1).OfType<BaseElementInput>().Count());
 
             form.BeginInvoke(new Action(form.Close));
             Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the main window did not close");
