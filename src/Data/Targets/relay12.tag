@@ -13,9 +13,32 @@
     <Version>1</Version>
   </OnlineDebugProtocolDescription>
   <TypeCalibration>TableUsing</TypeCalibration>
+  <SlotCount>2</SlotCount>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
+    <DeviceInterfaces>
+      <Rs485InterfaceDescription>
+        <Name>RS-485 (slave)</Name>
+        <Library>Stubs.dll</Library>
+        <ClassName>AQteck.InterfaceRs485.SlaveInterfaceModuleFactory</ClassName>
+      </Rs485InterfaceDescription>
+      <Rs485InterfaceDescription>
+        <Name>RS-485 (master)</Name>
+        <Library>Stubs.dll</Library>
+        <ClassName>AQteck.InterfaceRs485.MasterInterfaceModuleFactory</ClassName>
+      </Rs485InterfaceDescription>
+    </DeviceInterfaces>
   </DeviceFamily>
+  <MasterModbus>
+    <ReadFunctions>
+      <Rs485ReadFunction>F01</Rs485ReadFunction>
+      <Rs485ReadFunction>F03</Rs485ReadFunction>
+    </ReadFunctions>
+    <WriteFunctions>
+      <Rs485WriteFunction>F05</Rs485WriteFunction>
+      <Rs485WriteFunction>F16</Rs485WriteFunction>
+    </WriteFunctions>
+  </MasterModbus>
   <Architecture>
     <MaxCountVariable>256</MaxCountVariable>
     <MaxCountFB>128</MaxCountFB>
@@ -47,6 +70,49 @@
       <StorageDescription>
         <StorageType>Timer</StorageType>
         <Size>256</Size>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>Variable</StorageType>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>Net</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>NetworkReading</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>NetworkWriting</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>HoldingReg</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
       </StorageDescription>
     </StorageDescriptions>
   </Architecture>

@@ -269,10 +269,9 @@ namespace Owen.ProgrammableRelay
 
         public List<StorageDescription> StorageDescriptions { get; set; } = new();
 
-        /// <summary>Memory areas that are reached over the network.</summary>
+        /// <summary>The areas of the network variables: the one a master reads and the one it writes.</summary>
         public IEnumerable<StorageDescription> GetNetworkDescriptions() =>
-            StorageDescriptions.Where(item => item.StorageType is StorageType.Net or StorageType.HoldingReg or StorageType.InputDiscreteReg
-                or StorageType.ModbusHolding or StorageType.ModbusInput);
+            StorageDescriptions.Where(item => item.StorageType is StorageType.NetworkReading or StorageType.NetworkWriting);
 
         /// <summary>Size in bytes of a value of the given type.</summary>
         public static int SizeOf(VariableType type) => type switch

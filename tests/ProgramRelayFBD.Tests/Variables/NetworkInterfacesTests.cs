@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using AQteck.MessageBox;
+using Nevron.UI.WinForm.Controls;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using ProgramRelayFBD.ApplicationLayer.VariablesTable;
+using ProgramRelayFBD.DomainLayer.Interfaces;
+using ProgramRelayFBD.Helper;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Variables
+{
+    /// <summary>
+    /// Device settings > Interfaces > Add interface: the interfaces that the relay's description names come from their
+    /// module's library; the master's line gets a remote device, whose variable the variables table makes into a
+    /// remote network variable read with the description's first read function for its type.
+    /// </summary>
+    public class NetworkInterfacesTests
+    {
+        [Fact]
+        public void InterfaceAddedInDeviceSettings_GivesARemoteDeviceWhoseVariableJoinsTheProject()
+        {
+            DeviceDescription relay12;
+            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
+                relay12 = DeviceDescription.LoadDescription(stream);
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var settings = new ProjectSettingsModelRepository();
+            var host = new Host(relay12, new NetworkVariableController(project, settings));
+            var interfaces = new DeviceInterfacesContainer(new InterfaceModulesProxy(host), host);
+
+            var add = ((TreeNodeEx)interfaces.GetTreeNode()).ContextCommands.Single();
+            add.Commands.Cast<NCommand>().Single(c => c.Properties.Text == "RS-485 (master)").PerformClick();
+
+            var line = Assert.Single(settings.GetRs485Interfaces());
+            Assert.Equal(Rs485Mode.Master, line.Mode);
+            var device = Assert.IsAssignableFrom<IRs485DeviceInfo>(Assert.Single(((IModelInfo)line).GetModelChildren()));
+            var variable = device.CreateVariableModel(VariableType.Float);
+            variable.Name = "remote";
+            var info = host.GetVariableCollectionController().AddVariableDescriptorFromModel(device, variable, host);
+
+            Assert.IsType<RemoteNetworkVariableInfo>(info);
+            Assert.Contains(info, project.ManagerInfoVariables.GetVariables());
+            Assert.Equal(Rs485ReadFunction.F03, variable.ReadFunction);
+        }
+
+        private sealed class NoNetworkDevices : INetworkDevicesInfo
+        {
+            public IEnumerable<T> GetDeviceOptions<T>() => Enumerable.Empty<T>();
+        }
+
+        /// <summary>What the device settings give the interface modules (InterfaceModuleHostAdapter) for one relay.</summary>
+        private sealed class Host : IModuleInterfaceHost
+        {
+            private readonly DeviceDescription _description;
+            private readonly IVariableCollectionController _controller;
+
+            public Host(DeviceDescription description, IVariableCollectionController controller)
+            {
+                _description = description;
+                _controller = controller;
+            }
+
+            public DeviceDescription GetDeviceDescription() => _description;
+
+            public IVariableCollectionController GetVariableCollectionController() => _controller;
+
+            public NetworkVariableFunctionManager GetVariableFunctionManager() =>
+                new(_description.MasterModbus.ReadFunctions, _description.MasterModbus.WriteFunctions);
+
+            public uint GetFreeSlotNumber() => 0;
+
+            public NCommand[] GetContextCommands(TreeNodeEx ownerNode) => Array.Empty<NCommand>();
+
+            public DialogResult ShowMessage(string text, MessageBoxButtons buttons, Image image, IWin32Window? owner = null, IHyperLinkProcessor? hyperLinkProcessor = null) =>
+                throw new InvalidOperationException(text);
+
+            public void ShowNotification(string title, string message, Image image) { }
+
+            public void ShowErrorMessageWithDetails(Exception exception, IWin32Window? owner = null) => throw exception;
+
+            public void OnSlotNumberSwaped(INodeContainer sender, int oldNumber, int newNumber) { }
+
+            public bool GetFreeModbusAddress(IRs485DeviceInfo deviceModel, VariableType variableType, IEnumerable<StorageDescription> storages, out uint register, out uint bit) =>
+                throw new NotSupportedException();
+
+            public string GetInitialNetDeviceLocalDirectory() => string.Empty;
+
+            public object GetInterfaceDefaultSettings() => null!;
+
+            public void SetInterfaceDefaultSettings(object data) { }
+
+            public Task<IEnumerable<string>> RunDeviceTemplateConverter(IEnumerable<string> fileNames) => Task.FromResult(fileNames);
+        }
+    }
+}
