@@ -256,6 +256,22 @@ namespace Nevron.UI.WinForm.Controls
     {
         public NPalette Palette { get; set; } = new NPalette();
 
+        /// <summary>
+        /// A column made for a property of the bound list is named after the property, as the framework's grid names it
+        /// (Mono's grid names it after the property's display name, which stays its header).
+        /// </summary>
+        protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
+        {
+            var column = e.Column;
+            if (column.IsDataBound && column.Name == column.HeaderText && column.Name != column.DataPropertyName)
+            {
+                var header = column.HeaderText;
+                column.Name = column.DataPropertyName;
+                column.HeaderText = header;
+            }
+            base.OnColumnAdded(e);
+        }
+
         protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
         {
             if (e.RowIndex >= 0 && e.ColumnIndex >= 0)
