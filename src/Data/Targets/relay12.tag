@@ -116,6 +116,22 @@
       </StorageDescription>
     </StorageDescriptions>
   </Architecture>
+  <listElements>
+    <Element>
+      <NameType>ElementClock</NameType>
+      <Title>CLOCK</Title>
+      <NameGroup>Clock</NameGroup>
+      <TypeFB>Clock</TypeFB>
+      <TypeDocument>TypeProc</TypeDocument>
+    </Element>
+    <Element>
+      <NameType>ElementClockWeek</NameType>
+      <Title>WEEK</Title>
+      <NameGroup>Clock</NameGroup>
+      <TypeFB>ClockWeek</TypeFB>
+      <TypeDocument>TypeProc</TypeDocument>
+    </Element>
+  </listElements>
   <InputDescriptions>
     <InOutDescription>
       <Title>I1</Title>
