@@ -14,6 +14,7 @@
   </OnlineDebugProtocolDescription>
   <TypeCalibration>TableUsing</TypeCalibration>
   <SlotCount>2</SlotCount>
+  <HasExtendedDevParameter>true</HasExtendedDevParameter>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
     <DeviceInterfaces>
