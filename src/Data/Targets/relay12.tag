@@ -14,9 +14,19 @@
   </OnlineDebugProtocolDescription>
   <TypeCalibration>TableUsing</TypeCalibration>
   <SlotCount>2</SlotCount>
+  <ExtensionSlotCount>2</ExtensionSlotCount>
   <HasExtendedDevParameter>true</HasExtendedDevParameter>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
+    <IsSupportedModules>true</IsSupportedModules>
+    <DeviceModules>
+      <DeviceModuleDescription>
+        <HardwareDev>ext8</HardwareDev>
+        <Name>Extension 8 I/O</Name>
+        <Library>Stubs.dll</Library>
+        <ModuleFactory>AQteck.DeviceModules.DeviceModuleFactory</ModuleFactory>
+      </DeviceModuleDescription>
+    </DeviceModules>
     <DeviceInterfaces>
       <Rs485InterfaceDescription>
         <Name>RS-485 (slave)</Name>

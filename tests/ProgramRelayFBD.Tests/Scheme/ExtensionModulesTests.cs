@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using AQteck.MessageBox;
+using Nevron.UI.WinForm.Controls;
+using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.BoundaryObjects;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using ProgramRelayFBD.DomainLayer.Interfaces;
+using ProgramRelayFBD.Elements.DynamicElements;
+using ProgramRelayFBD.Factories;
+using ProgramRelayFBD.Helper;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using ProgramRelayFBD.Proxies;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Scheme
+{
+    /// <summary>
+    /// Device settings > Extension modules > Add: the module that Relay 12's description offers comes from its factory's
+    /// library; put in a slot, it joins the project's settings and the scheme gets its inputs and outputs (titled with
+    /// the slot), built by the pin modules its own description names.
+    /// </summary>
+    public class ExtensionModulesTests
+    {
+        [Fact]
+        public void ModuleOfferedByRelay12_PutInASlot_GivesTheSchemeItsInputsAndOutputs()
+        {
+            DeviceDescription relay12;
+            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
+                relay12 = DeviceDescription.LoadDescription(stream);
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            project.CreateInputsOutputs();
+            var host = new Host(relay12, project, ModuleDescriptionAgent.Instance.GetModuleDescriptions());
+
+            var module = new DeviceModulesProxy().GetDeviceModules(host).Single(item => ((IEquatable<string>)item).Equals("ext8"));
+            var model = (IDeviceModuleModelInfo)module.CreateModel(new DeviceInfo(0));
+
+            Assert.Same(model, Assert.Single(host.Settings.GetDeviceExtensionModels()));
+            var inputs = project.ActiveLayer.Nodes.OfType<ModuleInputElement>().ToList();
+            Assert.Equal(new[] { "I1", "I2", "I3", "I4" }.Select(title => title + Environment.NewLine + "(1)"), inputs.Select(item => item.Title));
+            Assert.Equal(4, project.ActiveLayer.Nodes.OfType<ModuleOutputElement>().Count());
+            Assert.Equal(inputs.Select(item => item.UniqueId), model.InputIdentificators);
+        }
+
+        private sealed class NoNetworkDevices : INetworkDevicesInfo
+        {
+            public IEnumerable<T> GetDeviceOptions<T>() => Enumerable.Empty<T>();
+        }
+
+        /// <summary>What the device settings give the extension modules (DeviceModulesHostAdapter and FormPresenter's AddDeviceModuleElements).</summary>
+        private sealed class Host : IDeviceModuleHost
+        {
+            private readonly DeviceDescription _description;
+            private readonly DrawingDocument _project;
+            private readonly IEnumerable<DeviceDescription> _modules;
+
+            public Host(DeviceDescription description, DrawingDocument project, IEnumerable<DeviceDescription> modules)
+            {
+                _description = description;
+                _project = project;
+                _modules = modules;
+            }
+
+            public ProjectSettingsModelRepository Settings { get; } = new();
+
+            public void AddDeviceModule(IModelInfo deviceModuleModel)
+            {
+                Settings.Add(deviceModuleModel);
+                var model = (IDeviceModuleModelInfo)deviceModuleModel;
+                new DeviceModulesInOutFactory(_modules.Single(item => item.Dev == model.HardwareDev), model, null, null, _description, Settings)
+                    .CreateInputsOutputs(_project);
+            }
+
+            public DeviceDescription GetDeviceDescription() => _description;
+
+            public IEnumerable<DeviceDescription> GetModuleDescriptions() => _modules;
+
+            public uint GetFreeSlotNumber() => 0;
+
+            public NCommand[] GetContextCommands(TreeNodeEx ownerNode) => Array.Empty<NCommand>();
+
+            public INodeContainer GetDeviceModuleContainer() => null!;
+
+            public void RemoveDeviceModule(IModelInfo deviceModuleModel) => throw new NotSupportedException();
+
+            public void Sort(NTreeNodeCollection nodeCollection) { }
+
+            public T GetElement<T>(Guid elementId) => throw new NotSupportedException();
+
+            public DialogResult ShowMessage(string text, MessageBoxButtons buttons, Image image, IWin32Window? owner = null, IHyperLinkProcessor? hyperLinkProcessor = null) =>
+                throw new InvalidOperationException(text);
+
+            public void ShowNotification(string title, string message, Image image) { }
+
+            public void ShowErrorMessageWithDetails(Exception exception, IWin32Window? owner = null) => throw exception;
+        }
+    }
+}
