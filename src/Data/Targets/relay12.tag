@@ -127,6 +127,77 @@
       </StorageDescription>
     </StorageDescriptions>
   </Architecture>
+  <ServiceVariables>
+    <Name>RTC.second</Name>
+    <Name>RTC.minute</Name>
+    <Name>RTC.hour</Name>
+    <Name>RTC.weekday</Name>
+    <Name>RTC.day</Name>
+    <Name>RTC.month</Name>
+    <Name>RTC.year</Name>
+  </ServiceVariables>
+  <ServiceVariableDescriptions>
+    <VariableDescription>
+      <Name>RTC.second</Name>
+      <DisplayName>Seconds</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>0</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.minute</Name>
+      <DisplayName>Minutes</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>1</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.hour</Name>
+      <DisplayName>Hours</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>2</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.day</Name>
+      <DisplayName>Day</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>4</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.month</Name>
+      <DisplayName>Month</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>5</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.year</Name>
+      <DisplayName>Year</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>6</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+  </ServiceVariableDescriptions>
   <listElements>
     <Element>
       <NameType>ElementClock</NameType>

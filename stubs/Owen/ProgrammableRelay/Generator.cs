@@ -47,13 +47,21 @@ namespace Owen.ProgrammableRelay
 
         public int ReservedVisualizationRam => GetUsed(StorageType.VisualizationRamMemory) + GetUsed(StorageType.VisualizationRam);
 
-        /// <summary>Makes the variables of the device's inputs and outputs.</summary>
+        /// <summary>
+        /// Makes the variables of the device's inputs and outputs, and its service variables in the order the description
+        /// names them (each next to the one before it), of the type their description gives.
+        /// </summary>
         public virtual void Initialize()
         {
             foreach (var input in DeviceDescription.InputDescriptions)
                 _inputs.Add(CreateVariable(NextFreeVariableId(), input.RealVariableType, StorageType.Input, null));
             foreach (var output in DeviceDescription.OutputDescriptions)
                 _outputs.Add(CreateVariable(NextFreeVariableId(), output.RealVariableType, StorageType.Output, null));
+            foreach (var name in DeviceDescription.ServiceVariables)
+            {
+                var type = DeviceDescription.ServiceVariableDescriptions.FirstOrDefault(item => item.Name == name)?.Type ?? VariableType.Int;
+                CreateVariable(NextFreeVariableId(), type, StorageType.SystemRam, null).Template.Name = name;
+            }
         }
 
         public int GetUsedRam() => GetUsed(StorageType.Ram) + GetUsed(StorageType.RAM) + GetUsed(StorageType.Global) + GetUsed(StorageType.Static)
