@@ -142,7 +142,12 @@ namespace Nevron.UI.WinForm.Controls
                 Strip.Show(control, control.PointToClient(screenPosition));
             }
             else
+            {
+                // A menu shown from a mouse handler with no owner gets the clicks that the open windows' controls keep.
+                foreach (Form form in Application.OpenForms)
+                    ReleaseCapture(form);
                 Strip.Show(screenPosition);
+            }
             while (Strip.Visible && !Strip.IsDisposed)
             {
                 Application.DoEvents();
