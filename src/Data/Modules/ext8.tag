@@ -12,6 +12,7 @@
       <PinType>Digital</PinType>
       <VariableIndex>0</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <GroupName>Module inputs</GroupName>
       <ModuleName>DiscreteInput</ModuleName>
       <Company>Relay</Company>
     </InOutDescription>
@@ -20,6 +21,7 @@
       <PinType>Digital</PinType>
       <VariableIndex>1</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <GroupName>Module inputs</GroupName>
       <ModuleName>DiscreteInput</ModuleName>
       <Company>Relay</Company>
     </InOutDescription>
@@ -28,6 +30,7 @@
       <PinType>Digital</PinType>
       <VariableIndex>2</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <GroupName>Module inputs</GroupName>
       <ModuleName>DiscreteInput</ModuleName>
       <Company>Relay</Company>
     </InOutDescription>
@@ -36,6 +39,7 @@
       <PinType>Digital</PinType>
       <VariableIndex>3</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <GroupName>Module inputs</GroupName>
       <ModuleName>DiscreteInput</ModuleName>
       <Company>Relay</Company>
     </InOutDescription>
@@ -46,6 +50,7 @@
       <PinType>Digital</PinType>
       <VariableIndex>0</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <GroupName>Module outputs</GroupName>
       <ModuleName>DiscreteOutput</ModuleName>
       <Company>Relay</Company>
     </InOutDescription>
@@ -54,6 +59,7 @@
       <PinType>Digital</PinType>
       <VariableIndex>1</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <GroupName>Module outputs</GroupName>
       <ModuleName>DiscreteOutput</ModuleName>
       <Company>Relay</Company>
     </InOutDescription>
@@ -62,6 +68,7 @@
       <PinType>Digital</PinType>
       <VariableIndex>2</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <GroupName>Module outputs</GroupName>
       <ModuleName>DiscreteOutput</ModuleName>
       <Company>Relay</Company>
     </InOutDescription>
@@ -70,6 +77,7 @@
       <PinType>Digital</PinType>
       <VariableIndex>3</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <GroupName>Module outputs</GroupName>
       <ModuleName>DiscreteOutput</ModuleName>
       <Company>Relay</Company>
     </InOutDescription>
