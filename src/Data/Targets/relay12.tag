@@ -8,13 +8,48 @@
   <CanSetTime>true</CanSetTime>
   <CanFilterInput>true</CanFilterInput>
   <CanFloat>true</CanFloat>
+  <DeviceInputOutputFactory>ProgramRelayFBD.Factories.DynamicInputOutputFactory</DeviceInputOutputFactory>
   <OnlineDebugProtocolDescription>
     <Version>1</Version>
   </OnlineDebugProtocolDescription>
   <TypeCalibration>TableUsing</TypeCalibration>
+  <SlotCount>2</SlotCount>
+  <ExtensionSlotCount>2</ExtensionSlotCount>
+  <HasExtendedDevParameter>true</HasExtendedDevParameter>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
+    <IsSupportedModules>true</IsSupportedModules>
+    <DeviceModules>
+      <DeviceModuleDescription>
+        <HardwareDev>ext8</HardwareDev>
+        <Name>Extension 8 I/O</Name>
+        <Library>Stubs.dll</Library>
+        <ModuleFactory>AQteck.DeviceModules.DeviceModuleFactory</ModuleFactory>
+      </DeviceModuleDescription>
+    </DeviceModules>
+    <DeviceInterfaces>
+      <Rs485InterfaceDescription>
+        <Name>RS-485 (slave)</Name>
+        <Library>Stubs.dll</Library>
+        <ClassName>AQteck.InterfaceRs485.SlaveInterfaceModuleFactory</ClassName>
+      </Rs485InterfaceDescription>
+      <Rs485InterfaceDescription>
+        <Name>RS-485 (master)</Name>
+        <Library>Stubs.dll</Library>
+        <ClassName>AQteck.InterfaceRs485.MasterInterfaceModuleFactory</ClassName>
+      </Rs485InterfaceDescription>
+    </DeviceInterfaces>
   </DeviceFamily>
+  <MasterModbus>
+    <ReadFunctions>
+      <Rs485ReadFunction>F01</Rs485ReadFunction>
+      <Rs485ReadFunction>F03</Rs485ReadFunction>
+    </ReadFunctions>
+    <WriteFunctions>
+      <Rs485WriteFunction>F05</Rs485WriteFunction>
+      <Rs485WriteFunction>F16</Rs485WriteFunction>
+    </WriteFunctions>
+  </MasterModbus>
   <Architecture>
     <MaxCountVariable>256</MaxCountVariable>
     <MaxCountFB>128</MaxCountFB>
@@ -47,80 +82,234 @@
         <StorageType>Timer</StorageType>
         <Size>256</Size>
       </StorageDescription>
+      <StorageDescription>
+        <StorageType>Variable</StorageType>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>Net</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>NetworkReading</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>NetworkWriting</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>HoldingReg</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
+      </StorageDescription>
     </StorageDescriptions>
   </Architecture>
+  <ServiceVariables>
+    <Name>RTC.second</Name>
+    <Name>RTC.minute</Name>
+    <Name>RTC.hour</Name>
+    <Name>RTC.weekday</Name>
+    <Name>RTC.day</Name>
+    <Name>RTC.month</Name>
+    <Name>RTC.year</Name>
+  </ServiceVariables>
+  <ServiceVariableDescriptions>
+    <VariableDescription>
+      <Name>RTC.second</Name>
+      <DisplayName>Seconds</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>0</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.minute</Name>
+      <DisplayName>Minutes</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>1</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.hour</Name>
+      <DisplayName>Hours</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>2</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.day</Name>
+      <DisplayName>Day</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>4</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.month</Name>
+      <DisplayName>Month</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>5</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+    <VariableDescription>
+      <Name>RTC.year</Name>
+      <DisplayName>Year</DisplayName>
+      <Type>Int</Type>
+      <IsReadOnly>true</IsReadOnly>
+      <VariableGetter>
+        <Type>ProgramRelayFBD.Helper.ClockVariableGetter</Type>
+        <Arguments>6</Arguments>
+      </VariableGetter>
+    </VariableDescription>
+  </ServiceVariableDescriptions>
+  <listElements>
+    <Element>
+      <NameType>ElementClock</NameType>
+      <Title>CLOCK</Title>
+      <NameGroup>Clock</NameGroup>
+      <TypeFB>Clock</TypeFB>
+      <TypeDocument>TypeProc</TypeDocument>
+    </Element>
+    <Element>
+      <NameType>ElementClockWeek</NameType>
+      <Title>WEEK</Title>
+      <NameGroup>Clock</NameGroup>
+      <TypeFB>ClockWeek</TypeFB>
+      <TypeDocument>TypeProc</TypeDocument>
+    </Element>
+  </listElements>
   <InputDescriptions>
     <InOutDescription>
       <Title>I1</Title>
       <PinType>Digital</PinType>
       <VariableIndex>0</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I2</Title>
       <PinType>Digital</PinType>
       <VariableIndex>1</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I3</Title>
       <PinType>Digital</PinType>
       <VariableIndex>2</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I4</Title>
       <PinType>Digital</PinType>
       <VariableIndex>3</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I5</Title>
       <PinType>Digital</PinType>
       <VariableIndex>4</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I6</Title>
       <PinType>Digital</PinType>
       <VariableIndex>5</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I7</Title>
       <PinType>Digital</PinType>
       <VariableIndex>6</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>I8</Title>
       <PinType>Digital</PinType>
       <VariableIndex>7</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AI9</Title>
       <PinType>Analog</PinType>
       <VariableIndex>8</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AI10</Title>
       <PinType>Analog</PinType>
       <VariableIndex>9</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AI11</Title>
       <PinType>Analog</PinType>
       <VariableIndex>10</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AI12</Title>
       <PinType>Analog</PinType>
       <VariableIndex>11</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogInput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
   </InputDescriptions>
   <OutputDescriptions>
@@ -129,60 +318,80 @@
       <PinType>Digital</PinType>
       <VariableIndex>0</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q2</Title>
       <PinType>Digital</PinType>
       <VariableIndex>1</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q3</Title>
       <PinType>Digital</PinType>
       <VariableIndex>2</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q4</Title>
       <PinType>Digital</PinType>
       <VariableIndex>3</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q5</Title>
       <PinType>Digital</PinType>
       <VariableIndex>4</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q6</Title>
       <PinType>Digital</PinType>
       <VariableIndex>5</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q7</Title>
       <PinType>Digital</PinType>
       <VariableIndex>6</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>Q8</Title>
       <PinType>Digital</PinType>
       <VariableIndex>7</VariableIndex>
       <RealVariableType>Bool</RealVariableType>
+      <ModuleName>DiscreteOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AO9</Title>
       <PinType>Analog</PinType>
       <VariableIndex>8</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
     <InOutDescription>
       <Title>AO10</Title>
       <PinType>Analog</PinType>
       <VariableIndex>9</VariableIndex>
       <RealVariableType>Float</RealVariableType>
+      <ModuleName>AnalogOutput</ModuleName>
+      <Company>Relay</Company>
     </InOutDescription>
   </OutputDescriptions>
 </DeviceDescription>
