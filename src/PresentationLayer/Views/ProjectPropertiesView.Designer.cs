@@ -36,6 +36,9 @@ namespace ProgramRelayFBD.PresentationLayer.Views
             {
                 {presenter}
             };
+            // Mono's BindingSource does not pass on the changes of its item's properties, so the
+            // bindings are refreshed whenever the presenter reports one.
+            presenter.PropertyChanged += (sender, args) => bindingSource.ResetBindings(false);
 
             this.DataBindings.Add(
                 propertyName: nameof(SelectedPage), 
