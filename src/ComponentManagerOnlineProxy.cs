@@ -25,7 +25,9 @@ public sealed class ComponentManagerOnlineProxy : IDisposable {
     if (_disposed) {
       throw new ObjectDisposedException(nameof(ComponentManagerOnlineProxy), Resources.ComponentManagerOnlineProxyDisposed);
       }
-    if (_proxyFileNames.TryGetValue(fileName, out var localFileName)) {
+    // The two catalogues share a file name, so a file is cached under its address as well.
+    string key = Path.Combine(path, fileName);
+    if (_proxyFileNames.TryGetValue(key, out var localFileName)) {
       // Move to the end marks the entry as most recently used; the front is the first to be
       // evicted.
       int indexOf = _localFileNames.IndexOf(localFileName);
@@ -45,8 +47,8 @@ public sealed class ComponentManagerOnlineProxy : IDisposable {
       // Cache maps are updated on the context thread, guarding against a parallel download of the
       // same file adding a duplicate key.
       context.Post(_ => {
-        if (_proxyFileNames.ContainsKey(fileName) == false) {
-          _proxyFileNames.Add(fileName, localFileName);
+        if (_proxyFileNames.ContainsKey(key) == false) {
+          _proxyFileNames.Add(key, localFileName);
           }
         if (_localFileNames.IndexOf(localFileName) < 0) {
           _localFileNames.Add(localFileName);
