@@ -145,8 +145,11 @@ namespace Owen.ExternalInterfaces
         void Filter(Func<T, bool> filter);
     }
 
-    /// <summary>A bindable list that can show only the items that pass a filter; the others are kept for the next filter.</summary>
-    public class SourceList<T> : BindingList<T>, IFilterable<T>
+    /// <summary>
+    /// A bindable list that can show only the items that pass a filter; the others are kept for the next filter. Its items'
+    /// properties are those of <typeparamref name="T"/>, whatever type its first item has.
+    /// </summary>
+    public class SourceList<T> : BindingList<T>, IFilterable<T>, ITypedList
     {
         private readonly List<T> _all;
 
@@ -194,6 +197,11 @@ namespace Owen.ExternalInterfaces
             base.InsertItem(index, item);
             _all.Add(item);
         }
+
+        public PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors) =>
+            TypeDescriptor.GetProperties(typeof(T), new Attribute[] { BrowsableAttribute.Yes });
+
+        public string GetListName(PropertyDescriptor[] listAccessors) => typeof(T).Name;
 
         protected override void RemoveItem(int index)
         {
