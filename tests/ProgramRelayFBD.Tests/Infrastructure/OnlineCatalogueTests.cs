@@ -34,6 +34,9 @@ namespace ProgramRelayFBD.Tests.Infrastructure
     /// </summary>
     public class OnlineCatalogueTests
     {
+        /// <summary>The window's context: what is posted to it runs when the test pumps it, on the test's thread.</summary>
+        private readonly QueuedContext _context = new();
+
         [Fact]
         public void LocalCatalogue_ListsMacrosAndDeviceTemplates_AndLoadsThemToTheLibrary()
         {
@@ -43,16 +46,16 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             var configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             var settings = configuration.AppSettings.Settings;
             var original = File.ReadAllText(configuration.FilePath);
+            var context = SynchronizationContext.Current;
             try
             {
                 settings.Add("OnlineMacroesAddress", Catalogue(folder, "macroes", "OnlineMacro", "Pump", "Pump.tple"));
                 settings.Add("OnlineNetDevicesAddress", Catalogue(folder, "netdevices", "OnlineLibraryNetDevice", "Meter", "Meter.dvtpe"));
                 configuration.Save();
-                ConfigurationManager.RefreshSection("appSettings");
+                ReadConfigurationAgain();
                 // The start initialises the analytics that the loads report to, with what the program binds.
                 if (typeof(AnalyticsFacade).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic)!.GetValue(null) == null)
                     AnalyticsFacade.Initialize(new StandardKernel(new MainInjectModule(Array.Empty<string>())).Get<IAnalytics>());
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 
                 var deviceTargets = new DeviceTargetRepository();
                 var import = new ImportComponentToProjectService(new MacroTemplateReader(deviceTargets), new DeviceTemplateRepository(), null!, null!,
@@ -65,6 +68,8 @@ namespace ProgramRelayFBD.Tests.Infrastructure
                 using var page = new OnlineComponentManagerPage(presenter, header, new ComponentDataGridBehaviour());
                 var grid = page.Controls.Find("componentDataGridView", true).OfType<DataGridView>().Single();
                 page.CreateControl();
+                // Set once the controls are made, since making the first one sets the window's own context.
+                SynchronizationContext.SetSynchronizationContext(_context);
 
                 presenter.LoadOnlineComponentsInfo();
                 Pump(() => grid.Rows.Count == 2);
@@ -85,8 +90,9 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             }
             finally
             {
+                SynchronizationContext.SetSynchronizationContext(context);
                 File.WriteAllText(configuration.FilePath, original);
-                ConfigurationManager.RefreshSection("appSettings");
+                ReadConfigurationAgain();
                 File.Delete(Path.Combine(library, "Pump.tple"));
                 File.Delete(Path.Combine(library, "Meter.dvtpe"));
                 Directory.Delete(folder, true);
@@ -94,7 +100,7 @@ namespace ProgramRelayFBD.Tests.Infrastructure
         }
 
         [Fact]
-        public async System.Threading.Tasks.Task CataloguesOfOneFileName_AreEachReadFromTheirOwnAddress()
+        public void CataloguesOfOneFileName_AreEachReadFromTheirOwnAddress()
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "catalogue-" + Guid.NewGuid())).FullName;
             try
@@ -103,8 +109,10 @@ namespace ProgramRelayFBD.Tests.Infrastructure
                 var read = new System.Collections.Generic.List<string>();
                 foreach (var name in new[] { "macroes", "netdevices" })
                 {
-                    await proxy.GetLocalFileName(Catalogue(folder, name, "OnlineMacro", name, name + ".tple"), "config.xml",
-                        file => read.Add(File.ReadAllText(file)), error => throw error, new InlineContext());
+                    var count = read.Count;
+                    proxy.GetLocalFileName(Catalogue(folder, name, "OnlineMacro", name, name + ".tple"), "config.xml",
+                        file => read.Add(File.ReadAllText(file)), error => throw error, _context);
+                    Pump(() => read.Count > count);
                 }
 
                 Assert.Contains("<Name>macroes</Name>", read[0]);
@@ -116,10 +124,22 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             }
         }
 
-        /// <summary>Runs what is posted to it at once, as a window's context does once its queue is pumped.</summary>
-        private sealed class InlineContext : SynchronizationContext
+        /// <summary>
+        /// Reads the configuration again, as a program started afresh does: Mono's RefreshSection keeps the configuration
+        /// that it has read once (its client configuration system's cfg), so that is dropped too.
+        /// </summary>
+        private static void ReadConfigurationAgain()
         {
-            public override void Post(SendOrPostCallback callback, object? state) => callback(state);
+            ConfigurationManager.RefreshSection("appSettings");
+            var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
+            system?.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(system, null);
+        }
+
+        private sealed class QueuedContext : SynchronizationContext
+        {
+            public readonly System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback Callback, object? State)> Posted = new();
+
+            public override void Post(SendOrPostCallback callback, object? state) => Posted.Enqueue((callback, state));
         }
 
         /// <summary>A catalogue folder whose config.xml lists one component, with the component's file beside it.</summary>
@@ -133,13 +153,14 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             return path;
         }
 
-        private static void Pump(Func<bool> done)
+        private void Pump(Func<bool> done)
         {
             var watch = Stopwatch.StartNew();
             while (!done())
             {
                 Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "the component manager did not get there in time");
-                Application.DoEvents();
+                while (_context.Posted.TryDequeue(out var posted))
+                    posted.Callback(posted.State);
                 Thread.Sleep(20);
             }
         }
