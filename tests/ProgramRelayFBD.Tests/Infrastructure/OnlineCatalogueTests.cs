@@ -42,6 +42,7 @@ namespace ProgramRelayFBD.Tests.Infrastructure
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "catalogue-" + Guid.NewGuid())).FullName;
             var library = Brand.Current.LibraryComponentAdress;
+            string macro = "Pump-" + Guid.NewGuid() + ".tple", device = "Meter-" + Guid.NewGuid() + ".dvtpe";
             // The addresses are set as the README sets them, in the running program's configuration.
             var configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             var settings = configuration.AppSettings.Settings;
@@ -49,8 +50,8 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             var context = SynchronizationContext.Current;
             try
             {
-                settings.Add("OnlineMacroesAddress", Catalogue(folder, "macroes", "OnlineMacro", "Pump", "Pump.tple"));
-                settings.Add("OnlineNetDevicesAddress", Catalogue(folder, "netdevices", "OnlineLibraryNetDevice", "Meter", "Meter.dvtpe"));
+                settings.Add("OnlineMacroesAddress", Catalogue(folder, "macroes", "OnlineMacro", "Pump", macro));
+                settings.Add("OnlineNetDevicesAddress", Catalogue(folder, "netdevices", "OnlineLibraryNetDevice", "Meter", device));
                 configuration.Save();
                 ReadConfigurationAgain();
                 // The start initialises the analytics that the loads report to, with what the program binds.
@@ -84,8 +85,8 @@ namespace ProgramRelayFBD.Tests.Infrastructure
                 var load = presenter.LoadSelectedComponents(LoadDestination.ToLibrary);
                 Pump(() => load.IsCompleted);
 
-                Assert.Equal("macroes", File.ReadAllText(Path.Combine(library, "Pump.tple")));
-                Assert.Equal("netdevices", File.ReadAllText(Path.Combine(library, "Meter.dvtpe")));
+                Assert.Equal("macroes", File.ReadAllText(Path.Combine(library, macro)));
+                Assert.Equal("netdevices", File.ReadAllText(Path.Combine(library, device)));
                 Assert.DoesNotContain(presenter.ManagerComponents, component => component.IsSelected);
             }
             finally
@@ -93,8 +94,8 @@ namespace ProgramRelayFBD.Tests.Infrastructure
                 SynchronizationContext.SetSynchronizationContext(context);
                 File.WriteAllText(configuration.FilePath, original);
                 ReadConfigurationAgain();
-                File.Delete(Path.Combine(library, "Pump.tple"));
-                File.Delete(Path.Combine(library, "Meter.dvtpe"));
+                File.Delete(Path.Combine(library, macro));
+                File.Delete(Path.Combine(library, device));
                 Directory.Delete(folder, true);
             }
         }
