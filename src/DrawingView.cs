@@ -610,6 +610,8 @@ public sealed class DrawingView : NDrawingView, IActivatedView, InfrastructureLa
         }
 
         var document = (DrawingDocument)Document;
+        // The build finds the block that limits the cycle again, from the largest limit, as entering the mode does.
+        _simulatorService.Value.MaxTimeCycle = uint.MaxValue;
         try
         {
             // A new compiler is built for every reset, as the diagram may have changed since the
