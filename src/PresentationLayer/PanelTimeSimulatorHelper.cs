@@ -36,12 +36,17 @@ namespace ProgramRelayFBD.PresentationLayer
 
         public string ToolText => DateTime.ToString(CultureInfo.CurrentCulture);
 
-        /// <summary>Starts from the simulator's current time at the point (screen coordinates, tooltip offset included).</summary>
+        /// <summary>
+        /// Starts from the simulator's current time where the mouse is. The drag is measured on the screen, where the
+        /// mouse is followed, and not from <paramref name="point"/>, which the form turns to the screen from its own
+        /// corner rather than the panel's.
+        /// </summary>
         public void OnTimeSimulatorMouseMove(object? sender, Point point)
         {
-            _startPoint = point;
+            _startPoint = Control.MousePosition;
+            _startPoint.Offset(X_OFFSET, Y_OFFSET);
             _startDateTime = DateTime = _dateTimeProvider.GetCurrentDateTime();
-            ShowToolTip(point);
+            ShowToolTip(_startPoint);
         }
 
         /// <summary>
