@@ -49,13 +49,15 @@ namespace ProgramRelayFBD.Presenters
 
         /// <summary>
         /// The value typed by the user while it waits to be committed, else the simulated value of
-        /// the variable; nothing while no program is simulated.
+        /// the variable; nothing while no program is simulated. A value that the variable's type cannot take is refused
+        /// (the converter's exception), as the simulator would refuse it when committing it.
         /// </summary>
         public object Value
         {
             get => _hasNewValue ? _newValue : _variable?.ValueSimulator;
             set
             {
+                VariableValueConverter.Instance.ConvertTo(value, VariableType);
                 _newValue = value;
                 _hasNewValue = true;
                 OnPropertyChanged();
