@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Runtime.Serialization;
@@ -6,9 +7,9 @@ using Nevron.GraphicsCore;
 using Owen.Compiling;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
-using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.SchemeModels.Elements.Timers;
 using ProgramRelayFBD.Factories;
+using Simulator;
 
 namespace ProgramRelayFBD
 {
@@ -60,47 +61,28 @@ namespace ProgramRelayFBD
         }
 
         /// <summary>
-        /// Код блока: упакованные времена включения и выключения, затем сам блок. На стек кладётся состояние выхода в
-        /// текущее время: при симуляции это время симулятора.
+        /// Код блока: упакованные времена включения и выключения, затем сам блок. Симулятор выполняет каждый код, как
+        /// его добавляют: на стеке остаётся состояние выхода в текущее время симулятора.
         /// </summary>
         protected override void BuildToProgram(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
         {
-            var property = (PropertyElementClock)Property;
-            program.AddConstantBlockToCode(BitConverter.GetBytes(property.TimeOn.ConvertToInt32()));
-            program.AddConstantBlockToCode(BitConverter.GetBytes(property.TimeOff.ConvertToInt32()));
+            foreach (var input in GetInputs())
+            {
+                var value = BitConverter.GetBytes(input);
+                program.AddConstantBlockToCode(value);
+                Methods.Blocks[FB.ConstantBlock](program, value);
+            }
             program.AddFunctionalBlockToCode(TypeFB);
-            var isOn = IsOn(GetCurrentDateTime());
-            program.Stack.PushValue(BitConverter.GetBytes(isOn ? 1 : 0), () => ToString());
+            Methods.Blocks[TypeFB](program, compiler.GetSimulatorCurrentDateTime());
         }
 
         /// <summary>
-        /// Включён ли выход в заданное время.
+        /// Входы блока: упакованные времена включения и выключения.
         /// </summary>
-        internal virtual bool IsOn(DateTime now)
+        protected virtual IEnumerable<uint> GetInputs()
         {
             var property = (PropertyElementClock)Property;
-            var mask = property.TimeOn.Mask;
-            var current = Pack(now, mask);
-            var on = Pack(property.TimeOn.Date, mask);
-            var off = Pack(property.TimeOff.Date, mask);
-            return on <= off
-                ? current >= on && current < off
-                : current >= on || current < off;
-        }
-
-        /// <summary>
-        /// Время в порядке значимости полей (месяц, день, час, минута, секунда); поля, снятые в маске, равны нулю.
-        /// </summary>
-        private static uint Pack(DateTime time, ValuePropertyClock.UseMask mask)
-        {
-            return new ValuePropertyClock(time, true) { Mask = mask }.ConvertToInt32() & 0x03FFFFFF;
-        }
-
-        private DateTime GetCurrentDateTime()
-        {
-            return Drawing?.GetMainView()?.GetServiceOfType(typeof(DrawingSimulationService)) is DrawingSimulationService { Enabled: true } simulation
-                ? simulation.GetCurrentDateTime()
-                : DateTime.Now;
+            return new[] { property.TimeOn.ConvertToInt32(), property.TimeOff.ConvertToInt32() };
         }
 
         private AutoTextPrimitive GetTextPrimitive(string name) => Primitives.GetChildByName(name) as AutoTextPrimitive;

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Drawing.Design;
 using Owen.ExternalInterfaces;
@@ -61,15 +63,12 @@ namespace ProgramRelayFBD
         }
 
         /// <summary>
-        /// В выбранный день недели выход включён с времени включения до времени выключения.
+        /// Входы блока: упакованные времена суток включения и выключения и дни недели.
         /// </summary>
-        internal override bool IsOn(DateTime now)
+        protected override IEnumerable<uint> GetInputs()
         {
-            var days = (Week)((PropertyElementClockWeek)Property).Days.Value;
-            return (days & ToWeek(now.DayOfWeek)) != 0 && base.IsOn(now);
+            return base.GetInputs().Concat(new[] { Convert.ToUInt32(((PropertyElementClockWeek)Property).Days.Value) });
         }
-
-        private static Week ToWeek(DayOfWeek day) => day == DayOfWeek.Sunday ? Week.Sunday : (Week)(1 << ((int)day - 1));
 
         /// <summary>
         /// Свойства недельных часов: времена суток и дни недели.

@@ -127,6 +127,10 @@ namespace Simulator
             Add(Timer(TimerPulse), FB.TimerPuls);
             Add(Blink, FB.BLINK);
             Add(Pid, FB.PID);
+
+            // Real-time clocks, in the simulated date and time.
+            Add(Clock, FB.Clock);
+            Add(ClockWeek, FB.ClockWeek);
             return blocks;
         }
 
@@ -597,6 +601,47 @@ namespace Simulator
                 Array.Copy(BitConverter.GetBytes(now), 0, memory, 8, 4);
             }
             Push(program, FromReal(power));
+        }
+
+        #endregion
+
+        #region Clocks
+
+        /// <summary>
+        /// Inputs: the packed times of switching on and off (seconds in bits 0-5, minutes from bit 6, hours from 12, the day
+        /// from 17, the month from 22, and from 26 the mask of the fields compared); args are the current date and time. The
+        /// output is 1 from the time on up to the time off, over midnight (or the month's or year's end) where the time off
+        /// comes first.
+        /// </summary>
+        private static void Clock(ProgramCode program, object[] args)
+        {
+            var off = PopUInt(program);
+            var on = PopUInt(program);
+            Push(program, IsOn((DateTime)Arg(args, 0), on, off, on >> 26) ? 1u : 0u);
+        }
+
+        /// <summary>
+        /// Inputs: the packed times of day of switching on and off and the days of the week (Monday in bit 0 to Sunday in
+        /// bit 6); args are the current date and time. The output is 1 on those days from the time on up to the time off.
+        /// </summary>
+        private static void ClockWeek(ProgramCode program, object[] args)
+        {
+            var days = PopUInt(program);
+            var off = PopUInt(program);
+            var on = PopUInt(program);
+            var now = (DateTime)Arg(args, 0);
+            var day = ((int)now.DayOfWeek + 6) % 7;
+            Push(program, (days & 1u << day) != 0 && IsOn(now, on, off, 0x07) ? 1u : 0u);
+        }
+
+        /// <summary>Whether the time, packed with only the fields in the mask, lies from the time on up to the time off.</summary>
+        private static bool IsOn(DateTime now, uint on, uint off, uint mask)
+        {
+            uint Field(int bit, int value) => (mask & 1u << bit) != 0 ? (uint)value : 0;
+            var current = Field(0, now.Second) | Field(1, now.Minute) << 6 | Field(2, now.Hour) << 12 | Field(3, now.Day) << 17 | Field(4, now.Month) << 22;
+            on &= 0x03FFFFFF;
+            off &= 0x03FFFFFF;
+            return on <= off ? current >= on && current < off : current >= on || current < off;
         }
 
         #endregion

@@ -345,6 +345,12 @@ namespace Owen.ProgrammableRelay
         /// <summary>The block of events, whose variables include the event service variables.</summary>
         FBEvents,
 
+        /// <summary>The real-time clock: its inputs are the packed times of switching on and off.</summary>
+        Clock,
+
+        /// <summary>The week clock: the packed times of day of switching on and off, and the days of the week.</summary>
+        ClockWeek,
+
         /// <summary>The counter CT, as saved projects name its block.</summary>
         CT = CTC,
 
