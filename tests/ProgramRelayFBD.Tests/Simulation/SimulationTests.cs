@@ -12,7 +12,6 @@ using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.Helper;
 using ProgramRelayFBD.Presenters;
-using ProgramRelayFBD.Strategies;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Simulation

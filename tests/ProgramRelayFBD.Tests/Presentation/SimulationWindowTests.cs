@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Nevron.Diagram;
+using Nevron.UI.WinForm.Controls;
+using ProgramRelayFBD.ApplicationLayer.DeviceSelection;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using ProgramRelayFBD.DomainLayer.Project;
+using ProgramRelayFBD.Factories;
+using ProgramRelayFBD.PresentationLayer;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Presentation
+{
+    /// <summary>
+    /// Simulation in the main window, as the user runs it: a new project's scheme I1 → TON (3 s) → Q1 enters the simulation
+    /// mode, is stopped (reset), and then a cycle above the 3000 ms the timer asks for is set. Like the main window's own test,
+    /// it runs in a process of its own.
+    /// </summary>
+    public class SimulationWindowTests
+    {
+        [Fact]
+        public void CycleSetAfterStop_WarnsOfTheTimerThatLimitsIt()
+        {
+            var thread = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic)!
+                .Invoke(null, new object[] { new[] { "/hide" } })) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            var form = WaitFor(() => Program.MainForm is { IsHandleCreated: true } main ? main : null);
+            T OnForm<T>(Func<T> read) => (T)form.Invoke(read);
+            WaitFor(() => OnForm(() => form.Enabled) ? form : null);
+            var menuNew = (NCommandContext)typeof(Form1).GetField("menuNew", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(form);
+            form.BeginInvoke(new Action(menuNew.Execute));
+            var picker = WaitFor(() => OnForm(() => Application.OpenForms.OfType<SelectDevice>().FirstOrDefault()));
+            form.BeginInvoke(new Action(() => picker.DialogResult = DialogResult.OK));
+            WaitFor(() => OnForm(() => form.Project as OpenedOrCreatedProject));
+
+            var view = OnForm(() =>
+            {
+                var drawingView = (DrawingView)form.GetActiveView();
+                var layer = drawingView.Document.ActiveLayer;
+                var timer = new ElementTimerTON("TON", FunctionalBlocksDirector.From<ElementTimerTON>());
+                timer.Initialize();
+                ((ElementTimerTON.PropertyElementTON)timer.Property).TimeImpulse.SetValue("3");
+                layer.AddChild(timer);
+                Connect(layer, Port(layer.Nodes.OfType<ElementInput>().First(), PortType.Output), Port(timer, PortType.Input));
+                Connect(layer, Port(timer, PortType.Output), Port(layer.Nodes.OfType<ElementOutput>().First(), PortType.Input));
+                return drawingView;
+            });
+            OnForm(() => form.Presenter.SwitchSimulationMode(form)).Wait(TimeSpan.FromMinutes(1));
+            OnForm(() => form.Presenter.StopSimulation(view)).Wait(TimeSpan.FromMinutes(1));
+            var messages = new List<string>();
+            var error = OnForm(() => Record.Exception(() => form.Presenter.SetTimeCycle("5000",
+                (DrawingSimulationService)view.GetServiceOfType(typeof(DrawingSimulationService)), messages.Add)));
+
+            Assert.Null(error);
+            Assert.Contains(messages, message => message.Contains("TON") && message.Contains("3000"));
+            OnForm(() => form.Presenter.SwitchSimulationMode(form)).Wait(TimeSpan.FromMinutes(1));
+            // The scheme is left unsaved: the save prompt is answered No.
+            form.BeginInvoke(new Action(form.Close));
+            var prompt = WaitFor(() => OnForm(() => Application.OpenForms.Cast<Form>().FirstOrDefault(item => item.GetType().Name == "MessageBoxForm")));
+            form.BeginInvoke(new Action(() => prompt.DialogResult = DialogResult.No));
+
+            Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the main window did not close");
+        }
+
+        private static PortConnection Port(Element element, PortType type) =>
+            element.Ports.Nodes.OfType<PortConnection>().First(port => port.TypePort == type);
+
+        private static void Connect(NLayer layer, PortConnection output, PortConnection input)
+        {
+            var connector = Connector.Factory.Create(new[] { output.Location, input.Location }, output, input, false);
+            layer.AddChild(connector);
+            connector.ConnectTo(output, input);
+        }
+
+        private static T WaitFor<T>(Func<T?> probe) where T : class
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.Elapsed < TimeSpan.FromMinutes(1))
+            {
+                if (probe() is { } result)
+                    return result;
+                Thread.Sleep(200);
+            }
+            throw new TimeoutException("the main window did not get there in a minute");
+        }
+    }
+}
