@@ -62,7 +62,8 @@ namespace ProgramRelayFBD
 
         /// <summary>
         /// Код блока: упакованные времена включения и выключения, затем сам блок. Симулятор выполняет каждый код, как
-        /// его добавляют: на стеке остаётся состояние выхода в текущее время симулятора.
+        /// его добавляют: на стеке остаётся состояние выхода в текущее время симулятора, и симулятор просит точку
+        /// моделирования в момент следующего переключения.
         /// </summary>
         protected override void BuildToProgram(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
         {
@@ -73,7 +74,10 @@ namespace ProgramRelayFBD
                 Methods.Blocks[FB.ConstantBlock](program, value);
             }
             program.AddFunctionalBlockToCode(TypeFB);
-            Methods.Blocks[TypeFB](program, compiler.GetSimulatorCurrentDateTime());
+            Action<DateTime> actionToPost = null;
+            if (compiler.GetSimulatorModeEnabled())
+                actionToPost = compiler.AddIntermediateSimulatorPoint;
+            Methods.Blocks[TypeFB](program, compiler.GetSimulatorCurrentDateTime(), actionToPost);
         }
 
         /// <summary>

@@ -609,20 +609,23 @@ namespace Simulator
 
         /// <summary>
         /// Inputs: the packed times of switching on and off (seconds in bits 0-5, minutes from bit 6, hours from 12, the day
-        /// from 17, the month from 22, and from 26 the mask of the fields compared); args are the current date and time. The
-        /// output is 1 from the time on up to the time off, over midnight (or the month's or year's end) where the time off
-        /// comes first.
+        /// from 17, the month from 22, and from 26 the mask of the fields compared); args are the current date and time and
+        /// the callback that asks for a simulated point at the next switching. The output is 1 from the time on up to the time
+        /// off, over midnight (or the month's or year's end) where the time off comes first.
         /// </summary>
         private static void Clock(ProgramCode program, object[] args)
         {
             var off = PopUInt(program);
             var on = PopUInt(program);
-            Push(program, IsOn((DateTime)Arg(args, 0), on, off, on >> 26) ? 1u : 0u);
+            var now = (DateTime)Arg(args, 0);
+            var mask = on >> 26;
+            AskForSwitching(args, Reaching(now, on, mask), Reaching(now, off, mask));
+            Push(program, IsOn(now, on, off, mask) ? 1u : 0u);
         }
 
         /// <summary>
         /// Inputs: the packed times of day of switching on and off and the days of the week (Monday in bit 0 to Sunday in
-        /// bit 6); args are the current date and time. The output is 1 on those days from the time on up to the time off.
+        /// bit 6); args as the clock's. The output is 1 on those days from the time on up to the time off.
         /// </summary>
         private static void ClockWeek(ProgramCode program, object[] args)
         {
@@ -631,17 +634,57 @@ namespace Simulator
             var on = PopUInt(program);
             var now = (DateTime)Arg(args, 0);
             var day = ((int)now.DayOfWeek + 6) % 7;
+            AskForSwitching(args, Reaching(now, on, 0x07), Reaching(now, off, 0x07), now.Date.AddDays(1));
             Push(program, (days & 1u << day) != 0 && IsOn(now, on, off, 0x07) ? 1u : 0u);
+        }
+
+        private static uint Pack(DateTime time, uint mask)
+        {
+            uint Field(int bit, int value) => (mask & 1u << bit) != 0 ? (uint)value : 0;
+            return Field(0, time.Second) | Field(1, time.Minute) << 6 | Field(2, time.Hour) << 12 | Field(3, time.Day) << 17 | Field(4, time.Month) << 22;
         }
 
         /// <summary>Whether the time, packed with only the fields in the mask, lies from the time on up to the time off.</summary>
         private static bool IsOn(DateTime now, uint on, uint off, uint mask)
         {
-            uint Field(int bit, int value) => (mask & 1u << bit) != 0 ? (uint)value : 0;
-            var current = Field(0, now.Second) | Field(1, now.Minute) << 6 | Field(2, now.Hour) << 12 | Field(3, now.Day) << 17 | Field(4, now.Month) << 22;
+            var current = Pack(now, mask);
             on &= 0x03FFFFFF;
             off &= 0x03FFFFFF;
             return on <= off ? current >= on && current < off : current >= on || current < off;
+        }
+
+        /// <summary>
+        /// The first second after <paramref name="now"/> at which the time, packed with only the fields in the mask, comes to
+        /// the packed <paramref name="time"/> (within a year and a day).
+        /// </summary>
+        private static DateTime? Reaching(DateTime now, uint time, uint mask)
+        {
+            time &= 0x03FFFFFF;
+            IEnumerable<int> Values(int bit, int shift, uint width, int count) =>
+                (mask & 1u << bit) != 0 ? new[] { (int)(time >> shift & width) } : Enumerable.Range(0, count);
+            var from = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerSecond).AddSeconds(1);
+            for (var day = from.Date; day <= from.Date.AddDays(366); day = day.AddDays(1))
+            {
+                if (Pack(day, mask) >> 17 != time >> 17)
+                    continue;
+                foreach (var hour in Values(2, 12, 0x1F, 24))
+                foreach (var minute in Values(1, 6, 0x3F, 60))
+                foreach (var second in Values(0, 0, 0x3F, 60))
+                {
+                    var moment = day.AddHours(hour).AddMinutes(minute).AddSeconds(second);
+                    if (moment >= from && Pack(moment.AddSeconds(-1), mask) != time)
+                        return moment;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Asks for a simulated point at the first of the moments, through the callback args[1] where one is given.</summary>
+        private static void AskForSwitching(object[] args, params DateTime?[] moments)
+        {
+            var next = moments.Where(item => item != null).Min();
+            if (next != null)
+                ((Action<DateTime>)Arg(args, 1))?.Invoke(next.Value);
         }
 
         #endregion
