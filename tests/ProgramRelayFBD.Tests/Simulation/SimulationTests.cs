@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -55,12 +56,13 @@ namespace ProgramRelayFBD.Tests.Simulation
         }
 
         [Theory]
-        [InlineData(false, "01101")]
-        [InlineData(true, "01100")]
-        public void ClockBlock_IsOnFromItsTimeOnToItsTimeOff_InTheSimulatedDate(bool weekClock, string outputs)
+        [InlineData(false, "07:00=0 08:00=1 17:00=0 03:00=0 08:00=1 13:00=1")]
+        [InlineData(true, "07:00=0 08:00=1 17:00=0 00:00=0 03:00=0 08:00=0 13:00=0")]
+        public void ClockBlock_SwitchesAtItsTimesOnAndOff_InTheSimulatedDate(bool weekClock, string passes)
         {
-            // From 8:00 to 17:00, the week clock on Mondays and Fridays: Monday 2 March 2026 at 7:59:59, 8:00:00, 16:59:59 and
-            // 17:00:00, then Tuesday at 8:00:00.
+            // From 8:00 to 17:00, the week clock on Mondays and Fridays; three cycles of 10 hours from Monday 2 March 2026 at
+            // 7:00. The simulator stops at each switching (and the week clock at midnight) within a cycle, as the compiler's
+            // step runs it.
             var clock = weekClock ? new ElementClockWeek("CLOCK", FB.ClockWeek) : new ElementClock("CLOCK", FB.Clock);
             clock.Initialize();
             var property = (ElementClock.PropertyElementClock)clock.Property;
@@ -71,17 +73,26 @@ namespace ProgramRelayFBD.Tests.Simulation
                 ((ElementClockWeek.PropertyElementClockWeek)property).Days = new ValuePropertyWeek(ElementClockWeek.Week.Monday | ElementClockWeek.Week.Friday);
             var compiler = new SchemeCompiler(_simulation);
             var scheme = new ProgramItem(_program, new[] { clock }, Guid.NewGuid());
-            _dates.ResetTo(new DateTime(2026, 3, 2, 7, 59, 59));
-
-            var shown = "";
-            foreach (var step in new[] { 0u, 1000u, 9 * 3600 * 1000u - 1000, 1000u, 15 * 3600 * 1000u })
+            _dates.ResetTo(new DateTime(2026, 3, 2, 7, 0, 0));
+            var shown = new List<string>();
+            void Pass()
             {
-                _simulation.StepTime(step);
                 compiler.CompilePrograms(scheme, CancellationToken.None);
-                shown += BitConverter.ToUInt32(_program.Stack.Pop().Value, 0);
+                shown.Add($"{_dates.GetCurrentDateTime():HH:mm}={BitConverter.ToUInt32(_program.Stack.Pop().Value, 0)}");
             }
 
-            Assert.Equal(outputs, shown);
+            Pass();
+            for (var cycle = 0; cycle < 3; cycle++)
+            {
+                _simulation.AddControlPoint(10 * 3600 * 1000);
+                foreach (var interval in _simulation.RunIntermediateStep(10 * 3600 * 1000))
+                {
+                    _simulation.StepTime(interval);
+                    Pass();
+                }
+            }
+
+            Assert.Equal(passes, string.Join(" ", shown));
         }
 
         /// <summary>The program's compiler as it runs a step: it builds the elements in the simulated time of its service.</summary>
