@@ -47,10 +47,12 @@ namespace ProgramRelayFBD.Tests.Presentation
                 timer.Initialize();
                 ((ElementTimerTON.PropertyElementTON)timer.Property).TimeImpulse.SetValue("3");
                 layer.AddChild(timer);
-                Connect(layer, Port(layer.Nodes.OfType<ElementInput>().First(), PortType.Output), Port(timer, PortType.Input));
-                Connect(layer, Port(timer, PortType.Output), Port(layer.Nodes.OfType<ElementOutput>().First(), PortType.Input));
+                Connect(layer, Port(layer.Nodes.OfType<BaseElementInput>().First(), PortType.Output), Port(timer, PortType.Input));
+                Connect(layer, Port(timer, PortType.Output), Port(layer.Nodes.OfType<BaseElementOutput>().First(), PortType.Input));
                 return drawingView;
             });
+            // The simulator's toolbar shows the cycle once the window has been idle, as it has before a user can enter the mode.
+            WaitFor(() => OnForm(() => form.comboCycleMs.ControlText) is { Length: > 0 } cycle ? cycle : null);
             OnForm(() => form.Presenter.SwitchSimulationMode(form)).Wait(TimeSpan.FromMinutes(1));
             OnForm(() => form.Presenter.StopSimulation(view)).Wait(TimeSpan.FromMinutes(1));
             var messages = new List<string>();
@@ -60,12 +62,26 @@ namespace ProgramRelayFBD.Tests.Presentation
             Assert.Null(error);
             Assert.Contains(messages, message => message.Contains("TON") && message.Contains("3000"));
             OnForm(() => form.Presenter.SwitchSimulationMode(form)).Wait(TimeSpan.FromMinutes(1));
-            // The scheme is left unsaved: the save prompt is answered No.
+            // The scheme is left unsaved: the save prompt is answered No, whenever it shows.
             form.BeginInvoke(new Action(form.Close));
-            var prompt = WaitFor(() => OnForm(() => Application.OpenForms.Cast<Form>().FirstOrDefault(item => item.GetType().Name == "MessageBoxForm")));
-            form.BeginInvoke(new Action(() => prompt.DialogResult = DialogResult.No));
+            var closing = Stopwatch.StartNew();
+            while (!thread.Join(500) && closing.Elapsed < TimeSpan.FromMinutes(1))
+            {
+                try
+                {
+                    form.BeginInvoke(new Action(() =>
+                    {
+                        foreach (var prompt in Application.OpenForms.Cast<Form>().Where(item => item.GetType().Name == "MessageBoxForm").ToList())
+                            prompt.DialogResult = DialogResult.No;
+                    }));
+                }
+                catch (InvalidOperationException)
+                {
+                    // The window is gone.
+                }
+            }
 
-            Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the main window did not close");
+            Assert.False(thread.IsAlive, "the main window did not close");
         }
 
         private static PortConnection Port(Element element, PortType type) =>
