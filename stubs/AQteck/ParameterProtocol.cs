@@ -195,7 +195,8 @@ namespace AQteck.TransportLevel.Converters
 
     /// <summary>
     /// The converters of the parameter types: integers big-endian in their own size, enums as their underlying integer,
-    /// float as its IEEE bytes big-endian, string in code page 1251, void as no bytes, the clock as in <see cref="TypeRealTime"/>.
+    /// float as its IEEE bytes big-endian (its text with either decimal separator, as the program writes it: in the current
+    /// culture, or as typed), string in code page 1251, void as no bytes, the clock as in <see cref="TypeRealTime"/>.
     /// </summary>
     public static class Converters
     {
@@ -209,7 +210,7 @@ namespace AQteck.TransportLevel.Converters
                 return new ValueConverter(TypeRealTime.ToBytes, TypeRealTime.FromBytes);
             if (type == typeof(float))
                 return new ValueConverter(
-                    t => BitConverter.GetBytes(float.Parse(t, CultureInfo.InvariantCulture)).Reverse().ToArray(),
+                    t => BitConverter.GetBytes(float.Parse(t.Replace(',', '.'), CultureInfo.InvariantCulture)).Reverse().ToArray(),
                     d => BitConverter.ToSingle(d.Reverse().ToArray(), 0));
             if (type.IsEnum)
             {
