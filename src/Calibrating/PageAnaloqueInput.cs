@@ -200,8 +200,8 @@ namespace ProgramRelayFBD.Calibrating
                 param.Value = type;
             }
 
-            // Sized to the selected channel count, with every entry 0.
-            minRealValue = new float[channels.Length];
+            // Indexed by channel number, so sized to the highest chosen channel, with every entry 0.
+            minRealValue = new float[channels.Max() + 1];
 
             return true;
         }
