@@ -369,8 +369,10 @@ namespace ProgramRelayFBD.Calibrating
 
 								// The value read from the device becomes DefaultValue, which is
 								// what ResetParameter later restores; Value is then put back so
-								// that the calibration setting is what gets written.
-								parameter.DefaultValue = parameter.Value;
+								// that the calibration setting is what gets written. The page of
+								// the maximum comes here again after the page of the minimum has
+								// written its setting, so a value saved before is kept.
+								parameter.DefaultValue ??= parameter.Value;
 								parameter.Value = curValue;
 								changedParameters.Add(parameter);
 							}
