@@ -76,8 +76,8 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>,
         }
 
         // Polling is stopped first so the detection scan and the wizard own the port; it restarts
-        // only in the finally block, which is reached only once a device was chosen. Leaving
-        // earlier, on no calibratable device or a cancelled dialog, does not restart it.
+        // in the finally block once a device was chosen, and on leaving earlier, on no
+        // calibratable device or a cancelled dialog.
         await _pollDeviceService.StopPollingDevices();
 
         IList<(uint Version, IDevice Device, DeviceDescription DeviceDescription)> availableDevices;
@@ -102,6 +102,7 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>,
         if (!availableDeviceNames.Any())
         {
             ShowMessage(Properties.Resources.CalibrationNotSupportedForCurrentDeviceWithModules, MessageBoxButtons.OK, OwenSystemImages.Exclamation);
+            await _pollDeviceService.StartPollingDevices(null);
             return;
         }
 
@@ -112,6 +113,7 @@ public sealed partial class FormPresenter : BasePresenter<IFormView>,
         {
             if (view.ShowDialog(_view.Window) != DialogResult.OK)
             {
+                await _pollDeviceService.StartPollingDevices(null);
                 return;
             }
 
