@@ -19,7 +19,8 @@ public class ChangeFbValueView : Form
         {
             var cb = new Nevron.UI.WinForm.Controls.NComboBox
             {
-                Bounds = nTextBox1.Bounds
+                Bounds = nTextBox1.Bounds,
+                DropDownStyle = ComboBoxStyle.DropDownList
             };
 
             // Items are copied as objects, so the selection is matched against Value by the items'
@@ -31,7 +32,7 @@ public class ChangeFbValueView : Form
 
             nTextBox1.Visible = false;
             Controls.Add(cb);
-            // The handler reads SelectedItem, so OK with no selection throws here.
+            // The list takes no typed text, so OK writes back the item picked, the current value to begin with.
             nButton2.Click += (a, b) => viewModel.Value = cb.SelectedItem.ToString();
         }
 
