@@ -82,8 +82,14 @@ namespace ProgramRelayFBD.Models
 
         public IEnumerable<IParameter> GetDeviceParameters(IDeviceParameterFactory parameterFactory)
         {
-            yield return GetFilterParameter();
+            yield return DeviceParameter = GetFilterParameter();
         }
+
+        /// <summary>
+        /// Параметр, последним отданный для обмена с прибором (прочитанное значение)
+        /// </summary>
+        [field: NonSerialized]
+        internal Parameter DeviceParameter { get; private set; }
 
         internal Parameter GetFilterParameter()
         {

@@ -49,11 +49,12 @@ namespace ProgramRelayFBD.Views
         }
 
         /// <summary>
-        /// The model holds no values read from the device, so the page only shows the model again.
+        /// The model takes the filter time the device answered, and the page shows it.
         /// </summary>
         public void UpdateModelFromParameters(out string error)
         {
             error = string.Empty;
+            _presenter.Model.ValueTime = _presenter.Model.DeviceParameter.Value;
             _presenter.Reload();
             _valueTimeBox.Text = _presenter.ValueTime;
         }
