@@ -450,7 +450,11 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings
             {
                 foreach (var parameter in paramsList)
                 {
-                    _device.ReadParameter((Parameter)parameter);
+                    if (!_device.ReadParameter((Parameter)parameter))
+                    {
+                        errText.AppendLine($"{parameter.Description ?? parameter.Name}: {parameter.Error}");
+                        errCounter++;
+                    }
                 }
             }
 
