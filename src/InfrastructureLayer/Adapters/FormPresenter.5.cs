@@ -441,8 +441,10 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         {
             IOnlineDebuggingSchemeView schemeView = deviceNotAnsweredEvent.DebuggingSchemeView;
             // Debug mode is turned off before the dialog opens, so a retry with Yes starts again
-            // from the disabled state.
+            // from the disabled state. Polling, which that starts again, waits while the dialog asks
+            // the device itself.
             DisableOnlineDebugMode(schemeView);
+            await _pollDeviceService.StopPollingDevices();
 
             using(CancellationTokenSource cancellation = new CancellationTokenSource())
             using(ProgramRelayFBD.PresentationLayer.DeviceNotAnsweredView dlg = new ProgramRelayFBD.PresentationLayer.DeviceNotAnsweredView(
@@ -467,6 +469,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
                     case DialogResult.No:
                         Owen.ExternalInterfaces.MessageBoxEx.Show(Properties.Resources.OnlineDebug_DeviceNotAnsweredStepTwo, Brand.Current.AppTitle, MessageBoxButtons.OK, 
                             Owen.ExternalInterfaces.OwenSystemImages.Exclamation, _view.Window);
+                        _ = _pollDeviceService.StartPollingDevices(null);
                         
                         break;
                 }
@@ -475,9 +478,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 
         private Task<bool> DiscoveryDevice(CancellationToken token)
         {
-            // A device counts as found when the view has a connected description. The token is not
-            // used.
-            return Task.FromResult(_view.ConnectedDescription != null);
+            // A device counts as found when it answers again.
+            return _view.Device.OpenAndTestConnectionAsync(token);
         }
 
         private void OnProgramIsDisabled(DomainLayer.OnlineDebugging.Events.ProgramWasDisabledEvent e)
