@@ -1,0 +1,100 @@
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.Reflection;
+using System.Windows.Forms;
+using Owen.ExternalInterfaces;
+using Owen.ProgrammableRelay;
+using ProgramRelayFBD.Calibrating;
+using ProgramRelayFBD.PresentationLayer;
+using ProgramRelayFBD.Tests.Devices;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Calibrating
+{
+    /// <summary>
+    /// Device > Calibration of the analog inputs of the relay with them (relay12, calibrated by table), walked through its
+    /// wizard in the program's default culture with the relay's stand-in as the device: the settings page, the minimum
+    /// (4 mA applied) and the maximum (20.8 mA applied, where 20 are expected). The message boxes it shows are answered.
+    /// </summary>
+    public class InputsCalibrationTests
+    {
+        [Fact]
+        public void CalibratingTheSecondInput_WritesItsCoefficients_AndPutsItsFilterBack()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            var boxes = new List<(Image? Image, string Text)>();
+            var watch = Stopwatch.StartNew();
+            using var answer = new System.Windows.Forms.Timer { Interval = 200 };
+            answer.Tick += (_, _) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (form.GetType().Name == "MessageBoxForm")
+                    {
+                        var controls = Descendants(form).ToList();
+                        boxes.Add((controls.OfType<PictureBox>().FirstOrDefault()?.Image, string.Join(" ", controls.Select(item => item.Text))));
+                        form.Close();
+                    }
+                    else if (watch.Elapsed > TimeSpan.FromMinutes(3))
+                        form.Close();
+                }
+            };
+            try
+            {
+                using var line = RelayLine.WithRelay("relay12.tag");
+                using var device = new Device { PortName = line.ProgramEnd };
+                DeviceDescription description;
+                using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
+                    description = DeviceDescription.LoadDescription(stream);
+                // As the program finds it before calibration: polling names the device, then the wizard opens its port.
+                Assert.True(device.OpenAndTestConnection());
+                device.TryOpenPort();
+                answer.Start();
+
+                using var wizard = new WizardForm(new IWizardPage[] { new PageSelect(description, device) }, description);
+                wizard.Show();
+                Application.DoEvents();
+                Invoke(wizard.Pages[0], "OnClickAnaloqueInputs", null, EventArgs.Empty);
+                var settings = (PageAnaloqueInput)wizard.Pages[1];
+                Field<ComboBox>(settings, "comboSelectChannel").SelectedIndex = 2;
+                Field<TextBox>(settings, "textTimeFilter").Text = "0,05";
+                Field<TextBox>(settings, "textResistor").Text = "100";
+                wizard.FireWizardNext();
+
+                line.Apply(2, 4f);
+                wizard.FireWizardNext();
+                line.Apply(2, 20.8f);
+                Field<Button>(wizard, "_finish").PerformClick();
+
+                Assert.True(boxes.Count > 0 && boxes.All(box => box.Image == OwenSystemImages.Information), string.Join(" | ", boxes.Select(box => box.Text)));
+                Assert.Equal(0.952381f, Read(device, "Adc.a"), 5);
+                Assert.Equal(0.0019048f, Read(device, "Adc.b"), 5);
+                Assert.Equal(0.1f, Read(device, "f.tau"), 5);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        /// <summary>A setting of the second input as the relay holds it.</summary>
+        private static float Read(Device device, string name)
+        {
+            var parameter = new Parameter(name, typeof(float), 1);
+            Assert.True(device.OpenAndRead(parameter), parameter.Error);
+            return float.Parse(parameter.Value, CultureInfo.CurrentCulture);
+        }
+
+        private static IEnumerable<Control> Descendants(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
+
+        private static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(owner);
+
+        private static void Invoke(object owner, string name, params object?[] arguments) =>
+            owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(owner, arguments);
+    }
+}
