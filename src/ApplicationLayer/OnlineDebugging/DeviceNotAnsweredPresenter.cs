@@ -7,7 +7,7 @@ namespace ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
 
 /// <summary>
 /// Polls for the device once a second until discovery reports true or the shared token is
-/// cancelled.
+/// cancelled; a discovery that fails (a garbled answer, a port not there yet) counts as no answer.
 /// </summary>
 public sealed class DeviceNotAnsweredPresenter
 {
@@ -28,8 +28,14 @@ public sealed class DeviceNotAnsweredPresenter
             // Cancellation is checked before every attempt, so after Cancel no further discovery
             // call starts and the method throws instead of returning.
             token.ThrowIfCancellationRequested();
-            if (await _discoveryDevice(token).WithAggregatedExceptions())
-                return;
+            try
+            {
+                if (await _discoveryDevice(token).WithAggregatedExceptions())
+                    return;
+            }
+            catch (AggregateException) when (!token.IsCancellationRequested)
+            {
+            }
             
             await Task.Delay(1000, token).WithAggregatedExceptions();
         }
