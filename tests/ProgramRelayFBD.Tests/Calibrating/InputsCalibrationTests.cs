@@ -22,7 +22,7 @@ namespace ProgramRelayFBD.Tests.Calibrating
         [Fact]
         public void CalibratingTheSecondInput_WritesItsCoefficients_AndPutsItsFilterBack()
         {
-            var culture = CultureInfo.CurrentCulture;
+            var (culture, context) = (CultureInfo.CurrentCulture, SynchronizationContext.Current);
             CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             var boxes = new List<(Image? Image, string Text)>();
@@ -77,6 +77,7 @@ namespace ProgramRelayFBD.Tests.Calibrating
             finally
             {
                 CultureInfo.CurrentCulture = culture;
+                SynchronizationContext.SetSynchronizationContext(context);
             }
         }
 
