@@ -22,9 +22,9 @@ namespace ProgramRelayFBD.Tests.Calibrating
         [Fact]
         public void CalibratingTheSecondInput_WritesItsCoefficients_AndPutsItsFilterBack()
         {
-            var (culture, context) = (CultureInfo.CurrentCulture, SynchronizationContext.Current);
+            var culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            using var posts = new PostsToThisThread();
             var boxes = new List<(Image? Image, string Text)>();
             var watch = Stopwatch.StartNew();
             using var answer = new System.Windows.Forms.Timer { Interval = 200 };
@@ -77,7 +77,6 @@ namespace ProgramRelayFBD.Tests.Calibrating
             finally
             {
                 CultureInfo.CurrentCulture = culture;
-                SynchronizationContext.SetSynchronizationContext(context);
             }
         }
 

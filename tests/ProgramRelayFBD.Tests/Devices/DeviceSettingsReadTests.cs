@@ -18,20 +18,7 @@ namespace ProgramRelayFBD.Tests.Devices
         [Fact]
         public void Read_ShowsTheRelaysValue_AndReportsAParameterTheRelayDoesNotHold()
         {
-            var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            try
-            {
-                ReadOnTheFilterPage();
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(context);
-            }
-        }
-
-        private static void ReadOnTheFilterPage()
-        {
+            using var posts = new PostsToThisThread();
             using var line = RelayLine.WithRelay("relay8.tag");
             using var device = new Device { PortName = line.ProgramEnd };
             var view = WindowStandIn.Create<IFormView>(new Dictionary<string, object> { ["Device"] = device });

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
+using System.Windows.Forms;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 
 namespace ProgramRelayFBD.Tests.Devices
@@ -126,6 +127,29 @@ namespace ProgramRelayFBD.Tests.Devices
             var result = _answers.TryGetValue(name, out var answer) ? answer
                 : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+        }
+    }
+
+    /// <summary>
+    /// Mono's context for Windows Forms posts through one control, made on the thread that first used Windows Forms, which
+    /// may be another test's: until this is disposed, what the program's windows post reaches the thread that made it.
+    /// </summary>
+    internal sealed class PostsToThisThread : IDisposable
+    {
+        private static readonly FieldInfo? Invoker = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
+        private readonly object? _previous = Invoker?.GetValue(null);
+        private readonly Control _control = new Control();
+
+        public PostsToThisThread()
+        {
+            _ = _control.Handle;
+            Invoker?.SetValue(null, _control);
+        }
+
+        public void Dispose()
+        {
+            Invoker?.SetValue(null, _previous);
+            _control.Dispose();
         }
     }
 }
