@@ -397,6 +397,9 @@ namespace ProgramRelayFBD.PresentationLayer
             {
                 target.OnPropertyChanged(this);
             }
+            // Mono's grid does not rebuild its rows for RefreshProperties.All: the rows that the new value shows or hides follow it now.
+            if (RefreshPropertiesAttribute.All.Equals(e.ChangedItem.PropertyDescriptor?.Attributes[typeof(RefreshPropertiesAttribute)]))
+                propertyGrid.Refresh();
 
             GetActiveDocument<IDocument>().IsModified = true;
         }
