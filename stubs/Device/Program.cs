@@ -13,7 +13,7 @@ namespace RelayDevice
             "  --clock      the holding registers of the clock, when the relay has one\n" +
             "  --list-port  lists NAME (the program's end of the pair) among the serial ports, as a port's driver does:\n" +
             "               the registry key HKLM\\HARDWARE\\DEVICEMAP\\SERIALCOMM (Mono keeps it under /etc/mono/registry)\n" +
-            "Runs until its standard input closes or Ctrl+C. A line 'ai N VALUE' on its standard input applies a signal to analog\n" +
+            "Runs until Ctrl+C or a signal to end, also when its standard input ends. A line 'ai N VALUE' on its standard input applies a signal to analog\n" +
             "input N (from 1): mA for a current sensor, V for a voltage one.";
 
         private static int Main(string[] args)
@@ -79,7 +79,6 @@ namespace RelayDevice
                             Console.Error.WriteLine($"{relay.Name} has no analog input {input}.");
                     }
                 }
-                stop.Cancel();
             });
             stop.Token.WaitHandle.WaitOne();
             return 0;
