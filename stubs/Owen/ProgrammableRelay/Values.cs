@@ -76,14 +76,15 @@ namespace Owen.ProgrammableRelay
         }
     }
 
-    /// <summary>Folders the program unpacks device utilities, firmware and its output to, under the user's local data.</summary>
+    /// <summary>Folders the program unpacks device utilities, firmware and its output to, under the user's local data, and the folder of device packets.</summary>
     public static class OwenLogicFolderPath
     {
         private static string Root => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ProgramRelayFBD");
 
         public static string OwenLogicBinDevicePath => Path.Combine(Root, "BinDevice");
 
-        public static string DeviceBinPacketsPath => Path.Combine(Root, "BinPackets");
+        /// <summary>The device packets (<c>PR</c>, <c>EXT</c>) and utilities packets (<c>Utils</c>), in the user's application data, where the program reads its device packets.</summary>
+        public static string DeviceBinPacketsPath => Path.Combine(System.Windows.Forms.Application.UserAppDataPath, "BinPackets");
 
         public static string OwenLogicFirmwaresPath => Path.Combine(Root, "Firmwares");
 
