@@ -461,7 +461,7 @@ namespace ProgramRelayFBD.PresentationLayer
             _updateToolbarService.FreezeCommandContextState(commandContext, false);
             try
             {
-                await CreateNewProjectAsync();
+                await CreateNewProjectAsync().WithAggregatedExceptions();
             }
             catch (AggregateException ex)
             {
