@@ -635,12 +635,19 @@ namespace ProgramRelayFBD.PresentationLayer
         /// <param name="e">Параметры события.</param>
         private async void OnInformationDevice(object sender, CommandContextEventArgs e)
         {
-            await _presenter.ShowDeviceInformation(_connectedDescription,
-                _device,
-                presenter =>
-                {
-                    new Information(presenter).ShowDialog(this);
-                });
+            try
+            {
+                await _presenter.ShowDeviceInformation(_connectedDescription,
+                    _device,
+                    presenter =>
+                    {
+                        new Information(presenter).ShowDialog(this);
+                    }).WithAggregatedExceptions();
+            }
+            catch (AggregateException ex)
+            {
+                _presenter.ShowErrorMessageWithDetails(ex.Flatten().GetBaseException(), this);
+            }
         }
 
         /// <summary>

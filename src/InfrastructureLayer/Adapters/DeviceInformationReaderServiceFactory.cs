@@ -45,9 +45,10 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
             // arguments without passing them again.
             ReadDeviceInformationService CreateCs2Service()
             {
-                // The cast throws InvalidCastException if the target registered for this Dev value
-                // is not a ContainersDeviceTarget.
-                var cs2Target = (ContainersDeviceTarget)loadedTargetRepo.GetByDevValue(connectedDescription.Dev);
+                // Only a device package gives a ContainersDeviceTarget; without one the package is
+                // reported missing.
+                var cs2Target = loadedTargetRepo.GetByDevValue(connectedDescription.Dev) as ContainersDeviceTarget
+                    ?? throw new ApplicationException(Properties.Resources.DeviceTargetNotFound);
                 // The -1 argument is passed through unchanged; its meaning is set by the
                 // connection service.
                 var modbusMaster = device.ConnectionService.CreateModbusMaster(
