@@ -7,7 +7,7 @@ namespace RelayDevice
     /// <summary>
     /// The relay's memory. Every line (serial or TCP) works on the same instance under its lock.
     /// </summary>
-    internal sealed class Relay
+    internal sealed partial class Relay
     {
         /// <summary>Holding registers of the device's name, firmware version and serial number: 16 registers each, an ASCII text.</summary>
         public const ushort NameRegister = 0xF000, VersionRegister = 0xF010, SerialNumberRegister = 0xF084;
@@ -67,7 +67,9 @@ namespace RelayDevice
             if (string.IsNullOrEmpty(dev))
                 throw new InvalidDataException($"{tagPath} names no device (Dev).");
             int AnalogPins(string pins) => root!.Element(pins)?.Elements("InOutDescription").Count(pin => pin.Element("PinType")?.Value == "Analog") ?? 0;
-            return new Relay(dev!, version, serialNumber, address, AnalogPins("InputDescriptions"), AnalogPins("OutputDescriptions"));
+            var relay = new Relay(dev!, version, serialNumber, address, AnalogPins("InputDescriptions"), AnalogPins("OutputDescriptions"));
+            relay.DescribeController(root!, version);
+            return relay;
         }
 
         public ushort[] ReadRegisters(int start, int count)
