@@ -1,4 +1,5 @@
 // Stand-in for the maker's framework: the generator of devices with extension modules and Modbus masters on their buses (Owen.ProgrammableRelay and below).
+using System.IO;
 using System.Text;
 using Owen.ExternalInterfaces;
 using Owen.General.Interfaces;
@@ -101,6 +102,17 @@ namespace Owen.ProgrammableRelay.ContainersVer2
         }
 
         public IGeneratorFacade GeneratorFacade { get; }
+
+        /// <summary>The file, in the folder of the device's utilities, that the program builder takes the program's code from.</summary>
+        public const string ProgramCodeFileName = "Logic.code";
+
+        /// <summary>Writes the program as every generator does, and its code to the folder of the device's utilities for the program builder.</summary>
+        public override void WriteTo(ProgramCode program, Stream stream)
+        {
+            base.WriteTo(program, stream);
+            Directory.CreateDirectory(OwenLogicFolderPath.OwenLogicBinDevicePath);
+            File.WriteAllBytes(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, ProgramCodeFileName), program.GetCodeBytes());
+        }
 
         /// <summary>Image of the global memory the logic container shares: the initial value of every global variable at its address.</summary>
         public IEnumerable<byte> GetLogicContainerData()
