@@ -1,4 +1,6 @@
 // Device stand-in (the controller is not rebuilt): what a controller of the container family answers besides a relay's registers.
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml.Linq;
 
 namespace RelayDevice
@@ -8,6 +10,21 @@ namespace RelayDevice
         /// <summary>Holding registers of a controller's firmware version, which it is checked by before a program is written: an ASCII text.</summary>
         public const ushort FirmwareVersionRegister = 0xEF10;
 
+        /// <summary>Files of a controller: its program (the program builder's file), the command that stops its logic, the one that restarts it.</summary>
+        public const ushort ProgramFile = 0xFFF0, StopFile = 0x5000, RebootFile = 0xDEAD;
+
+        private const string ProgramCodeEntry = "Logic.code";
+
+        private bool _isController;
+        private string _password = string.Empty;
+        private int _programCrcParameterId;
+
+        /// <summary>Whether the controller's logic runs: a written stop command stops it, a restart starts it again.</summary>
+        public bool LogicRuns { get; private set; } = true;
+
+        /// <summary>The files of the program the controller runs, unpacked from its program file when it restarted; empty before.</summary>
+        public Dictionary<string, byte[]> ProgramEntries { get; } = new();
+
         /// <summary>
         /// A description whose family is of the container kind (<c>ContainersVer2System</c>) makes the relay a controller: it
         /// speaks Modbus only, so it has no parameters of the relays' exchange (DEV, VER), by which it would pass for a relay.
@@ -15,10 +32,95 @@ namespace RelayDevice
         private void DescribeController(XElement description, string version)
         {
             XNamespace xsi = "http://www.w3.org/2001/XMLSchema-instance";
-            if ((string?)description.Element("DeviceFamily")?.Attribute(xsi + "type") != "ContainersVer2System")
+            var family = description.Element("DeviceFamily");
+            if ((string?)family?.Attribute(xsi + "type") != "ContainersVer2System")
                 return;
+            _isController = true;
             _parameters.Clear();
+            _programCrcParameterId = (int?)family!.Element("ProgramCrcParameterId") ?? 0;
             WriteText(FirmwareVersionRegister, version);
+        }
+
+        /// <summary>A controller acts on its command files: the stop file stops its logic, the restart file loads the program file.</summary>
+        private void OnFileWritten(ushort file)
+        {
+            if (!_isController)
+                return;
+            if (file == StopFile)
+                LogicRuns = false;
+            else if (file == RebootFile)
+                Restart();
+        }
+
+        /// <summary>
+        /// Opens the program file with the controller's password and unpacks its entries (a name of 16-bit length, a length of
+        /// 32 bits, the bytes); the CRC-32 of the program's code goes to the register that the logic container gives the
+        /// parameter <c>ProgramCrcParameterId</c> of the description.
+        /// </summary>
+        private void Restart()
+        {
+            ProgramEntries.Clear();
+            LogicRuns = true;
+            var program = Open(_files.TryGetValue(ProgramFile, out var records) ? records.SelectMany(item => item).ToArray() : Array.Empty<byte>());
+            using var reader = new BinaryReader(new MemoryStream(program ?? Array.Empty<byte>()));
+            while (reader.BaseStream.Position < reader.BaseStream.Length)
+            {
+                var name = Encoding.UTF8.GetString(reader.ReadBytes(reader.ReadUInt16()));
+                ProgramEntries[name] = reader.ReadBytes(reader.ReadInt32());
+            }
+
+            if (!ProgramEntries.TryGetValue(ProgramCodeEntry, out var code))
+                return;
+            var crc = Checksums.Crc32(code);
+            foreach (var register in ProgramEntries.Where(item => item.Key.EndsWith(".cnt")).SelectMany(item => ParameterRegisters(item.Value, _programCrcParameterId)))
+                WriteRegisters(register, new[] { (ushort)(crc >> 16), (ushort)crc });
+        }
+
+        /// <summary>The registers (MODBUS) of the DESCRIPTOR items of a container file whose id (M0x0d) is the given one.</summary>
+        private static IEnumerable<int> ParameterRegisters(byte[] container, int parameterId)
+        {
+            var properties = new Dictionary<string, string>();
+            foreach (var line in Encoding.UTF8.GetString(container).Split('\n').Select(item => item.Trim()))
+            {
+                var equals = line.IndexOf(" = ", StringComparison.Ordinal);
+                if (equals > 0)
+                    properties[line.Substring(0, equals)] = line.Substring(equals + 3);
+                else if (line == "}" || line.StartsWith("DESCRIPTOR "))
+                {
+                    if (properties.TryGetValue("M0x0d", out var id) && Number(id) == parameterId && properties.TryGetValue("MODBUS", out var register))
+                        yield return Number(register);
+                    properties.Clear();
+                }
+            }
+        }
+
+        private static int Number(string text) =>
+            text.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt32(text.Substring(2), 16) : int.Parse(text);
+
+        /// <summary>
+        /// A file as the program seals it with the password: DES with the key and vector of the password's MD5, the CRC-32 of
+        /// the contents before them. Null when it does not open with the controller's password.
+        /// </summary>
+        private byte[]? Open(byte[] sealedData)
+        {
+            if (sealedData.Length == 0)
+                return sealedData;
+            using var md5 = MD5.Create();
+            var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(_password));
+            using var des = DES.Create();
+            des.Key = hash.Take(8).ToArray();
+            des.IV = hash.Skip(8).Take(8).ToArray();
+            try
+            {
+                using var decryptor = des.CreateDecryptor();
+                var plain = decryptor.TransformFinalBlock(sealedData, 0, sealedData.Length);
+                var contents = plain.Skip(4).ToArray();
+                return plain.Length >= 4 && BitConverter.ToUInt32(plain, 0) == Checksums.Crc32(contents) ? contents : null;
+            }
+            catch (CryptographicException)
+            {
+                return null;
+            }
         }
     }
 }

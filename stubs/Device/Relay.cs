@@ -107,6 +107,7 @@ namespace RelayDevice
                 return false;
             records.RemoveRange(record, records.Count - record);
             records.Add(data);
+            OnFileWritten(file);
             return true;
         }
 

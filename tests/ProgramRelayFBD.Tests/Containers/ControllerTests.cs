@@ -1,0 +1,94 @@
+using System.Globalization;
+using Owen.General;
+using Owen.MxProtocolCommon.DataConverters;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.ContainersVer2.Events;
+using Owen.ProgrammableRelay.Helper;
+using ProgramRelayFBD.ApplicationLayer;
+using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
+using ProgramRelayFBD.ApplicationLayer.Services;
+using ProgramRelayFBD.DomainLayer.ContainersVer2;
+using ProgramRelayFBD.InfrastructureLayer;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using ProgramRelayFBD.InfrastructureLayer.ContainersVer2;
+using ProgramRelayFBD.InfrastructureLayer.Details;
+using ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2;
+using ProgramRelayFBD.Tests.Devices;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Containers
+{
+    /// <summary>
+    /// The controller shipped as a device packet (BinPackets beside the program, put in the user's data at the start) is
+    /// found as a packet target and deploys its utilities; against the relay's stand-in playing it, the program writes its
+    /// program (stop command, the program builder's file, restart) and reads its information.
+    /// </summary>
+    public class ControllerTests : IDisposable
+    {
+        private readonly CultureInfo _culture = Thread.CurrentThread.CurrentUICulture;
+        private readonly DeviceTargetRepository _targets = new();
+        private readonly ContainersDeviceTarget _controller;
+
+        public ControllerTests()
+        {
+            // Packets are read for the language of the program's interface.
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
+            Program.InstallShippedPackets();
+            foreach (var target in new LoadTargetsService(new UtilitiesPacketRepository()).LoadAll())
+                _targets.AddTarget(target);
+            _controller = Assert.IsType<ContainersDeviceTarget>(_targets.GetByDevValue("ctl"));
+        }
+
+        public void Dispose() => Thread.CurrentThread.CurrentUICulture = _culture;
+
+        [Fact]
+        public async Task WritingTheProgram_RestartsTheControllerWithTheProgramWhoseCrcTheProgramComputed()
+        {
+            _controller.Deploy();
+            var description = _controller.GetDeviceDescription();
+            var family = (ContainersVer2System)description.DeviceFamily;
+            var generator = new ContainersGeneratorVer2(description, new GeneratorFacade(description));
+            var program = generator.CreateProgram();
+            program.AddFunctionalBlockToCode(FB.AND);
+            uint crc = 0;
+            using (DomainEvents.RegisterHandler<ProgramCrcCalculatedEvent>(ev => crc = ev.Crc))
+                generator.WriteTo(program, new MemoryStream());
+            var prgFile = await new RunProgramBuilderFile(new ReadFromFileService()).Run(family);
+
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, "ctl.tag"), "--serial", line.RelayEnd);
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+            var files = new WriteFileByModbusService(description);
+            await files.DisableLogic(string.Empty, device, CancellationToken.None);
+            await files.WriteFile(new MemoryStream(prgFile.Data), 0xFFF0, null, string.Empty, device, CancellationToken.None);
+            await files.RebootDevice(string.Empty, device, CancellationToken.None);
+
+            // The logic container of the packet gives the program's CRC parameter its register.
+            var parameters = new ModbusParametersCommunicationService(device.ConnectionService.CreateModbusConnection(device),
+                device.ConnectionService.CreateModbusMaster(device, -1));
+            Assert.NotEqual(0u, crc);
+            Assert.Equal(crc, await parameters.ReadParameter(0xE000, 4, typeof(uint)));
+        }
+
+        [Fact]
+        public async Task DeviceInformation_ShowsTheControllersNameVersionAndNumber()
+        {
+            _controller.Deploy();
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, "ctl.tag"), "--serial", line.RelayEnd,
+                "--version", "1.2", "--serial-number", "12345678");
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+
+            var service = DeviceInformationReaderServiceFactory.CreateByConnectedDescription(_controller.GetDeviceDescription(), null!,
+                new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository(), _targets, device);
+            var lines = (await service.GetDeviceInformation()).ToList();
+
+            Assert.Contains(lines, item => item.EndsWith("ctl"));
+            Assert.Contains(lines, item => item.EndsWith("1.2"));
+            Assert.Contains(lines, item => item.EndsWith("12345678"));
+        }
+    }
+}
