@@ -6,7 +6,8 @@ namespace Owen.ExternalInterfaces.Behaviors
 {
     /// <summary>
     /// A grid whose list ends with an empty item: when the user gives a key cell of that last row a value, the item is
-    /// reported by <see cref="ItemAdding"/> and a new empty item is put at the end with the given action.
+    /// reported by <see cref="ItemAdding"/> and a new empty item is put at the end with the given action, when one is given
+    /// (a grid without it adds no rows).
     /// </summary>
     public sealed class AddNewRowBehavior
     {
@@ -18,7 +19,7 @@ namespace Owen.ExternalInterfaces.Behaviors
         {
             _grid = grid ?? throw new ArgumentNullException(nameof(grid));
             _isKeyCell = isKeyCell ?? throw new ArgumentNullException(nameof(isKeyCell));
-            _addNewItem = addNewItem ?? throw new ArgumentNullException(nameof(addNewItem));
+            _addNewItem = addNewItem;
             _grid.CellValueChanged += OnCellValueChanged;
             _grid.HandleCreated += OnGridHandleCreated;
             owner.Disposed += (_, _) =>
@@ -59,7 +60,7 @@ namespace Owen.ExternalInterfaces.Behaviors
                 return;
             }
             ItemAdding?.Invoke(this, _grid.Rows[e.RowIndex].DataBoundItem);
-            _addNewItem();
+            _addNewItem?.Invoke();
         }
 
         /// <summary>A list that the grid shows first gets its empty last item, unless the grid only selects.</summary>
@@ -72,7 +73,7 @@ namespace Owen.ExternalInterfaces.Behaviors
             var last = LastItemRowIndex();
             if (last < 0 || _grid.Rows[last].Cells.Cast<DataGridViewCell>().Where(_isKeyCell).Any(cell => !IsEmpty(cell.Value)))
             {
-                _addNewItem();
+                _addNewItem?.Invoke();
             }
         }
 
