@@ -206,10 +206,10 @@ namespace Nevron.UI.WinForm.Controls
                 Add(node);
         }
 
-        /// <summary>Every node of the collection and of their children, parents before children.</summary>
+        /// <summary>Every node of the collection and of their children, parents before children, as they were when asked (callers dispose them).</summary>
         public IEnumerable<NTreeNode> GetAllTreeNodes()
         {
-            foreach (var node in this)
+            foreach (var node in this.ToList())
             {
                 yield return node;
                 foreach (var child in node.Nodes.GetAllTreeNodes())
