@@ -22,6 +22,19 @@
     <UtilsPacketVersion>1</UtilsPacketVersion>
     <ProgramBuilderFileName>ProgramBuilder.exe</ProgramBuilderFileName>
     <ProgramCrcParameterId>1</ProgramCrcParameterId>
+    <ContainerDescriptions>
+      <ContainerDescription>
+        <Name>Settings</Name>
+        <Id>10</Id>
+        <DetailDescriptorFileName>settings.cnt</DetailDescriptorFileName>
+      </ContainerDescription>
+      <ContainerDescription>
+        <Name>Clock</Name>
+        <Id>30</Id>
+        <Hidden>true</Hidden>
+        <DetailDescriptorFileName>clock.cnt</DetailDescriptorFileName>
+      </ContainerDescription>
+    </ContainerDescriptions>
   </DeviceFamily>
   <MasterModbus />
   <Architecture>
