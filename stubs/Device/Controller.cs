@@ -13,6 +13,11 @@ namespace RelayDevice
         /// <summary>Files of a controller: its program (the program builder's file), the command that stops its logic, the one that restarts it.</summary>
         public const ushort ProgramFile = 0xFFF0, StopFile = 0x5000, RebootFile = 0xDEAD;
 
+        /// <summary>The file that opens only with the controller's password (the program reads it to check one), and the one a new password is written to.</summary>
+        public const ushort PasswordCheckFile = 1, PasswordFile = 0x10;
+
+        private const int RecordLength = 64;
+
         private const string ProgramCodeEntry = "Logic.code";
 
         private bool _isController;
@@ -50,7 +55,16 @@ namespace RelayDevice
                 LogicRuns = false;
             else if (file == RebootFile)
                 Restart();
+            else if (file == PasswordFile && Open(Contents(PasswordFile)) is { } password)
+            {
+                // A new password, sealed with the old one: from now on files open with it, and the check file is sealed with it.
+                _password = Encoding.GetEncoding(1251).GetString(password);
+                var check = Seal(Encoding.ASCII.GetBytes(Name));
+                _files[PasswordCheckFile] = Enumerable.Range(0, check.Length / RecordLength + 1).Select(i => check.Skip(i * RecordLength).Take(RecordLength).ToArray()).ToList();
+            }
         }
+
+        private byte[] Contents(ushort file) => _files.TryGetValue(file, out var records) ? records.SelectMany(item => item).ToArray() : Array.Empty<byte>();
 
         /// <summary>
         /// Opens the program file with the controller's password and unpacks its entries (a name of 16-bit length, a length of
@@ -61,7 +75,7 @@ namespace RelayDevice
         {
             ProgramEntries.Clear();
             LogicRuns = true;
-            var program = Open(_files.TryGetValue(ProgramFile, out var records) ? records.SelectMany(item => item).ToArray() : Array.Empty<byte>());
+            var program = Open(Contents(ProgramFile));
             using var reader = new BinaryReader(new MemoryStream(program ?? Array.Empty<byte>()));
             while (reader.BaseStream.Position < reader.BaseStream.Length)
             {
@@ -105,11 +119,7 @@ namespace RelayDevice
         {
             if (sealedData.Length == 0)
                 return sealedData;
-            using var md5 = MD5.Create();
-            var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(_password));
-            using var des = DES.Create();
-            des.Key = hash.Take(8).ToArray();
-            des.IV = hash.Skip(8).Take(8).ToArray();
+            using var des = CreateDes();
             try
             {
                 using var decryptor = des.CreateDecryptor();
@@ -121,6 +131,25 @@ namespace RelayDevice
             {
                 return null;
             }
+        }
+
+        /// <summary>Contents sealed with the controller's password, as <see cref="Open"/> opens them.</summary>
+        private byte[] Seal(byte[] contents)
+        {
+            var plain = BitConverter.GetBytes(Checksums.Crc32(contents)).Concat(contents).ToArray();
+            using var des = CreateDes();
+            using var encryptor = des.CreateEncryptor();
+            return encryptor.TransformFinalBlock(plain, 0, plain.Length);
+        }
+
+        private DES CreateDes()
+        {
+            using var md5 = MD5.Create();
+            var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(_password));
+            var des = DES.Create();
+            des.Key = hash.Take(8).ToArray();
+            des.IV = hash.Skip(8).Take(8).ToArray();
+            return des;
         }
     }
 }

@@ -5,12 +5,15 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ContainersVer2;
 using Owen.ProgrammableRelay.ContainersVer2.Events;
 using Owen.ProgrammableRelay.Helper;
+using Owen.ExternalInterfaces;
+using ProgramRelayFBD.AntiCorruptionLayer;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2;
@@ -22,7 +25,8 @@ namespace ProgramRelayFBD.Tests.Containers
     /// <summary>
     /// The controller shipped as a device packet (BinPackets beside the program, put in the user's data at the start) is
     /// found as a packet target and deploys its utilities; against the relay's stand-in playing it, the program writes its
-    /// program (stop command, the program builder's file, restart) and reads its information.
+    /// program (stop command, the program builder's file, restart), reads its information, sets its password and reads and
+    /// writes its clock through the hosts of the device settings.
     /// </summary>
     public class ControllerTests : IDisposable
     {
@@ -89,6 +93,43 @@ namespace ProgramRelayFBD.Tests.Containers
             Assert.Contains(lines, item => item.EndsWith("ctl"));
             Assert.Contains(lines, item => item.EndsWith("1.2"));
             Assert.Contains(lines, item => item.EndsWith("12345678"));
+        }
+
+        [Fact]
+        public async Task DeviceSettings_SetTheControllersPassword_AndReadAndWriteItsClock()
+        {
+            _controller.Deploy();
+            var description = _controller.GetDeviceDescription();
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, "ctl.tag"), "--serial", line.RelayEnd,
+                "--clock", "57360,57362,57364,57365");
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+
+            var password = new PasswordContainerHost(description, device,
+                new CheckDevicePasswordService(new DevicesPasswordRepository(), null!, new WriteFileByModbusService(description)), new NoMessages());
+            Assert.True(await password.IsNotPasswordProtected(CancellationToken.None));
+            await password.SetNewPasswordForDevice("1234", string.Empty, CancellationToken.None);
+            Assert.False(await password.IsNotPasswordProtected(CancellationToken.None));
+            Assert.True(await device.IsPasswordMatch("1234", CancellationToken.None));
+
+            // The clock's registers come from the clock container of the packet.
+            var clock = new DateTimeContainerHost(new NoMessages(), device, new TimeContainerFactory(description, new DescriptionItemFileRepository()));
+            var time = new DateTime(2030, 5, 6, 7, 8, 9);
+            await clock.WriteDateTimeAsync(new RealDateTime(time, TimeSpan.FromHours(3)));
+            Assert.InRange(((await clock.ReadDateTimeAsync()).Date - time).TotalSeconds, 0, 5);
+        }
+
+        /// <summary>The hosts' messages: none is expected.</summary>
+        private sealed class NoMessages : IShowingMessage
+        {
+            public System.Windows.Forms.DialogResult ShowMessage(string text, System.Windows.Forms.MessageBoxButtons buttons, System.Drawing.Image image,
+                System.Windows.Forms.IWin32Window? owner = null, AQteck.MessageBox.IHyperLinkProcessor? hyperLinkProcessor = null) =>
+                throw new InvalidOperationException(text);
+
+            public void ShowNotification(string title, string message, System.Drawing.Image image) => throw new InvalidOperationException(message);
+
+            public void ShowErrorMessageWithDetails(Exception exception, System.Windows.Forms.IWin32Window? owner = null) => throw exception;
         }
     }
 }
