@@ -427,8 +427,10 @@ namespace Owen.ProgrammableRelay
         F04,
         ReadCoils,
         ReadHoldingRegisters,
-        None,
-        Undefined,
+
+        /// <summary>No function, under the name the network variables' models check it by.</summary>
+        None = NoFunction,
+        Undefined = ReadHoldingRegisters + 2,
         _0x01,
         _0x02,
         _0x03,
@@ -446,8 +448,10 @@ namespace Owen.ProgrammableRelay
         WriteCoil,
         WriteSingleRegister,
         WriteMultipleRegisters,
-        None,
-        Undefined,
+
+        /// <summary>No function, under the name the network variables' models check it by.</summary>
+        None = NoFunction,
+        Undefined = WriteMultipleRegisters + 2,
         _0x05,
         _0x06,
         _0x0F,
