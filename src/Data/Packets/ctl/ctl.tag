@@ -29,6 +29,12 @@
         <DetailDescriptorFileName>settings.cnt</DetailDescriptorFileName>
       </ContainerDescription>
       <ContainerDescription>
+        <Name>Master</Name>
+        <Id>4357</Id>
+        <Hidden>true</Hidden>
+        <DetailDescriptorFileName>master.cnt</DetailDescriptorFileName>
+      </ContainerDescription>
+      <ContainerDescription>
         <Name>Clock</Name>
         <Id>30</Id>
         <Hidden>true</Hidden>
@@ -36,7 +42,20 @@
       </ContainerDescription>
     </ContainerDescriptions>
   </DeviceFamily>
-  <MasterModbus />
+  <MasterModbus>
+    <ReadFunctions>
+      <Rs485ReadFunction>F01</Rs485ReadFunction>
+      <Rs485ReadFunction>F02</Rs485ReadFunction>
+      <Rs485ReadFunction>F03</Rs485ReadFunction>
+      <Rs485ReadFunction>F04</Rs485ReadFunction>
+    </ReadFunctions>
+    <WriteFunctions>
+      <Rs485WriteFunction>F05</Rs485WriteFunction>
+      <Rs485WriteFunction>F06</Rs485WriteFunction>
+      <Rs485WriteFunction>F15</Rs485WriteFunction>
+      <Rs485WriteFunction>F16</Rs485WriteFunction>
+    </WriteFunctions>
+  </MasterModbus>
   <Architecture>
     <MaxCountVariable>256</MaxCountVariable>
     <MaxCountFB>128</MaxCountFB>
