@@ -9,11 +9,13 @@ using Owen.ExternalInterfaces;
 using ProgramRelayFBD.AntiCorruptionLayer;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
+using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master;
 using ProgramRelayFBD.InfrastructureLayer.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2;
@@ -26,7 +28,8 @@ namespace ProgramRelayFBD.Tests.Containers
     /// The controller shipped as a device packet (BinPackets beside the program, put in the user's data at the start) is
     /// found as a packet target and deploys its utilities; against the relay's stand-in playing it, the program writes its
     /// program (stop command, the program builder's file, restart), reads its information, sets its password and reads and
-    /// writes its clock through the hosts of the device settings.
+    /// writes its clock through the hosts of the device settings; its Modbus master takes a slave device and a variable of it,
+    /// which the project's variables then hold.
     /// </summary>
     public class ControllerTests : IDisposable
     {
@@ -118,6 +121,30 @@ namespace ProgramRelayFBD.Tests.Containers
             var time = new DateTime(2030, 5, 6, 7, 8, 9);
             await clock.WriteDateTimeAsync(new RealDateTime(time, TimeSpan.FromHours(3)));
             Assert.InRange(((await clock.ReadDateTimeAsync()).Date - time).TotalSeconds, 0, 5);
+        }
+
+        [Fact]
+        public void ModbusMaster_TakesASlaveDeviceAndAVariableOfIt_IntoTheProjectsVariables()
+        {
+            var description = _controller.GetDeviceDescription();
+            var settings = new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository();
+            var variables = new VariableInfoManager(null!, new ProgramRelayFBD.DomainLayer.VariableInfoRepository(), null!);
+            var events = new CommandProcessor.EventAggregator(null!, null!);
+            var master = new RemoteSlaveDevicesComponent(new RemoteVariableModelRepository(settings), new RemoteSlaveDeviceModelRepository(settings),
+                new SynchronizeWithVariableManagerService(variables, Guid.NewGuid(), events),
+                new Owen.ExternalInterfaces.NetworkVariableFunctionManager(description.MasterModbus.ReadFunctions, description.MasterModbus.WriteFunctions),
+                new GetFirstAvailableModbusAddressService(new GetFreeModbusAddressService()), events);
+            var slave = Guid.NewGuid();
+
+            master.AddNewSlaveDevice(new SlaveDeviceData(slave, "Slave 1", ProgramRelayFBD.DomainLayer.ContainersVer2.Master.InterfaceType.RS485, "RS-485", 1, string.Empty, 3,
+                ProgramRelayFBD.DomainLayer.ContainersVer2.Master.ModbusProtocol.Rtu, System.Net.IPAddress.Loopback, 502, false, false, 1000, Array.Empty<Guid>()));
+            master.AddNewVariable(new RemoteVariableData(Guid.NewGuid(), "speed", VariableType.Word, 0, 0, string.Empty,
+                RemoteVariableData.ModbusFunction.OxO3, 1000, Guid.Empty, false, 1), slave);
+
+            // A variable read with a register function and written with none.
+            var variable = Assert.Single(variables.GetVariables().OfType<ProgramRelayFBD.Helper.RemoteNetworkVariableInfo>());
+            Assert.Equal(Rs485ReadFunction.F03, variable.VariableModel.ReadFunction);
+            Assert.Equal(slave, variable.VariableModel.DeviceModelInfo.UniqueId);
         }
 
         /// <summary>The hosts' messages: none is expected.</summary>
