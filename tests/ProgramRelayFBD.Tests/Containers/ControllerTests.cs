@@ -1,0 +1,162 @@
+using System.Globalization;
+using Owen.General;
+using Owen.MxProtocolCommon.DataConverters;
+using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.ContainersVer2;
+using Owen.ProgrammableRelay.ContainersVer2.Events;
+using Owen.ProgrammableRelay.Helper;
+using Owen.ExternalInterfaces;
+using ProgramRelayFBD.AntiCorruptionLayer;
+using ProgramRelayFBD.ApplicationLayer;
+using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
+using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master;
+using ProgramRelayFBD.ApplicationLayer.Services;
+using ProgramRelayFBD.DomainLayer.ContainersVer2;
+using ProgramRelayFBD.InfrastructureLayer;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master;
+using ProgramRelayFBD.InfrastructureLayer.ContainersVer2;
+using ProgramRelayFBD.InfrastructureLayer.Details;
+using ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2;
+using ProgramRelayFBD.Tests.Devices;
+using Xunit;
+
+namespace ProgramRelayFBD.Tests.Containers
+{
+    /// <summary>
+    /// The controller shipped as a device packet (BinPackets beside the program, put in the user's data at the start) is
+    /// found as a packet target and deploys its utilities; against the relay's stand-in playing it, the program writes its
+    /// program (stop command, the program builder's file, restart), reads its information, sets its password and reads and
+    /// writes its clock through the hosts of the device settings; its Modbus master takes a slave device and a variable of it,
+    /// which the project's variables then hold.
+    /// </summary>
+    public class ControllerTests : IDisposable
+    {
+        private readonly CultureInfo _culture = Thread.CurrentThread.CurrentUICulture;
+        private readonly DeviceTargetRepository _targets = new();
+        private readonly ContainersDeviceTarget _controller;
+
+        public ControllerTests()
+        {
+            // Packets are read for the language of the program's interface.
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
+            Program.InstallShippedPackets();
+            foreach (var target in new LoadTargetsService(new UtilitiesPacketRepository()).LoadAll())
+                _targets.AddTarget(target);
+            _controller = Assert.IsType<ContainersDeviceTarget>(_targets.GetByDevValue("ctl"));
+        }
+
+        public void Dispose() => Thread.CurrentThread.CurrentUICulture = _culture;
+
+        [Fact]
+        public async Task WritingTheProgram_RestartsTheControllerWithTheProgramWhoseCrcTheProgramComputed()
+        {
+            _controller.Deploy();
+            var description = _controller.GetDeviceDescription();
+            var family = (ContainersVer2System)description.DeviceFamily;
+            var generator = new ContainersGeneratorVer2(description, new GeneratorFacade(description));
+            var program = generator.CreateProgram();
+            program.AddFunctionalBlockToCode(FB.AND);
+            uint crc = 0;
+            using (DomainEvents.RegisterHandler<ProgramCrcCalculatedEvent>(ev => crc = ev.Crc))
+                generator.WriteTo(program, new MemoryStream());
+            var prgFile = await new RunProgramBuilderFile(new ReadFromFileService()).Run(family);
+
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, "ctl.tag"), "--serial", line.RelayEnd);
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+            var files = new WriteFileByModbusService(description);
+            await files.DisableLogic(string.Empty, device, CancellationToken.None);
+            await files.WriteFile(new MemoryStream(prgFile.Data), 0xFFF0, null, string.Empty, device, CancellationToken.None);
+            await files.RebootDevice(string.Empty, device, CancellationToken.None);
+
+            // The logic container of the packet gives the program's CRC parameter its register.
+            var parameters = new ModbusParametersCommunicationService(device.ConnectionService.CreateModbusConnection(device),
+                device.ConnectionService.CreateModbusMaster(device, -1));
+            Assert.NotEqual(0u, crc);
+            Assert.Equal(crc, await parameters.ReadParameter(0xE000, 4, typeof(uint)));
+        }
+
+        [Fact]
+        public async Task DeviceInformation_ShowsTheControllersNameVersionAndNumber()
+        {
+            _controller.Deploy();
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, "ctl.tag"), "--serial", line.RelayEnd,
+                "--version", "1.2", "--serial-number", "12345678");
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+
+            var service = DeviceInformationReaderServiceFactory.CreateByConnectedDescription(_controller.GetDeviceDescription(), null!,
+                new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository(), _targets, device);
+            var lines = (await service.GetDeviceInformation()).ToList();
+
+            Assert.Contains(lines, item => item.EndsWith("ctl"));
+            Assert.Contains(lines, item => item.EndsWith("1.2"));
+            Assert.Contains(lines, item => item.EndsWith("12345678"));
+        }
+
+        [Fact]
+        public async Task DeviceSettings_SetTheControllersPassword_AndReadAndWriteItsClock()
+        {
+            _controller.Deploy();
+            var description = _controller.GetDeviceDescription();
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, "ctl.tag"), "--serial", line.RelayEnd,
+                "--clock", "57360,57362,57364,57365");
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+
+            var password = new PasswordContainerHost(description, device,
+                new CheckDevicePasswordService(new DevicesPasswordRepository(), null!, new WriteFileByModbusService(description)), new NoMessages());
+            Assert.True(await password.IsNotPasswordProtected(CancellationToken.None));
+            await password.SetNewPasswordForDevice("1234", string.Empty, CancellationToken.None);
+            Assert.False(await password.IsNotPasswordProtected(CancellationToken.None));
+            Assert.True(await device.IsPasswordMatch("1234", CancellationToken.None));
+
+            // The clock's registers come from the clock container of the packet.
+            var clock = new DateTimeContainerHost(new NoMessages(), device, new TimeContainerFactory(description, new DescriptionItemFileRepository()));
+            var time = new DateTime(2030, 5, 6, 7, 8, 9);
+            await clock.WriteDateTimeAsync(new RealDateTime(time, TimeSpan.FromHours(3)));
+            Assert.InRange(((await clock.ReadDateTimeAsync()).Date - time).TotalSeconds, 0, 5);
+        }
+
+        [Fact]
+        public void ModbusMaster_TakesASlaveDeviceAndAVariableOfIt_IntoTheProjectsVariables()
+        {
+            var description = _controller.GetDeviceDescription();
+            var settings = new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository();
+            var variables = new VariableInfoManager(null!, new ProgramRelayFBD.DomainLayer.VariableInfoRepository(), null!);
+            var events = new CommandProcessor.EventAggregator(null!, null!);
+            var master = new RemoteSlaveDevicesComponent(new RemoteVariableModelRepository(settings), new RemoteSlaveDeviceModelRepository(settings),
+                new SynchronizeWithVariableManagerService(variables, Guid.NewGuid(), events),
+                new Owen.ExternalInterfaces.NetworkVariableFunctionManager(description.MasterModbus.ReadFunctions, description.MasterModbus.WriteFunctions),
+                new GetFirstAvailableModbusAddressService(new GetFreeModbusAddressService()), events);
+            var slave = Guid.NewGuid();
+
+            master.AddNewSlaveDevice(new SlaveDeviceData(slave, "Slave 1", ProgramRelayFBD.DomainLayer.ContainersVer2.Master.InterfaceType.RS485, "RS-485", 1, string.Empty, 3,
+                ProgramRelayFBD.DomainLayer.ContainersVer2.Master.ModbusProtocol.Rtu, System.Net.IPAddress.Loopback, 502, false, false, 1000, Array.Empty<Guid>()));
+            master.AddNewVariable(new RemoteVariableData(Guid.NewGuid(), "speed", VariableType.Word, 0, 0, string.Empty,
+                RemoteVariableData.ModbusFunction.OxO3, 1000, Guid.Empty, false, 1), slave);
+
+            // A variable read with a register function and written with none.
+            var variable = Assert.Single(variables.GetVariables().OfType<ProgramRelayFBD.Helper.RemoteNetworkVariableInfo>());
+            Assert.Equal(Rs485ReadFunction.F03, variable.VariableModel.ReadFunction);
+            Assert.Equal(slave, variable.VariableModel.DeviceModelInfo.UniqueId);
+        }
+
+        /// <summary>The hosts' messages: none is expected.</summary>
+        private sealed class NoMessages : IShowingMessage
+        {
+            public System.Windows.Forms.DialogResult ShowMessage(string text, System.Windows.Forms.MessageBoxButtons buttons, System.Drawing.Image image,
+                System.Windows.Forms.IWin32Window? owner = null, AQteck.MessageBox.IHyperLinkProcessor? hyperLinkProcessor = null) =>
+                throw new InvalidOperationException(text);
+
+            public void ShowNotification(string title, string message, System.Drawing.Image image) => throw new InvalidOperationException(message);
+
+            public void ShowErrorMessageWithDetails(Exception exception, System.Windows.Forms.IWin32Window? owner = null) => throw exception;
+        }
+    }
+}
