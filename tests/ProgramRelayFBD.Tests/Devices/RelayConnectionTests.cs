@@ -188,7 +188,7 @@ namespace ProgramRelayFBD.Tests.Devices
         }
     }
 
-    /// <summary>The relay's stand-in run by mono; closing its standard input stops it.</summary>
+    /// <summary>The relay's stand-in run by mono; it runs until it is stopped.</summary>
     internal sealed class RelayProcess : IDisposable
     {
         private readonly Process _process;
@@ -224,8 +224,7 @@ namespace ProgramRelayFBD.Tests.Devices
 
         public void Dispose()
         {
-            _process.StandardInput.Close();
-            if (!_process.WaitForExit(5000))
+            if (!_process.HasExited)
                 _process.Kill();
             _process.Dispose();
         }

@@ -81,8 +81,7 @@ namespace ProgramRelayFBD.Tests.Devices
         {
             if (_relay != null)
             {
-                _relay.StandardInput.Close();
-                if (!_relay.WaitForExit(5000))
+                if (!_relay.HasExited)
                     _relay.Kill();
                 _relay.Dispose();
             }

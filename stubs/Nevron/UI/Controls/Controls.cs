@@ -279,21 +279,6 @@ namespace Nevron.UI.WinForm.Controls
         }
 
         /// <summary>
-        /// A column made for a property of the bound items is named after the property, as the framework's grid names it
-        /// (Mono's grid names it after the property's display name), so that code finds it by the property's name.
-        /// </summary>
-        protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
-        {
-            if (e.Column.IsDataBound && !string.IsNullOrEmpty(e.Column.DataPropertyName) && e.Column.Name == e.Column.HeaderText)
-            {
-                var header = e.Column.HeaderText;
-                e.Column.Name = e.Column.DataPropertyName;
-                e.Column.HeaderText = header;
-            }
-            base.OnColumnAdded(e);
-        }
-
-        /// <summary>
         /// A row that code takes out of a grid bound to a binding source takes its item out of the
         /// list too, as the framework's grid does (Mono's grid only drops the row); once the
         /// removal is done, the rows are read again from the list.
