@@ -124,6 +124,30 @@ namespace ProgramRelayFBD.Tests.Containers
         }
 
         [Fact]
+        public void AContainerChangedInTheSettings_IsStoredInItsFile_AndRollsBackToTheShippedOne()
+        {
+            _controller.Deploy();
+            var description = _controller.GetDeviceDescription();
+            var family = (ContainersVer2System)description.DeviceFamily;
+            var files = new DescriptionItemFileRepository();
+            var containers = new ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.ContainerRepository(new ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters.ContainerTemplateRepository(files), files,
+                new ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DeviceDescriptionRepository(description,
+                    new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository()));
+            var file = Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, family.BaseDirectory ?? string.Empty,
+                family.GetContainerDescriptionByName("Clock").DetailDescriptorFileName);
+            string Read(string property) => files.Load(file).First().GetPropertyValue(property);
+            var shipped = Read("ID");
+
+            var clock = containers.LoadContainerByName("Clock");
+            clock.GetAllSections().First().SetPropertyValue("ID", "31");
+            containers.StoreContainer(clock);
+            Assert.Equal("31", Read("ID"));
+
+            new ProgramRelayFBD.ApplicationLayer.ContainersVer2.DeviceSettings.RollBackContainerChangesService(files).RollBackByContainerName("Clock", family);
+            Assert.Equal(shipped, Read("ID"));
+        }
+
+        [Fact]
         public void ModbusMaster_TakesASlaveDeviceAndAVariableOfIt_IntoTheProjectsVariables()
         {
             var description = _controller.GetDeviceDescription();

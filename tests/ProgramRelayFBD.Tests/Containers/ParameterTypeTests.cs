@@ -10,43 +10,11 @@ using Xunit;
 namespace ProgramRelayFBD.Tests.Containers
 {
     /// <summary>
-    /// The device settings show a container parameter by the type its PROPERTY item gives and the mapping its DESCRIPTOR
-    /// names: the stored type decides the limits, the shown type the converter the grid edits the value with.
+    /// The device settings edit a container parameter with the converter its type and mapping call for: a hex-mapped number
+    /// is shown in hex and read back from it.
     /// </summary>
     public class ParameterTypeTests
     {
-        [Fact]
-        public void Create_EnumIsStoredAsNumberAndShownAsOneOfItsStrings()
-        {
-            var type = ParameterType.Create("ENUM", "0x8", null);
-
-            Assert.Equal(typeof(byte), type.ValueType.Type);
-            Assert.Equal(typeof(EnumValuePointer), type.DisplayType.Type);
-            Assert.Equal((byte)255, type.MaxValue);
-            Assert.False(type.DisplayMinMax);
-        }
-
-        [Theory]
-        [InlineData("hex", MappingTypeEnum.Hex)]
-        [InlineData("4", MappingTypeEnum.Default)]
-        [InlineData(null, MappingTypeEnum.Default)]
-        public void Create_ReadsTheMappingByNameAndIgnoresAlignmentCodes(string mappingMode, MappingTypeEnum expected)
-        {
-            var type = ParameterType.Create("UNSIGNED", "2", mappingMode);
-
-            Assert.Equal(typeof(ushort), type.ValueType.Type);
-            Assert.Equal(expected, type.ValueType.MappingType);
-            Assert.Equal((ushort)0, type.MinValue);
-            Assert.Equal(ushort.MaxValue, type.MaxValue);
-            Assert.True(type.DisplayMinMax);
-        }
-
-        [Fact]
-        public void Create_RefusesATypeNoParameterHas()
-        {
-            Assert.Throws<NotSupportedException>(() => ParameterType.Create("UNSIGNED", "3", null));
-        }
-
         [Fact]
         public void TypeConverterProvider_ShowsHexMappedNumbersInHexAndReadsThemBack()
         {

@@ -14,6 +14,9 @@ using ProgramRelayFBD.Factories.ElementBuilders;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
+using ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
+using ProgramRelayFBD.DomainLayer.OnlineDebugging;
+using Owen.Compiling;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Devices
@@ -102,20 +105,22 @@ namespace ProgramRelayFBD.Tests.Devices
         }
 
         [Fact]
-        public async Task OnlineDebuggingChecksTheProgramTheLoaderWrote_ByItsHash()
+        public async Task OnlineDebugging_StartsOnlyOnTheProgramTheLoaderWrote_CheckedByItsHash()
         {
             var code = Enumerable.Range(1, 21).Select(i => (byte)(i * 7)).ToArray();
+            var crc = new CrcGenerator(0x04C11DB7, 0xFFFFFFFF).Compute(code);
             using var line = PseudoTerminalPair.Create();
             using var relay = RelayProcess.Start("relay8.tag", "--serial", line.RelayEnd);
             using var port = new SerialPort(line.ProgramEnd, 115200) { ReadTimeout = 2000, WriteTimeout = 2000 };
-            using var transport = new ModbusSerialPort(port, 16);
-            transport.OpenConnection();
+            var transport = new ModbusSerialPort(port, 16);
+            Task<AllowedOnlineDebugMode?> Verify(Func<uint, bool> project) =>
+                new DisabledOnlineDebugMode(transport).Verify(null!, new ProjectProgram(project), CancellationToken.None);
 
-            var parser = new CommandResponceParser();
-            var refused = await Assert.ThrowsAsync<AQteck.OnlineDebugOpenHost.DebugCommandException>(() => new VerifyCommand(transport, parser).Execute(CancellationToken.None));
-            Assert.Equal(AQteck.OnlineDebugOpenHost.DebugCommandStatus.DeviceDoesNotContainProgram, refused.CommandStatus);
+            var empty = await Assert.ThrowsAsync<OnlineDebuggingException>(() => Verify(_ => true));
+            Assert.Equal(ProgramRelayFBD.Properties.Resources.OnlineDebug_DeviceDoesNotContainProgram, empty.Message);
 
             // The loader takes the compiled program (its length, then its code) in frames of eight bytes, padded with 0xFF.
+            port.Open();
             var image = BitConverter.GetBytes(code.Length).Concat(code).ToList();
             while (image.Count % 8 != 0)
                 image.Add(0xFF);
@@ -133,14 +138,23 @@ namespace ProgramRelayFBD.Tests.Devices
                 while (answer[answer.Count - 1] != LoaderProtocol.EndByte);
                 LoaderProtocol.Decode(answer);
             }
+            port.Close();
 
-            Assert.Equal(new CrcGenerator(0x04C11DB7, 0xFFFFFFFF).Compute(code), await new VerifyCommand(transport, parser).Execute(CancellationToken.None));
-            await new StartDebugModeCommand(transport, parser).Execute(CancellationToken.None);
-            await new UpdateDataCommand(transport, parser).Execute(null, CancellationToken.None);
-            var (_, remaining, data) = await new ReadDataCommand(transport, parser).Execute(null, CancellationToken.None);
-            Assert.Equal(0, remaining);
-            Assert.Empty(data);
-            transport.CloseConnection();
+            await Assert.ThrowsAsync<OnlineDebuggingException>(() => Verify(hash => hash == crc + 1));
+            var mode = await Verify(hash => hash == crc);
+            Assert.NotNull(mode);
+            await mode!.StartDebugMode(CancellationToken.None);
+            mode.ExitFromDebugMode();
+        }
+
+        /// <summary>The open project's program, as far as the check of a device's program asks it.</summary>
+        private sealed class ProjectProgram : IProgramVerification
+        {
+            private readonly Func<uint, bool> _matches;
+
+            public ProjectProgram(Func<uint, bool> matches) => _matches = matches;
+
+            public bool CheckProgramByHash(uint programHash) => _matches(programHash);
         }
     }
 
