@@ -53,7 +53,7 @@ namespace MasterModbus.Main
                 {
                     if (_slaves.SelectedItem is SlaveDeviceData slave)
                         Run(() => new AddNewVariableToSlaveDeviceCommand(slave.UniqueId, new RemoteNetworkVariableData(Guid.NewGuid(),
-                            $"{slave.Name.Replace(' ', '_')}_var{slave.Variables.Length + 1}", VariableType.Word, 0, 0, string.Empty,
+                            $"{slave.Name.Replace(' ', '_')}_var{slave.Variables.Length + 1}", VariableType.Dword, 0, 0, string.Empty,
                             ModbusFunction.FunctionHoldingRegister, 1000, 1, Guid.Empty, false)));
                 };
                 var panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, Dock = DockStyle.Fill, WrapContents = false };

@@ -37,8 +37,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Byte,
         [Browsable(false)]
-        Real,
-        [Browsable(false)]
         Integer,
         [Browsable(false)]
         UnsignedInteger,
@@ -68,8 +66,6 @@ namespace Owen.ProgrammableRelay
         UnsignedInt,
         [Browsable(false)]
         Uint,
-        [Browsable(false)]
-        LongWord,
         [Browsable(false)]
         HoldingRegister,
         [Browsable(false)]
@@ -141,10 +137,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         FloatingPoint,
         [Browsable(false)]
-        SignedDoubleInteger,
-        [Browsable(false)]
-        SignedInteger,
-        [Browsable(false)]
         UnsignedShortInteger,
         [Browsable(false)]
         INT32,
@@ -215,7 +207,18 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Boolean = Bool,
         [Browsable(false)]
-        DWORD = Int
+        DWORD = Int,
+        /// <summary>A remote variable's float, as the build checks it by: another name of <see cref="FloatingPoint"/>.</summary>
+        [Browsable(false)]
+        Real = FloatingPoint,
+        /// <summary>A remote variable's integer of one or two registers, as the build checks it and the master container narrows it by: other names of <see cref="Dword"/>.</summary>
+        [Browsable(false)]
+        SignedDoubleInteger = Dword,
+        [Browsable(false)]
+        LongWord = Dword,
+        /// <summary>That integer narrowed to one register: another name of <see cref="Word"/>.</summary>
+        [Browsable(false)]
+        SignedInteger = Word
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>

@@ -29,7 +29,7 @@ namespace ProgramRelayFBD.Tests.Containers
     /// found as a packet target and deploys its utilities; against the relay's stand-in playing it, the program writes its
     /// program (stop command, the program builder's file, restart), reads its information, sets its password and reads and
     /// writes its clock through the hosts of the device settings; its Modbus master takes a slave device and a variable of it,
-    /// which the project's variables then hold.
+    /// which the project's variables then hold and a program builds reading.
     /// </summary>
     public class ControllerTests : IDisposable
     {
@@ -162,13 +162,19 @@ namespace ProgramRelayFBD.Tests.Containers
 
             master.AddNewSlaveDevice(new SlaveDeviceData(slave, "Slave 1", ProgramRelayFBD.DomainLayer.ContainersVer2.Master.InterfaceType.RS485, "RS-485", 1, string.Empty, 3,
                 ProgramRelayFBD.DomainLayer.ContainersVer2.Master.ModbusProtocol.Rtu, System.Net.IPAddress.Loopback, 502, false, false, 1000, Array.Empty<Guid>()));
-            master.AddNewVariable(new RemoteVariableData(Guid.NewGuid(), "speed", VariableType.Word, 0, 0, string.Empty,
+            master.AddNewVariable(new RemoteVariableData(Guid.NewGuid(), "speed", VariableType.Dword, 0, 0, string.Empty,
                 RemoteVariableData.ModbusFunction.OxO3, 1000, Guid.Empty, false, 1), slave);
 
             // A variable read with a register function and written with none.
             var variable = Assert.Single(variables.GetVariables().OfType<ProgramRelayFBD.Helper.RemoteNetworkVariableInfo>());
             Assert.Equal(Rs485ReadFunction.F03, variable.VariableModel.ReadFunction);
             Assert.Equal(slave, variable.VariableModel.DeviceModelInfo.UniqueId);
+
+            // The build reads it through an input of the master's container, an integer of its one register.
+            var program = new ContainersGeneratorVer2(description, new GeneratorFacade(description)).CreateProgram();
+            Assert.Single(new GenerateAdditionalInputOfRemoteVariable(new LogicAdditionalVariableRepository(), new CompilingVariableInfoRepository())
+                .Generate(variable, new DataCompiler(program)));
+            Assert.Equal(VariableType.SignedInteger, ProgramRelayFBD.DomainLayer.ContainersVer2.Model.AdditionalInputVariable.FromRemoteVariable(variable).GetRealVariable(program).Template.ValueType);
         }
 
         /// <summary>The hosts' messages: none is expected.</summary>
