@@ -22,6 +22,9 @@
     <UtilsPacketVersion>1</UtilsPacketVersion>
     <ProgramBuilderFileName>ProgramBuilder.exe</ProgramBuilderFileName>
     <ProgramCrcParameterId>1</ProgramCrcParameterId>
+    <Ram>
+      <AllocateDynamicMemoryAlignment>4</AllocateDynamicMemoryAlignment>
+    </Ram>
     <ContainerDescriptions>
       <ContainerDescription>
         <Name>Settings</Name>
