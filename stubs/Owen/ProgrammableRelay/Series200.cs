@@ -103,6 +103,9 @@ namespace Owen.ProgrammableRelay.ContainersVer2
 
         public IGeneratorFacade GeneratorFacade { get; }
 
+        /// <summary>A remote variable is kept in temporary storage, which the Modbus master's container fills and empties.</summary>
+        public override StorageType DetermineInputRemoteVariableStorage() => StorageType.TemporaryStorage;
+
         /// <summary>The file, in the folder of the device's utilities, that the program builder takes the program's code from.</summary>
         public const string ProgramCodeFileName = "Logic.code";
 
