@@ -119,10 +119,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         BitFieldU2,
         [Browsable(false)]
-        Integer32,
-        [Browsable(false)]
-        Integer16,
-        [Browsable(false)]
         UInteger32,
         [Browsable(false)]
         Bit8,
@@ -218,7 +214,12 @@ namespace Owen.ProgrammableRelay
         LongWord = Dword,
         /// <summary>That integer narrowed to one register: another name of <see cref="Word"/>.</summary>
         [Browsable(false)]
-        SignedInteger = Word
+        SignedInteger = Word,
+        /// <summary>The master container's node of that integer, whose default value it writes as an integer: other names of <see cref="Word"/> and <see cref="Dword"/>.</summary>
+        [Browsable(false)]
+        Integer16 = Word,
+        [Browsable(false)]
+        Integer32 = Dword
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>
