@@ -38,6 +38,12 @@
         <DetailDescriptorFileName>master.cnt</DetailDescriptorFileName>
       </ContainerDescription>
       <ContainerDescription>
+        <Name>Ugm</Name>
+        <Id>4356</Id>
+        <Hidden>true</Hidden>
+        <DetailDescriptorFileName>ugm.cnt</DetailDescriptorFileName>
+      </ContainerDescription>
+      <ContainerDescription>
         <Name>Clock</Name>
         <Id>30</Id>
         <Hidden>true</Hidden>
