@@ -47,7 +47,7 @@ namespace MasterModbus.Main
                 var addSlave = new Button { Text = "Add slave device", AutoSize = true };
                 var addVariable = new Button { Text = "Add variable", AutoSize = true };
                 addSlave.Click += (_, _) => Run(() => new AddNewSlaveDeviceCommand(new SlaveDeviceData(Guid.NewGuid(), $"Slave {_slaves.Items.Count + 1}",
-                    InterfaceType.RS485, ModbusProtocol.Rtu, _slaves.Items.Count + 1, string.Empty, 3, 1000, IPAddress.Loopback, 502, string.Empty, false, false,
+                    InterfaceType.RS485, ModbusProtocol.Rtu, _slaves.Items.Count + 1, "RS-485", 3, 1000, IPAddress.Loopback, 502, string.Empty, false, false,
                     Array.Empty<Guid>())));
                 addVariable.Click += (_, _) =>
                 {

@@ -25,6 +25,13 @@
     <Ram>
       <AllocateDynamicMemoryAlignment>4</AllocateDynamicMemoryAlignment>
     </Ram>
+    <DeviceInterfaces>
+      <InterfaceDescription>
+        <Name>RS-485</Name>
+        <InputNumber>8</InputNumber>
+        <OutputNumber>1</OutputNumber>
+      </InterfaceDescription>
+    </DeviceInterfaces>
     <ContainerDescriptions>
       <ContainerDescription>
         <Name>Settings</Name>
