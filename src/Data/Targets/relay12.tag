@@ -18,6 +18,7 @@
   <HasExtendedDevParameter>true</HasExtendedDevParameter>
   <DeviceFamily xsi:type="Series200System">
     <Name>Relay</Name>
+    <VersionContainers>1</VersionContainers>
     <IsSupportedModules>true</IsSupportedModules>
     <DeviceModules>
       <DeviceModuleDescription>

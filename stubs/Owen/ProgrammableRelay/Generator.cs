@@ -84,6 +84,9 @@ namespace Owen.ProgrammableRelay
             return variable;
         }
 
+        /// <summary>Keeps a variable placed by a generator of its own kind; a variable with the same id is replaced.</summary>
+        protected void AddVariable(BaseVariable variable) => _variables[variable.Id] = variable;
+
         public BaseVariable GetNetworkVariable(int index, bool input) =>
             _networkVariables.TryGetValue((input, index), out var variable) ? variable : null;
 

@@ -2,6 +2,7 @@
 using System.IO;
 using System.Text;
 using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using Owen.General.Interfaces;
 using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Helper;
@@ -54,6 +55,39 @@ namespace Owen.ProgrammableRelay
             _userInterface.GetDeviceModuleInfos(DeviceDescription, _moduleDescriptions.Where(item => item != null), this);
 
         public void SetVisualRoot(IVisualObject visualObject) => _visualRoot = visualObject;
+
+        /// <summary>
+        /// Makes the variables of the device, then those of the inputs and outputs of each module in its slot: the modules
+        /// in slot order, each with the description at its place in the list the generator was given.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+            foreach (var (model, description) in _userInterface.GetSortedDeviceModuleModels().Zip(_moduleDescriptions, (model, description) => (model, description)))
+            {
+                var module = new DeviceModuleInfo(model.SlotNumber, description);
+                foreach (var input in description?.InputDescriptions ?? new())
+                    AddVariable(new DeviceModuleVariable(NextFreeVariableId(), ReserveMemoryBlock(StorageType.Input, Architecture.SizeOf(input.RealVariableType)),
+                        new VariableTemplate(input.RealVariableType, StorageType.Input), VariableInputOutputType.Input, module));
+                foreach (var output in description?.OutputDescriptions ?? new())
+                    AddVariable(new DeviceModuleVariable(NextFreeVariableId(), ReserveMemoryBlock(StorageType.Output, Architecture.SizeOf(output.RealVariableType)),
+                        new VariableTemplate(output.RealVariableType, StorageType.Output), VariableInputOutputType.Output, module));
+            }
+        }
+
+        /// <summary>A module in a slot, as its variables know it.</summary>
+        private sealed class DeviceModuleInfo : IDeviceModuleInfo
+        {
+            public DeviceModuleInfo(uint address, DeviceDescription deviceDescription)
+            {
+                Address = address;
+                DeviceDescription = deviceDescription;
+            }
+
+            public uint Address { get; }
+
+            public DeviceDescription DeviceDescription { get; }
+        }
     }
 
     /// <summary>Offsets of the program's variables in the device's global memory.</summary>
@@ -171,6 +205,8 @@ namespace Owen.ProgrammableRelay.Interfaces
     {
         IGeneratorFacade GeneratorFacade { get; }
 
+        IEnumerable<IDeviceModuleModelInfo> GetSortedDeviceModuleModels();
+
         IEnumerable<MasterModbusInfo> GetMasterModbusInfos(CompositeGenerator generator);
 
         IEnumerable<ExtensionModuleInfo> GetDeviceModuleInfos(DeviceDescription deviceDescription, IEnumerable<DeviceDescription> moduleDescriptions,
@@ -192,17 +228,13 @@ namespace Owen.ProgrammableRelay.Interfaces
     }
 
     /// <summary>The builder of a series 200 program, as analyzers use it.</summary>
-    public interface ISeries200BuilderFacade : IBuilderFacade
+    public interface ISeries200BuilderFacade : IBuilderFacade, IMasterModbusCollection, IDeviceModuleCollection
     {
         int GetGlobalVariableOffset(IRealVariable variable);
-
-        IEnumerable<MasterModbusInfo> GetMasterModbusCollection();
 
         void Write(IList<byte> data);
 
         uint GetLastId();
-
-        IEnumerable<ExtensionModuleInfo> GetDeviceModules();
 
         IRealVariable GetVariable(Guid idVariable);
     }

@@ -10,6 +10,7 @@ using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.BoundaryObjects;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Helper;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Elements.DynamicElements;
@@ -47,6 +48,28 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.Equal(new[] { "I1", "I2", "I3", "I4" }.Select(title => title + Environment.NewLine + "(1)"), inputs.Select(item => item.Title));
             Assert.Equal(4, project.ActiveLayer.Nodes.OfType<ModuleOutputElement>().Count());
             Assert.Equal(inputs.Select(item => item.UniqueId), model.InputIdentificators);
+        }
+
+        [Fact]
+        public void ProjectWithAModuleOfRelay12_Builds_ItsInputsAndOutputsReadingTheModulesVariablesInItsSlot()
+        {
+            DeviceDescription relay12;
+            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
+                relay12 = DeviceDescription.LoadDescription(stream);
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            project.CreateInputsOutputs();
+            var host = new Host(relay12, project, ModuleDescriptionAgent.Instance.GetModuleDescriptions());
+            new DeviceModulesProxy().GetDeviceModules(host).Single().CreateModel(new DeviceInfo(1));
+
+            var facade = new MainPresenterFacade(null!, project, null!, new GeneratorFacade(relay12), host.Settings);
+            var program = new GeneratorSeries200Factory(facade).CreateGenerator(relay12).CreateProgram();
+
+            var variables = project.ActiveLayer.Nodes.OfType<ModuleInputElement>().SelectMany(item => item.GetVariableDescriptors())
+                .Concat(project.ActiveLayer.Nodes.OfType<ModuleOutputElement>().SelectMany(item => item.GetVariableDescriptors()))
+                .Cast<BaseVariableInfo>().Select(item => (DeviceModuleVariable)item.GetRealVariable(program)).ToList();
+            Assert.Equal(8, variables.Distinct().Count());
+            Assert.All(variables, item => Assert.Equal(1u, item.ModuleInfo.Address));
         }
 
         private sealed class NoNetworkDevices : INetworkDevicesInfo
