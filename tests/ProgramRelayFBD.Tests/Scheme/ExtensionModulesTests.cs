@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using AQteck.MessageBox;
+using Nevron.Diagram;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.BoundaryObjects;
@@ -13,6 +16,8 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Helper;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Interfaces;
+using ProgramRelayFBD.DomainLayer.SchemeAnalyzer;
+using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
 using ProgramRelayFBD.Elements.DynamicElements;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Helper;
@@ -51,7 +56,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         }
 
         [Fact]
-        public void ProjectWithAModuleOfRelay12_Builds_ItsInputsAndOutputsReadingTheModulesVariablesInItsSlot()
+        public void ModuleInputWiredToItsOutput_Builds_ReadingAndWritingTheModulesVariablesInItsSlot()
         {
             DeviceDescription relay12;
             using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
@@ -61,15 +66,25 @@ namespace ProgramRelayFBD.Tests.Scheme
             project.CreateInputsOutputs();
             var host = new Host(relay12, project, ModuleDescriptionAgent.Instance.GetModuleDescriptions());
             new DeviceModulesProxy().GetDeviceModules(host).Single().CreateModel(new DeviceInfo(1));
-
+            var input = project.ActiveLayer.Nodes.OfType<ModuleInputElement>().First();
+            var output = project.ActiveLayer.Nodes.OfType<ModuleOutputElement>().First();
+            var from = input.Ports.Nodes.OfType<PortConnection>().Single();
+            var to = output.Ports.Nodes.OfType<PortConnection>().Single();
+            var wire = Connector.Factory.Create(new[] { from.Location, to.Location }, from, to, false);
+            project.ActiveLayer.AddChild(wire);
+            wire.ConnectTo(from, to);
             var facade = new MainPresenterFacade(null!, project, null!, new GeneratorFacade(relay12), host.Settings);
-            var program = new GeneratorSeries200Factory(facade).CreateGenerator(relay12).CreateProgram();
+            var analyzer = new DefaultSchemeAnalyzer(project, new GeneratorSeries200Factory(facade).CreateGenerator(relay12), null!, CancellationToken.None);
 
-            var variables = project.ActiveLayer.Nodes.OfType<ModuleInputElement>().SelectMany(item => item.GetVariableDescriptors())
-                .Concat(project.ActiveLayer.Nodes.OfType<ModuleOutputElement>().SelectMany(item => item.GetVariableDescriptors()))
-                .Cast<BaseVariableInfo>().Select(item => (DeviceModuleVariable)item.GetRealVariable(program)).ToList();
-            Assert.Equal(8, variables.Distinct().Count());
-            Assert.All(variables, item => Assert.Equal(1u, item.ModuleInfo.Address));
+            // Built off the view's thread, whose synchronization context no message loop runs here.
+            var item = Task.Run(() => analyzer.CreateProgramAsync(new AnalizeVariablesWithExternalReferencesOnly(new VariableWithExternalReferencesOnlySpecification())))
+                .GetAwaiter().GetResult();
+
+            Assert.Contains(output, item.Elements);
+            var variables = new[] { input.GetVariableDescriptors().Single(), output.GetVariableDescriptors().Single() }
+                .Select(variable => (DeviceModuleVariable)((BaseVariableInfo)variable).GetRealVariable(item.Program)).ToList();
+            Assert.Equal(new[] { "Input", "Output" }, variables.Select(variable => variable.InputOutputType.ToString()));
+            Assert.All(variables, variable => Assert.Equal(1u, variable.ModuleInfo.Address));
         }
 
         private sealed class NoNetworkDevices : INetworkDevicesInfo
