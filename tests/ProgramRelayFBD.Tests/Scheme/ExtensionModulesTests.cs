@@ -3,15 +3,21 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using AQteck.MessageBox;
+using Nevron.Diagram;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.BoundaryObjects;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Helper;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Interfaces;
+using ProgramRelayFBD.DomainLayer.SchemeAnalyzer;
+using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
 using ProgramRelayFBD.Elements.DynamicElements;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Helper;
@@ -47,6 +53,38 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.Equal(new[] { "I1", "I2", "I3", "I4" }.Select(title => title + Environment.NewLine + "(1)"), inputs.Select(item => item.Title));
             Assert.Equal(4, project.ActiveLayer.Nodes.OfType<ModuleOutputElement>().Count());
             Assert.Equal(inputs.Select(item => item.UniqueId), model.InputIdentificators);
+        }
+
+        [Fact]
+        public void ModuleInputWiredToItsOutput_Builds_ReadingAndWritingTheModulesVariablesInItsSlot()
+        {
+            DeviceDescription relay12;
+            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
+                relay12 = DeviceDescription.LoadDescription(stream);
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            project.CreateInputsOutputs();
+            var host = new Host(relay12, project, ModuleDescriptionAgent.Instance.GetModuleDescriptions());
+            new DeviceModulesProxy().GetDeviceModules(host).Single().CreateModel(new DeviceInfo(1));
+            var input = project.ActiveLayer.Nodes.OfType<ModuleInputElement>().First();
+            var output = project.ActiveLayer.Nodes.OfType<ModuleOutputElement>().First();
+            var from = input.Ports.Nodes.OfType<PortConnection>().Single();
+            var to = output.Ports.Nodes.OfType<PortConnection>().Single();
+            var wire = Connector.Factory.Create(new[] { from.Location, to.Location }, from, to, false);
+            project.ActiveLayer.AddChild(wire);
+            wire.ConnectTo(from, to);
+            var facade = new MainPresenterFacade(null!, project, null!, new GeneratorFacade(relay12), host.Settings);
+            var analyzer = new DefaultSchemeAnalyzer(project, new GeneratorSeries200Factory(facade).CreateGenerator(relay12), null!, CancellationToken.None);
+
+            // Built off the view's thread, whose synchronization context no message loop runs here.
+            var item = Task.Run(() => analyzer.CreateProgramAsync(new AnalizeVariablesWithExternalReferencesOnly(new VariableWithExternalReferencesOnlySpecification())))
+                .GetAwaiter().GetResult();
+
+            Assert.Contains(output, item.Elements);
+            var variables = new[] { input.GetVariableDescriptors().Single(), output.GetVariableDescriptors().Single() }
+                .Select(variable => (DeviceModuleVariable)((BaseVariableInfo)variable).GetRealVariable(item.Program)).ToList();
+            Assert.Equal(new[] { "Input", "Output" }, variables.Select(variable => variable.InputOutputType.ToString()));
+            Assert.All(variables, variable => Assert.Equal(1u, variable.ModuleInfo.Address));
         }
 
         private sealed class NoNetworkDevices : INetworkDevicesInfo
