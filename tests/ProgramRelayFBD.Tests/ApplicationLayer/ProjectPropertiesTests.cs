@@ -20,9 +20,7 @@ namespace ProgramRelayFBD.Tests.ApplicationLayer
         [Fact]
         public void Relay12Project_HasTheAlgorithmPage_WhoseFieldsAreSavedAndReadBack()
         {
-            DeviceDescription relay12;
-            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
-                relay12 = DeviceDescription.LoadDescription(stream);
+            var relay12 = ShippedDevices.Load("relay12.tag");
 
             var model = Assert.Single(new ModelInfoCollectionBuilder(relay12).AddAlgorithmPropertiesModel().Build().OfType<AlgorithmPropertiesModel>());
             var page = new AlgorithmPropertiesPresenter(model) { Group = "7", Number = "12", MajorVersion = "1", MinorVersion = "2" };

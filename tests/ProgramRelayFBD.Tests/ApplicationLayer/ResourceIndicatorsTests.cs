@@ -15,9 +15,7 @@ namespace ProgramRelayFBD.Tests.ApplicationLayer
         [InlineData("relay12.tag")]
         public void EveryShippedRelayGivesTheBarsMaximumsANewProgramFitsIn(string tag)
         {
-            DeviceDescription description;
-            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", tag)))
-                description = DeviceDescription.LoadDescription(stream);
+            var description = ShippedDevices.Load(tag);
             var indicators = new RecordedIndicators();
 
             new InitializeIndicatorsService().InitializeByDeviceDescription(description, indicators);

@@ -46,9 +46,7 @@ namespace ProgramRelayFBD.Tests.Calibrating
             {
                 using var line = RelayLine.WithRelay("relay12.tag");
                 using var device = new Device { PortName = line.ProgramEnd };
-                DeviceDescription description;
-                using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
-                    description = DeviceDescription.LoadDescription(stream);
+                var description = ShippedDevices.Load("relay12.tag");
                 // As the program finds it before calibration: polling names the device, then the wizard opens its port.
                 Assert.True(device.OpenAndTestConnection());
                 device.TryOpenPort();

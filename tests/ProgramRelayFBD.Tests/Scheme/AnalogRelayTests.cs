@@ -19,9 +19,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         [Fact]
         public void NewProject_GetsADiscreteOrAnAnalogElementForEachPin_AsItsTypeSays()
         {
-            DeviceDescription relay12a;
-            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12a.tag")))
-                relay12a = DeviceDescription.LoadDescription(stream);
+            var relay12a = ShippedDevices.Load("relay12a.tag");
 
             var project = ProjectFactory.Create(relay12a, new NoNetworkDevices(), null, null, null, null);
             using var view = new DrawingView(null, null, project, null, null);
@@ -36,11 +34,6 @@ namespace ProgramRelayFBD.Tests.Scheme
             var discrete = ((IVariableDescriptorContainer)elements.OfType<ElementOutput>().First()).GetVariableDescriptors().Single().TypeVariable;
             Assert.All(elements.Where(e => e is ElementInputAnalogue || e is ElementOutputAnalogue),
                 e => Assert.NotEqual(discrete, ((IVariableDescriptorContainer)e).GetVariableDescriptors().Single().TypeVariable));
-        }
-
-        private sealed class NoNetworkDevices : INetworkDevicesInfo
-        {
-            public IEnumerable<T> GetDeviceOptions<T>() => Enumerable.Empty<T>();
         }
     }
 }

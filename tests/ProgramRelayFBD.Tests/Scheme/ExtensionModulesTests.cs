@@ -37,9 +37,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         [Fact]
         public void ModuleOfferedByRelay12_PutInASlot_GivesTheSchemeItsInputsAndOutputs()
         {
-            DeviceDescription relay12;
-            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
-                relay12 = DeviceDescription.LoadDescription(stream);
+            var relay12 = ShippedDevices.Load("relay12.tag");
             var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
             using var view = new DrawingView(null, null, project, null, null);
             project.CreateInputsOutputs();
@@ -58,9 +56,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         [Fact]
         public void ModuleInputWiredToItsOutput_Builds_ReadingAndWritingTheModulesVariablesInItsSlot()
         {
-            DeviceDescription relay12;
-            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
-                relay12 = DeviceDescription.LoadDescription(stream);
+            var relay12 = ShippedDevices.Load("relay12.tag");
             var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
             using var view = new DrawingView(null, null, project, null, null);
             project.CreateInputsOutputs();
@@ -85,11 +81,6 @@ namespace ProgramRelayFBD.Tests.Scheme
                 .Select(variable => (DeviceModuleVariable)((BaseVariableInfo)variable).GetRealVariable(item.Program)).ToList();
             Assert.Equal(new[] { "Input", "Output" }, variables.Select(variable => variable.InputOutputType.ToString()));
             Assert.All(variables, variable => Assert.Equal(1u, variable.ModuleInfo.Address));
-        }
-
-        private sealed class NoNetworkDevices : INetworkDevicesInfo
-        {
-            public IEnumerable<T> GetDeviceOptions<T>() => Enumerable.Empty<T>();
         }
 
         /// <summary>What the device settings give the extension modules (DeviceModulesHostAdapter and FormPresenter's AddDeviceModuleElements).</summary>

@@ -24,7 +24,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         [Fact]
         public void NetReadingAndWritingOfANetworkVariable_PassTheChecksOfTheCompilerOnRelay12Only()
         {
-            DeviceDescription relay8 = Load("relay8.tag"), relay12 = Load("relay12.tag");
+            DeviceDescription relay8 = ShippedDevices.Load("relay8.tag"), relay12 = ShippedDevices.Load("relay12.tag");
             var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
             var line = new InterfaceRs485Model(new Rs485InterfaceSnapshot(Guid.NewGuid(), 2, null, "RS-485", null, 0, Rs485Mode.Slave,
                 Rs485Protocol.ModbusRtu, Rs485Speed.Speed9600, Rs485StopBitsCount.One, Rs485Parity.None, Rs485DataBits.Eight, 1000, false), null);
@@ -54,15 +54,5 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.Throws<CompilerException>(() => check.Run(project.ActiveLayer.Nodes.OfType<ElementNetReading>().First()));
         }
 
-        private static DeviceDescription Load(string tag)
-        {
-            using var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", tag));
-            return DeviceDescription.LoadDescription(stream);
-        }
-
-        private sealed class NoNetworkDevices : INetworkDevicesInfo
-        {
-            public IEnumerable<T> GetDeviceOptions<T>() => Enumerable.Empty<T>();
-        }
     }
 }

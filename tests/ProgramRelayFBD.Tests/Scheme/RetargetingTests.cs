@@ -31,7 +31,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         [Fact]
         public void Relay8ToRelay12AndBack_KeepsTheWireOnPinsBothHave_AndThePinsSaveAndOpen()
         {
-            DeviceDescription relay8 = Load("relay8.tag"), relay12 = Load("relay12.tag");
+            DeviceDescription relay8 = ShippedDevices.Load("relay8.tag"), relay12 = ShippedDevices.Load("relay12.tag");
             var project = ProjectFactory.Create(relay8, new NoNetworkDevices(), null, null, null, null);
             using var view = new DrawingView(null, null, project, null, null);
             project.CreateInputsOutputs();
@@ -84,12 +84,6 @@ namespace ProgramRelayFBD.Tests.Scheme
         private static IEnumerable<string> Pins<T>(DrawingDocument project) where T : Element, IDynamicElement =>
             project.ActiveLayer.Nodes.OfType<T>().OrderBy(e => e.Index).Select(e => e.Title).ToList();
 
-        private static DeviceDescription Load(string tag)
-        {
-            using var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", tag));
-            return DeviceDescription.LoadDescription(stream);
-        }
-
         private sealed class Descriptor : IDeviceDescriptor
         {
             private readonly DeviceDescription _description;
@@ -97,11 +91,6 @@ namespace ProgramRelayFBD.Tests.Scheme
             public Descriptor(DeviceDescription description) => _description = description;
 
             public DeviceDescription GetDeviceDescription() => _description;
-        }
-
-        private sealed class NoNetworkDevices : INetworkDevicesInfo
-        {
-            public IEnumerable<T> GetDeviceOptions<T>() => Enumerable.Empty<T>();
         }
     }
 }

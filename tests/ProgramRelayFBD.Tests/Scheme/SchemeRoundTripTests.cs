@@ -136,9 +136,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         /// </summary>
         private static (DrawingDocument Document, ElementLogic And, Connector[] Wires) Project()
         {
-            DeviceDescription description;
-            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay8.tag")))
-                description = DeviceDescription.LoadDescription(stream);
+            var description = ShippedDevices.Load("relay8.tag");
             var document = new DrawingDocument.Builder<DrawingDocument>(description)
                 .SetInputsOutputsFactory(new InputOutputDefaultFactory(description)).AddServiceVariableDescriptors().GetResult();
             var input = ElementInput.Create(description.InputDescriptions[0], 0, new NPointF(0, 0),

@@ -22,9 +22,7 @@ namespace ProgramRelayFBD.Tests.Simulation
         [Fact]
         public void ClockServiceVariableReadOnTheScheme_IsTheRelaysVariable_WithTheSimulatedHour()
         {
-            DeviceDescription relay12;
-            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
-                relay12 = DeviceDescription.LoadDescription(stream);
+            var relay12 = ShippedDevices.Load("relay12.tag");
             var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
             using var view = new DrawingView(null, null, project, null, null);
             var dates = new SimulatorDateTimeProvider();
@@ -45,11 +43,6 @@ namespace ProgramRelayFBD.Tests.Simulation
 
             Assert.Equal("RTC.hour", variable.Template.Name);
             Assert.Equal(7, BitConverter.ToInt32(variable.Value, 0));
-        }
-
-        private sealed class NoNetworkDevices : INetworkDevicesInfo
-        {
-            public IEnumerable<T> GetDeviceOptions<T>() => Enumerable.Empty<T>();
         }
     }
 }

@@ -29,9 +29,7 @@ namespace ProgramRelayFBD.Tests.Variables
         [Fact]
         public void InterfaceAddedInDeviceSettings_GivesARemoteDeviceWhoseVariableJoinsTheProject()
         {
-            DeviceDescription relay12;
-            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay12.tag")))
-                relay12 = DeviceDescription.LoadDescription(stream);
+            var relay12 = ShippedDevices.Load("relay12.tag");
             var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
             var settings = new ProjectSettingsModelRepository();
             var host = new Host(relay12, new NetworkVariableController(project, settings));
@@ -50,11 +48,6 @@ namespace ProgramRelayFBD.Tests.Variables
             Assert.IsType<RemoteNetworkVariableInfo>(info);
             Assert.Contains(info, project.ManagerInfoVariables.GetVariables());
             Assert.Equal(Rs485ReadFunction.F03, variable.ReadFunction);
-        }
-
-        private sealed class NoNetworkDevices : INetworkDevicesInfo
-        {
-            public IEnumerable<T> GetDeviceOptions<T>() => Enumerable.Empty<T>();
         }
 
         /// <summary>What the device settings give the interface modules (InterfaceModuleHostAdapter) for one relay.</summary>

@@ -29,9 +29,7 @@ namespace ProgramRelayFBD.Tests.Variables
         [Fact]
         public void EachOfferedTypeIsListedOnce_AndExportsToCsvUnderItsName()
         {
-            DeviceDescription description;
-            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Targets", "relay8.tag")))
-                description = DeviceDescription.LoadDescription(stream);
+            var description = ShippedDevices.Load("relay8.tag");
             var document = new DrawingDocument.Builder<DrawingDocument>(description).GetResult();
             var saved = new SavedText();
             var presenter = new VariablesPresenter(document, new VariablesPageConfig(), saved);
