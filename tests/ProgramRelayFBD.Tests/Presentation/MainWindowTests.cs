@@ -1,14 +1,12 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Nevron.UI.WinForm.Controls;
-using ProgramRelayFBD.ApplicationLayer.DeviceSelection;
-using ProgramRelayFBD.DomainLayer.Project;
 using ProgramRelayFBD.PresentationLayer;
 using Xunit;
+
+using static ProgramRelayFBD.Tests.Presentation.MainWindowSteps;
 
 namespace ProgramRelayFBD.Tests.Presentation
 {
@@ -43,29 +41,13 @@ namespace ProgramRelayFBD.Tests.Presentation
             T OnForm<T>(Func<T> read) => (T)form.Invoke(read);
             WaitFor(() => OnForm(() => form.Enabled) ? form : null);
 
-            var menuNew = (NCommandContext)typeof(Form1).GetField("menuNew", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(form);
-            form.BeginInvoke(new Action(menuNew.Execute));
-            var picker = WaitFor(() => OnForm(() => Application.OpenForms.OfType<SelectDevice>().FirstOrDefault()));
-            form.BeginInvoke(new Action(() => picker.DialogResult = DialogResult.OK));
-            WaitFor(() => OnForm(() => form.Project as OpenedOrCreatedProject));
+            NewProject(form);
             var inputs = OnForm(() => form.GetProjectDocument().Descendants(null, -1).OfType<BaseElementInput>().Count());
 
             form.BeginInvoke(new Action(form.Close));
             Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the main window did not close");
             Assert.Null(error);
             Assert.True(inputs > 0, "the new project's scheme has no inputs");
-        }
-
-        private static T WaitFor<T>(Func<T?> probe) where T : class
-        {
-            var watch = Stopwatch.StartNew();
-            while (watch.Elapsed < TimeSpan.FromMinutes(1))
-            {
-                if (probe() is { } result)
-                    return result;
-                Thread.Sleep(200);
-            }
-            throw new TimeoutException("the main window did not get there in a minute");
         }
     }
 }

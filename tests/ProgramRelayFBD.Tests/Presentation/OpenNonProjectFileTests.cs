@@ -1,11 +1,12 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+
+using static ProgramRelayFBD.Tests.Presentation.MainWindowSteps;
 
 namespace ProgramRelayFBD.Tests.Presentation
 {
@@ -61,16 +62,5 @@ namespace ProgramRelayFBD.Tests.Presentation
         private static System.Collections.Generic.IEnumerable<string> Texts(Control control) =>
             new[] { control.Text }.Concat(control.Controls.Cast<Control>().SelectMany(Texts));
 
-        private static T WaitFor<T>(Func<T?> probe) where T : class
-        {
-            var watch = Stopwatch.StartNew();
-            while (watch.Elapsed < TimeSpan.FromMinutes(1))
-            {
-                if (probe() is { } result)
-                    return result;
-                Thread.Sleep(200);
-            }
-            throw new TimeoutException("the program did not get there in a minute");
-        }
     }
 }

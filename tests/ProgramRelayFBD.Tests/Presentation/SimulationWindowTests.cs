@@ -6,13 +6,12 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Nevron.Diagram;
-using Nevron.UI.WinForm.Controls;
-using ProgramRelayFBD.ApplicationLayer.DeviceSelection;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
-using ProgramRelayFBD.DomainLayer.Project;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.PresentationLayer;
 using Xunit;
+
+using static ProgramRelayFBD.Tests.Presentation.MainWindowSteps;
 
 namespace ProgramRelayFBD.Tests.Presentation
 {
@@ -33,11 +32,7 @@ namespace ProgramRelayFBD.Tests.Presentation
             var form = WaitFor(() => Program.MainForm is { IsHandleCreated: true } main ? main : null);
             T OnForm<T>(Func<T> read) => (T)form.Invoke(read);
             WaitFor(() => OnForm(() => form.Enabled) ? form : null);
-            var menuNew = (NCommandContext)typeof(Form1).GetField("menuNew", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(form);
-            form.BeginInvoke(new Action(menuNew.Execute));
-            var picker = WaitFor(() => OnForm(() => Application.OpenForms.OfType<SelectDevice>().FirstOrDefault()));
-            form.BeginInvoke(new Action(() => picker.DialogResult = DialogResult.OK));
-            WaitFor(() => OnForm(() => form.Project as OpenedOrCreatedProject));
+            NewProject(form);
 
             var view = OnForm(() =>
             {
@@ -92,18 +87,6 @@ namespace ProgramRelayFBD.Tests.Presentation
             var connector = Connector.Factory.Create(new[] { output.Location, input.Location }, output, input, false);
             layer.AddChild(connector);
             connector.ConnectTo(output, input);
-        }
-
-        private static T WaitFor<T>(Func<T?> probe) where T : class
-        {
-            var watch = Stopwatch.StartNew();
-            while (watch.Elapsed < TimeSpan.FromMinutes(1))
-            {
-                if (probe() is { } result)
-                    return result;
-                Thread.Sleep(200);
-            }
-            throw new TimeoutException("the main window did not get there in a minute");
         }
     }
 }
