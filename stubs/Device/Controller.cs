@@ -44,6 +44,7 @@ namespace RelayDevice
             _parameters.Clear();
             _programCrcParameterId = (int?)family!.Element("ProgramCrcParameterId") ?? 0;
             WriteText(FirmwareVersionRegister, version);
+            SealPasswordCheck();
         }
 
         /// <summary>A controller acts on its command files: the stop file stops its logic, the restart file loads the program file.</summary>
@@ -59,9 +60,15 @@ namespace RelayDevice
             {
                 // A new password, sealed with the old one: from now on files open with it, and the check file is sealed with it.
                 _password = Encoding.GetEncoding(1251).GetString(password);
-                var check = Seal(Encoding.ASCII.GetBytes(Name));
-                _files[PasswordCheckFile] = Enumerable.Range(0, check.Length / RecordLength + 1).Select(i => check.Skip(i * RecordLength).Take(RecordLength).ToArray()).ToList();
+                SealPasswordCheck();
             }
+        }
+
+        /// <summary>Seals the check file with the controller's password, the empty one before any is set, so that only it opens the file.</summary>
+        private void SealPasswordCheck()
+        {
+            var check = Seal(Encoding.ASCII.GetBytes(Name));
+            _files[PasswordCheckFile] = Enumerable.Range(0, check.Length / RecordLength + 1).Select(i => check.Skip(i * RecordLength).Take(RecordLength).ToArray()).ToList();
         }
 
         private byte[] Contents(ushort file) => _files.TryGetValue(file, out var records) ? records.SelectMany(item => item).ToArray() : Array.Empty<byte>();

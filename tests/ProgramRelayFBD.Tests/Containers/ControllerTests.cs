@@ -112,6 +112,8 @@ namespace ProgramRelayFBD.Tests.Containers
             var password = new PasswordContainerHost(description, device,
                 new CheckDevicePasswordService(new DevicesPasswordRepository(), null!, new WriteFileByModbusService(description)), new NoMessages());
             Assert.True(await password.IsNotPasswordProtected(CancellationToken.None));
+            // Before any password is set, a wrong old one is refused too.
+            await Assert.ThrowsAsync<System.Security.Cryptography.CryptographicException>(() => password.SetNewPasswordForDevice("1234", "4321", CancellationToken.None));
             await password.SetNewPasswordForDevice("1234", string.Empty, CancellationToken.None);
             Assert.False(await password.IsNotPasswordProtected(CancellationToken.None));
             Assert.True(await device.IsPasswordMatch("1234", CancellationToken.None));
