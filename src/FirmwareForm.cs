@@ -7,7 +7,7 @@ namespace ProgramRelayFBD
     /// Progress dialog of a firmware update: the programming dialog with a message above its
     /// progress bar, cancelled through a token source of its own.
     /// </summary>
-    public class FirmwareForm : ProgrammingForm
+    public class FirmwareForm : ProgrammingForm, ApplicationLayer.ContainersVer2.DeviceSystemFiles.IFirmwareView
     {
         private readonly CancellationTokenSource _cancellationTokenSource;
 

@@ -10,8 +10,8 @@ namespace RelayDevice
         /// <summary>Holding registers of a controller's firmware version, which it is checked by before a program is written: an ASCII text.</summary>
         public const ushort FirmwareVersionRegister = 0xEF10;
 
-        /// <summary>Files of a controller: its program (the program builder's file), the command that stops its logic, the one that restarts it.</summary>
-        public const ushort ProgramFile = 0xFFF0, StopFile = 0x5000, RebootFile = 0xDEAD;
+        /// <summary>Files of a controller: its program (the program builder's file), the command that stops its logic, the one that restarts it, its firmware.</summary>
+        public const ushort ProgramFile = 0xFFF0, StopFile = 0x5000, RebootFile = 0xDEAD, FirmwareFile = 0x90;
 
         /// <summary>The file that opens only with the controller's password (the program reads it to check one), and the one a new password is written to.</summary>
         public const ushort PasswordCheckFile = 1, PasswordFile = 0x10;
@@ -47,7 +47,10 @@ namespace RelayDevice
             SealPasswordCheck();
         }
 
-        /// <summary>A controller acts on its command files: the stop file stops its logic, the restart file loads the program file.</summary>
+        /// <summary>
+        /// A controller acts on its command files: the stop file stops its logic, the restart file installs a firmware written
+        /// before it and loads the program file.
+        /// </summary>
         private void OnFileWritten(ushort file)
         {
             if (!_isController)
@@ -55,7 +58,10 @@ namespace RelayDevice
             if (file == StopFile)
                 LogicRuns = false;
             else if (file == RebootFile)
+            {
+                InstallFirmware();
                 Restart();
+            }
             else if (file == PasswordFile && Open(Contents(PasswordFile)) is { } password)
             {
                 // A new password, sealed with the old one: from now on files open with it, and the check file is sealed with it.
@@ -69,6 +75,20 @@ namespace RelayDevice
         {
             var check = Seal(Encoding.ASCII.GetBytes(Name));
             _files[PasswordCheckFile] = Enumerable.Range(0, check.Length / RecordLength + 1).Select(i => check.Skip(i * RecordLength).Take(RecordLength).ToArray()).ToList();
+        }
+
+        /// <summary>
+        /// A firmware file that opens with the password (as the shipped firmware.fw, a text that ends with its version) gives
+        /// the controller its version; the file is taken once.
+        /// </summary>
+        private void InstallFirmware()
+        {
+            if (Open(Contents(FirmwareFile)) is not { Length: > 0 } firmware)
+                return;
+            _files.Remove(FirmwareFile);
+            var version = Encoding.ASCII.GetString(firmware).Split((char[]?)null, StringSplitOptions.RemoveEmptyEntries).LastOrDefault() ?? string.Empty;
+            WriteText(VersionRegister, version);
+            WriteText(FirmwareVersionRegister, version);
         }
 
         private byte[] Contents(ushort file) => _files.TryGetValue(file, out var records) ? records.SelectMany(item => item).ToArray() : Array.Empty<byte>();

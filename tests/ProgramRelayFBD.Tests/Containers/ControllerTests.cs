@@ -80,6 +80,27 @@ namespace ProgramRelayFBD.Tests.Containers
         }
 
         [Fact]
+        public async Task WritingTheFirmware_GivesTheControllerTheVersionOfThePacketsFirmware()
+        {
+            var description = _controller.GetDeviceDescription();
+            var firmware = new FirmwareFileRepository(new DeviceDescriptionFileRepository()).LoadByDeviceDescription(description);
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, "ctl.tag"), "--serial", line.RelayEnd, "--version", "0.9");
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+            var versions = new ProgramRelayFBD.ApplicationLayer.ContainersVer2.ReadDeviceFirmwareVersionService();
+            Assert.NotEqual(firmware.Version, await versions.ReadByDevice(device, description.Name));
+
+            // As Device > Write firmware writes it: stop, the firmware file, restart.
+            var files = new WriteFileByModbusService(description);
+            await files.DisableLogic(string.Empty, device, CancellationToken.None, false);
+            await files.WriteFile(new MemoryStream(firmware.Data), 0x90, null, string.Empty, device, CancellationToken.None, 10000, false);
+            await files.RebootDevice(string.Empty, device, CancellationToken.None, false);
+
+            Assert.Equal(firmware.Version, await versions.ReadByDevice(device, description.Name));
+        }
+
+        [Fact]
         public async Task DeviceInformation_ShowsTheControllersNameVersionAndNumber()
         {
             _controller.Deploy();
