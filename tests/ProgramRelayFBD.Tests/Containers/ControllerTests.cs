@@ -171,6 +171,33 @@ namespace ProgramRelayFBD.Tests.Containers
         }
 
         [Fact]
+        public async Task AProjectWithAChangedSetting_Opens_WhileOneOutOfItsRangeIsReported()
+        {
+            // As opening a project checks the changes of its containers against the shipped ones.
+            _controller.Deploy();
+            var description = _controller.GetDeviceDescription();
+            var messages = new WrittenMessages();
+            var files = new DescriptionItemFileRepository();
+            var links = new LinkerDescriptionItemRepository(files, (ContainersVer2System)description.DeviceFamily);
+            var handler = new ContainerChangedEventHandler(new ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters.ContainerTemplateRepository(files),
+                new ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DeviceDescriptionRepository(description, new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository()),
+                new Owen.DeviceContainersVer2.FindDescriptorSectionService(), new LinkerEntriesRepository(await links.LoadLinkDescriptionItemsAsync()),
+                new FindParameterPropertyService(new Owen.DeviceContainersVer2.FindPropertySectionService()), new TypeConverterProvider(),
+                new ProgramRelayFBD.ApplicationLayer.ProjectSerialization.OpenProjectCommand(ProgramRelayFBD.ApplicationLayer.ProjectSerialization.StorageFormat.Json, "cycle.owle", messages, null!, null!));
+            ProgramRelayFBD.DomainLayer.ContainersVer2.Events.ContainerChangedEvent CycleTime(string value) => new(new[]
+            {
+                new ProgramRelayFBD.DomainLayer.ContainersVer2.Events.ContainerParameterChangedEvent(new ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects.ContainerChanges("Settings",
+                    new[] { new Owen.DeviceContainersVer2.ValueObjects.DescriptionNodeValue(4096, "DEFAULT", value) }))
+            }, description);
+
+            await handler.Handle(CycleTime("250"));
+            Assert.Empty(messages);
+
+            await Assert.ThrowsAsync<AggregateException>(() => handler.Handle(CycleTime("5000")));
+            Assert.Contains("Cycle time, ms", Assert.Single(messages));
+        }
+
+        [Fact]
         public void ModbusMaster_TakesASlaveDeviceAndAVariableOfIt_IntoTheProjectsVariables()
         {
             var description = _controller.GetDeviceDescription();
@@ -198,6 +225,18 @@ namespace ProgramRelayFBD.Tests.Containers
             Assert.Single(new GenerateAdditionalInputOfRemoteVariable(new LogicAdditionalVariableRepository(), new CompilingVariableInfoRepository())
                 .Generate(variable, new DataCompiler(program)));
             Assert.Equal(VariableType.SignedInteger, ProgramRelayFBD.DomainLayer.ContainersVer2.Model.AdditionalInputVariable.FromRemoteVariable(variable).GetRealVariable(program).Template.ValueType);
+        }
+
+        /// <summary>The messages written while a project opens.</summary>
+        private sealed class WrittenMessages : List<string>, ProgramRelayFBD.ApplicationLayer.IMessageAdapter
+        {
+            public bool IsPrompt => false;
+
+            public void WriteMessage(string message) => Add(message);
+
+            public void WriteMessage(Exception exception, string? message = null) => Add(message ?? exception.Message);
+
+            public void WriteInformationMessage(string message) => Add(message);
         }
 
         /// <summary>The hosts' messages: none is expected.</summary>
