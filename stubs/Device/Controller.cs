@@ -96,11 +96,13 @@ namespace RelayDevice
         /// <summary>
         /// Opens the program file with the controller's password and unpacks its entries (a name of 16-bit length, a length of
         /// 32 bits, the bytes); the CRC-32 of the program's code goes to the register that the logic container gives the
-        /// parameter <c>ProgramCrcParameterId</c> of the description.
+        /// parameter <c>ProgramCrcParameterId</c> of the description. The values of the containers' parameters become the
+        /// parameters the controller answers in the relays' exchange (<see cref="KeepParameters"/>).
         /// </summary>
         private void Restart()
         {
             ProgramEntries.Clear();
+            _parameters.Clear();
             LogicRuns = true;
             var program = Open(Contents(ProgramFile));
             using var reader = new BinaryReader(new MemoryStream(program ?? Array.Empty<byte>()));
@@ -110,6 +112,8 @@ namespace RelayDevice
                 ProgramEntries[name] = reader.ReadBytes(reader.ReadInt32());
             }
 
+            foreach (var container in ProgramEntries.Where(item => item.Key.EndsWith(".cnt")))
+                KeepParameters(Items(container.Value).ToList());
             if (!ProgramEntries.TryGetValue(ProgramCodeEntry, out var code))
                 return;
             var crc = Checksums.Crc32(code);
@@ -132,6 +136,57 @@ namespace RelayDevice
                         yield return Number(register);
                     properties.Clear();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Keeps the value (DEFAULT) of each parameter of a container (a DESCRIPTOR that a NODE gives a PROPERTY) as a parameter
+        /// of the relays' exchange, named by the container's name with the parameter's id (M0x0d) as its index: the value in
+        /// the property's TYPE and SIZE (integers and enums high byte first, FLOAT in its four bytes).
+        /// </summary>
+        private void KeepParameters(List<(string Head, Dictionary<string, string> Properties)> container)
+        {
+            var name = container.Where(item => item.Head == "CONTAINER").Select(item => Value(item, "NAME")).FirstOrDefault();
+            if (name == null)
+                return;
+            foreach (var node in container.Where(item => item.Head == "NODE"))
+            {
+                var descriptor = container.FirstOrDefault(item => item.Head == "DESCRIPTOR " + Value(node, "DESCRIPTOR"));
+                var property = container.FirstOrDefault(item => item.Head == "PROPERTY " + Value(node, "PROPERTY"));
+                if (descriptor.Head == null || property.Head == null || Value(descriptor, "M0x0d") is not { } id || Value(descriptor, "DEFAULT") is not { } value)
+                    continue;
+                var size = Number(Value(property, "SIZE") ?? "0");
+                var bytes = Value(property, "TYPE") switch
+                {
+                    "UNSIGNED" or "SIGNED" => BitConverter.GetBytes(long.Parse(value)).Take(size).Reverse().ToArray(),
+                    "ENUM" => BitConverter.GetBytes(long.Parse(value)).Take((size + 7) / 8).Reverse().ToArray(),
+                    "FLOAT" => BitConverter.GetBytes(float.Parse(value, System.Globalization.CultureInfo.InvariantCulture)).Reverse().ToArray(),
+                    _ => null,
+                };
+                if (bytes != null)
+                    WriteParameter(ParameterFrames.NameHash(name), Number(id), bytes);
+            }
+        }
+
+        private static string? Value((string Head, Dictionary<string, string> Properties) item, string property) =>
+            item.Properties.TryGetValue(property, out var value) ? value : null;
+
+        /// <summary>The items of a container file (a head line, its properties between braces), each when it closes.</summary>
+        private static IEnumerable<(string Head, Dictionary<string, string> Properties)> Items(byte[] container)
+        {
+            var open = new Stack<(string Head, Dictionary<string, string> Properties)>();
+            var head = string.Empty;
+            foreach (var line in Encoding.UTF8.GetString(container).Split('\n').Select(item => item.Trim()))
+            {
+                var equals = line.IndexOf(" = ", StringComparison.Ordinal);
+                if (equals > 0 && open.Count > 0)
+                    open.Peek().Properties[line.Substring(0, equals)] = line.Substring(equals + 3);
+                else if (line == "{")
+                    open.Push((head, new Dictionary<string, string>()));
+                else if (line == "}" && open.Count > 0)
+                    yield return open.Pop();
+                else
+                    head = line;
             }
         }
 

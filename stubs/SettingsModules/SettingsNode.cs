@@ -72,15 +72,26 @@ namespace SettingsModules
         public virtual INodeContainer CreateNodeContainer(IModuleHost host) => new SettingsNode(this, _title, _createContent(host));
 
         public virtual IEnumerable<IParameter> GetDeviceParameters(IDeviceParameterFactory parameterFactory) => Enumerable.Empty<IParameter>();
+
+        /// <summary>Checks the values entered in the view; the settings call it on leaving the view and on closing.</summary>
+        public virtual ValidationResult Validate() => ValidationResult.Success;
+
+        /// <summary>Takes the values read into the parameters that <see cref="GetDeviceParameters"/> gave last; an error's text or null.</summary>
+        public virtual string UpdateFromParameters() => null;
+
+        /// <summary>The view is left although <see cref="Validate"/> failed: what it did not keep is dropped.</summary>
+        public virtual void Deactivate()
+        {
+        }
     }
 
     /// <summary>The node of a model in the settings tree, with the controls it shows.</summary>
-    public sealed class SettingsNode : INodeContainer
+    public sealed class SettingsNode : INodeContainer, IActivatedView
     {
-        private readonly IModelInfo _model;
+        private readonly SettingsModel _model;
         private readonly TreeNodeEx _treeNode;
 
-        public SettingsNode(IModelInfo model, string title, Control content)
+        public SettingsNode(SettingsModel model, string title, Control content)
         {
             _model = model;
             Content = content;
@@ -99,9 +110,15 @@ namespace SettingsModules
         {
         }
 
-        public void UpdateModelFromParameters(out string error) => error = null;
+        public void UpdateModelFromParameters(out string error) => error = _model.UpdateFromParameters();
 
-        public ValidationResult ValidateData() => ValidationResult.Success;
+        public ValidationResult ValidateData() => _model.Validate();
+
+        public void OnActivatedView()
+        {
+        }
+
+        public void OnDeactivatedView() => _model.Deactivate();
 
         public void Dispose() => Content.Dispose();
     }

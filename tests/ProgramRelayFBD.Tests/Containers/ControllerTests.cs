@@ -27,9 +27,10 @@ namespace ProgramRelayFBD.Tests.Containers
     /// <summary>
     /// The controller shipped as a device packet (BinPackets beside the program, put in the user's data at the start) is
     /// found as a packet target and deploys its utilities; against the relay's stand-in playing it, the program writes its
-    /// program (stop command, the program builder's file, restart), reads its information, sets its password and reads and
-    /// writes its clock through the hosts of the device settings; its Modbus master takes a slave device and a variable of it,
-    /// which the project's variables then hold and a program builds reading.
+    /// program (stop command, the program builder's file, restart) and its firmware, reads its information, sets its password,
+    /// reads and writes its clock through the hosts of the device settings and reads the settings its program holds; a changed
+    /// setting of a project is checked as it opens; its Modbus master takes a slave device and a variable of it, which the
+    /// project's variables then hold and a program builds reading.
     /// </summary>
     public class ControllerTests : IDisposable
     {
@@ -144,6 +145,59 @@ namespace ProgramRelayFBD.Tests.Containers
             var time = new DateTime(2030, 5, 6, 7, 8, 9);
             await clock.WriteDateTimeAsync(new RealDateTime(time, TimeSpan.FromHours(3)));
             Assert.InRange(((await clock.ReadDateTimeAsync()).Date - time).TotalSeconds, 0, 5);
+        }
+
+        [Fact]
+        public async Task DeviceSettings_ReadTheSettingsOfTheWrittenProgram_AndRefuseAValueOutOfItsRange()
+        {
+            _controller.Deploy();
+            var description = _controller.GetDeviceDescription();
+            var family = (ContainersVer2System)description.DeviceFamily;
+            var files = new DescriptionItemFileRepository();
+            var containers = new ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.ContainerRepository(new ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters.ContainerTemplateRepository(files), files,
+                new ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.DeviceDescriptionRepository(description, new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository()));
+            // A program written with the cycle time changed to 300, as writing a program puts a project's changes in its containers.
+            var settings = containers.LoadContainerByName("Settings");
+            settings.UpdateDescriptorNodeValues(new[] { new Owen.DeviceContainersVer2.ValueObjects.DescriptionNodeValue(4096, "DEFAULT", "300") });
+            containers.StoreContainer(settings);
+            var generator = new ContainersGeneratorVer2(description, new GeneratorFacade(description));
+            generator.WriteTo(generator.CreateProgram(), new MemoryStream());
+            var prgFile = await new RunProgramBuilderFile(new ReadFromFileService()).Run(family);
+            new ProgramRelayFBD.ApplicationLayer.ContainersVer2.DeviceSettings.RollBackContainerChangesService(files).RollBackByContainerName("Settings", family);
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, "ctl.tag"), "--serial", line.RelayEnd);
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+            await new WriteFileByModbusService(description).WriteFile(new MemoryStream(prgFile.Data), 0xFFF0, null, string.Empty, device, CancellationToken.None);
+            await new WriteFileByModbusService(description).RebootDevice(string.Empty, device, CancellationToken.None);
+
+            // The page of the settings container, made by the module that the settings load from InputOutputModules.
+            using var modules = new System.ComponentModel.Composition.Hosting.CompositionContainer(
+                new System.ComponentModel.Composition.Hosting.DirectoryCatalog(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InputOutputModules")));
+            var module = (IModelFactory)modules.GetExports<Owen.ExternalInterfaces.Interfaces.IModule, IExportMetadata>().Single(item => item.Metadata.ModuleName == family.ContainerParametersModuleName).Value;
+            var host = WindowStandIn.Create<Owen.ExternalInterfaces.Interfaces.IParametersContainerModuleHost>(new Dictionary<string, object>
+            {
+                ["GetSupportedContainerDescriptorFileNames"] = new[] { Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, family.BaseDirectory, "settings.cnt") },
+                ["LoadStoreModels"] = Array.Empty<IModelInfo>()
+            });
+            var parameters = module.CreateModel(new Owen.ExternalInterfaces.BoundaryObjects.DeviceInstanceInfo(Guid.NewGuid(), -1));
+            parameters.CreateNodeContainer(host);
+            using var page = parameters.GetModelChildren().Single().CreateNodeContainer(host);
+            var cycleTime = ((System.Windows.Forms.DataGridView)page.Content).Rows[0].Cells[2];
+
+            using var posts = new PostsToThisThread();
+            var view = WindowStandIn.Create<IFormView>(new Dictionary<string, object> { ["Device"] = device });
+            using var deviceSettings = new ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings.DeviceSettingsPresenter(
+                WindowStandIn.MainPresenter(view, ("_deviceParameterFactory", (object)new ProgramRelayFBD.Factories.DeviceParameterFactory())), Array.Empty<DeviceDescription>(),
+                _ => WindowStandIn.Create<ProgramRelayFBD.DomainLayer.Factories.IDeviceSettingComponentsProvider>(new Dictionary<string, object>()));
+            var read = deviceSettings.ReadParametersAsync(page.GetTreeNode());
+            while (!read.IsCompleted)
+                System.Windows.Forms.Application.DoEvents();
+            Assert.Null(read.Exception);
+            Assert.Equal("300", cycleTime.Value);
+
+            cycleTime.Value = "5000";
+            Assert.False(page.ValidateData().IsSuccessful);
         }
 
         [Fact]
