@@ -69,9 +69,8 @@ namespace ProgramRelayFBD.Behaviors.PointsRules
             int index,
             ICollection<NPointF> sourcePoints)
         {
-            // At index 0, Skip(-1) behaves like Skip(0) and returns the first point, not a
-            // previous one.
-            var prepreviousPoints = sourcePoints.Skip(index - 1).Take(1).ToList();
+            // At index 0 the segment has no previous point.
+            var prepreviousPoints = sourcePoints.Skip(index - 1).Take(index > 0 ? 1 : 0).ToList();
             var nextPoints = sourcePoints.Skip(index + 2).Take(1).ToList();
 
             // Route with a vertical leg first: down from pt1, then across to pt2. Neighbours are

@@ -9,6 +9,8 @@ using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Factories;
+using ProgramRelayFBD.Behaviors;
+using ProgramRelayFBD.Behaviors.PointsRules;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.Interfaces;
@@ -25,8 +27,9 @@ namespace ProgramRelayFBD.Tests.Scheme
     /// <summary>
     /// A scheme of a relay's project as the editor makes it (an input and an output of the device, blocks from the library
     /// and the element toolbar, wires and a feedback wire): the analyzer and the elements build it into the program, a click
-    /// on a block keeps its wires, deleting a block takes its wires and asks for a new build, a wire taken off the scheme leaves the
-    /// input it fed, and the project's repository saves it and opens it again with every block and wire.
+    /// on a block keeps its wires, a dragged block's wires still start and end at their pins, deleting a block takes its
+    /// wires and asks for a new build, a wire taken off the scheme leaves the input it fed, and the project's repository
+    /// saves it and opens it again with every block and wire.
     /// </summary>
     public class SchemeRoundTripTests
     {
@@ -56,6 +59,33 @@ namespace ProgramRelayFBD.Tests.Scheme
 
             Assert.All(wires, wire => Assert.NotNull(wire.EndPlug.InwardPort));
             Assert.Same(wires.Last(), document.ActiveLayer.Nodes.Last());
+        }
+
+        [Fact]
+        public void DraggedWiredBlock_KeepsItsWiresStartingAtTheirPins()
+        {
+            var (document, and, wires) = Project();
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new AtOnce());
+            try
+            {
+                // The wires' points as the scheme's container tidies them once a block is moved.
+                new ConnectorPointsService(document, new INService[] { document.EventSinkService }, new LineRule(new NormalRule()), true);
+                and.Location = new NPointF(and.Location.X + 30, and.Location.Y + 40);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+
+            Assert.All(wires, wire => Assert.Equal(wire.StartPlug.InwardPort.Location, wire.StartPoint));
+            Assert.All(wires, wire => Assert.Equal(wire.EndPlug.InwardPort.Location, wire.EndPoint));
+        }
+
+        /// <summary>Runs what is posted to it at once, as the window's own context runs it after the move.</summary>
+        private sealed class AtOnce : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback callback, object state) => callback(state);
         }
 
         [Fact]
