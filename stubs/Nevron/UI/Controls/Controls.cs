@@ -247,8 +247,8 @@ namespace Nevron.UI.WinForm.Controls
         public NBorder Border { get; } = new NBorder();
         public bool ColumnOnLeft { get; set; } = true;
 
-        /// <summary>The tag of the selected item when it is a list box item.</summary>
-        public object SelectedItemTag => (SelectedItem as NListBoxItem)?.Tag;
+        /// <summary>The tag of the selected item when it is a list box item; a plain item stands for itself.</summary>
+        public object SelectedItemTag => SelectedItem is NListBoxItem item ? item.Tag : SelectedItem;
     }
 
     /// <summary>A data grid view with a palette. It paints its header cells itself: CellPainting is raised for the data cells.</summary>
