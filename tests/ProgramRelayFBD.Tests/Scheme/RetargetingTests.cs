@@ -23,13 +23,13 @@ namespace ProgramRelayFBD.Tests.Scheme
 {
     /// <summary>
     /// Re-targeting a project to another relay of its group (File > change target): the scheme gets the new relay's pins,
-    /// built by the input and output modules the descriptions name, and a wire between pins that both relays have stays;
-    /// the pins are saved and opened again through their modules.
+    /// built by the input and output modules the descriptions name, and a wire between pins that both relays have stays
+    /// while one from a pin that only the first has goes with it; the pins are saved and opened again through their modules.
     /// </summary>
     public class RetargetingTests
     {
         [Fact]
-        public void Relay8ToRelay12AndBack_KeepsTheWireOnPinsBothHave_AndThePinsSaveAndOpen()
+        public void Relay8ToRelay12AndBack_KeepsTheWireOnPinsBothHave_DropsTheOneOnAPinOnlyRelay12Has_AndThePinsSaveAndOpen()
         {
             DeviceDescription relay8 = ShippedDevices.Load("relay8.tag"), relay12 = ShippedDevices.Load("relay12.tag");
             var project = ProjectFactory.Create(relay8, new NoNetworkDevices(), null, null, null, null);
@@ -41,8 +41,10 @@ namespace ProgramRelayFBD.Tests.Scheme
             Retarget(project, relay12);
             Assert.Equal(relay12.InputDescriptions.Select(d => d.Title), Pins<InputDynamicElement>(project));
             Assert.Equal(relay12.OutputDescriptions.Select(d => d.Title), Pins<OutputDynamicElement>(project));
+            var dropped = Connect(project, Pin<InputDynamicElement>(project, "I7"), Pin<OutputDynamicElement>(project, "Q2"));
 
             Retarget(project, relay8);
+            Assert.DoesNotContain(dropped, project.ActiveLayer.Nodes.OfType<NRoutableConnector>());
             Assert.Equal(relay8.InputDescriptions.Select(d => d.Title), Pins<InputDynamicElement>(project));
             Assert.Equal(relay8.OutputDescriptions.Select(d => d.Title), Pins<OutputDynamicElement>(project));
             Assert.Contains(wire, project.ActiveLayer.Nodes.OfType<NRoutableConnector>());
