@@ -13,13 +13,13 @@ namespace ProgramRelayFBD.ApplicationLayer
             if (project == null) 
                 throw new ArgumentNullException(nameof(project));
 
-            // Rules run against the new description before it is assigned to the project.
+            // The project has the new description before the rules run, so the library they rebuild shows the new device's elements.
+            project.DeviceDescription = deviceDescription;
             foreach (var rule in rules)
             {
                 rule.Run(deviceDescription);
             }
 
-            project.DeviceDescription = deviceDescription;
             project.IsModified = true;
             ((HistoryManager)project.GetServiceOfType(typeof(HistoryManager)))?.Reset();
         }

@@ -31,7 +31,7 @@ internal sealed class LibraryDefaultFactory : ILibraryFactory
     internal const string NamespaceName = "ProgramRelayFBD.";
     private readonly LibraryPresenter _libraryController;
     /// <summary>
-    /// Keyed by group name. Holds every fixed tab built so far, so BuilderExclusiveElements can
+    /// Keyed by group name. Holds every fixed tab of the library being built, so BuilderExclusiveElements can
     /// reuse a tab whose group name is already taken and skip elements that are already present.
     /// </summary>
     private readonly Dictionary<string, NLibraryDocument> _stableComponentsDocuments;
@@ -57,6 +57,8 @@ internal sealed class LibraryDefaultFactory : ILibraryFactory
     public void InitializeLibrary(IDocumentContainerWithLibraryComponents documentContainer, System.Type typeLibraryDocument)
     {
         var drawing = (DrawingDocument)documentContainer.Document;
+        // The tabs of an earlier build were disposed with the library's bands.
+        _stableComponentsDocuments.Clear();
         CreateFunctionLibrary(_libraryController, drawing, typeLibraryDocument);
         CreateFunctionBlockLibrary(_libraryController, drawing, typeLibraryDocument);
         CreateMacroesLibrary(drawing, typeLibraryDocument);
