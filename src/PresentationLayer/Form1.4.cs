@@ -619,6 +619,9 @@ namespace ProgramRelayFBD.PresentationLayer
                 // True always asks for a new file location.
                 await _serializationPresenter.SaveProject(dd, true).WithAggregatedExceptions();
             }
+            catch (AggregateException ex) when (ex.Flatten().GetBaseException() is OperationCanceledException)
+            {
+            }
             catch (AggregateException ex)
             {
                 MessageBoxEx.Show(ex.Flatten().GetBaseException().Message,

@@ -107,13 +107,14 @@ namespace Owen.General
 
         /// <summary>
         /// Hands a failure of the task to the handler, on the caller's synchronization context (the UI thread) where there is one.
+        /// A cancellation is no failure, also where it was awaited as an aggregate (WithAggregatedExceptions).
         /// </summary>
         public static Task HandleException(this Task task, Action<Exception> handler)
         {
             var scheduler = SynchronizationContext.Current != null
                 ? TaskScheduler.FromCurrentSynchronizationContext()
                 : TaskScheduler.Current;
-            return task.ContinueWith(t => handler(t.Exception),
+            return task.ContinueWith(t => { if (t.Exception.GetBaseException() is not OperationCanceledException) handler(t.Exception); },
                 CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, scheduler);
         }
 

@@ -1,12 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
+using System.Threading.Tasks;
+using System.Windows.Forms;
 using Nevron.GraphicsCore;
+using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
+using ProgramRelayFBD.DomainLayer.Project;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.ContainersVer2.Linker;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.DeviceDifferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Serialization.StoreModels.VariableReferences;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization;
@@ -18,8 +26,9 @@ namespace ProgramRelayFBD.Tests.Infrastructure
 {
     /// <summary>
     /// Saving and opening a project rest on these rules: the file name picks the storage format,
-    /// references to outer variables come back as the kind they were saved as, and a variable's
-    /// default value (typed object) comes back as a plain value.
+    /// references to outer variables come back as the kind they were saved as, a variable's
+    /// default value (typed object) comes back as a plain value, and a Save dialog cancelled leaves
+    /// a new project as it was.
     /// </summary>
     public class ProjectSerializationTests
     {
@@ -128,6 +137,30 @@ namespace ProgramRelayFBD.Tests.Infrastructure
             Assert.Equal(true, loaded[2]);
             Assert.Equal("text", loaded[3]);
             Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), loaded[4]);
+        }
+
+        [Fact]
+        public async Task SaveDialogOfANewProjectCancelled_LeavesTheProjectAsItWas_WithNoErrorShown()
+        {
+            var document = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
+            var project = OpenedOrCreatedProject.CreateNewProject(document);
+            var window = Fake.Of<ISerializationView>(new Dictionary<string, object> { ["get_Project"] = project });
+            var dialog = new SaveDialogCancelled();
+            var presenter = new SerializationPresenter(window, Fake.Of<IInitializeElementService>(), Fake.Of<IMessageStreamOut>(), null!, null!, null!,
+                new SaveProjectAsCommandProcessor(dialog, window, null!), null!, dialog);
+            Exception? shown = null;
+
+            // File > Save of a project never saved asks where it goes (Form1.OnSaveProject).
+            await Task.WhenAny(presenter.SaveProject(document, true).HandleException(error => shown = error));
+
+            Assert.Null(shown);
+            Assert.Null(project.FileName);
+        }
+
+        /// <summary>The Save dialog closed with Cancel: the program's dialog service tells it so.</summary>
+        private sealed class SaveDialogCancelled : IShowSaveFileDialog
+        {
+            public string Show(string title, string filter, int filterIndex, IWin32Window owner) => throw new OperationCanceledException();
         }
 
         [Fact]
