@@ -20,7 +20,9 @@ namespace ProgramRelayFBD.Views
             _presenter = presenter ?? throw new ArgumentNullException(nameof(presenter));
 
             var textLabel = new Label { Text = presenter.DisplayedText, Dock = DockStyle.Top, AutoSize = false, Height = 40, Padding = new Padding(4) };
-            _referencesList = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false, HorizontalScrollbar = true };
+            _referencesList = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false, HorizontalScrollbar = true, FormattingEnabled = true };
+            // A reference reads as where it stands (its path), not as its own debugging text.
+            _referencesList.Format += (s, e) => e.Value = ((BaseReferenceToVariableDescriptor)e.ListItem).GetPath();
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 34 };
             var closeButton = new NButton { Text = Properties.Resources.Ok };
             closeButton.Click += (s, e) => _presenter.Close();

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Nevron.GraphicsCore;
+using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
@@ -12,13 +13,16 @@ using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.Project;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
+using ProgramRelayFBD.Presenters;
+using ProgramRelayFBD.Views;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Variables
 {
     /// <summary>
     /// Device > Variables table: while the table is open, a variable renamed in it is renamed on the scheme by the
-    /// handlers that also rename it in the Variables panel, as when a variable is picked from the table.
+    /// handlers that also rename it in the Variables panel, as when a variable is picked from the table; a variable's
+    /// references name the elements that use it.
     /// </summary>
     public class VariablesTableLinkageTests
     {
@@ -36,6 +40,24 @@ namespace ProgramRelayFBD.Tests.Variables
             presenter.ShowVariablesTable(drawing, string.Empty);
 
             Assert.Equal("B", element.Title);
+        }
+
+        [Fact]
+        public void VariableReferences_NameTheElementsThatUseTheVariable()
+        {
+            var drawing = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
+            var variable = new VariableInfo(VariableType.Bool) { NameVariable = "A" };
+            drawing.ManagerInfoVariables.Add(variable);
+            var element = VariableElementFactory.Instance.CreateReadingElement(string.Empty);
+            drawing.ActiveLayer.AddChild(element);
+            ((ElementVariable.PropertyElementVar)element.Property).VariableDescriptor = variable;
+
+            // The table's "Show variable references" opens this view of the variable's references.
+            using var view = new VariableReferenceCollectorView(
+                new VariableReferenceCollectorPresenter(variable.GetReferences(), string.Empty, new ActionCommand(() => { })), false);
+            var list = view.Controls.OfType<ListBox>().Single();
+
+            Assert.Equal(new[] { element.ToString() }, list.Items.Cast<object>().Select(list.GetItemText));
         }
 
         /// <summary>The table as the user works it: the variable is renamed while it is open.</summary>
