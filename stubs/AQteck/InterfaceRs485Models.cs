@@ -454,8 +454,8 @@ namespace AQteck.InterfaceRs485.Models
         public void SerializeAsTemplate(Stream stream)
         {
             var now = DateTime.Now;
-            var component = _metaData?.ComponentMetaData
-                ?? new ComponentMetaDataSnapshot(Guid.NewGuid(), Guid.NewGuid(), Name, Comment, Environment.UserName, string.Empty, Enumerable.Empty<string>(), null, now, now);
+            var component = !string.IsNullOrEmpty(_metaData?.ComponentMetaData?.Name) ? _metaData.ComponentMetaData
+                : new ComponentMetaDataSnapshot(Guid.NewGuid(), Guid.NewGuid(), Name, Comment, Environment.UserName, string.Empty, Enumerable.Empty<string>(), null, now, now);
             var metaData = new DeviceMetaDataSnapshot(component,
                 _variables.Select(item => new DeviceMetaDataVariable(item.Name, item.Type, item.Register, item.Comment)));
             using var content = new MemoryStream();

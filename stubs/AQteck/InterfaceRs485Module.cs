@@ -4,6 +4,7 @@ using AQteck.InterfaceRs485.Models;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.BoundaryObjects;
 using Owen.ExternalInterfaces.Interfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.ModbusDefinitions;
 
@@ -60,12 +61,20 @@ namespace AQteck.InterfaceRs485
                 _mode, Rs485Protocol.ModbusRtu, Rs485Speed.Speed9600, Rs485StopBitsCount.One, Rs485Parity.None, Rs485DataBits.Eight, 1000, false),
                 new InterfaceRs485PresenterFactory()) { FunctionManager = _host.GetVariableFunctionManager() };
             model.GetModelChildren().Add(new Rs485DeviceModel(new Rs485DeviceSnapshot(Guid.NewGuid(), _deviceMode == Rs485Mode.Client ? 16u : 1u,
-                _deviceMode, false, false, null, 1000, 1000, 3, null, Guid.Empty, Guid.Empty, model.UniqueId, false, null, 2), new Rs485DevicePresenterFactory()));
+                _deviceMode, false, false, null, 1000, 1000, 3, null, Guid.Empty, Guid.Empty, model.UniqueId, false, CreateMetaData(), 2), new Rs485DevicePresenterFactory()));
             _host.GetVariableCollectionController().AddInterfaceInfo(model);
             return model;
         }
 
-        public INodeContainer CreateNodeContainer(IModelInfo model) => model.CreateNodeContainer(_host);
+        /// <summary>A device made on the line, not from a template: a component of its own with no name and no variables.</summary>
+        private static DeviceMetaDataSnapshot CreateMetaData()
+        {
+            var now = DateTime.Now;
+            return new DeviceMetaDataSnapshot(new ComponentMetaDataSnapshot(Guid.NewGuid(), Guid.NewGuid(), string.Empty, string.Empty, string.Empty,
+                string.Empty, Enumerable.Empty<string>(), null, now, now), null);
+        }
+
+                public INodeContainer CreateNodeContainer(IModelInfo model) => model.CreateNodeContainer(_host);
 
         /// <summary>A new project has the interface on which the relay answers a master; one that polls devices is added by the user.</summary>
         public void CreateDefaultInterface()

@@ -12,8 +12,10 @@ using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
+using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Helper;
+using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using Xunit;
 
@@ -22,7 +24,8 @@ namespace ProgramRelayFBD.Tests.Variables
     /// <summary>
     /// Device settings > Interfaces > Add interface: the interfaces that the relay's description names come from their
     /// module's library; the master's line gets a remote device, whose variable the variables table makes into a
-    /// remote network variable read with the description's first read function for its type.
+    /// remote network variable read with the description's first read function for its type. A new project's interface (the
+    /// one on which the relay answers a master) is saved with the project and opened again.
     /// </summary>
     public class NetworkInterfacesTests
     {
@@ -48,6 +51,30 @@ namespace ProgramRelayFBD.Tests.Variables
             Assert.IsType<RemoteNetworkVariableInfo>(info);
             Assert.Contains(info, project.ManagerInfoVariables.GetVariables());
             Assert.Equal(Rs485ReadFunction.F03, variable.ReadFunction);
+        }
+
+        [Fact]
+        public async Task NewProjectsInterface_SavedAndOpened_ComesBackWithTheRelayOnIt()
+        {
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var settings = new ProjectSettingsModelRepository();
+            var host = new Host(relay12, new NetworkVariableController(project, settings));
+            foreach (var module in new InterfaceModulesProxy(host).GetModuleInterfaces())
+                module.CreateDefaultInterface();
+            var targets = new DeviceTargetRepository();
+            targets.AddTarget(new DeviceTarget(relay12, null));
+            var saving = new DrawingDocumentRepository(targets, settings);
+
+            await saving.Store(project);
+            var opened = new ProjectSettingsModelRepository();
+            var opening = new DrawingDocumentRepository(targets, opened);
+            opening.Deserialize(saving.Serialize());
+            await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!);
+
+            var line = Assert.Single(opened.GetRs485Interfaces());
+            Assert.Equal(Rs485Mode.Slave, line.Mode);
+            Assert.Equal(16u, Assert.IsAssignableFrom<IRs485DeviceInfo>(Assert.Single(((IModelInfo)line).GetModelChildren())).Address);
         }
 
         /// <summary>What the device settings give the interface modules (InterfaceModuleHostAdapter) for one relay.</summary>
