@@ -11,8 +11,11 @@ using Owen.ProgrammableRelay.Modbus;
 using Nevron.GraphicsCore;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
+using ProgramRelayFBD.ApplicationLayer.DeviceDiscovery;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.DomainLayer.Services;
+using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
 using ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
 using ProgramRelayFBD.DomainLayer.OnlineDebugging;
@@ -145,6 +148,29 @@ namespace ProgramRelayFBD.Tests.Devices
             Assert.NotNull(mode);
             await mode!.StartDebugMode(CancellationToken.None);
             mode.ExitFromDebugMode();
+        }
+
+        [Theory]
+        [InlineData(true)]
+        public void DeviceInformation_FindsTheRelay_AndPassesItsEmptySlotsOver(bool ethernet)
+        {
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd);
+            using var device = new Device { PortName = line.ProgramEnd };
+            if (ethernet)
+            {
+                device.ConnectionService = new EthernetConnectionService();
+                device.TcpManager.SetNewCommunication(IPAddress.Loopback, relay.TcpPort);
+            }
+            var targets = new DeviceTargetRepository();
+            targets.AddTarget(new DeviceTarget(ShippedDevices.Load("relay12.tag"), null));
+            var notFound = new List<string>();
+
+            // As Device > Information and Device > Calibration look for the relay and the modules in its two slots.
+            var found = new DetectDevicesService(targets).DetectStartingFromMainDevice(device, notFound.Add).ToList();
+
+            Assert.Equal("relay12", Assert.Single(found).deviceDescription.Dev);
+            Assert.Empty(notFound);
         }
 
         /// <summary>The open project's program, as far as the check of a device's program asks it.</summary>

@@ -245,7 +245,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2
 
         public bool OpenAndRead(IEnumerable<Parameter> parameters)
         {
-            throw new NotSupportedException();
+            // Each is read as the overload above reads it; as in OpenAndTestConnectionAsync, a slot
+            // whose name or version reads back blank holds no module.
+            return parameters.All(parameter => OpenAndRead(parameter) && !string.IsNullOrWhiteSpace(parameter.Value));
         }
 
         public void OpenPort()
