@@ -6,7 +6,8 @@ namespace RelayDevice
     /// <summary>
     /// A frame is '#', the upper-case hex digits of its bytes and a carriage return. Its bytes: device address; flags (bit 0
     /// write, bit 1 indexed, bit 2 error); the parameter's name hash, high byte first; the index when indexed; the value; the
-    /// Modbus CRC-16, low byte first. Parameters are kept by hash and index; an unknown one is answered with error 40.
+    /// Modbus CRC-16, low byte first. Parameters are kept by hash and index; an unknown one is answered with error 40, and so is
+    /// every request but the slot selector's while an empty extension slot is selected.
     /// </summary>
     internal static class ParameterFrames
     {
@@ -29,12 +30,7 @@ namespace RelayDevice
             answer[1] = (byte)(flags & IndexFlag);
             lock (relay.Lock)
             {
-                if ((flags & WriteFlag) != 0)
-                {
-                    relay.WriteParameter(hash, index, value);
-                    answer.AddRange(value);
-                }
-                else if (relay.ReadParameter(hash, index) is { } stored)
+                if (relay.ExchangeParameter(hash, index, (flags & WriteFlag) != 0 ? value : null) is { } stored)
                 {
                     answer.AddRange(stored);
                 }

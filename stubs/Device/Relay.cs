@@ -14,10 +14,14 @@ namespace RelayDevice
 
         private static readonly DateTime ClockEpoch = new(2000, 1, 1);
 
+        /// <summary>The parameter by which the serial line selects the device that answers: 0 the relay, N the module in slot N.</summary>
+        private static readonly ushort SlotSelector = ParameterFrames.NameHash("d.sel");
+
         private readonly ushort[] _registers = new ushort[0x10000];
         private readonly Dictionary<ushort, List<byte[]>> _files = new();
         private readonly Dictionary<(ushort Hash, int Index), byte[]> _parameters = new();
         private readonly List<byte> _programImage = new();
+        private readonly Dictionary<int, Dictionary<(ushort Hash, int Index), byte[]>> _modules = new();
         private TimeSpan _clockOffset;
 
         public Relay(string name, string version, string serialNumber, byte address, int analogInputs = 0, int analogOutputs = 0)
@@ -30,6 +34,9 @@ namespace RelayDevice
             var codePage = Encoding.GetEncoding(1251);
             _parameters[(ParameterFrames.NameHash("DEV"), -1)] = codePage.GetBytes(name);
             _parameters[(ParameterFrames.NameHash("VER"), -1)] = codePage.GetBytes(version);
+            // The group and number (DEV at 1 and 2) and the version (VER at 1) of the algorithm: none yet, a space as the program writes none.
+            foreach (var (parameter, index) in new[] { ("DEV", 1), ("DEV", 2), ("VER", 1) })
+                _parameters[(ParameterFrames.NameHash(parameter), index)] = codePage.GetBytes(" ");
             Debug = new OnlineDebug(this);
             Inputs = new AnalogInputs(analogInputs, (parameter, index) => ReadParameter(ParameterFrames.NameHash(parameter), index),
                 (parameter, index, value) => WriteParameter(ParameterFrames.NameHash(parameter), index, value));
@@ -115,6 +122,29 @@ namespace RelayDevice
             Inputs?.Read(hash, index) ?? (_parameters.TryGetValue((hash, index), out var value) ? value : null);
 
         public void WriteParameter(ushort hash, int index, byte[] value) => _parameters[(hash, index)] = value;
+
+        /// <summary>
+        /// A read (<paramref name="written"/> null) or write of a parameter on the serial line, answered by the device that the
+        /// slot selector points at: the relay (slot 0; a write of the selector always) or the module in the slot, which knows
+        /// only its own parameters. For an empty slot the relay answers a read of the selector and nothing else.
+        /// </summary>
+        /// <returns>The value read or written; null when the device has no such parameter or there is no device.</returns>
+        public byte[]? ExchangeParameter(ushort hash, int index, byte[]? written)
+        {
+            var slot = ReadParameter(SlotSelector, -1)?.Aggregate(0, (number, b) => number << 8 | b) ?? 0;
+            if (slot == 0 || hash == SlotSelector && (written != null || !_modules.ContainsKey(slot)))
+            {
+                if (written == null)
+                    return ReadParameter(hash, index);
+                WriteParameter(hash, index, written);
+                return written;
+            }
+            if (!_modules.TryGetValue(slot, out var module))
+                return null;
+            if (written != null)
+                return module[(hash, index)] = written;
+            return module.TryGetValue((hash, index), out var value) ? value : null;
+        }
 
         /// <summary>
         /// Puts a frame of the program written by the loader in its place; frame 0 starts a new program.

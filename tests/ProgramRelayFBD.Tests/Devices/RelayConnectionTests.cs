@@ -11,11 +11,14 @@ using Owen.ProgrammableRelay.Modbus;
 using Nevron.GraphicsCore;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
-using ProgramRelayFBD.ApplicationLayer.DeviceDiscovery;
+using ProgramRelayFBD.ApplicationLayer;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.DomainLayer.Entities;
 using ProgramRelayFBD.DomainLayer.Services;
 using ProgramRelayFBD.InfrastructureLayer;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
 using ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
 using ProgramRelayFBD.DomainLayer.OnlineDebugging;
@@ -151,8 +154,9 @@ namespace ProgramRelayFBD.Tests.Devices
         }
 
         [Theory]
+        [InlineData(false)]
         [InlineData(true)]
-        public void DeviceInformation_FindsTheRelay_AndPassesItsEmptySlotsOver(bool ethernet)
+        public async Task DeviceInformation_NamesTheRelayAndItsAlgorithm_AndPassesItsEmptySlotsOver(bool ethernet)
         {
             using var line = PseudoTerminalPair.Create();
             using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd);
@@ -162,15 +166,20 @@ namespace ProgramRelayFBD.Tests.Devices
                 device.ConnectionService = new EthernetConnectionService();
                 device.TcpManager.SetNewCommunication(IPAddress.Loopback, relay.TcpPort);
             }
+            var relay12 = ShippedDevices.Load("relay12.tag");
             var targets = new DeviceTargetRepository();
-            targets.AddTarget(new DeviceTarget(ShippedDevices.Load("relay12.tag"), null));
-            var notFound = new List<string>();
+            targets.AddTarget(new DeviceTarget(relay12, null));
+            var settings = new ProjectSettingsModelRepository();
+            settings.Add(new AlgorithmPropertiesModel());
 
-            // As Device > Information and Device > Calibration look for the relay and the modules in its two slots.
-            var found = new DetectDevicesService(targets).DetectStartingFromMainDevice(device, notFound.Add).ToList();
+            // Device > Information: the relay, then each of its two slots (DetectDevicesService).
+            var lines = (await new ReadDeviceInformationByJalmenexProtocolService(relay12, relay12,
+                ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null), settings, targets, device).GetDeviceInformation()).ToList();
 
-            Assert.Equal("relay12", Assert.Single(found).deviceDescription.Dev);
-            Assert.Empty(notFound);
+            Assert.Contains(lines, text => text.Contains("Main device"));
+            Assert.Contains(string.Format(ProgramRelayFBD.Properties.Resources.DeviceInformationJalmenexDeviceName, relay12.Name), lines);
+            Assert.Equal(3, lines.Count(text => text.StartsWith("<b>Algorithm")));
+            Assert.DoesNotContain(lines, text => text.Contains("error") || text.Contains("Slot") || text.Contains("not defined"));
         }
 
         /// <summary>The open project's program, as far as the check of a device's program asks it.</summary>
