@@ -1,5 +1,8 @@
 // Stand-in for the extension modules library's model and its saved state (AQteck.DeviceModules.Models).
 using System.ComponentModel;
+using System.Windows.Forms;
+using AQteck.MessageBox;
+using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 
@@ -85,7 +88,32 @@ namespace AQteck.DeviceModules.Models
 
         public IList<IModelInfo> GetModelChildren() => new List<IModelInfo>();
 
-        public INodeContainer CreateNodeContainer(IModuleHost host) => new ModelNodeContainer(this, host, () => $"{Name} ({SlotNumber})");
+        /// <summary>
+        /// The module's node, named with its slot counted from 1 as the program names its inputs and outputs; its menu removes
+        /// the module through a host of modules.
+        /// </summary>
+        public INodeContainer CreateNodeContainer(IModuleHost host)
+        {
+            var container = new ModelNodeContainer(this, host, () => $"{Name} ({SlotNumber + 1})");
+            if (host is IDeviceModuleHost modules)
+            {
+                var remove = new NCommand(new NCommandProperties { Text = Owen.ExternalInterfaces.Properties.Resources.Remove });
+                remove.Click += (_, _) =>
+                {
+                    try
+                    {
+                        modules.RemoveDeviceModule(this);
+                        container.Dispose();
+                    }
+                    catch (InvalidOperationException e)
+                    {
+                        modules.ShowMessage(e.Message, MessageBoxButtons.OK, OwenSystemImages.Exclamation);
+                    }
+                };
+                ((TreeNodeEx)container.GetTreeNode()).ContextCommands.Add(remove);
+            }
+            return container;
+        }
 
         /// <summary>A module's settings go to the device with its inputs and outputs, not as parameters of their own.</summary>
         public IEnumerable<IParameter> GetDeviceParameters(IDeviceParameterFactory parameterFactory) => Enumerable.Empty<IParameter>();

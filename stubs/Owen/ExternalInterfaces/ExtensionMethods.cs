@@ -48,7 +48,7 @@ namespace Owen.ExternalInterfaces
         /// Finds the lowest index from <paramref name="start"/> on, among <paramref name="count"/> candidates, that
         /// <paramref name="usedIndexes"/> does not hold; false when every candidate is taken.
         /// </summary>
-        public static bool GetFreeIndex(this IEnumerable<uint> usedIndexes, out uint index, uint count, uint start = 1)
+        public static bool GetFreeIndex(this IEnumerable<uint> usedIndexes, out uint index, uint count, uint start = 0)
         {
             var used = new HashSet<uint>(usedIndexes);
             for (index = start; index < start + count; index++)

@@ -14,6 +14,9 @@ using Owen.ExternalInterfaces.BoundaryObjects;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Helper;
+using ProgramRelayFBD.AntiCorruptionLayer;
+using ProgramRelayFBD.ApplicationLayer;
+using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.SchemeAnalyzer;
@@ -23,6 +26,7 @@ using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.Proxies;
+using ProgramRelayFBD.Tests.Devices;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Scheme
@@ -30,7 +34,8 @@ namespace ProgramRelayFBD.Tests.Scheme
     /// <summary>
     /// Device settings > Extension modules > Add: the module that Relay 12's description offers comes from its factory's
     /// library; put in a slot, it joins the project's settings and the scheme gets its inputs and outputs (titled with
-    /// the slot), built by the pin modules its own description names.
+    /// the slot), built by the pin modules its own description names. The relay's slots are taken from the first; a module's
+    /// node in the settings removes it with its inputs and outputs.
     /// </summary>
     public class ExtensionModulesTests
     {
@@ -83,6 +88,34 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.All(variables, variable => Assert.Equal(1u, variable.ModuleInfo.Address));
         }
 
+        [Fact]
+        public void ModulesTakeTheRelaysSlotsFromTheFirst_AndOneRemovedFromItsNodeTakesItsInputsAndOutputs()
+        {
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            project.CreateInputsOutputs();
+            var modules = ModuleDescriptionAgent.Instance.GetModuleDescriptions();
+            var host = new Host(relay12, project, modules);
+            var presenter = WindowStandIn.MainPresenter(null!, ("_currentDeviceDescription", relay12), ("_projectSettingsModelRepo", host.Settings),
+                ("_mapVersions", new LoadDeviceVersionMapService().Load().ToList()));
+            var slots = new DeviceModulesHostAdapter(presenter, null!, null!, modules, host.Settings);
+            var ext8 = new DeviceModulesProxy().GetDeviceModules(host).Single();
+
+            // As Device settings > Extension modules > Add puts each in the first free slot, and writing the program counts them.
+            var first = ext8.CreateModel(new DeviceInfo((int)slots.GetFreeSlotNumber()));
+            ext8.CreateModel(new DeviceInfo((int)slots.GetFreeSlotNumber()));
+
+            Assert.Throws<InvalidOperationException>(() => slots.GetFreeSlotNumber());
+            Assert.Equal(new uint[] { 1, 2 }, presenter.CreateDevicesConfiguration().GetModuleDeviceConfigurations().Select(item => item.SlotNumber));
+            var node = (TreeNodeEx)ext8.CreateNodeContainer(first).GetTreeNode();
+            Assert.Equal("Extension 8 I/O (1)", node.Text);
+            node.ContextCommands.Single().PerformClick();
+            Assert.Equal(1u, Assert.Single(host.Settings.GetDeviceExtensionModels()).SlotNumber);
+            Assert.All(project.ActiveLayer.Nodes.OfType<ModuleInputElement>(), input => Assert.EndsWith("(2)", input.Title));
+            Assert.Equal(0u, slots.GetFreeSlotNumber());
+        }
+
         /// <summary>What the device settings give the extension modules (DeviceModulesHostAdapter and FormPresenter's AddDeviceModuleElements).</summary>
         private sealed class Host : IDeviceModuleHost
         {
@@ -117,7 +150,12 @@ namespace ProgramRelayFBD.Tests.Scheme
 
             public INodeContainer GetDeviceModuleContainer() => null!;
 
-            public void RemoveDeviceModule(IModelInfo deviceModuleModel) => throw new NotSupportedException();
+            public void RemoveDeviceModule(IModelInfo deviceModuleModel)
+            {
+                if (!new RemoveDeviceExtensionService().RemoveFromProject((IDeviceModuleModelInfo)deviceModuleModel, _project))
+                    throw new InvalidOperationException();
+                Settings.Remove(deviceModuleModel);
+            }
 
             public void Sort(NTreeNodeCollection nodeCollection) { }
 
