@@ -5,12 +5,13 @@ namespace RelayDevice
     {
         private const string Usage =
             "RelayDevice --tag FILE [--serial PATH] [--tcp PORT] [--address N] [--version TEXT] [--serial-number TEXT]\n" +
-            "            [--clock READ,WRITE,ZONE,TRIGGER] [--debug-buffer BYTES] [--list-port NAME]\n" +
+            "            [--clock READ,WRITE,ZONE,TRIGGER] [--debug-buffer BYTES] [--list-port NAME] [--module SLOT=DEV[,SLOT=DEV]]\n" +
             "  --tag        a device description (src/Data/Targets/*.tag): the relay is the device it names (Dev)\n" +
             "  --serial     the relay's end of a pseudo-terminal pair, e.g. /tmp/ttyRelay\n" +
             "  --tcp        a port on 127.0.0.1 for Modbus TCP (the program uses 502)\n" +
             "  --address    the slave address on the serial line (16, the program's default)\n" +
             "  --clock      the holding registers of the clock, when the relay has one\n" +
+            "  --module     an extension module in a slot of the relay (from 1), e.g. 1=ext8 (src/Data/Modules), of the relay's version\n" +
             "  --list-port  lists NAME (the program's end of the pair) among the serial ports, as a port's driver does:\n" +
             "               the registry key HKLM\\HARDWARE\\DEVICEMAP\\SERIALCOMM (Mono keeps it under /etc/mono/registry)\n" +
             "Runs until Ctrl+C or a signal to end, also when its standard input ends. A line 'ai N VALUE' on its standard input applies a signal to analog\n" +
@@ -38,6 +39,8 @@ namespace RelayDevice
             if (options.TryGetValue("--clock", out var clock))
                 relay.ClockRegisters = clock.Split(',').Select(item => Convert.ToUInt16(item.Trim(), item.Trim().StartsWith("0x") ? 16 : 10)).ToArray();
             relay.Debug.BufferSize = int.Parse(Option(options, "--debug-buffer", "64"));
+            foreach (var module in Option(options, "--module", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                relay.PutModule(int.Parse(module.Split('=')[0]), module.Split('=')[1].Trim(), Option(options, "--version", "1.0"));
             if (options.TryGetValue("--list-port", out var portName))
             {
                 using var ports = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"HARDWARE\DEVICEMAP\SERIALCOMM");

@@ -12,6 +12,9 @@ namespace RelayDevice
         /// <summary>Holding registers of the device's name, firmware version and serial number: 16 registers each, an ASCII text.</summary>
         public const ushort NameRegister = 0xF000, VersionRegister = 0xF010, SerialNumberRegister = 0xF084;
 
+        /// <summary>Holding registers of the firmware version and name of the module in slot 1 and in slot 2: 4 registers each, an ASCII text.</summary>
+        private static readonly ushort[][] SlotRegisters = { new ushort[] { 0x1790, 0x1798 }, new ushort[] { 0x17B0, 0x17B8 } };
+
         private static readonly DateTime ClockEpoch = new(2000, 1, 1);
 
         /// <summary>The parameter by which the serial line selects the device that answers: 0 the relay, N the module in slot N.</summary>
@@ -124,6 +127,22 @@ namespace RelayDevice
         public void WriteParameter(ushort hash, int index, byte[] value) => _parameters[(hash, index)] = value;
 
         /// <summary>
+        /// Puts an extension module in a slot (from 1): selected on the serial line, it answers its name and version (DEV and
+        /// VER); over Modbus, they are in the slot's registers.
+        /// </summary>
+        public void PutModule(int slot, string name, string version)
+        {
+            var codePage = Encoding.GetEncoding(1251);
+            _modules[slot] = new Dictionary<(ushort Hash, int Index), byte[]>
+            {
+                [(ParameterFrames.NameHash("DEV"), -1)] = codePage.GetBytes(name),
+                [(ParameterFrames.NameHash("VER"), -1)] = codePage.GetBytes(version)
+            };
+            WriteText(SlotRegisters[slot - 1][0], version, 4);
+            WriteText(SlotRegisters[slot - 1][1], name, 4);
+        }
+
+        /// <summary>
         /// A read (<paramref name="written"/> null) or write of a parameter on the serial line, answered by the device that the
         /// slot selector points at: the relay (slot 0; a write of the selector always) or the module in the slot, which knows
         /// only its own parameters. For an empty slot the relay answers a read of the selector and nothing else.
@@ -173,12 +192,12 @@ namespace RelayDevice
             return length >= 0 && 4 + length <= _programImage.Count ? _programImage.Skip(4).Take(length).ToArray() : null;
         }
 
-        private void WriteText(ushort register, string text)
+        private void WriteText(ushort register, string text, int count = 16)
         {
-            var bytes = new byte[32];
+            var bytes = new byte[2 * count];
             var ascii = Encoding.ASCII.GetBytes(text);
             Array.Copy(ascii, bytes, Math.Min(ascii.Length, bytes.Length));
-            for (var i = 0; i < 16; i++)
+            for (var i = 0; i < count; i++)
                 _registers[register + i] = (ushort)(bytes[2 * i] << 8 | bytes[2 * i + 1]);
         }
 

@@ -182,6 +182,40 @@ namespace ProgramRelayFBD.Tests.Devices
             Assert.DoesNotContain(lines, text => text.Contains("error") || text.Contains("Slot") || text.Contains("not defined"));
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task WritingAProgramWithAModule_FindsTheModuleInTheRelaysSlot(bool ethernet)
+        {
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd, "--module", "1=ext8");
+            using var device = new Device { PortName = line.ProgramEnd };
+            if (ethernet)
+            {
+                device.ConnectionService = new EthernetConnectionService();
+                device.TcpManager.SetNewCommunication(IPAddress.Loopback, relay.TcpPort);
+            }
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var settings = new ProjectSettingsModelRepository();
+            settings.Add(AQteck.DeviceModules.Models.DeviceModuleModel.FromSnapshot(
+                new AQteck.DeviceModules.Models.DeviceModuleModelSnapshot(Guid.NewGuid(), "ext8", 0, null, null, "Extension 8 I/O", Guid.Empty)));
+            var presenter = WindowStandIn.MainPresenter(null!, ("_currentDeviceDescription", relay12), ("_projectSettingsModelRepo", settings),
+                ("_mapVersions", new LoadDeviceVersionMapService().Load().ToList()));
+            Assert.True(device.OpenAndTestConnection());
+
+            // As Device > Write program checks each device of the project's configuration before it writes.
+            var switching = device.DetectSwitchingDeviceService(relay12);
+            var found = new List<string>();
+            foreach (var (item, each, _) in switching.SwitchToEachDevice(presenter.CreateDevicesConfiguration()))
+            {
+                Assert.True(await each.OpenAndTestConnectionAsync(CancellationToken.None));
+                found.Add(item.DeviceDescription.Dev + "=" + each.Dev.Value);
+            }
+            switching.SwitchToHeadDevice();
+
+            Assert.Equal(new[] { "relay12=relay12", "ext8=ext8" }, found);
+        }
+
         /// <summary>The open project's program, as far as the check of a device's program asks it.</summary>
         private sealed class ProjectProgram : IProgramVerification
         {
