@@ -17,6 +17,8 @@ namespace AQteck.InterfaceRs485.Models
     /// <summary>A variable of a device on the RS-485 line: where it lies in the device and how it is read and written.</summary>
     public sealed class Rs485VariableModel : IRs485VariableInfo
     {
+        private VariableType _type;
+
         private Rs485VariableModel(Rs485VariableSnapshot snapshot)
         {
             UniqueId = snapshot.UniqueId;
@@ -45,7 +47,17 @@ namespace AQteck.InterfaceRs485.Models
 
         public string Name { get; set; }
 
-        public VariableType Type { get; set; }
+        /// <summary>The variable's type; a changed type takes as many registers as the type does (see <see cref="RegistersOf"/>).</summary>
+        public VariableType Type
+        {
+            get => _type;
+            set
+            {
+                if (value != _type)
+                    RegisterCount = RegistersOf(value);
+                _type = value;
+            }
+        }
 
         public uint Register { get; set; }
 
@@ -80,9 +92,12 @@ namespace AQteck.InterfaceRs485.Models
         public static Rs485VariableModel FromSnapshot(Rs485VariableSnapshot snapshot) =>
             new(snapshot ?? throw new ArgumentNullException(nameof(snapshot)));
 
+        /// <summary>The registers a variable of the type takes: two for a Float (32 bits), one for any other.</summary>
+        private static int RegistersOf(VariableType type) => type == VariableType.Float ? 2 : 1;
+
         /// <summary>A new variable of the given type in a device, read and written with the given functions.</summary>
         internal static Rs485VariableModel Create(IRs485DeviceInfo device, VariableType type, Rs485ReadFunction readFunction, Rs485WriteFunction writeFunction) =>
-            new(new Rs485VariableSnapshot(Guid.NewGuid(), type.ToString(), type, 0, 1, 0, readFunction, writeFunction, Guid.Empty, Guid.Empty,
+            new(new Rs485VariableSnapshot(Guid.NewGuid(), type.ToString(), type, 0, RegistersOf(type), 0, readFunction, writeFunction, Guid.Empty, Guid.Empty,
                 Guid.Empty, string.Empty, device.UniqueId, null)) { DeviceModelInfo = device };
 
         public Rs485VariableSnapshot CreateSnapshot() =>

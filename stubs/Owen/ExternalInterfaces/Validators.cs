@@ -177,7 +177,7 @@ namespace Owen.ExternalInterfaces.Validators
             {
                 return true;
             }
-            error = Resources.AddressRangeExhaused + " " + other.Name;
+            error = string.Format(Resources.RegisterAlreadyUsed, other.Name);
             return false;
         }
     }

@@ -10,6 +10,10 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
+using Owen.ExternalInterfaces.BoundaryObjects;
+using Owen.ExternalInterfaces.Validators;
+using ProgramRelayFBD.ApplicationLayer;
+using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
 using ProgramRelayFBD.DomainLayer;
@@ -25,7 +29,8 @@ namespace ProgramRelayFBD.Tests.Variables
     /// Device settings > Interfaces > Add interface: the interfaces that the relay's description names come from their
     /// module's library; the master's line gets a remote device, whose variable the variables table makes into a
     /// remote network variable read with the description's first read function for its type. A new project's interface (the
-    /// one on which the relay answers a master) is saved with the project and opened again.
+    /// one on which the relay answers a master) is saved with the project and opened again; its Float network variables take
+    /// two registers each.
     /// </summary>
     public class NetworkInterfacesTests
     {
@@ -75,6 +80,37 @@ namespace ProgramRelayFBD.Tests.Variables
             var line = Assert.Single(opened.GetRs485Interfaces());
             Assert.Equal(Rs485Mode.Slave, line.Mode);
             Assert.Equal(16u, Assert.IsAssignableFrom<IRs485DeviceInfo>(Assert.Single(((IModelInfo)line).GetModelChildren())).Address);
+        }
+
+        [Fact]
+        public void FloatNetworkVariable_TakesTwoRegisters_AndOneTypedOntoItsSecondIsRefusedNamingIt()
+        {
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var host = new Host(relay12, new NetworkVariableController(project, new ProjectSettingsModelRepository()));
+            var line = new InterfaceModulesProxy(host).GetModuleInterfaces().Select(module => module.CreateModel(new DeviceInfo(0))).First();
+            var device = (IRs485DeviceInfo)line.GetModelChildren().Single();
+            IRs485VariableInfo Add(string name)
+            {
+                // As the network variables page makes a row: the type's model at the device's first free register.
+                var variable = device.CreateVariableModel(VariableType.Float);
+                variable.Name = name;
+                new GetFreeModbusAddressService().GetForSelfDevice(VariableType.Float, device.GetDeviceVariables().Select(NetworkVariableData.FromRs485Variable),
+                    relay12.Architecture.GetNetworkDescriptions(), out var register, out _);
+                variable.Register = register;
+                host.GetVariableCollectionController().AddVariableDescriptorFromModel(device, variable, host);
+                return variable;
+            }
+
+            Add("netFloat");
+            var second = Add("netF2");
+            string? refused = null;
+            var checks = new ModbusRegisterRangeValidator(relay12.Architecture.GetNetworkDescriptions().GetModbusRegisterRanges(),
+                new NetworkVariableBitValidator(new NetworkVariableAddressValidator(null)));
+
+            Assert.Equal(2u, second.Register);
+            Assert.False(checks.IsValid(1u, second, new Rs485Request(Rs485ValidatingParameter.MemoryIntersections), message => refused = message));
+            Assert.Contains("netFloat", refused);
         }
 
         /// <summary>What the device settings give the interface modules (InterfaceModuleHostAdapter) for one relay.</summary>

@@ -34,6 +34,9 @@ namespace Owen.ExternalInterfaces.Properties
 
         public static string AddressRangeExhaused => "The range of addresses is exhausted.";
 
+        /// <summary>{0}: the variable that already uses the register.</summary>
+        public static string RegisterAlreadyUsed => "The register is already used by {0}.";
+
         /// <summary>{0}: the name of the device.</summary>
         public static string InvalidParams => "The device {0} has wrong parameters.";
 
