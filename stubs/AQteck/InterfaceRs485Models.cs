@@ -21,7 +21,6 @@ namespace AQteck.InterfaceRs485.Models
 
         private Rs485VariableModel(Rs485VariableSnapshot snapshot)
         {
-            UniqueId = snapshot.UniqueId;
             VariableId = snapshot.UniqueId;
             Name = snapshot.Name;
             Type = snapshot.DataType;
@@ -38,8 +37,9 @@ namespace AQteck.InterfaceRs485.Models
             WritedVariableToChanged = snapshot.WritedVariableToChanged;
         }
 
+        /// <summary>The variable is known by the program's network variable it is bound to, so it is saved and found again under its id.</summary>
         [Browsable(false)]
-        public Guid UniqueId { get; }
+        public Guid UniqueId => VariableId;
 
         /// <summary>The program's network variable this one is bound to.</summary>
         [Browsable(false)]

@@ -29,7 +29,8 @@ namespace ProgramRelayFBD.Tests.Variables
     /// Device settings > Interfaces > Add interface: the interfaces that the relay's description names come from their
     /// module's library; the master's line gets a remote device, whose variable the variables table makes into a
     /// remote network variable read with the description's first read function for its type. A new project's interface (the
-    /// one on which the relay answers a master) is saved with the project and opened again; its Float network variables take
+    /// one on which the relay answers a master) is saved with the project and opened again, with the network variable the
+    /// project has on it; its Float network variables take
     /// two registers each.
     /// </summary>
     public class NetworkInterfacesTests
@@ -59,7 +60,7 @@ namespace ProgramRelayFBD.Tests.Variables
         }
 
         [Fact]
-        public async Task NewProjectsInterface_SavedAndOpened_ComesBackWithTheRelayOnIt()
+        public async Task NewProjectsInterface_SavedAndOpened_ComesBackWithTheRelayOnIt_AndItsNetworkVariable()
         {
             var relay12 = ShippedDevices.Load("relay12.tag");
             var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
@@ -67,6 +68,10 @@ namespace ProgramRelayFBD.Tests.Variables
             var host = new Host(relay12, new NetworkVariableController(project, settings));
             foreach (var module in new InterfaceModulesProxy(host).GetModuleInterfaces())
                 module.CreateDefaultInterface();
+            var relay = (IRs485DeviceInfo)((IModelInfo)settings.GetRs485Interfaces().Single()).GetModelChildren().Single();
+            var variable = relay.CreateVariableModel(VariableType.Float);
+            variable.Name = "net1";
+            host.GetVariableCollectionController().AddVariableDescriptorFromModel(relay, variable, host);
             var targets = new DeviceTargetRepository();
             targets.AddTarget(new DeviceTarget(relay12, null));
             var saving = new DrawingDocumentRepository(targets, settings);
@@ -75,11 +80,14 @@ namespace ProgramRelayFBD.Tests.Variables
             var opened = new ProjectSettingsModelRepository();
             var opening = new DrawingDocumentRepository(targets, opened);
             opening.Deserialize(saving.Serialize());
-            await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!);
+            var document = (await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!))!;
 
             var line = Assert.Single(opened.GetRs485Interfaces());
             Assert.Equal(Rs485Mode.Slave, line.Mode);
-            Assert.Equal(16u, Assert.IsAssignableFrom<IRs485DeviceInfo>(Assert.Single(((IModelInfo)line).GetModelChildren())).Address);
+            var device = Assert.IsAssignableFrom<IRs485DeviceInfo>(Assert.Single(((IModelInfo)line).GetModelChildren()));
+            Assert.Equal(16u, device.Address);
+            Assert.Same(Assert.Single(device.GetDeviceVariables()),
+                document.ManagerInfoVariables.GetVariables().OfType<INetworkVariableInfo>().Single().VariableModel);
         }
 
         [Fact]
