@@ -12,12 +12,19 @@ namespace RelayDevice
         /// <summary>Holding registers of the device's name, firmware version and serial number: 16 registers each, an ASCII text.</summary>
         public const ushort NameRegister = 0xF000, VersionRegister = 0xF010, SerialNumberRegister = 0xF084;
 
+        /// <summary>Holding registers of the firmware version and name of the module in slot 1 and in slot 2: 4 registers each, an ASCII text.</summary>
+        private static readonly ushort[][] SlotRegisters = { new ushort[] { 0x1790, 0x1798 }, new ushort[] { 0x17B0, 0x17B8 } };
+
         private static readonly DateTime ClockEpoch = new(2000, 1, 1);
+
+        /// <summary>The parameter by which the serial line selects the device that answers: 0 the relay, N the module in slot N.</summary>
+        private static readonly ushort SlotSelector = ParameterFrames.NameHash("d.sel");
 
         private readonly ushort[] _registers = new ushort[0x10000];
         private readonly Dictionary<ushort, List<byte[]>> _files = new();
         private readonly Dictionary<(ushort Hash, int Index), byte[]> _parameters = new();
         private readonly List<byte> _programImage = new();
+        private readonly Dictionary<int, Dictionary<(ushort Hash, int Index), byte[]>> _modules = new();
         private TimeSpan _clockOffset;
 
         public Relay(string name, string version, string serialNumber, byte address, int analogInputs = 0, int analogOutputs = 0)
@@ -30,6 +37,9 @@ namespace RelayDevice
             var codePage = Encoding.GetEncoding(1251);
             _parameters[(ParameterFrames.NameHash("DEV"), -1)] = codePage.GetBytes(name);
             _parameters[(ParameterFrames.NameHash("VER"), -1)] = codePage.GetBytes(version);
+            // The group and number (DEV at 1 and 2) and the version (VER at 1) of the algorithm: none yet, a space as the program writes none.
+            foreach (var (parameter, index) in new[] { ("DEV", 1), ("DEV", 2), ("VER", 1) })
+                _parameters[(ParameterFrames.NameHash(parameter), index)] = codePage.GetBytes(" ");
             Debug = new OnlineDebug(this);
             Inputs = new AnalogInputs(analogInputs, (parameter, index) => ReadParameter(ParameterFrames.NameHash(parameter), index),
                 (parameter, index, value) => WriteParameter(ParameterFrames.NameHash(parameter), index, value));
@@ -117,6 +127,45 @@ namespace RelayDevice
         public void WriteParameter(ushort hash, int index, byte[] value) => _parameters[(hash, index)] = value;
 
         /// <summary>
+        /// Puts an extension module in a slot (from 1): selected on the serial line, it answers its name and version (DEV and
+        /// VER); over Modbus, they are in the slot's registers.
+        /// </summary>
+        public void PutModule(int slot, string name, string version)
+        {
+            var codePage = Encoding.GetEncoding(1251);
+            _modules[slot] = new Dictionary<(ushort Hash, int Index), byte[]>
+            {
+                [(ParameterFrames.NameHash("DEV"), -1)] = codePage.GetBytes(name),
+                [(ParameterFrames.NameHash("VER"), -1)] = codePage.GetBytes(version)
+            };
+            WriteText(SlotRegisters[slot - 1][0], version, 4);
+            WriteText(SlotRegisters[slot - 1][1], name, 4);
+        }
+
+        /// <summary>
+        /// A read (<paramref name="written"/> null) or write of a parameter on the serial line, answered by the device that the
+        /// slot selector points at: the relay (slot 0; a write of the selector always) or the module in the slot, which knows
+        /// only its own parameters. For an empty slot the relay answers a read of the selector and nothing else.
+        /// </summary>
+        /// <returns>The value read or written; null when the device has no such parameter or there is no device.</returns>
+        public byte[]? ExchangeParameter(ushort hash, int index, byte[]? written)
+        {
+            var slot = ReadParameter(SlotSelector, -1)?.Aggregate(0, (number, b) => number << 8 | b) ?? 0;
+            if (slot == 0 || hash == SlotSelector && (written != null || !_modules.ContainsKey(slot)))
+            {
+                if (written == null)
+                    return ReadParameter(hash, index);
+                WriteParameter(hash, index, written);
+                return written;
+            }
+            if (!_modules.TryGetValue(slot, out var module))
+                return null;
+            if (written != null)
+                return module[(hash, index)] = written;
+            return module.TryGetValue((hash, index), out var value) ? value : null;
+        }
+
+        /// <summary>
         /// Puts a frame of the program written by the loader in its place; frame 0 starts a new program.
         /// </summary>
         public void WriteProgramFrame(int frameNumber, byte[] data)
@@ -143,12 +192,12 @@ namespace RelayDevice
             return length >= 0 && 4 + length <= _programImage.Count ? _programImage.Skip(4).Take(length).ToArray() : null;
         }
 
-        private void WriteText(ushort register, string text)
+        private void WriteText(ushort register, string text, int count = 16)
         {
-            var bytes = new byte[32];
+            var bytes = new byte[2 * count];
             var ascii = Encoding.ASCII.GetBytes(text);
             Array.Copy(ascii, bytes, Math.Min(ascii.Length, bytes.Length));
-            for (var i = 0; i < 16; i++)
+            for (var i = 0; i < count; i++)
                 _registers[register + i] = (ushort)(bytes[2 * i] << 8 | bytes[2 * i + 1]);
         }
 

@@ -11,8 +11,14 @@ using Owen.ProgrammableRelay.Modbus;
 using Nevron.GraphicsCore;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
+using ProgramRelayFBD.ApplicationLayer;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.DomainLayer.Entities;
+using ProgramRelayFBD.DomainLayer.Services;
+using ProgramRelayFBD.InfrastructureLayer;
+using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.OnlineDebugging;
 using ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
 using ProgramRelayFBD.DomainLayer.OnlineDebugging;
@@ -145,6 +151,69 @@ namespace ProgramRelayFBD.Tests.Devices
             Assert.NotNull(mode);
             await mode!.StartDebugMode(CancellationToken.None);
             mode.ExitFromDebugMode();
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task DeviceInformation_NamesTheRelayAndItsAlgorithm_AndPassesItsEmptySlotsOver(bool ethernet)
+        {
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd);
+            using var device = new Device { PortName = line.ProgramEnd };
+            if (ethernet)
+            {
+                device.ConnectionService = new EthernetConnectionService();
+                device.TcpManager.SetNewCommunication(IPAddress.Loopback, relay.TcpPort);
+            }
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var targets = new DeviceTargetRepository();
+            targets.AddTarget(new DeviceTarget(relay12, null));
+            var settings = new ProjectSettingsModelRepository();
+            settings.Add(new AlgorithmPropertiesModel());
+
+            // Device > Information: the relay, then each of its two slots (DetectDevicesService).
+            var lines = (await new ReadDeviceInformationByJalmenexProtocolService(relay12, relay12,
+                ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null), settings, targets, device).GetDeviceInformation()).ToList();
+
+            Assert.Contains(lines, text => text.Contains("Main device"));
+            Assert.Contains(string.Format(ProgramRelayFBD.Properties.Resources.DeviceInformationJalmenexDeviceName, relay12.Name), lines);
+            Assert.Equal(3, lines.Count(text => text.StartsWith("<b>Algorithm")));
+            Assert.DoesNotContain(lines, text => text.Contains("error") || text.Contains("Slot") || text.Contains("not defined"));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task WritingAProgramWithAModule_FindsTheModuleInTheRelaysSlot(bool ethernet)
+        {
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd, "--module", "1=ext8");
+            using var device = new Device { PortName = line.ProgramEnd };
+            if (ethernet)
+            {
+                device.ConnectionService = new EthernetConnectionService();
+                device.TcpManager.SetNewCommunication(IPAddress.Loopback, relay.TcpPort);
+            }
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var settings = new ProjectSettingsModelRepository();
+            settings.Add(AQteck.DeviceModules.Models.DeviceModuleModel.FromSnapshot(
+                new AQteck.DeviceModules.Models.DeviceModuleModelSnapshot(Guid.NewGuid(), "ext8", 0, null, null, "Extension 8 I/O", Guid.Empty)));
+            var presenter = WindowStandIn.MainPresenter(null!, ("_currentDeviceDescription", relay12), ("_projectSettingsModelRepo", settings),
+                ("_mapVersions", new LoadDeviceVersionMapService().Load().ToList()));
+            Assert.True(device.OpenAndTestConnection());
+
+            // As Device > Write program checks each device of the project's configuration before it writes.
+            var switching = device.DetectSwitchingDeviceService(relay12);
+            var found = new List<string>();
+            foreach (var (item, each, _) in switching.SwitchToEachDevice(presenter.CreateDevicesConfiguration()))
+            {
+                Assert.True(await each.OpenAndTestConnectionAsync(CancellationToken.None));
+                found.Add(item.DeviceDescription.Dev + "=" + each.Dev.Value);
+            }
+            switching.SwitchToHeadDevice();
+
+            Assert.Equal(new[] { "relay12=relay12", "ext8=ext8" }, found);
         }
 
         /// <summary>The open project's program, as far as the check of a device's program asks it.</summary>

@@ -10,10 +10,16 @@ using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
+using Owen.ExternalInterfaces.BoundaryObjects;
+using Owen.ExternalInterfaces.Validators;
+using ProgramRelayFBD.ApplicationLayer;
+using ProgramRelayFBD.ApplicationLayer.BoundaryDataObjects;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
+using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Helper;
+using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using Xunit;
 
@@ -22,7 +28,10 @@ namespace ProgramRelayFBD.Tests.Variables
     /// <summary>
     /// Device settings > Interfaces > Add interface: the interfaces that the relay's description names come from their
     /// module's library; the master's line gets a remote device, whose variable the variables table makes into a
-    /// remote network variable read with the description's first read function for its type.
+    /// remote network variable read with the description's first read function for its type. A new project's interface (the
+    /// one on which the relay answers a master) is saved with the project and opened again, with the network variable the
+    /// project has on it; its Float network variables take
+    /// two registers each.
     /// </summary>
     public class NetworkInterfacesTests
     {
@@ -48,6 +57,68 @@ namespace ProgramRelayFBD.Tests.Variables
             Assert.IsType<RemoteNetworkVariableInfo>(info);
             Assert.Contains(info, project.ManagerInfoVariables.GetVariables());
             Assert.Equal(Rs485ReadFunction.F03, variable.ReadFunction);
+        }
+
+        [Fact]
+        public async Task NewProjectsInterface_SavedAndOpened_ComesBackWithTheRelayOnIt_AndItsNetworkVariable()
+        {
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var settings = new ProjectSettingsModelRepository();
+            var host = new Host(relay12, new NetworkVariableController(project, settings));
+            foreach (var module in new InterfaceModulesProxy(host).GetModuleInterfaces())
+                module.CreateDefaultInterface();
+            var relay = (IRs485DeviceInfo)((IModelInfo)settings.GetRs485Interfaces().Single()).GetModelChildren().Single();
+            var variable = relay.CreateVariableModel(VariableType.Float);
+            variable.Name = "net1";
+            host.GetVariableCollectionController().AddVariableDescriptorFromModel(relay, variable, host);
+            var targets = new DeviceTargetRepository();
+            targets.AddTarget(new DeviceTarget(relay12, null));
+            var saving = new DrawingDocumentRepository(targets, settings);
+
+            await saving.Store(project);
+            var opened = new ProjectSettingsModelRepository();
+            var opening = new DrawingDocumentRepository(targets, opened);
+            opening.Deserialize(saving.Serialize());
+            var document = (await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!))!;
+
+            var line = Assert.Single(opened.GetRs485Interfaces());
+            Assert.Equal(Rs485Mode.Slave, line.Mode);
+            var device = Assert.IsAssignableFrom<IRs485DeviceInfo>(Assert.Single(((IModelInfo)line).GetModelChildren()));
+            Assert.Equal(16u, device.Address);
+            Assert.Same(Assert.Single(device.GetDeviceVariables()),
+                document.ManagerInfoVariables.GetVariables().OfType<INetworkVariableInfo>().Single().VariableModel);
+        }
+
+        [Fact]
+        public void FloatNetworkVariable_TakesTwoRegisters_AndOneTypedOntoItsSecondIsRefusedNamingIt()
+        {
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var host = new Host(relay12, new NetworkVariableController(project, new ProjectSettingsModelRepository()));
+            var line = new InterfaceModulesProxy(host).GetModuleInterfaces().Select(module => module.CreateModel(new DeviceInfo(0))).First();
+            var device = (IRs485DeviceInfo)line.GetModelChildren().Single();
+            IRs485VariableInfo Add(string name)
+            {
+                // As the network variables page makes a row: the type's model at the device's first free register.
+                var variable = device.CreateVariableModel(VariableType.Float);
+                variable.Name = name;
+                new GetFreeModbusAddressService().GetForSelfDevice(VariableType.Float, device.GetDeviceVariables().Select(NetworkVariableData.FromRs485Variable),
+                    relay12.Architecture.GetNetworkDescriptions(), out var register, out _);
+                variable.Register = register;
+                host.GetVariableCollectionController().AddVariableDescriptorFromModel(device, variable, host);
+                return variable;
+            }
+
+            Add("netFloat");
+            var second = Add("netF2");
+            string? refused = null;
+            var checks = new ModbusRegisterRangeValidator(relay12.Architecture.GetNetworkDescriptions().GetModbusRegisterRanges(),
+                new NetworkVariableBitValidator(new NetworkVariableAddressValidator(null)));
+
+            Assert.Equal(2u, second.Register);
+            Assert.False(checks.IsValid(1u, second, new Rs485Request(Rs485ValidatingParameter.MemoryIntersections), message => refused = message));
+            Assert.Contains("netFloat", refused);
         }
 
         /// <summary>What the device settings give the interface modules (InterfaceModuleHostAdapter) for one relay.</summary>
