@@ -101,8 +101,8 @@ namespace ProgramRelayFBD
         }
 
         /// <summary>
-        /// A master slot gets the page of the network devices' variables, any other slot the page
-        /// of the variables the relay gives to the network.
+        /// The slot of the relay's own device (Master) gets the page of the variables the relay
+        /// gives to the network, any other slot the page of the remote devices' variables.
         /// </summary>
         private static IEnumerable<IVariablesTablePage> CreateNetworkPages(
             InfrastructureLayer.Adapters.FormPresenter presenter, IVariablePageFactory pagesFactory, DrawingDocument drawing,

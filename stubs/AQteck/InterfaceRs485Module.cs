@@ -70,7 +70,7 @@ namespace AQteck.InterfaceRs485
         /// <summary>A new project has the interface on which the relay answers a master; one that polls devices is added by the user.</summary>
         public void CreateDefaultInterface()
         {
-            if (_mode == Rs485Mode.Slave)
+            if (_deviceMode != Rs485Mode.SlaveMaster)
                 CreateModel(new DeviceInfo((int)_host.GetFreeSlotNumber()));
         }
     }

@@ -6,12 +6,17 @@ namespace Owen.ExternalInterfaces
     /// <summary>The role of a device or interface on an RS-485 bus.</summary>
     public enum Rs485Mode
     {
-        Master,
-        Slave,
+        /// <summary>A remote device that the relay polls on its line; the Modbus master's slave devices keep this default.</summary>
         SlaveMaster,
-        InterfaceMaster,
+
+        /// <summary>The relay's own device on a line, which a master polls: one value under the names its network variables, own page and self device are decided by.</summary>
+        Slave,
+        Master = Slave,
+        Client = Slave,
+        InterfaceMaster = Slave,
+
+        /// <summary>An interface on which the device is the Modbus master of slave devices.</summary>
         MasterModbus,
-        Client,
 
         /// <summary>The device takes no part in the exchange.</summary>
         None
