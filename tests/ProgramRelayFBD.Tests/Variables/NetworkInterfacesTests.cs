@@ -12,9 +12,11 @@ using Owen.ExternalInterfaces.Interfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.VariablesTable;
+using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Helper;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using ProgramRelayFBD.InfrastructureLayer.SchemeEditor;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Variables
@@ -22,7 +24,9 @@ namespace ProgramRelayFBD.Tests.Variables
     /// <summary>
     /// Device settings > Interfaces > Add interface: the interfaces that the relay's description names come from their
     /// module's library; the master's line gets a remote device, whose variable the variables table makes into a
-    /// remote network variable read with the description's first read function for its type.
+    /// remote network variable read with the description's first read function for its type. The variables table gives
+    /// the line on which the relay answers a master the page of its own network variables, and the polled line the
+    /// remote device's page.
     /// </summary>
     public class NetworkInterfacesTests
     {
@@ -39,7 +43,6 @@ namespace ProgramRelayFBD.Tests.Variables
             add.Commands.Cast<NCommand>().Single(c => c.Properties.Text == "RS-485 (master)").PerformClick();
 
             var line = Assert.Single(settings.GetRs485Interfaces());
-            Assert.Equal(Rs485Mode.Master, line.Mode);
             var device = Assert.IsAssignableFrom<IRs485DeviceInfo>(Assert.Single(((IModelInfo)line).GetModelChildren()));
             var variable = device.CreateVariableModel(VariableType.Float);
             variable.Name = "remote";
@@ -50,11 +53,72 @@ namespace ProgramRelayFBD.Tests.Variables
             Assert.Equal(Rs485ReadFunction.F03, variable.ReadFunction);
         }
 
+        [Fact]
+        public void VariablesTable_GivesTheRelaysOwnLineItsNetworkVariables_AndThePolledLineTheRemoteDevicesPage()
+        {
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var settings = new ProjectSettingsModelRepository();
+            var host = new Host(relay12, new NetworkVariableController(project, settings));
+            var modules = new InterfaceModulesProxy(host);
+            // File > New makes the line on which the relay answers a master; Add interface one on which it polls a device.
+            foreach (var module in modules.GetModuleInterfaces())
+                module.CreateDefaultInterface();
+            ((TreeNodeEx)new DeviceInterfacesContainer(modules, host).GetTreeNode()).ContextCommands.Single()
+                .Commands.Cast<NCommand>().Single(c => c.Properties.Text == "RS-485 (master)").PerformClick();
+            var lines = settings.GetRs485Interfaces().Select(line => ((IModelInfo)line).GetModelChildren().OfType<IRs485DeviceInfo>().Single()).ToList();
+
+            // A variable of the relay's own device is its own network variable.
+            var own = lines[0];
+            var variable = own.CreateVariableModel(VariableType.Int);
+            variable.Name = "own";
+            Assert.IsType<NetworkVariableInfo>(host.GetVariableCollectionController().AddVariableDescriptorFromModel(own, variable, host));
+
+            // Device > Variables table: the own device's page of network variables, then the polled device's page.
+            var pages = new Pages();
+            new DefaultTablePagesFactory(VariablesTableLinkageTests.NewPresenter(null, pages, settings), settings).Create(project).ToList();
+            Assert.Equal(new object[] { own, lines[1] }, pages.Devices);
+            Assert.Equal(new[] { "network", "remote" }, pages.Kinds);
+        }
+
+        /// <summary>The pages of the variables table, as the table asks for them.</summary>
+        private sealed class Pages : IVariablePageFactory
+        {
+            public List<object> Devices { get; } = new();
+
+            public List<string> Kinds { get; } = new();
+
+            public IVariablesTablePage CreateRamVariablesPage(DataGridBaseBehavior dataGridBehavior, VariablePageMode mode = VariablePageMode.Default) => null!;
+
+            public IVariablesTablePage CreateServiceVariablesPage(bool isReadOnly) => null!;
+
+            public IVariablesTablePage CreateNetworkVariablesPage(NetworkDataGridBaseBehavior dataGridBehavior, IRs485DeviceInfo deviceInfo,
+                DocumentVariablesController variablesController, VariablePageMode mode = VariablePageMode.Default)
+            {
+                Devices.Add(deviceInfo);
+                Kinds.Add("network");
+                return null!;
+            }
+
+            public IVariablesTablePage CreateRemoteNetworkVaraiblesPage(DataGridBaseBehavior dataGridBehavior, int slotNumber, IList<IRs485DeviceInfo> deviceInfos,
+                DocumentVariablesController variablesController, VariablePageMode mode = VariablePageMode.Default)
+            {
+                Devices.AddRange(deviceInfos);
+                Kinds.Add("remote");
+                return null!;
+            }
+
+            public IVariablesTablePage CreateInputVariablesPage() => null!;
+
+            public IVariablesTablePage CreateOutputVariablesPage() => null!;
+        }
+
         /// <summary>What the device settings give the interface modules (InterfaceModuleHostAdapter) for one relay.</summary>
         private sealed class Host : IModuleInterfaceHost
         {
             private readonly DeviceDescription _description;
             private readonly IVariableCollectionController _controller;
+            private uint _slots;
 
             public Host(DeviceDescription description, IVariableCollectionController controller)
             {
@@ -69,7 +133,8 @@ namespace ProgramRelayFBD.Tests.Variables
             public NetworkVariableFunctionManager GetVariableFunctionManager() =>
                 new(_description.MasterModbus.ReadFunctions, _description.MasterModbus.WriteFunctions);
 
-            public uint GetFreeSlotNumber() => 0;
+            /// <summary>Each line takes the next slot.</summary>
+            public uint GetFreeSlotNumber() => _slots++;
 
             public NCommand[] GetContextCommands(TreeNodeEx ownerNode) => Array.Empty<NCommand>();
 

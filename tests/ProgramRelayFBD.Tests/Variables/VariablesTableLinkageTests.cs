@@ -55,11 +55,16 @@ namespace ProgramRelayFBD.Tests.Variables
                 => throw new NotSupportedException();
         }
 
-        private static FormPresenter NewPresenter(IShowVariablesManager table)
+        /// <summary>The main window's presenter, with the table and, where given, the pages of the table and the project's settings.</summary>
+        internal static FormPresenter NewPresenter(IShowVariablesManager? table, IVariablePageFactory? pages = null, IProjectSettingsModelRepository? settings = null)
         {
             var constructor = typeof(FormPresenter).GetConstructors().Single();
+            var views = new Dictionary<string, object> { ["GetShowVariablesManagerService"] = table! };
+            if (pages != null)
+                views["GetVariablePageFactory"] = pages;
             var arguments = constructor.GetParameters().Select(p => p.ParameterType == typeof(IShowViewServices)
-                    ? new Fake(p.ParameterType, new Dictionary<string, object> { ["GetShowVariablesManagerService"] = table }).GetTransparentProxy()
+                    ? new Fake(p.ParameterType, views).GetTransparentProxy()
+                    : p.ParameterType == typeof(IProjectSettingsModelRepository) && settings != null ? settings
                     : p.ParameterType.IsInterface ? Fake.Of(p.ParameterType)
                     : p.ParameterType == typeof(StatusPanelIndicatorsPresenter) ? new StatusPanelIndicatorsPresenter(Fake.Of<IInitializeIndicatorsService>(), Fake.Of<IFormView>())
                     : FormatterServices.GetUninitializedObject(p.ParameterType)).ToArray();
