@@ -33,8 +33,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         INTEGER,
         [Browsable(false)]
-        EXPRESSION,
-        [Browsable(false)]
         Byte,
         [Browsable(false)]
         Integer,
@@ -219,7 +217,10 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Integer16 = Word,
         [Browsable(false)]
-        Integer32 = Dword
+        Integer32 = Dword,
+        /// <summary>A float line's type, which the scheme names a float converter by: another name of <see cref="Float"/>.</summary>
+        [Browsable(false)]
+        EXPRESSION = Float
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>

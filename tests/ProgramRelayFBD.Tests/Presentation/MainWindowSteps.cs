@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -26,6 +27,10 @@ namespace ProgramRelayFBD.Tests.Presentation
             }
             throw new TimeoutException("the program did not get there in a minute");
         }
+
+        /// <summary>The texts a window shows: its own and those of all its controls.</summary>
+        public static IEnumerable<string> Texts(Control control) =>
+            new[] { control.Text }.Concat(control.Controls.Cast<Control>().SelectMany(Texts));
 
         /// <summary>File > New, with the device picker answered OK; returns once the project is made.</summary>
         public static void NewProject(Form1 form)

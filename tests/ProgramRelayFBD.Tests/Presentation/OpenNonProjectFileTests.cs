@@ -58,9 +58,5 @@ namespace ProgramRelayFBD.Tests.Presentation
                 File.Delete(file);
             }
         }
-
-        private static System.Collections.Generic.IEnumerable<string> Texts(Control control) =>
-            new[] { control.Text }.Concat(control.Controls.Cast<Control>().SelectMany(Texts));
-
     }
 }

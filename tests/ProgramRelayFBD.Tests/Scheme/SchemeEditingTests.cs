@@ -1,10 +1,16 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Forms;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.Factories;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Scheme
 {
     /// <summary>
-    /// Placing blocks: a block dropped from the library is a copy with parameters of its own.
+    /// Placing blocks: a block dropped from the library is a copy with parameters of its own. Wiring: a line whose types
+    /// differ is refused with the message that names the converter block, and the half-drawn wire is taken off.
     /// </summary>
     public class SchemeEditingTests
     {
@@ -20,6 +26,40 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.NotSame(master.Property, copy.Property);
             Assert.Same(copy, copy.Property.ParentElement);
             Assert.Equal("0", ((ElementTimerTON.PropertyElementTON)master.Property).TimeImpulse.ToString());
+        }
+
+        [Fact]
+        public void ConstantWiredIntoTheToBitConverter_GetsTheConvertersMessage_AndTheWireGoes()
+        {
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay12.tag"), new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            // As the element toolbar makes them.
+            var constant = new ElementConstant(int.MaxValue.ToString("#.#E+00", CultureInfo.CurrentCulture), 0);
+            constant.Initialize(null);
+            var toBit = ElementToBit.Create(ElementToBit.TitleToBool);
+            project.ActiveLayer.AddChild(constant);
+            project.ActiveLayer.AddChild(toBit);
+            var from = constant.Ports.Nodes.OfType<PortConnection>().Single();
+            var to = toBit.Ports.Nodes.OfType<PortConnection>().First(port => port.TypePort == PortType.Input);
+            var wire = Connector.Factory.Create(new[] { from.Location, to.Location }, from, to, false);
+            project.ActiveLayer.AddChild(wire);
+
+            // The message is answered as the user answers it.
+            var messages = new List<string>();
+            using var answer = new System.Windows.Forms.Timer { Interval = 100 };
+            answer.Tick += (sender, args) =>
+            {
+                foreach (var message in Application.OpenForms.Cast<Form>().Where(form => form.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    messages.AddRange(Presentation.MainWindowSteps.Texts(message));
+                    message.DialogResult = DialogResult.OK;
+                }
+            };
+            answer.Start();
+            wire.ConnectTo(from, to);
+
+            Assert.Contains(messages, text => text.Contains("TO FLOAT"));
+            Assert.DoesNotContain(wire, project.ActiveLayer.Nodes.OfType<Connector>());
         }
     }
 }
