@@ -57,11 +57,9 @@ namespace ProgramRelayFBD
             {
                 case VariableType.Float:
                 case VariableType.REAL:
-                case VariableType.Real:
                     return ColorFloat;
                 case VariableType.Int:
                 case VariableType.Dword:
-                case VariableType.UInt16:
                 case VariableType.Bit32INT:
                 case VariableType.Dint:
                 case VariableType.Integer:

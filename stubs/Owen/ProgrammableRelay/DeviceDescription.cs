@@ -278,8 +278,7 @@ namespace Owen.ProgrammableRelay
         {
             VariableType.Bool or VariableType.Bit or VariableType.Boolean or VariableType.@bool or VariableType.BOOL or VariableType.Binary
                 or VariableType.Byte or VariableType.SignedByte or VariableType.Bit8 or VariableType.INT8 => 1,
-            VariableType.UInt16 or VariableType.Uint16 or VariableType.Word or VariableType.Integer16 or VariableType.INT16 or VariableType.Bit16
-                or VariableType.VT_UINT16 or VariableType.VT_INT16 or VariableType.UnsignedShortInteger => 2,
+            VariableType.Word or VariableType.Integer16 or VariableType.INT16 or VariableType.Bit16 or VariableType.UnsignedShortInteger => 2,
             VariableType.DateTimeVar or VariableType.Long => 8,
             _ => 4,
         };

@@ -39,8 +39,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         UnsignedInteger,
         [Browsable(false)]
-        Uint16,
-        [Browsable(false)]
         Numeric,
         [Browsable(false)]
         TCNT,
@@ -48,8 +46,6 @@ namespace Owen.ProgrammableRelay
         Единый,
         [Browsable(false)]
         Конфигурационный,
-        [Browsable(false)]
-        DWord,
         [Browsable(false)]
         REALTYPE,
         [Browsable(false)]
@@ -65,12 +61,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Uint,
         [Browsable(false)]
-        HoldingRegister,
-        [Browsable(false)]
-        InputRegister,
-        [Browsable(false)]
-        InputStatus,
-        [Browsable(false)]
         Coil,
         [Browsable(false)]
         Signed32Bit,
@@ -84,12 +74,6 @@ namespace Owen.ProgrammableRelay
         META_VOID,
         [Browsable(false)]
         Enum,
-        [Browsable(false)]
-        VT_BOOL,
-        [Browsable(false)]
-        VT_UINT16,
-        [Browsable(false)]
-        VT_INT16,
         [Browsable(false)]
         Int32,
         [Browsable(false)]
@@ -126,10 +110,6 @@ namespace Owen.ProgrammableRelay
         Bit32,
         [Browsable(false)]
         DateTimeVar,
-        [Browsable(false)]
-        FloatVar,
-        [Browsable(false)]
-        FloatingPoint,
         [Browsable(false)]
         UnsignedShortInteger,
         [Browsable(false)]
@@ -194,22 +174,30 @@ namespace Owen.ProgrammableRelay
         /// <summary>A constant's bit type: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         @bool = Bool,
-        /// <summary>The two-byte unsigned integer under its other name: <see cref="Uint16"/>.</summary>
-        [Browsable(false)]
-        UInt16 = Uint16,
         /// <summary>The variables table's bit and integer under the names its CSV export reads them by: <see cref="Bool"/> and <see cref="Int"/>.</summary>
         [Browsable(false)]
         Boolean = Bool,
         [Browsable(false)]
         DWORD = Int,
-        /// <summary>A remote variable's float, as the build checks it by: another name of <see cref="FloatingPoint"/>.</summary>
+        /// <summary>
+        /// A remote variable's float, as the build checks it by, and the float line a float converter gives, whose default
+        /// value converts as a float and which takes two registers: other names of <see cref="Float"/>.
+        /// </summary>
         [Browsable(false)]
-        Real = FloatingPoint,
+        FloatingPoint = Float,
+        [Browsable(false)]
+        Real = Float,
+        /// <summary>That float as a container parameter describes it: another name of <see cref="Float"/>.</summary>
+        [Browsable(false)]
+        FloatVar = Float,
         /// <summary>A remote variable's integer of one or two registers, as the build checks it and the master container narrows it by: other names of <see cref="Dword"/>.</summary>
         [Browsable(false)]
         SignedDoubleInteger = Dword,
         [Browsable(false)]
         LongWord = Dword,
+        /// <summary>That integer of two registers as a container parameter describes it: another name of <see cref="Dword"/>.</summary>
+        [Browsable(false)]
+        DWord = Dword,
         /// <summary>That integer narrowed to one register: another name of <see cref="Word"/>.</summary>
         [Browsable(false)]
         SignedInteger = Word,
@@ -220,7 +208,32 @@ namespace Owen.ProgrammableRelay
         Integer32 = Dword,
         /// <summary>A float line's type, which the scheme names a float converter by: another name of <see cref="Float"/>.</summary>
         [Browsable(false)]
-        EXPRESSION = Float
+        EXPRESSION = Float,
+        /// <summary>That integer as its default value converts, as the two-byte unsigned integer: other names of <see cref="Dword"/>.</summary>
+        [Browsable(false)]
+        Uint16 = Dword,
+        [Browsable(false)]
+        UInt16 = Dword,
+        /// <summary>
+        /// The bit, integer and float that the master page's type column offers, as a remote variable's build and the master's
+        /// messages know them: other names of <see cref="Bool"/>, <see cref="Dword"/> and <see cref="Real"/>.
+        /// </summary>
+        [Browsable(false)]
+        VT_BOOL = Bool,
+        [Browsable(false)]
+        VT_UINT16 = Dword,
+        [Browsable(false)]
+        VT_INT16 = Real,
+        /// <summary>
+        /// The register kinds the Modbus master's requests are packed by, as the master container's nodes carry them: a
+        /// one-register integer (<see cref="Word"/>), a two-register integer (<see cref="Dword"/>) and a float (<see cref="Real"/>).
+        /// </summary>
+        [Browsable(false)]
+        InputStatus = Word,
+        [Browsable(false)]
+        HoldingRegister = Dword,
+        [Browsable(false)]
+        InputRegister = Real
     }
 
     /// <summary>Operation codes of the relay's program: functional blocks and stack-machine instructions.</summary>
@@ -400,7 +413,6 @@ namespace Owen.ProgrammableRelay
         RAM,
         VisualizationRamMemory,
         Calculation,
-        TemporaryStorage,
         Input,
         Output,
         SlaveModeVariables,
@@ -410,7 +422,10 @@ namespace Owen.ProgrammableRelay
         FromDevice,
         Ee,
         Static,
-        None
+        None,
+
+        /// <summary>A controller's remote variable, which the Modbus master's container fills and empties, as its node is added and as it is linked: another name of <see cref="Remote"/>.</summary>
+        TemporaryStorage = Remote
     }
 
     /// <summary>What a reference does with the variable it points at; reading and writing are flags that combine.</summary>

@@ -13,7 +13,7 @@ namespace Owen.ProgrammableRelay
         {
         }
 
-        /// <summary>The value as a value of the type: bool for bits, float for reals, int or uint for the other numbers.</summary>
+        /// <summary>The value as a value of the type: bool for bits, float for reals, ushort for the two-byte unsigned integer, int or uint for the other numbers.</summary>
         public object ConvertTo(object value, VariableType type)
         {
             if (value is byte[] bytes) value = FromBytes(bytes, type);
@@ -23,6 +23,7 @@ namespace Owen.ProgrammableRelay
                 ValueKind.Bool => Convert.ToBoolean(value is string text && uint.TryParse(text, out var number) ? number : value, CultureInfo.InvariantCulture),
                 ValueKind.Float => Convert.ToSingle(value, CultureInfo.InvariantCulture),
                 ValueKind.Signed => Convert.ToInt32(value, CultureInfo.InvariantCulture),
+                ValueKind.Unsigned16 => value is bool bit ? (ushort)(bit ? 1 : 0) : Convert.ToUInt16(value, CultureInfo.InvariantCulture),
                 _ => value is bool flag ? (flag ? 1u : 0u) : Convert.ToUInt32(value, CultureInfo.InvariantCulture),
             };
         }
@@ -37,6 +38,7 @@ namespace Owen.ProgrammableRelay
                 float real => BitConverter.GetBytes(real),
                 int signed => BitConverter.GetBytes(signed),
                 uint unsigned => BitConverter.GetBytes(unsigned),
+                ushort unsigned16 => BitConverter.GetBytes((uint)unsigned16),
                 _ => new byte[4],
             };
             return bytes.Take(Architecture.SizeOf(type)).ToArray();
@@ -51,6 +53,7 @@ namespace Owen.ProgrammableRelay
                 ValueKind.Bool => cell[0] != 0,
                 ValueKind.Float => BitConverter.ToSingle(cell, 0),
                 ValueKind.Signed => BitConverter.ToInt32(cell, 0),
+                ValueKind.Unsigned16 => BitConverter.ToUInt16(cell, 0),
                 _ => (object)BitConverter.ToUInt32(cell, 0),
             };
         }
@@ -58,12 +61,12 @@ namespace Owen.ProgrammableRelay
         private static ValueKind Kind(VariableType type) => type switch
         {
             VariableType.Bool or VariableType.Bit or VariableType.Boolean or VariableType.@bool or VariableType.BOOL or VariableType.Binary
-                or VariableType.BooleanVariable or VariableType.Coil or VariableType.InputStatus or VariableType.VT_BOOL or VariableType.DIGITAL => ValueKind.Bool,
+                or VariableType.BooleanVariable or VariableType.Coil or VariableType.DIGITAL => ValueKind.Bool,
             VariableType.Float or VariableType.REAL or VariableType.Real or VariableType.REALTYPE or VariableType.Float32 or VariableType.float32
                 or VariableType.FloatVar or VariableType.FloatingPoint or VariableType.Single or VariableType.FP32 or VariableType.Float4 => ValueKind.Float,
             VariableType.Integer or VariableType.Int32 or VariableType.INT32 or VariableType.Dint
-                or VariableType.Signed32Bit or VariableType.SignedInteger or VariableType.SignedDoubleInteger or VariableType.Integer32
-                or VariableType.Bit32INT => ValueKind.Signed,
+                or VariableType.Signed32Bit or VariableType.SignedInteger or VariableType.Bit32INT => ValueKind.Signed,
+            VariableType.Uint16 => ValueKind.Unsigned16,
             _ => ValueKind.Unsigned,
         };
 
@@ -72,6 +75,7 @@ namespace Owen.ProgrammableRelay
             Bool,
             Float,
             Signed,
+            Unsigned16,
             Unsigned,
         }
     }

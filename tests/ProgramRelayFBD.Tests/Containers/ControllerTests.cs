@@ -6,16 +6,22 @@ using Owen.ProgrammableRelay.ContainersVer2;
 using Owen.ProgrammableRelay.ContainersVer2.Events;
 using Owen.ProgrammableRelay.Helper;
 using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.Interfaces;
 using ProgramRelayFBD.AntiCorruptionLayer;
 using ProgramRelayFBD.ApplicationLayer;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2;
 using ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Services;
 using ProgramRelayFBD.DomainLayer.ContainersVer2;
+using ProgramRelayFBD.DomainLayer.ContainersVer2.Master;
+using ProgramRelayFBD.DomainLayer.Factories;
+using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.Master;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.VariablesTable;
 using ProgramRelayFBD.InfrastructureLayer.ContainersVer2;
 using ProgramRelayFBD.InfrastructureLayer.Details;
 using ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2;
@@ -29,7 +35,8 @@ namespace ProgramRelayFBD.Tests.Containers
     /// found as a packet target and deploys its utilities; against the relay's stand-in playing it, the program writes its
     /// program (stop command, the program builder's file, restart), reads its information, sets its password and reads and
     /// writes its clock through the hosts of the device settings; its Modbus master takes a slave device and a variable of it,
-    /// which the project's variables then hold and a program builds reading.
+    /// which the project's variables then hold and a program builds reading; a variable of each type of the master's page goes
+    /// on the scheme, reopens and is requested by the master with its bit or registers.
     /// </summary>
     public class ControllerTests : IDisposable
     {
@@ -150,12 +157,69 @@ namespace ProgramRelayFBD.Tests.Containers
         [Fact]
         public void ModbusMaster_TakesASlaveDeviceAndAVariableOfIt_IntoTheProjectsVariables()
         {
+            var variables = new VariableInfoManager(null!, new ProgramRelayFBD.DomainLayer.VariableInfoRepository(), null!);
+            var (description, variable) = AddMasterVariable(variables, Guid.NewGuid());
+
+            // A variable read with a register function and written with none.
+            Assert.Same(variable, Assert.Single(variables.GetVariables().OfType<ProgramRelayFBD.Helper.RemoteNetworkVariableInfo>()));
+            Assert.Equal(Rs485ReadFunction.F03, variable.VariableModel.ReadFunction);
+
+            // The build reads it through an input of the master's container, an integer of its one register.
+            var program = new ContainersGeneratorVer2(description, new GeneratorFacade(description)).CreateProgram();
+            Assert.Single(new GenerateAdditionalInputOfRemoteVariable(new LogicAdditionalVariableRepository(), new CompilingVariableInfoRepository())
+                .Generate(variable, new DataCompiler(program)));
+            Assert.Equal(VariableType.SignedInteger, ProgramRelayFBD.DomainLayer.ContainersVer2.Model.AdditionalInputVariable.FromRemoteVariable(variable).GetRealVariable(program).Template.ValueType);
+        }
+
+        [Fact]
+        public void ModbusMasterVariable_OfEachTypeTheMasterPageOffers_GoesOnTheScheme_Reopens_AndIsRequestedByItsRegisters()
+        {
+            var description = _controller.GetDeviceDescription();
+            var project = ProjectFactory.Create(description, new NoNetworkDevices(), null, null, null, null);
+            var column = (System.Windows.Forms.DataGridViewComboBoxColumn)new VariablesRemoteDevicePresenter(0, new List<IRs485DeviceInfo>(), project,
+                null!, new ProgramRelayFBD.ApplicationLayer.ProjectSession.VariablesPageConfig(), new SaveFileOnDiskService()).GetTypeVariableColumn();
+            var offered = ((IEnumerable<ComboBoxItem>)column.DataSource).Select(item => (VariableType)item.Value).ToList();
+
+            var records = new List<string>();
+            foreach (var (type, registers) in new[] { (offered[0], 1), (offered[1], 1), (offered[1], 2), (offered[2], 2) })
+            {
+                // Chosen in the type column, whose change the master's add-on is told of.
+                var (_, variable) = AddMasterVariable(project.ManagerInfoVariables, project.UniqueId);
+                variable.TypeVariable = type;
+                ((RemoteVariableModel)variable.VariableModel).RegisterCount = registers;
+                VariableTranslator.To(type);
+
+                // Dropped on the scheme, and read back from the saved project.
+                var element = (ElementNetReading)VariableElementFactory.Instance.CreateElementByVariableInfo(variable, false);
+                project.ActiveLayer.AddChild(element);
+                ((IVariableDescriptorContainer)element).SetVariableDescriptor(null, variable);
+                _ = new ProgramRelayFBD.Helper.RemoteNetworkVariableInfo(variable.CreateSnapshot());
+
+                // Written: the master's container takes a node for it, and the request for the node is packed.
+                var program = new ContainersGeneratorVer2(description, new GeneratorFacade(description)).CreateProgram();
+                var nodes = new MasterContainerNodeRepository(program);
+                new AddMasterContainerNodeService(program, nodes).AddByRemoteVariable(variable);
+                var node = nodes.GetByRemoteVariable(variable);
+                // The master's container describes the node by its type too.
+                ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects.ParameterType.FromVariableType(node.VariableType);
+                var request = new MasterRequest(node.VariableAddress, node.VariableType, 3, 0, 0, Period.FromValue(1000));
+                records.Add(MasterModbusPacker.PackMasterMode(new DeviceMasterMode(new[] { new SlaveDevice(1, "RS-485",
+                    ProgramRelayFBD.DomainLayer.ContainersVer2.Master.InterfaceType.RS485, null, 0, ProgramRelayFBD.DomainLayer.ContainersVer2.Master.ModbusProtocol.Rtu,
+                    1000, new[] { request }, 3, 0) }, new[] { new DeviceInterface("RS-485", 8) }, 1)).Last());
+            }
+
+            // A bit, one register, then two registers for the long integer and the float.
+            Assert.Equal(new[] { "01P_", "01P_", "02P_", "02P_" }, records.Select(record => record.Substring(record.Length - 4)));
+        }
+
+        /// <summary>Settings > Modbus master: a slave device on the RS-485 line and a variable of it, as the master's add-on adds them to the project's variables.</summary>
+        private (DeviceDescription Description, ProgramRelayFBD.Helper.RemoteNetworkVariableInfo Variable) AddMasterVariable(VariableInfoManager variables, Guid project)
+        {
             var description = _controller.GetDeviceDescription();
             var settings = new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository();
-            var variables = new VariableInfoManager(null!, new ProgramRelayFBD.DomainLayer.VariableInfoRepository(), null!);
             var events = new CommandProcessor.EventAggregator(null!, null!);
             var master = new RemoteSlaveDevicesComponent(new RemoteVariableModelRepository(settings), new RemoteSlaveDeviceModelRepository(settings),
-                new SynchronizeWithVariableManagerService(variables, Guid.NewGuid(), events),
+                new SynchronizeWithVariableManagerService(variables, project, events),
                 new Owen.ExternalInterfaces.NetworkVariableFunctionManager(description.MasterModbus.ReadFunctions, description.MasterModbus.WriteFunctions),
                 new GetFirstAvailableModbusAddressService(new GetFreeModbusAddressService()), events);
             var slave = Guid.NewGuid();
@@ -165,16 +229,9 @@ namespace ProgramRelayFBD.Tests.Containers
             master.AddNewVariable(new RemoteVariableData(Guid.NewGuid(), "speed", VariableType.Dword, 0, 0, string.Empty,
                 RemoteVariableData.ModbusFunction.OxO3, 1000, Guid.Empty, false, 1), slave);
 
-            // A variable read with a register function and written with none.
-            var variable = Assert.Single(variables.GetVariables().OfType<ProgramRelayFBD.Helper.RemoteNetworkVariableInfo>());
-            Assert.Equal(Rs485ReadFunction.F03, variable.VariableModel.ReadFunction);
+            var variable = variables.GetVariables().OfType<ProgramRelayFBD.Helper.RemoteNetworkVariableInfo>().Last();
             Assert.Equal(slave, variable.VariableModel.DeviceModelInfo.UniqueId);
-
-            // The build reads it through an input of the master's container, an integer of its one register.
-            var program = new ContainersGeneratorVer2(description, new GeneratorFacade(description)).CreateProgram();
-            Assert.Single(new GenerateAdditionalInputOfRemoteVariable(new LogicAdditionalVariableRepository(), new CompilingVariableInfoRepository())
-                .Generate(variable, new DataCompiler(program)));
-            Assert.Equal(VariableType.SignedInteger, ProgramRelayFBD.DomainLayer.ContainersVer2.Model.AdditionalInputVariable.FromRemoteVariable(variable).GetRealVariable(program).Template.ValueType);
+            return (description, variable);
         }
 
         /// <summary>The hosts' messages: none is expected.</summary>

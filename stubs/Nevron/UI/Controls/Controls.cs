@@ -269,6 +269,18 @@ namespace Nevron.UI.WinForm.Controls
                 column.Name = column.DataPropertyName;
                 column.HeaderText = header;
             }
+            // A combo box column's cells take their chosen text back to the item's value, as the framework's cells do.
+            if (column is DataGridViewComboBoxColumn { CellTemplate: DataGridViewComboBoxCell template } && template.GetType() == typeof(DataGridViewComboBoxCell))
+            {
+                var cell = new NDataGridViewComboBoxCell(template);
+                column.CellTemplate = cell;
+                // Mono's cell collection inserts through its indexer, so a row's cell is taken out and put in again.
+                foreach (DataGridViewRow row in Rows)
+                {
+                    row.Cells.RemoveAt(column.Index);
+                    row.Cells.Insert(column.Index, (DataGridViewCell)cell.Clone());
+                }
+            }
             base.OnColumnAdded(e);
         }
 
@@ -323,6 +335,43 @@ namespace Nevron.UI.WinForm.Controls
                     return;
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// A combo box cell that takes the chosen text back to the value member of its item, as the framework's cell does
+    /// (Mono's cell converts the text itself to the value's type, so an item whose text is not its value's name is lost).
+    /// </summary>
+    public class NDataGridViewComboBoxCell : DataGridViewComboBoxCell
+    {
+        public NDataGridViewComboBoxCell()
+        {
+        }
+
+        internal NDataGridViewComboBoxCell(DataGridViewComboBoxCell template)
+        {
+            Items.AddRange(template.Items.Cast<object>().ToArray());
+            DataSource = template.DataSource;
+            DisplayMember = template.DisplayMember;
+            ValueMember = template.ValueMember;
+            FlatStyle = template.FlatStyle;
+            DisplayStyle = template.DisplayStyle;
+            Style = template.Style;
+        }
+
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle,
+            TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+        {
+            if (DataSource is IList items && !string.IsNullOrEmpty(DisplayMember) && !string.IsNullOrEmpty(ValueMember))
+            {
+                foreach (var item in items)
+                {
+                    var properties = TypeDescriptor.GetProperties(item);
+                    if (Equals(properties[DisplayMember]?.GetValue(item), formattedValue))
+                        return properties[ValueMember]?.GetValue(item);
+                }
+            }
+            return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
         }
     }
 
