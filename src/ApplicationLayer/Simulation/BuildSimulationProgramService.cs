@@ -32,6 +32,10 @@ namespace ProgramRelayFBD.ApplicationLayer.Simulation
 			DrawingSimulationService simulationService,
 			ISimulationModeCompiler compiler, CancellationToken cancellationToken)
 		{
+			// The compile may be done before it is awaited; yielding first lets what was queued on
+			// this thread before the build (the stop notification of the compiler that a reset
+			// replaces) run before the caller installs the program built here.
+			await Task.Yield();
 			var maxTimeCycle = simulationService.MaxTimeCycle;
 			ICycleTimeArbiter arbiterWithMinCycleTime = null;
 			var actualVariableInfos = new List<BaseVariableInfo>();

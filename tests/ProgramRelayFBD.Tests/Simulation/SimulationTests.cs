@@ -10,6 +10,7 @@ using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Series200;
 using ProgramRelayFBD.ApplicationLayer.Commands;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using ProgramRelayFBD.ApplicationLayer.Simulation;
 using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.DomainLayer.Helper;
 using ProgramRelayFBD.Presenters;
@@ -71,7 +72,7 @@ namespace ProgramRelayFBD.Tests.Simulation
             property.TimeOff = new ValuePropertyClock(new DateTime(2026, 3, 2, 17, 0, 0), true) { Mask = mask };
             if (clock is ElementClockWeek)
                 ((ElementClockWeek.PropertyElementClockWeek)property).Days = new ValuePropertyWeek(ElementClockWeek.Week.Monday | ElementClockWeek.Week.Friday);
-            var compiler = new SchemeCompiler(_simulation);
+            var compiler = new SchemeCompiler(_simulation, _program);
             var scheme = new ProgramItem(_program, new[] { clock }, Guid.NewGuid());
             _dates.ResetTo(new DateTime(2026, 3, 2, 7, 0, 0));
             var shown = new List<string>();
@@ -95,12 +96,56 @@ namespace ProgramRelayFBD.Tests.Simulation
             Assert.Equal(passes, string.Join(" ", shown));
         }
 
+        [Fact]
+        public void Stop_RebuildDoneAtOnce_LetsTheStopOfTheReplacedCompilerRunBeforeItsProgramIsInstalled()
+        {
+            // Stop queues the replaced compiler's stop notification on the window's thread (which puts back the empty step)
+            // and then rebuilds; a compile that is done at once must still leave the program to be installed after it.
+            var window = new WindowQueue();
+            SynchronizationContext.SetSynchronizationContext(window);
+            try
+            {
+                var order = new List<string>();
+                window.Post(_ => order.Add("stopped"), null);
+                new BuildSimulationProgramService(null!, null!)
+                    .Build(new System.IO.MemoryStream(), "scheme", new List<Element>(), null, _simulation, new SchemeCompiler(_simulation, _program), CancellationToken.None)
+                    .ContinueWith(_ => order.Add("installed"), TaskContinuationOptions.ExecuteSynchronously);
+                window.Run();
+
+                Assert.Equal(new[] { "stopped", "installed" }, order);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(null);
+            }
+        }
+
+        /// <summary>A window's thread: what is posted to it runs in turn when its loop runs.</summary>
+        private sealed class WindowQueue : SynchronizationContext
+        {
+            private readonly Queue<(SendOrPostCallback Callback, object? State)> _posted = new();
+
+            public override void Post(SendOrPostCallback d, object? state) => _posted.Enqueue((d, state));
+
+            public void Run()
+            {
+                while (_posted.Count > 0)
+                {
+                    var (callback, state) = _posted.Dequeue();
+                    callback(state);
+                }
+            }
+        }
+
         /// <summary>The program's compiler as it runs a step: it builds the elements in the simulated time of its service.</summary>
         private sealed class SchemeCompiler : BaseCompiler
         {
-            public SchemeCompiler(DrawingSimulationService simulation)
+            private readonly ProgramCode _program;
+
+            public SchemeCompiler(DrawingSimulationService simulation, ProgramCode program)
                 : base(Services(simulation))
             {
+                _program = program;
             }
 
             private static NServiceManager Services(DrawingSimulationService simulation)
@@ -112,8 +157,9 @@ namespace ProgramRelayFBD.Tests.Simulation
 
             protected override void ResetListErrorElements() => throw new NotSupportedException();
 
+            /// <summary>A small scheme's compile, done before it is awaited.</summary>
             public override Task<ProgramItem> CompilingAsync(System.IO.Stream stream, bool isWritingProgram, CancellationToken cancellationToken, Action<Element>? getElement) =>
-                throw new NotSupportedException();
+                Task.FromResult(new ProgramItem(_program, new IBuildingElement[0], Guid.NewGuid()));
         }
     }
 }
