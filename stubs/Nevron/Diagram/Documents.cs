@@ -149,10 +149,12 @@ namespace Nevron.Diagram
 
         public void Rollback() => EndUpdate();
 
-        /// <summary>Repaints the views, unless the document is being initialized or updated.</summary>
+        /// <summary>Has the views repainted once the program is idle, unless the document is being initialized or updated.</summary>
         public void SmartRefreshAllViews()
         {
-            if (_initCount == 0 && _updateCount == 0) RefreshAllViews();
+            if (_initCount != 0 || _updateCount != 0) return;
+            foreach (var view in _views) view.SmartRefresh();
+            ViewsRefreshed?.Invoke();
         }
 
         public void RefreshAllViews()
