@@ -9,7 +9,8 @@ namespace ProgramRelayFBD.ApplicationLayer.ST
 {
 	/// <summary>
 	/// Has the ST add-on compile every function it holds for the device of the generator; the code
-	/// goes into the repository that the function elements are built from.
+	/// goes into the repository that the function elements are built from. A device without ST support
+	/// has no functions to compile, and the add-on is not asked.
 	/// </summary>
 	public sealed class CompileAllFunctionsService : ICompileAllFunctionsService
 	{
@@ -26,6 +27,9 @@ namespace ProgramRelayFBD.ApplicationLayer.ST
 			{
 				throw new ArgumentNullException(nameof(generator));
 			}
+
+			if (!StSupportedSpecification.Instance.IsSatisfied(generator.DeviceDescription))
+				return;
 
 			try
 			{

@@ -1,13 +1,16 @@
 using System;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer.ST;
 using ProgramRelayFBD.DomainLayer.ST;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
+using ProgramRelayFBD.InfrastructureLayer.Details.DI_Inject_Modules;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.ApplicationLayer
 {
     /// <summary>
-    /// ST functions are kept with the project: saved with their signature and source, and opened again.
+    /// ST functions are kept with the project: saved with their signature and source, and opened again. A build (simulation,
+    /// writing) of a device without ST support has none to compile.
     /// </summary>
     public class StFunctionTests
     {
@@ -45,6 +48,17 @@ namespace ProgramRelayFBD.Tests.ApplicationLayer
             repository.Deserialize(null);
 
             Assert.True(repository.Contains(function.Id));
+        }
+
+        [Fact]
+        public void BuildForADeviceWithoutStSupport_AsksTheAddOnNothing()
+        {
+            // Relay 12 is built by the series 200 generator, whose build starts by compiling the ST functions; the add-on is
+            // not installed here, so the program's proxy of it fails when asked.
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var compileAll = new CompileAllFunctionsService(new StContextProcessorProxy(null!));
+
+            Assert.Null(Record.Exception(() => compileAll.Compile(new GeneratorDefaultFactory(null).CreateGenerator(relay12), new CompiledFunctionRepository())));
         }
     }
 }
