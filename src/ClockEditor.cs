@@ -26,8 +26,10 @@ namespace ProgramRelayFBD
 
                     settingClockControl.Tag = service;
                     // Blocks until the drop-down closes. The control edits the value in place, so
-                    // the same object is returned.
+                    // the same object is returned; its values are taken when the drop-down returns,
+                    // since the control may not see its focus leave (Mono's drop-down).
                     service.DropDownControl(settingClockControl);
+                    settingClockControl.OnLeave(settingClockControl, EventArgs.Empty);
 
                     // Raises the change by hand because the returned reference is unchanged and
                     // the grid would not see an edit.

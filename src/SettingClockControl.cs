@@ -6,8 +6,8 @@ using Nevron.UI.WinForm.Controls;
 namespace ProgramRelayFBD
 {
     /// <summary>
-    /// Edits a clock value's date, time and the mask of fields in use. Edits are written back only
-    /// when focus leaves the control.
+    /// Edits a clock value's date, time and the mask of fields in use. Edits are written back when
+    /// focus leaves the control and when its editor's drop-down closes.
     /// </summary>
     public class SettingClockControl : UserControl
     {
@@ -68,7 +68,7 @@ namespace ProgramRelayFBD
             timePicker.Value = value;
         }
 
-        private void OnLeave(object sender, EventArgs e)
+        internal void OnLeave(object sender, EventArgs e)
         {
             // The day comes from datePicker and the time from timePicker, to whole seconds.
             Value.Date = new DateTime(datePicker.Value.Year, datePicker.Value.Month, datePicker.Value.Day,

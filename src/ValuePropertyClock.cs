@@ -58,9 +58,7 @@ namespace ProgramRelayFBD
             if (DateTime.TryParseExact(value.ToString(), "dd.MM H:mm:ss", DateTimeFormatInfo.CurrentInfo, DateTimeStyles.None, out var result))
             {
                 this.date = result;
-                // The raw string goes to the base class, which converts it to the type of the
-                // current value.
-                return base.SetValue(value);
+                return base.SetValue(result);
             }
             return false;
         }

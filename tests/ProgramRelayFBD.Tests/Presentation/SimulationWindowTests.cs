@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using Nevron.Diagram;
+using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.PresentationLayer;
@@ -17,13 +20,13 @@ namespace ProgramRelayFBD.Tests.Presentation
 {
     /// <summary>
     /// Simulation in the main window, as the user runs it: a new project's scheme I1 → TON (3 s) → Q1 enters the simulation
-    /// mode, is stopped (reset), and then a cycle above the 3000 ms the timer asks for is set. Like the main window's own test,
-    /// it runs in a process of its own.
+    /// mode, is stopped (reset), and then a cycle above the 3000 ms the timer asks for is set; out of the mode, a clock block's
+    /// time is set in its property's drop-down. Like the main window's own test, it runs in a process of its own.
     /// </summary>
     public class SimulationWindowTests
     {
         [Fact]
-        public void CycleSetAfterStop_WarnsOfTheTimerThatLimitsIt()
+        public void CycleSetAfterStop_WarnsOfTheTimerThatLimitsIt_AndAClockBlocksDropDownSetsItsTime()
         {
             var thread = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic)!
                 .Invoke(null, new object[] { new[] { "/hide" } })) { IsBackground = true };
@@ -57,6 +60,18 @@ namespace ProgramRelayFBD.Tests.Presentation
             Assert.Null(error);
             Assert.Contains(messages, message => message.Contains("TON") && message.Contains("3000"));
             OnForm(() => form.Presenter.SwitchSimulationMode(form)).Wait(TimeSpan.FromMinutes(1));
+            // A clock block's time set in its property's drop-down is the block's once the drop-down closes.
+            var set = new DateTime(2026, 12, 13, 8, 30, 0);
+            var timeOn = OnForm(() =>
+            {
+                var clock = new ElementClock("CLOCK", FB.Clock);
+                clock.Initialize();
+                var property = ((ElementClock.PropertyElementClock)clock.Property).TimeOn;
+                var dropDown = new DropDown(set);
+                new ClockEditor().EditValue(dropDown, dropDown, property);
+                return property.Date;
+            });
+            Assert.Equal(set, timeOn);
             // The scheme is left unsaved: the save prompt is answered No, whenever it shows.
             form.BeginInvoke(new Action(form.Close));
             var closing = Stopwatch.StartNew();
@@ -77,6 +92,32 @@ namespace ProgramRelayFBD.Tests.Presentation
             }
 
             Assert.False(thread.IsAlive, "the main window did not close");
+        }
+
+        /// <summary>
+        /// The property grid's drop-down as Mono's closes it: the user sets the date and time in the editor's control, and
+        /// the control does not see its focus leave.
+        /// </summary>
+        private sealed class DropDown : ITypeDescriptorContext, IWindowsFormsEditorService
+        {
+            private readonly DateTime _set;
+
+            public DropDown(DateTime set) => _set = set;
+
+            public void DropDownControl(Control control)
+            {
+                ((DateTimePicker)control.Controls["datePicker"]).Value = _set;
+                ((DateTimePicker)control.Controls["timePicker"]).Value = _set;
+            }
+
+            public void CloseDropDown() { }
+            public DialogResult ShowDialog(Form dialog) => throw new NotSupportedException();
+            public object? GetService(Type serviceType) => serviceType == typeof(IWindowsFormsEditorService) ? this : null;
+            public IContainer? Container => null;
+            public object? Instance => null;
+            public PropertyDescriptor? PropertyDescriptor => null;
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
         }
 
         private static PortConnection Port(Element element, PortType type) =>

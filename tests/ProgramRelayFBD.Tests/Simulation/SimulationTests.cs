@@ -67,9 +67,9 @@ namespace ProgramRelayFBD.Tests.Simulation
             var clock = weekClock ? new ElementClockWeek("CLOCK", FB.ClockWeek) : new ElementClock("CLOCK", FB.Clock);
             clock.Initialize();
             var property = (ElementClock.PropertyElementClock)clock.Property;
-            var mask = ValuePropertyClock.UseMask.hour | ValuePropertyClock.UseMask.minute | ValuePropertyClock.UseMask.second;
-            property.TimeOn = new ValuePropertyClock(new DateTime(2026, 3, 2, 8, 0, 0), true) { Mask = mask };
-            property.TimeOff = new ValuePropertyClock(new DateTime(2026, 3, 2, 17, 0, 0), true) { Mask = mask };
+            // The times typed in the property grid, as its converter hands them to the clock's value; the day is not compared.
+            Assert.True(property.TimeOn.SetValue("13.03 8:00:00") && property.TimeOff.SetValue("13.03 17:00:00"));
+            property.TimeOn.Mask = property.TimeOff.Mask = ValuePropertyClock.UseMask.hour | ValuePropertyClock.UseMask.minute | ValuePropertyClock.UseMask.second;
             if (clock is ElementClockWeek)
                 ((ElementClockWeek.PropertyElementClockWeek)property).Days = new ValuePropertyWeek(ElementClockWeek.Week.Monday | ElementClockWeek.Week.Friday);
             var compiler = new SchemeCompiler(_simulation, _program);
