@@ -21,7 +21,8 @@ namespace ProgramRelayFBD.Tests.Presentation
     /// <summary>
     /// Simulation in the main window, as the user runs it: a new project's scheme I1 → TON (3 s) → Q1 enters the simulation
     /// mode, is stopped (reset), and then a cycle above the 3000 ms the timer asks for is set; out of the mode, a clock block's
-    /// time is set in its property's drop-down. Like the main window's own test, it runs in a process of its own.
+    /// time is set in its property's drop-down, and the watch list heads its columns. Like the main window's own test, it runs
+    /// in a process of its own.
     /// </summary>
     public class SimulationWindowTests
     {
@@ -72,6 +73,10 @@ namespace ProgramRelayFBD.Tests.Presentation
                 return property.Date;
             });
             Assert.Equal(set, timeOn);
+            // The watch list's third column shows each variable's type, and is headed so.
+            var typeHeader = OnForm(() => form.Presenter.CreateVariablesWatchView(view).Controls.OfType<DataGridView>().Single()
+                .Columns.Cast<DataGridViewColumn>().Single(column => column.DataPropertyName == "VariableType").HeaderText);
+            Assert.Equal("Type", typeHeader);
             // The scheme is left unsaved: the save prompt is answered No, whenever it shows.
             form.BeginInvoke(new Action(form.Close));
             var closing = Stopwatch.StartNew();
