@@ -388,11 +388,11 @@ namespace Nevron.Diagram
             context.BackgroundStyleRenderer.PaintBackground(BackgroundStyle, Bounds);
         }
 
-        /// <summary>Paints every visible layer, in order.</summary>
+        /// <summary>Paints every visible layer's visible models, in order (a hidden model is not painted, whatever its Paint does).</summary>
         public void PaintContent(NPaintContext context)
         {
             foreach (var layer in _layers.Children(null).OfType<NLayer>())
-                foreach (var model in layer.Children(null).OfType<NModel>())
+                foreach (var model in layer.Children(null).OfType<NModel>().Where(model => model.Visible))
                     model.Paint(context);
         }
     }

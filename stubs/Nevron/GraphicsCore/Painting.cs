@@ -51,31 +51,61 @@ namespace Nevron.GraphicsCore
             var rect = bounds.ToRectangleF();
             if (style.BackplaneStyle?.Visible == true && style.BackplaneStyle.FillStyle != null)
                 using (var b = style.BackplaneStyle.FillStyle.CreateBrush(rect)) g.FillRectangle(b, rect);
-            using var font = CreateFont(style);
             using var brush = style.FillStyle?.CreateBrush(rect) ?? new SolidBrush(Color.Black);
             using var format = (style.StringFormatStyle ?? new NStringFormatStyle()).CreateStringFormat();
             if (alignment.HasValue)
                 format.Alignment = alignment == HorizontalAlignment.Left ? StringAlignment.Near : alignment == HorizontalAlignment.Right ? StringAlignment.Far : StringAlignment.Center;
             if (!clip) format.FormatFlags |= StringFormatFlags.NoClip;
             rect.Offset(style.Offset.X.Value, style.Offset.Y.Value);
-            if (rect.Width <= 0 || rect.Height <= 0) g.DrawString(text, font, brush, rect.Location);
-            else g.DrawString(text, font, brush, rect, format);
+            InDeviceUnits(style, (font, scale) =>
+            {
+                rect = new RectangleF(rect.X * scale, rect.Y * scale, rect.Width * scale, rect.Height * scale);
+                if (rect.Width <= 0 || rect.Height <= 0) g.DrawString(text, font, brush, rect.Location);
+                else g.DrawString(text, font, brush, rect, format);
+                return SizeF.Empty;
+            });
         }
 
         /// <summary>The size of the text in scene units, laid into the bounds' width.</summary>
         public NSizeF MeasureText(NTextStyle style, string text, NRectangleF bounds)
         {
             if (string.IsNullOrEmpty(text)) return NSizeF.Empty;
-            using var font = CreateFont(style ?? new NTextStyle());
-            return _context.Graphics.MeasureString(text, font, bounds.Width > 0 ? (int)Math.Ceiling(bounds.Width) : int.MaxValue);
+            return InDeviceUnits(style ?? new NTextStyle(), (font, scale) =>
+            {
+                var size = _context.Graphics.MeasureString(text, font, bounds.Width > 0 ? (int)Math.Ceiling(bounds.Width * scale) : int.MaxValue);
+                return new SizeF(size.Width / scale, size.Height / scale);
+            });
         }
 
-        /// <summary>The font of the style; its size is in points, drawn in the scene's millimetres.</summary>
-        private Font CreateFont(NTextStyle style)
+        /// <summary>
+        /// Lays a text out in the device's units, where the program measures its texts: Mono rounds a text's lines to
+        /// whole units of the world it is drawn in, so in the scene's millimetres a line of 3.4 mm took 4 mm and was cut
+        /// by a box the program had sized to it. The action gets the font and the scene-to-device scale.
+        /// </summary>
+        private SizeF InDeviceUnits(NTextStyle style, Func<Font, float, SizeF> action)
+        {
+            var g = _context.Graphics;
+            float scale;
+            using (var transform = g.Transform) scale = transform.Elements[0] > 0 ? transform.Elements[0] : 1f;
+            var state = g.Save();
+            try
+            {
+                g.ScaleTransform(1f / scale, 1f / scale);
+                using var font = CreateFont(style, scale);
+                return action(font, scale);
+            }
+            finally
+            {
+                g.Restore(state);
+            }
+        }
+
+        /// <summary>The font of the style; its size is in points, drawn in the scene's millimetres times the scale.</summary>
+        private Font CreateFont(NTextStyle style, float scale)
         {
             var fontStyle = style.FontStyle ?? new NFontStyle();
             float size = fontStyle.EmSize.Value > 0 ? fontStyle.EmSize.Value : 9f;
-            return new Font(fontStyle.Name ?? "Arial", size * 25.4f / 72f, fontStyle.Style, GraphicsUnit.World);
+            return new Font(fontStyle.Name ?? "Arial", size * 25.4f / 72f * scale, fontStyle.Style, GraphicsUnit.World);
         }
     }
 

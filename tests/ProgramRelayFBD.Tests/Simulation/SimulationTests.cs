@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Nevron.Diagram.WinForm;
 using Nevron.Dom;
+using Nevron.GraphicsCore;
 using Owen.Compiling;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Factories;
@@ -12,7 +15,10 @@ using ProgramRelayFBD.ApplicationLayer.Commands;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
 using ProgramRelayFBD.DomainLayer.Compilers;
+using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.Helper;
+using ProgramRelayFBD.DomainLayer.Simulation;
+using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.Presenters;
 using Xunit;
 
@@ -118,6 +124,59 @@ namespace ProgramRelayFBD.Tests.Simulation
             {
                 SynchronizationContext.SetSynchronizationContext(null);
             }
+        }
+
+        [Fact]
+        public void BlocksValueBox_IsHiddenTillItsValueComes_ThenShowsItWhole()
+        {
+            // A NOT on a new relay 8 scheme, given its value boxes as entering the mode does: the view's bounds service sizes
+            // a box to its text, and the block's simulated output posts the value to its box.
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay8.tag"), new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            view.ServiceManager.AddService(_simulation);
+            view.ServiceManager.AddService(new CalculateShapeBounds(view));
+            var not = new ElementLogic("NOT", new NPointF(40, 40), true, 1, 1, 0, FB.FbNot);
+            not.Initialize();
+            project.ActiveLayer.AddChild(not);
+            new AddValueShapesService(view).AddToDocument(project, _simulation);
+            var box = not.OutputValueShapes.Single();
+            var fill = ((NColorFillStyle)box.Style.FillStyle).Color.ToArgb();
+            Assert.DoesNotContain(fill, Painted(view, box, project.PaintContent));
+
+            _program.Stack.PushValue(BitConverter.GetBytes(1));
+            not.SimulationOutput(_program, null!, new AtOnce());
+            var laidOut = NSizeF.Empty;
+            var shown = Painted(view, box, context =>
+            {
+                project.PaintContent(context);
+                laidOut = context.TextRenderer.MeasureText(box.Style.TextStyle, box.Text, new NRectangleF(0, 0, 0, 0));
+            });
+
+            Assert.Equal("1", box.Text);
+            Assert.Contains(fill, shown);
+            // The text, as the scheme's painter lays it out, fits the box sized to it: none of it is cut.
+            Assert.True(laidOut.Width <= box.Bounds.Width && laidOut.Height <= box.Bounds.Height, $"{laidOut.Width} x {laidOut.Height} in {box.Bounds}");
+        }
+
+        /// <summary>The pixels inside a value box of the view's painting.</summary>
+        private static int[] Painted(NDrawingView view, ShapeValue box, Action<NPaintContext> paint)
+        {
+            var inside = Rectangle.Round(view.SceneToDevice.TransformBounds(box.Bounds).ToRectangleF());
+            using var bitmap = new Bitmap(inside.Right, inside.Bottom);
+            using (var graphics = Graphics.FromImage(bitmap))
+            using (var matrix = view.SceneToDevice.ToMatrix())
+            {
+                graphics.MultiplyTransform(matrix);
+                paint(new NPaintContext(graphics, view.SceneToDevice));
+            }
+            return Enumerable.Range(inside.Top, inside.Height)
+                .SelectMany(y => Enumerable.Range(inside.Left, inside.Width).Select(x => bitmap.GetPixel(x, y).ToArgb())).ToArray();
+        }
+
+        /// <summary>A compiler state's context that runs what is posted to it at once, as the window's thread runs it after a build.</summary>
+        private sealed class AtOnce : ISynchronizationContext
+        {
+            public void Post(Action action) => action();
         }
 
         /// <summary>A window's thread: what is posted to it runs in turn when its loop runs.</summary>
