@@ -24,24 +24,12 @@
         <Size>32768</Size>
       </StorageDescription>
       <StorageDescription>
-        <StorageType>Input</StorageType>
-        <Size>64</Size>
-      </StorageDescription>
-      <StorageDescription>
-        <StorageType>Output</StorageType>
-        <Size>64</Size>
-      </StorageDescription>
-      <StorageDescription>
         <StorageType>Ram</StorageType>
         <Size>4096</Size>
       </StorageDescription>
       <StorageDescription>
         <StorageType>Retain</StorageType>
         <Size>64</Size>
-      </StorageDescription>
-      <StorageDescription>
-        <StorageType>Static</StorageType>
-        <Size>16384</Size>
       </StorageDescription>
       <StorageDescription>
         <StorageType>Timer</StorageType>

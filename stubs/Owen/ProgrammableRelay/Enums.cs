@@ -389,7 +389,6 @@ namespace Owen.ProgrammableRelay
     {
         Global,
         Net,
-        Out,
         Preserving,
         Internal,
         ModbusInput,
@@ -408,24 +407,38 @@ namespace Owen.ProgrammableRelay
         VisualizationRam,
         UserVariable,
         UserVariableIO,
-        Std,
         Remote,
         RAM,
         VisualizationRamMemory,
         Calculation,
-        Input,
-        Output,
-        SlaveModeVariables,
         Default,
         NetworkReading,
         NetworkWriting,
         FromDevice,
-        Ee,
-        Static,
         None,
 
         /// <summary>A controller's remote variable, which the Modbus master's container fills and empties, as its node is added and as it is linked: another name of <see cref="Remote"/>.</summary>
-        TemporaryStorage = Remote
+        TemporaryStorage = Remote,
+        /// <summary>That variable as the master's container nodes are kept and looked up by its location: another name of <see cref="Remote"/>.</summary>
+        SlaveModeVariables = Remote,
+
+        /// <summary>
+        /// The retained memory that a controller's logic container takes its inputs in, writable from outside: the storage of
+        /// an additional input variable, the logic container's input that it links (Std), the writable node it finds (Ee) and
+        /// the input it is looked up as: other names of <see cref="Retain"/>.
+        /// </summary>
+        Std = Retain,
+        Ee = Retain,
+        Input = Retain,
+
+        /// <summary>
+        /// The memory that a controller's logic container gives its outputs in, read-only from outside: the storage of an
+        /// additional output variable (Static), the logic container's output that it links (Out), the read-only node it
+        /// finds and the output it is looked up as: other names of <see cref="Ram"/>.
+        /// </summary>
+        Static = Ram,
+        Out = Ram,
+        Output = Ram
     }
 
     /// <summary>What a reference does with the variable it points at; reading and writing are flags that combine.</summary>

@@ -19,6 +19,7 @@ namespace Owen.ProgrammableRelay
         private readonly Dictionary<int, BaseVariable> _variables = new();
         private readonly Dictionary<(bool Input, int Index), BaseVariable> _networkVariables = new();
         private readonly Dictionary<StorageType, int> _used = new();
+        private readonly Dictionary<StorageType, int> _inputOutputImage = new();
         private readonly List<BaseVariable> _inputs = new();
         private readonly List<BaseVariable> _outputs = new();
         private int _nextFreeId = 0x10000;
@@ -54,9 +55,9 @@ namespace Owen.ProgrammableRelay
         public virtual void Initialize()
         {
             foreach (var input in DeviceDescription.InputDescriptions)
-                _inputs.Add(CreateVariable(NextFreeVariableId(), input.RealVariableType, StorageType.Input, null));
+                _inputs.Add(CreateInputOutputVariable(input.RealVariableType, StorageType.Input));
             foreach (var output in DeviceDescription.OutputDescriptions)
-                _outputs.Add(CreateVariable(NextFreeVariableId(), output.RealVariableType, StorageType.Output, null));
+                _outputs.Add(CreateInputOutputVariable(output.RealVariableType, StorageType.Output));
             foreach (var name in DeviceDescription.ServiceVariables)
             {
                 var type = DeviceDescription.ServiceVariableDescriptions.FirstOrDefault(item => item.Name == name)?.Type ?? VariableType.Int;
@@ -64,7 +65,7 @@ namespace Owen.ProgrammableRelay
             }
         }
 
-        public int GetUsedRam() => GetUsed(StorageType.Ram) + GetUsed(StorageType.RAM) + GetUsed(StorageType.Global) + GetUsed(StorageType.Static)
+        public int GetUsedRam() => GetUsed(StorageType.Ram) + GetUsed(StorageType.RAM) + GetUsed(StorageType.Global)
             + GetUsed(StorageType.local) + GetUsed(StorageType.Calculation);
 
         /// <summary>A new, empty program for this generator's device.</summary>
@@ -121,6 +122,27 @@ namespace Owen.ProgrammableRelay
             if (available >= 0 && address + size > available)
                 DomainEvents.Raise(new OutOfMemoryEvent($"The program needs {address + size} bytes of {storage} memory; the device has {available}."));
             return address;
+        }
+
+        /// <summary>
+        /// Reserves <paramref name="size"/> bytes of the device's input or output image, aligned; returns the address of the
+        /// block. The image is the device's own: it takes nothing of the retained memory and the RAM that the description gives
+        /// the program, which <see cref="StorageType.Input"/> and <see cref="StorageType.Output"/> also name.
+        /// </summary>
+        protected int ReserveInputOutputBlock(StorageType storage, int size)
+        {
+            var alignment = Math.Max(1, DeviceDescription.Architecture?.Alignment ?? 1);
+            var used = _inputOutputImage.TryGetValue(storage, out var value) ? value : 0;
+            var address = (used + alignment - 1) / alignment * alignment;
+            _inputOutputImage[storage] = address + size;
+            return address;
+        }
+
+        private BaseVariable CreateInputOutputVariable(VariableType type, StorageType storage)
+        {
+            var variable = new BaseVariable(NextFreeVariableId(), ReserveInputOutputBlock(storage, Architecture.SizeOf(type)), new VariableTemplate(type, storage));
+            AddVariable(variable);
+            return variable;
         }
 
         public int NextFreeVariableId()

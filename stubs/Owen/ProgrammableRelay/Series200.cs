@@ -67,10 +67,10 @@ namespace Owen.ProgrammableRelay
             {
                 var module = new DeviceModuleInfo(model.SlotNumber, description);
                 foreach (var input in description?.InputDescriptions ?? new())
-                    AddVariable(new DeviceModuleVariable(NextFreeVariableId(), ReserveMemoryBlock(StorageType.Input, Architecture.SizeOf(input.RealVariableType)),
+                    AddVariable(new DeviceModuleVariable(NextFreeVariableId(), ReserveInputOutputBlock(StorageType.Input, Architecture.SizeOf(input.RealVariableType)),
                         new VariableTemplate(input.RealVariableType, StorageType.Input), VariableInputOutputType.Input, module));
                 foreach (var output in description?.OutputDescriptions ?? new())
-                    AddVariable(new DeviceModuleVariable(NextFreeVariableId(), ReserveMemoryBlock(StorageType.Output, Architecture.SizeOf(output.RealVariableType)),
+                    AddVariable(new DeviceModuleVariable(NextFreeVariableId(), ReserveInputOutputBlock(StorageType.Output, Architecture.SizeOf(output.RealVariableType)),
                         new VariableTemplate(output.RealVariableType, StorageType.Output), VariableInputOutputType.Output, module));
             }
         }

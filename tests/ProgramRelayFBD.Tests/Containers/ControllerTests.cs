@@ -37,7 +37,8 @@ namespace ProgramRelayFBD.Tests.Containers
     /// reads and writes its clock through the hosts of the device settings and reads the settings its program holds; a changed
     /// setting of a project is checked as it opens; its Modbus master takes a slave device and a variable of it, which the
     /// project's variables then hold and a program builds reading; a variable of each type of the master's page goes on the
-    /// scheme, reopens and is requested by the master with its bit or registers.
+    /// scheme, reopens and is requested by the master with its bit or registers; a program that reads one and writes another
+    /// is written to it as Device > Write program writes it.
     /// </summary>
     public class ControllerTests : IDisposable
     {
@@ -316,11 +317,79 @@ namespace ProgramRelayFBD.Tests.Containers
             Assert.Equal(new[] { "01P_", "01P_", "02P_", "02P_" }, records.Select(record => record.Substring(record.Length - 4)));
         }
 
+        [Fact]
+        public async Task AProgramThatReadsAndWritesModbusMasterVariables_IsWrittenToTheController()
+        {
+            _controller.Deploy();
+            var description = _controller.GetDeviceDescription();
+            var family = (ContainersVer2System)description.DeviceFamily;
+            var settings = new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository();
+            var project = ProjectFactory.Create(description, new NoNetworkDevices(), null, null, null, settings);
+            // The scheme's view, whose window takes the test's thread for Windows Forms: the test's own awaits stay as they were.
+            var context = SynchronizationContext.Current;
+            using var view = new DrawingView(null, null, project, null, null);
+            SynchronizationContext.SetSynchronizationContext(context);
+            // An integer the master reads from its slave on a net reading element, and a float it writes on a net writing element.
+            foreach (var (type, written) in new[] { (VariableType.Dword, false), (VariableType.Float, true) })
+            {
+                var (_, variable) = AddMasterVariable(project.ManagerInfoVariables, project.UniqueId, settings);
+                variable.TypeVariable = type;
+                if (written)
+                    ((RemoteVariableModel)variable.VariableModel).WriteFunction = Rs485WriteFunction.F16;
+                var element = VariableElementFactory.Instance.CreateElementByVariableInfo(variable, written);
+                project.ActiveLayer.AddChild(element);
+                ((IVariableDescriptorContainer)element).SetVariableDescriptor(null, variable);
+            }
+
+            // Device > Write program: the project's compiler, and the environment that builds and writes a controller's program.
+            var answers = new Dictionary<string, object>();
+            var form = WindowStandIn.Create<IFormView>(answers);
+            answers["Presenter"] = WindowStandIn.MainPresenter(form, ("_currentDeviceDescription", (object)description));
+            var files = new DescriptionItemFileRepository();
+            var templates = new ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters.ContainerTemplateRepository(files);
+            var mappings = new MappingParameterRepository(settings);
+            var additional = new LogicAdditionalVariableRepository();
+            var compiler = new ContainersCompilerVer2Factory(form, new ContainersGeneratorVer2Factory(new GeneratorFacade(description), additional, settings, null!),
+                new LinkerDescriptionItemRepository(files, family), additional, mappings, new ProgramRelayFBD.InfrastructureLayer.Adapters.ST.FunctionRepository(),
+                settings, templates, new ProgramRelayFBD.InfrastructureLayer.Adapters.DrawingDocumentRepository(_targets, settings)).CreateCompiler(view, description);
+
+            using var line = PseudoTerminalPair.Create();
+            using var relay = RelayProcess.Start(Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, "ctl.tag"), "--serial", line.RelayEnd);
+            using var device = new Device { PortName = line.ProgramEnd };
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+            var writeFiles = new WriteFileByModbusService(description);
+            var records = new AdditionalFileRecordRepository();
+            var write = new WriteCurrentProgramService(device, family, new CheckDevicePasswordService(new DevicesPasswordRepository(), null!, writeFiles), writeFiles,
+                records, new RunProgramBuilderFile(new ReadFromFileService()));
+            var messages = new WrittenMessages();
+            uint crc = 0;
+            // As in the program, the write runs on the thread of its windows.
+            SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+            using (var posts = new PostsToThisThread())
+            using (DomainEvents.RegisterHandler<ProgramCrcCalculatedEvent>(ev => crc = ev.Crc))
+            {
+                var writing = new ExternalBuildingEnvironmentFactory(form, mappings, settings, files, templates, new RunProgramBuilderFile(new ReadFromFileService()))
+                    .Create(write, records).WriteUserProgram(compiler, null!, new ProgrammingView(), description, Array.Empty<IConfigurationParameters>(), messages);
+                while (!writing.IsCompleted)
+                    System.Windows.Forms.Application.DoEvents();
+                Assert.True(writing.Result, string.Join(Environment.NewLine, messages));
+            }
+            SynchronizationContext.SetSynchronizationContext(context);
+
+            // The controller restarted with the program whose CRC the program computed.
+            Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
+            var parameters = new ModbusParametersCommunicationService(device.ConnectionService.CreateModbusConnection(device),
+                device.ConnectionService.CreateModbusMaster(device, -1));
+            Assert.NotEqual(0u, crc);
+            Assert.Equal(crc, await parameters.ReadParameter(0xE000, 4, typeof(uint)));
+        }
+
         /// <summary>Settings > Modbus master: a slave device on the RS-485 line and a variable of it, as the master's add-on adds them to the project's variables.</summary>
-        private (DeviceDescription Description, ProgramRelayFBD.Helper.RemoteNetworkVariableInfo Variable) AddMasterVariable(VariableInfoManager variables, Guid project)
+        private (DeviceDescription Description, ProgramRelayFBD.Helper.RemoteNetworkVariableInfo Variable) AddMasterVariable(VariableInfoManager variables, Guid project,
+            ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository? settings = null)
         {
             var description = _controller.GetDeviceDescription();
-            var settings = new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository();
+            settings ??= new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository();
             var events = new CommandProcessor.EventAggregator(null!, null!);
             var master = new RemoteSlaveDevicesComponent(new RemoteVariableModelRepository(settings), new RemoteSlaveDeviceModelRepository(settings),
                 new SynchronizeWithVariableManagerService(variables, project, events),
@@ -348,6 +417,34 @@ namespace ProgramRelayFBD.Tests.Containers
             public void WriteMessage(Exception exception, string? message = null) => Add(message ?? exception.Message);
 
             public void WriteInformationMessage(string message) => Add(message);
+        }
+
+        /// <summary>The dialog that Device > Write program shows while it writes: its work starts as it is shown.</summary>
+        private sealed class ProgrammingView : IProgrammingView
+        {
+            private EventHandler? _load;
+
+            public System.Windows.Forms.Form Window => null!;
+
+            public CancellationToken CancellationToken => CancellationToken.None;
+
+            public void SubscribeToLoadEvent(EventHandler loadEventHandler) => _load += loadEventHandler;
+
+            public System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.IWin32Window owner)
+            {
+                _load?.Invoke(this, EventArgs.Empty);
+                return System.Windows.Forms.DialogResult.None;
+            }
+
+            public void Close(System.Windows.Forms.DialogResult result) { }
+
+            public void SetMaximumProgress(int value) { }
+
+            public void SetProgressValue(int value, string? message = null) { }
+
+            public void StartMarqueeProgress() { }
+
+            public void Dispose() { }
         }
 
         /// <summary>The hosts' messages: none is expected.</summary>

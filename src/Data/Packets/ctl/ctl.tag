@@ -81,24 +81,12 @@
         <Size>32768</Size>
       </StorageDescription>
       <StorageDescription>
-        <StorageType>Input</StorageType>
-        <Size>32</Size>
-      </StorageDescription>
-      <StorageDescription>
-        <StorageType>Output</StorageType>
-        <Size>32</Size>
-      </StorageDescription>
-      <StorageDescription>
         <StorageType>Ram</StorageType>
         <Size>2048</Size>
       </StorageDescription>
       <StorageDescription>
         <StorageType>Retain</StorageType>
         <Size>32</Size>
-      </StorageDescription>
-      <StorageDescription>
-        <StorageType>Static</StorageType>
-        <Size>8192</Size>
       </StorageDescription>
       <StorageDescription>
         <StorageType>Timer</StorageType>

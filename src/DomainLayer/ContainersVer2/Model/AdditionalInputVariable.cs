@@ -23,7 +23,7 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Model
         /// <param name="variableInfo">Информацию о переменной.</param>
         /// <param name="variableType">Тип переменной, определённый по параметру контейнера.</param>
         private AdditionalInputVariable(BaseVariableInfo variableInfo, VariableType variableType)
-            : base(Guid.NewGuid(), variableInfo.UniqueId, variableType, StorageType.Static)
+            : base(Guid.NewGuid(), variableInfo.UniqueId, variableType, StorageType.Retain)
         {
             _variableInfo = variableInfo;
         }

@@ -22,10 +22,10 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Model
 
         /// <summary>
         /// The new variable gets a fresh id and is linked to the network variable through its
-        /// UniqueId; storage is always Static.
+        /// UniqueId; storage is always Retain.
         /// </summary>
         public AdditionalNetworkInputVariable(NetworkVariableInfo networkVariable, VariableType variableType)
-            : base(Guid.NewGuid(), networkVariable.UniqueId, variableType, StorageType.Static)
+            : base(Guid.NewGuid(), networkVariable.UniqueId, variableType, StorageType.Retain)
         {
             _networkVariable = networkVariable;
             DefaultValue = networkVariable.DefaultValue;
