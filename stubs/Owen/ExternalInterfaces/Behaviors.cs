@@ -59,8 +59,16 @@ namespace Owen.ExternalInterfaces.Behaviors
             {
                 return;
             }
-            ItemAdding?.Invoke(this, _grid.Rows[e.RowIndex].DataBoundItem);
-            _addNewItem?.Invoke();
+            // The row typed into is an item now, even when adding it is refused: the grid gets its next empty row either way, so
+            // the refused item is not offered again each time its row is committed.
+            try
+            {
+                ItemAdding?.Invoke(this, _grid.Rows[e.RowIndex].DataBoundItem);
+            }
+            finally
+            {
+                _addNewItem?.Invoke();
+            }
         }
 
         /// <summary>A list that the grid shows first gets its empty last item, unless the grid only selects.</summary>

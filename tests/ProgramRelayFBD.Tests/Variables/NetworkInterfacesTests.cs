@@ -32,7 +32,8 @@ namespace ProgramRelayFBD.Tests.Variables
     /// remote network variable read with the description's first read function for its type. A new project's interface (the
     /// one on which the relay answers a master) is saved with the project and opened again, with the network variable the
     /// project has on it; its Float network variables take two registers each. The variables table gives the line on
-    /// which the relay answers a master the page of its own network variables, and the polled line the remote device's page.
+    /// which the relay answers a master the page of its own network variables, and the polled line the remote device's page,
+    /// where a Bool refused leaves the page its empty row and Create new variable still makes a variable.
     /// </summary>
     public class NetworkInterfacesTests
     {
@@ -147,6 +148,38 @@ namespace ProgramRelayFBD.Tests.Variables
             new DefaultTablePagesFactory(VariablesTableLinkageTests.NewPresenter(null, pages, settings), settings).Create(project).ToList();
             Assert.Equal(new object[] { own, lines[1] }, pages.Devices);
             Assert.Equal(new[] { "network", "remote" }, pages.Kinds);
+        }
+
+        [Fact]
+        public void NetworkVariablesPage_AfterABoolTypedIntoItsEmptyRowIsRefused_KeepsAnEmptyRow_AndCreatesANewVariable()
+        {
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var settings = new ProjectSettingsModelRepository();
+            var host = new Host(relay12, new NetworkVariableController(project, settings));
+            foreach (var module in new InterfaceModulesProxy(host).GetModuleInterfaces())
+                module.CreateDefaultInterface();
+            var relay = (IRs485DeviceInfo)((IModelInfo)settings.GetRs485Interfaces().Single()).GetModelChildren().Single();
+
+            // Device > Variables table, the page of the relay's own network variables.
+            using var page = (ProgramRelayFBD.Views.VariablesNetworkPage)new ProgramRelayFBD.InfrastructureLayer.Details.VariablesPageFactory(project,
+                Fake.Of<IVariableReferenceService>(), Array.Empty<ProgramRelayFBD.ApplicationLayer.ProjectSession.VariablesPageConfig>(),
+                new ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2.MappingParameterRepository(settings), settings).CreateNetworkVariablesPage(
+                ProgramRelayFBD.DomainLayer.Factories.DefaultDataGridBehaviorFactory.Instance.GetNetworkVariablesPageBehavior(relay12.Architecture.GetNetworkDescriptions()),
+                relay, new DocumentVariablesController(project.ManagerInfoVariables, settings));
+            page.CreateControl();
+            var grid = page.Controls.OfType<DataGridView>().Single();
+            var empty = grid.Rows.Count;
+
+            // Bool typed into the empty row is refused (the first commit's own check), the row staying as a variable of the project.
+            grid.Rows[empty - 1].Cells[1].Value = VariableType.Bool;
+            Assert.Throws<CompilerException>(() => grid.Rows[empty - 1].Cells["NameVariable"].Value = "nb");
+            Assert.Equal(empty + 1, grid.Rows.Count);
+
+            // Create new variable, and the next row typed into, make variables of the page's type.
+            page.VariablesCommands.First().PerformClick();
+            grid.Rows[grid.Rows.Count - 1].Cells["NameVariable"].Value = "n2";
+            Assert.Equal(new[] { "nb", "Variable", "n2" }, relay.GetDeviceVariables().Select(variable => variable.Name));
         }
 
         /// <summary>The pages of the variables table, as the table asks for them.</summary>
