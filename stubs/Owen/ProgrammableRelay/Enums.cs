@@ -39,8 +39,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         UnsignedInteger,
         [Browsable(false)]
-        Numeric,
-        [Browsable(false)]
         TCNT,
         [Browsable(false)]
         Единый,
@@ -68,8 +66,6 @@ namespace Owen.ProgrammableRelay
         Unsigned32Bit,
         [Browsable(false)]
         Single,
-        [Browsable(false)]
-        Number,
         [Browsable(false)]
         META_VOID,
         [Browsable(false)]
@@ -206,6 +202,14 @@ namespace Owen.ProgrammableRelay
         Integer16 = Word,
         [Browsable(false)]
         Integer32 = Dword,
+        /// <summary>
+        /// That integer as a remote variable's model gives it one register and names its maximum (65535), as a net writing element
+        /// writes it and as a pin's line of it is drawn in the integer colour: other names of <see cref="Dword"/>.
+        /// </summary>
+        [Browsable(false)]
+        Numeric = Dword,
+        [Browsable(false)]
+        Number = Dword,
         /// <summary>A float line's type, which the scheme names a float converter by: another name of <see cref="Float"/>.</summary>
         [Browsable(false)]
         EXPRESSION = Float,

@@ -329,13 +329,16 @@ namespace ProgramRelayFBD.Tests.Containers
             var context = SynchronizationContext.Current;
             using var view = new DrawingView(null, null, project, null, null);
             SynchronizationContext.SetSynchronizationContext(context);
-            // An integer the master reads from its slave on a net reading element, and a float it writes on a net writing element.
-            foreach (var (type, written) in new[] { (VariableType.Dword, false), (VariableType.Float, true) })
+            // An integer the master reads from its slave on a net reading element, and a float and an integer it writes on net writing elements
+            // (each on a slave of its own at address 1, so the written integer takes register 2: a written variable's node is named by both).
+            foreach (var (type, written) in new[] { (VariableType.Dword, false), (VariableType.Float, true), (VariableType.Dword, true) })
             {
                 var (_, variable) = AddMasterVariable(project.ManagerInfoVariables, project.UniqueId, settings);
                 variable.TypeVariable = type;
                 if (written)
                     ((RemoteVariableModel)variable.VariableModel).WriteFunction = Rs485WriteFunction.F16;
+                if (written && type == VariableType.Dword)
+                    ((RemoteVariableModel)variable.VariableModel).Register = 2;
                 var element = VariableElementFactory.Instance.CreateElementByVariableInfo(variable, written);
                 project.ActiveLayer.AddChild(element);
                 ((IVariableDescriptorContainer)element).SetVariableDescriptor(null, variable);
