@@ -37,8 +37,8 @@ namespace Nevron.Diagram
     {
         private readonly NNodeList _plugs = new NNodeList();
 
-        /// <summary>The plugs connected to this port, as a list of their own: plugs may be connected and disconnected while it is walked.</summary>
-        public NNodeList Plugs => new NNodeList(_plugs);
+        /// <summary>The plugs connected to this port (not the ports glued to it), as a list of their own: plugs may be connected and disconnected while it is walked.</summary>
+        public NNodeList Plugs => new NNodeList(_plugs.OfType<NPlug>());
 
         /// <summary>The plugs and ports glued to this port.</summary>
         public NNodeList ConnectedPoints => _plugs;

@@ -265,6 +265,8 @@ namespace Nevron.Diagram
             foreach (var view in document?.Views.OfType<WinForm.NDrawingView>() ?? Enumerable.Empty<WinForm.NDrawingView>()) view.Selection.Deselect(node);
             // A connector that leaves its container leaves the ports its plugs were connected to.
             foreach (var plug in (node as NShape)?.Plugs?.Children(null).OfType<NPlug>().ToList() ?? new List<NPlug>()) plug.Disconnect();
+            // A shape that leaves its container leaves the ports its own ports are glued to.
+            foreach (var port in (node as NShape)?.Ports?.Children(null).OfType<NPort>().ToList() ?? new List<NPort>()) port.InwardPort?.Detach(port);
             DetachChild(node);
             document?.EventSinkService.OnChildRemoved(this, node, index);
         }
