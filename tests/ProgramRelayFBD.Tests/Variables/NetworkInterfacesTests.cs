@@ -40,10 +40,7 @@ namespace ProgramRelayFBD.Tests.Variables
         [Fact]
         public void InterfaceAddedInDeviceSettings_GivesARemoteDeviceWhoseVariableJoinsTheProject()
         {
-            var relay12 = ShippedDevices.Load("relay12.tag");
-            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
-            var settings = new ProjectSettingsModelRepository();
-            var host = new Host(relay12, new NetworkVariableController(project, settings));
+            var (relay12, project, settings, host) = NewRelay12Project();
             var interfaces = new DeviceInterfacesContainer(new InterfaceModulesProxy(host), host);
 
             var add = ((TreeNodeEx)interfaces.GetTreeNode()).ContextCommands.Single();
@@ -63,10 +60,7 @@ namespace ProgramRelayFBD.Tests.Variables
         [Fact]
         public async Task NewProjectsInterface_SavedAndOpened_ComesBackWithTheRelayOnIt_AndItsNetworkVariable()
         {
-            var relay12 = ShippedDevices.Load("relay12.tag");
-            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
-            var settings = new ProjectSettingsModelRepository();
-            var host = new Host(relay12, new NetworkVariableController(project, settings));
+            var (relay12, project, settings, host) = NewRelay12Project();
             foreach (var module in new InterfaceModulesProxy(host).GetModuleInterfaces())
                 module.CreateDefaultInterface();
             var relay = (IRs485DeviceInfo)((IModelInfo)settings.GetRs485Interfaces().Single()).GetModelChildren().Single();
@@ -94,9 +88,7 @@ namespace ProgramRelayFBD.Tests.Variables
         [Fact]
         public void FloatNetworkVariable_TakesTwoRegisters_AndOneTypedOntoItsSecondIsRefusedNamingIt()
         {
-            var relay12 = ShippedDevices.Load("relay12.tag");
-            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
-            var host = new Host(relay12, new NetworkVariableController(project, new ProjectSettingsModelRepository()));
+            var (relay12, _, _, host) = NewRelay12Project();
             var line = new InterfaceModulesProxy(host).GetModuleInterfaces().Select(module => module.CreateModel(new DeviceInfo(0))).First();
             var device = (IRs485DeviceInfo)line.GetModelChildren().Single();
             IRs485VariableInfo Add(string name)
@@ -125,10 +117,7 @@ namespace ProgramRelayFBD.Tests.Variables
         [Fact]
         public void VariablesTable_GivesTheRelaysOwnLineItsNetworkVariables_AndThePolledLineTheRemoteDevicesPage()
         {
-            var relay12 = ShippedDevices.Load("relay12.tag");
-            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
-            var settings = new ProjectSettingsModelRepository();
-            var host = new Host(relay12, new NetworkVariableController(project, settings));
+            var (relay12, project, settings, host) = NewRelay12Project();
             var modules = new InterfaceModulesProxy(host);
             // File > New makes the line on which the relay answers a master; Add interface one on which it polls a device.
             foreach (var module in modules.GetModuleInterfaces())
@@ -153,10 +142,7 @@ namespace ProgramRelayFBD.Tests.Variables
         [Fact]
         public void NetworkVariablesPage_AfterABoolTypedIntoItsEmptyRowIsRefused_KeepsAnEmptyRow_AndCreatesANewVariable()
         {
-            var relay12 = ShippedDevices.Load("relay12.tag");
-            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
-            var settings = new ProjectSettingsModelRepository();
-            var host = new Host(relay12, new NetworkVariableController(project, settings));
+            var (relay12, project, settings, host) = NewRelay12Project();
             foreach (var module in new InterfaceModulesProxy(host).GetModuleInterfaces())
                 module.CreateDefaultInterface();
             var relay = (IRs485DeviceInfo)((IModelInfo)settings.GetRs485Interfaces().Single()).GetModelChildren().Single();
@@ -180,6 +166,15 @@ namespace ProgramRelayFBD.Tests.Variables
             page.VariablesCommands.First().PerformClick();
             grid.Rows[grid.Rows.Count - 1].Cells["NameVariable"].Value = "n2";
             Assert.Equal(new[] { "nb", "Variable", "n2" }, relay.GetDeviceVariables().Select(variable => variable.Name));
+        }
+
+        /// <summary>A new Relay 12 project with its settings and what the device settings give the interface modules for it.</summary>
+        private static (DeviceDescription Relay12, DrawingDocument Project, ProjectSettingsModelRepository Settings, Host Host) NewRelay12Project()
+        {
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var settings = new ProjectSettingsModelRepository();
+            return (relay12, project, settings, new Host(relay12, new NetworkVariableController(project, settings)));
         }
 
         /// <summary>The pages of the variables table, as the table asks for them.</summary>
