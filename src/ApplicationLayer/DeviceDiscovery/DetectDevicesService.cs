@@ -70,6 +70,9 @@ namespace ProgramRelayFBD.ApplicationLayer.DeviceDiscovery
 
                 yield return (slotNumber, inSlotDevice, inSlotDeviceDescription);
             }
+
+            // The head is selected again, so that it is the one that answers after the scan.
+            switchToDeviceService.SwitchToHeadDevice();
         }
 
         private static DeviceDescription GetModuleDeviceDescription(string dev)

@@ -5,7 +5,10 @@ using System.Reflection;
 using System.Windows.Forms;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer.DeviceDiscovery;
 using ProgramRelayFBD.Calibrating;
+using ProgramRelayFBD.DomainLayer;
+using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.PresentationLayer;
 using ProgramRelayFBD.Tests.Devices;
 using Xunit;
@@ -47,8 +50,10 @@ namespace ProgramRelayFBD.Tests.Calibrating
                 using var line = RelayLine.WithRelay("relay12.tag");
                 using var device = new Device { PortName = line.ProgramEnd };
                 var description = ShippedDevices.Load("relay12.tag");
-                // As the program finds it before calibration: polling names the device, then the wizard opens its port.
-                Assert.True(device.OpenAndTestConnection());
+                // As Device > Calibration finds it: the relay, then its two empty slots (DetectDevicesService), then the wizard opens its port.
+                var targets = new DeviceTargetRepository();
+                targets.AddTarget(new DeviceTarget(description, null));
+                Assert.Single(new DetectDevicesService(targets).DetectStartingFromMainDevice(device, _ => { }));
                 device.TryOpenPort();
                 answer.Start();
 
