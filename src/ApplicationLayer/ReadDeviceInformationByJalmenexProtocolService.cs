@@ -135,7 +135,7 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
                     ? "<font color='DarkCyan'><b>" + Resources.MainDevice + ":</b></font>"
                     : string.Format( "<font color='DarkCyan'><b>" + Resources.SlotWithNumber + ":</b></font>", slotAddress));
 
-                var device = (Device)item.device;
+                var device = item.device;
 
                 try
                 {
@@ -157,6 +157,13 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
 
                     result.Add(string.Format(Resources.DeviceInformationJalmenexDeviceName, deviceDescriptionResult.Name));
                     result.Add(GetVersionInformation(device));
+
+                    // Over Modbus a slot's module is the container proxy, which reads only its name and version.
+                    if (device is not Device)
+                    {
+                        continue;
+                    }
+
                     result.Add(GetCycleInformation(device));
 
                     result.AddRange(GetAnalogOutputInformation(deviceDescriptionResult, device));
@@ -179,7 +186,7 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
     }
 
     private static IEnumerable<string> GetAlgorithmInformation(IEnumerable<Parameter> algorithmParameters,
-        Device device)
+        IDevice device)
     {
         // The parameter gets its value or error from the read, so the read must happen before
         // Value or Error is used; both happen in one Select step.
@@ -188,12 +195,12 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
             (pair.result ? pair.parameter.Value.ToHtml() : pair.parameter.Error));
     }
 
-    private static string GetVersionInformation(Device device)
+    private static string GetVersionInformation(IDevice device)
     {
         return string.Format(Resources.DeviceInformationJalmenexDeviceVersion, device.Ver.Value);
     }
 
-    private static string GetCycleInformation(Device device)
+    private static string GetCycleInformation(IDevice device)
     {
         var cyclParameter = new Parameter("cycl", typeof(ushort));
         var result = device.ReadParameter(cyclParameter);
@@ -212,7 +219,7 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
         return resultString;
     }
 
-    private IEnumerable<string> GetAnalogOutputInformation(DeviceDescription deviceDescription, Device device)
+    private IEnumerable<string> GetAnalogOutputInformation(DeviceDescription deviceDescription, IDevice device)
     {
         if (deviceDescription == null)
         {

@@ -156,10 +156,10 @@ namespace ProgramRelayFBD.Tests.Devices
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public async Task DeviceInformation_NamesTheRelayAndItsAlgorithm_AndPassesItsEmptySlotsOver(bool ethernet)
+        public async Task DeviceInformation_NamesTheRelayAndItsAlgorithm_AndTheModuleInSlot2_ThenTheRelayAnswersAgain(bool ethernet)
         {
             using var line = PseudoTerminalPair.Create();
-            using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd);
+            using var relay = RelayProcess.Start("relay12.tag", "--serial", line.RelayEnd, "--module", "2=ext8", "--version", "3.4");
             using var device = new Device { PortName = line.ProgramEnd };
             if (ethernet)
             {
@@ -179,7 +179,11 @@ namespace ProgramRelayFBD.Tests.Devices
             Assert.Contains(lines, text => text.Contains("Main device"));
             Assert.Contains(string.Format(ProgramRelayFBD.Properties.Resources.DeviceInformationJalmenexDeviceName, relay12.Name), lines);
             Assert.Equal(3, lines.Count(text => text.StartsWith("<b>Algorithm")));
-            Assert.DoesNotContain(lines, text => text.Contains("error") || text.Contains("Slot") || text.Contains("not defined"));
+            Assert.Equal(new[] { "Device name = Extension 8 I/O", "Device version = 3.4" }, lines.SkipWhile(text => !text.Contains("Slot 2")).Skip(1).Take(2));
+            Assert.DoesNotContain(lines, text => text.Contains("error") || text.Contains("Slot 1") || text.Contains("not defined"));
+            // The scan of the slots selected the relay again: it is the device found next.
+            Assert.True(device.OpenAndTestConnection());
+            Assert.Equal("relay12", device.Dev.Value);
         }
 
         [Theory]
