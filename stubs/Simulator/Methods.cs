@@ -104,7 +104,7 @@ namespace Simulator
             // Stack and variables; a load or a store (LD, ST) given a block instance reads or writes that block's field.
             Add(Duplicate, FB.Pop, FB.DD);
             Add((program, args) => (Arg(args, 0) is FunctionalBlockInstance ? LoadFromBlock : (Block)Load)(program, args), FB.LD);
-            Add(Load, FB.GetVariable, FB.Maximum, FB.FBInput, FB.None, FB.ScatteredWriting, FB.LOAD_K_INT);
+            Add(Load, FB.GetVariable, FB.Maximum, FB.FBInput, FB.None, FB.LOAD_K_INT);
             Add(Store, FB.StoreVariable, FB.SetVariable, FB.Multiply, FB.Store, FB.INS5, FB.INS10);
             Add((program, args) =>
             {

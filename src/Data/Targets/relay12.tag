@@ -114,6 +114,26 @@
           </AddressOutside>
         </modbusValues>
       </StorageDescription>
+      <StorageDescription>
+        <StorageType>ModbusInput</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
+      </StorageDescription>
+      <StorageDescription>
+        <StorageType>ModbusHolding</StorageType>
+        <Size>128</Size>
+        <modbusValues>
+          <AddressOutside>
+            <AddressRegister>0</AddressRegister>
+            <Count>64</Count>
+          </AddressOutside>
+        </modbusValues>
+      </StorageDescription>
     </StorageDescriptions>
   </Architecture>
   <ServiceVariables>

@@ -289,7 +289,6 @@ namespace Owen.ProgrammableRelay
         DTRIG,
         TimerOn,
         INSERT_NBIT,
-        INS5,
         BCON,
         BTOI,
         BLINK,
@@ -385,7 +384,10 @@ namespace Owen.ProgrammableRelay
 
         /// <summary>The store variable that the compiler writes a line's value to (LDN), and a feedback line's (Register).</summary>
         LDN = StoreVariable,
-        Register = StoreVariable
+        Register = StoreVariable,
+
+        /// <summary>The net writing element's block (INS5), which its property and its variable's references take as scattered writing.</summary>
+        INS5 = ScatteredWriting
     }
 
     /// <summary>Memory area that holds a program variable.</summary>
