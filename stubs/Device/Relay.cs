@@ -40,6 +40,8 @@ namespace RelayDevice
             // The group and number (DEV at 1 and 2) and the version (VER at 1) of the algorithm: none yet, a space as the program writes none.
             foreach (var (parameter, index) in new[] { ("DEV", 1), ("DEV", 2), ("VER", 1) })
                 _parameters[(ParameterFrames.NameHash(parameter), index)] = codePage.GetBytes(" ");
+            // The cycle time (cycl, hundredths of a millisecond): it runs no program, so its cycle is a plain 1 ms.
+            _parameters[(ParameterFrames.NameHash("cycl"), -1)] = new byte[] { 0, 100 };
             Debug = new OnlineDebug(this);
             Inputs = new AnalogInputs(analogInputs, (parameter, index) => ReadParameter(ParameterFrames.NameHash(parameter), index),
                 (parameter, index, value) => WriteParameter(ParameterFrames.NameHash(parameter), index, value));

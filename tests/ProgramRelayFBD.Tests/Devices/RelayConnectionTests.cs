@@ -67,7 +67,7 @@ namespace ProgramRelayFBD.Tests.Devices
             logic.Value = string.Empty;
             Assert.True(device.OpenAndRead(logic));
             Assert.Equal("1", logic.Value);
-            Assert.False(device.OpenAndRead(new Parameter("cycl", typeof(ushort))));
+            Assert.False(device.OpenAndRead(new Parameter("r.err", typeof(ushort))));
 
             // A file written with a password opens only with it: that is how the program tells a device's password.
             await device.WriteFileByModbus(new MemoryStream(Enumerable.Range(0, 150).Select(i => (byte)i).ToArray()), 1, null, "1234", CancellationToken.None);
@@ -179,6 +179,7 @@ namespace ProgramRelayFBD.Tests.Devices
             Assert.Contains(lines, text => text.Contains("Main device"));
             Assert.Contains(string.Format(ProgramRelayFBD.Properties.Resources.DeviceInformationJalmenexDeviceName, relay12.Name), lines);
             Assert.Equal(3, lines.Count(text => text.StartsWith("<b>Algorithm")));
+            Assert.Contains(ProgramRelayFBD.Properties.Resources.String449 + " " + 1f.ToString("F2") + " " + ProgramRelayFBD.Properties.Resources.String199, lines);
             Assert.DoesNotContain(lines, text => text.Contains("error") || text.Contains("Slot") || text.Contains("not defined"));
         }
 
