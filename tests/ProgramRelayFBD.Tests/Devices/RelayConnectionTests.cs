@@ -67,7 +67,7 @@ namespace ProgramRelayFBD.Tests.Devices
             logic.Value = string.Empty;
             Assert.True(device.OpenAndRead(logic));
             Assert.Equal("1", logic.Value);
-            Assert.False(device.OpenAndRead(new Parameter("cycl", typeof(ushort))));
+            Assert.False(device.OpenAndRead(new Parameter("r.err", typeof(ushort))));
 
             // A file written with a password opens only with it: that is how the program tells a device's password.
             await device.WriteFileByModbus(new MemoryStream(Enumerable.Range(0, 150).Select(i => (byte)i).ToArray()), 1, null, "1234", CancellationToken.None);
@@ -180,6 +180,7 @@ namespace ProgramRelayFBD.Tests.Devices
             Assert.Contains(string.Format(ProgramRelayFBD.Properties.Resources.DeviceInformationJalmenexDeviceName, relay12.Name), lines);
             Assert.Equal(3, lines.Count(text => text.StartsWith("<b>Algorithm")));
             Assert.Equal(new[] { "Device name = Extension 8 I/O", "Device version = 3.4" }, lines.SkipWhile(text => !text.Contains("Slot 2")).Skip(1).Take(2));
+            Assert.Contains(ProgramRelayFBD.Properties.Resources.String449 + " " + 1f.ToString("F2") + " " + ProgramRelayFBD.Properties.Resources.String199, lines);
             Assert.DoesNotContain(lines, text => text.Contains("error") || text.Contains("Slot 1") || text.Contains("not defined"));
             // The scan of the slots selected the relay again: it is the device found next.
             Assert.True(device.OpenAndTestConnection());
