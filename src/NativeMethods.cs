@@ -62,7 +62,6 @@ namespace ProgramRelayFBD
                 case VariableType.Dword:
                 case VariableType.Bit32INT:
                 case VariableType.Dint:
-                case VariableType.Integer:
                 case VariableType.UnsignedInteger:
                 case VariableType.U32:
                 case VariableType.Byte:

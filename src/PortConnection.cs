@@ -54,8 +54,8 @@ namespace ProgramRelayFBD
             get => typeLine;
             set
             {
-                // Int, Dword and Float all collapse to Float, so a port given Int that already
-                // holds Float counts as unchanged and the line keeps its colour.
+                // Dword is corrected to Int, so a port given Dword that already holds Int counts
+                // as unchanged and the line keeps its colour.
                 VariableType correctedType = GetCorrectedVaraibleType(value);
                 if (typeLine == correctedType)
                     return;
@@ -205,8 +205,8 @@ namespace ProgramRelayFBD
 
         /// <summary>
         /// A port that PortIsAvailableSpecification accepts takes any type; otherwise Undefined on
-        /// either side matches anything, and e.g. Int against a Float line passes because Int is
-        /// corrected to Float first.
+        /// either side matches anything, and e.g. Dword against an Int line passes because Dword is
+        /// corrected to Int first.
         /// </summary>
         internal bool IsTypeCompatible(VariableType newType)
         {
@@ -233,6 +233,7 @@ namespace ProgramRelayFBD
             {
                 case VariableType.Int:
                 case VariableType.Dword:
+                    return VariableType.Int;
                 case VariableType.Float:
                     return VariableType.Float;
                 case VariableType.Bool:

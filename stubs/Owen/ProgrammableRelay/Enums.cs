@@ -35,8 +35,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Byte,
         [Browsable(false)]
-        Integer,
-        [Browsable(false)]
         UnsignedInteger,
         [Browsable(false)]
         TCNT,
@@ -155,7 +153,7 @@ namespace Owen.ProgrammableRelay
         /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         Auto = Bool,
-        /// <summary>The relay's four-byte unsigned integer, as a constant, an analog value, an integer block's pin and the variables table carry it: other names of <see cref="Int"/>, whose values take the whole uint range and which a line corrects to its number type (<see cref="Dword"/> stays a type of its own, which a line corrects alike).</summary>
+        /// <summary>The relay's four-byte unsigned integer, as a constant, an analog value, an integer block's pin and the variables table carry it, and the line a converter to an integer gives and a converter to a float takes: other names of <see cref="Int"/>, whose values take the whole uint range and which a line keeps (<see cref="Dword"/> stays a type of its own, which a line corrects to <see cref="Int"/>).</summary>
         [Browsable(false)]
         Uint32 = Int,
         [Browsable(false)]
@@ -164,6 +162,8 @@ namespace Owen.ProgrammableRelay
         Bit32UNS = Int,
         [Browsable(false)]
         @int = Int,
+        [Browsable(false)]
+        Integer = Int,
         /// <summary>A constant's floating-point type: another name of <see cref="Float"/>.</summary>
         [Browsable(false)]
         float32 = Float,

@@ -64,7 +64,7 @@ namespace Owen.ProgrammableRelay
                 or VariableType.BooleanVariable or VariableType.Coil or VariableType.DIGITAL => ValueKind.Bool,
             VariableType.Float or VariableType.REAL or VariableType.Real or VariableType.REALTYPE or VariableType.Float32 or VariableType.float32
                 or VariableType.FloatVar or VariableType.FloatingPoint or VariableType.Single or VariableType.FP32 or VariableType.Float4 => ValueKind.Float,
-            VariableType.Integer or VariableType.Int32 or VariableType.INT32 or VariableType.Dint
+            VariableType.Int32 or VariableType.INT32 or VariableType.Dint
                 or VariableType.Signed32Bit or VariableType.SignedInteger or VariableType.Bit32INT => ValueKind.Signed,
             VariableType.Uint16 => ValueKind.Unsigned16,
             _ => ValueKind.Unsigned,

@@ -2,12 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Factories;
+using Owen.ProgrammableRelay.Series200;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using ProgramRelayFBD.DomainLayer.Compilers;
 using ProgramRelayFBD.Factories;
 using Xunit;
 
@@ -16,7 +18,7 @@ namespace ProgramRelayFBD.Tests.Scheme
     /// <summary>
     /// Placing blocks: a block dropped from the library is a copy with parameters of its own; Write to FB takes the block
     /// picked in its Function block drop-down. Wiring: a line whose types differ is refused with the message that names the
-    /// converter block, and the half-drawn wire is taken off.
+    /// converter block, and the half-drawn wire is taken off; an integer joins a converter that takes it.
     /// </summary>
     public class SchemeEditingTests
     {
@@ -74,22 +76,60 @@ namespace ProgramRelayFBD.Tests.Scheme
         }
 
         [Fact]
-        public void ConstantWiredIntoTheToBitConverter_GetsTheConvertersMessage_AndTheWireGoes()
+        public void BitWiredIntoAnIntegerPin_GetsTheConvertersMessage_AndTheWireGoes()
         {
-            var project = ProjectFactory.Create(ShippedDevices.Load("relay12.tag"), new NoNetworkDevices(), null, null, null, null);
+            var project = Relay12();
             using var view = new DrawingView(null, null, project, null, null);
-            // As the element toolbar makes them.
-            var constant = new ElementConstant(int.MaxValue.ToString("#.#E+00", CultureInfo.CurrentCulture), 0);
-            constant.Initialize(null);
             var toBit = ElementToBit.Create(ElementToBit.TitleToBool);
-            project.ActiveLayer.AddChild(constant);
-            project.ActiveLayer.AddChild(toBit);
-            var from = constant.Ports.Nodes.OfType<PortConnection>().Single();
-            var to = toBit.Ports.Nodes.OfType<PortConnection>().First(port => port.TypePort == PortType.Input);
+            var add = Initialized(new ElementAriphmetic("ADD", FB.FbAdd));
+
+            var messages = Wire(project, toBit, add);
+
+            Assert.Contains(messages, text => text.Contains("TO INT"));
+            Assert.Empty(project.ActiveLayer.Nodes.OfType<Connector>());
+        }
+
+        [Fact]
+        public void IntConstantWiredIntoTheToFloatConverter_Joins_AndIsSimulatedAsItsFloat()
+        {
+            var project = Relay12();
+            using var view = new DrawingView(null, null, project, null, null);
+            // As the element toolbar makes it.
+            var constant = new ElementConstant("5", 5);
+            constant.Initialize(null);
+            var toFloat = Initialized(new ElementToFloat(ElementToFloat.TitleToFloat));
+
+            Assert.Empty(Wire(project, constant, toFloat));
+            Assert.Single(project.ActiveLayer.Nodes.OfType<Connector>());
+            // Built as the simulation builds them, the constant pushing its value for the converter.
+            var program = new GeneratorDefault(new DefaultGeneratorParametersFactory(new DeviceDescription()), null,
+                new DetermineVariableStorageByReferences(), false).CreateProgram();
+            constant.Build(program, null!, null!);
+            toFloat.Build(program, null!, null!);
+            Assert.Equal(5f, BitConverter.ToSingle(program.Stack.Pop().Value, 0));
+        }
+
+        private static DrawingDocument Relay12() =>
+            ProjectFactory.Create(ShippedDevices.Load("relay12.tag"), new NoNetworkDevices(), null, null, null, null);
+
+        private static T Initialized<T>(T element) where T : Element
+        {
+            element.Initialize();
+            return element;
+        }
+
+        /// <summary>
+        /// Wires the first output of one element to the first input of another on a viewed scheme, as the user draws it, and
+        /// returns the texts of the messages shown, each answered as the user answers it.
+        /// </summary>
+        private static List<string> Wire(DrawingDocument project, Element source, Element target)
+        {
+            project.ActiveLayer.AddChild(source);
+            project.ActiveLayer.AddChild(target);
+            var from = source.Ports.Nodes.OfType<PortConnection>().First(port => port.TypePort == PortType.Output);
+            var to = target.Ports.Nodes.OfType<PortConnection>().First(port => port.TypePort == PortType.Input);
             var wire = Connector.Factory.Create(new[] { from.Location, to.Location }, from, to, false);
             project.ActiveLayer.AddChild(wire);
-
-            // The message is answered as the user answers it.
             var messages = new List<string>();
             using var answer = new System.Windows.Forms.Timer { Interval = 100 };
             answer.Tick += (sender, args) =>
@@ -102,9 +142,7 @@ namespace ProgramRelayFBD.Tests.Scheme
             };
             answer.Start();
             wire.ConnectTo(from, to);
-
-            Assert.Contains(messages, text => text.Contains("TO FLOAT"));
-            Assert.DoesNotContain(wire, project.ActiveLayer.Nodes.OfType<Connector>());
+            return messages;
         }
     }
 }
