@@ -39,8 +39,6 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         TCNT,
         [Browsable(false)]
-        Единый,
-        [Browsable(false)]
         Конфигурационный,
         [Browsable(false)]
         REALTYPE,
@@ -144,6 +142,9 @@ namespace Owen.ProgrammableRelay
         /// <summary>The type of the empty variable, which leaves the lines of its element untyped: another name of <see cref="Undefined"/>.</summary>
         [Browsable(false)]
         Empty = Undefined,
+        /// <summary>The pin of a Read from FB or Write to FB whose block is not picked yet, which the first line or the picked field types: another name of <see cref="Undefined"/>.</summary>
+        [Browsable(false)]
+        Единый = Undefined,
         /// <summary>A discrete line's type, as two automatic pins are joined with: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         DIGITAL = Bool,

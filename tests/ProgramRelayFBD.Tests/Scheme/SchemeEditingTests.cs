@@ -18,7 +18,8 @@ namespace ProgramRelayFBD.Tests.Scheme
     /// <summary>
     /// Placing blocks: a block dropped from the library is a copy with parameters of its own; Write to FB takes the block
     /// picked in its Function block drop-down. Wiring: a line whose types differ is refused with the message that names the
-    /// converter block, and the half-drawn wire is taken off; an integer joins a converter that takes it.
+    /// converter block, and the half-drawn wire is taken off; an integer joins a converter that takes it, and Read and Write
+    /// to FB join a line before their block is picked.
     /// </summary>
     public class SchemeEditingTests
     {
@@ -107,6 +108,24 @@ namespace ProgramRelayFBD.Tests.Scheme
             constant.Build(program, null!, null!);
             toFloat.Build(program, null!, null!);
             Assert.Equal(5f, BitConverter.ToSingle(program.Stack.Pop().Value, 0));
+        }
+
+        [Fact]
+        public void ReadAndWriteToFbWiredBeforeTheirBlockIsPicked_Join_AndTakeTheBlockPickedThen()
+        {
+            var project = Relay12();
+            using var view = new DrawingView(null, null, project, null, null);
+            var read = ElementLoadFB.Create("Read from FB", FB.Загрузить);
+            var write = ElementStoreFB.Create("Write to FB");
+            var ton = Initialized(new ElementTimerTON("TON", FunctionalBlocksDirector.From<ElementTimerTON>()));
+            project.ActiveLayer.AddChild(ton);
+
+            Assert.Empty(Wire(project, read, ElementToBit.Create(ElementToBit.TitleToBool))
+                .Concat(Wire(project, Initialized(new ElementToFloat(ElementToFloat.TitleToFloat)), write)));
+            Assert.Equal(2, project.ActiveLayer.Nodes.OfType<Connector>().Count());
+            var property = (ElementLoadFB.PropertyElementLoadFB)write.Property;
+            property.ReferenceToElement = ton;
+            Assert.Same(ton, property.ReferenceToElement);
         }
 
         private static DrawingDocument Relay12() =>
