@@ -35,13 +35,9 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Byte,
         [Browsable(false)]
-        Integer,
-        [Browsable(false)]
         UnsignedInteger,
         [Browsable(false)]
         TCNT,
-        [Browsable(false)]
-        Единый,
         [Browsable(false)]
         Конфигурационный,
         [Browsable(false)]
@@ -146,6 +142,9 @@ namespace Owen.ProgrammableRelay
         /// <summary>The type of the empty variable, which leaves the lines of its element untyped: another name of <see cref="Undefined"/>.</summary>
         [Browsable(false)]
         Empty = Undefined,
+        /// <summary>The pin of a Read from FB or Write to FB whose block is not picked yet, which the first line or the picked field types: another name of <see cref="Undefined"/>.</summary>
+        [Browsable(false)]
+        Единый = Undefined,
         /// <summary>A discrete line's type, as two automatic pins are joined with: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         DIGITAL = Bool,
@@ -155,7 +154,7 @@ namespace Owen.ProgrammableRelay
         /// <summary>The type a new variable of the variables table takes: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         Auto = Bool,
-        /// <summary>The relay's four-byte unsigned integer, as a constant, an analog value, an integer block's pin and the variables table carry it: other names of <see cref="Int"/>, whose values take the whole uint range and which a line corrects to its number type (<see cref="Dword"/> stays a type of its own, which a line corrects alike).</summary>
+        /// <summary>The relay's four-byte unsigned integer, as a constant, an analog value, an integer block's pin and the variables table carry it, and the line a converter to an integer gives and a converter to a float takes: other names of <see cref="Int"/>, whose values take the whole uint range and which a line keeps (<see cref="Dword"/> stays a type of its own, which a line corrects to <see cref="Int"/>).</summary>
         [Browsable(false)]
         Uint32 = Int,
         [Browsable(false)]
@@ -164,6 +163,8 @@ namespace Owen.ProgrammableRelay
         Bit32UNS = Int,
         [Browsable(false)]
         @int = Int,
+        [Browsable(false)]
+        Integer = Int,
         /// <summary>A constant's floating-point type: another name of <see cref="Float"/>.</summary>
         [Browsable(false)]
         float32 = Float,
