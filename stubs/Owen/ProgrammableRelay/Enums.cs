@@ -19,8 +19,6 @@ namespace Owen.ProgrammableRelay
         [BrowsableString]
         String,
         [Browsable(false)]
-        None,
-        [Browsable(false)]
         REAL,
         [Browsable(false)]
         Bit32INT,
@@ -146,6 +144,9 @@ namespace Owen.ProgrammableRelay
         /// <summary>The type of the empty variable, which leaves the lines of its element untyped: another name of <see cref="Undefined"/>.</summary>
         [Browsable(false)]
         Empty = Undefined,
+        /// <summary>The empty variable's type as the net elements check it (they convert no default value to it and hide their type row) and a variable picker's lack of a preferred type: another name of <see cref="Undefined"/>.</summary>
+        [Browsable(false)]
+        None = Undefined,
         /// <summary>A discrete line's type, as two automatic pins are joined with: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         DIGITAL = Bool,
