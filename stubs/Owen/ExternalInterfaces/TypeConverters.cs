@@ -101,7 +101,8 @@ namespace Owen.ExternalInterfaces
         /// <summary>The display name of one value of an enum.</summary>
         public static string GetDisplayName(Enum value)
         {
-            var field = value.GetType().GetField(value.ToString(), BindingFlags.Public | BindingFlags.Static);
+            // A value under several names is shown by the first one declared: Enum.ToString may give any of them, an alias too.
+            var field = value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(item => value.Equals(item.GetValue(null)));
             if (field == null)
             {
                 return value.ToString();
@@ -111,7 +112,7 @@ namespace Owen.ExternalInterfaces
             {
                 return description.Description;
             }
-            return field.GetCustomAttribute<DisplayNameAttribute>()?.DisplayName ?? value.ToString();
+            return field.GetCustomAttribute<DisplayNameAttribute>()?.DisplayName ?? field.Name;
         }
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
@@ -151,9 +152,9 @@ namespace Owen.ExternalInterfaces.TypeConverters
 
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
-            return new StandardValuesCollection(Enum.GetValues(EnumType).Cast<object>()
-                .Where(item => EnumType.GetField(item.ToString())?.GetCustomAttribute<BrowsableAttribute>()?.Browsable != false)
-                .ToArray());
+            return new StandardValuesCollection(EnumType.GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(field => field.GetCustomAttribute<BrowsableAttribute>()?.Browsable != false)
+                .Select(field => field.GetValue(null)).ToArray());
         }
     }
 

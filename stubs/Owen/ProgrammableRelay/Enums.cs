@@ -4,7 +4,8 @@ using Owen.ProgrammableRelay.Attributes;
 
 namespace Owen.ProgrammableRelay
 {
-    /// <summary>Type of a program variable; the variable table offers the members not marked [Browsable(false)].</summary>
+    /// <summary>Type of a program variable; the variable table offers the members not marked [Browsable(false)], and a type shows by its display name.</summary>
+    [TypeConverter(typeof(Owen.ExternalInterfaces.EnumTypeConverter))]
     public enum VariableType
     {
         /// <summary>A bit: the discrete type, which a pin built with the default type carries.</summary>
@@ -12,7 +13,8 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         FunctionBlock,
         Int,
-        [Browsable(false)]
+        /// <summary>A network or remote variable's integer, which the master page's type column and the variables' export name Int.</summary>
+        [Browsable(false), Description("Int")]
         Dword,
         [BrowsableFloat]
         Float,

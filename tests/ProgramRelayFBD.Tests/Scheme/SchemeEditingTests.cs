@@ -15,8 +15,8 @@ namespace ProgramRelayFBD.Tests.Scheme
 {
     /// <summary>
     /// Placing blocks: a block dropped from the library is a copy with parameters of its own; Write to FB takes the block
-    /// picked in its Function block drop-down. Wiring: a line whose types differ is refused with the message that names the
-    /// converter block, and the half-drawn wire is taken off.
+    /// picked in its Function block drop-down; a constant's value type is picked and shown by its name. Wiring: a line
+    /// whose types differ is refused with the message that names the converter block, and the half-drawn wire is taken off.
     /// </summary>
     public class SchemeEditingTests
     {
@@ -71,6 +71,26 @@ namespace ProgramRelayFBD.Tests.Scheme
             public void CloseDropDown() { }
 
             public DialogResult ShowDialog(Form dialog) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void ConstantsValueType_IsPickedFromTheTypesByTheirNames_AndShownByThem()
+        {
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay12.tag"), new NoNetworkDevices(), null, null, null, null);
+            var constant = new ElementConstant("0", 0);
+            constant.Initialize(null);
+            project.ActiveLayer.AddChild(constant);
+            // The property grid's row (the main window's grid wraps it): its drop-down, and the name picked in it.
+            var row = TypeDescriptor.GetProperties(constant.Property, true)[nameof(ElementConstant.PropertyElementConstant.ValueType)];
+            Assert.Equal(new[] { "Bool", "Int", "Float", "String" }, row.Converter.GetStandardValues().Cast<object>().Select(row.Converter.ConvertToString));
+            foreach (var name in new[] { "Bool", "Float" })
+            {
+                row.SetValue(constant.Property, row.Converter.ConvertFromString(name));
+                Assert.Equal(name, row.Converter.ConvertToString(row.GetValue(constant.Property)));
+            }
+            // The watch list's Type column, as a master variable's integer is shown there and in its page.
+            var watched = TypeDescriptor.GetProperties(typeof(Presenters.VariableViewModel))[nameof(Presenters.VariableViewModel.VariableType)];
+            Assert.Equal("Int", watched.Converter.ConvertToString(VariableType.VT_UINT16));
         }
 
         [Fact]
