@@ -4,7 +4,8 @@ using Owen.ProgrammableRelay.Attributes;
 
 namespace Owen.ProgrammableRelay
 {
-    /// <summary>Type of a program variable; the variable table offers the members not marked [Browsable(false)].</summary>
+    /// <summary>Type of a program variable; the variable table offers the members not marked [Browsable(false)], and a type shows by its display name.</summary>
+    [TypeConverter(typeof(Owen.ExternalInterfaces.EnumTypeConverter))]
     public enum VariableType
     {
         /// <summary>A bit: the discrete type, which a pin built with the default type carries.</summary>
@@ -12,14 +13,13 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         FunctionBlock,
         Int,
-        [Browsable(false)]
+        /// <summary>A network or remote variable's integer, which the master page's type column and the variables' export name Int.</summary>
+        [Browsable(false), Description("Int")]
         Dword,
         [BrowsableFloat]
         Float,
         [BrowsableString]
         String,
-        [Browsable(false)]
-        None,
         [Browsable(false)]
         REAL,
         [Browsable(false)]
@@ -145,6 +145,9 @@ namespace Owen.ProgrammableRelay
         /// <summary>The pin of a Read from FB or Write to FB whose block is not picked yet, which the first line or the picked field types: another name of <see cref="Undefined"/>.</summary>
         [Browsable(false)]
         Единый = Undefined,
+        /// <summary>The empty variable's type as the net elements check it (they convert no default value to it and hide their type row) and a variable picker's lack of a preferred type: another name of <see cref="Undefined"/>.</summary>
+        [Browsable(false)]
+        None = Undefined,
         /// <summary>A discrete line's type, as two automatic pins are joined with: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         DIGITAL = Bool,

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Nevron.Diagram;
 using AQteck.InterfaceRs485.Models;
 using Owen.ExternalInterfaces;
+using Owen.ExternalInterfaces.History;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Helper;
 using Owen.ProgrammableRelay.ModbusDefinitions;
@@ -27,8 +28,9 @@ namespace ProgramRelayFBD.Tests.Scheme
     /// <summary>
     /// The net reading and net writing elements of a network variable (one that the relay gives a master on its RS-485
     /// line), dropped on the scheme, fit only a relay with the network areas, and the compiler's check of the areas takes
-    /// the variable's register within them and refuses one past them. The relay's compiler builds a scheme that reads one
-    /// network variable and writes another, the description's Modbus areas holding their registers.
+    /// the variable's register within them and refuses one past them; a drop of one is undone and redone. The relay's
+    /// compiler builds a scheme that reads one network variable and writes another, the description's Modbus areas holding
+    /// their registers.
     /// </summary>
     public class NetworkElementsTests
     {
@@ -36,14 +38,8 @@ namespace ProgramRelayFBD.Tests.Scheme
         public void NetReadingAndWritingOfANetworkVariable_PassTheChecksOfTheCompilerOnRelay12Only()
         {
             DeviceDescription relay8 = ShippedDevices.Load("relay8.tag"), relay12 = ShippedDevices.Load("relay12.tag");
-            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
-            var device = NewRelayOnItsLine();
-            var model = device.CreateVariableModel(VariableType.Int);
-            model.Name = "net";
-            model.Register = 63;
-            var variable = new NetworkVariableInfo(model, project.UniqueId);
-            model.VariableId = variable.UniqueId;
-            project.ManagerInfoVariables.Add(variable);
+            var (project, variable) = Relay12WithNetworkVariable(relay12);
+            var model = variable.VariableModel;
             var check = new SeparatedNetStorageVariableCheckRule(relay12.Architecture.GetNetworkDescriptions());
 
             foreach (var asOutput in new[] { false, true })
@@ -105,6 +101,43 @@ namespace ProgramRelayFBD.Tests.Scheme
             // The variable read is the master's to write (its input area), the one written the master's to read (holding).
             Assert.Equal(new[] { StorageType.NetworkReading, StorageType.NetworkWriting },
                 elements.Select(element => ((BaseVariableInfo)element.GetVariableDescriptors().Single()).GetRealVariable(item!.Program).Template.StorageType).ToArray());
+        }
+
+        [Fact]
+        public void DropOfANetworkVariable_IsUndoneAndRedone()
+        {
+            foreach (var asOutput in new[] { false, true })
+            {
+                var (project, variable) = Relay12WithNetworkVariable(ShippedDevices.Load("relay12.tag"));
+                var history = (HistoryManager)project.GetServiceOfType(typeof(HistoryManager));
+                // As the main window hands the document's inserted nodes to it.
+                project.EventSinkService.NodeInserted += args => _ = project.HandleNodeInsertedEvent(args.Child, null);
+                // As a drop makes it: one step of the history, the element first, then its variable.
+                history.StartTransaction(new GroupAction("Insert Element", project));
+                var element = (ElementNetReading)VariableElementFactory.Instance.CreateElementByVariableInfo(variable, asOutput);
+                project.ActiveLayer.AddChild(element);
+                ((IVariableDescriptorContainer)element).SetVariableDescriptor(null, variable);
+                history.Commit();
+
+                history.Undo();
+                Assert.Empty(project.ActiveLayer.Nodes.OfType<ElementNetReading>());
+                history.Redo();
+                Assert.Same(element, project.ActiveLayer.Nodes.OfType<ElementNetReading>().Single());
+                Assert.Same(variable, ((ElementNetReading.PropertyElementNet)element.Property).VariableDescriptor);
+            }
+        }
+
+        /// <summary>A Relay 12 project with a network variable of its own device, as the variables table makes it.</summary>
+        private static (DrawingDocument, NetworkVariableInfo) Relay12WithNetworkVariable(DeviceDescription relay12)
+        {
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var model = NewRelayOnItsLine().CreateVariableModel(VariableType.Int);
+            model.Name = "net";
+            model.Register = 63;
+            var variable = new NetworkVariableInfo(model, project.UniqueId);
+            model.VariableId = variable.UniqueId;
+            project.ManagerInfoVariables.Add(variable);
+            return (project, variable);
         }
 
         /// <summary>The relay on the RS-485 line on which it answers a master.</summary>
