@@ -127,7 +127,7 @@ namespace SettingsModules
                     row.Cells[2].Value = KeptValue(Section(row));
             }
 
-            /// <summary>The values read are shown and kept as the container's changes.</summary>
+            /// <summary>The values read are shown; those that differ from the values kept become the container's changes.</summary>
             public override string UpdateFromParameters()
             {
                 foreach (var row in _grid.Rows.Cast<DataGridViewRow>())
@@ -159,10 +159,13 @@ namespace SettingsModules
                 return _grid = grid;
             }
 
-            /// <summary>Keeps the row's value as a change of the container, when it is within its descriptor's limits.</summary>
+            /// <summary>
+            /// Keeps the row's value as a change of the container, when it is within its descriptor's limits and differs from the value kept
+            /// (the container's change or else its default).
+            /// </summary>
             private void Store(DataGridViewRow row)
             {
-                if (!IsInRange(row))
+                if (!IsInRange(row) || Convert.ToString(row.Cells[2].Value) == KeptValue(Section(row)))
                     return;
                 ConcatenateNodeValues(new DescriptionNodeValue((int)row.Cells[1].Value, ValueProperty, Convert.ToString(row.Cells[2].Value)));
                 IsModified = true;

@@ -156,7 +156,7 @@ namespace ProgramRelayFBD.Tests.Containers
         }
 
         [Fact]
-        public async Task DeviceSettings_ReadTheSettingsOfTheWrittenProgram_AndRefuseAValueOutOfItsRange()
+        public async Task DeviceSettings_ReadTheSettingsOfTheWrittenProgram_KeepOnlyTheChangedOnes_AndRefuseAValueOutOfItsRange()
         {
             _controller.Deploy();
             var description = _controller.GetDeviceDescription();
@@ -179,16 +179,19 @@ namespace ProgramRelayFBD.Tests.Containers
             await new WriteFileByModbusService(description).WriteFile(new MemoryStream(prgFile.Data), 0xFFF0, null, string.Empty, device, CancellationToken.None);
             await new WriteFileByModbusService(description).RebootDevice(string.Empty, device, CancellationToken.None);
 
-            // The page of the settings container, made by the module that the settings load from InputOutputModules.
+            // The page of the settings container, made by the module that the settings load from InputOutputModules, with the program's host of a new
+            // project's settings, as File > New makes them.
             using var modules = new System.ComponentModel.Composition.Hosting.CompositionContainer(
                 new System.ComponentModel.Composition.Hosting.DirectoryCatalog(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InputOutputModules")));
             var module = (IModelFactory)modules.GetExports<Owen.ExternalInterfaces.Interfaces.IModule, IExportMetadata>().Single(item => item.Metadata.ModuleName == family.ContainerParametersModuleName).Value;
-            var host = WindowStandIn.Create<Owen.ExternalInterfaces.Interfaces.IParametersContainerModuleHost>(new Dictionary<string, object>
-            {
-                ["GetSupportedContainerDescriptorFileNames"] = new[] { Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, family.BaseDirectory, "settings.cnt") },
-                ["LoadStoreModels"] = Array.Empty<IModelInfo>()
-            });
-            var parameters = module.CreateModel(new Owen.ExternalInterfaces.BoundaryObjects.DeviceInstanceInfo(Guid.NewGuid(), -1));
+            var projectSettings = new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository();
+            var project = ProjectFactory.Create(description, new NoNetworkDevices(), null, null, null, projectSettings);
+            foreach (var model in new ModelInfoCollectionBuilder(description).AddContainersVer2DeviceModel(project).Build())
+                projectSettings.Add(model);
+            var host = new ContainerParametersHost(new NoMessages(), description, project.ManagerInfoVariables, null!, null!, null!, projectSettings,
+                new LinkerDescriptionItemRepository(files, family), new ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters.ContainerTemplateRepository(files));
+            var deviceId = projectSettings.GetMainDeviceInstance().UniqueId;
+            var parameters = module.CreateModel(new Owen.ExternalInterfaces.BoundaryObjects.DeviceInstanceInfo(deviceId, -1));
             parameters.CreateNodeContainer(host);
             using var page = parameters.GetModelChildren().Single().CreateNodeContainer(host);
             var cycleTime = ((System.Windows.Forms.DataGridView)page.Content).Rows[0].Cells[2];
@@ -203,6 +206,9 @@ namespace ProgramRelayFBD.Tests.Containers
                 System.Windows.Forms.Application.DoEvents();
             Assert.Null(read.Exception);
             Assert.Equal("300", cycleTime.Value);
+            // Only the value that differs from its default became a change of the project: the address read back is its default.
+            Assert.Equal(new[] { "4096=300" }, host.LoadStoreModels(deviceId).OfType<Owen.DeviceContainersVer2.IContainerModel>()
+                .SelectMany(item => item.GetValues()).Select(item => $"{item.ParameterId}={item.Value}"));
 
             cycleTime.Value = "5000";
             Assert.False(page.ValidateData().IsSuccessful);
