@@ -1,6 +1,7 @@
 // Stand-in for the maker's settings modules: the model and the tree node of a view of the device's settings.
 using System.ComponentModel.Composition;
 using System.Drawing;
+using System.Security.Cryptography;
 using System.Windows.Forms;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
@@ -35,6 +36,11 @@ namespace SettingsModules
                 await action();
                 if (done != null)
                     host.ShowMessage(done, MessageBoxButtons.OK, null);
+            }
+            catch (CryptographicException)
+            {
+                // The program refuses a wrong password with the exception alone, without a text: the view names it in the program's words.
+                host.ShowMessage(ResourceText.Get("WrongPassword"), MessageBoxButtons.OK, OwenSystemImages.Exclamation);
             }
             catch (Exception exception)
             {

@@ -9,7 +9,7 @@ namespace Owen.ExternalInterfaces
     /// Finds a text by its resource name in the string resources (Properties.Resources) of the loaded assemblies:
     /// the program's own first, then the libraries'. A name found nowhere is shown as it is.
     /// </summary>
-    internal static class ResourceText
+    public static class ResourceText
     {
         private static readonly object Sync = new object();
         private static List<ResourceManager> _managers;
