@@ -33,8 +33,9 @@ namespace ProgramRelayFBD.Tests.Containers
     /// <summary>
     /// The controller shipped as a device packet (BinPackets beside the program, put in the user's data at the start) is
     /// found as a packet target and deploys its utilities; against the relay's stand-in playing it, the program writes its
-    /// program (stop command, the program builder's file, restart) and its firmware, reads its information, sets its password,
-    /// reads and writes its clock through the hosts of the device settings and reads the settings its program holds; a changed
+    /// program (stop command, the program builder's file, restart) and its firmware, reads its information, sets its password (a
+    /// wrong old one is refused in the program's words), reads and writes its clock through the hosts of the device settings and reads the
+    /// settings its program holds (only those that differ from their defaults become changes of the project); a changed
     /// setting of a project is checked as it opens; its Modbus master takes a slave device and a variable of it, which the
     /// project's variables then hold and a program builds reading; a variable of each type of the master's page goes on the
     /// scheme, reopens and is requested by the master with its bit or registers; a program that reads one and writes another
@@ -139,11 +140,29 @@ namespace ProgramRelayFBD.Tests.Containers
             using var device = new Device { PortName = line.ProgramEnd };
             Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
 
+            var messages = new ShownMessages();
             var password = new PasswordContainerHost(description, device,
-                new CheckDevicePasswordService(new DevicesPasswordRepository(), null!, new WriteFileByModbusService(description)), new NoMessages());
+                new CheckDevicePasswordService(new DevicesPasswordRepository(), null!, new WriteFileByModbusService(description)), messages);
             Assert.True(await password.IsNotPasswordProtected(CancellationToken.None));
-            // Before any password is set, a wrong old one is refused too.
-            await Assert.ThrowsAsync<System.Security.Cryptography.CryptographicException>(() => password.SetNewPasswordForDevice("1234", "4321", CancellationToken.None));
+            // Before any password is set, a wrong old one is refused too: the page of the password, made by the module that the settings load
+            // from InputOutputModules, says so in the program's words.
+            var context = SynchronizationContext.Current;
+            using (var posts = new PostsToThisThread())
+            using (var modules = new System.ComponentModel.Composition.Hosting.CompositionContainer(
+                new System.ComponentModel.Composition.Hosting.DirectoryCatalog(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InputOutputModules"))))
+            using (var page = ((IModelFactory)modules.GetExports<IModule, IExportMetadata>().Single(item => item.Metadata.ModuleName == "PasswordView").Value)
+                .CreateModel(new Owen.ExternalInterfaces.BoundaryObjects.DeviceInfo(-1)).CreateNodeContainer(password))
+            using (var form = new System.Windows.Forms.Form { Controls = { page.Content } })
+            {
+                form.Show();
+                var boxes = page.Content.Controls.OfType<System.Windows.Forms.TextBox>().ToList();
+                (boxes[0].Text, boxes[1].Text) = ("4321", "1234");
+                page.Content.Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
+                while (messages.Count == 0)
+                    System.Windows.Forms.Application.DoEvents();
+            }
+            SynchronizationContext.SetSynchronizationContext(context);
+            Assert.Equal(ProgramRelayFBD.Properties.Resources.WrongPassword, Assert.Single(messages));
             await password.SetNewPasswordForDevice("1234", string.Empty, CancellationToken.None);
             Assert.False(await password.IsNotPasswordProtected(CancellationToken.None));
             Assert.True(await device.IsPasswordMatch("1234", CancellationToken.None));
@@ -156,7 +175,7 @@ namespace ProgramRelayFBD.Tests.Containers
         }
 
         [Fact]
-        public async Task DeviceSettings_ReadTheSettingsOfTheWrittenProgram_AndRefuseAValueOutOfItsRange()
+        public async Task DeviceSettings_ReadTheSettingsOfTheWrittenProgram_KeepOnlyTheChangedOnes_AndRefuseAValueOutOfItsRange()
         {
             _controller.Deploy();
             var description = _controller.GetDeviceDescription();
@@ -179,16 +198,19 @@ namespace ProgramRelayFBD.Tests.Containers
             await new WriteFileByModbusService(description).WriteFile(new MemoryStream(prgFile.Data), 0xFFF0, null, string.Empty, device, CancellationToken.None);
             await new WriteFileByModbusService(description).RebootDevice(string.Empty, device, CancellationToken.None);
 
-            // The page of the settings container, made by the module that the settings load from InputOutputModules.
+            // The page of the settings container, made by the module that the settings load from InputOutputModules, with the program's host of a new
+            // project's settings, as File > New makes them.
             using var modules = new System.ComponentModel.Composition.Hosting.CompositionContainer(
                 new System.ComponentModel.Composition.Hosting.DirectoryCatalog(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InputOutputModules")));
             var module = (IModelFactory)modules.GetExports<Owen.ExternalInterfaces.Interfaces.IModule, IExportMetadata>().Single(item => item.Metadata.ModuleName == family.ContainerParametersModuleName).Value;
-            var host = WindowStandIn.Create<Owen.ExternalInterfaces.Interfaces.IParametersContainerModuleHost>(new Dictionary<string, object>
-            {
-                ["GetSupportedContainerDescriptorFileNames"] = new[] { Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, family.BaseDirectory, "settings.cnt") },
-                ["LoadStoreModels"] = Array.Empty<IModelInfo>()
-            });
-            var parameters = module.CreateModel(new Owen.ExternalInterfaces.BoundaryObjects.DeviceInstanceInfo(Guid.NewGuid(), -1));
+            var projectSettings = new ProgramRelayFBD.InfrastructureLayer.Adapters.ProjectSettingsModelRepository();
+            var project = ProjectFactory.Create(description, new NoNetworkDevices(), null, null, null, projectSettings);
+            foreach (var model in new ModelInfoCollectionBuilder(description).AddContainersVer2DeviceModel(project).Build())
+                projectSettings.Add(model);
+            var host = new ContainerParametersHost(new NoMessages(), description, project.ManagerInfoVariables, null!, null!, null!, projectSettings,
+                new LinkerDescriptionItemRepository(files, family), new ProgramRelayFBD.InfrastructureLayer.ContainersVer2.Adapters.ContainerTemplateRepository(files));
+            var deviceId = projectSettings.GetMainDeviceInstance().UniqueId;
+            var parameters = module.CreateModel(new Owen.ExternalInterfaces.BoundaryObjects.DeviceInstanceInfo(deviceId, -1));
             parameters.CreateNodeContainer(host);
             using var page = parameters.GetModelChildren().Single().CreateNodeContainer(host);
             var cycleTime = ((System.Windows.Forms.DataGridView)page.Content).Rows[0].Cells[2];
@@ -203,6 +225,9 @@ namespace ProgramRelayFBD.Tests.Containers
                 System.Windows.Forms.Application.DoEvents();
             Assert.Null(read.Exception);
             Assert.Equal("300", cycleTime.Value);
+            // Only the value that differs from its default became a change of the project: the address read back is its default.
+            Assert.Equal(new[] { "4096=300" }, host.LoadStoreModels(deviceId).OfType<Owen.DeviceContainersVer2.IContainerModel>()
+                .SelectMany(item => item.GetValues()).Select(item => $"{item.ParameterId}={item.Value}"));
 
             cycleTime.Value = "5000";
             Assert.False(page.ValidateData().IsSuccessful);
@@ -448,6 +473,21 @@ namespace ProgramRelayFBD.Tests.Containers
             public void StartMarqueeProgress() { }
 
             public void Dispose() { }
+        }
+
+        /// <summary>The messages the hosts show.</summary>
+        private sealed class ShownMessages : List<string>, IShowingMessage
+        {
+            public System.Windows.Forms.DialogResult ShowMessage(string text, System.Windows.Forms.MessageBoxButtons buttons, System.Drawing.Image image,
+                System.Windows.Forms.IWin32Window? owner = null, AQteck.MessageBox.IHyperLinkProcessor? hyperLinkProcessor = null)
+            {
+                Add(text);
+                return System.Windows.Forms.DialogResult.OK;
+            }
+
+            public void ShowNotification(string title, string message, System.Drawing.Image image) => Add(message);
+
+            public void ShowErrorMessageWithDetails(Exception exception, System.Windows.Forms.IWin32Window? owner = null) => Add(exception.Message);
         }
 
         /// <summary>The hosts' messages: none is expected.</summary>
