@@ -39,8 +39,8 @@ namespace ProgramRelayFBD
             
             // The argument must be a ValuePropertyClock, or the cast throws.
             this.value = (ValuePropertyClock)value;
-            // The mask is inverted: a set bit means the field is not used, so a box is checked
-            // when its bit is clear.
+            // A set bit means the field is used, so a box is checked (its field ignored) when its
+            // bit is clear.
             checkUseSec.Checked = (Value.Mask & ValuePropertyClock.UseMask.second) == 0;
             checkUseMin.Checked = (Value.Mask & ValuePropertyClock.UseMask.minute) == 0;
             checkUseHour.Checked = (Value.Mask & ValuePropertyClock.UseMask.hour) == 0;

@@ -41,8 +41,11 @@ namespace Owen.ExternalInterfaces
             }
             if (!accepted)
             {
+                var min = Read(holder, "MinValue");
+                var max = Read(holder, "MaxValue");
+                // A holder without a range (a clock's time) names none.
                 throw new ArgumentOutOfRangeException(nameof(value), text,
-                    string.Format(Properties.Resources.RangeError, Read(holder, "MinValue"), Read(holder, "MaxValue")));
+                    min == null && max == null ? string.Empty : string.Format(Properties.Resources.RangeError, min, max));
             }
             return holder;
         }

@@ -61,7 +61,8 @@ namespace ProgramRelayFBD.Tests.Presentation
             Assert.Null(error);
             Assert.Contains(messages, message => message.Contains("TON") && message.Contains("3000"));
             OnForm(() => form.Presenter.SwitchSimulationMode(form)).Wait(TimeSpan.FromMinutes(1));
-            // A clock block's time set in its property's drop-down is the block's once the drop-down closes.
+            // A clock block's time set in its property's drop-down is the block's once the drop-down closes, and the box that
+            // says it ignores the seconds does: they show as "--".
             var set = new DateTime(2026, 12, 13, 8, 30, 0);
             var timeOn = OnForm(() =>
             {
@@ -70,9 +71,10 @@ namespace ProgramRelayFBD.Tests.Presentation
                 var property = ((ElementClock.PropertyElementClock)clock.Property).TimeOn;
                 var dropDown = new DropDown(set);
                 new ClockEditor().EditValue(dropDown, dropDown, property);
-                return property.Date;
+                return (property.Date, Shown: property.ToString());
             });
-            Assert.Equal(set, timeOn);
+            Assert.Equal(set, timeOn.Date);
+            Assert.EndsWith(":--", timeOn.Shown);
             // The watch list's third column shows each variable's type, and is headed so.
             var typeHeader = OnForm(() => form.Presenter.CreateVariablesWatchView(view).Controls.OfType<DataGridView>().Single()
                 .Columns.Cast<DataGridViewColumn>().Single(column => column.DataPropertyName == "VariableType").HeaderText);
@@ -100,8 +102,8 @@ namespace ProgramRelayFBD.Tests.Presentation
         }
 
         /// <summary>
-        /// The property grid's drop-down as Mono's closes it: the user sets the date and time in the editor's control, and
-        /// the control does not see its focus leave.
+        /// The property grid's drop-down as Mono's closes it: the user sets the date and time in the editor's control and
+        /// ticks the seconds off, and the control does not see its focus leave.
         /// </summary>
         private sealed class DropDown : ITypeDescriptorContext, IWindowsFormsEditorService
         {
@@ -113,6 +115,7 @@ namespace ProgramRelayFBD.Tests.Presentation
             {
                 ((DateTimePicker)control.Controls["datePicker"]).Value = _set;
                 ((DateTimePicker)control.Controls["timePicker"]).Value = _set;
+                control.Controls.OfType<CheckBox>().Single(box => box.Text == "Ignore seconds").Checked = true;
             }
 
             public void CloseDropDown() { }
