@@ -127,7 +127,6 @@ namespace Owen.ExternalInterfaces
 
             private static Control CreateText(string text, Action<string> openLink)
             {
-                var label = new LinkLabel { AutoSize = true, MaximumSize = new Size(480, 0) };
                 var plain = new System.Text.StringBuilder();
                 var links = new List<(int Start, int Length, string Target)>();
                 var position = 0;
@@ -140,7 +139,17 @@ namespace Owen.ExternalInterfaces
                     position = match.Index + match.Length;
                 }
                 plain.Append(text.Substring(position).FromHtml());
-                label.Text = plain.ToString();
+                // Mono's link label measures each line of its text and each end of a link as a range, and GDI+ takes
+                // at most 32 ranges: a text without links, or one too long for that, goes into a plain label.
+                if (links.Count == 0 || plain.ToString().Split('\n').Length + 2 * links.Count > 32)
+                {
+                    var shown = new Label { AutoSize = true, MaximumSize = new Size(480, 0), Text = plain.ToString() };
+                    // A text taller than half the screen scrolls in a box, so that the buttons stay on the screen.
+                    var height = Screen.PrimaryScreen.WorkingArea.Height / 2;
+                    return shown.GetPreferredSize(new Size(480, 0)).Height <= height ? shown
+                        : new TextBox { Text = shown.Text, Multiline = true, ReadOnly = true, TabStop = false, ScrollBars = ScrollBars.Vertical, Width = 480, Height = height };
+                }
+                var label = new LinkLabel { AutoSize = true, MaximumSize = new Size(480, 0), Text = plain.ToString() };
                 label.Links.Clear();
                 foreach (var (start, length, target) in links)
                 {
