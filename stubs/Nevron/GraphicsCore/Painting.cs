@@ -60,7 +60,22 @@ namespace Nevron.GraphicsCore
             InDeviceUnits(style, (font, scale) =>
             {
                 rect = new RectangleF(rect.X * scale, rect.Y * scale, rect.Width * scale, rect.Height * scale);
-                if (rect.Width <= 0 || rect.Height <= 0) g.DrawString(text, font, brush, rect.Location);
+                // Mono measures a line lower than it draws it, and draws digits at the very top of the line, so those of a
+                // box sized to one measured line (a value box) were cut by its top: such a line is scaled to the box and
+                // its outline drawn inside it, as far from the sides as from the top where the box is wide enough.
+                var line = font.GetHeight(g);
+                if (rect.Height > 0 && rect.Height < line && text.IndexOf('\n') < 0)
+                {
+                    using var path = new GraphicsPath();
+                    path.AddString(text, font.FontFamily, (int)font.Style, font.Size * rect.Height / line, rect, format);
+                    var ink = path.GetBounds();
+                    var margin = (rect.Height - ink.Height) / 2f;
+                    var dx = rect.Width - ink.Width < 2f * margin ? rect.X + (rect.Width - ink.Width) / 2f - ink.X
+                        : Math.Min(Math.Max(0f, rect.Left + margin - ink.Left), rect.Right - margin - ink.Right);
+                    using (var move = new Matrix()) { move.Translate(dx, rect.Y + margin - ink.Y); path.Transform(move); }
+                    g.FillPath(brush, path);
+                }
+                else if (rect.Width <= 0 || rect.Height <= 0) g.DrawString(text, font, brush, rect.Location);
                 else g.DrawString(text, font, brush, rect, format);
                 return SizeF.Empty;
             });
