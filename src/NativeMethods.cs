@@ -56,7 +56,6 @@ namespace ProgramRelayFBD
             switch (variableType)
             {
                 case VariableType.Float:
-                case VariableType.REAL:
                     return ColorFloat;
                 case VariableType.Int:
                 case VariableType.Dword:

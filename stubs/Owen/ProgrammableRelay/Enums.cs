@@ -21,8 +21,6 @@ namespace Owen.ProgrammableRelay
         [BrowsableString]
         String,
         [Browsable(false)]
-        REAL,
-        [Browsable(false)]
         Bit32INT,
         [Browsable(false)]
         Local,
@@ -40,8 +38,6 @@ namespace Owen.ProgrammableRelay
         TCNT,
         [Browsable(false)]
         Конфигурационный,
-        [Browsable(false)]
-        REALTYPE,
         [Browsable(false)]
         NotSet,
         [Browsable(false)]
@@ -61,15 +57,11 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Unsigned32Bit,
         [Browsable(false)]
-        Single,
-        [Browsable(false)]
         META_VOID,
         [Browsable(false)]
         Enum,
         [Browsable(false)]
         Int32,
-        [Browsable(false)]
-        Float4,
         [Browsable(false)]
         Type5,
         [Browsable(false)]
@@ -83,11 +75,7 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         Binary,
         [Browsable(false)]
-        FP32,
-        [Browsable(false)]
         SignedByte,
-        [Browsable(false)]
-        Float32,
         [Browsable(false)]
         BitMaskArray,
         [Browsable(false)]
@@ -171,6 +159,23 @@ namespace Owen.ProgrammableRelay
         /// <summary>A constant's floating-point type: another name of <see cref="Float"/>.</summary>
         [Browsable(false)]
         float32 = Float,
+        /// <summary>
+        /// The float as the float blocks type their pins (RANGE_*, CHK_INT32, SEL_AI) and x→B converts it, as a pin's value box
+        /// shows it, as a container's FLOAT parameter gives it, as a paste to a device without floats, the variables panel's
+        /// icon, the simulation's bytes and the measuring module's analog input take it: other names of <see cref="Float"/>.
+        /// </summary>
+        [Browsable(false)]
+        REAL = Float,
+        [Browsable(false)]
+        FP32 = Float,
+        [Browsable(false)]
+        Float32 = Float,
+        [Browsable(false)]
+        Float4 = Float,
+        [Browsable(false)]
+        Single = Float,
+        [Browsable(false)]
+        REALTYPE = Float,
         /// <summary>A constant's bit type: another name of <see cref="Bool"/>.</summary>
         [Browsable(false)]
         @bool = Bool,

@@ -19,7 +19,7 @@ namespace ProgramRelayFBD.Tests.Scheme
     /// Placing blocks: a block dropped from the library is a copy with parameters of its own; Write to FB takes the block
     /// picked in its Function block drop-down; a constant's value type is picked and shown by its name. Wiring: a line
     /// whose types differ is refused with the message that names the converter block, and the half-drawn wire is taken off;
-    /// an integer joins a converter that takes it, and Read and Write to FB join a line before their block is picked.
+    /// an integer joins a converter that takes it, a float a float block's pin and x→B, and Read and Write to FB join a line before their block is picked.
     /// </summary>
     public class SchemeEditingTests
     {
@@ -128,6 +128,35 @@ namespace ProgramRelayFBD.Tests.Scheme
             constant.Build(program, null!, null!);
             toFloat.Build(program, null!, null!);
             Assert.Equal(5f, BitConverter.ToSingle(program.Stack.Pop().Value, 0));
+        }
+
+        [Fact]
+        public void FloatLine_JoinsAFloatBlocksPin_AnIntOneGetsTheToFloatMessage_AndToBoolTakesIt()
+        {
+            var project = Relay12();
+            using var view = new DrawingView(null, null, project, null, null);
+            // As the element toolbar puts them on the scheme, made Float in the Value type row.
+            ElementConstant Constant(VariableType type)
+            {
+                var constant = new ElementConstant("3", 3);
+                constant.Initialize(null);
+                project.ActiveLayer.AddChild(constant);
+                ((ElementConstant.PropertyElementConstant)constant.Property).ValueType = type;
+                return constant;
+            }
+            var floatConstant = Constant(VariableType.Float);
+            var toBool = ElementToBit.Create(ElementToBit.TitleToBool);
+
+            Assert.Empty(Wire(project, Constant(VariableType.Float), Initialized(new ElementAriphmetic("RANGE_FLT", FB.RANGE_FLT)))
+                .Concat(Wire(project, floatConstant, toBool)));
+            Assert.Contains(Wire(project, Constant(VariableType.Int), Initialized(new ElementCompare("CHK_INT32", FB.CHK_INT32))),
+                text => text.Contains("TO FLOAT"));
+            Assert.Equal(2, project.ActiveLayer.Nodes.OfType<Connector>().Count());
+            var program = new GeneratorDefault(new DefaultGeneratorParametersFactory(new DeviceDescription()), null,
+                new DetermineVariableStorageByReferences(), false).CreateProgram();
+            floatConstant.Build(program, null!, null!);
+            toBool.Build(program, null!, null!);
+            Assert.Equal(1u, BitConverter.ToUInt32(program.Stack.Pop().Value, 0));
         }
 
         [Fact]
