@@ -78,9 +78,6 @@ namespace Simulator
             Add(Binary((a, b) => a < b ? 1u : 0u), FB.ULT);
             Add(Binary((a, b) => a >= b ? 1u : 0u), FB.GE);
             Add(Binary((a, b) => a == b ? 1u : 0u), FB.FbCmpEqu, FB.CHK_INT32);
-            Add(BinaryReal((a, b) => a == b), FB.CMP_AI);
-            Add(BinaryReal((a, b) => a > b), FB.LIMIT_AI);
-            Add(BinaryReal((a, b) => a < b), FB.RANGE_AI);
 
             // Bits: shifts, one bit read or written, 32 bits decoded from a number or encoded into one.
             Add(Binary((x, n) => n >= 32 ? 0 : x << (int)n), FB.Shl, FB.FbSHL);
@@ -92,7 +89,7 @@ namespace Simulator
             Add(Unary(x => x == 0 ? 0 : (uint)Math.Floor(Math.Log(x, 2))), FB.ENCODE32, FB.FbCD32);
 
             // Selection: G ? IN0 : IN1.
-            Add(Ternary((g, in0, in1) => g != 0 ? in0 : in1), FB.SEL, FB.SEL_AI);
+            Add(Ternary((g, in0, in1) => g != 0 ? in0 : in1), FB.SEL);
 
             // Conversions; a value to a bit: 1 unless it is 0.
             Add(Unary(a => a != 0 ? 1u : 0u), FB.TO_BIT);
@@ -171,9 +168,6 @@ namespace Simulator
                 var a = PopUInt(program);
                 Push(program, operation(a, b));
             };
-
-        private static Block BinaryReal(Func<float, float, bool> comparison) =>
-            Binary((a, b) => comparison(ToReal(a), ToReal(b)) ? 1u : 0u);
 
         private static Block Ternary(Func<uint, uint, uint, uint> operation) =>
             (program, args) =>

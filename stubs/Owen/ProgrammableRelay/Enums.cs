@@ -339,10 +339,6 @@ namespace Owen.ProgrammableRelay
         FbSHR,
         FbDC32,
         FbCD32,
-        SEL_AI,
-        LIMIT_AI,
-        RANGE_AI,
-        CMP_AI,
         EXTRACT_B,
         PUTBIT_B,
         DECODE16,
@@ -396,7 +392,13 @@ namespace Owen.ProgrammableRelay
         Register = StoreVariable,
 
         /// <summary>The net writing element's block (INS5), which its property and its variable's references take as scattered writing.</summary>
-        INS5 = ScatteredWriting
+        INS5 = ScatteredWriting,
+
+        /// <summary>The select block and the compare blocks EQ, GT and CHK_INT32, as saved projects name them.</summary>
+        SEL_AI = SEL,
+        CMP_AI = FbCmpEqu,
+        LIMIT_AI = FbCmpGrt,
+        RANGE_AI = CHK_INT32
     }
 
     /// <summary>Memory area that holds a program variable.</summary>

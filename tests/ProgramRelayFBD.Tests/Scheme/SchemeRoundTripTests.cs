@@ -134,7 +134,9 @@ namespace ProgramRelayFBD.Tests.Scheme
                 VariableElementFactory.Instance.CreateWritingElement(string.Empty),
                 VariableElementFactory.Instance.CreateReadingElement(string.Empty),
                 ElementToBit.Create("x→B"), Initialized(new ElementToInt("x→I")), Initialized(new ElementToFloat("x→F")),
-                ElementStoreFB.Create("Write to FB"), ElementLoadFB.Create("Read from FB", FB.Загрузить)
+                ElementStoreFB.Create("Write to FB"), ElementLoadFB.Create("Read from FB", FB.Загрузить),
+                Initialized(new ElementCompare("EQ", FB.FbCmpEqu)), Initialized(new ElementCompare("GT", FB.FbCmpGrt)),
+                Initialized(new ElementCompare("CHK_INT32", FB.CHK_INT32)), Initialized(new ElementSEL("SEL"))
             };
             foreach (var block in blocks)
                 document.ActiveLayer.AddChild(block);
