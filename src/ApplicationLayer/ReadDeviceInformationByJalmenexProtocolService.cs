@@ -159,20 +159,20 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
                     result.Add(GetVersionInformation(device));
 
                     // Over Modbus a slot's module is the container proxy, which reads only its name and version.
-                    if (device is not Device)
+                    if (device is not Device relay)
                     {
                         continue;
                     }
 
-                    result.Add(GetCycleInformation(device));
+                    result.Add(GetCycleInformation(relay));
 
-                    result.AddRange(GetAnalogOutputInformation(deviceDescriptionResult, device));
+                    result.AddRange(GetAnalogOutputInformation(deviceDescriptionResult, relay));
 
                     // Algorithm settings are read only from devices that report extended
                     // parameters.
                     if (deviceDescriptionResult.HasExtendedDevParameter)
                     {
-                        result.AddRange(GetAlgorithmInformation(algorithmParameters, device));
+                        result.AddRange(GetAlgorithmInformation(algorithmParameters, relay));
                     }
                 }
                 finally
@@ -186,7 +186,7 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
     }
 
     private static IEnumerable<string> GetAlgorithmInformation(IEnumerable<Parameter> algorithmParameters,
-        IDevice device)
+        Device device)
     {
         // The parameter gets its value or error from the read, so the read must happen before
         // Value or Error is used; both happen in one Select step.
@@ -200,7 +200,7 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
         return string.Format(Resources.DeviceInformationJalmenexDeviceVersion, device.Ver.Value);
     }
 
-    private static string GetCycleInformation(IDevice device)
+    private static string GetCycleInformation(Device device)
     {
         var cyclParameter = new Parameter("cycl", typeof(ushort));
         var result = device.ReadParameter(cyclParameter);
@@ -219,7 +219,7 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
         return resultString;
     }
 
-    private IEnumerable<string> GetAnalogOutputInformation(DeviceDescription deviceDescription, IDevice device)
+    private IEnumerable<string> GetAnalogOutputInformation(DeviceDescription deviceDescription, Device device)
     {
         if (deviceDescription == null)
         {
