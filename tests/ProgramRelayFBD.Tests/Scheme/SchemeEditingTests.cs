@@ -79,7 +79,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         [Fact]
         public void ConstantsValueType_IsPickedFromTheTypesByTheirNames_AndShownByThem()
         {
-            var project = ProjectFactory.Create(ShippedDevices.Load("relay12.tag"), new NoNetworkDevices(), null, null, null, null);
+            var project = Relay12();
             var constant = new ElementConstant("0", 0);
             constant.Initialize(null);
             project.ActiveLayer.AddChild(constant);
@@ -123,8 +123,7 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.Empty(Wire(project, constant, toFloat));
             Assert.Single(project.ActiveLayer.Nodes.OfType<Connector>());
             // Built as the simulation builds them, the constant pushing its value for the converter.
-            var program = new GeneratorDefault(new DefaultGeneratorParametersFactory(new DeviceDescription()), null,
-                new DetermineVariableStorageByReferences(), false).CreateProgram();
+            var program = NewProgram();
             constant.Build(program, null!, null!);
             toFloat.Build(program, null!, null!);
             Assert.Equal(5f, BitConverter.ToSingle(program.Stack.Pop().Value, 0));
@@ -152,8 +151,7 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.Contains(Wire(project, Constant(VariableType.Int), Initialized(new ElementCompare("CHK_INT32", FB.CHK_INT32))),
                 text => text.Contains("TO FLOAT"));
             Assert.Equal(2, project.ActiveLayer.Nodes.OfType<Connector>().Count());
-            var program = new GeneratorDefault(new DefaultGeneratorParametersFactory(new DeviceDescription()), null,
-                new DetermineVariableStorageByReferences(), false).CreateProgram();
+            var program = NewProgram();
             floatConstant.Build(program, null!, null!);
             toBool.Build(program, null!, null!);
             Assert.Equal(1u, BitConverter.ToUInt32(program.Stack.Pop().Value, 0));
@@ -179,6 +177,10 @@ namespace ProgramRelayFBD.Tests.Scheme
 
         private static DrawingDocument Relay12() =>
             ProjectFactory.Create(ShippedDevices.Load("relay12.tag"), new NoNetworkDevices(), null, null, null, null);
+
+        /// <summary>A program as the simulation builds one, for elements to be built into.</summary>
+        private static ProgramCode NewProgram() => new GeneratorDefault(new DefaultGeneratorParametersFactory(new DeviceDescription()), null,
+            new DetermineVariableStorageByReferences(), false).CreateProgram();
 
         private static T Initialized<T>(T element) where T : Element
         {
