@@ -108,7 +108,7 @@ namespace ProgramRelayFBD
         [OnDeserialized]
         private void OnDeserialized(StreamingContext sc)
         {
-            // Type data saved before the numeric types were merged is normalized on load; an
+            // The saved line type is corrected on load (Dword to Int); an
             // unsupported stored value throws NotSupportedException here and fails the load.
             typeLine = GetCorrectedVaraibleType(typeLine);
         }

@@ -11,9 +11,10 @@ using ProgramRelayFBD.Properties;
 namespace ProgramRelayFBD.Presenters
 {
     /// <summary>
-    /// The device settings page of the real-time clock: the date and time written to the device
-    /// with the project, and the clock correction. Values read from the device reach the model
-    /// through its parameter converters.
+    /// The device settings page of the real-time clock: the date and time and the clock correction,
+    /// both kept with the project. Neither is written to the device: the date and time is its
+    /// read-only clock parameter, which a write skips, and the correction has no parameter. Values
+    /// read from the device reach the model through its parameter converters.
     /// </summary>
     internal sealed class DateTimePresenter : INodeContainer
     {

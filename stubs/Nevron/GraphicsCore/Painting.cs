@@ -60,9 +60,9 @@ namespace Nevron.GraphicsCore
             InDeviceUnits(style, (font, scale) =>
             {
                 rect = new RectangleF(rect.X * scale, rect.Y * scale, rect.Width * scale, rect.Height * scale);
-                // Mono measures a line lower than it draws it, and draws digits at the very top of the line, so those of a
-                // box sized to one measured line (a value box) were cut by its top: such a line is scaled to the box and
-                // its outline drawn inside it, as far from the sides as from the top where the box is wide enough.
+                // Mono measures a line lower than it draws it, and draws digits at the very top of the line: any text of one
+                // line whose box is lower than the font's line height (a value box, sized to one measured line) is scaled to
+                // the box and its outline drawn inside it, as far from the sides as from the top where the box is wide enough.
                 var line = font.GetHeight(g);
                 if (rect.Height > 0 && rect.Height < line && text.IndexOf('\n') < 0)
                 {

@@ -160,7 +160,7 @@ namespace Owen.ProgrammableRelay
         [Browsable(false)]
         float32 = Float,
         /// <summary>
-        /// The float as the float blocks type their pins (RANGE_*, CHK_INT32, SEL_AI) and x→B converts it, as a pin's value box
+        /// The float as the float blocks type their pins (RANGE_*, CHK_INT32, the float selector) and x→B converts it, as a pin's value box
         /// shows it, as a container's FLOAT parameter gives it, as a paste to a device without floats, the variables panel's
         /// icon, the simulation's bytes and the measuring module's analog input take it: other names of <see cref="Float"/>.
         /// </summary>

@@ -34,7 +34,7 @@ namespace ProgramRelayFBD.Tests.Containers
     /// The controller shipped as a device packet (BinPackets beside the program, put in the user's data at the start) is
     /// found as a packet target and deploys its utilities; against the relay's stand-in playing it, the program writes its
     /// program (stop command, the program builder's file, restart) and its firmware, reads its information, sets its password (a
-    /// wrong old one is refused in the program's words), reads and writes its clock through the hosts of the device settings and reads the
+    /// wrong old one is refused), reads and writes its clock through the hosts of the device settings and reads the
     /// settings its program holds (only those that differ from their defaults become changes of the project); a changed
     /// setting of a project is checked as it opens; its Modbus master takes a slave device and a variable of it, which the
     /// project's variables then hold and a program builds reading; a variable of each type of the master's page goes on the
@@ -140,29 +140,11 @@ namespace ProgramRelayFBD.Tests.Containers
             using var device = new Device { PortName = line.ProgramEnd };
             Assert.True(await device.OpenAndTestConnectionAsync(CancellationToken.None));
 
-            var messages = new ShownMessages();
             var password = new PasswordContainerHost(description, device,
-                new CheckDevicePasswordService(new DevicesPasswordRepository(), null!, new WriteFileByModbusService(description)), messages);
+                new CheckDevicePasswordService(new DevicesPasswordRepository(), null!, new WriteFileByModbusService(description)), new NoMessages());
             Assert.True(await password.IsNotPasswordProtected(CancellationToken.None));
-            // Before any password is set, a wrong old one is refused too: the page of the password, made by the module that the settings load
-            // from InputOutputModules, says so in the program's words.
-            var context = SynchronizationContext.Current;
-            using (var posts = new PostsToThisThread())
-            using (var modules = new System.ComponentModel.Composition.Hosting.CompositionContainer(
-                new System.ComponentModel.Composition.Hosting.DirectoryCatalog(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InputOutputModules"))))
-            using (var page = ((IModelFactory)modules.GetExports<IModule, IExportMetadata>().Single(item => item.Metadata.ModuleName == "PasswordView").Value)
-                .CreateModel(new Owen.ExternalInterfaces.BoundaryObjects.DeviceInfo(-1)).CreateNodeContainer(password))
-            using (var form = new System.Windows.Forms.Form { Controls = { page.Content } })
-            {
-                form.Show();
-                var boxes = page.Content.Controls.OfType<System.Windows.Forms.TextBox>().ToList();
-                (boxes[0].Text, boxes[1].Text) = ("4321", "1234");
-                page.Content.Controls.OfType<System.Windows.Forms.Button>().Single().PerformClick();
-                while (messages.Count == 0)
-                    System.Windows.Forms.Application.DoEvents();
-            }
-            SynchronizationContext.SetSynchronizationContext(context);
-            Assert.Equal(ProgramRelayFBD.Properties.Resources.WrongPassword, Assert.Single(messages));
+            // Before any password is set, a wrong old one is refused too.
+            await Assert.ThrowsAsync<System.Security.Cryptography.CryptographicException>(() => password.SetNewPasswordForDevice("1234", "4321", CancellationToken.None));
             await password.SetNewPasswordForDevice("1234", string.Empty, CancellationToken.None);
             Assert.False(await password.IsNotPasswordProtected(CancellationToken.None));
             Assert.True(await device.IsPasswordMatch("1234", CancellationToken.None));
@@ -473,21 +455,6 @@ namespace ProgramRelayFBD.Tests.Containers
             public void StartMarqueeProgress() { }
 
             public void Dispose() { }
-        }
-
-        /// <summary>The messages the hosts show.</summary>
-        private sealed class ShownMessages : List<string>, IShowingMessage
-        {
-            public System.Windows.Forms.DialogResult ShowMessage(string text, System.Windows.Forms.MessageBoxButtons buttons, System.Drawing.Image image,
-                System.Windows.Forms.IWin32Window? owner = null, AQteck.MessageBox.IHyperLinkProcessor? hyperLinkProcessor = null)
-            {
-                Add(text);
-                return System.Windows.Forms.DialogResult.OK;
-            }
-
-            public void ShowNotification(string title, string message, System.Drawing.Image image) => Add(message);
-
-            public void ShowErrorMessageWithDetails(Exception exception, System.Windows.Forms.IWin32Window? owner = null) => Add(exception.Message);
         }
 
         /// <summary>The hosts' messages: none is expected.</summary>

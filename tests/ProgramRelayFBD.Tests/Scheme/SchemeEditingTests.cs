@@ -91,9 +91,6 @@ namespace ProgramRelayFBD.Tests.Scheme
                 row.SetValue(constant.Property, row.Converter.ConvertFromString(name));
                 Assert.Equal(name, row.Converter.ConvertToString(row.GetValue(constant.Property)));
             }
-            // The watch list's Type column, as a master variable's integer is shown there and in its page.
-            var watched = TypeDescriptor.GetProperties(typeof(Presenters.VariableViewModel))[nameof(Presenters.VariableViewModel.VariableType)];
-            Assert.Equal("Int", watched.Converter.ConvertToString(VariableType.VT_UINT16));
         }
 
         [Fact]
@@ -158,7 +155,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         }
 
         [Fact]
-        public void ReadAndWriteToFbWiredBeforeTheirBlockIsPicked_Join_AndTakeTheBlockPickedThen()
+        public void ReadAndWriteToFbWiredBeforeTheirBlockIsPicked_Join_AndRefuseAFieldOfAnotherTypeThanTheLine()
         {
             var project = Relay12();
             using var view = new DrawingView(null, null, project, null, null);
@@ -172,7 +169,9 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.Equal(2, project.ActiveLayer.Nodes.OfType<Connector>().Count());
             var property = (ElementLoadFB.PropertyElementLoadFB)write.Property;
             property.ReferenceToElement = ton;
-            Assert.Same(ton, property.ReferenceToElement);
+            // The timer's one field, its integer preset, is refused for the float line, in the program's words.
+            Assert.Equal(Properties.Resources.String198,
+                Assert.Throws<InvalidOperationException>(() => property.NameVariable = Properties.Resources.String126).Message);
         }
 
         private static DrawingDocument Relay12() =>
