@@ -7,7 +7,8 @@ namespace ProgramRelayFBD.ApplicationLayer.ProjectSerialization;
 
 /// <summary>
 /// Asks where a project saved "as" (or never saved) goes, and saves it there in the current format; the project then
-/// goes by that file and comes first among the recent projects. Other saves pass unchanged.
+/// goes by that file and comes first among the recent projects; a refused save leaves it the file it had. Other saves
+/// pass unchanged.
 /// </summary>
 public sealed class SaveProjectAsCommandProcessor : ISaveProjectCommandProcessor
 {
@@ -25,15 +26,26 @@ public sealed class SaveProjectAsCommandProcessor : ISaveProjectCommandProcessor
     /// <exception cref="System.OperationCanceledException">The user closed the dialog without a file.</exception>
     public async Task Handle(SaveProjectCommand command)
     {
-        if (!command.SaveAs)
+        // A project with no file name has no format (DetermineStorageFormat): it is saved "as" too.
+        if (!command.SaveAs && command.Format != StorageFormat.None)
         {
             await _next.Handle(command);
             return;
         }
 
         var fileName = _showSaveFileDialog.Show(Resources.String21, Resources.String14 + " (*.owle)|*.owle", Filter.Unknown, _mainView.Window);
+        var previousFileName = command.Project.FileName;
+        // The next processors write the file the project goes by.
         command.Project.FileName = fileName;
-        await _next.Handle(command.ChangeProject(command.Project, StorageFormat.Json));
+        try
+        {
+            await _next.Handle(command.ChangeProject(command.Project, StorageFormat.Json));
+        }
+        catch
+        {
+            command.Project.FileName = previousFileName;
+            throw;
+        }
         ConfigApplication.Instance.AddRecentFile(_mainView as Form1, fileName);
     }
 }

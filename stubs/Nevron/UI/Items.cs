@@ -228,11 +228,14 @@ namespace Nevron.UI
                 SharedToolTip.InitialDelay = InitialDelay;
                 SharedToolTip.AutoPopDelay = VisibleDuration < 0 ? short.MaxValue : VisibleDuration;
                 SharedToolTip.ToolTipTitle = PlainText(CaptionText);
-                SharedToolTip.SetToolTip(control, PlainText(string.Join(Environment.NewLine, new[] { ContentText, FooterText }.Where(t => !string.IsNullOrWhiteSpace(t)))));
+                SharedToolTip.SetToolTip(control, PlainLines(ContentText, FooterText));
             };
         }
 
         private static string PlainText(string text) => new NImageAndTextItem { Text = text }.PlainText;
+
+        /// <summary>The texts that are set, as plain text a line each.</summary>
+        internal static string PlainLines(params string[] texts) => PlainText(string.Join(Environment.NewLine, texts.Where(t => !string.IsNullOrWhiteSpace(t))));
     }
 
 }

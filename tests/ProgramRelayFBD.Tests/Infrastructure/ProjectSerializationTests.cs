@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -27,8 +28,8 @@ namespace ProgramRelayFBD.Tests.Infrastructure
     /// <summary>
     /// Saving and opening a project rest on these rules: the file name picks the storage format,
     /// references to outer variables come back as the kind they were saved as, a variable's
-    /// default value (typed object) comes back as a plain value, and a Save dialog cancelled leaves
-    /// a new project as it was.
+    /// default value (typed object) comes back as a plain value, a Save dialog cancelled leaves
+    /// a new project as it was, and a Save As refused leaves the project the file it had.
     /// </summary>
     public class ProjectSerializationTests
     {
@@ -161,6 +162,50 @@ namespace ProgramRelayFBD.Tests.Infrastructure
         private sealed class SaveDialogCancelled : IShowSaveFileDialog
         {
             public string Show(string title, string filter, int filterIndex, IWin32Window owner) => throw new OperationCanceledException();
+        }
+
+        [Theory]
+        [InlineData("project.owle")]
+        [InlineData(null)]
+        public async Task SaveAsIntoAMissingFolder_LeavesTheProjectTheFileItHad_WhichSaveWrites(string? file)
+        {
+            var document = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
+            var project = OpenedOrCreatedProject.FromFileName(file!, document);
+            var window = Fake.Of<ISerializationView>(new Dictionary<string, object> { ["get_Project"] = project });
+            var dialog = new SaveDialogAnswering("/nonexistent/x.owle", "new.owle");
+            var files = new FileWriter();
+            var presenter = new SerializationPresenter(window, Fake.Of<IInitializeElementService>(), Fake.Of<IMessageStreamOut>(), null!, null!, null!,
+                new SaveProjectAsCommandProcessor(dialog, window, files), null!, dialog);
+
+            await Task.WhenAny(presenter.SaveProject(document, true));
+            // The save chain has marked the document saved before its file was refused, so File > Save is a plain save.
+            await presenter.SaveProject(document, false);
+
+            Assert.Equal(new[] { "/nonexistent/x.owle", file ?? "new.owle" }, files.Written);
+            Assert.Equal(file ?? "new.owle", project.FileName);
+        }
+
+        /// <summary>The Save dialog answered with the given file names in turn.</summary>
+        private sealed class SaveDialogAnswering : IShowSaveFileDialog
+        {
+            private readonly Queue<string> _names;
+
+            public SaveDialogAnswering(params string[] names) => _names = new Queue<string>(names);
+
+            public string Show(string title, string filter, int filterIndex, IWin32Window owner) => _names.Dequeue();
+        }
+
+        /// <summary>The end of the save chain: writes the project's file, which a missing folder refuses.</summary>
+        private sealed class FileWriter : ISaveProjectCommandProcessor
+        {
+            public List<string> Written { get; } = new();
+
+            public Task Handle(SaveProjectCommand command)
+            {
+                Written.Add(command.Project.FileName);
+                return Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(command.Project.FileName))) ? Task.CompletedTask
+                    : Task.FromException(new DirectoryNotFoundException());
+            }
         }
 
         [Fact]

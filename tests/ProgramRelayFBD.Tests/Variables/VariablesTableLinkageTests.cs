@@ -4,14 +4,18 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Nevron.GraphicsCore;
+using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
+using Owen.General;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.ProjectSession;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories;
+using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.Project;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
+using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableListPanel;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
 using ProgramRelayFBD.Presenters;
 using ProgramRelayFBD.Views;
@@ -22,7 +26,7 @@ namespace ProgramRelayFBD.Tests.Variables
     /// <summary>
     /// Device > Variables table: while the table is open, a variable renamed in it is renamed on the scheme by the
     /// handlers that also rename it in the Variables panel, as when a variable is picked from the table; a variable's
-    /// references name the elements that use it.
+    /// references name the elements that use it; the pointer resting on a variable in the panel shows its tooltip.
     /// </summary>
     public class VariablesTableLinkageTests
     {
@@ -58,6 +62,37 @@ namespace ProgramRelayFBD.Tests.Variables
             var list = view.Controls.OfType<ListBox>().Single();
 
             Assert.Equal(new[] { element.ToString() }, list.Items.Cast<object>().Select(list.GetItemText));
+        }
+
+        [Fact]
+        public void VariableRestedOnInThePanel_ShowsItsNameAndTypeAsATooltip()
+        {
+            var drawing = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
+            drawing.ManagerInfoVariables.Add(new VariableInfo(VariableType.Bool) { NameVariable = "Pump1" });
+            using var tree = new PanelTree();
+            var panel = new VariablesListPresenter(Fake.Of<IScrollToElementFacade>(), null!,
+                Fake.Of<IDeviceDescriptor>(new Dictionary<string, object> { ["GetDeviceDescription"] = new DeviceDescription() }))
+            {
+                View = Fake.Of<IVariablesListView>(new Dictionary<string, object> { ["get_VariablesView"] = tree, ["get_RefencesView"] = new NTreeView() })
+            };
+            panel.SetManagers(new[] { drawing.ManagerInfoVariables });
+
+            var tooltip = tree.RestOnTheFirstNode();
+
+            Assert.Contains("Pump1", tooltip);
+            Assert.Contains(VariableType.Bool.ToDisplayName(), tooltip);
+        }
+
+        /// <summary>The panel's tree, with the pointer resting on its first node.</summary>
+        private sealed class PanelTree : TreeViewDragDrop
+        {
+            public string RestOnTheFirstNode()
+            {
+                CreateHandle();
+                var node = ((TreeView)this).Nodes[0];
+                OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, node.Bounds.X + 1, node.Bounds.Y + 1, 0));
+                return node.ToolTipText;
+            }
         }
 
         /// <summary>The table as the user works it: the variable is renamed while it is open.</summary>

@@ -408,7 +408,8 @@ namespace Nevron.UI.WinForm.Controls
             _hoverNode = node;
             Notify(node, (int)ItemEvent.MouseMove);
             Notify(node, NTreeViewExUINotifyCode.QueryTooltipInfo);
-            node.View.ToolTipText = node.TooltipInfo?.ContentText ?? string.Empty;
+            var tooltip = node.TooltipInfo;
+            node.View.ToolTipText = tooltip == null ? string.Empty : NTooltipInfo.PlainLines(tooltip.CaptionText, tooltip.ContentText, tooltip.FooterText);
         }
 
         protected override void OnItemDrag(ItemDragEventArgs e)
