@@ -5,7 +5,7 @@ using Nevron.Diagram.WinForm;
 using System;
 
 /// <summary>
-/// Connector tool that rejects invalid links: an occupied output, same-type ports or a release
+/// Connector tool that rejects invalid links: an occupied input, same-type ports or a release
 /// outside the view.
 /// </summary>
 public abstract class BaseCreateConnectorTool : NCreateConnectorTool
@@ -59,8 +59,8 @@ public abstract class BaseCreateConnectorTool : NCreateConnectorTool
 
     protected sealed override bool ValidateFromPort(NPort port)
     {
-        // An output that already has a plug cannot start another connection.
-        if (port is null || ((PortConnection)port).TypePort == PortType.Output && port.Plugs?.Count > 0)
+        // An input that already has a plug cannot start another connection; an output may feed several.
+        if (port is null || ((PortConnection)port).TypePort == PortType.Input && port.Plugs?.Count > 0)
         {
             return false;
         }
@@ -80,7 +80,7 @@ public abstract class BaseCreateConnectorTool : NCreateConnectorTool
 
         if (port is PortConnection currentPort)
         {
-            var isOutPort = currentPort.TypePort == PortType.Output && currentPort.Plugs?.Count > 0;
+            var isOutPort = currentPort.TypePort == PortType.Input && currentPort.Plugs?.Count > 0;
             bool isDuplicateFromPortType;
             // Connecting two ports of the same kind, for example an output to an output, is
             // refused.

@@ -2,9 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using Nevron.Diagram;
+using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Series200;
@@ -173,6 +176,31 @@ namespace ProgramRelayFBD.Tests.Scheme
             var property = (ElementLoadFB.PropertyElementLoadFB)write.Property;
             property.ReferenceToElement = ton;
             Assert.Same(ton, property.ReferenceToElement);
+        }
+
+        [Fact]
+        public void AWiredOutputStartsASecondLine_AWiredInputTakesNone()
+        {
+            var project = Relay12();
+            using var view = new DrawingView(null, null, project, null, null) { Size = new Size(100, 100) };
+            var tool = new Connecting();
+            view.Controller.Tools.Add(tool);
+            ElementLogic And() => Initialized(new ElementLogic("AND", new NPointF(0, 0), false, 2, 1, 1, FB.FbAnd));
+            NPort Pin(Element element, PortType type, int index) => element.Ports.Nodes.OfType<PortConnection>().Where(port => port.TypePort == type).ElementAt(index);
+            var source = And();
+            var target = And();
+            Assert.Empty(Wire(project, source, target));
+
+            Assert.True(tool.Joins(Pin(source, PortType.Output, 0), Pin(target, PortType.Input, 1)));
+            Assert.False(tool.Joins(Pin(And(), PortType.Output, 0), Pin(target, PortType.Input, 0)));
+        }
+
+        /// <summary>The scheme's connector tool, asked whether a line may start at one pin and end at another.</summary>
+        private sealed class Connecting : NMyCreateConnectorTool
+        {
+            public Connecting() : base(null!) { }
+
+            public bool Joins(NPort from, NPort to) => ValidateFromPort(from) && ValidateToPort(to);
         }
 
         private static DrawingDocument Relay12() =>
