@@ -293,7 +293,13 @@ namespace ProgramRelayFBD
 			public ValueProperty WidthDocument
 			{
 				get => widthDocument;
-				set => widthDocument = value;
+				set
+				{
+					// The grid hands a new holder: the document's resize handler moves to it and takes its size.
+					widthDocument.Event.ValueChanged -= document.Property_WidthDocumentChanged;
+					(widthDocument = value).Event.ValueChanged += document.Property_WidthDocumentChanged;
+					document.Property_WidthDocumentChanged(value, EventArgs.Empty);
+				}
 			}
 
 			private bool ShouldSerializeWidthDocument()
@@ -308,7 +314,12 @@ namespace ProgramRelayFBD
 			public ValueProperty HeightDocument
 			{
 				get => heightDocument;
-				set => heightDocument = value;
+				set
+				{
+					heightDocument.Event.ValueChanged -= document.Property_HeightDocumentChanged;
+					(heightDocument = value).Event.ValueChanged += document.Property_HeightDocumentChanged;
+					document.Property_HeightDocumentChanged(value, EventArgs.Empty);
+				}
 			}
 
 			private bool ShouldSerializeHeightDocument()

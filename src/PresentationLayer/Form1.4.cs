@@ -497,6 +497,8 @@ namespace ProgramRelayFBD.PresentationLayer
                     var project = _presenter.CreateNewProject(device);
                     _projectInState = project;
                     _presenter.UpdateTitleDocument(project.Document);
+                    // The panel took the sheet's size when its tab opened, before the sheet was fitted to its pins.
+                    RefreshPanelProperty();
                     UpdateTitleForm();
                     _panelCommandsController.ReplaceCommands(viewCommand.Commands, CreatePanelCommands());
                 }

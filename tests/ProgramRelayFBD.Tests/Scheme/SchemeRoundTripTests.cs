@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -151,6 +154,28 @@ namespace ProgramRelayFBD.Tests.Scheme
 
             Assert.Equal(Kinds(document), Kinds(opened));
             Assert.Equal(3, opened.ActiveLayer.Nodes.OfType<Connector>().Count(wire => wire.StartPlug.InwardPort != null && wire.EndPlug.InwardPort != null));
+        }
+
+        /// <summary>
+        /// A height typed in the properties panel: its converter gives a new holder, which the grid hands to the setter and reads
+        /// back; the sheet takes the height, and a height below the scheme's content grows back to it.
+        /// </summary>
+        [Fact]
+        public void SheetHeightTypedInThePropertiesPanel_ResizesTheSheet()
+        {
+            var (document, _, _) = Project();
+            var height = TypeDescriptor.GetProperties(typeof(DrawingDocument.PropertyDocument))[nameof(DrawingDocument.PropertyDocument.HeightDocument)];
+            var context = Fake.Of<ITypeDescriptorContext>(new Dictionary<string, object> { ["get_PropertyDescriptor"] = height, ["get_Instance"] = document.Property });
+            var content = document.ActiveLayer.Nodes.OfType<Element>().Max(element => element.Bounds.Bottom);
+
+            foreach (var (typed, sheet) in new[] { ("300", 300f), ("1", content) })
+            {
+                var holder = height.Converter.ConvertFrom(context, CultureInfo.InvariantCulture, typed);
+                height.SetValue(document.Property, holder);
+
+                Assert.Same(holder, height.GetValue(document.Property));
+                Assert.Equal(sheet, document.Bounds.Height);
+            }
         }
 
         private static string[] Kinds(DrawingDocument document) =>
