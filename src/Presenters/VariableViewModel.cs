@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using ProgramRelayFBD.Models;
 using ProgramRelayFBD.MVP;
 
 namespace ProgramRelayFBD.Presenters
@@ -82,12 +84,14 @@ namespace ProgramRelayFBD.Presenters
         internal ProgramCode Program { get; private set; }
 
         /// <summary>
-        /// Shows the variable of <paramref name="program"/>; with no program the row shows no value.
+        /// Shows the variable of <paramref name="program"/>; with no program, or for a service variable that no element of
+        /// a scheme reads (its value is taken through that scheme's simulation), the row shows no value.
         /// </summary>
         internal void Bind(ProgramCode program)
         {
             Program = program;
-            _variable = program == null ? null : _infoVariable.GetRealVariable(program);
+            _variable = program == null || _infoVariable is ServiceVariableInfo service && service.GetService(typeof(DrawingSimulationService)) == null
+                ? null : _infoVariable.GetRealVariable(program);
         }
 
         /// <summary>

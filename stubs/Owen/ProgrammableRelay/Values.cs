@@ -21,7 +21,7 @@ namespace Owen.ProgrammableRelay
             return Kind(type) switch
             {
                 ValueKind.Bool => Convert.ToBoolean(value is string text && uint.TryParse(text, out var number) ? number : value, CultureInfo.InvariantCulture),
-                ValueKind.Float => Convert.ToSingle(value, CultureInfo.InvariantCulture),
+                ValueKind.Float => Convert.ToSingle(value is string real ? real.Replace(',', '.') : value, CultureInfo.InvariantCulture),
                 ValueKind.Signed => Convert.ToInt32(value, CultureInfo.InvariantCulture),
                 ValueKind.Unsigned16 => value is bool bit ? (ushort)(bit ? 1 : 0) : Convert.ToUInt16(value, CultureInfo.InvariantCulture),
                 _ => value is bool flag ? (flag ? 1u : 0u) : Convert.ToUInt32(value, CultureInfo.InvariantCulture),

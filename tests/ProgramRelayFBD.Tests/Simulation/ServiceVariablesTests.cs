@@ -43,6 +43,23 @@ namespace ProgramRelayFBD.Tests.Simulation
 
             Assert.Equal("RTC.hour", variable.Template.Name);
             Assert.Equal(7, BitConverter.ToInt32(variable.Value, 0));
+            simulation.SetCurrentProgram(program);
+            simulation.AddVariablesToWatchList(new[] { hours });
+            Assert.Equal(7, Convert.ToInt32(simulation.WatchViewModel.SourceVariables[0].Value));
+        }
+
+        [Fact]
+        public void ClockServiceVariableNoElementReads_JoinsTheWatchListWithoutAValue()
+        {
+            var relay12 = ShippedDevices.Load("relay12.tag");
+            var project = ProjectFactory.Create(relay12, new NoNetworkDevices(), null, null, null, null);
+            var watchList = new VariablesWatchViewModel();
+            watchList.InitializeVariables(new BaseVariableInfo[0], new GeneratorDefaultFactory(null).CreateGenerator(relay12).CreateProgram());
+
+            // As the row's variable picker sets the variable chosen in the watch list's empty row.
+            watchList.SourceVariables.Single().SetVariableDescriptor(null, project.GetVariableDescriptors().OfType<ServiceVariableInfo>().First());
+
+            Assert.Null(watchList.SourceVariables.Single().Value);
         }
     }
 }

@@ -62,6 +62,21 @@ namespace ProgramRelayFBD.Tests.Simulation
             Assert.True(row.IsModified);
         }
 
+        [Fact]
+        public void WatchList_TakesAFloatTypedAsTheProgramShowsIt()
+        {
+            var variable = new VariableInfo(VariableType.Float) { IsRetain = true };
+            _simulation.SetCurrentProgram(_program);
+            _simulation.AddVariablesToWatchList(new[] { variable });
+            var row = _watchList.SourceVariables.First(item => item.InfoVariable == variable);
+
+            // The program's culture (ru-RU) shows 2.5 as "2,5".
+            row.Value = 2.5f.ToString(new System.Globalization.CultureInfo("ru-RU"));
+            row.CommitNewValue();
+
+            Assert.Equal(2.5f, row.Value);
+        }
+
         [Theory]
         [InlineData(false, "07:00=0 08:00=1 17:00=0 03:00=0 08:00=1 13:00=1")]
         [InlineData(true, "07:00=0 08:00=1 17:00=0 00:00=0 03:00=0 08:00=0 13:00=0")]
