@@ -12,6 +12,7 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Series200;
 using ProgramRelayFBD.ApplicationLayer.Commands;
+using ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
 using ProgramRelayFBD.DomainLayer.Compilers;
@@ -63,7 +64,7 @@ namespace ProgramRelayFBD.Tests.Simulation
         }
 
         [Fact]
-        public void WatchList_TakesAFloatTypedAsTheProgramShowsIt()
+        public void WatchListAndOnlineValueEntry_TakeAFloatTypedAsTheProgramShowsIt()
         {
             var variable = new VariableInfo(VariableType.Float) { IsRetain = true };
             _simulation.SetCurrentProgram(_program);
@@ -71,10 +72,12 @@ namespace ProgramRelayFBD.Tests.Simulation
             var row = _watchList.SourceVariables.First(item => item.InfoVariable == variable);
 
             // The program's culture (ru-RU) shows 2.5 as "2,5".
-            row.Value = 2.5f.ToString(new System.Globalization.CultureInfo("ru-RU"));
+            var shown = 2.5f.ToString(new System.Globalization.CultureInfo("ru-RU"));
+            row.Value = shown;
             row.CommitNewValue();
 
             Assert.Equal(2.5f, row.Value);
+            Assert.Equal(BitConverter.GetBytes(2.5f), FbValueViewModel.FromVariable(shown, VariableType.Float, null).GetDebugValue(0, VariableType.Float).Value);
         }
 
         [Theory]
