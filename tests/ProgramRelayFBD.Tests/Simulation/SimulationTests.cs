@@ -12,6 +12,7 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Series200;
 using ProgramRelayFBD.ApplicationLayer.Commands;
+using ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
 using ProgramRelayFBD.DomainLayer.Compilers;
@@ -60,6 +61,23 @@ namespace ProgramRelayFBD.Tests.Simulation
 
             Assert.Equal(7, Convert.ToInt32(row.Value));
             Assert.True(row.IsModified);
+        }
+
+        [Fact]
+        public void WatchListAndOnlineValueEntry_TakeAFloatTypedAsTheProgramShowsIt()
+        {
+            var variable = new VariableInfo(VariableType.Float) { IsRetain = true };
+            _simulation.SetCurrentProgram(_program);
+            _simulation.AddVariablesToWatchList(new[] { variable });
+            var row = _watchList.SourceVariables.First(item => item.InfoVariable == variable);
+
+            // The program's culture (ru-RU) shows 2.5 as "2,5".
+            var shown = 2.5f.ToString(new System.Globalization.CultureInfo("ru-RU"));
+            row.Value = shown;
+            row.CommitNewValue();
+
+            Assert.Equal(2.5f, row.Value);
+            Assert.Equal(BitConverter.GetBytes(2.5f), FbValueViewModel.FromVariable(shown, VariableType.Float, null).GetDebugValue(0, VariableType.Float).Value);
         }
 
         [Theory]
