@@ -158,6 +158,27 @@ namespace ProgramRelayFBD.Tests.Simulation
             Assert.True(laidOut.Width <= box.Bounds.Width && laidOut.Height <= box.Bounds.Height, $"{laidOut.Width} x {laidOut.Height} in {box.Bounds}");
         }
 
+        [Fact]
+        public void BlocksDroppedFromOneLibraryItem_EachGetTheirOwnValueBoxes_AndShowTheirValues()
+        {
+            // Two ANDs copied from one library master, as each drop copies it, given their value boxes as entering the mode does.
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay8.tag"), new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            view.ServiceManager.AddService(_simulation);
+            view.ServiceManager.AddService(new CalculateShapeBounds(view));
+            var master = new ElementLogic("AND", new NPointF(0, 0), false, 2, 1, 1, FB.FbAnd);
+            master.Initialize();
+            var blocks = new[] { master, master }.Select(item => (Element)item.CloneWithNewUniqueId(null)).ToList();
+            blocks.ForEach(project.ActiveLayer.AddChild);
+            new AddValueShapesService(view).AddToDocument(project, _simulation);
+
+            _program.Stack.PushValue(BitConverter.GetBytes(1));
+            blocks[0].SimulationOutput(_program, null!, new AtOnce());
+
+            Assert.True(blocks[0].OutputValueShapes.Single().Visible);
+            Assert.False(blocks[1].OutputValueShapes.Single().Visible);
+        }
+
         /// <summary>The pixels inside a value box of the view's painting.</summary>
         private static int[] Painted(NDrawingView view, ShapeValue box, Action<NPaintContext> paint)
         {
