@@ -799,8 +799,8 @@ namespace ProgramRelayFBD.Macroes
                 throw new CompilerException(string.Format(Resources.String146, command.GetHashCode()), new[] { this }, ClassError.Hard, new [] { command });
             }
 
-            // Если тип вывода - выход
-            if (portNext.TypePort == PortType.Output)
+            // Если тип вывода - вход
+            if (portNext.TypePort == PortType.Input)
 				return this;
 
 			if (!drawingDocumentRepo.ContainsMacro(UniqueIdMacro))

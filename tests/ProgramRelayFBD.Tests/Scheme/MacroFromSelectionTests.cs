@@ -1,11 +1,17 @@
+using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Nevron.Diagram;
 using Nevron.Dom;
+using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
+using Owen.ProgrammableRelay.Factories;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories;
+using ProgramRelayFBD.DomainLayer.SchemeAnalyzer;
+using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.InfrastructureLayer;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
@@ -17,7 +23,8 @@ namespace ProgramRelayFBD.Tests.Scheme
 {
     /// <summary>
     /// A macro made from selected blocks: selecting a block (which raises it and its wires above the others) keeps its
-    /// wires, so the macro's inputs and outputs are wired to the blocks inside.
+    /// wires, so the macro's inputs and outputs are wired to the blocks inside, and the macro wired in their place is
+    /// built with the blocks inside, each pin feeding the inner input that its wire fed.
     /// </summary>
     public class MacroFromSelectionTests
     {
@@ -81,6 +88,66 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.All(wires, wire => Assert.Contains(replacement, new[] { wire.FromShape, wire.ToShape }));
         }
 
+        [Fact]
+        public async Task MacroMadeFromWiredBlocks_ComputesAsTheBlocksDid()
+        {
+            // OR(AND(I1, NOT I2), I3) on relay 8, the AND, NOT and OR made a macro as Ctrl+M makes it.
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay8.tag"), new NoNetworkDevices(), null, null, null, null);
+            var context = SynchronizationContext.Current;
+            using var view = new DrawingView(null, null, project, null, null);
+            SynchronizationContext.SetSynchronizationContext(context);
+            project.CreateInputsOutputs();
+            var pins = project.ActiveLayer.Nodes.OfType<BaseElementInput>().Take(3).ToList();
+            var q1 = project.ActiveLayer.Nodes.OfType<BaseElementOutput>().First();
+            var blocks = new[] { ("AND", FB.FbAnd, 2), ("NOT", FB.FbNot, 1), ("OR", FB.FbOr, 2) }.Select(block =>
+            {
+                var logic = new ElementLogic(block.Item1, new NPointF(0, 0), block.Item3 == 1, block.Item3, 1, 0, block.Item2);
+                logic.Initialize();
+                project.ActiveLayer.AddChild(logic);
+                return logic;
+            }).ToList();
+            Wire(project, pins[0], blocks[0]);
+            Wire(project, pins[1], blocks[1]);
+            Wire(project, blocks[1], blocks[0], 1);
+            Wire(project, blocks[0], blocks[2]);
+            Wire(project, pins[2], blocks[2], 1);
+            Wire(project, blocks[2], q1);
+            blocks.ForEach(block => block.Select());
+            var macroDevice = ShippedDevices.Load("macro.tag");
+            var macro = MacroFactory.Instance.CreateEmptyMacro(macroDevice);
+            var builder = new MacroFromNodesCommandsBuilder(new NNodeList(blocks.ToArray<INNode>()), macro, null!, new ProgressViewModel());
+            builder.AddVariables();
+            await builder.PasteNodes();
+            var commands = await builder.RestoreElementLinks().CreateInputsOutputs().GetResultAsync();
+            var targets = new DeviceTargetRepository();
+            targets.AddTarget(new DeviceTarget(macroDevice, null));
+            var macros = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
+            await macros.Store(macro);
+            var instance = Instance(project, macro);
+            await instance.OnInsertedElement(new InitializeElementService(macros));
+            foreach (var command in commands)
+                command.Excecute(project, instance, new ProgressViewModel());
+            var generator = new GeneratorDefault(new DefaultGeneratorParametersFactory(project.DeviceDescription), null, null, false);
+            generator.Initialize();
+            // The analyzer is made on a thread with a context, as the window's is.
+            SynchronizationContext.SetSynchronizationContext(context);
+            var item = await new DefaultSchemeAnalyzer(project, generator, macros, CancellationToken.None)
+                .CreateProgramAsync(new AnalizeVariablesWithExternalReferencesOnly(new VariableWithExternalReferencesOnlySpecification()));
+
+            // Each pass pushes the inputs' values where their elements come, as the simulation's pins push theirs, and takes Q1's.
+            string Q1(string inputs)
+            {
+                foreach (var element in item.Elements.Where(element => element != q1))
+                    if (pins.IndexOf((element as BaseElementInput)!) is var pin && pin >= 0)
+                        item.Program.Stack.PushValue(BitConverter.GetBytes(inputs[pin] - '0'));
+                    else
+                        new DefaultCompilerState().HandleBuildElement(element, item.Program, null!);
+                return BitConverter.ToInt32(item.Program.Stack.Pop().Value, 0).ToString();
+            }
+            // The plain scheme's results; a macro built without its blocks gave I3, and swapped pins would give 0 for "100".
+            Assert.Equal("1001", string.Concat(new[] { "100", "110", "010", "001" }.Select(Q1)));
+        }
+
         private static ElementMacro Instance(DrawingDocument? document, Macro macro)
         {
             var instance = ElementMacro.Create(macro);
@@ -97,10 +164,10 @@ namespace ProgramRelayFBD.Tests.Scheme
             return block;
         }
 
-        private static void Wire(DrawingDocument document, Element from, Element to)
+        private static void Wire(DrawingDocument document, Element from, Element to, int pin = 0)
         {
             var output = from.Ports.Nodes.OfType<PortConnection>().First(p => p.TypePort == PortType.Output);
-            var input = to.Ports.Nodes.OfType<PortConnection>().First(p => p.TypePort == PortType.Input);
+            var input = to.Ports.Nodes.OfType<PortConnection>().Where(p => p.TypePort == PortType.Input).ElementAt(pin);
             var connector = Connector.Factory.Create(new[] { output.Location, input.Location }, output, input, false);
             document.ActiveLayer.AddChild(connector);
             connector.ConnectTo(output, input);
