@@ -265,9 +265,10 @@ namespace ProgramRelayFBD
                 }
                 set
                 {
-                    // The ValueProperty instance is kept; only its inner value is copied, so event
-                    // handlers attached to it stay attached.
-                    this.value.SetValue(value.Value);
+                    // The grid counts an edit only when the getter then returns the holder it handed: the title handler moves to it.
+                    this.value.Event.ValueChanged -= Value_ValueChanged;
+                    (this.value = value).Event.ValueChanged += Value_ValueChanged;
+                    Value_ValueChanged(value, EventArgs.Empty);
                 }
             }
 

@@ -783,9 +783,8 @@ namespace ProgramRelayFBD
             public ValuePropertyEx DefaultValue
             {
                 get => VariableDescriptor.DefaultValue;
-                // The value is copied into the existing default-value object, so the descriptor
-                // keeps the same instance.
-                set => VariableDescriptor.DefaultValue.SetValue(value.Value);
+                // The descriptor takes the holder the grid hands, which counts the edit only when the getter then returns it.
+                set => VariableDescriptor.DefaultValue = value;
             }
 
             private bool ShouldSerializeDefaultValue() => false;

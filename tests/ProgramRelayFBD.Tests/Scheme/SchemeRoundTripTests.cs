@@ -178,6 +178,38 @@ namespace ProgramRelayFBD.Tests.Scheme
             }
         }
 
+        /// <summary>
+        /// A constant's value and a retain variable's default value typed in the properties panel: the setter keeps the holder the
+        /// grid hands (Mono's grid counts the edit, and marks the project changed, only when the getter then returns it), the
+        /// block shows the value and the variable starts with it.
+        /// </summary>
+        [Fact]
+        public void ValuesTypedInThePropertiesPanel_AreKeptAndShown()
+        {
+            var (document, _, _) = Project();
+            var constant = Initialized(new ElementConstant("0", 0));
+            var variable = new VariableInfo(VariableType.Int) { NameVariable = "v1", IsRetain = true };
+            var reading = VariableElementFactory.Instance.CreateReadingElement(string.Empty);
+            document.AddVariableDescriptor(variable);
+            document.ActiveLayer.AddChild(constant);
+            document.ActiveLayer.AddChild(reading);
+            // The value's type as the scheme gives it to a constant put on it.
+            ((ElementConstant.PropertyElementConstant)constant.Property).ValueType = VariableType.Int;
+            ((ElementVariable.PropertyElementVar)reading.Property).VariableDescriptor = variable;
+
+            foreach (var (owner, row) in new[] { (constant.Property, "Value"), (reading.Property, "DefaultValue") })
+            {
+                var property = TypeDescriptor.GetProperties(owner, true)[row];
+                var context = Fake.Of<ITypeDescriptorContext>(new Dictionary<string, object> { ["get_PropertyDescriptor"] = property, ["get_Instance"] = owner });
+                var holder = property.Converter.ConvertFrom(context, CultureInfo.InvariantCulture, "7");
+                property.SetValue(owner, holder);
+
+                Assert.Same(holder, property.GetValue(owner));
+            }
+            Assert.Equal("7", constant.Title);
+            Assert.Equal(7L, Convert.ToInt64(variable.DefaultValue.Value));
+        }
+
         private static string[] Kinds(DrawingDocument document) =>
             document.ActiveLayer.Nodes.OfType<Element>().Select(element => element.GetType().Name + " " + element.TypeFB).OrderBy(kind => kind).ToArray();
 
