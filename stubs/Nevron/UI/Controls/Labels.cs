@@ -230,6 +230,9 @@ namespace Nevron.UI.WinForm.Controls
             get => ToolTipText;
             set => ToolTipText = value;
         }
+
+        /// <summary>A tab of a strip has no page to show, so none covers the strip's tabs.</summary>
+        protected override void SetVisibleCore(bool value) => base.SetVisibleCore(false);
     }
 
     /// <summary>The tabs of a tab strip.</summary>
@@ -278,7 +281,13 @@ namespace Nevron.UI.WinForm.Controls
         public TabAlign TabAlign
         {
             get => Alignment == TabAlignment.Right ? TabAlign.Right : TabAlign.Left;
-            set => Alignment = value == TabAlign.Right ? TabAlignment.Right : TabAlignment.Top;
+            set
+            {
+                Alignment = value == TabAlign.Right ? TabAlignment.Right : TabAlignment.Top;
+                // Side tabs longer than the strip would wrap into a second row outside a strip one tab wide;
+                // drawn as buttons they stay in one column.
+                Appearance = value == TabAlign.Right ? TabAppearance.Buttons : TabAppearance.Normal;
+            }
         }
 
         /// <summary>The selected tab.</summary>
