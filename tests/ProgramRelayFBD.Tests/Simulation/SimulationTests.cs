@@ -15,7 +15,9 @@ using ProgramRelayFBD.ApplicationLayer.Commands;
 using ProgramRelayFBD.ApplicationLayer.OnlineDebugging;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.Simulation;
+using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Compilers;
+using ProgramRelayFBD.DomainLayer.Events;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.Helper;
 using ProgramRelayFBD.DomainLayer.Simulation;
@@ -197,6 +199,23 @@ namespace ProgramRelayFBD.Tests.Simulation
             Assert.False(blocks[1].OutputValueShapes.Single().Visible);
         }
 
+        [Fact]
+        public void OnlineDebugging_ScrollingOrZoomingTheView_RebuildsTheReadingOfThePinsInIt()
+        {
+            // While debugging runs, each scroll or zoom asks the service to rebuild, after the view's delay, which pins it reads.
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay12.tag"), new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            var delays = new Delays();
+            var debugging = new DrawingOnlineDebuggingService(null!, delays, null!, null!, null!, null!, Fake.Of<IDomainEventHandler<StFunctionBuildingStartedEvent>>());
+            view.ServiceManager.AddService(debugging);
+            debugging.Start();
+
+            view.ScrollTo(new NPointF(0, 100));
+            view.Zoom(1.4f);
+
+            Assert.Equal(new[] { DrawingView.DebugWindowTimeout, DrawingView.DebugWindowTimeout }, delays.Asked);
+        }
+
         /// <summary>The pixels inside a value box of the view's painting.</summary>
         private static int[] Painted(NDrawingView view, ShapeValue box, Action<NPaintContext> paint)
         {
@@ -210,6 +229,20 @@ namespace ProgramRelayFBD.Tests.Simulation
             }
             return Enumerable.Range(inside.Top, inside.Height)
                 .SelectMany(y => Enumerable.Range(inside.Left, inside.Width).Select(x => bitmap.GetPixel(x, y).ToArgb())).ToArray();
+        }
+
+        /// <summary>A task manager that notes each delay asked of it and lets none of them run.</summary>
+        private sealed class Delays : ProgramRelayFBD.ApplicationLayer.ITaskManager
+        {
+            public readonly List<int> Asked = new();
+
+            public Task StartTaskWithDelay(Func<CancellationToken, Task> callback, int timeout, CancellationToken cancellationToken) => throw new NotSupportedException();
+
+            public Task<bool> StartTaskWithDelayAsync(int timeout, CancellationTokenSource cancellationSource)
+            {
+                Asked.Add(timeout);
+                return Task.FromResult(false);
+            }
         }
 
         /// <summary>A compiler state's context that runs what is posted to it at once, as the window's thread runs it after a build.</summary>
