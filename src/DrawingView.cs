@@ -269,8 +269,8 @@ public sealed class DrawingView : NDrawingView, IActivatedView, InfrastructureLa
     {
         base.OnTransformationsChanged();
         // The debug window is refreshed on zoom or scroll only while online debugging is in the
-        // Running state.
-        if (GetServiceOfType(typeof(IDrawingOnlineDebuggingService)) is not IDrawingOnlineDebuggingService { Status: ServiceStatus.Running } debuggingService)
+        // Started state.
+        if (GetServiceOfType(typeof(IDrawingOnlineDebuggingService)) is not IDrawingOnlineDebuggingService { Status: ServiceStatus.Started } debuggingService)
         {
             return;
         }

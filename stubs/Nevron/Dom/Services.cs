@@ -1,7 +1,13 @@
 // Stand-in for the diagram library's service model (Nevron.Dom): services, their manager and providers.
 namespace Nevron.Dom
 {
-    public enum ServiceStatus { Stopped, Started, Running, Paused, Active, ResolveSuccessful }
+    /// <summary>
+    /// The state of a service. Each service of the program says "on" by one name (the simulation and online debugging Running,
+    /// the search Active, the connector points and modified services Started), and their readers ask by another (the view
+    /// Started of the simulation and debugging, a connector Active of the points service, a macro's toolbar ResolveSuccessful
+    /// of the modified service): other names of <see cref="Started"/>.
+    /// </summary>
+    public enum ServiceStatus { Stopped, Started, Paused, Running = Started, Active = Started, ResolveSuccessful = Started }
 
     /// <summary>Gives a reference of the asked type.</summary>
     public interface INReferenceProvider
