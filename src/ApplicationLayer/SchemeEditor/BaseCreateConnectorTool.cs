@@ -80,12 +80,12 @@ public abstract class BaseCreateConnectorTool : NCreateConnectorTool
 
         if (port is PortConnection currentPort)
         {
-            var isOutPort = currentPort.TypePort == PortType.Input && currentPort.Plugs?.Count > 0;
+            var isWiredInput = currentPort.TypePort == PortType.Input && currentPort.Plugs?.Count > 0;
             bool isDuplicateFromPortType;
             // Connecting two ports of the same kind, for example an output to an output, is
             // refused.
             isDuplicateFromPortType = isReadyConnect && fromPort is not null && fromPort.TypePort == currentPort.TypePort;
-            if (isOutPort || isDuplicateFromPortType) 
+            if (isWiredInput || isDuplicateFromPortType) 
             {
                 return false;
             }
