@@ -39,6 +39,13 @@ namespace Nevron.UI.WinForm.Controls
         public NStrokeInfo StrokeInfo { get; } = new NStrokeInfo();
         public NTooltipInfo TooltipInfo { get; } = new NTooltipInfo();
 
+        /// <summary>The label's text: set, it is the item's text; read, the text shown.</summary>
+        public override string Text
+        {
+            get => base.Text;
+            set => Item.Text = value;
+        }
+
         public NPadding ClientPadding
         {
             get => new NPadding(Padding.Left, Padding.Top, Padding.Right, Padding.Bottom);
@@ -54,7 +61,7 @@ namespace Nevron.UI.WinForm.Controls
 
         private void ShowItem()
         {
-            Text = Item.PlainText;
+            base.Text = Item.PlainText;
             Image = Item.Image;
             TextAlign = Item.ContentAlign;
             ImageAlign = Item.ImageAlign;
