@@ -1,4 +1,4 @@
-// Stand-in for the add-on updater's window (PluginUpdaterUI): lists the configured packages and whether each is installed.
+// Stand-in for the add-on updater's window (PluginUpdaterUI): lists the configured packages and whether each is installed; it changes none.
 using ContentUpdater;
 
 namespace PluginUpdaterUI
@@ -13,7 +13,7 @@ namespace PluginUpdaterUI
         }
 
         /// <summary>
-        /// Shows the packages; true when the user closes the window with OK.
+        /// Shows the packages; true when a change made in the window needs the program's restart, never here.
         /// </summary>
         public bool ShowDialog()
         {
@@ -28,7 +28,8 @@ namespace PluginUpdaterUI
             form.Controls.Add(list);
             form.Controls.Add(ok);
             form.AcceptButton = ok;
-            return form.ShowDialog() == DialogResult.OK;
+            form.ShowDialog();
+            return false;
         }
     }
 }
