@@ -560,6 +560,7 @@ namespace Nevron.Diagram.WinForm
         }
 
         private NModel _hover;
+        private readonly ToolTip _toolTip = new ToolTip { ShowAlways = true };
         private bool _pressed;
         private Action _afterMouseUp;
 
@@ -594,7 +595,9 @@ namespace Nevron.Diagram.WinForm
                     (hit as NShape)?.OnMouseEnter(new NViewEventArgs(this));
                     _document?.EventSinkService.OnMouseEnter(hit, this);
                 }
-                Cursor = hit?.ComposeStyle().InteractivityStyle?.Cursor.ToCursor() ?? Cursors.Default;
+                var interactivity = hit?.ComposeStyle().InteractivityStyle;
+                Cursor = interactivity?.Cursor.ToCursor() ?? Cursors.Default;
+                _toolTip.SetToolTip(this, interactivity?.Tooltip);
             }
             if (hit != null) _document?.EventSinkService.OnMouseMove(hit, this, e);
             Controller.Dispatch(t => t.ProcessMouseMove(e));
@@ -702,7 +705,11 @@ namespace Nevron.Diagram.WinForm
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing) _document?.DetachView(this);
+            if (disposing)
+            {
+                _document?.DetachView(this);
+                _toolTip.Dispose();
+            }
             base.Dispose(disposing);
         }
     }
