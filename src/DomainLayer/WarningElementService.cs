@@ -27,8 +27,8 @@ namespace ProgramRelayFBD.DomainLayer
             _drawingDocument = drawingDocument;
             _elements = new List<NStyleableElement>();
             _temporaryCollection = new List<NStyleableElement>();
-            // The status starts at its default value, so this call returns early unless that
-            // default is Running.
+            // The status starts at its default value, Running, so this pauses the service until
+            // AddElement stages an element and resumes it.
             Pause();
         }
 

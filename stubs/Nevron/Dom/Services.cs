@@ -5,9 +5,10 @@ namespace Nevron.Dom
     /// The state of a service. Each service of the program says "on" by one name (the simulation and online debugging Running,
     /// the search Active, the connector points and modified services Started), and their readers ask by another (the view
     /// Started of the simulation and debugging, a connector Active of the points service, a macro's toolbar ResolveSuccessful
-    /// of the modified service): other names of <see cref="Started"/>.
+    /// of the modified service): other names of <see cref="Started"/>. Started is the default: a service that never sets its
+    /// status is on, and those that must start off set Stopped.
     /// </summary>
-    public enum ServiceStatus { Stopped, Started, Paused, Running = Started, Active = Started, ResolveSuccessful = Started }
+    public enum ServiceStatus { Started, Stopped, Paused, Running = Started, Active = Started, ResolveSuccessful = Started }
 
     /// <summary>Gives a reference of the asked type.</summary>
     public interface INReferenceProvider

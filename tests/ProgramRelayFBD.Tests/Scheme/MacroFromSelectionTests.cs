@@ -164,7 +164,7 @@ namespace ProgramRelayFBD.Tests.Scheme
             return block;
         }
 
-        private static void Wire(DrawingDocument document, Element from, Element to, int pin = 0)
+        internal static void Wire(DrawingDocument document, Element from, Element to, int pin = 0)
         {
             var output = from.Ports.Nodes.OfType<PortConnection>().First(p => p.TypePort == PortType.Output);
             var input = to.Ports.Nodes.OfType<PortConnection>().Where(p => p.TypePort == PortType.Input).ElementAt(pin);

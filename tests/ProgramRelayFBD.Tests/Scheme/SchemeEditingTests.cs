@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Nevron.Diagram;
@@ -12,7 +13,10 @@ using Owen.ProgrammableRelay;
 using Owen.ProgrammableRelay.Factories;
 using Owen.ProgrammableRelay.Series200;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
+using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Compilers;
+using ProgramRelayFBD.DomainLayer.SchemeAnalyzer;
+using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
 using ProgramRelayFBD.Factories;
 using Xunit;
 
@@ -192,6 +196,34 @@ namespace ProgramRelayFBD.Tests.Scheme
 
             Assert.True(tool.Joins(Pin(source, PortType.Output, 0), Pin(target, PortType.Input, 1)));
             Assert.False(tool.Joins(Pin(And(), PortType.Output, 0), Pin(target, PortType.Input, 0)));
+        }
+
+        [Fact]
+        public void LoopWithoutADelayLine_TurnsItsLineOrangeWhenTheSchemeIsAnalysed()
+        {
+            // Relay 8: I1 to AND's first input, AND to Q1 and AND's output to its second input, the scheme's warning
+            // service registered as its window registers it.
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay8.tag"), new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            project.ServiceManager.AddService(new WarningElementService(project));
+            project.CreateInputsOutputs();
+            var and = Initialized(new ElementLogic("AND", new NPointF(0, 0), false, 2, 1, 1, FB.FbAnd));
+            project.ActiveLayer.AddChild(and);
+            MacroFromSelectionTests.Wire(project, project.ActiveLayer.Nodes.OfType<BaseElementInput>().First(), and);
+            MacroFromSelectionTests.Wire(project, and, project.ActiveLayer.Nodes.OfType<BaseElementOutput>().First());
+            MacroFromSelectionTests.Wire(project, and, and, 1);
+            var generator = new GeneratorDefault(new DefaultGeneratorParametersFactory(project.DeviceDescription), null, null, false);
+            generator.Initialize();
+
+            // The analysis that follows each edit; the window's thread runs what it posts, as its message loop does.
+            var analysis = new DefaultSchemeAnalyzer(project, generator, null!, CancellationToken.None)
+                .CreateProgramAsync(new AnalizeVariablesWithExternalReferencesOnly(new VariableWithExternalReferencesOnlySpecification()));
+            while (!analysis.IsCompleted)
+                Application.DoEvents();
+            analysis.GetAwaiter().GetResult();
+
+            var loop = project.ActiveLayer.Nodes.OfType<Connector>().Single(wire => wire.FromShape == and && wire.ToShape == and);
+            Assert.Equal(Color.Orange, loop.Style.StrokeStyle.Color);
         }
 
         /// <summary>The scheme's connector tool, asked whether a line may start at one pin and end at another.</summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
@@ -14,6 +15,7 @@ using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Factories;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.DomainLayer.Project;
+using ProgramRelayFBD.DomainLayer.Services;
 using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableListPanel;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.VariableTable;
@@ -81,6 +83,32 @@ namespace ProgramRelayFBD.Tests.Variables
 
             Assert.Contains("Pump1", tooltip);
             Assert.Contains(VariableType.Bool.ToDisplayName(), tooltip);
+        }
+
+        [Fact]
+        public void ReferringElementClickedInThePanel_IsMarkedFound()
+        {
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay8.tag"), new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            var variable = new VariableInfo(VariableType.Bool) { NameVariable = "Pump1" };
+            project.ManagerInfoVariables.Add(variable);
+            var element = VariableElementFactory.Instance.CreateReadingElement(string.Empty);
+            project.ActiveLayer.AddChild(element);
+            ((ElementVariable.PropertyElementVar)element.Property).VariableDescriptor = variable;
+            using var tree = new PanelTree();
+            using var references = new NTreeView();
+            var panel = new VariablesListPresenter(new ScrollDrawingViewService(Fake.Of<IObjectPropertyView>()), null!,
+                Fake.Of<IDeviceDescriptor>(new Dictionary<string, object> { ["GetDeviceDescription"] = new DeviceDescription() }))
+            {
+                View = Fake.Of<IVariablesListView>(new Dictionary<string, object> { ["get_VariablesView"] = tree, ["get_RefencesView"] = references })
+            };
+            panel.SetManagers(new[] { project.ManagerInfoVariables });
+
+            // The variable picked in the panel lists its referring elements; one of them is clicked.
+            panel.SelectedNode = tree.Nodes.Single(node => node.Tag == variable);
+            panel.ScrollToReference(references.Nodes[0]);
+
+            Assert.All(element.Primitives.Nodes.OfType<NPathPrimitive>(), line => Assert.Same(NativeMethods.StyleHighlight, line.Style.StrokeStyle));
         }
 
         /// <summary>The panel's tree, with the pointer resting on its first node.</summary>
