@@ -215,12 +215,21 @@ namespace ProgramRelayFBD.Tests.Scheme
             var generator = new GeneratorDefault(new DefaultGeneratorParametersFactory(project.DeviceDescription), null, null, false);
             generator.Initialize();
 
-            // The analysis that follows each edit; the window's thread runs what it posts, as its message loop does.
-            var analysis = new DefaultSchemeAnalyzer(project, generator, null!, CancellationToken.None)
-                .CreateProgramAsync(new AnalizeVariablesWithExternalReferencesOnly(new VariableWithExternalReferencesOnlySpecification()));
-            while (!analysis.IsCompleted)
-                Application.DoEvents();
-            analysis.GetAwaiter().GetResult();
+            // The analysis that follows each edit, made on the window's thread, whose loop runs in turn what it posts.
+            var context = SynchronizationContext.Current;
+            var window = new Simulation.SimulationTests.WindowQueue();
+            SynchronizationContext.SetSynchronizationContext(window);
+            try
+            {
+                var analysis = new DefaultSchemeAnalyzer(project, generator, null!, CancellationToken.None)
+                    .CreateProgramAsync(new AnalizeVariablesWithExternalReferencesOnly(new VariableWithExternalReferencesOnlySpecification()));
+                Assert.True(SpinWait.SpinUntil(() => { window.Run(); return analysis.IsCompleted; }, TimeSpan.FromMinutes(1)));
+                analysis.GetAwaiter().GetResult();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
 
             var loop = project.ActiveLayer.Nodes.OfType<Connector>().Single(wire => wire.FromShape == and && wire.ToShape == and);
             Assert.Equal(Color.Orange, loop.Style.StrokeStyle.Color);

@@ -251,19 +251,18 @@ namespace ProgramRelayFBD.Tests.Simulation
             public void Post(Action action) => action();
         }
 
-        /// <summary>A window's thread: what is posted to it runs in turn when its loop runs.</summary>
-        private sealed class WindowQueue : SynchronizationContext
+        /// <summary>A window's thread: what is posted to it, from any thread, runs in turn when its loop runs.</summary>
+        internal sealed class WindowQueue : SynchronizationContext
         {
-            private readonly Queue<(SendOrPostCallback Callback, object? State)> _posted = new();
+            private readonly System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback Callback, object? State)> _posted = new();
 
             public override void Post(SendOrPostCallback d, object? state) => _posted.Enqueue((d, state));
 
             public void Run()
             {
-                while (_posted.Count > 0)
+                while (_posted.TryDequeue(out var posted))
                 {
-                    var (callback, state) = _posted.Dequeue();
-                    callback(state);
+                    posted.Callback(posted.State);
                 }
             }
         }
