@@ -62,8 +62,14 @@ namespace ProgramRelayFBD.Tests.Calibrating
                 Application.DoEvents();
                 Invoke(wizard.Pages[0], "OnClickAnaloqueInputs", null, EventArgs.Empty);
                 var settings = (PageAnaloqueInput)wizard.Pages[1];
+                // The filter opens at its default, which Reset settings puts back.
+                var filter = Field<TextBox>(settings, "textTimeFilter");
+                Assert.Equal("1", filter.Text);
+                filter.Text = "5";
+                Invoke(Field<Control>(settings, "resetSettings"), "OnClick", EventArgs.Empty);
+                Assert.Equal("1", filter.Text);
                 Field<ComboBox>(settings, "comboSelectChannel").SelectedIndex = 2;
-                Field<TextBox>(settings, "textTimeFilter").Text = "0,05";
+                filter.Text = "0,05";
                 Field<TextBox>(settings, "textResistor").Text = "100";
                 wizard.FireWizardNext();
 
