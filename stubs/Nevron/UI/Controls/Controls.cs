@@ -81,6 +81,8 @@ namespace Nevron.UI.WinForm.Controls
         public NComboBox()
         {
             Items = new NListBoxItemCollection(base.Items);
+            // A list to choose from, as the program uses it (a text is typed only where it makes a combo editable): Mono's editable combo box drops its selection when Return is pressed in it.
+            DropDownStyle = ComboBoxStyle.DropDownList;
         }
 
         /// <summary>The items, added as any objects or sequences of them.</summary>
