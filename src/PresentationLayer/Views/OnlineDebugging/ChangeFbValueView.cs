@@ -19,8 +19,7 @@ public class ChangeFbValueView : Form
         {
             var cb = new Nevron.UI.WinForm.Controls.NComboBox
             {
-                Bounds = nTextBox1.Bounds,
-                DropDownStyle = ComboBoxStyle.DropDownList
+                Bounds = nTextBox1.Bounds
             };
 
             // Items are copied as objects, so the selection is matched against Value by the items'
