@@ -403,7 +403,7 @@ namespace Nevron.UI.WinForm.Controls
     public class NComboBoxCommand : NControlHostCommand
     {
         public NComboBoxCommand()
-            : base(new NComboBox { DropDownStyle = ComboBoxStyle.DropDownList })
+            : base(new NComboBox())
         {
             ComboBox.SelectedIndexChanged += (_, _) => PerformClick();
         }
