@@ -36,7 +36,9 @@ namespace ProgramRelayFBD
             set
             {
                 _currentPage = value;
-                OnPropertyChanged();
+                // Raised for every property: the form binds to this page through a BindingSource, and under Mono its
+                // CurrencyManager pushes a list reset to the bound ContentControl but not a change of one property.
+                OnPropertyChanged(string.Empty);
             }
         }
 
