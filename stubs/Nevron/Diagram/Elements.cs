@@ -117,8 +117,9 @@ namespace Nevron.Diagram
             PropertyChanging = null;
         }
 
-        /// <summary>A deep copy with the same unique ids: the children are copied, and so is each cloneable value that a derived class keeps;
-        /// a list or array that it does not serialize is the copy's own, made anew and empty, as after reading back.</summary>
+        /// <summary>A deep copy with the same unique ids: the children are copied, and so is each cloneable value that a derived class keeps,
+        /// serialized or not, so that the copy shares none with the original; a list or array that it does not serialize is the copy's own,
+        /// made anew and empty, as after reading back.</summary>
         public virtual object Clone()
         {
             var clone = (NDiagramElement)MemberwiseClone();
@@ -127,7 +128,7 @@ namespace Nevron.Diagram
             clone.CloneChildren(this, null);
             for (var type = GetType(); type.Assembly != typeof(NDiagramElement).Assembly; type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!field.IsNotSerialized && field.GetValue(this) is ICloneable value and not string and not Array and not Delegate and not INNode)
+                    if (field.GetValue(this) is ICloneable value and not string and not Array and not Delegate and not INNode)
                         field.SetValue(clone, value.Clone());
                     else if (field.IsNotSerialized && field.GetValue(this) is IList list)
                         field.SetValue(clone, list is Array array ? Array.CreateInstance(array.GetType().GetElementType(), array.Length) : Activator.CreateInstance(list.GetType()));

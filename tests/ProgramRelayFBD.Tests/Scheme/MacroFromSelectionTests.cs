@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -86,6 +87,39 @@ namespace ProgramRelayFBD.Tests.Scheme
             var wires = document.ActiveLayer.Nodes.OfType<Connector>().ToList();
             Assert.Equal(2, wires.Count);
             Assert.All(wires, wire => Assert.Contains(replacement, new[] { wire.FromShape, wire.ToShape }));
+        }
+
+        [Fact]
+        public async Task MacroDroppedTwiceFromTheLibrary_EachInstanceKeepsItsOwnMacro()
+        {
+            var document = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
+            var inside = Block(document);
+            Wire(document, Block(document), inside);
+            Wire(document, inside, Block(document));
+            inside.Select();
+            var macroDevice = ShippedDevices.Load("macro.tag");
+            var macro = MacroFactory.Instance.CreateEmptyMacro(macroDevice);
+            var builder = new MacroFromNodesCommandsBuilder(new NNodeList(new INNode[] { inside }), macro, null!, new ProgressViewModel());
+            builder.AddVariables();
+            await builder.PasteNodes();
+            builder.RestoreElementLinks().CreateInputsOutputs();
+            var targets = new DeviceTargetRepository();
+            targets.AddTarget(new DeviceTarget(macroDevice, null));
+            var macros = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
+            await macros.Store(macro);
+            document = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
+
+            // The library's master is a copy of the instance (GenerateMacroFromSelectionService); each drop copies the master.
+            var master = (ElementMacro)Instance(null, macro).Clone();
+            var drops = new[] { master, master }.Select(item => (ElementMacro)item.CloneWithNewUniqueId(new Hashtable())).ToList();
+            foreach (var drop in drops)
+            {
+                document.ActiveLayer.AddChild(drop);
+                await drop.OnInsertedElement(new InitializeElementService(macros));
+            }
+
+            Assert.All(drops, drop => Assert.All(drop.MacroDocument.GetActiveLayerNodes().OfType<IMacroIO>(),
+                io => Assert.Equal(drop.UniqueId, io.UniqueIdParentElement)));
         }
 
         [Fact]
