@@ -85,8 +85,8 @@ namespace ProgramRelayFBD.PresentationLayer
             page.OnGoingToNext();
             // A page hands what it leaves in its Tag on to the next one (the device, the measured point, ...).
             _pages[next].Tag = page.Tag;
-            ShowPage(next);
-            _pages[next].OnGoneToNext();
+            // The page arrived at takes what it was handed (OnGoneToNext) before it starts its work (Activate).
+            ShowPage(next, _pages[next].OnGoneToNext);
         }
 
         public void Finish(object result = null)
@@ -166,11 +166,15 @@ namespace ProgramRelayFBD.PresentationLayer
                 page.Dispose();
         }
 
+        /// <summary>
+        /// The page after the given one, passing by those that ask to be skipped on the way to another: the last page,
+        /// where the wizard finishes, is always shown.
+        /// </summary>
         private int NextIndex(int from)
         {
             for (var i = from + 1; i < _pages.Count; i++)
             {
-                if (!_pages[i].IsSkip)
+                if (!_pages[i].IsSkip || i == _pages.Count - 1)
                     return i;
             }
             return -1;
@@ -186,7 +190,7 @@ namespace ProgramRelayFBD.PresentationLayer
             return -1;
         }
 
-        private void ShowPage(int index)
+        private void ShowPage(int index, Action arrived = null)
         {
             _current = index;
             var page = _pages[index];
@@ -199,6 +203,7 @@ namespace ProgramRelayFBD.PresentationLayer
             _title.Text = page.Title;
             _finish.Enabled = true;
             UpdateButtons();
+            arrived?.Invoke();
             page.Activate();
         }
 

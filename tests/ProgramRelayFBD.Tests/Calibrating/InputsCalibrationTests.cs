@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
+using Nevron.UI.WinForm.Controls;
 using Owen.ExternalInterfaces;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.DeviceDiscovery;
@@ -24,6 +25,67 @@ namespace ProgramRelayFBD.Tests.Calibrating
     {
         [Fact]
         public void CalibratingTheSecondInput_WritesItsCoefficients_AndPutsItsFilterBack()
+        {
+            var boxes = Calibrate((wizard, line, device) =>
+            {
+                Invoke(wizard.Pages[0], "OnClickAnaloqueInputs", null, EventArgs.Empty);
+                var settings = (PageAnaloqueInput)wizard.Pages[1];
+                // The filter opens at its default, which Reset settings puts back.
+                var filter = Field<TextBox>(settings, "textTimeFilter");
+                Assert.Equal("1", filter.Text);
+                filter.Text = "5";
+                Invoke(Field<Control>(settings, "resetSettings"), "OnClick", EventArgs.Empty);
+                Assert.Equal("1", filter.Text);
+                Field<ComboBox>(settings, "comboSelectChannel").SelectedIndex = 2;
+                filter.Text = "0,05";
+                Field<TextBox>(settings, "textResistor").Text = "100";
+                wizard.FireWizardNext();
+
+                line.Apply(2, 4f);
+                wizard.FireWizardNext();
+                line.Apply(2, 20.8f);
+                Field<Button>(wizard, "_finish").PerformClick();
+
+                Assert.Equal(0.952381f, Read(device, "Adc.a"), 5);
+                Assert.Equal(0.0019048f, Read(device, "Adc.b"), 5);
+                Assert.Equal(0.1f, Read(device, "f.tau"), 5);
+            });
+            Assert.True(boxes.Count > 0 && boxes.All(box => box.Image == OwenSystemImages.Information), string.Join(" | ", boxes.Select(box => box.Text)));
+        }
+
+        /// <summary>
+        /// A voltage sensor: its minimum is 0 V, which is not measured, so Next on the settings goes to the maximum (10 V
+        /// expected, 10.2 V applied), where Finish measures and writes the coefficients.
+        /// </summary>
+        [Fact]
+        public void CalibratingTheSecondInputAsVoltage_GoesToTheMaximum_AndWritesItsCoefficients()
+        {
+            var boxes = Calibrate((wizard, line, device) =>
+            {
+                Invoke(wizard.Pages[0], "OnClickAnaloqueInputs", null, EventArgs.Empty);
+                var settings = (PageAnaloqueInput)wizard.Pages[1];
+                var type = Field<ComboBox>(settings, "comboTypeSensor");
+                type.SelectedIndex = type.Items.Cast<NListBoxItem>().ToList().FindIndex(item => Equals(item.Tag, EnumTypeSensor.Voltage));
+                Field<ComboBox>(settings, "comboSelectChannel").SelectedIndex = 2;
+                Field<TextBox>(settings, "textTimeFilter").Text = "0,05";
+                Field<TextBox>(settings, "textResistor").Text = "100";
+                wizard.FireWizardNext();
+
+                line.Apply(2, 10.2f);
+                Field<Button>(wizard, "_finish").PerformClick();
+
+                Assert.Equal(0.980392f, Read(device, "Adc.a"), 5);
+                Assert.Equal(0f, Read(device, "Adc.b"), 5);
+            });
+            Assert.True(boxes.Any(box => box.Text.Contains("Calibration finished.")) && boxes.All(box => box.Image == OwenSystemImages.Information),
+                string.Join(" | ", boxes.Select(box => box.Text)));
+        }
+
+        /// <summary>
+        /// Opens the wizard on relay12's stand-in as Device > Calibration does and takes the steps in the program's default
+        /// culture, answering the message boxes shown; returns them.
+        /// </summary>
+        internal static List<(Image? Image, string Text)> Calibrate(Action<WizardForm, RelayLine, Device> steps)
         {
             var culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
@@ -60,28 +122,8 @@ namespace ProgramRelayFBD.Tests.Calibrating
                 using var wizard = new WizardForm(new IWizardPage[] { new PageSelect(description, device) }, description);
                 wizard.Show();
                 Application.DoEvents();
-                Invoke(wizard.Pages[0], "OnClickAnaloqueInputs", null, EventArgs.Empty);
-                var settings = (PageAnaloqueInput)wizard.Pages[1];
-                // The filter opens at its default, which Reset settings puts back.
-                var filter = Field<TextBox>(settings, "textTimeFilter");
-                Assert.Equal("1", filter.Text);
-                filter.Text = "5";
-                Invoke(Field<Control>(settings, "resetSettings"), "OnClick", EventArgs.Empty);
-                Assert.Equal("1", filter.Text);
-                Field<ComboBox>(settings, "comboSelectChannel").SelectedIndex = 2;
-                filter.Text = "0,05";
-                Field<TextBox>(settings, "textResistor").Text = "100";
-                wizard.FireWizardNext();
-
-                line.Apply(2, 4f);
-                wizard.FireWizardNext();
-                line.Apply(2, 20.8f);
-                Field<Button>(wizard, "_finish").PerformClick();
-
-                Assert.True(boxes.Count > 0 && boxes.All(box => box.Image == OwenSystemImages.Information), string.Join(" | ", boxes.Select(box => box.Text)));
-                Assert.Equal(0.952381f, Read(device, "Adc.a"), 5);
-                Assert.Equal(0.0019048f, Read(device, "Adc.b"), 5);
-                Assert.Equal(0.1f, Read(device, "f.tau"), 5);
+                steps(wizard, line, device);
+                return boxes;
             }
             finally
             {
@@ -89,10 +131,10 @@ namespace ProgramRelayFBD.Tests.Calibrating
             }
         }
 
-        /// <summary>A setting of the second input as the relay holds it.</summary>
-        private static float Read(Device device, string name)
+        /// <summary>A setting of the second input (or of the channel given) as the relay holds it.</summary>
+        internal static float Read(Device device, string name, int index = 1)
         {
-            var parameter = new Parameter(name, typeof(float), 1);
+            var parameter = new Parameter(name, typeof(float), index);
             Assert.True(device.OpenAndRead(parameter), parameter.Error);
             return float.Parse(parameter.Value, CultureInfo.CurrentCulture);
         }
@@ -100,10 +142,10 @@ namespace ProgramRelayFBD.Tests.Calibrating
         private static IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
-        private static T Field<T>(object owner, string name) =>
+        internal static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(owner);
 
-        private static void Invoke(object owner, string name, params object?[] arguments) =>
+        internal static void Invoke(object owner, string name, params object?[] arguments) =>
             owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(owner, arguments);
     }
 }

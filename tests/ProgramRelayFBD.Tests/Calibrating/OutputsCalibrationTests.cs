@@ -1,0 +1,39 @@
+using System.Windows.Forms;
+using Xunit;
+using static ProgramRelayFBD.Tests.Calibrating.InputsCalibrationTests;
+
+namespace ProgramRelayFBD.Tests.Calibrating
+{
+    /// <summary>
+    /// Device > Calibration of the analog output of relay12 (Output 9, a voltage output), walked through its wizard with the
+    /// relay's stand-in as the device: the minimum page drives the output to 1 V, the maximum page to 9 V by the
+    /// coefficients that the minimum page read.
+    /// </summary>
+    public class OutputsCalibrationTests
+    {
+        [Fact]
+        public void TheMaximumPage_DrivesTheOutputTo9V_ByTheCoefficientsOfTheMinimum()
+        {
+            var boxes = Calibrate((wizard, line, device) =>
+            {
+                Invoke(wizard.Pages[0], "OnClickAnaloqueOutputs", null, EventArgs.Empty);
+                // Each page drives the output in the background and lets the measurement be entered once done.
+                var minimum = Field<TextBox>(wizard.Pages[1], "textMinMeasure");
+                while (!minimum.Enabled)
+                    Application.DoEvents();
+                minimum.Text = "1";
+                var maximum = Field<TextBox>(wizard.Pages[2], "textMaxMeasure");
+                // The maximum page starts to drive the output as it disables its entry: it must hold the minimum's gain by then.
+                float? gain = null;
+                maximum.EnabledChanged += (_, _) => gain ??= Field<float>(wizard.Pages[2], "a0");
+                wizard.FireWizardNext();
+                while (!maximum.Enabled)
+                    Application.DoEvents();
+
+                Assert.Equal(1f, gain);
+                Assert.Equal(0.9f, Read(device, "a.out", 0), 5);
+            });
+            Assert.Empty(boxes.Select(box => box.Text));
+        }
+    }
+}
