@@ -102,7 +102,7 @@ namespace Nevron.UI.WinForm.Controls
     /// A context menu that shows commands. Show returns when the menu has closed, after the chosen command has run, so the caller
     /// may clear or dispose the commands straight after it.
     /// </summary>
-    public class NContextMenu : Component, INCommandOwner
+    public class NContextMenu : Component, INCommandOwner, IMessageFilter
     {
         public NContextMenu()
         {
@@ -148,12 +148,39 @@ namespace Nevron.UI.WinForm.Controls
                     ReleaseCapture(form);
                 Strip.Show(screenPosition);
             }
+            // Application.DoEvents under Mono neither closes the menu on a click outside it nor gives it the keys, as its message
+            // loop does for an open menu: the menu's filter does both.
+            Application.AddMessageFilter(this);
             while (Strip.Visible && !Strip.IsDisposed)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
+            Application.RemoveMessageFilter(this);
             Application.DoEvents();
+        }
+
+        /// <summary>
+        /// While the menu shows, passes the keys to it, and closes it as Escape does on a mouse button pressed outside its strips
+        /// (under Mono, closing it otherwise would leave it taking the keys of the application).
+        /// </summary>
+        bool IMessageFilter.PreFilterMessage(ref Message m)
+        {
+            const int WM_KEYDOWN = 0x100, WM_KEYLAST = 0x109, WM_LBUTTONDOWN = 0x201, WM_RBUTTONDOWN = 0x204, WM_MBUTTONDOWN = 0x207;
+            if (!Strip.Visible)
+                return false;
+            if (m.Msg >= WM_KEYDOWN && m.Msg <= WM_KEYLAST)
+            {
+                m.HWnd = Strip.Handle;
+                Strip.PreProcessMessage(ref m);
+                return true;
+            }
+            if ((m.Msg == WM_LBUTTONDOWN || m.Msg == WM_RBUTTONDOWN || m.Msg == WM_MBUTTONDOWN) && !(Control.FromHandle(m.HWnd) is ToolStripDropDown))
+            {
+                var escape = Message.Create(Strip.Handle, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero);
+                Strip.PreProcessMessage(ref escape);
+            }
+            return false;
         }
 
         private static void ReleaseCapture(Control control)
