@@ -58,22 +58,8 @@ namespace ProgramRelayFBD.Tests.Scheme
         [Fact]
         public async Task WiredMacroInstance_ReplacedByAnother_KeepsEveryWire()
         {
+            var (macro, macros) = await StoredMacroOfOneBlock();
             var document = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
-            var inside = Block(document);
-            Wire(document, Block(document), inside);
-            Wire(document, inside, Block(document));
-            inside.Select();
-            var macroDevice = ShippedDevices.Load("macro.tag");
-            var macro = MacroFactory.Instance.CreateEmptyMacro(macroDevice);
-            var builder = new MacroFromNodesCommandsBuilder(new NNodeList(new INNode[] { inside }), macro, null!, new ProgressViewModel());
-            builder.AddVariables();
-            await builder.PasteNodes();
-            builder.RestoreElementLinks().CreateInputsOutputs();
-            document = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
-            var targets = new DeviceTargetRepository();
-            targets.AddTarget(new DeviceTarget(macroDevice, null));
-            var macros = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
-            await macros.Store(macro);
             var source = Block(document);
             var instance = Instance(document, macro);
             var target = Block(document);
@@ -92,22 +78,8 @@ namespace ProgramRelayFBD.Tests.Scheme
         [Fact]
         public async Task MacroDroppedTwiceFromTheLibrary_EachInstanceKeepsItsOwnMacro()
         {
+            var (macro, macros) = await StoredMacroOfOneBlock();
             var document = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
-            var inside = Block(document);
-            Wire(document, Block(document), inside);
-            Wire(document, inside, Block(document));
-            inside.Select();
-            var macroDevice = ShippedDevices.Load("macro.tag");
-            var macro = MacroFactory.Instance.CreateEmptyMacro(macroDevice);
-            var builder = new MacroFromNodesCommandsBuilder(new NNodeList(new INNode[] { inside }), macro, null!, new ProgressViewModel());
-            builder.AddVariables();
-            await builder.PasteNodes();
-            builder.RestoreElementLinks().CreateInputsOutputs();
-            var targets = new DeviceTargetRepository();
-            targets.AddTarget(new DeviceTarget(macroDevice, null));
-            var macros = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
-            await macros.Store(macro);
-            document = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
 
             // The library's master is a copy of the instance (GenerateMacroFromSelectionService); each drop copies the master.
             var master = (ElementMacro)Instance(null, macro).Clone();
@@ -180,6 +152,27 @@ namespace ProgramRelayFBD.Tests.Scheme
             }
             // The plain scheme's results; a macro built without its blocks gave I3, and swapped pins would give 0 for "100".
             Assert.Equal("1001", string.Concat(new[] { "100", "110", "010", "001" }.Select(Q1)));
+        }
+
+        /// <summary>A macro made from a wired block, as Ctrl+M makes it, and stored in the project's macros.</summary>
+        private static async Task<(Macro Macro, DrawingDocumentRepository Macros)> StoredMacroOfOneBlock()
+        {
+            var document = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
+            var inside = Block(document);
+            Wire(document, Block(document), inside);
+            Wire(document, inside, Block(document));
+            inside.Select();
+            var macroDevice = ShippedDevices.Load("macro.tag");
+            var macro = MacroFactory.Instance.CreateEmptyMacro(macroDevice);
+            var builder = new MacroFromNodesCommandsBuilder(new NNodeList(new INNode[] { inside }), macro, null!, new ProgressViewModel());
+            builder.AddVariables();
+            await builder.PasteNodes();
+            builder.RestoreElementLinks().CreateInputsOutputs();
+            var targets = new DeviceTargetRepository();
+            targets.AddTarget(new DeviceTarget(macroDevice, null));
+            var macros = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
+            await macros.Store(macro);
+            return (macro, macros);
         }
 
         private static ElementMacro Instance(DrawingDocument? document, Macro macro)
