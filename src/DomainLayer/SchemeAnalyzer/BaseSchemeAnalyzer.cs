@@ -47,7 +47,7 @@ namespace ProgramRelayFBD.DomainLayer.SchemeAnalyzer
         /// <summary>
         ///     Контекст синхронизации.
         /// </summary>
-        private readonly SynchronizationContext _syncContext;
+        protected readonly SynchronizationContext _syncContext;
 
         #endregion
 

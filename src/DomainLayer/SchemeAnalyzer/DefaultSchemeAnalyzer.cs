@@ -197,8 +197,9 @@ namespace ProgramRelayFBD.DomainLayer.SchemeAnalyzer
             finally
             {
                 // Runs on success, on failure and on cancellation, so connector changes made
-                // during the walk are always committed.
-                _projectDocument.CommitConnectorsFlash();
+                // during the walk are always committed; posted, so that it follows the highlights
+                // the walk posted even when the walk ended before it was awaited.
+                _syncContext.Post(a => _projectDocument.CommitConnectorsFlash(), null);
             }
         }
 
