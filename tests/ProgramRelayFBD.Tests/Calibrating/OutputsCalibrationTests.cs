@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static ProgramRelayFBD.Tests.Calibrating.InputsCalibrationTests;
@@ -19,16 +20,14 @@ namespace ProgramRelayFBD.Tests.Calibrating
                 Invoke(wizard.Pages[0], "OnClickAnaloqueOutputs", null, EventArgs.Empty);
                 // Each page drives the output in the background and lets the measurement be entered once done.
                 var minimum = Field<TextBox>(wizard.Pages[1], "textMinMeasure");
-                while (!minimum.Enabled)
-                    Application.DoEvents();
+                Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return minimum.Enabled; }, TimeSpan.FromMinutes(1)));
                 minimum.Text = "1";
                 var maximum = Field<TextBox>(wizard.Pages[2], "textMaxMeasure");
                 // The maximum page starts to drive the output as it disables its entry: it must hold the minimum's gain by then.
                 float? gain = null;
                 maximum.EnabledChanged += (_, _) => gain ??= Field<float>(wizard.Pages[2], "a0");
                 wizard.FireWizardNext();
-                while (!maximum.Enabled)
-                    Application.DoEvents();
+                Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return maximum.Enabled; }, TimeSpan.FromMinutes(1)));
 
                 Assert.Equal(1f, gain);
                 Assert.Equal(0.9f, Read(device, "a.out", 0), 5);
