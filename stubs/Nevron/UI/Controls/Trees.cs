@@ -399,17 +399,28 @@ namespace Nevron.UI.WinForm.Controls
                 Notify(node, (int)ItemEvent.DoubleClick);
         }
 
+        /// <summary>
+        /// Asks for a node's tooltip when the pointer comes onto it, before the base tree shows the node's tooltip text; over
+        /// no node the hovered node is forgotten, so that coming back asks again.
+        /// </summary>
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            base.OnMouseMove(e);
             var node = GetNodeAt(e.Location)?.Tag as NTreeNode;
-            if (node == null || node == _hoverNode)
-                return;
+            if (node != null && node != _hoverNode)
+            {
+                Notify(node, (int)ItemEvent.MouseMove);
+                Notify(node, NTreeViewExUINotifyCode.QueryTooltipInfo);
+                var tooltip = node.TooltipInfo;
+                node.View.ToolTipText = tooltip == null ? string.Empty : NTooltipInfo.PlainLines(tooltip.CaptionText, tooltip.ContentText, tooltip.FooterText);
+            }
             _hoverNode = node;
-            Notify(node, (int)ItemEvent.MouseMove);
-            Notify(node, NTreeViewExUINotifyCode.QueryTooltipInfo);
-            var tooltip = node.TooltipInfo;
-            node.View.ToolTipText = tooltip == null ? string.Empty : NTooltipInfo.PlainLines(tooltip.CaptionText, tooltip.ContentText, tooltip.FooterText);
+            base.OnMouseMove(e);
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            _hoverNode = null;
         }
 
         protected override void OnItemDrag(ItemDragEventArgs e)
