@@ -77,7 +77,7 @@ namespace ProgramRelayFBD.PresentationLayer
             var page = CurrentPage;
             if (page == null)
                 return;
-            if (checkPage && !page.StepForward())
+            if (checkPage && !Ask(page.StepForward))
                 return;
             var next = NextIndex(_current);
             if (next < 0)
@@ -237,9 +237,26 @@ namespace ProgramRelayFBD.PresentationLayer
         private void OnFinishClick()
         {
             var page = CurrentPage;
-            if (page != null && !page.Finish())
+            if (page != null && !Ask(page.Finish))
                 return;
             Finish(Tag);
+        }
+
+        /// <summary>
+        /// Takes a page's step; a page refuses it by throwing its message (InvalidOperationException), which is shown
+        /// here as the pages show theirs, and the wizard stays on the page.
+        /// </summary>
+        private bool Ask(Func<bool> step)
+        {
+            try
+            {
+                return step();
+            }
+            catch (InvalidOperationException ex)
+            {
+                MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this, null);
+                return false;
+            }
         }
 
         private void OnCancelClick()

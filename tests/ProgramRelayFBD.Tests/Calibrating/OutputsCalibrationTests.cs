@@ -1,5 +1,6 @@
 using System.Threading;
 using System.Windows.Forms;
+using Owen.ExternalInterfaces;
 using Xunit;
 using static ProgramRelayFBD.Tests.Calibrating.InputsCalibrationTests;
 
@@ -33,6 +34,39 @@ namespace ProgramRelayFBD.Tests.Calibrating
                 Assert.Equal(0.9f, Read(device, "a.out", 0), 5);
             });
             Assert.Empty(boxes.Select(box => box.Text));
+        }
+
+        /// <summary>
+        /// A maximum measured too far from 9 V is refused by the page: the wizard shows the page's message and stays on the
+        /// page with nothing written; a good maximum then finishes the calibration.
+        /// </summary>
+        [Fact]
+        public void AMaximumTooFarOff_IsShownAndNothingWritten_ThenAGoodOneFinishes()
+        {
+            var boxes = Calibrate((wizard, line, device) =>
+            {
+                Invoke(wizard.Pages[0], "OnClickAnaloqueOutputs", null, EventArgs.Empty);
+                var minimum = Field<TextBox>(wizard.Pages[1], "textMinMeasure");
+                Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return minimum.Enabled; }, TimeSpan.FromMinutes(1)));
+                minimum.Text = "1";
+                wizard.FireWizardNext();
+                var maximum = Field<TextBox>(wizard.Pages[2], "textMaxMeasure");
+                Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return maximum.Enabled; }, TimeSpan.FromMinutes(1)));
+                var gain = Read(device, "dac.a", 0);
+                maximum.Text = "5";
+                Field<Button>(wizard, "_finish").PerformClick();
+
+                Assert.Equal(2, Field<int>(wizard, "_current"));
+                Assert.Equal(gain, Read(device, "dac.a", 0));
+                maximum.Text = "8,93";
+                Field<Button>(wizard, "_finish").PerformClick();
+                Assert.Equal(DialogResult.OK, wizard.DialogResult);
+                Assert.Equal(1.00883f, Read(device, "dac.a", 0), 4);
+            });
+            Assert.Equal(2, boxes.Count);
+            Assert.Equal(OwenSystemImages.Exclamation, boxes[0].Image);
+            Assert.Contains("Output 1 cannot be calibrated: the deviation is 100,0%, more than 20%.", boxes[0].Text);
+            Assert.Contains("Calibration finished.", boxes[1].Text);
         }
     }
 }
