@@ -161,8 +161,8 @@ namespace Nevron.UI.WinForm.Controls
         }
 
         /// <summary>
-        /// While the menu shows, passes the keys to it, and closes it as Escape does on a mouse button pressed outside its strips
-        /// (under Mono, closing it otherwise would leave it taking the keys of the application).
+        /// While the menu shows, passes the keys to it, and closes it, with its open submenus, as Escape does on a mouse button
+        /// pressed outside its strips (under Mono, closing it otherwise would leave it taking the keys of the application).
         /// </summary>
         bool IMessageFilter.PreFilterMessage(ref Message m)
         {
@@ -171,14 +171,32 @@ namespace Nevron.UI.WinForm.Controls
                 return false;
             if (m.Msg >= WM_KEYDOWN && m.Msg <= WM_KEYLAST)
             {
-                m.HWnd = Strip.Handle;
-                Strip.PreProcessMessage(ref m);
+                PassKey(ref m);
                 return true;
             }
             if ((m.Msg == WM_LBUTTONDOWN || m.Msg == WM_RBUTTONDOWN || m.Msg == WM_MBUTTONDOWN) && !(Control.FromHandle(m.HWnd) is ToolStripDropDown))
             {
-                var escape = Message.Create(Strip.Handle, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero);
-                Strip.PreProcessMessage(ref escape);
+                var escape = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero);
+                while (Strip.Visible && PassKey(ref escape))
+                {
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Passes a key to the menu's open strips, the menu and then each open submenu, until one takes it: under Mono only the
+        /// strip that has the keyboard takes keys, and an open submenu takes the keyboard from the menu; Escape in a submenu
+        /// closes it and gives the keyboard back to the strip it opened from.
+        /// </summary>
+        private bool PassKey(ref Message m)
+        {
+            for (ToolStrip strip = Strip; strip != null;
+                 strip = strip.Items.OfType<ToolStripDropDownItem>().FirstOrDefault(item => item.HasDropDownItems && item.DropDown.Visible)?.DropDown)
+            {
+                m.HWnd = strip.Handle;
+                if (strip.PreProcessMessage(ref m))
+                    return true;
             }
             return false;
         }
