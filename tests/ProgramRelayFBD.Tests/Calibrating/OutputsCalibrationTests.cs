@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Windows.Forms;
 using Owen.ExternalInterfaces;
+using ProgramRelayFBD.PresentationLayer;
 using Xunit;
 using static ProgramRelayFBD.Tests.Calibrating.InputsCalibrationTests;
 
@@ -18,17 +19,9 @@ namespace ProgramRelayFBD.Tests.Calibrating
         {
             var boxes = Calibrate((wizard, line, device) =>
             {
-                Invoke(wizard.Pages[0], "OnClickAnaloqueOutputs", null, EventArgs.Empty);
-                // Each page drives the output in the background and lets the measurement be entered once done.
-                var minimum = Field<TextBox>(wizard.Pages[1], "textMinMeasure");
-                Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return minimum.Enabled; }, TimeSpan.FromMinutes(1)));
-                minimum.Text = "1";
-                var maximum = Field<TextBox>(wizard.Pages[2], "textMaxMeasure");
                 // The maximum page starts to drive the output as it disables its entry: it must hold the minimum's gain by then.
                 float? gain = null;
-                maximum.EnabledChanged += (_, _) => gain ??= Field<float>(wizard.Pages[2], "a0");
-                wizard.FireWizardNext();
-                Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return maximum.Enabled; }, TimeSpan.FromMinutes(1)));
+                ToTheMaximum(wizard, maximum => maximum.EnabledChanged += (_, _) => gain ??= Field<float>(wizard.Pages[2], "a0"));
 
                 Assert.Equal(1f, gain);
                 Assert.Equal(0.9f, Read(device, "a.out", 0), 5);
@@ -45,13 +38,7 @@ namespace ProgramRelayFBD.Tests.Calibrating
         {
             var boxes = Calibrate((wizard, line, device) =>
             {
-                Invoke(wizard.Pages[0], "OnClickAnaloqueOutputs", null, EventArgs.Empty);
-                var minimum = Field<TextBox>(wizard.Pages[1], "textMinMeasure");
-                Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return minimum.Enabled; }, TimeSpan.FromMinutes(1)));
-                minimum.Text = "1";
-                wizard.FireWizardNext();
-                var maximum = Field<TextBox>(wizard.Pages[2], "textMaxMeasure");
-                Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return maximum.Enabled; }, TimeSpan.FromMinutes(1)));
+                var maximum = ToTheMaximum(wizard);
                 var gain = Read(device, "dac.a", 0);
                 maximum.Text = "5";
                 Field<Button>(wizard, "_finish").PerformClick();
@@ -67,6 +54,24 @@ namespace ProgramRelayFBD.Tests.Calibrating
             Assert.Equal(OwenSystemImages.Exclamation, boxes[0].Image);
             Assert.Contains("Output 1 cannot be calibrated: the deviation is 100,0%, more than 20%.", boxes[0].Text);
             Assert.Contains("Calibration finished.", boxes[1].Text);
+        }
+
+        /// <summary>
+        /// Takes the wizard to Output 9's maximum page with 1 V measured at the minimum, and returns the maximum's entry once
+        /// that page lets it be used; beforeNext gets the entry before the wizard goes on to its page.
+        /// </summary>
+        private static TextBox ToTheMaximum(WizardForm wizard, Action<TextBox>? beforeNext = null)
+        {
+            Invoke(wizard.Pages[0], "OnClickAnaloqueOutputs", null, EventArgs.Empty);
+            // Each page drives the output in the background and lets the measurement be entered once done.
+            var minimum = Field<TextBox>(wizard.Pages[1], "textMinMeasure");
+            Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return minimum.Enabled; }, TimeSpan.FromMinutes(1)));
+            minimum.Text = "1";
+            var maximum = Field<TextBox>(wizard.Pages[2], "textMaxMeasure");
+            beforeNext?.Invoke(maximum);
+            wizard.FireWizardNext();
+            Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return maximum.Enabled; }, TimeSpan.FromMinutes(1)));
+            return maximum;
         }
     }
 }
