@@ -109,7 +109,7 @@ namespace Nevron.Diagram.WinForm
         }
     }
 
-    /// <summary>Selects the shape clicked, or the shapes in a dragged region; either selection ends with the view's MultiSelectionEnded.</summary>
+    /// <summary>Selects the shape clicked (with the right button too, so that its menu acts on it), or the shapes in a region dragged with the left button; either selection ends with the view's MultiSelectionEnded.</summary>
     public class NSelectorTool : NDragTool
     {
         private bool _region;
@@ -121,7 +121,7 @@ namespace Nevron.Diagram.WinForm
 
         public override bool ProcessMouseDown(MouseEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || View.Document == null) return false;
+            if (e.Button is not (MouseButtons.Left or MouseButtons.Right) || View.Document == null) return false;
             RecordStart();
             var hit = View.HitTestShape(Controller.MouseInfo.ScenePoint);
             if (hit != null)
@@ -131,6 +131,7 @@ namespace Nevron.Diagram.WinForm
                 View.RaiseMultiSelectionEnded();
                 return false;
             }
+            if (e.Button != MouseButtons.Left) return false;
             _region = true;
             Activate();
             return true;
