@@ -191,7 +191,7 @@ namespace ProgramRelayFBD.Calibrating
             // Deviation is the larger of the gain's distance from 1 and the offset's distance from
             // 0, both in percent, and it is shown in the error message when the coefficients are
             // rejected.
-            deviation = Math.Max(Math.Abs(paramA*100.0f) - 100.0f, Math.Abs(paramB*100.0f));
+            deviation = Math.Max(Math.Abs(paramA*100.0f - 100.0f), Math.Abs(paramB*100.0f));
             // Coefficients outside gain 0.8..1.2 or offset -0.2..0.2 are rejected before anything
             // is written, so the device keeps its previous calibration.
             if (paramA < 0.8f || paramA > 1.2f || paramB < -0.2f || paramB > 0.2f)

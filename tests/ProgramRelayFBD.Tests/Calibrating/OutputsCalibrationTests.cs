@@ -40,7 +40,7 @@ namespace ProgramRelayFBD.Tests.Calibrating
             {
                 var maximum = ToTheMaximum(wizard);
                 var gain = Read(device, "dac.a", 0);
-                maximum.Text = "5";
+                maximum.Text = "12";
                 Field<Button>(wizard, "_finish").PerformClick();
 
                 Assert.Equal(2, Field<int>(wizard, "_current"));
@@ -52,7 +52,7 @@ namespace ProgramRelayFBD.Tests.Calibrating
             });
             Assert.Equal(2, boxes.Count);
             Assert.Equal(OwenSystemImages.Exclamation, boxes[0].Image);
-            Assert.Contains("Output 1 cannot be calibrated: the deviation is 100,0%, more than 20%.", boxes[0].Text);
+            Assert.Contains("Output 1 cannot be calibrated: the deviation is 27,3%, more than 20%.", boxes[0].Text);
             Assert.Contains("Calibration finished.", boxes[1].Text);
         }
 
