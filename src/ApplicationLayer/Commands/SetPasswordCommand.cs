@@ -39,10 +39,12 @@ namespace ProgramRelayFBD.ApplicationLayer.Commands
             catch (OperationCanceledException)
             {
             }
-
-            // Polling resumes after the dialog closes, whether a password was set or the dialog
-            // was canceled.
-            await _resumeSearch();
+            finally
+            {
+                // Polling resumes after the dialog closes, whether a password was set or the dialog
+                // was canceled.
+                await _resumeSearch();
+            }
         }
     }
 }
