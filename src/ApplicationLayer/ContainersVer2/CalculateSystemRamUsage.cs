@@ -107,7 +107,8 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
         {
             // With no slave devices this returns before the device family is checked, so a device
             // without ContainersVer2System does not throw.
-            if (!remoteSlaveDeviceModelRepo.GetAll().Any())
+            if (!remoteSlaveDeviceModelRepo.GetAll().Any()
+                || program.Generator.DeviceDescription.Architecture.StorageDescriptions.All(item => item.StorageType != StorageType.Calculation))
             {
                 return;
             }
