@@ -58,7 +58,7 @@ public sealed class CalculateSystemRetainUsage
             var deviceDescription = module.DeviceDescription;
             // Each container's initial value is padded up to the module alignment before summing,
             // so every container starts on a boundary.
-            ReserveMemoryBlock(deviceDescription.DeviceFamily.ContainerDescriptions.Sum(item => item.InitialSystemRetainValue + 0.GetPadding(item.InitialSystemRetainValue, deviceDescription.Architecture.Alignment)), program, deviceDescription.Architecture.Alignment);
+            ReserveMemoryBlock(deviceDescription.DeviceFamily.ContainerDescriptions.Sum(item => item.InitialSystemRetainValue + item.InitialSystemRetainValue.GetPadding(deviceDescription.Architecture.Alignment, deviceDescription.Architecture.Alignment)), program, deviceDescription.Architecture.Alignment);
         }
     }
 
