@@ -319,12 +319,12 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
                 .Where(item => !string.IsNullOrEmpty(item.ContainerName)))
             {
                 var parameterNodeIndexInLogic = FindNodeIndexByDescriptorNodeValue(generateName.GetOutputParameterDescriptiorName(parameterLocation), logicContainerDescriptor);
-                // This ends the whole loop, not just the current pass. Once one output parameter
-                // has no matching descriptor in the logic container, no later output is linked,
-                // even if its descriptor exists.
+                // Only the current pass is skipped. An output parameter with no matching descriptor
+                // in the logic container is left unlinked, and later outputs are still linked
+                // if their descriptors exist.
                 if (parameterNodeIndexInLogic < 0)
                 {
-                    return;
+                    continue;
                 }
                 
                 var logicNodeValue = _findNodeValueService.FindByNodeIndex(parameterNodeIndexInLogic, logicContainerDescriptor);
