@@ -80,6 +80,11 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
                     // sharing "A" nest under one catalog.
                     if (nodeCatalogs.ContainsKey(path))
                     {
+                        if (IsEndOfPath(index))
+                        {
+                            nodeCatalogs[path].Children.AddRange(group.Select(item => item.Node));
+                        }
+
                         ownerPath = path;
                         continue;
                     }
