@@ -233,10 +233,14 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master
 			if (model.ReadFunction != rs485ReadFunction)
 			{
 				Rs485Request validatingRequest = new Rs485Request(Rs485ValidatingParameter.SupportedReadFunctions);
-				// An unsupported function throws at once; the model keeps the new register values
-				// already assigned, since only the address clash path restores them.
+				// An unsupported function throws at once, after the previous request parameters
+				// are restored.
 				if (!_variableValidator.IsValid(rs485ReadFunction, model, validatingRequest))
 				{
+					model.Type = type;
+					model.Register = register2;
+					model.RegisterCount = registerCount2;
+					model.Bit = bit2;
 					throw new InvalidOperationException(Resources.ModbusFunctionNotSupported);
 				}
 				model.ReadFunction = rs485ReadFunction;
@@ -249,6 +253,11 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master
 				Rs485Request validatingRequest2 = new Rs485Request(Rs485ValidatingParameter.SupportedWriteFunctions);
 				if (!_variableValidator.IsValid(rs485WriteFunction, model, validatingRequest2))
 				{
+					model.Type = type;
+					model.Register = register2;
+					model.RegisterCount = registerCount2;
+					model.Bit = bit2;
+					model.ReadFunction = readFunction;
 					throw new InvalidOperationException(Resources.ModbusFunctionNotSupported);
 				}
 				model.WriteFunction = rs485WriteFunction;
