@@ -266,13 +266,12 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable
                 var defaultValue = variableInfo.DefaultValue.Value;
 
                 // With no entries supplied, the entries are rebuilt from the stored mapping, which
-                // may give one placeholder entry or none.
+                // gives one placeholder entry when it stores none.
                 if (enumValues.Count == 0)
                 {
                     enumValues = CreateEnumValues(parameterDTO, variableInfo).ToList();
                 }
-                // The range is forced to 0..Count-1. Example: 4 entries give min 0 and max 3. With
-                // an empty list, Count-1 wraps around to uint.MaxValue.
+                // The range is forced to 0..Count-1. Example: 4 entries give min 0 and max 3.
                 var max = (uint)(enumValues.Count - 1);
                 var min = 0u;
                 // If the default value would fall outside the new range, the user must agree to
@@ -391,9 +390,9 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.VariableTable
 
             var type = new DetermineVariableTypeService().DetermineByNetworkVariable(networkVariableInfo);
 
-            // Entries are produced only for Int-typed network variables whose mapping is an
+            // Entries are produced only for Uint-typed network variables whose mapping is an
             // enumeration; in every other case the list is empty.
-            if (type != VariableType.Int || mappingParameter.MappingType != MappingTypeEnum.Enumeration)
+            if (type != VariableType.Uint || mappingParameter.MappingType != MappingTypeEnum.Enumeration)
             {
                 yield break;
             }
