@@ -98,7 +98,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
         {
             try
             {
-                await func();
+                await func().WithAggregatedExceptions();
             }
             catch (AggregateException ex)
             {
