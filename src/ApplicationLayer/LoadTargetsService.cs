@@ -112,8 +112,9 @@ namespace ProgramRelayFBD.ApplicationLayer
 
 			using var stream = new MemoryStream();
 			imageZipEntry.Extract(stream);
-			// The Bitmap reads from the memory stream, which is disposed when this method returns.
-			return new Bitmap(stream);
+			// The returned Bitmap is a copy, so it does not depend on the memory stream disposed when this method returns.
+			using var source = new Bitmap(stream);
+			return new Bitmap(source);
 		}
 
 		/// <summary>
