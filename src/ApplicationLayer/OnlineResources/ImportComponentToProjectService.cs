@@ -104,6 +104,7 @@ public sealed class ImportComponentToProjectService : IImportMacroToProjectServi
         await using var macroStream =
             await retriver.OpenFileAsync(macroResourceName).WithAggregatedExceptions();
         await macroStream.CopyToAsync(copyStreamMemory).WithAggregatedExceptions();
+        copyStreamMemory.Position = 0;
 
         var macroTemplates = (await _macroTemplateReader.ReadFromAsync(copyStreamMemory)).ToList();
         if (macroTemplates.Count == 0)
@@ -123,6 +124,7 @@ public sealed class ImportComponentToProjectService : IImportMacroToProjectServi
         macroTemplate.Seek(0, SeekOrigin.Begin);
         using var memory = new MemoryStream();
         await macroTemplate.CopyToAsync(memory);
+        memory.Position = 0;
 
         var macroTemplates = (await _macroTemplateReader.ReadFromAsync(memory)).ToList();
         await ImportMacros(macroTemplates, _libraryPresenter);
