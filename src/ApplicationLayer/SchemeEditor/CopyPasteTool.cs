@@ -163,6 +163,7 @@ public sealed class CopyPasteTool
     {
         // Read before restyling, because restyling may set the modified flag.
         var isModified = document.IsModified;
+        var isProjectModified = viewForm.GetProjectDocument().IsModified;
         foreach (var element in selectedElements.OfType<Element>())
         {
             VariableLinePortCorrector.Instance.Correct(element);
@@ -183,7 +184,7 @@ public sealed class CopyPasteTool
             var projDoc = viewForm.GetProjectDocument();
             // When the document is a macro rather than the project, the project title is refreshed
             // too.
-            if (!projDoc.UniqueId.Equals(document.UniqueId))
+            if (!projDoc.UniqueId.Equals(document.UniqueId) && !isProjectModified)
             {
                 MarkDocumentAsUnmodified(projDoc);
             }
