@@ -38,6 +38,8 @@ namespace ProgramRelayFBD.ApplicationLayer.SchemeEditor
         {
             if (moveElement.Empty || StartMouseInfo.ScenePoint == moveElement.PointLastPos)
             {
+                base.EndMove(false);
+                ((HistoryManager)Document.GetServiceOfType(typeof(HistoryManager)))?.Commit();
                 return;
             }
 
