@@ -295,8 +295,8 @@ namespace ProgramRelayFBD.ApplicationLayer.Services
 
             progress.Reset(Resources.ElementsPaste, 1);
 
-            // The Init/EndInit pair brackets the batch edit; EndInit is reached only on the
-            // success path.
+            // The Init/EndInit pair brackets the batch edit; EndInit is reached on both the
+            // success and the failure path.
             originalDrawingView.BeginInit();
 
             var elementsToPasteCollection = clonedElementsList
@@ -353,6 +353,7 @@ namespace ProgramRelayFBD.ApplicationLayer.Services
             catch (Exception e)
             {
                 originalDrawingView.Document.Rollback();
+                originalDrawingView.EndInit();
                 transactionResult.LogError(e);
                 transactionResult.Status = TransactionResultStatus.Failed;
                 return transactionResult;
