@@ -182,7 +182,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Presenters
                         catch (InvalidOperationException ex)
                         {
                             // The error is reported and the device restored right here; the
-                            // rethrow then faults the task so the continuation also sees it.
+                            // task then completes normally so the continuation only closes the dialog.
                             _context.Post(a =>
                                               {
                                                   MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle,
@@ -204,9 +204,9 @@ namespace ProgramRelayFBD.Calibrating.PR200.Presenters
                                                       wizard.Finish(null);
                                                   }
                                               }, null);
-                            // Rethrowing keeps the task faulted; the continuation then shows the
-                            // message and restores once more.
-                            throw;
+                            // Not rethrown, so the continuation does not show the message or
+                            // restore a second time.
+                            return;
                         }
                     });
 
