@@ -124,6 +124,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
       catch (InvalidOperationException ex)
       {
         MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, Nevron.UI.WinForm.NSystemImages.Information, this);
+        return;
       }
       catch (System.IO.FileNotFoundException)
       {
