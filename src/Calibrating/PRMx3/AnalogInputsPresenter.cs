@@ -117,9 +117,9 @@ public sealed class AnalogInputsPresenter : BaseCalibrationPresenter, IAnalogInp
         get => _model.AdditionalResistanseValue.ToString(CultureInfo.CurrentUICulture);
         set
         {
-            // Validation does not stop the assignment, so text that cannot be parsed makes
-            // double.Parse below throw.
-            Validate(value, nameof(AdditionalResistorValue));
+            // A value that fails validation is dropped and the model keeps its previous value.
+            if (!Validate(value, nameof(AdditionalResistorValue)))
+                return;
             _model.AdditionalResistanseValue = double.Parse(
                 value.Replace(",", CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator),
                 CultureInfo.InvariantCulture);
