@@ -209,7 +209,7 @@ namespace ProgramRelayFBD.Calibrating.PRMx3
                 // rethrows the exception.
                 for (var k = 0; k < channels.Length; k++)
                 {
-                    adcB.SetIndex(channels[k]);
+                    adcB.SetIndex(managers[channels[k]].CoefficientIndex);
                     adcB.Value = oldKoefs[k];
                     _device.WriteParameter(adcB);
                 }
