@@ -186,11 +186,11 @@ namespace ProgramRelayFBD.Calibrating
 					{
 						string error = null;
 
-						// t.Exception is an AggregateException, so its Message wraps the inner
-						// messages rather than showing the text thrown above.
+						// t.Exception is an AggregateException, so the text thrown above is taken
+						// from its inner exception.
 						if (t.Exception != null)
 						{
-							error = t.Exception.Message;
+							error = t.Exception.InnerException.Message;
 						}
 
 						this.context.Post(a =>
@@ -307,7 +307,7 @@ namespace ProgramRelayFBD.Calibrating
 
 						if (t.Exception != null)
 						{
-							error = t.Exception.Message;
+							error = t.Exception.InnerException.Message;
 						}
 
 						this.context.Post(a =>
