@@ -22,6 +22,7 @@ namespace ProgramRelayFBD.Calibrating
         ParameterViewModel viewUserValue;
         float a; /*DAC*/
         float b; /*DAC*/
+        bool coefficientsReady;
         Parameter dac_a; //в конструкторе
         Parameter dac_b; 
 
@@ -87,6 +88,7 @@ namespace ProgramRelayFBD.Calibrating
 
         private async void SetOutputSignal(bool reading)
         {
+            coefficientsReady = false;
             textMinMeasure.Enabled = false;
             this.gifImage1.StartAnimation();
             string error = null;
@@ -137,6 +139,7 @@ namespace ProgramRelayFBD.Calibrating
                 this.gifImage1.StopAnimation();
             }
 
+            coefficientsReady = string.IsNullOrEmpty(error);
             if (!string.IsNullOrEmpty(error))
                 MessageBoxEx.Show(error, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this, null);
         }
@@ -144,6 +147,7 @@ namespace ProgramRelayFBD.Calibrating
         public override bool StepForward()
         {
             // Применим значения, введенное пользователем
+            if (!coefficientsReady) return false;
             if (!viewUserValue.Validate()) return false;
             // The order a, b, measured value must match the unpacking in
             // PageOutputMax.OnGoneToNext; the measured value must unbox as float there.
