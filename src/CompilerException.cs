@@ -19,6 +19,8 @@ namespace ProgramRelayFBD
         public CompilerException()
             : base(Properties.Resources.String37)
         {
+            _hyperLinkCommands = new ICommand[0];
+            _nodes = new List<INNode>();
         }
 
         /// <summary>
