@@ -80,7 +80,7 @@ namespace ProgramRelayFBD
 
 			public sealed override NStrokeStyle StrokeStyle
 			{
-				get { return base.StrokeStyle ?? _defaultStrokeStyle; }
+				get { return base.StrokeStyle ?? DefaultStrokeStyle; }
 				set
 				{
 					// Assigning null restores the default stroke instead of clearing it, once a
