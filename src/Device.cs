@@ -77,6 +77,7 @@ namespace ProgramRelayFBD
 			// Only this constructor creates the request/response channel. Clone copies the
 			// reference instead, so clones share the channel and the SerialPort.
 			_communication = new RequestResponseCommunication(_serialPort);
+			_ownsSerialPort = true;
 		}
 
 		public async Task WriteFileByModbus(Stream stream, ushort fileAddress,
@@ -722,9 +723,15 @@ namespace ProgramRelayFBD
 			{
 				// IOException during teardown is ignored and the object still counts as disposed.
 				// A second call does nothing.
-				_modbusSerialMaster.Dispose();
+				if (_ownsSerialPort)
+				{
+					_modbusSerialMaster.Dispose();
+				}
 				_tcpManager.Dispose();
-				_serialPort.Dispose();
+				if (_ownsSerialPort)
+				{
+					_serialPort.Dispose();
+				}
 			}
 			catch (IOException)
 			{
@@ -781,6 +788,8 @@ namespace ProgramRelayFBD
 		[NonSerialized] private readonly object _lockTransaction = new object();
 
 		[NonSerialized] private bool _disposed;
+
+		[NonSerialized] private bool _ownsSerialPort;
 
 		/// <summary>
 		/// The value is in milliseconds and is used for both read and write timeouts of the port.
