@@ -175,8 +175,15 @@ public sealed class CompilerErrorData
     public override int GetHashCode()
     {
         var hash = _message != null ? _message.GetHashCode() : 0;
-        // The status is left out of the hash, and the hash of the node collection is used as is.
-        hash = (hash * 397) ^ (_nodes != null ? _nodes.GetHashCode() : 0);
+        // The status is left out of the hash, and the nodes add their own hashes in order.
+        if (_nodes != null)
+        {
+            foreach (var node in _nodes)
+            {
+                hash = (hash * 397) ^ (node != null ? node.GetHashCode() : 0);
+            }
+        }
+
         return hash;
     }
 }
