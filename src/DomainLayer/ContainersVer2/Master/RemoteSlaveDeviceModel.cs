@@ -138,19 +138,24 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Master
                     throw new InvalidOperationException();
                 }
             _variableModels.Add(model);
+            VariableAdded?.Invoke(this, new ActionEventArgs<IRs485VariableInfo>(model));
         }
 
         public void RemoveVariableModel(IRs485VariableInfo variableModel)
         {
             if (variableModel is not RemoteVariableModel model) throw new InvalidOperationException();
             // Silently does nothing if the model is not in the list; removal uses Entity equality.
-            _variableModels.Remove(model);
+            if (_variableModels.Remove(model))
+                VariableRemoved?.Invoke(this, new ActionEventArgs<IRs485VariableInfo>(model));
         }
 
         public int RemoveVariableModelByUniqueId(Guid variableModelUId)
         {
             // Returns how many were removed, 0 when the id is unknown.
+            var removed = _variableModels.Where(item => Equals(item.UniqueId, variableModelUId)).ToList();
             var removedCount = _variableModels.RemoveAll(item => Equals(item.UniqueId, variableModelUId));
+            foreach (var item in removed)
+                VariableRemoved?.Invoke(this, new ActionEventArgs<IRs485VariableInfo>(item));
             return removedCount;
         }
 
