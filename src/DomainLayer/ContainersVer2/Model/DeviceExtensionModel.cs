@@ -51,8 +51,8 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Model
         }
 
         /// <summary>
-        /// The snapshot's lists are used as they are, not copied, so this model and the snapshot
-        /// share them. The description stays null here and _isModified starts as false.
+        /// The snapshot's lists are copied, so this model and the snapshot do not share them.
+        /// The description stays null here and _isModified starts as false.
         /// </summary>
         internal DeviceExtensionModel(DeviceExtensionModelSnapshot snapshot)
         {
@@ -60,9 +60,9 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Model
             _name = snapshot.Name;
             _hardwareDev = snapshot.HardwareDev;
             _slotNumber = snapshot.SlotNumber;
-            _inputIds = snapshot.InputIdentificators;
-            _outputIds = snapshot.OutputIdentificators;
-            _containerDifferences = snapshot.ContainerDifferences;
+            _inputIds = new List<Guid>(snapshot.InputIdentificators);
+            _outputIds = new List<Guid>(snapshot.OutputIdentificators);
+            _containerDifferences = new List<IModelInfo>(snapshot.ContainerDifferences);
         }
 
         public DeviceExtensionModelSnapshot CreateSnapshot()
