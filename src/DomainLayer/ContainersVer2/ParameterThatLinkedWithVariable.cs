@@ -57,12 +57,16 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2
 		}
 
 		/// <summary>
-		/// Returns a new instance with the renamed path. Minimum and maximum are not carried over,
-		/// so the result is not equal to the original even for the same name.
+		/// Returns a new instance with the renamed path. Minimum and maximum are carried over
+		/// from the original.
 		/// </summary>
 		public ParameterThatLinkedWithVariable SetUserParameterName(string name)
 		{
-			return new ParameterThatLinkedWithVariable(_path.ChangeParameterName(name), ParameterUniqueId);
+			return new ParameterThatLinkedWithVariable(_path.ChangeParameterName(name), ParameterUniqueId)
+			{
+				MinimumValue = MinimumValue,
+				MaximumValue = MaximumValue
+			};
 		}
 
 		/// <summary>
