@@ -26,9 +26,9 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications
                                                                                                          switch (item)
                                                                                                          {
                                                                                                              case VariableReferenceFromVisualization visualizationReference:
-                                                                                                                 // For visualization references, only ReadWrite
-                                                                                                                 // counts; Write alone does not.
-                                                                                                                 isSatisfied = visualizationReference.ReferenceAction == ReferenceAction.ReadWrite;
+                                                                                                                 // For visualization references, any action
+                                                                                                                 // other than Read counts.
+                                                                                                                 isSatisfied = visualizationReference.ReferenceAction != ReferenceAction.Read;
                                                                                                                  break;
 
                                                                                                              case VariableReferenceFromContainer:
