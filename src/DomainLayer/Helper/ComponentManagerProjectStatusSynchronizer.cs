@@ -71,7 +71,11 @@ public class ComponentManagerProjectStatusSynchronizer
 
 		if(_libraryComponents.ContainsKey(component.UniqueId))
 		{
-			_libraryComponents.Remove(component.UniqueId);
+			_libraryComponents[component.UniqueId].Remove(component.ModificationId);
+			if (_libraryComponents[component.UniqueId].Count == 0)
+			{
+				_libraryComponents.Remove(component.UniqueId);
+			}
 		}
 		component.PropertyChanged -= LibraryStatusChanged;
 	}
