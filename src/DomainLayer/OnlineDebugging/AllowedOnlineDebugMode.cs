@@ -93,7 +93,7 @@ namespace ProgramRelayFBD.DomainLayer.OnlineDebugging
             {
                 // After the device confirms the write, single-writing commands are dropped from
                 // the current block so the next cycle does not write them again.
-                Interlocked.Exchange(ref _currentCommandBlock, localCommand.RemoveAllSingleWritingCommands());
+                Interlocked.CompareExchange(ref _currentCommandBlock, localCommand.RemoveAllSingleWritingCommands(), localCommand);
             }))
             {
                 // Reads from the local snapshot, so a block swapped in through
