@@ -92,12 +92,13 @@ namespace ProgramRelayFBD.DomainLayer.OnlineDebugging
             {
                 while (command.NextInstructionNumber - currentInstruction > _maxInstructionNumber)
                 {
-                    // Because of operator precedence this is (currentInstruction - 1) & 0x7FFF.
-                    // Starting from 0 it gives 0x7FFF; from 0x7FFF it gives 0x7FFE.
+                    // The Nop stands 0x7FFF instructions on, named by its low 15 bits as the
+                    // commands pack them: (currentInstruction + 0x7FFF) & 0x7FFF, which is
+                    // (currentInstruction - 1) & 0x7FFF. The count moves on by the whole 0x7FFF.
                     var diff = currentInstruction - 1 & 0x7FFF;
                     var nopCommandInstruction = (uint)diff;
                     yield return new NopUserProgramCommand(nopCommandInstruction);
-                    currentInstruction += nopCommandInstruction;
+                    currentInstruction += 0x7FFF;
                 }
 
                 currentInstruction = command.NextInstructionNumber;
