@@ -40,8 +40,8 @@ namespace ProgramRelayFBD.DomainLayer.SchemeAnalyzer
             // A float takes two registers; for example, register 10 holds the value in 10 and 11.
             uint endRegister = netVariable.TypeVariable == VariableType.Float ? register + 1 : register;
             // With minRegister 100 and registerCount 16, a float at register 115 ends at 116 and
-            // passes, since 116 is not above 116.
-            if (register < minRegister || endRegister > registerCount + minRegister)
+            // fails, since the last register is 115.
+            if (register < minRegister || endRegister >= registerCount + minRegister)
             {
                 // The message shows the last valid start: for example, 100 + 16 - 2 = 114 for a
                 // float, or 115 for any other type.
