@@ -27,8 +27,8 @@ public class MacroPlugUpdater
     public void UpdatePlugs()
     {
         NDiagramElement[] elements = _macro.ActiveLayer.Nodes;
-        // The || short-circuits: when inputs were rebuilt, outputs are not checked in this call.
-        if (UpdateMacroInputs(elements.OfType<MacroInput>()) || UpdateMacroOutputs(elements.OfType<MacroOutput>()))
+        // The | does not short-circuit: inputs and outputs are both checked in every call.
+        if (UpdateMacroInputs(elements.OfType<MacroInput>()) | UpdateMacroOutputs(elements.OfType<MacroOutput>()))
             _macro.SizeToContent(new NSizeF(100, 20), new NMargins(0));
     }
 
