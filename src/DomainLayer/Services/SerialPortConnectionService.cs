@@ -119,8 +119,9 @@ public sealed class SerialPortConnectionService : BaseConnectionService, IConnec
             // exception here.
             device.OpenPort();
             // The whole stream is buffered; its length must fit in an int.
-            var buffer = new byte[stream.Length];
-            await stream.ReadAsync(buffer, 0, (int)stream.Length, token);
+            using var memory = new MemoryStream();
+            await stream.CopyToAsync(memory, 81920, token);
+            var buffer = memory.ToArray();
             await connection.WriteFile(buffer, master, fileAddress, password, token, progressReporter);
         }
         finally
