@@ -45,7 +45,17 @@ namespace ProgramRelayFBD.DomainLayer
         public bool TryConnect()
         {
             // Waits at most 1000 ms; on timeout false is returned and no master is created.
-            if (_client.ConnectAsync(CurrentIp, _currentPort).Wait(1000))
+            bool connected;
+            try
+            {
+                connected = _client.ConnectAsync(CurrentIp, _currentPort).Wait(1000);
+            }
+            catch (AggregateException)
+            {
+                connected = false;
+            }
+
+            if (connected)
             {
                 _master = ModbusIpMaster.CreateIp(_client);
                 return true;
