@@ -58,13 +58,14 @@ public sealed class SafeReferenceCounter
 
     internal int RemoveAll(Guid variableUniqueId, Predicate<BaseReferenceToVariableDescriptor>? predicate = null)
     {
-        // This filtering reads the list outside the lock.
-        var list = predicate is not null
-            ? _referenceCounter.Where(item => predicate(item)).ToList()
-            : _referenceCounter.ToList();
-
+        List<BaseReferenceToVariableDescriptor> list;
         lock (_referencesLock)
         {
+            // This filtering reads the list under the lock.
+            list = predicate is not null
+                ? _referenceCounter.Where(item => predicate(item)).ToList()
+                : _referenceCounter.ToList();
+
             foreach (var item in list)
             {
                 _referenceCounter.Remove(item);
