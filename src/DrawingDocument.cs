@@ -541,7 +541,7 @@ namespace ProgramRelayFBD
 			var variables = variableSpecification == null ? ManagerInfoVariables.GetVariables() : ManagerInfoVariables.GetVariables().Where(variableSpecification.IsSatisfied);
 			// Uses the same rule as GetObjectData for the creation version, so a snapshot and a
 			// serialized document agree.
-			return new DrawingDocumentSnapshot(UniqueId, Bounds, string.IsNullOrEmpty(versionApplication) ? version : _applicationVersionCreated
+			return new DrawingDocumentSnapshot(UniqueId, Bounds, string.IsNullOrEmpty(_applicationVersionCreated) ? version : _applicationVersionCreated
 				, variables, version, _deviceDescription, rectMove, property.KeyFileName);
 		}
 
@@ -708,7 +708,7 @@ namespace ProgramRelayFBD
 			info.AddValue("Variables", new List<BaseVariableInfo>(_variablesManager.GetVariables()));
 			// The creation version is the current version when none was recorded, for example a
 			// new document. Otherwise the originally recorded value is written back unchanged.
-			info.AddValue(nameof(ApplicationVersionCreated), string.IsNullOrEmpty(versionApplication) ? appVersion : _applicationVersionCreated);
+			info.AddValue(nameof(ApplicationVersionCreated), string.IsNullOrEmpty(_applicationVersionCreated) ? appVersion : _applicationVersionCreated);
 			// Writing the document counts as saving it, so it is no longer reported as new.
 			_isNewDocument = false;
 		}
