@@ -838,12 +838,13 @@ public sealed class DrawingView : NDrawingView, IActivatedView, InfrastructureLa
             try
             {
                 // The presenter may refuse the removal with InvalidOperationException; the message
-                // is shown, but base.OnKeyDown still runs.
+                // is shown and base.OnKeyDown is skipped.
                 _drawingViewPresenter.BeforeRemovingElements(Selection.Nodes, Document);
             }
             catch (InvalidOperationException ex)
             {
                 MessageBoxEx.Show(ex.GetBaseException().Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation);
+                return;
             }
         }
 
