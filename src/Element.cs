@@ -639,11 +639,11 @@ namespace ProgramRelayFBD
         protected NRectangleF GetMainPrimitiveWidth()
         {
             // Only non-line path primitives are counted, so macro pin lines do not widen the
-            // result. Despite the name, the rectangles are intersected, not joined, and Aggregate
-            // throws if there is no such primitive.
+            // result. The rectangles are joined, and Aggregate throws if there is no such
+            // primitive.
             return
                 Primitives.Nodes.Where(item=>!(item is NLinePath)).OfType<NPathPrimitive>().Select(item => item.Bounds).
-                    Aggregate(NRectangleF.Intersection);
+                    Aggregate(NRectangleF.Union);
         }
 
         #endregion
