@@ -171,8 +171,9 @@ namespace ProgramRelayFBD
 		}
 		public override void SimulationOutput(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
 		{
-			if (this._shapeCount is not null)
-				context.Post(() => this._shapeCount.Visible = true);
+			var shapeCount = this._shapeCount;
+			if (shapeCount is not null)
+				context.Post(() => shapeCount.Visible = true);
 
 			base.SimulationOutput(program, compiler, context);
 		}
@@ -183,12 +184,13 @@ namespace ProgramRelayFBD
             var builder = BuilderFactory.Builders[typeFB](program, this);
 			var program_instance = (FunctionalBlockInstance)builder;
 			Simulator.Methods.Blocks[this.TypeFB](program, program_instance.Instance);
-			if (this._shapeCount is not null)
+			var shapeCount = this._shapeCount;
+			if (shapeCount is not null)
 			{
 				var variables = program_instance.GetVariables();
 				// Index 2 of the instance variables is read as the current count. The value is
 				// captured now and displayed later on the UI thread.
-				context.Post(() => this._shapeCount.SetNewText($"T = {variables[2].ValueSimulator}"));
+				context.Post(() => shapeCount.SetNewText($"T = {variables[2].ValueSimulator}"));
 			}
 		}
 		public void InitializeIO(DomainLayer.Compilers.BaseCompiler compiler)
