@@ -159,8 +159,9 @@ namespace ProgramRelayFBD
 		public override void SimulationOutput(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
 		{
 			// Posted because simulation output is produced outside the UI thread.
-			if (this._shapeCount != null)
-				context.Post(() => this._shapeCount.Visible = true);
+			var shapeCount = this._shapeCount;
+			if (shapeCount != null)
+				context.Post(() => shapeCount.Visible = true);
 
 			base.SimulationOutput(program, compiler, context);
 		}
@@ -172,12 +173,13 @@ namespace ProgramRelayFBD
             var program_instance = (FunctionalBlockInstance)builder;
 			Simulator.Methods.Blocks[this.TypeFB](program, program_instance.Instance);
 
-			if (this._shapeCount is not null)
+			var shapeCount = this._shapeCount;
+			if (shapeCount is not null)
 			{
 				var variables = program_instance.GetVariables();
                 // Index 2 of the instance variables is shown as the current count. The value is
                 // captured before posting.
-                context.Post(() => this._shapeCount.SetNewText($"T = {variables[2].ValueSimulator}"));
+                context.Post(() => shapeCount.SetNewText($"T = {variables[2].ValueSimulator}"));
 			}
 		}
 		public void InitializeIO(DomainLayer.Compilers.BaseCompiler compiler)
