@@ -101,9 +101,10 @@ namespace ProgramRelayFBD
 
 		public override void SimulationOutput(ProgramCode program, ICompiler compiler, ISynchronizationContext context)
 		{
-			if (this.shapeCount is not null)
+			var shape = this.shapeCount;
+			if (shape is not null)
             {
-                context.Post(() => this.shapeCount.Visible = true);
+                context.Post(() => shape.Visible = true);
 			}
 
 			base.SimulationOutput(program, compiler, context);
@@ -156,12 +157,13 @@ namespace ProgramRelayFBD
             program.AddFunctionalBlockToCode(program_instance);
             Simulator.Methods.Blocks[FB.CTCFB](program, program_instance.Instance);
 
-			if (this.shapeCount is not null)
+			var shape = this.shapeCount;
+			if (shape is not null)
 			{
 				var variables = program_instance.GetVariables();
 				// Index 2 of the instance variables is shown as the live count. It is captured
 				// before posting to the UI thread.
-				context.Post(() => this.shapeCount.SetNewText(string.Format("T = {0}", variables[2].ValueSimulator)));
+				context.Post(() => shape.SetNewText(string.Format("T = {0}", variables[2].ValueSimulator)));
 			}
 
 			// The target count is converted to a 32-bit integer and emitted as 4 bytes. A count of
