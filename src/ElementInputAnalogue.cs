@@ -439,9 +439,9 @@ namespace ProgramRelayFBD
             internal PropertyInputAnalogue(ElementInputAnalogue element, ElementInputAnalogSnapshot elementSnapshot) : base(element, elementSnapshot.ElementInputSnapshot.ElementSnapshot)
             {
                 filterValue = new ValuePropertyEx(elementSnapshot.FilterValue);
-                // The same limits as for a new element are applied to loaded values.
-                minMeasuring = new ValuePropertyEx(elementSnapshot.MinMeasuring, float.MinValue, 1f);
-                maxMeasuring = new ValuePropertyEx(elementSnapshot.MaxMeasuring, 0f, float.MaxValue);
+                // Each loaded bound is capped by the other loaded bound.
+                minMeasuring = new ValuePropertyEx(elementSnapshot.MinMeasuring, float.MinValue, elementSnapshot.MaxMeasuring);
+                maxMeasuring = new ValuePropertyEx(elementSnapshot.MaxMeasuring, elementSnapshot.MinMeasuring, float.MaxValue);
                 level0 = new ValuePropertyEx(elementSnapshot.Level0);
                 level1 = new ValuePropertyEx(elementSnapshot.Level1);
                 resistanceInput = new ValuePropertyEx(elementSnapshot.ResistanceInput, 1f, 1000f);
