@@ -424,7 +424,7 @@ namespace ProgramRelayFBD
 				int i = 0;
                 // Keys are the positions in the name list, numbered before empty names are
                 // removed, so each key stays a valid index into fb.Variables.
-                var varNames = (element.TypeFB == FB.Сохранить ? element.StoreVariableFbNames : element.LoadVariableFbNames)
+                var varNames = (Element.GetType() == typeof(ElementStoreFB) ? element.StoreVariableFbNames : element.LoadVariableFbNames)
                     .ToDictionary(key => i++).Where(item => !string.IsNullOrEmpty(item.Value));
 				VariableTemplate[] variables = fb.Variables;
                 var indexVariable = varNames.FirstOrDefault(item => {
