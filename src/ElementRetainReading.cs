@@ -47,6 +47,7 @@ public sealed class ElementRetainReading : ElementRetain, IPreBuilding
                     name = name.Substring(0, 3);
                 }
                 element.Title = name;
+                this.name = new ValuePropertyEx(name);
 
                 foreach (var item in element.GetLinkedElements().OfType<ElementRetain>())
                 {
