@@ -89,9 +89,9 @@ namespace ProgramRelayFBD.Helper
                     {
                         if (!moduleOutputGroups.TryGetValue(model.DeviceModuleModel.HardwareDev, out var modDescription))
                         {
-                            // This fallback returns the group name without the culture SubString
-                            // step applied in the other branches.
-                            return dynamicInOutProxy.GetModule(key, _moduleHost).GroupName;
+                            // This fallback applies the same culture SubString step as the other
+                            // branches.
+                            return dynamicInOutProxy.GetModule(key, _moduleHost).GroupName.SubString(CultureInfo.CurrentUICulture);
                         }
                         return (modDescription.TryGetValue(model.Index, out var description) ? description.GroupName : dynamicInOutProxy.GetModule(key, _moduleHost).GroupName).SubString(CultureInfo.CurrentUICulture);
                     }
