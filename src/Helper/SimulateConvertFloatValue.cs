@@ -56,8 +56,8 @@ namespace ProgramRelayFBD.Helper
 
         private byte[] Reverse(byte[] value)
         {
-            // Register swap takes precedence. When both flags are set, the byte swap is not
-            // applied.
+            // Register swap is applied first. When both flags are set, the byte swap is
+            // applied to the swapped registers.
             if (_isReverseRegister)
             {
                 var temp = VariableValueConverter.Instance.ConvertFrom(value, VariableType.Single);
@@ -65,6 +65,12 @@ namespace ProgramRelayFBD.Helper
                 // Swaps the two 16-bit halves. For example, bytes A B C D become C D A B.
                 Array.ConstrainedCopy(temp, 0, newBytes, 2, 2);
                 Array.ConstrainedCopy(temp, 2, newBytes, 0, 2);
+                if (_isReverseByte)
+                {
+                    // Swaps the bytes inside each 16-bit half of the swapped registers.
+                    Array.Reverse(newBytes, 0, 2);
+                    Array.Reverse(newBytes, 2, 2);
+                }
                 return newBytes;
             }
 
