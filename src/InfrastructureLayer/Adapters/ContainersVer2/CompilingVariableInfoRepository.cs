@@ -33,6 +33,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
             return _variableInfos
                 .Where(item => item.element is BaseInputDynamicElement element && specification.IsSatisfied(element))
                 .Select(item => item.variableInfo)
+                .Distinct()
                 .Cast<BaseInputVariableInfo>();
         }
 
@@ -55,6 +56,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
             return _variableInfos
                 .Where(item => item.element is BaseOutputDynamicElement element && specification.IsSatisfied(element))
                 .Select(item => item.variableInfo)
+                .Distinct()
                 .Cast<BaseOutputVariableInfo>();
         }
 
