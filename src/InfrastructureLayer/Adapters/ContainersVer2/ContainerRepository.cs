@@ -90,11 +90,13 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
             var container = containerDescriptor.GetAllSections().ToList();
             // The version rises only when the content differs from the cached copy; a container
             // never loaded compares as unchanged.
-            if (IsContainerChanged(name, container))
+            var changed = IsContainerChanged(name, container);
+            if (changed)
             {
                 IncrementStoreVersion(name, containerDescriptor.Version);
             }
 
+            var stored = false;
             try
             {
                 // The target file is found by searching every device family, so a container of an
@@ -108,6 +110,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
                 // The cache is updated only after the file was written, so a failed write leaves
                 // the previous content in place.
                 _containers[name] = container;
+                stored = true;
             }
             catch (ContainerDescriptionNotFoundException)
             {
@@ -117,28 +120,47 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.ContainersVer2
             {
                 throw new InvalidOperationException(string.Format(Properties.Resources.ContainerFileNotDefined, name));
             }
+            finally
+            {
+                if (changed && !stored)
+                {
+                    _versions[name] = containerDescriptor.Version;
+                }
+            }
         }
 
         public void StoreLogicContainer(ContainerDescriptor logicDescriptor)
         {
             var container = logicDescriptor.GetAllSections().ToList();
-            // The logic container is never put in the name cache, so this check finds no entry and
-            // the version here is not advanced.
-            if (IsContainerChanged(LogicContainerName, container))
+            // The logic container is never put in the name cache, so it is compared against its own
+            // cached copy.
+            var changed = _logicContainerDescriptor != null
+                && MD5.Create().ComputeHash(DescriptionItemSerializer.Serialize(_logicContainerDescriptor).ToArray())
+                    .SequenceEqual(MD5.Create().ComputeHash(DescriptionItemSerializer.Serialize(container).ToArray())) == false;
+            if (changed)
             {
                 IncrementStoreVersion(LogicContainerName, logicDescriptor.Version);
             }
 
+            var stored = false;
             try
             {
                 var deviceFamily = _deviceDescriptionRepo.LoadMainDeviceFamily();
                 var filePath = Path.Combine(OwenLogicFolderPath.OwenLogicBinDevicePath, deviceFamily.BaseDirectory, deviceFamily.LogicFileName);
                 _descriptionItemRepository.StoreToFileWithTemplateCreating(container, filePath);
                 _logicContainerDescriptor = container;
+                stored = true;
             }
             catch (InvalidOperationException)
             {
                 throw new InvalidOperationException(Properties.Resources.LogicFileNameMissing);
+            }
+            finally
+            {
+                if (changed && !stored)
+                {
+                    _versions[LogicContainerName] = logicDescriptor.Version;
+                }
             }
         }
 
