@@ -20,7 +20,7 @@ public class DeviceSystemFileStoreModel
         {
             FileName = systemFile.Name,
             FilePath = systemFile.Path,
-            IdxModBus = $"0x{systemFile.AddressByModbus}"
+            IdxModBus = $"0x{systemFile.AddressByModbus:X}"
         };
     }
 }
