@@ -80,8 +80,8 @@ public sealed class NetworkVariableToCsvConverter : BaseVariableToCsvConverter, 
             // delimiter switches the lists to semicolons.
             string emumSeparator = (_delimiter == ",") ? ";" : ",";
             // For three enum values with delimiter ";", this appends "0, 1, 2" and the values
-            // joined by ",". Aggregate throws on an empty enum list.
-            result = string.Join(_delimiter, result, Enumerable.Range(0, mapping.EnumValues.Count).Select(i => i.ToString()).Aggregate((p, c) => p + emumSeparator + " " + c), string.Join(emumSeparator, mapping.EnumValues.ToArray()));
+            // joined by ",". An empty enum list yields empty cells.
+            result = string.Join(_delimiter, result, string.Join(emumSeparator + " ", Enumerable.Range(0, mapping.EnumValues.Count).Select(i => i.ToString())), string.Join(emumSeparator, mapping.EnumValues.ToArray()));
         }
 
         return result;
