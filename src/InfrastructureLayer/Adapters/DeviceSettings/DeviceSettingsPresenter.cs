@@ -361,6 +361,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings
                 return;
             }
 
+            _cancellationTokenSource?.Cancel();
+
             // Only containers that were actually created are disposed, so disposing never builds
             // them.
             if (_lazyNodeContainers.IsValueCreated)
