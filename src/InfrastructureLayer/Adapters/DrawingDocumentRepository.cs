@@ -394,6 +394,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
         {
             // The index pairing below needs one connector per store model. A count mismatch means
             // the lists were built from different sources, so loading stops.
+            connectorStoreModels ??= Array.Empty<BaseConnectorStoreModel>();
             if (connectorStoreModels.Count != connectors.Count)
             {
                 throw new InvalidOperationException();
