@@ -186,13 +186,13 @@ public sealed class LibraryPresenter : MVP.BasePresenter<ILibraryView>, ILibrary
             .FirstOrDefault(item => string.Equals(item.Name, "Macroes", StringComparison.Ordinal));
         if (macroesGroup is null)
             return;
-        // The old macro document is disposed before the active document is checked. If the check
-        // throws, the group is left holding a disposed document until the next rebuild.
-        macroesGroup.Document.Dispose();
-        var document = CreateMacroLibraryDocument(View.TypeLibraryDocument);
+        // The active document is checked before the old macro document is disposed. If the check
+        // throws, the group keeps its current document.
         var activeDocument = View.GetActiveDocument<DrawingDocument>();
         if (activeDocument == null)
             throw new InvalidOperationException();
+        macroesGroup.Document.Dispose();
+        var document = CreateMacroLibraryDocument(View.TypeLibraryDocument);
         foreach (Element element in CreateElementMacroFromTemplates(activeDocument))
             DrawingDocument.AddElementToLibrary(document, element, element.Title, activeDocument);
         macroesGroup.Document = document;
@@ -263,7 +263,7 @@ public sealed class LibraryPresenter : MVP.BasePresenter<ILibraryView>, ILibrary
                         libraryDocument.EventSinkService.Resume();
                         // The project is flagged as modified only when the repository reports that
                         // it removed the macro.
-                        drawingDocument.IsModified = RemoveFromListMacroes(macro.UniqueIdMacro);
+                        drawingDocument.IsModified |= RemoveFromListMacroes(macro.UniqueIdMacro);
                         _mainForm.Presenter.CloseMacroDocument(macro.UniqueIdMacro);
                         libraryDocument.UpdateAllViews();
                     }
@@ -677,12 +677,12 @@ public sealed class LibraryPresenter : MVP.BasePresenter<ILibraryView>, ILibrary
             .FirstOrDefault(item => item.Name == "fxST");
         if (libraryGroup is null)
             return;
-        // The old document is disposed even when there is no active drawing. In that case the
-        // group keeps the disposed document.
-        libraryGroup.Document.Dispose();
+        // The old document is disposed only when there is an active drawing. Otherwise the
+        // group keeps its current document.
         var document = View.GetActiveDocument<DrawingDocument>();
         if (document is null)
             return;
+        libraryGroup.Document.Dispose();
         libraryGroup.Document = CreateStFunctionDocument(document);
     }
 
