@@ -51,6 +51,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
                 if (drawingSimulationService.Enabled)
                 {
                     await HandleDrawingViewSwitchSimulateMode(view, form).WithAggregatedExceptions();;
+                    DisableDuplicateViewSimulationMode(form.GetDuplicateView(nDocument));
                 }
             }
 
@@ -85,7 +86,6 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
             findService?.Start();
             await form.Presenter.CancelCompilationTask();
             view.DisableModeSimulator();
-            DisableDuplicateViewSimulationMode(form.GetDuplicateView(form.DockManager.DocumentManager.ActiveDocument));
         }
 
         /// <summary>
