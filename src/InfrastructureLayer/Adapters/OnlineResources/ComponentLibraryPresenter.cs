@@ -466,7 +466,7 @@ public class ComponentLibraryPresenter : ComponentManagerBasePresenter<Component
 
     private static async Task CopyFileAsync(string sourcePath, string destinationPath)
     {
-        using Stream source = File.Open(sourcePath, FileMode.Open),
+        using Stream source = File.Open(sourcePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite),
             destination = File.Create(destinationPath);
         await source.CopyToAsync(destination);
     }
@@ -491,6 +491,8 @@ public class ComponentLibraryPresenter : ComponentManagerBasePresenter<Component
         // Clearing here makes each scan rebuild the old-file list instead of appending to what an
         // earlier scan found.
         oldVersionFiles.Clear();
+        if (!Directory.Exists(path))
+            return;
         foreach (var componentFile in Directory
                      .GetFiles(path, searchPattern, SearchOption.AllDirectories)
                      .Where(item => !_oldComponentFileNameConverter.IsOldComponent(item)))
