@@ -17,10 +17,9 @@ public sealed class ImageConverter : System.Text.Json.Serialization.JsonConverte
     {
         // A null JSON string is rejected as malformed. Text that is not valid Base64 makes
         // FromBase64String throw a FormatException.
-        using (var stream = new MemoryStream(System.Convert.FromBase64String(reader.GetString() ?? throw new JsonException())))
-        {
-            return Image.FromStream(stream);
-        }
+        // The stream must stay open for the lifetime of the image, so it is not disposed here.
+        var stream = new MemoryStream(System.Convert.FromBase64String(reader.GetString() ?? throw new JsonException()));
+        return Image.FromStream(stream);
     }
 
     /// <summary>
