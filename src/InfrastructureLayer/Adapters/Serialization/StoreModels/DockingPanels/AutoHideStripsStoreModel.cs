@@ -31,12 +31,12 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels
         };
         /// <summary>
         /// Type.GetType with that name finds only types in the calling assembly or the core
-        /// library, otherwise it returns null.
+        /// library, otherwise it returns null, so the docking library assembly is searched as well.
         /// </summary>
         internal NAutoHideStripsData CreateAutoHideStripsData() => new()
         {
             IsSaved = this.IsSaved,
-            Type = this.TypeString != null ? Type.GetType(this.TypeString): null,
+            Type = this.TypeString != null ? (Type.GetType(this.TypeString) ?? typeof(NAutoHideStripsData).Assembly.GetType(this.TypeString)) : null,
             BottomContainerSize = this.BottomContainerSize,
             LeftContainerSize = this.LeftContainerSize,
             RightContainerSize = this.RightContainerSize,
