@@ -27,9 +27,23 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization.StoreModels
         {
             Key = this.Key,
             ID = Id,
-            Type = this.TypeString != null ? Type.GetType(this.TypeString) : null,
+            Type = this.TypeString != null ? ResolveType(this.TypeString) : null,
             IsSaved = this.IsSaved,
             RootZoneData = DockZoneTranslator.From(RootZoneData)
         };
+
+        private static Type ResolveType(string typeName)
+        {
+            Type type = Type.GetType(typeName);
+            if (type != null)
+                return type;
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                type = assembly.GetType(typeName);
+                if (type != null)
+                    return type;
+            }
+            return null;
+        }
     }
 }
