@@ -26,8 +26,7 @@ public class EllipseTextPrimitiveStoreModel : BasePrimitiveStoreModel
    };
 
    /// <summary>
-   /// TextStyleModel is dereferenced without a null check, so a record saved without a text style
-   /// fails here.
+   /// A record saved without a text style gets no local text style.
    /// </summary>
    public EllipsisTextPrimitive CreatePrimitive()
    {
@@ -35,7 +34,7 @@ public class EllipseTextPrimitiveStoreModel : BasePrimitiveStoreModel
          new NRectangleF(TextModel.X, TextModel.Y, TextModel.Width, TextModel.Height))
       {
          Name = TextModel.Name,
-         Style = new NStyle { TextStyle = TextModel.TextStyleModel!.CreateTextStyle() },
+         Style = new NStyle { TextStyle = TextModel.TextStyleModel?.CreateTextStyle() },
          StyleSheetName = StyleSheetName
       };
       return result;
