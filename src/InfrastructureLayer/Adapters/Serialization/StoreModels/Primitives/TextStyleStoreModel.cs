@@ -39,7 +39,7 @@ public class TextStyleStoreModel
          VertAlign = (int)textStyle.StringFormatStyle.VertAlign!,
          TextOffset = new PointF(textStyle.Offset.X.Value, textStyle.Offset.Y.Value),
          FontSize = textStyle.FontStyle.EmSize.Value,
-         TextColor = (textStyle.FillStyle as NColorFillStyle)?.Color.ToArgb() ?? 0, // Цвет не задан - черный
+         TextColor = (textStyle.FillStyle as NColorFillStyle)?.Color.ToArgb() ?? System.Drawing.Color.Black.ToArgb(), // Цвет не задан - черный
          FontName = textStyle.FontStyle.Name,
          FontStyle = (int)textStyle.FontStyle.Style,
       };
