@@ -469,7 +469,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 			{
 				TaskScheduler.Default.Delay(5000, () =>
 				{
-					if (Thread.VolatileRead(ref taskFinished) != 0)
+					if (Interlocked.CompareExchange(ref taskFinished, 1, 0) != 0)
 					{
 						return;
 					}
@@ -485,7 +485,10 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters
 				{
 					return;
 				}
-				Interlocked.Exchange(ref taskFinished, 1);
+				if (Interlocked.CompareExchange(ref taskFinished, 1, 0) != 0)
+				{
+					return;
+				}
 				callback("ConnectToDevice " + deviceDescription.Name);
 				callback = null;
 			});
