@@ -79,7 +79,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2
                     throw new Exception();
                 }
             }
-            catch (TaskCanceledException)
+            catch (OperationCanceledException)
             {
                 // Cancellation is passed on unchanged; every other error is wrapped as a
                 // device-offline failure that names the module.
