@@ -164,6 +164,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details.ContainersVer2.Serializati
             // The copy leaves the temporary archive behind: it is deleted here, with the temporary
             // project file.
             DeleteIfFileExists(tempArchiveFileName);
+            projectEntry.Dispose();
             DeleteIfFileExists(tempProjectFileName);
         }
 
