@@ -224,8 +224,8 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
                 }
             });
 
-            // Only AggregateException is caught here. Any other exception, including one from
-            // CreateElementMacro, escapes this async void handler.
+            // AggregateException and any other exception, including one from CreateElementMacro,
+            // are caught and shown, so nothing escapes this async void handler.
             result.Click += async (sender, args) =>
             {
                 try
@@ -239,6 +239,12 @@ namespace ProgramRelayFBD.InfrastructureLayer.Details
                     var exc = exception.Flatten().GetBaseException();
 
                     var message = string.Format("{0}\r\n\r\n{1}", NText.ReplaceMacroError, exc).ToHtml();
+
+                    _mainView.Presenter.ShowMessage(message, MessageBoxButtons.OK, OwenSystemImages.Error);
+                }
+                catch (Exception exception)
+                {
+                    var message = string.Format("{0}\r\n\r\n{1}", NText.ReplaceMacroError, exception).ToHtml();
 
                     _mainView.Presenter.ShowMessage(message, MessageBoxButtons.OK, OwenSystemImages.Error);
                 }
