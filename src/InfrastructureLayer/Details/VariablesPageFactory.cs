@@ -70,8 +70,8 @@ public sealed class VariablesPageFactory : IVariablePageFactory
         return new VariablesNetworkPage(
             new VariablesNetworkPresenter(deviceInfo, _document, variablesController, pageConfig,new SaveFileOnDiskService(), new ExportVariablesToCsvService<NetworkVariableInfo>(CreateVariableToCsvConverter()))
             {
-                // Editable is true only in SelectOnly mode.
-                Editable = mode == VariablePageMode.SelectOnly
+                // Editable is false only in SelectOnly mode.
+                Editable = mode != VariablePageMode.SelectOnly
             },
             dataGridBehavior,_variableReferenceService,
             _projectSettingsModelRepo,
