@@ -13,9 +13,9 @@ namespace ProgramRelayFBD.InfrastructureLayer
         /// <inheritdoc />
         public void AddTarget(IDeviceTarget target)
         {
-            // Keys are stored as returned, but lookups lower-case the key, so a target with an
-            // upper-case value can never be found. A duplicate value throws ArgumentException.
-            _deviceTargets.Add(target.GetDevParameterValue(), target);
+            // Keys are stored lower-cased, matching the lower-cased key used by lookups.
+            // A duplicate value throws ArgumentException.
+            _deviceTargets.Add(target.GetDevParameterValue().ToLowerInvariant(), target);
         }
 
         /// <inheritdoc />
