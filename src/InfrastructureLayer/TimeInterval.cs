@@ -46,13 +46,15 @@ namespace ProgramRelayFBD.InfrastructureLayer
         public async Task End(CancellationToken token)
         {
             // End is valid only after Begin has been called at least once.
-            if (_timerTaskSource == null) 
+            var source = _timerTaskSource;
+            if (source == null) 
                 throw new InvalidOperationException();
 
             // Cancelling the token cancels only the wait for this interval.
-            using (token.Register(() => _timerTaskSource.TrySetCanceled()))
+            var waitSource = new TaskCompletionSource<bool>();
+            using (token.Register(() => waitSource.TrySetCanceled()))
             {
-                await _timerTaskSource.Task.WithAggregatedExceptions();
+                await (await Task.WhenAny(source.Task, waitSource.Task)).WithAggregatedExceptions();
             }
         }
         #region IDisposable Members
