@@ -97,15 +97,15 @@ namespace ProgramRelayFBD
             int analogOutputCount = _description.GetAnalogOutputCount();
 
             // Списки с описанием входных и выходных переменных
-            List<InOutDescription> inputDescriptions = _description.InputDescriptions;
-            // Indexed directly below, so these lists must hold at least discrete plus analog
-            // entries in index order.
-            List<InOutDescription> outputDescriptions = _description.OutputDescriptions;
+            Dictionary<int, InOutDescription> inputDescriptions = GetInputDescriptionDictionary(_description);
+            // Keyed by variable index below; missing discrete and analog entries get default
+            // titles.
+            Dictionary<int, InOutDescription> outputDescriptions = GetOutputDescriptionDictionary(_description);
 
             // Список всех имен переменных для вычисления единого размера шрифта переменных
-            List<string> totalPortNames = new List<string>(inputDescriptions.Select(item => item.Title));
+            List<string> totalPortNames = new List<string>(inputDescriptions.Values.Select(item => item.Title));
             // One font size is computed from every title so all pins render at the same size.
-            totalPortNames.AddRange(outputDescriptions.Select(item => item.Title));
+            totalPortNames.AddRange(outputDescriptions.Values.Select(item => item.Title));
 
             // Вычисление единого для всех элементов размера шрифта
             var fontSize = ExtensionNevronMethods.CalculateCommonFontSize(totalPortNames, ElementBlock.FontName, new SizeF(10f, 10f));
