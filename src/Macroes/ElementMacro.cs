@@ -586,9 +586,12 @@ namespace ProgramRelayFBD.Macroes
             }
             catch (ChildPropertyMacroException)
             {
-                // If nested properties no longer match, the previous document is restored; the old
-                // one is disposed only after both initializations succeed.
+                // If nested properties no longer match, the previous document is restored and the
+                // items are bound to it again; the old one is disposed only after both
+                // initializations succeed.
                 MacroDocument = oldDocument;
+                InitializeNestedElementProperties();
+                InitializeConnectionToMacro();
             }
         }
 
