@@ -253,9 +253,10 @@ namespace ProgramRelayFBD.Macroes
             newInput.property = property;
             newInput._simulateVariable = newInput.CreateVariableInfo(property.TypeInput);
 
-            // Initialize comes last so the element is built with its property and variable already
-            // in place.
+            // Initialize runs after the property and variable are in place; the variable then takes
+            // the type of the built port.
             newInput.Initialize();
+            newInput._simulateVariable.TypeVariable = property.TypeInput;
             
             return newInput;
         }
