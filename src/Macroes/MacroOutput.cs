@@ -198,8 +198,8 @@ public sealed class MacroOutput : ElementOutput, IMacroIO, IReorderablePlug
             DebugValueRepository debugValueRepository,
             ISynchronizationContext syncContext)
     {
-        // Debug commands can only be made for an output placed inside a parent diagram.
-        if (_documentLayer == null) throw new InvalidOperationException();
+        // Without a parent diagram there is no shape to show, so no debug commands are made.
+        if (_documentLayer == null) yield break;
 
         ShapeValue shape = GetAssociatedParentValueShape();
         if (shape is null)
