@@ -236,7 +236,8 @@ namespace ProgramRelayFBD
 			switch (_variableModel.Type)
 			{
 				case VariableType.Dword:
-					return (TResult) Convert.ChangeType(ushort.MaxValue, typeof(TResult));
+					return (TResult) Convert.ChangeType(
+						_variableModel.GetRegisterCount() == 2 ? uint.MaxValue : ushort.MaxValue, typeof(TResult));
 				case VariableType.Float:
 					return (TResult) Convert.ChangeType(float.MaxValue, typeof(TResult));
 				default:
