@@ -147,8 +147,10 @@ namespace ProgramRelayFBD
         internal bool Validate(IEnumerable<Parameter> parameters)
         {
             // Every parameter gets the raw box text, not the parsed value, and nothing is changed
-            // when validation fails.
+            // when validation fails or the placeholder text is shown.
             if (Validate() == false) return false;
+            if (string.Equals(editBox.Text, Properties.Resources.DoNotUse, StringComparison.CurrentCulture))
+                return true;
 
             foreach (Parameter param in parameters)
                 param.Value = editBox.Text;
