@@ -98,7 +98,7 @@ namespace ProgramRelayFBD
         {
             typePort = type;
             Name = name;
-            this.typeLine = typeLine;
+            this.typeLine = GetCorrectedVaraibleType(typeLine);
         }
 
         /// <summary>
