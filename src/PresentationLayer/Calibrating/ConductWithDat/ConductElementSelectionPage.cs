@@ -148,13 +148,13 @@ namespace ProgramRelayFBD.PresentationLayer.Calibrating.ConductWithDat
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-                // On failure the wizard does not advance, but the pages already added stay until
-                // the user goes back.
+                // On failure the wizard does not advance and the pages already added are removed.
                 _presenter.PrepareAnalogOutputsCalibrating(_device);
             }
             catch (InvalidOperationException exc)
             {
                 MessageBoxEx.Show(exc.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
+                ((IWizardDynamic)Wizard).RemoveAllPagesAfter(this);
                 return;
             }
             finally
