@@ -50,8 +50,20 @@ internal static class GaussianElimination
 
 
         // Rows are eliminated by cross-multiplying rather than dividing, so values grow with each
-        // pass. Elimination can still leave a zero pivot.
+        // pass. A zero pivot left by elimination is swapped with a lower row that is nonzero there.
         for (var i = 0; i + 1 < size; i++) {
+            if (M[i, i] == 0) {
+                var r = i + 1;
+                while (r < size && M[r, i] == 0) {
+                    r++;
+                }
+                if (r == size) {
+                    return false;
+                }
+                for (var k = 0; k < size + 1; k++) {
+                    (M[i, k], M[r, k]) = (M[r, k], M[i, k]);
+                }
+            }
             for (var j = i + 1; j < size; j++) {
                 var p = M[i, i];
                 var q = M[j, i];
