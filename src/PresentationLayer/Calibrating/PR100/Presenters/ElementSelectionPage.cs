@@ -189,13 +189,14 @@ public partial class ElementSelectionPage : UserControl, IWizardPage
 		Cursor.Current = Cursors.WaitCursor;
 		try
 		{
-			// If preparation fails the method returns after the message, leaving the added pages
-			// in place but not advancing.
+			// If preparation fails the method returns after the message, removing the added pages
+			// and not advancing.
 			_presenter.PrepareAnalogOutputsCalibrating ( _device );
 		}
 		catch ( InvalidOperationException exception )
 		{
 			MessageBoxEx.Show ( exception.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this, null );
+			( (IWizardDynamic) Wizard ).RemoveAllPagesAfter ( this );
 			return;
 		}
 		finally
