@@ -93,11 +93,27 @@ namespace ProgramRelayFBD.PresentationLayer.Calibrating.PR100.Views
         private void ShowErrorMessage(string message)
         {
             // The error message shows first, then the cancel action runs, then the on-error
-            // restore. Either call can throw, and nothing here catches it.
+            // restore. Either call can throw; its error is shown and the next call still runs.
             Owen.ExternalInterfaces.MessageBoxEx.Show(message, Resources.String381, MessageBoxButtons.OK,
                 OwenSystemImages.Exclamation, this);
-            _cancelCalibration();
-            _errorRestore();
+            try
+            {
+                _cancelCalibration();
+            }
+            catch (Exception ex)
+            {
+                Owen.ExternalInterfaces.MessageBoxEx.Show(ex.Message, Resources.String381, MessageBoxButtons.OK,
+                    OwenSystemImages.Exclamation, this);
+            }
+            try
+            {
+                _errorRestore();
+            }
+            catch (Exception ex)
+            {
+                Owen.ExternalInterfaces.MessageBoxEx.Show(ex.Message, Resources.String381, MessageBoxButtons.OK,
+                    OwenSystemImages.Exclamation, this);
+            }
         }
 
         /// <summary>
