@@ -69,8 +69,8 @@ public class PrmOutputsCalibrationManager
 
     public bool IsCalibrationThresholdPass(float measured, float mount)
     {
-        // Only measured is divided by full scale, and the difference is compared with 0.005.
-        return Math.Abs(mount - measured / _settings.MaxValue(_type)) < CalibrationThreshold;
+        // The difference between set and measured values is divided by full scale and compared with 0.005.
+        return Math.Abs(mount - measured) / _settings.MaxValue(_type) < CalibrationThreshold;
     }
 
     public CalibrationCoefficients CoefficientCalculation(CalibrationValueGroup measured, CalibrationValueGroup mount,
