@@ -227,6 +227,7 @@ namespace ProgramRelayFBD.PresentationLayer
         /// </summary>
         private async void OnFormClosing(object sender, FormClosingEventArgs e)
         {
+            e.Cancel = true;
             await _presenter.MainFormState.ResetState(this).WithAggregatedExceptions();
             CloseAllDocuments().ContinueWith(t =>
             {
