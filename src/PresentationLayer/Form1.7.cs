@@ -258,6 +258,9 @@ namespace ProgramRelayFBD.PresentationLayer
 				} catch(ArgumentException) {
 					MessageBoxEx.Show(Resources.String328, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Error, this);
 				} catch(InvalidOperationException ex) {
+					if(DrawingDocument.GetLayerOrderExecution(document) == null) {
+						modifService.Resume();
+					}
 					MessageBoxEx.Show(ex.Message, Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
 				}
 			} else {
@@ -324,7 +327,7 @@ namespace ProgramRelayFBD.PresentationLayer
 		private void OnQueryStateAutoUpdates(object sender, QueryCommandUIStateEventArgs e) {
 			// A missing value reads as "True", so auto-updates default to on. The value is stored
 			// by OnAutoCheckUpdatesClick as the text of a bool, which bool.Parse reads back.
-			e.Command.Checked = bool.Parse((string)Registry.GetValue(NativeMethods.KeyUserData, "IsUpdates", bool.TrueString));
+			e.Command.Checked = bool.Parse((string)Registry.GetValue(NativeMethods.KeyUserData, "IsUpdates", bool.TrueString) ?? bool.TrueString);
 		}
 
 		private async void OnShowComponentManager(object sender, CommandContextEventArgs e) {
