@@ -135,7 +135,7 @@ namespace ProgramRelayFBD.PresentationLayer
                 bindingSource,
                 BaseViewModel.GetPropertyName(() => presenter.CurrentPage),
                 false,
-                DataSourceUpdateMode.OnPropertyChanged);
+                DataSourceUpdateMode.Never);
             // IndexOf returns -1 for a page not in Pages, which leaves the strip with no selected
             // tab.
             tabIndexBinding.Format += (o, args) => args.Value = presenter.Pages.IndexOf(args.Value as IVariablesTablePage);
