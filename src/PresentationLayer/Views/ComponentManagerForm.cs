@@ -113,6 +113,8 @@ namespace ProgramRelayFBD.PresentationLayer.Views
          // The file currently loaded in the viewer is copied as-is, overwriting any existing
          // target.
          string path = _docViewer.FileName;
+         if (string.IsNullOrEmpty(path))
+            return;
          var saveFileDialog = new SaveFileDialog { DefaultExt = ".pdf", AddExtension = true, Filter = "PDF|*.pdf" };
          if (saveFileDialog.ShowDialog() == DialogResult.OK)
          {
