@@ -149,6 +149,8 @@ namespace ProgramRelayFBD.PresentationLayer.Views
             gridPanel.Controls.SetChildIndex(_emptyLabel, 2);
             
             componentDataGridView.Paint += ComponentDataGridViewOnPaint;
+            componentDataGridView.RowsAdded += (_, _) => ComponentDataGridViewOnPaint(componentDataGridView, null);
+            componentDataGridView.RowsRemoved += (_, _) => ComponentDataGridViewOnPaint(componentDataGridView, null);
 
             this.componentDataGridView.AutoGenerateColumns = false;
             this.CheckColumn.HeaderCell = _customCheckBoxHeader;
@@ -196,8 +198,8 @@ namespace ProgramRelayFBD.PresentationLayer.Views
         {
             NDataGridView dataGrid = (NDataGridView) sender;
             // An empty grid puts the label at index 0, in front, so the empty-library text shows.
-            // With rows it goes back to index 2, behind the grid. This runs on every repaint, so
-            // it follows filtering and deletes with no extra event.
+            // With rows it goes back to index 2, behind the grid. This runs on every repaint and
+            // whenever rows are added or removed, so it follows loading, filtering and deletes.
             gridPanel.Controls.SetChildIndex(_emptyLabel, dataGrid.Rows.Count == 0 ? 0 : 2);
         }
 
