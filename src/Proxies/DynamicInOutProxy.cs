@@ -86,11 +86,16 @@ namespace ProgramRelayFBD.Proxies
 				catalog.Catalogs.Add(new DirectoryCatalog(ModulePath));
 				AttributedModelServices.ComposeParts(_compositionContainer, this);
 			}
-			catch (CompositionException ex)
+			catch (Exception ex)
 			{
-				Trace.WriteLine(ex.Message);
-				// Logged and rethrown; the container stays assigned, so a later call will not
-				// compose again.
+				if (ex is CompositionException)
+				{
+					Trace.WriteLine(ex.Message);
+				}
+				// Rethrown after the container is released, so a later call composes again.
+				_compositionContainer.Dispose();
+				catalog.Dispose();
+				_compositionContainer = null;
 				throw;
 			}
 		}
