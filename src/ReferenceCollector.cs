@@ -61,7 +61,7 @@ internal sealed class ReferenceCollector
             }
         }
 
-        // Returns a completed null-result task when no bus-master device exists; null is skipped
+        // Returns a completed empty-result task when no bus-master device exists; null is skipped
         // so ContinueWhenAll never gets a null entry.
         var task = GetReferenceFromMasterModbus(references, cancelSource.Token);
         if (task != null)
@@ -123,7 +123,8 @@ internal sealed class ReferenceCollector
 
         if (deviceInfos.Count == 0)
         {
-            return Task.FromResult<IEnumerable<BaseReferenceToVariableDescriptor>?>(null);
+            return Task.FromResult<IEnumerable<BaseReferenceToVariableDescriptor>?>(
+                Array.Empty<BaseReferenceToVariableDescriptor>());
         }
 
         return Task.Factory.StartNew<IEnumerable<BaseReferenceToVariableDescriptor>?>(() =>
