@@ -123,7 +123,7 @@ namespace ProgramRelayFBD
                 // Changing the presenter's page drives the binding above, which then shows the
                 // chosen page.
                 presenter.CurrentPage = 
-                   this._pages.ElementAt(nTabStrip1.SelectedIndex);
+                   this._pages.Where(p => p != null).ElementAt(nTabStrip1.SelectedIndex);
             };
         }
 
