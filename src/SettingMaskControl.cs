@@ -64,7 +64,8 @@ namespace ProgramRelayFBD
                                                    (checkWeek5.Checked ? ElementClockWeek.Week.Friday : 0) |
                                                    (checkWeek6.Checked ? ElementClockWeek.Week.Saturday : 0) |
                                                    (checkWeek7.Checked ? ElementClockWeek.Week.Sunday : 0));
-          property.Value = value;
+          if (property != null)
+            property.Value = value;
         }
 
         protected override void Dispose(bool disposing)
