@@ -79,6 +79,12 @@ namespace ProgramRelayFBD.Strategies
 			results.Add(result);
 			// The list is kept sorted after each add, because Step reads it in order.
 			results.Sort();
+			if (results.IndexOf(result) < zeroPosition)
+			{
+				// The new result sorts before results Step passed as expired, so it is expired too. The position
+				// moves on with the entry it pointed at; it is not reset, as Step may be waiting at a yield.
+				zeroPosition++;
+			}
 		}
 
 		/// <summary>
