@@ -11,9 +11,15 @@ namespace ProgramRelayFBD
         {
             // Never null; with no selection it returns an empty string.
             get { return SelectedItem?.ToString() ?? ""; }
-            // Setting writes the edit text, not the selection, so the getter can return something
-            // other than the value just set.
-            set { SelectedText = value; }
+            // Setting selects the item whose text matches the value, or clears the selection when none does.
+            set
+            {
+                foreach (object item in Items)
+                {
+                    if ((item?.ToString() ?? "") == value) { SelectedItem = item; return; }
+                }
+                SelectedIndex = -1;
+            }
         }
 
         public event EventHandler SelectedValueChanged;
