@@ -22,6 +22,7 @@ namespace ProgramRelayFBD;
 [Serializable]
 public abstract class VariableInfoBaseDecorator : IVariableDescriptorContainer
 {
+    [field: NonSerialized]
     public event EventHandler? Modified;
 
     [field: NonSerialized]
