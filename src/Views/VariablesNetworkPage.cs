@@ -30,8 +30,8 @@ public sealed class VariablesNetworkPage : UserControl, IVariablesTablePage, IFi
     private readonly VariablesNetworkPresenter _presenter;
     private readonly IVariableReferenceService _variableReferenceService;
     private readonly IProjectSettingsModelRepository _projectSettingsModelRepo;
-    private static Font _fontSelected;
-    private static Font _variableFont;
+    private readonly Font _fontSelected;
+    private readonly Font _variableFont;
 
     private readonly BindingSource _sourceVariables;
     private readonly NetworkDataGridBaseBehavior _dataGridBehavior;
@@ -172,7 +172,7 @@ public sealed class VariablesNetworkPage : UserControl, IVariablesTablePage, IFi
         dataGrid.Paint += DataGridOnPaint;
         // Selection changes are published as a domain event carrying the current variable's unique
         // id; the cast assumes every bound item is a VariableInfoBaseDecorator.
-        _sourceVariables.CurrentChanged += (_, _) => { DomainEvents.RaiseWithDeferredCreation(() => new NetworkVariableSelectedEvent(((VariableInfoBaseDecorator)_sourceVariables.Current).InfoVariable.UniqueId)); };
+        _sourceVariables.CurrentChanged += (_, _) => { if (_sourceVariables.Current != null) { DomainEvents.RaiseWithDeferredCreation(() => new NetworkVariableSelectedEvent(((VariableInfoBaseDecorator)_sourceVariables.Current).InfoVariable.UniqueId)); } };
     }
 
     private void DataGridOnMouseUp(object o, MouseEventArgs e)
@@ -532,7 +532,7 @@ public sealed class VariablesNetworkPage : UserControl, IVariablesTablePage, IFi
             return true;
         }
 
-        if (keyData == Keys.Space && !dataGrid.CurrentCell.IsInEditMode)
+        if (keyData == Keys.Space && dataGrid.CurrentCell != null && !dataGrid.CurrentCell.IsInEditMode)
         {
             return dataGrid.BeginEdit(false);
         }
