@@ -296,6 +296,11 @@ namespace ProgramRelayFBD.Views
 			remoteVariableDecorator.ReadFuncChanged += OnDecoratorParamsChanged;
 			remoteVariableDecorator.WriteFuncChanged += OnDecoratorWriteFuncChanged;
 			remoteVariableDecorator.WriteFuncChanged += OnDecoratorParamsChanged;
+			remoteVariableDecorator.Modified += delegate
+			{
+				((NDocument)_presenter.Document).IsModified = true;
+			};
+			remoteVariableDecorator.NameVariableChanged += OnDecoratorNameVariableChanged;
 			return remoteVariableDecorator;
 		}
 
@@ -784,7 +789,7 @@ namespace ProgramRelayFBD.Views
 					return true;
 				}
 			}
-			if (keyData == Keys.Space && !((DataGridView)dataGrid).CurrentCell.IsInEditMode)
+			if (keyData == Keys.Space && ((DataGridView)dataGrid).CurrentCell != null && !((DataGridView)dataGrid).CurrentCell.IsInEditMode)
 			{
 				return ((DataGridView)dataGrid).BeginEdit(selectAll: false);
 			}
