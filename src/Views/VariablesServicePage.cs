@@ -22,6 +22,7 @@ namespace ProgramRelayFBD.Views
         private NTreeList nTreeList1;
         private string _title;
         private IContainer components;
+        private bool _syncingSelection;
 
         public event EventHandler SelectedVariableChanged;
 
@@ -79,7 +80,19 @@ namespace ProgramRelayFBD.Views
                     .GetAllTreeNodes().FirstOrDefault(item => ReferenceEquals(item.Tag, value));
                 if (result != null && !result.Selected)
                 {
-                    result.Selected = true;
+                    _syncingSelection = true;
+                    try
+                    {
+                        foreach (var node in nTreeList1.Nodes.GetAllTreeNodes().Where(item => item.Selected).ToList())
+                        {
+                            node.Selected = false;
+                        }
+                        result.Selected = true;
+                    }
+                    finally
+                    {
+                        _syncingSelection = false;
+                    }
                 }
                 // Raised even when no node matched. WinForms binding listens to this event to push
                 // the value into the view model.
@@ -123,6 +136,10 @@ namespace ProgramRelayFBD.Views
 
         private void OnTreeListItemNotify(object sender, NLightUIItemNotifyData data)
         {
+            if (_syncingSelection)
+            {
+                return;
+            }
             if (data.NotifyCode == NLightUINotifyCode.SelectionChanged)
             {
                 SelectedVariable = data.Sender.Tag as VariableInfoBaseDecorator;
