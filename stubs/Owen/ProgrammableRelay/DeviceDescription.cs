@@ -307,17 +307,17 @@ namespace Owen.ProgrammableRelay
         /// <summary>Ranges of network registers of the area.</summary>
         public List<AddressOutside> modbusValues { get; set; } = new();
 
-        /// <summary>Lowest and highest register of all the ranges.</summary>
-        public void GetRegisterRange(out int minimumAddress, out int maximumAddress)
+        /// <summary>Lowest register of all the ranges, and how many registers run from it to the highest.</summary>
+        public void GetRegisterRange(out int minimumAddress, out int registerCount)
         {
             if (modbusValues.Count == 0)
             {
-                minimumAddress = maximumAddress = 0;
+                minimumAddress = registerCount = 0;
                 return;
             }
 
             minimumAddress = modbusValues.Min(item => item.FirstRegister);
-            maximumAddress = modbusValues.Max(item => item.FirstRegister + (int)item.Count - 1);
+            registerCount = modbusValues.Max(item => item.FirstRegister + (int)item.Count) - minimumAddress;
         }
     }
 
