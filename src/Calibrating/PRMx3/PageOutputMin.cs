@@ -20,6 +20,7 @@ namespace ProgramRelayFBD.Calibrating.PRMx3
         private readonly SynchronizationContext _syncContext = SynchronizationContext.Current;
         private readonly Device _device;
         private readonly AnalogOutputsAgent _calibrationAgent;
+        private bool _coefficientsReady;
 
         #endregion
 
@@ -98,6 +99,7 @@ namespace ProgramRelayFBD.Calibrating.PRMx3
         /// </summary>
         private async void SetOutputSignal(bool reading)
         {
+            _coefficientsReady = false;
             textMinMeasure.Enabled = false;
             gifImage1.StartAnimation();
 
@@ -148,6 +150,7 @@ namespace ProgramRelayFBD.Calibrating.PRMx3
                 gifImage1.StopAnimation();
             }
 
+            _coefficientsReady = string.IsNullOrEmpty(error);
             // On any caught failure the user is told, and EEPROM storing is then switched off. An
             // error from switching it off gets its own message.
             if (!string.IsNullOrEmpty(error))
@@ -169,6 +172,8 @@ namespace ProgramRelayFBD.Calibrating.PRMx3
 
         public override bool StepForward()
         {
+            if (!_coefficientsReady)
+                return false;
             if (!_viewUserValue.Validate())
                 return false;
 
