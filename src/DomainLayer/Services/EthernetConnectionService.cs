@@ -75,11 +75,11 @@ public sealed class EthernetConnectionService : BaseConnectionService, IConnectT
     public override Task WriteFileByModbus(Device device, Stream stream, ushort fileAddress,
         Action<int> progressReporter, string password, CancellationToken token, int timeout = default)
     {
-        // The whole stream is buffered, so its length must fit in an int and the stream must
-        // support Length.
-        var byteFile = new byte[stream.Length];
-        // A single Read call; the stream position is expected to be at the start.
-        stream.Read(byteFile, 0, (int) stream.Length);
+        // The whole stream is buffered, so its length must fit in an int; the stream position is
+        // expected to be at the start.
+        using var memory = new MemoryStream();
+        stream.CopyTo(memory);
+        var byteFile = memory.ToArray();
 
         // A timeout of zero means "not given" and falls back to DefaultTimeout.
         return WriteDataByModbus(byteFile, device, fileAddress, password,
