@@ -118,7 +118,7 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Model
         }
 
         /// <summary>
-        /// Handlers are not serialized. Neither event is raised in this class.
+        /// Handlers are not serialized.
         /// </summary>
         [field: NonSerialized]
         public event EventHandler<ActionEventArgs<IRs485VariableInfo>> VariableAdded;
@@ -168,6 +168,7 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Model
             }
 
             _rs485Variables.Add(variableModel);
+            VariableAdded?.Invoke(this, new ActionEventArgs<IRs485VariableInfo>(variableModel));
         }
 
         public void RemoveVariableModel(IRs485VariableInfo variableModel)
@@ -179,8 +180,11 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Model
                 throw new ArgumentException(variableModel.GetType().FullName);
             }
 
-            _rs485Variables.Remove(variableModel);
-            // The event is raised even when the variable was not in the list.
+            if (_rs485Variables.Remove(variableModel))
+            {
+                VariableRemoved?.Invoke(this, new ActionEventArgs<IRs485VariableInfo>(variableModel));
+            }
+            // The domain event is raised even when the variable was not in the list.
             DomainEvents.Raise(new NetworkVariableRemovedEvent(slaveVariableModel.VariableId));
         }
 
