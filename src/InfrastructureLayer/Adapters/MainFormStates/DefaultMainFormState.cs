@@ -99,7 +99,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
 
                     try
                     {
-                        await HandleSwitchDrawingViewSimulateMode(view, simulationService, form)
+                        await HandleSwitchDrawingViewSimulateMode(nDocument, view, simulationService, form)
                             .WithAggregatedExceptions();
                         form.SelectElement(presenter.GetDebugSettungsViewModel());
                     }
@@ -265,7 +265,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
             return panel.GetMainView().Document;
         }
 
-        private static async Task HandleSwitchDrawingViewSimulateMode(DrawingView view, DrawingSimulationService simulatorService, Form1 form)
+        private static async Task HandleSwitchDrawingViewSimulateMode(NUIDocument nDocument, DrawingView view, DrawingSimulationService simulatorService, Form1 form)
         {
             // останавливаем проверку циклических зависимостей
             var findService = ((NDocument)view.Document).GetServiceOfType(typeof(WarningElementService)) as WarningElementService;
@@ -288,7 +288,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
             });
             
             // включение режима симуляции в дубликате вида
-            EnableDuplicateViewSimulationMode(form.GetDuplicateView(form.DockManager.DocumentManager.ActiveDocument));
+            EnableDuplicateViewSimulationMode(form.GetDuplicateView(nDocument));
         }
 
         private static void EnableDuplicateViewSimulationMode(DrawingView view)
