@@ -245,9 +245,9 @@ public sealed class DrawingView : NDrawingView, IActivatedView, InfrastructureLa
         // keeps the document's modified flag and history unchanged.
         UpdateElementsWithoutDocumentModifications();
 
-        // The registry value must exist and parse as a boolean; a missing value or text other than
-        // True/False throws here during Initialize.
-        ChangeGridView(bool.Parse(Registry.GetValue(NativeMethods.KeyUserData, "GridEnabled", true)!.ToString()!), this);
+        // A missing key or value reads as true; text other than True/False throws here during
+        // Initialize.
+        ChangeGridView(bool.Parse((Registry.GetValue(NativeMethods.KeyUserData, "GridEnabled", true) ?? true).ToString()!), this);
     }
 
     public override void CreateNonSerializedObjects()
