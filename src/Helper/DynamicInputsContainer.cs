@@ -115,7 +115,7 @@ internal sealed class DynamicInputsContainer : INodeContainer
                         ? (moduleDesc.TryGetValue(moduleInput.Index, out var description)
                             ? description.GroupName
                             : dynamicInOutProxy.GetModule(key, _moduleHost).GroupName).SubString(CultureInfo.CurrentUICulture)
-                        : dynamicInOutProxy.GetModule(key, _moduleHost).GroupName;
+                        : dynamicInOutProxy.GetModule(key, _moduleHost).GroupName.SubString(CultureInfo.CurrentUICulture);
                 }
 
                 return (inputGroups.TryGetValue(key.Index, out var value)
