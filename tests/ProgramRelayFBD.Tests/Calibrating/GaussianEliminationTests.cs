@@ -32,6 +32,18 @@ namespace ProgramRelayFBD.Tests.Calibrating
         }
 
         [Fact]
+        public void Solve_SwapsAZeroPivotLeftByElimination()
+        {
+            // x + y + z = 6, x + y + 2z = 9, x + 2y + z = 8  =>  x = 1, y = 2, z = 3
+            var m = new double[,] { { 1, 1, 1, 6 }, { 1, 1, 2, 9 }, { 1, 2, 1, 8 } };
+
+            Assert.True(GaussianElimination.Solve(m));
+            Assert.Equal(1, m[0, 3], 9);
+            Assert.Equal(2, m[1, 3], 9);
+            Assert.Equal(3, m[2, 3], 9);
+        }
+
+        [Fact]
         public void Solve_RefusesASingularSystem()
         {
             var m = new double[,] { { 1, 2, 3 }, { 2, 4, 6 } };
