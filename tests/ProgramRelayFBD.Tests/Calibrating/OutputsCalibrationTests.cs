@@ -57,6 +57,25 @@ namespace ProgramRelayFBD.Tests.Calibrating
         }
 
         /// <summary>
+        /// Next on the minimum page before it has read the output's coefficients keeps the wizard there: the maximum
+        /// must not be driven and computed from coefficients not yet read.
+        /// </summary>
+        [Fact]
+        public void NextBeforeTheMinimumHasReadTheCoefficients_StaysOnTheMinimum()
+        {
+            Calibrate((wizard, line, device) =>
+            {
+                Invoke(wizard.Pages[0], "OnClickAnaloqueOutputs", null, EventArgs.Empty);
+                var minimum = Field<TextBox>(wizard.Pages[1], "textMinMeasure");
+                minimum.Text = "1";
+                wizard.FireWizardNext();
+
+                Assert.Equal(1, Field<int>(wizard, "_current"));
+                Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return minimum.Enabled; }, TimeSpan.FromMinutes(1)));
+            });
+        }
+
+        /// <summary>
         /// Takes the wizard to Output 9's maximum page with 1 V measured at the minimum, and returns the maximum's entry once
         /// that page lets it be used; beforeNext gets the entry before the wizard goes on to its page.
         /// </summary>
