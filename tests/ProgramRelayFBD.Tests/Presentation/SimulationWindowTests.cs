@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Nevron.Diagram;
@@ -21,8 +22,8 @@ namespace ProgramRelayFBD.Tests.Presentation
     /// <summary>
     /// Simulation in the main window, as the user runs it: a new project's scheme I1 → TON (3 s) → Q1 enters the simulation
     /// mode, is stopped (reset), and then a cycle above the 3000 ms the timer asks for is set; out of the mode, a clock block's
-    /// time is set in its property's drop-down, and the watch list heads its columns. Like the main window's own test, it runs
-    /// in a process of its own.
+    /// time is set in its property's drop-down, and the watch list heads its columns; closed back in the mode, the window asks to
+    /// save the scheme. Like the main window's own test, it runs in a process of its own.
     /// </summary>
     public class SimulationWindowTests
     {
@@ -79,7 +80,11 @@ namespace ProgramRelayFBD.Tests.Presentation
             var typeHeader = OnForm(() => form.Presenter.CreateVariablesWatchView(view).Controls.OfType<DataGridView>().Single()
                 .Columns.Cast<DataGridViewColumn>().Single(column => column.DataPropertyName == "VariableType").HeaderText);
             Assert.Equal("Type", typeHeader);
-            // The scheme is left unsaved: the save prompt is answered No, whenever it shows.
+            // The scheme is left unsaved, closed in the simulation mode while a compilation still runs: the save prompt
+            // shows and is answered No.
+            OnForm(() => form.Presenter.SwitchSimulationMode(form)).Wait(TimeSpan.FromMinutes(1));
+            OnForm(() => form.Presenter.RunCompilationTask(async () => { await Task.Delay(1000); return false; }, null));
+            var prompts = 0;
             form.BeginInvoke(new Action(form.Close));
             var closing = Stopwatch.StartNew();
             while (!thread.Join(500) && closing.Elapsed < TimeSpan.FromMinutes(1))
@@ -89,7 +94,10 @@ namespace ProgramRelayFBD.Tests.Presentation
                     form.BeginInvoke(new Action(() =>
                     {
                         foreach (var prompt in Application.OpenForms.Cast<Form>().Where(item => item.GetType().Name == "MessageBoxForm").ToList())
+                        {
                             prompt.DialogResult = DialogResult.No;
+                            prompts++;
+                        }
                     }));
                 }
                 catch (InvalidOperationException)
@@ -99,6 +107,7 @@ namespace ProgramRelayFBD.Tests.Presentation
             }
 
             Assert.False(thread.IsAlive, "the main window did not close");
+            Assert.True(prompts > 0, "the main window closed without asking to save the scheme");
         }
 
         /// <summary>
