@@ -15,7 +15,10 @@ using Owen.ProgrammableRelay.Series200;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Compilers;
+using ProgramRelayFBD.DomainLayer.ElementBuilders;
 using ProgramRelayFBD.DomainLayer.SchemeAnalyzer;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
+using ProgramRelayFBD.DomainLayer.ST;
 using ProgramRelayFBD.DomainLayer.VariableDescriptors.Specifications;
 using ProgramRelayFBD.Factories;
 using Xunit;
@@ -131,6 +134,22 @@ namespace ProgramRelayFBD.Tests.Scheme
             constant.Build(program, null!, null!);
             toFloat.Build(program, null!, null!);
             Assert.Equal(5f, BitConverter.ToSingle(program.Stack.Pop().Value, 0));
+        }
+
+        [Fact]
+        public void IntConstantWiredIntoAnStFunctionsDwordInput_Joins()
+        {
+            var project = Relay12();
+            using var view = new DrawingView(null, null, project, null, null);
+            var constant = new ElementConstant("5", 5);
+            constant.Initialize(null);
+            // As the library's ST functions tab makes the block (LibraryPresenter.CreateStFunctionDocument).
+            var function = new Function(Guid.NewGuid(), new[] { new FunctionInput("IN1", VariableType.Dword) },
+                new FunctionOutput(VariableType.Dword), "SCALE", "SCALE := IN1;");
+            var block = StFunctionElement.Create(function.Name, function.Id, StFunctionElementDirectorFactory.Create(function), function.LastModificationId);
+
+            Assert.Empty(Wire(project, constant, block));
+            Assert.Single(project.ActiveLayer.Nodes.OfType<Connector>());
         }
 
         [Fact]
