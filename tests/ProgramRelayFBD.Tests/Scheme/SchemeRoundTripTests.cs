@@ -156,6 +156,23 @@ namespace ProgramRelayFBD.Tests.Scheme
             Assert.Equal(3, opened.ActiveLayer.Nodes.OfType<Connector>().Count(wire => wire.StartPlug.InwardPort != null && wire.EndPlug.InwardPort != null));
         }
 
+        /// <summary>A device whose identifier has capitals (as GetCorrectDevValue maps old projects to): its project opens again.</summary>
+        [Fact]
+        public async Task ProjectOfADeviceWhoseIdentifierHasCapitals_OpensAgain()
+        {
+            var (document, _, _) = Project();
+            document.DeviceDescription.Dev = "Relay8";
+            var targets = new DeviceTargetRepository();
+            targets.AddTarget(new DeviceTarget(document.DeviceDescription, null));
+            var saving = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
+
+            await saving.Store(document);
+            var opening = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
+            opening.Deserialize(saving.Serialize());
+
+            Assert.NotNull(await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!));
+        }
+
         /// <summary>
         /// A height typed in the properties panel: its converter gives a new holder, which the grid hands to the setter and reads
         /// back; the sheet takes the height, and a height below the scheme's content grows back to it.
