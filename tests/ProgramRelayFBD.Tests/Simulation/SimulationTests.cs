@@ -200,6 +200,39 @@ namespace ProgramRelayFBD.Tests.Simulation
         }
 
         [Fact]
+        public void CountersBoxes_PostedByAPassBeforeTheSimulatorStops_AreShownAfterTheStop()
+        {
+            // A CT given its value boxes as entering the mode does; a pass posts to its boxes, and the simulator stops (the
+            // counter lets go of its count box) before the window's thread runs the pass's batch.
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay8.tag"), new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            view.ServiceManager.AddService(_simulation);
+            view.ServiceManager.AddService(new CalculateShapeBounds(view));
+            var counter = new ElementCounterCT("CT", Factories.FunctionalBlocksDirector.From<ElementCounterCT>());
+            counter.Initialize();
+            project.ActiveLayer.AddChild(counter);
+            new AddValueShapesService(view).AddToDocument(project, _simulation);
+            var window = new WindowQueue();
+            SynchronizationContext.SetSynchronizationContext(window);
+            try
+            {
+                var state = new SimulateCompilerState(project, Fake.Of<IFormView>());
+                state.HandleStartBuilding();
+                _program.Stack.PushValue(BitConverter.GetBytes(1));
+                counter.SimulationOutput(_program, null!, state);
+                state.HandleFinishBuilding();
+                counter.DeinitializeIO();
+                window.Run();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(null);
+            }
+
+            Assert.True(counter.OutputValueShapes.Single().Visible);
+        }
+
+        [Fact]
         public void OnlineDebugging_ScrollingOrZoomingTheView_RebuildsTheReadingOfThePinsInIt()
         {
             // While debugging runs, each scroll or zoom asks the service to rebuild, after the view's delay, which pins it reads.
