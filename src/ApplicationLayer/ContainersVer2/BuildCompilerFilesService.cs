@@ -53,9 +53,8 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
             }
             ContainerDescriptor logicContainerDescriptor = _containerRepository.LoadLogicContainer();
 
-            // The returned task is not awaited here, so this call may still be running when the
-            // next step stores the descriptor.
-            programBuilder.BuildLogicContainerDescriptorAsync(program, compilerVer2, logicContainerDescriptor, parameterDescriptorRepo);
+            // The descriptor is built synchronously, so it is complete when the next step stores it.
+            programBuilder.BuildLogicContainerDescriptor(program, compilerVer2, logicContainerDescriptor, parameterDescriptorRepo);
             // The descriptor is stored before visualization and the link steps, which read the
             // same descriptor instance.
             await StoreLogicContainer(logicContainerDescriptor).WithAggregatedExceptions();

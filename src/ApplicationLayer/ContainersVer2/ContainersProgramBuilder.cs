@@ -107,7 +107,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2
         /// <param name="compiler">Компилятор конструктора программ</param>
         /// <param name="logicContainerDescriptor">Дескриптор контейнера логики</param>
         /// <param name="parameterDescriptorRepo"></param>
-        public void BuildLogicContainerDescriptorAsync(ProgramCode program, ContainersVer2Compiler compiler, 
+        public void BuildLogicContainerDescriptor(ProgramCode program, ContainersVer2Compiler compiler, 
             ContainerDescriptor? logicContainerDescriptor, IParameterDescriptorRepository parameterDescriptorRepo)
         {
             var buildLogicDescriptorsService = new BuildLogicParameterDescriptorsService(_uniqueParameterIdManager, _parameterTypeRepository);

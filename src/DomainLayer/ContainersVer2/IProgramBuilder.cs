@@ -12,10 +12,10 @@ public interface IProgramBuilder
 {
     void BuildAllLogicContainerLinks(LogicContainerLinksRepository repository, ContainerDescriptor logicContainerDescriptor);
     /// <summary>
-    /// Despite its name this method is synchronous; the descriptor is filled from the program
+    /// This method is synchronous; the descriptor is filled from the program
     /// through the compiler.
     /// </summary>
-    void BuildLogicContainerDescriptorAsync(ProgramCode program, ContainersVer2Compiler compiler, ContainerDescriptor logicContainerDescriptor, IParameterDescriptorRepository parameterDescriptorRepo);
+    void BuildLogicContainerDescriptor(ProgramCode program, ContainersVer2Compiler compiler, ContainerDescriptor logicContainerDescriptor, IParameterDescriptorRepository parameterDescriptorRepo);
     void BuildLogicContainerLinksByVariables(ProgramCode program);
     void BuildLogicContainerLinksByInputOutput(ContainerDescriptor logicContainerDescriptor);
     /// <summary>
