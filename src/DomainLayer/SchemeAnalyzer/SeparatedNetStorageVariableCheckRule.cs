@@ -55,8 +55,8 @@ internal class SeparatedNetStorageVariableCheckRule : NetStorageVariableCheckRul
         // from ElementNetReading.
         StorageDescription storageDescription = element is ElementNetWriting ? _outputStorage : _inputStorage;
 
-        storageDescription.GetRegisterRange(out int minimumAddress, out int maximumAddress);
+        storageDescription.GetRegisterRange(out int minimumAddress, out int registerCount);
 
-        CheckIfWithinStorageBounds(element, networkVariableInfo, minimumAddress, maximumAddress);
+        CheckIfWithinStorageBounds(element, networkVariableInfo, minimumAddress, registerCount);
     }
 }

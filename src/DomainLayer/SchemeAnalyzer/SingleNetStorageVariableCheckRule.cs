@@ -38,8 +38,8 @@ internal class SingleNetStorageVariableCheckRule : NetStorageVariableCheckRule
             return;
         }
 
-        _storageDescription.GetRegisterRange(out int minimumAddress, out int maximumAddress);
+        _storageDescription.GetRegisterRange(out int minimumAddress, out int registerCount);
 
-        CheckIfWithinStorageBounds(element, networkVariableInfo, minimumAddress, maximumAddress);
+        CheckIfWithinStorageBounds(element, networkVariableInfo, minimumAddress, registerCount);
     }
 }
