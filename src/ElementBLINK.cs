@@ -280,9 +280,9 @@ namespace ProgramRelayFBD
             switch (nameProperty)
             {
             case "TimeOn":
-                return (object)((PropertyElementBLINK)Property).TimeOn.Value;
+                return ((PropertyElementBLINK)Property).TimeOn.Value;
             case "TimeOff":
-                return (object)((PropertyElementBLINK)Property).TimeOff.Value;
+                return ((PropertyElementBLINK)Property).TimeOff.Value;
             case "Storages":
                 // Both outputs default to timer storage. Each linked store element switches the
                 // slot given by its IndexVariable to a plain variable, so IndexVariable must be 0

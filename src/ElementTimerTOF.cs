@@ -183,9 +183,9 @@ namespace ProgramRelayFBD
             switch (nameProperty)
             {
             case "Time":
-                return (object)((PropertyElementTOF)Property).TimeImpulse.Value;
+                return ((PropertyElementTOF)Property).TimeImpulse.Value;
             default:
-                throw new NotSupportedException(string.Format(Properties.Resources.String473, (object)nameProperty));
+                throw new NotSupportedException(string.Format(Properties.Resources.String473, nameProperty));
             }
         }
 

@@ -120,11 +120,11 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
         {
             DataSource = sourceList
         };
-        ((DataGridView)(object)dataGrid).DataSource = _sourceVariables;
-        ((DataGridView)(object)dataGrid).DataError += dataGrid_DataError;
-        ((DataGridView)(object)dataGrid).CellBeginEdit += dataGrid_CellBeginEdit;
-        ((Control)(object)dataGrid).MouseUp += OnDataGridMouseUp;
-        ((DataGridView)(object)dataGrid).Sorted += OnDataGridSorted;
+        dataGrid.DataSource = _sourceVariables;
+        dataGrid.DataError += dataGrid_DataError;
+        dataGrid.CellBeginEdit += dataGrid_CellBeginEdit;
+        dataGrid.MouseUp += OnDataGridMouseUp;
+        dataGrid.Sorted += OnDataGridSorted;
         _presenter.InitiliazeDataGrid<RamVariableInfoDecorator>(dataGrid);
         DocumentVariablesController variableController = new DocumentVariablesController(document.ManagerInfoVariables, _projectSettingsModelRepo);
         _addVariableCommand = ManagerVariablesCommandFactory.GetAddCommand(CreateNewVariable);
@@ -157,9 +157,9 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
         };
         addNewRowBehavior.Optimize();
         addNewRowBehavior.ItemAdding += OnAddNewRowBehaviorItemAdding;
-        ((Control)(object)dataGrid).Resize += OnFirstResizeInitColumnsWidth;
-        ((Control)(object)dataGrid).Resize += DataGridOnResize;
-        ((Control)(object)dataGrid).Paint += DataGridOnPaint;
+        dataGrid.Resize += OnFirstResizeInitColumnsWidth;
+        dataGrid.Resize += DataGridOnResize;
+        dataGrid.Paint += DataGridOnPaint;
     }
 
     /// <summary>
@@ -168,7 +168,7 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
     /// </summary>
     private void OnFirstResizeInitColumnsWidth(object sender, EventArgs e)
     {
-        ((Control)(object)dataGrid).Resize -= OnFirstResizeInitColumnsWidth;
+        dataGrid.Resize -= OnFirstResizeInitColumnsWidth;
         _presenter.SetColumnsWidth(dataGrid);
     }
 
@@ -227,16 +227,16 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
 
     private void DataGridOnResize(object sender, EventArgs eventArgs)
     {
-        ((Control)(object)dataGrid).Invalidate();
+        dataGrid.Invalidate();
     }
 
     private void DataGridOnPaint(object sender, PaintEventArgs e)
     {
         // With no rows, for example when a filter matches nothing, a centered "not found" text is
         // drawn below the column headers.
-        if (((DataGridView)(object)dataGrid).RowCount <= 0)
+        if (dataGrid.RowCount <= 0)
         {
-            e.Graphics.DrawString(ProgramRelayFBD.Properties.Resources.VariableSearchNotFound, _defaultFont, _defaultBrush, new Point(((Control)(object)dataGrid).Width / 2, (((Control)(object)dataGrid).Height + ((DataGridView)(object)dataGrid).ColumnHeadersHeight) / 2), new StringFormat
+            e.Graphics.DrawString(ProgramRelayFBD.Properties.Resources.VariableSearchNotFound, _defaultFont, _defaultBrush, new Point(dataGrid.Width / 2, (dataGrid.Height + dataGrid.ColumnHeadersHeight) / 2), new StringFormat
             {
                 Alignment = StringAlignment.Center
             });
@@ -252,22 +252,22 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
 
         // A right click is ignored if the edited cell cannot be committed, so the context menu
         // never opens over an invalid value.
-        if (((DataGridView)(object)dataGrid).IsCurrentCellInEditMode && !((DataGridView)(object)dataGrid).EndEdit())
+        if (dataGrid.IsCurrentCellInEditMode && !dataGrid.EndEdit())
         {
             return;
         }
         else if (ContextMenuShow != null)
         {
-            DataGridView.HitTestInfo hitTestInfo = ((DataGridView)(object)dataGrid).HitTest(e.X, e.Y);
+            DataGridView.HitTestInfo hitTestInfo = dataGrid.HitTest(e.X, e.Y);
             // Clicks on headers or empty space give index -1 and open no menu.
             if (hitTestInfo.ColumnIndex != -1 && hitTestInfo.RowIndex != -1)
             {
-                DataGridViewCell dataGridViewCell = ((DataGridView)(object)dataGrid).Rows[hitTestInfo.RowIndex].Cells[hitTestInfo.ColumnIndex];
-                ((DataGridView)(object)dataGrid).CurrentCell = dataGridViewCell;
-                ((Control)(object)dataGrid).Refresh();
+                DataGridViewCell dataGridViewCell = dataGrid.Rows[hitTestInfo.RowIndex].Cells[hitTestInfo.ColumnIndex];
+                dataGrid.CurrentCell = dataGridViewCell;
+                dataGrid.Refresh();
                 // Assumes every bound row is a RamVariableInfoDecorator; any other item makes this
                 // cast throw.
-                ActionEventArgs<IVariableDescriptor> actionEventArgs = new ActionEventArgs<IVariableDescriptor>(((RamVariableInfoDecorator)((DataGridView)(object)dataGrid).Rows[hitTestInfo.RowIndex].DataBoundItem).InfoVariable);
+                ActionEventArgs<IVariableDescriptor> actionEventArgs = new ActionEventArgs<IVariableDescriptor>(((RamVariableInfoDecorator)dataGrid.Rows[hitTestInfo.RowIndex].DataBoundItem).InfoVariable);
                 ContextMenuShow(this, actionEventArgs);
             }
         }
@@ -293,21 +293,21 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
 
     private void OnLoad(object sender, EventArgs eventArgs)
     {
-        ((DataGridView)(object)dataGrid).Columns.Remove("NameVariable");
-        ((DataGridView)(object)dataGrid).Columns.Insert(0, _presenter.GetNameVariableColumn(_fontWaterMark));
-        ((DataGridView)(object)dataGrid).Columns.Remove("TypeVariable");
-        ((DataGridView)(object)dataGrid).Columns.Insert(1, _presenter.GetTypeVariableColumn());
-        DataGridViewColumn dataGridViewColumn = ((DataGridView)(object)dataGrid).Columns["IsRetain"];
+        dataGrid.Columns.Remove("NameVariable");
+        dataGrid.Columns.Insert(0, _presenter.GetNameVariableColumn(_fontWaterMark));
+        dataGrid.Columns.Remove("TypeVariable");
+        dataGrid.Columns.Insert(1, _presenter.GetTypeVariableColumn());
+        DataGridViewColumn dataGridViewColumn = dataGrid.Columns["IsRetain"];
         // When IsRetain is shown, a checkbox click is committed at once through OnCellContentClick
         // instead of waiting for the cell to lose focus.
         if (dataGridViewColumn != null && dataGridViewColumn.Visible)
         {
             dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
-            ((DataGridView)(object)dataGrid).CellContentClick += OnCellContentClick;
-            DataGridViewRow currentRow = ((DataGridView)(object)dataGrid).CurrentRow;
-            ((DataGridView)(object)dataGrid).CurrentCell = currentRow?.Cells[0];
+            dataGrid.CellContentClick += OnCellContentClick;
+            DataGridViewRow currentRow = dataGrid.CurrentRow;
+            dataGrid.CurrentCell = currentRow?.Cells[0];
         }
-        ((DataGridView)(object)dataGrid).FirstDisplayedScrollingRowIndex = ((DataGridView)(object)dataGrid).CurrentRow?.Index ?? 0;
+        dataGrid.FirstDisplayedScrollingRowIndex = dataGrid.CurrentRow?.Index ?? 0;
         ValidateVariableNames();
     }
 
@@ -315,15 +315,15 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
     {
         // Hides the edited cell's font change until painting, where the name column uses the
         // variable font.
-        if (e.ColumnIndex == ((DataGridView)(object)dataGrid).Columns["IsRetain"].Index)
+        if (e.ColumnIndex == dataGrid.Columns["IsRetain"].Index)
         {
-            ((DataGridView)(object)dataGrid).CommitEdit(DataGridViewDataErrorContexts.Commit);
+            dataGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
     }
 
     private void dataGrid_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
     {
-        DataGridViewCell dataGridViewCell = ((DataGridView)(object)dataGrid).Rows[e.RowIndex].Cells[e.ColumnIndex];
+        DataGridViewCell dataGridViewCell = dataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
         // The behavior decides per cell whether editing is allowed; a false result cancels the
         // edit.
         e.Cancel = !_dataGridBehavior.OnCellBeginEdit(dataGridViewCell);
@@ -343,7 +343,7 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
         // Paint errors are swallowed so one bad cell cannot break drawing of the whole grid.
         try
         {
-            DataGridViewCell dataGridViewCell = ((DataGridView)(object)dataGrid).Rows[e.RowIndex].Cells[e.ColumnIndex];
+            DataGridViewCell dataGridViewCell = dataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
             if (e.ColumnIndex == 0)
             {
                 e.CellStyle.Font = _variableFont;
@@ -413,13 +413,13 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
 
     public bool OnClosing()
     {
-        ((DataGridView)(object)dataGrid).EndEdit();
+        dataGrid.EndEdit();
         return true;
     }
 
     public bool OnOk()
     {
-        ((DataGridView)(object)dataGrid).CommitEdit(DataGridViewDataErrorContexts.Commit);
+        dataGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
         return true;
     }
 
@@ -447,21 +447,21 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
     {
         // Enter raises EnterPressed only for a named current row outside edit mode; in edit mode
         // Enter falls through so the grid can commit the cell.
-        if (keyData == Keys.Return && ((DataGridView)(object)dataGrid).CurrentRow != null && !string.IsNullOrEmpty(((RamVariableInfoDecorator)_sourceVariables.Current).NameVariable) && !((DataGridView)(object)dataGrid).IsCurrentCellInEditMode)
+        if (keyData == Keys.Return && dataGrid.CurrentRow != null && !string.IsNullOrEmpty(((RamVariableInfoDecorator)_sourceVariables.Current).NameVariable) && !dataGrid.IsCurrentCellInEditMode)
         {
             this.EnterPressed?.Invoke(this, new EventArgs());
             return true;
         }
         // Space opens the current cell for editing instead of being passed to the grid, and the
         // result of BeginEdit decides whether the key counts as handled.
-        if (keyData == Keys.Space && ((DataGridView)(object)dataGrid).CurrentCell != null && !((DataGridView)(object)dataGrid).CurrentCell.IsInEditMode)
+        if (keyData == Keys.Space && dataGrid.CurrentCell != null && !dataGrid.CurrentCell.IsInEditMode)
         {
-            return ((DataGridView)(object)dataGrid).BeginEdit(selectAll: false);
+            return dataGrid.BeginEdit(selectAll: false);
         }
         // While a cell is being edited, Delete must reach the editor as a character delete; the
         // delete command is switched off for the duration of the base call and always re-enabled
         // in finally, even if the base call throws.
-        if (keyData == Keys.Delete && ((DataGridView)(object)dataGrid).IsCurrentCellInEditMode && _deleteVariableCommand.Enabled)
+        if (keyData == Keys.Delete && dataGrid.IsCurrentCellInEditMode && _deleteVariableCommand.Enabled)
         {
             try
             {
@@ -481,7 +481,7 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
         // Marks every row whose name is already used; it runs after sort, rename, add, load,
         // activation and filter clear because any of these can change which rows are visible or
         // duplicated.
-        _presenter.SetVariableNameCellErrorText(((DataGridView)(object)dataGrid).Rows.Cast<DataGridViewRow>(), ProgramRelayFBD.Properties.Resources.NameVariableIsAlreadyUsed, NameVariableUniquenessService.Instance);
+        _presenter.SetVariableNameCellErrorText(dataGrid.Rows.Cast<DataGridViewRow>(), ProgramRelayFBD.Properties.Resources.NameVariableIsAlreadyUsed, NameVariableUniquenessService.Instance);
     }
 
     private void OnFilterTextChanged()
@@ -498,7 +498,7 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
             _presenter.FilteredVariablesByString(_dataGridBehavior, sourceList, _filter);
             if (sourceList.Any())
             {
-                ((DataGridView)(object)dataGrid).ClearSelection();
+                dataGrid.ClearSelection();
             }
         }
         catch (Exception)
@@ -549,15 +549,15 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
     {
         foreach (NCommand item in collection)
         {
-            if (((object)item).Equals(_deleteVariableCommand))
+            if (item.Equals(_deleteVariableCommand))
             {
-                item.Enabled = _mode != VariablePageMode.CreateOnly && ((DataGridView)(object)dataGrid).SelectedRows.Count >= 1 && !SelectedVariableDecorator.InfoVariable.IsEmpty;
+                item.Enabled = _mode != VariablePageMode.CreateOnly && dataGrid.SelectedRows.Count >= 1 && !SelectedVariableDecorator.InfoVariable.IsEmpty;
             }
-            else if (((object)item).Equals(_duplicateVariableCommand))
+            else if (item.Equals(_duplicateVariableCommand))
             {
-                item.Enabled = ((DataGridView)(object)dataGrid).SelectedRows.Count >= 1 && !SelectedVariableDecorator.InfoVariable.IsEmpty;
+                item.Enabled = dataGrid.SelectedRows.Count >= 1 && !SelectedVariableDecorator.InfoVariable.IsEmpty;
             }
-            else if (((object)item).Equals(_saveToFileCommand))
+            else if (item.Equals(_saveToFileCommand))
             {
                 // Saving is allowed only in Default mode, without a filter, and when at least one
                 // variable has a name, so that the whole list is written.

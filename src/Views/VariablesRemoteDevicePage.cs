@@ -95,7 +95,7 @@ namespace ProgramRelayFBD.Views
 			{
 				// The current item is returned only when it has a name. An unnamed row or no
 				// current item gives EmptyVariableDecorator.Instance, so callers never get null.
-				VariableInfoBaseDecorator variableInfoBaseDecorator = (VariableInfoBaseDecorator)((BindingSource)((DataGridView)dataGrid).DataSource).Current;
+				VariableInfoBaseDecorator variableInfoBaseDecorator = (VariableInfoBaseDecorator)((BindingSource)dataGrid.DataSource).Current;
 				if (!string.IsNullOrEmpty((variableInfoBaseDecorator != null) ? variableInfoBaseDecorator.InfoVariable.NameVariable : null))
 				{
 					return variableInfoBaseDecorator;
@@ -140,9 +140,9 @@ namespace ProgramRelayFBD.Views
 			// This reads the first device without a check, so the presenter must supply at least
 			// one device.
 			_presenter.CurrentDevice = _presenter.DeviceInfos[0];
-			((DataGridView)dataGrid).DataSource = _presenter.CurrentSource;
-			((Control)dataGrid).MouseUp += DataGridOnMouseUp;
-			((DataGridView)dataGrid).Sorted += OnDataGridSorted;
+			dataGrid.DataSource = _presenter.CurrentSource;
+			dataGrid.MouseUp += DataGridOnMouseUp;
+			dataGrid.Sorted += OnDataGridSorted;
 			// Every variable on this page needs the master's read and write function lists.
 			// Without a Modbus master the page cannot be built.
 			Owen.ProgrammableRelay.MasterModbus masterModbus = presenter.Document.DeviceDescription.MasterModbus;
@@ -177,10 +177,10 @@ namespace ProgramRelayFBD.Views
 			_deleteVariableCommand = ManagerVariablesCommandFactory.GetDeleteCommand(_presenter.Document, this, _presenter.VariablesController, _variableReferenceService);
 			_saveToFileCommand = ManagerVariablesCommandFactory.GetSaveToFileCommand(_presenter.SaveVariablesToFile);
 			_presenter.InitiliazeDataGrid<RemoteVariableDecorator>(dataGrid);
-			((DataGridView)dataGrid).RowsRemoved += DataGridRowsRemoved;
-			((Control)dataGrid).Resize += DataGridOnResize;
-			((Control)dataGrid).Resize += OnFirstResizeInitColumnsWidth;
-			((Control)dataGrid).Paint += DataGridOnPaint;
+			dataGrid.RowsRemoved += DataGridRowsRemoved;
+			dataGrid.Resize += DataGridOnResize;
+			dataGrid.Resize += OnFirstResizeInitColumnsWidth;
+			dataGrid.Paint += DataGridOnPaint;
 		}
 
 		private void DataGridOnMouseUp(object o, MouseEventArgs args)
@@ -194,21 +194,21 @@ namespace ProgramRelayFBD.Views
 			{
 				return;
 			}
-			DataGridView.HitTestInfo hitTestInfo = ((DataGridView)dataGrid).HitTest(args.X, args.Y);
+			DataGridView.HitTestInfo hitTestInfo = dataGrid.HitTest(args.X, args.Y);
 			if (hitTestInfo.ColumnIndex == -1 || hitTestInfo.RowIndex == -1)
 			{
 				return;
 			}
-			DataGridViewCell dataGridViewCell = ((DataGridView)dataGrid).Rows[hitTestInfo.RowIndex].Cells[hitTestInfo.ColumnIndex];
-			((DataGridView)dataGrid).CurrentCell = dataGridViewCell;
-			((Control)dataGrid).Refresh();
-			ActionEventArgs<IVariableDescriptor> e = new ActionEventArgs<IVariableDescriptor>(((RemoteVariableDecorator)((DataGridView)dataGrid).Rows[hitTestInfo.RowIndex].DataBoundItem).InfoVariable);
+			DataGridViewCell dataGridViewCell = dataGrid.Rows[hitTestInfo.RowIndex].Cells[hitTestInfo.ColumnIndex];
+			dataGrid.CurrentCell = dataGridViewCell;
+			dataGrid.Refresh();
+			ActionEventArgs<IVariableDescriptor> e = new ActionEventArgs<IVariableDescriptor>(((RemoteVariableDecorator)dataGrid.Rows[hitTestInfo.RowIndex].DataBoundItem).InfoVariable);
 			eventHandler(this, e);
 		}
 
 		private void OnFirstResizeInitColumnsWidth(object sender, EventArgs e)
 		{
-			((Control)dataGrid).Resize -= OnFirstResizeInitColumnsWidth;
+			dataGrid.Resize -= OnFirstResizeInitColumnsWidth;
 			_presenter.SetColumnsWidth(dataGrid);
 		}
 
@@ -246,7 +246,7 @@ namespace ProgramRelayFBD.Views
 			// The model takes the wrapper's UniqueId as its VariableId. GetVariableDevice and
 			// InitSources use this link to find which device owns a variable.
 			iRs485VariableInfo.VariableId = remoteNetworkVariableInfo.UniqueId;
-			BindingSource bindingSource = (BindingSource)((DataGridView)dataGrid).DataSource;
+			BindingSource bindingSource = (BindingSource)dataGrid.DataSource;
 			RemoteVariableDecorator remoteVariableDecorator = CreateVariableDecorator(remoteNetworkVariableInfo);
 			remoteNetworkVariableInfo.NameVariable = name;
 			// Only a named variable is registered with the controller and marks the document
@@ -264,18 +264,18 @@ namespace ProgramRelayFBD.Views
 				// If the last item has no name, it gets a new free register and bit. The new
 				// variable has just taken the address it would have shown, so this keeps the two
 				// from showing the same address.
-				RemoteVariableDecorator remoteVariableDecorator2 = (RemoteVariableDecorator)bindingSource[bindingSource.Count - 1];
-				if (string.IsNullOrWhiteSpace(remoteVariableDecorator2.NameVariable) && _presenter.GetFreeModbusAddress(tabStrip.SelectedIndex, GetStorageDescription(), variableType, out register, out bit))
+				RemoteVariableDecorator lastDecorator = (RemoteVariableDecorator)bindingSource[bindingSource.Count - 1];
+				if (string.IsNullOrWhiteSpace(lastDecorator.NameVariable) && _presenter.GetFreeModbusAddress(tabStrip.SelectedIndex, GetStorageDescription(), variableType, out register, out bit))
 				{
-					remoteVariableDecorator2.RegisterString = register.ToString();
-					remoteVariableDecorator2.BitString = bit.ToString();
+					lastDecorator.RegisterString = register.ToString();
+					lastDecorator.BitString = bit.ToString();
 				}
 			}
 			else
 			{
 				bindingSource.Add(remoteVariableDecorator);
 			}
-			((DataGridView)dataGrid).FirstDisplayedScrollingRowIndex = ((DataGridView)dataGrid).RowCount - 1;
+			dataGrid.FirstDisplayedScrollingRowIndex = dataGrid.RowCount - 1;
 			if (remoteVariableDecorator.NameVariable != null)
 			{
 				bindingSource.Position = bindingSource.IndexOf(remoteVariableDecorator);
@@ -317,18 +317,18 @@ namespace ProgramRelayFBD.Views
 
 		private void DataGridOnResize(object sender, EventArgs eventArgs)
 		{
-			((Control)dataGrid).Invalidate();
+			dataGrid.Invalidate();
 		}
 
 		private void DataGridOnPaint(object sender, PaintEventArgs e)
 		{
-			if (((DataGridView)dataGrid).RowCount > 0)
+			if (dataGrid.RowCount > 0)
 			{
 				return;
 			}
 			// When the grid has no rows, a message is drawn in the middle of the area below the
 			// headers.
-			e.Graphics.DrawString(Properties.Resources.VariableSearchNotFound, Font, new SolidBrush(SystemColors.ActiveCaptionText), new PointF(((Control)dataGrid).Width / 2, (((Control)dataGrid).Height + ((DataGridView)dataGrid).ColumnHeadersHeight) / 2), new StringFormat
+			e.Graphics.DrawString(Properties.Resources.VariableSearchNotFound, Font, new SolidBrush(SystemColors.ActiveCaptionText), new PointF(dataGrid.Width / 2, (dataGrid.Height + dataGrid.ColumnHeadersHeight) / 2), new StringFormat
 			{
 				Alignment = StringAlignment.Center
 			});
@@ -494,7 +494,7 @@ namespace ProgramRelayFBD.Views
 		/// </summary>
 		private void MarkInvalidAddress()
 		{
-			foreach (DataGridViewRow item in (IEnumerable)((DataGridView)dataGrid).Rows)
+			foreach (DataGridViewRow item in dataGrid.Rows)
 			{
 				RemoteVariableDecorator remoteVariableDecorator = item.DataBoundItem as RemoteVariableDecorator;
 				if (remoteVariableDecorator != null && !string.IsNullOrEmpty(remoteVariableDecorator.NameVariable))
@@ -520,7 +520,7 @@ namespace ProgramRelayFBD.Views
 		{
 			// The decorator must be bound to a row of the current grid. If it is not, this throws
 			// instead of marking nothing.
-			DataGridViewRow dataGridViewRow = ((IEnumerable)((DataGridView)dataGrid).Rows).Cast<DataGridViewRow>().FirstOrDefault((DataGridViewRow r) => r.DataBoundItem == decorator);
+			DataGridViewRow dataGridViewRow = dataGrid.Rows.Cast<DataGridViewRow>().FirstOrDefault((DataGridViewRow r) => r.DataBoundItem == decorator);
 			if (dataGridViewRow == null)
 			{
 				throw new InvalidOperationException();
@@ -541,7 +541,7 @@ namespace ProgramRelayFBD.Views
 
 		private void MarkWriteFunction(VariableInfoBaseDecorator decorator, bool isValid)
 		{
-			DataGridViewRow dataGridViewRow = ((IEnumerable)((DataGridView)dataGrid).Rows).Cast<DataGridViewRow>().FirstOrDefault((DataGridViewRow r) => r.DataBoundItem == decorator);
+			DataGridViewRow dataGridViewRow = dataGrid.Rows.Cast<DataGridViewRow>().FirstOrDefault((DataGridViewRow r) => r.DataBoundItem == decorator);
 			if (dataGridViewRow == null)
 			{
 				throw new InvalidOperationException();
@@ -617,14 +617,14 @@ namespace ProgramRelayFBD.Views
 			}
 			_presenter.CurrentDevice = variableDevice;
 			BindingSource currentSource = _presenter.CurrentSource;
-			((DataGridView)dataGrid).DataSource = currentSource;
+			dataGrid.DataSource = currentSource;
 			List<VariableInfoBaseDecorator> list = currentSource.Cast<VariableInfoBaseDecorator>().ToList();
-			int num = list.FindIndex((VariableInfoBaseDecorator item) => object.Equals(item.InfoVariable, variableInfo));
-			if (num >= 0)
+			int index = list.FindIndex((VariableInfoBaseDecorator item) => object.Equals(item.InfoVariable, variableInfo));
+			if (index >= 0)
 			{
 				tabStrip.SelectedIndex = _presenter.DeviceInfos.IndexOf(variableDevice);
 				// The bound list is used to move to the matching variable on the device's tab.
-				currentSource.Position = ((num < 0) ? list.FindIndex((VariableInfoBaseDecorator item) => item.InfoVariable.NameVariable == null) : num);
+				currentSource.Position = ((index < 0) ? list.FindIndex((VariableInfoBaseDecorator item) => item.InfoVariable.NameVariable == null) : index);
 			}
 		}
 
@@ -667,18 +667,18 @@ namespace ProgramRelayFBD.Views
 
 		public bool OnClosing()
 		{
-			((DataGridView)dataGrid).EndEdit();
+			dataGrid.EndEdit();
 			return !IsErrorsExists();
 		}
 
 		public bool OnOk()
 		{
-			((DataGridView)dataGrid).CommitEdit(DataGridViewDataErrorContexts.Commit);
+			dataGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
 			// After a rejected bit or register value, Ok is refused once. The edit is ended and
 			// the flag is reset, so the next Ok goes ahead.
 			if (_incorrectInput)
 			{
-				((DataGridView)dataGrid).EndEdit();
+				dataGrid.EndEdit();
 				_incorrectInput = false;
 				return false;
 			}
@@ -733,13 +733,13 @@ namespace ProgramRelayFBD.Views
 			// back to the last device that passed the check.
 			_currentStorageIndex = ((NTabStrip)sender).SelectedIndex;
 			_presenter.CurrentDevice = _presenter.DeviceInfos[_currentStorageIndex];
-			((DataGridView)dataGrid).DataSource = _presenter.CurrentSource;
-			((Control)dataGrid).Invalidate();
+			dataGrid.DataSource = _presenter.CurrentSource;
+			dataGrid.Invalidate();
 		}
 
 		private void OnCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
 		{
-			DataGridViewCell dataGridViewCell = ((DataGridView)dataGrid).Rows[e.RowIndex].Cells[e.ColumnIndex];
+			DataGridViewCell dataGridViewCell = dataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
 			// Column 0 always uses the variable font. The other columns are drawn bold when
 			// selected.
 			if (e.ColumnIndex == 0)
@@ -779,8 +779,8 @@ namespace ProgramRelayFBD.Views
 			// or move between cells.
 			if (keyData == Keys.Return)
 			{
-				RemoteVariableDecorator remoteVariableDecorator = (RemoteVariableDecorator)((BindingSource)((DataGridView)dataGrid).DataSource).Current;
-				if (((DataGridView)dataGrid).CurrentRow != null && !string.IsNullOrEmpty(remoteVariableDecorator.NameVariable) && !((DataGridView)dataGrid).IsCurrentCellInEditMode)
+				RemoteVariableDecorator remoteVariableDecorator = (RemoteVariableDecorator)((BindingSource)dataGrid.DataSource).Current;
+				if (dataGrid.CurrentRow != null && !string.IsNullOrEmpty(remoteVariableDecorator.NameVariable) && !dataGrid.IsCurrentCellInEditMode)
 				{
 					if (this.EnterPressed != null)
 					{
@@ -789,14 +789,14 @@ namespace ProgramRelayFBD.Views
 					return true;
 				}
 			}
-			if (keyData == Keys.Space && ((DataGridView)dataGrid).CurrentCell != null && !((DataGridView)dataGrid).CurrentCell.IsInEditMode)
+			if (keyData == Keys.Space && dataGrid.CurrentCell != null && !dataGrid.CurrentCell.IsInEditMode)
 			{
-				return ((DataGridView)dataGrid).BeginEdit(selectAll: false);
+				return dataGrid.BeginEdit(selectAll: false);
 			}
 			// While a cell is in edit mode, Delete must only erase text in the editor. The delete
 			// command is switched off for the length of the base call so the key cannot delete the
 			// whole variable. The finally block turns it back on even if the base handler throws.
-			if (keyData == Keys.Delete && ((DataGridView)dataGrid).IsCurrentCellInEditMode && _deleteVariableCommand.Enabled)
+			if (keyData == Keys.Delete && dataGrid.IsCurrentCellInEditMode && _deleteVariableCommand.Enabled)
 			{
 				try
 				{
@@ -813,7 +813,7 @@ namespace ProgramRelayFBD.Views
 
 		private void ValidateVariableNames()
 		{
-			_presenter.SetVariableNameCellErrorText(((DataGridView)dataGrid).Rows.Cast<DataGridViewRow>(), Properties.Resources.NameVariableIsAlreadyUsed, NameVariableUniquenessService.Instance);
+			_presenter.SetVariableNameCellErrorText(dataGrid.Rows.Cast<DataGridViewRow>(), Properties.Resources.NameVariableIsAlreadyUsed, NameVariableUniquenessService.Instance);
 		}
 
 		private void OnFilterTextChanged()
@@ -826,15 +826,15 @@ namespace ProgramRelayFBD.Views
 				where s is SourceList<RemoteVariableDecorator>
 				select s as SourceList<RemoteVariableDecorator>)
 			{
-				foreach (RemoteVariableDecorator item2 in item)
+				foreach (RemoteVariableDecorator decorator in item)
 				{
-					item2.ClearFiltrationProperties();
+					decorator.ClearFiltrationProperties();
 				}
 				_presenter.FilteredVariablesByString(_dataGridBehavior, item, _filter);
 			}
 			if (values.Any())
 			{
-				((DataGridView)dataGrid).ClearSelection();
+				dataGrid.ClearSelection();
 			}
 		}
 
@@ -855,7 +855,7 @@ namespace ProgramRelayFBD.Views
 			remoteNetworkVariableInfo.VariableModel.Bit = bit;
 			AddNewVariable(remoteNetworkVariableInfo);
 			RemoteVariableDecorator remoteVariableDecorator = CreateVariableDecorator(remoteNetworkVariableInfo);
-			BindingSource bindingSource = (BindingSource)((DataGridView)dataGrid).DataSource;
+			BindingSource bindingSource = (BindingSource)dataGrid.DataSource;
 			bindingSource.Insert(bindingSource.Position + 1, remoteVariableDecorator);
 		}
 
@@ -898,19 +898,19 @@ namespace ProgramRelayFBD.Views
 				{
 					// Delete needs a selected row that holds a real variable, and it is not
 					// allowed in CreateOnly mode.
-					item.Enabled = _mode != VariablePageMode.CreateOnly && ((BaseCollection)((DataGridView)dataGrid).SelectedRows).Count >= 1 && !SelectedVariableDecorator.InfoVariable.IsEmpty;
+					item.Enabled = _mode != VariablePageMode.CreateOnly && ((BaseCollection)dataGrid.SelectedRows).Count >= 1 && !SelectedVariableDecorator.InfoVariable.IsEmpty;
 				}
 				else
 				{
 					if (item.Equals(_duplicateVariableCommand))
 					{
-						item.Enabled = IsBooleanModbusFunctionsSupported() && ((BaseCollection)((DataGridView)dataGrid).SelectedRows).Count >= 1 && !SelectedVariableDecorator.InfoVariable.IsEmpty;
+						item.Enabled = IsBooleanModbusFunctionsSupported() && ((BaseCollection)dataGrid.SelectedRows).Count >= 1 && !SelectedVariableDecorator.InfoVariable.IsEmpty;
 					}
 					if (item.Equals(_saveToFileCommand))
 					{
 						// Saving is allowed only in Default mode, with no filter, and when at
 						// least one variable has a name.
-						item.Enabled = _mode == VariablePageMode.Default && string.IsNullOrEmpty(Filter) && ((BindingSource)((DataGridView)dataGrid).DataSource).List.OfType<VariableInfoBaseDecorator>().Where((VariableInfoBaseDecorator v) => v.InfoVariable.NameVariable != null)
+						item.Enabled = _mode == VariablePageMode.Default && string.IsNullOrEmpty(Filter) && ((BindingSource)dataGrid.DataSource).List.OfType<VariableInfoBaseDecorator>().Where((VariableInfoBaseDecorator v) => v.InfoVariable.NameVariable != null)
 							.Any();
 					}
 				}

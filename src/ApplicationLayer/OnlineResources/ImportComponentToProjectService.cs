@@ -247,7 +247,7 @@ public sealed class ImportComponentToProjectService : IImportMacroToProjectServi
                 var macroGroup = _formView.LibraryPresenter.GetMacroGroup();
                 
                 // The macro group band is made active before its document is changed.
-                if ((object)libraryExplorer.ActiveBand != macroGroup)
+                if (libraryExplorer.ActiveBand != macroGroup)
                     libraryExplorer.ActiveBand = macroGroup;
                 
                 if (m.IsExist == true)

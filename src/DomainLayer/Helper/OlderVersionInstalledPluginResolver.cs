@@ -40,7 +40,7 @@ public class OlderVersionInstalledPluginResolver
                     break;
                 }
 
-                var client = ContentClientFactory.CreateClient((ClientConfiguration)(object)_currentVersionClient.Configuration, directoryInfo);
+                var client = ContentClientFactory.CreateClient((ClientConfiguration)_currentVersionClient.Configuration, directoryInfo);
 
                 var missing = (await client.InstalledPackages()).Except(installed, comparer);
 

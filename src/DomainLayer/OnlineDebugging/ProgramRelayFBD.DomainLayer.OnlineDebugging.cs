@@ -11,26 +11,26 @@ namespace ProgramRelayFBD.DomainLayer.OnlineDebugging
         {
             System.Collections.Generic.Dictionary<IUserProgramStackWritingCommand, System.Collections.Generic.List<ProgramStackReadingCommand>> dictionary = new System.Collections.Generic.Dictionary<IUserProgramStackWritingCommand, System.Collections.Generic.List<ProgramStackReadingCommand>>();
             var list = System.Linq.Enumerable.ToList(commands);
-            int num = -1;
-            // The search resumes one past the last index handled. When a run was found, num
+            int index = -1;
+            // The search resumes one past the last index handled. When a run was found, index
             // already points at its last reading command, so those readers are never examined
             // again.
-            while ((num = list.FindIndex(num + 1, (Owen.Compiling.OnlineDebugging.IUserProgramStackCommand item) => (object)item is IUserProgramStackWritingCommand)) >= 0)
+            while ((index = list.FindIndex(index + 1, (Owen.Compiling.OnlineDebugging.IUserProgramStackCommand item) => item is IUserProgramStackWritingCommand)) >= 0)
             {
-                IUserProgramStackWritingCommand fixCommand = (IUserProgramStackWritingCommand)(object)list[num];
+                IUserProgramStackWritingCommand fixCommand = (IUserProgramStackWritingCommand)list[index];
                 // The cast cannot fail because TakeWhile only yields items that passed the
                 // ProgramStackReadingCommand type test.
-                System.Collections.Generic.List<ProgramStackReadingCommand> list2 = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<ProgramStackReadingCommand>(System.Linq.Enumerable.TakeWhile(System.Linq.Enumerable.Skip(list, num + 1), (Owen.Compiling.OnlineDebugging.IUserProgramStackCommand item) => (object)item is ProgramStackReadingCommand && item.NextInstructionNumber == ((Owen.Compiling.OnlineDebugging.IUserProgramStackCommand)fixCommand).NextInstructionNumber)));
+                System.Collections.Generic.List<ProgramStackReadingCommand> readingCommands = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<ProgramStackReadingCommand>(System.Linq.Enumerable.TakeWhile(System.Linq.Enumerable.Skip(list, index + 1), (Owen.Compiling.OnlineDebugging.IUserProgramStackCommand item) => item is ProgramStackReadingCommand && item.NextInstructionNumber == fixCommand.NextInstructionNumber)));
                 // A writer with no matching readers after it is left out of the result, so callers
                 // must handle writers that are not keys.
-                if (list2.Count > 0)
+                if (readingCommands.Count > 0)
                 {
                     // Add throws on a duplicate key; each writer object appears at most once in
                     // the list for this to hold.
-                    dictionary.Add(fixCommand, list2);
+                    dictionary.Add(fixCommand, readingCommands);
                     // Skips over the collected readers. Example: a writer at 3 with readers at 4
-                    // and 5 moves num to 5, and the next search starts at 6.
-                    num += list2.Count;
+                    // and 5 moves index to 5, and the next search starts at 6.
+                    index += readingCommands.Count;
                 }
             }
             return dictionary;
@@ -453,7 +453,7 @@ namespace ProgramRelayFBD.DomainLayer.OnlineDebugging
 
         public int Compare(Owen.Compiling.OnlineDebugging.IUserProgramStackCommand x, Owen.Compiling.OnlineDebugging.IUserProgramStackCommand y)
         {
-            if ((object)x == null || (object)y == null)
+            if (x == null || y == null)
             {
                 return 0;
             }
@@ -478,7 +478,7 @@ namespace ProgramRelayFBD.DomainLayer.OnlineDebugging
 
         public bool Equals(Owen.Compiling.OnlineDebugging.IUserProgramCommand x, Owen.Compiling.OnlineDebugging.IUserProgramCommand y)
         {
-            if ((object)x == null || (object)y == null || x.GetType() != y.GetType())
+            if (x == null || y == null || x.GetType() != y.GetType())
             {
                 return false;
             }
@@ -519,7 +519,7 @@ namespace ProgramRelayFBD.DomainLayer.OnlineDebugging
             {
                 return true;
             }
-            if ((object)x == null || (object)y == null)
+            if (x == null || y == null)
             {
                 return false;
             }

@@ -252,7 +252,7 @@ namespace ProgramRelayFBD.Elements.DynamicElements
 		private void VariableExtensionModelValueChanged(object sender, ValueChangedEventArgs e)
 		{
 			var configuration = (IParameterModel) sender;
-			var value = ((object) configuration.ParameterValue).ToString();
+			var value = configuration.ParameterValue.ToString();
 
 			// The parameter value text is mapped to a pin type through the extension, and the port
 			// type is changed to match.

@@ -315,7 +315,7 @@ internal sealed class LibraryDefaultFactory : ILibraryFactory
         // the macro collection stay in step.
         _macroLibraryGroupFactory.OpenLibraryGroup(
             drawing, _libraryController.LibraryBrowser, typeLibraryDocument,
-            args => { args.Cancel = !_libraryController.RemoveMacroFromCollection((NMaster)(object)args.Child); }
+            args => { args.Cancel = !_libraryController.RemoveMacroFromCollection((NMaster)args.Child); }
         );
     }
 

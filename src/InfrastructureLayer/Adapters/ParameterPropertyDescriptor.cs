@@ -125,15 +125,15 @@ public class ParameterPropertyDescriptor : PropertyDescriptor
             {
                 ArgumentNullException or IndexOutOfRangeException or OverflowException => new ValidationResultWithCorrectValue(
                         false,
-                        (object)o,
+                        o,
                         $"Значение параметра должно быть в диапазоне от {_minValue} до {_maxValue}."),
                 FormatException f => new ValidationResultWithCorrectValue(
                         false,
-                        (object)o,
+                        o,
                         f.Message),
                 _ => new ValidationResultWithCorrectValue(
                         false,
-                        (object)o,
+                        o,
                         e.Message),
             };
             return result;

@@ -201,7 +201,7 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master
 			Rs485Request request = new Rs485Request(Rs485ValidatingParameter.VariableAddressCount);
 			Rs485Request request2 = new Rs485Request(Rs485ValidatingParameter.VariableAddress);
 			List<RemoteVariableModel> list = (from item in _variableModelRepository.LoadAll(deviceUniqueId)
-											  where !_variableValidator.IsValid((object)item.Register, item, request) || !_variableValidator.IsValid((object)item.Register, item, request2)
+											  where !_variableValidator.IsValid(item.Register, item, request) || !_variableValidator.IsValid(item.Register, item, request2)
 											  select item).ToList();
 			// Deferred projection: it runs when enumerated, so callers materialise it before
 			// changing models.

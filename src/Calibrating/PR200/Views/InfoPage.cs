@@ -45,11 +45,11 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
             {
                 Wizard.ShowFinishOnly(false);
                 Wizard.SetVisibleRepeatButton(true);
-                ((Control)textMessage).Text = _presenter.GetFinishMessage();
+                textMessage.Text = _presenter.GetFinishMessage();
             }
             else
             {
-                ((Control)textMessage).Text = _presenter.GetMessage();
+                textMessage.Text = _presenter.GetMessage();
             }
         }
 
@@ -82,15 +82,15 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
             ((NImageAndTextItem)textMessage.Item).ImageTextRelation = (ImageTextRelation)4;
             ((NImageAndTextItem)textMessage.Item).ImageTextSpacing = 8;
             ((NUIElement)textMessage.Item).Padding = new NPadding(5);
-            ((Control)textMessage).Location = new System.Drawing.Point(8, 8);
-            ((Control)textMessage).Name = "textMessage";
+            textMessage.Location = new System.Drawing.Point(8, 8);
+            textMessage.Name = "textMessage";
             ((NRenderInfo)((NShadowDecorator)textMessage).ShadowInfo).Draw = false;
-            ((Control)textMessage).Size = new System.Drawing.Size(427, 159);
+            textMessage.Size = new System.Drawing.Size(427, 159);
             ((NDecorator)textMessage).StrokeInfo.Rounding = 5;
-            ((Control)textMessage).TabIndex = 0;
+            textMessage.TabIndex = 0;
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
-            Controls.Add((Control)textMessage);
+            Controls.Add(textMessage);
             Name = "InfoPage";
             Padding = new Padding(5);
             Size = new System.Drawing.Size(440, 175);

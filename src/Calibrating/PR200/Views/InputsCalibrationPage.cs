@@ -47,7 +47,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
             // Going back during calibration is blocked because device parameters may already be
             // altered.
             Wizard.SetVisiblePrevButton(false);
-            ((Control)textMessage).Text = _presenter.GetDisplayedText();
+            textMessage.Text = _presenter.GetDisplayedText();
             Image image = Resources.tunning.ToBitmap();
             _dlg = new NTaskDialog()
                        {
@@ -193,15 +193,15 @@ namespace ProgramRelayFBD.Calibrating.PR200.Views
             ((NDecorator)textMessage).FillInfo.FillStyle = (FillStyle)1;
             ((NImageAndTextItem)textMessage.Item).ContentAlign = ContentAlignment.TopLeft;
             ((NUIElement)textMessage.Item).Padding = new NPadding(5);
-            ((Control)textMessage).Location = new System.Drawing.Point(9, 8);
-            ((Control)textMessage).Name = "textMessage";
+            textMessage.Location = new System.Drawing.Point(9, 8);
+            textMessage.Name = "textMessage";
             ((NRenderInfo)((NShadowDecorator)textMessage).ShadowInfo).Draw = false;
-            ((Control)textMessage).Size = new System.Drawing.Size(427, 159);
+            textMessage.Size = new System.Drawing.Size(427, 159);
             ((NDecorator)textMessage).StrokeInfo.Rounding = 5;
-            ((Control)textMessage).TabIndex = 0;
+            textMessage.TabIndex = 0;
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
-            Controls.Add((Control)textMessage);
+            Controls.Add(textMessage);
             Name = "InputsCalibrationPage";
             Padding = new Padding(5);
             Size = new System.Drawing.Size(440, 175);
