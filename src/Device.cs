@@ -646,11 +646,11 @@ namespace ProgramRelayFBD
 			var p = PlcL;
 			lock (lockLogic)
 			{
-				var flag = ReadParameter(p);
+				var isRead = ReadParameter(p);
 				// Error 40 is ParameterNotFound, so a device without plc.l has no logic to switch.
 				// A value already at 0 also returns without any restart.
-				if ((!flag && _owenProtocol.GetLastError() == 40U) ||
-				    (flag && string.Equals(p.Value, "0", StringComparison.Ordinal)))
+				if ((!isRead && _owenProtocol.GetLastError() == ParameterNotFound) ||
+				    (isRead && string.Equals(p.Value, "0", StringComparison.Ordinal)))
 				{
 					return;
 				}
@@ -677,9 +677,9 @@ namespace ProgramRelayFBD
 			var p = PlcL;
 			lock (lockLogic)
 			{
-				var flag = ReadParameter(p);
-				if ((!flag && _owenProtocol.GetLastError() == 40U) ||
-				    (flag && string.Equals(p.Value, "1", StringComparison.Ordinal)))
+				var isRead = ReadParameter(p);
+				if ((!isRead && _owenProtocol.GetLastError() == ParameterNotFound) ||
+				    (isRead && string.Equals(p.Value, "1", StringComparison.Ordinal)))
 				{
 					return;
 				}

@@ -584,13 +584,13 @@ namespace ProgramRelayFBD.Views
 		{
 			// Column positions are looked up by name because OnLoad replaces columns, so their
 			// indexes can change.
-			int num = ((DataGridView)dataGrid).Columns.IndexOf(((DataGridView)dataGrid).Columns["RegisterString"]);
-			int num2 = ((DataGridView)dataGrid).Columns.IndexOf(((DataGridView)dataGrid).Columns["ReadFunction"]);
-			int num3 = ((DataGridView)dataGrid).Columns.IndexOf(((DataGridView)dataGrid).Columns["WriteFunction"]);
-			for (int i = 0; i < ((DataGridView)dataGrid).RowCount; i++)
+			int registerColumnIndex = dataGrid.Columns.IndexOf(dataGrid.Columns["RegisterString"]);
+			int readFunctionColumnIndex = dataGrid.Columns.IndexOf(dataGrid.Columns["ReadFunction"]);
+			int writeFunctionColumnIndex = dataGrid.Columns.IndexOf(dataGrid.Columns["WriteFunction"]);
+			for (int i = 0; i < dataGrid.RowCount; i++)
 			{
-				DataGridViewRow dataGridViewRow = ((DataGridView)dataGrid).Rows[i];
-				if (string.IsNullOrEmpty((dataGridViewRow.DataBoundItem as BaseVariableInfo)?.NameVariable) && (!string.IsNullOrEmpty(dataGridViewRow.Cells[num].ErrorText) || !string.IsNullOrEmpty(dataGridViewRow.Cells[num2].ErrorText) || !string.IsNullOrEmpty(dataGridViewRow.Cells[num3].ErrorText)))
+				DataGridViewRow dataGridViewRow = dataGrid.Rows[i];
+				if (string.IsNullOrEmpty((dataGridViewRow.DataBoundItem as BaseVariableInfo)?.NameVariable) && (!string.IsNullOrEmpty(dataGridViewRow.Cells[registerColumnIndex].ErrorText) || !string.IsNullOrEmpty(dataGridViewRow.Cells[readFunctionColumnIndex].ErrorText) || !string.IsNullOrEmpty(dataGridViewRow.Cells[writeFunctionColumnIndex].ErrorText)))
 				{
 					MessageBoxEx.Show(string.Format(Owen.ExternalInterfaces.Properties.Resources.InvalidParams, _presenter.DeviceInfos[tabStrip.SelectedIndex].Name), Brand.Current.AppTitle, MessageBoxButtons.OK, OwenSystemImages.Exclamation, this);
 					return true;
@@ -705,14 +705,14 @@ namespace ProgramRelayFBD.Views
 
 		private void OnLoad(object sender, EventArgs e)
 		{
-			((DataGridView)dataGrid).Columns.Remove("NameVariable");
-			((DataGridView)dataGrid).Columns.Insert(0, _presenter.GetNameVariableColumn(_fontWaterMark));
-			((DataGridView)dataGrid).Columns.Remove("TypeVariable");
-			((DataGridView)dataGrid).Columns.Insert(1, _presenter.GetTypeVariableColumn());
-			((DataGridView)dataGrid).Columns.Remove("ReadFunction");
-			((DataGridView)dataGrid).Columns.Insert(2, _presenter.GetReadFunctionColumn());
-			((DataGridView)dataGrid).Columns.Remove("WriteFunction");
-			((DataGridView)dataGrid).Columns.Insert(3, _presenter.GetWriteFunctionColumn());
+			dataGrid.Columns.Remove("NameVariable");
+			dataGrid.Columns.Insert(VariableNameColumnIndex, _presenter.GetNameVariableColumn(_fontWaterMark));
+			dataGrid.Columns.Remove("TypeVariable");
+			dataGrid.Columns.Insert(VariableTypeColumnIndex, _presenter.GetTypeVariableColumn());
+			dataGrid.Columns.Remove("ReadFunction");
+			dataGrid.Columns.Insert(ReadFuncColumnIndex, _presenter.GetReadFunctionColumn());
+			dataGrid.Columns.Remove("WriteFunction");
+			dataGrid.Columns.Insert(WriteFuncColumnIndex, _presenter.GetWriteFunctionColumn());
 			ValidateVariableNames();
 			MarkInvalidAddress();
 		}
@@ -742,7 +742,7 @@ namespace ProgramRelayFBD.Views
 			DataGridViewCell dataGridViewCell = dataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
 			// Column 0 always uses the variable font. The other columns are drawn bold when
 			// selected.
-			if (e.ColumnIndex == 0)
+			if (e.ColumnIndex == VariableNameColumnIndex)
 			{
 				e.CellStyle.Font = _variableFont;
 				_dataGridBehavior.OnCellPainting(dataGridViewCell, e.CellStyle, dataGrid.Palette);
@@ -764,9 +764,9 @@ namespace ProgramRelayFBD.Views
 
 		private void OnCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
 		{
-			DataGridViewCell dataGridViewCell = ((DataGridView)dataGrid).Rows[e.RowIndex].Cells[e.ColumnIndex];
+			DataGridViewCell dataGridViewCell = dataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
 			e.Cancel = !_dataGridBehavior.OnCellBeginEdit(dataGridViewCell);
-			if (e.ColumnIndex == 0)
+			if (e.ColumnIndex == VariableNameColumnIndex)
 			{
 				dataGridViewCell.Style.Font = _variableFont;
 			}

@@ -54,7 +54,7 @@ namespace ProgramRelayFBD.ApplicationLayer.DeviceDiscovery
             {
                 return new SwitchToDeviceThroughDSelService(device, _dSel);
             }
-            if (device.GetLastError() == 40U)
+            if (device.GetLastError() == Device.ParameterNotFound)
             {
                 return new SwitchToDeviceThroughAddressService(device);
             }

@@ -94,7 +94,7 @@ namespace ProgramRelayFBD.DomainLayer.OnlineDebugging
         {
             // The number is shifted left by one into a 16-bit word, so only values up to 32767
             // (0x7FFF) fit.
-            if (instructionNumber > 32767)
+            if (instructionNumber > CommandBlock.MaxInstructionNumber)
             {
                 throw new System.ArgumentException(ProgramRelayFBD.Properties.Resources.WrongNopCommandSequenceNumber);
             }
@@ -108,7 +108,7 @@ namespace ProgramRelayFBD.DomainLayer.OnlineDebugging
             byte[] firstWord = System.BitConverter.GetBytes((ushort)((_instructionNumber << 1) & 0xFFFEu));
             yield return firstWord[0];
             yield return firstWord[1];
-            yield return 160;
+            yield return CommandCode;
         }
 
         public void GoToAcceptedState()

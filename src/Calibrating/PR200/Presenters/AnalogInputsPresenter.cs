@@ -198,7 +198,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Presenters
             if ((value < MinTimeFilter) || (value > MaxTimeFilter))
                 return
                     new ValidationResult(false, string.Format(Resources.ErrorValueOutOfRange,
-                        _model.TimeFilter.GetType().Name, 0, 60, Resources.String277));
+                        _model.TimeFilter.GetType().Name, MinTimeFilter, MaxTimeFilter, Resources.String277));
 
             return ValidationResult.Success;
         }
