@@ -389,19 +389,19 @@ namespace ProgramRelayFBD
 			{
 				throw new InvalidOperationException(Resources.String148, ex);
 			}
-			catch (FormatException ex2)
+			catch (FormatException ex)
 			{
 				// An empty value gives ArgumentException, so callers can tell a missing input from
 				// a malformed one. Every other encoding failure becomes InvalidOperationException.
 				if (string.IsNullOrEmpty(text))
 				{
-					throw new ArgumentException(Resources.String303, ex2);
+					throw new ArgumentException(Resources.String303, ex);
 				}
-				throw new InvalidOperationException(Resources.String148, ex2);
+				throw new InvalidOperationException(Resources.String148, ex);
 			}
-			catch (OverflowException ex3)
+			catch (OverflowException ex)
 			{
-				throw new InvalidOperationException(Resources.String148, ex3);
+				throw new InvalidOperationException(Resources.String148, ex);
 			}
 		}
 

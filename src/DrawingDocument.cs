@@ -1507,10 +1507,10 @@ namespace ProgramRelayFBD
 			foreach (NNodeList nodeList in ListTypesWithIdentificator.Values.Cast<SortedDictionary<int, Element>>().Select(list => new NNodeList(list.Values)))
 			{
 				nodeList.Sort(nodeCoordinatesComparer);
-				int num = 1;
+				int identificator = 1;
 				foreach (ElementBlock elementBlock in nodeList)
 				{
-					elementBlock.SetIdentificator(num++);
+					elementBlock.SetIdentificator(identificator++);
 				}
 			}
 		}

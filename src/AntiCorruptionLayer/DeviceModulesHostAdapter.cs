@@ -37,9 +37,9 @@ namespace ProgramRelayFBD.AntiCorruptionLayer
 
         public uint GetFreeSlotNumber()
         {
-            var array = _projectSettingsModelRepo.GetDeviceExtensionModels().Where(item => item != null).Select(item => item.SlotNumber);
-            if (array.GetFreeIndex(out var num, GetDeviceDescription().ExtensionSlotCount))
-                return num;
+            var slotNumbers = _projectSettingsModelRepo.GetDeviceExtensionModels().Where(item => item != null).Select(item => item.SlotNumber);
+            if (slotNumbers.GetFreeIndex(out var freeSlotNumber, GetDeviceDescription().ExtensionSlotCount))
+                return freeSlotNumber;
             throw new InvalidOperationException(string.Format(Resources.SlotCountOverflow, GetDeviceDescription().ExtensionSlotCount));
         }
 

@@ -123,10 +123,10 @@ namespace ProgramRelayFBD.InfrastructureLayer
 
             // A deleted variable is removed from the watch list and from remote slave device
             // mappings so neither refers to a missing id.
-            void ManagerInfoVariablesOnVariableInfoRemoved(object argSender, System.Guid guid1)
+            void ManagerInfoVariablesOnVariableInfoRemoved(object argSender, System.Guid variableId)
             {
-                simulatorService.RemoveVariableFromWatchList(guid1);
-                removeVariableFromRemoteDevice.Remove(guid1);
+                simulatorService.RemoveVariableFromWatchList(variableId);
+                removeVariableFromRemoteDevice.Remove(variableId);
             }
         }
     }

@@ -546,7 +546,7 @@ namespace ProgramRelayFBD.Macroes
                     // Свойство - это группа других свойств, значение которых также нужно проинициализировать
                     var defaultProperties = (Dictionary<string, ArrayProperty.PropertyItem>)item.DefaultValue;
                     if (defaultProperties != null)
-                        InitializePropertyItems(properties.Values.ToArray(), defaultProperties.Values.Select(item2 => item2.DefaultValue).ToArray());
+                        InitializePropertyItems(properties.Values.ToArray(), defaultProperties.Values.Select(propertyItem => propertyItem.DefaultValue).ToArray());
                 }
                 else
                 {

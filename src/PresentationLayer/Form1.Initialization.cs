@@ -210,7 +210,7 @@ namespace ProgramRelayFBD.PresentationLayer
 
             // ToDictionary throws on a duplicate control, and Add throws if a panel is already
             // registered. This method must therefore run only once per form.
-            foreach (var (key, value) in CreateStatusPanelCommands().ToDictionary(item => item.Item1, item1 => item1.Item2))
+            foreach (var (key, value) in CreateStatusPanelCommands().ToDictionary(item => item.Item1, item => item.Item2))
             {
                 _clickableStatusPanels.Add(key, value);
             }

@@ -571,7 +571,7 @@ namespace ProgramRelayFBD.PresentationLayer
         }
 
 
-        private async void OnResetPanelsLayotClick(object sender1, CommandEventArgs commandEventArgs)
+        private async void OnResetPanelsLayotClick(object sender, CommandEventArgs commandEventArgs)
         {
             // Confirmation is asked only when documents are open, and answering No leaves the
             // layout untouched.

@@ -366,10 +366,10 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
     public void SetCurrentVariable(BaseVariableInfo variableInfo)
     {
         List<VariableInfoBaseDecorator> list = _sourceVariables.Cast<VariableInfoBaseDecorator>().ToList();
-        int num = list.FindIndex((VariableInfoBaseDecorator item) => object.Equals(item.InfoVariable, variableInfo));
+        int index = list.FindIndex((VariableInfoBaseDecorator item) => object.Equals(item.InfoVariable, variableInfo));
         // If the variable is not in the list, the first unnamed row is selected instead; with
         // none, FindIndex gives -1.
-        _sourceVariables.Position = ((num < 0) ? list.FindIndex((VariableInfoBaseDecorator item) => item.InfoVariable.NameVariable == null) : num);
+        _sourceVariables.Position = ((index < 0) ? list.FindIndex((VariableInfoBaseDecorator item) => item.InfoVariable.NameVariable == null) : index);
     }
 
     public bool ContainsVariable(Guid variableInfoUId)
@@ -386,12 +386,12 @@ public sealed class VariablesPage : UserControl, IVariablesTablePage, IFilterabl
     public NCommand[] GetContextMenuCommands()
     {
         // In CreateOnly mode references are shown with a false flag and delete is disabled.
-        bool flag = _mode != VariablePageMode.CreateOnly;
+        bool allowEdit = _mode != VariablePageMode.CreateOnly;
         DocumentVariablesController variableController = new DocumentVariablesController(_presenter.Document.ManagerInfoVariables, _projectSettingsModelRepo);
-        NCommand variableReferencesCommand = ManagerVariablesCommandFactory.GetVariableReferencesCommand(SelectedVariableDecorator.InfoVariable, ParentForm, _variableReferenceService, flag);
+        NCommand variableReferencesCommand = ManagerVariablesCommandFactory.GetVariableReferencesCommand(SelectedVariableDecorator.InfoVariable, ParentForm, _variableReferenceService, allowEdit);
         NCommand duplicateCommand = ManagerVariablesCommandFactory.GetDuplicateCommand(DuplicateVariable);
         NCommand deleteCommand = ManagerVariablesCommandFactory.GetDeleteCommand(_presenter.Document, this, variableController, _variableReferenceService);
-        deleteCommand.Enabled = flag;
+        deleteCommand.Enabled = allowEdit;
         return new NCommand[3] { variableReferencesCommand, duplicateCommand, deleteCommand };
     }
 

@@ -378,23 +378,23 @@ namespace ProgramRelayFBD.Views
 							return remoteNetworkVariableInfo != null && device.GetDeviceVariables().Any((IRs485VariableInfo v) => v.VariableId == remoteNetworkVariableInfo.VariableModel.VariableId);
 						}))
 						select new RemoteVariableDecorator((RemoteNetworkVariableInfo)item, _variableReferenceService, this));
-					foreach (RemoteVariableDecorator item2 in sourceList)
+					foreach (RemoteVariableDecorator decorator in sourceList)
 					{
-						item2.Modified += delegate
+						decorator.Modified += delegate
 						{
 							((NDocument)presenter.Document).IsModified = true;
 						};
-						item2.RegisterChanging += OnRegisterChanging;
-						item2.RegisterChanged += OnDecoratorParamsChanged;
-						item2.BitChanging += OnBitChanging;
-						item2.BitChanged += OnDecoratorParamsChanged;
-						item2.TypeChanged += OnDecoratorTypeChanged;
-						item2.TypeChanged += OnDecoratorParamsChanged;
-						item2.ReadFuncChanged += OnDecoratorReadFuncChanged;
-						item2.ReadFuncChanged += OnDecoratorParamsChanged;
-						item2.WriteFuncChanged += OnDecoratorWriteFuncChanged;
-						item2.WriteFuncChanged += OnDecoratorParamsChanged;
-						item2.NameVariableChanged += OnDecoratorNameVariableChanged;
+						decorator.RegisterChanging += OnRegisterChanging;
+						decorator.RegisterChanged += OnDecoratorParamsChanged;
+						decorator.BitChanging += OnBitChanging;
+						decorator.BitChanged += OnDecoratorParamsChanged;
+						decorator.TypeChanged += OnDecoratorTypeChanged;
+						decorator.TypeChanged += OnDecoratorParamsChanged;
+						decorator.ReadFuncChanged += OnDecoratorReadFuncChanged;
+						decorator.ReadFuncChanged += OnDecoratorParamsChanged;
+						decorator.WriteFuncChanged += OnDecoratorWriteFuncChanged;
+						decorator.WriteFuncChanged += OnDecoratorParamsChanged;
+						decorator.NameVariableChanged += OnDecoratorNameVariableChanged;
 					}
 					// The saved filter is applied before the list is bound, so hidden rows stay
 					// hidden when the tab is first shown.

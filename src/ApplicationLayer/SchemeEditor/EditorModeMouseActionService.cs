@@ -112,7 +112,7 @@ public sealed class EditorModeMouseActionService : BaseMouseActionService, Domai
 
         void AppliedConstatnValue(object sender, EventArgs e)
         {
-            var sender1 = (NInplaceEditTextBox)sender;
+            var editTextBox = (NInplaceEditTextBox)sender;
             try
             {
                 // Unsubscribing first means removing the control, which can raise LostFocus again,
@@ -120,7 +120,7 @@ public sealed class EditorModeMouseActionService : BaseMouseActionService, Domai
                 editor.LostFocus -= AppliedConstatnValue;
                 // A false result from SetValue is treated like an out-of-range value, so the same
                 // range message is shown.
-                if (!propertyElement.Value.SetValue(sender1.Text))
+                if (!propertyElement.Value.SetValue(editTextBox.Text))
                 {
                     throw new OverflowException();
                 }
@@ -140,7 +140,7 @@ public sealed class EditorModeMouseActionService : BaseMouseActionService, Domai
                 // Runs on success and failure alike, so the editor is always removed and the text
                 // reverts to the primitive's text.
                 textPrimitive.OnEndInplaceEdit();
-                sender1.Text = textPrimitive.Text;
+                editTextBox.Text = textPrimitive.Text;
 
                 drawingView.Controls.Remove(editor);
 

@@ -25,12 +25,12 @@ public abstract class BaseSwitchToEachDeviceService
 		IOrderedEnumerable<ConfigurationItem> orderedEnumerable = from item in devicesConfiguration.GetModuleDeviceConfigurations()
 			orderby item.SlotNumber
 			select item;
-		foreach (ConfigurationItem item2 in orderedEnumerable)
+		foreach (ConfigurationItem configurationItem in orderedEnumerable)
 		{
-			IDevice device = SwitchToDevice(item2.SlotNumber, item2.DeviceDescription.Name);
+			IDevice device = SwitchToDevice(configurationItem.SlotNumber, configurationItem.DeviceDescription.Name);
 			if (device != null)
 			{
-				yield return (item2, device, isHeadDevice: false);
+				yield return (configurationItem, device, isHeadDevice: false);
 			}
 		}
 	}

@@ -641,8 +641,8 @@ namespace ProgramRelayFBD.DomainLayer.OnlineDebugging
 
         private bool IsNotIntersected(int beginPosition, int endPosition) => System.Linq.Enumerable.All(_dataUnits, delegate (System.Collections.Generic.KeyValuePair<int, byte[]> item)
         {
-            int num = item.Key + item.Value.Length - 1;
-            return num < beginPosition || endPosition < item.Key;
+            int lastPosition = item.Key + item.Value.Length - 1;
+            return lastPosition < beginPosition || endPosition < item.Key;
         });
     }
 

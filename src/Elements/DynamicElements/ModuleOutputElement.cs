@@ -88,8 +88,8 @@ namespace ProgramRelayFBD.Elements.DynamicElements
 		{
 			// The module must also act as a model factory; without one the element properties
 			// cannot be built.
-			var instanceModelFactory1 = moduleInfo as IInOutModelFactory;
-			if (instanceModelFactory1 == null)
+			var modelFactory = moduleInfo as IInOutModelFactory;
+			if (modelFactory == null)
 				throw new ArgumentNullException(nameof(moduleInfo), Resources.ModelFactoryNotImplementation);
 
 			// The model is assigned before the variable info is created, because
@@ -99,7 +99,7 @@ namespace ProgramRelayFBD.Elements.DynamicElements
 			_indexOutput = outputDescription.VariableIndex;
 			// Line breaks in the title become spaces, so the variable name stays on one line.
 			_variableInfo = CreateVariableInfo(_indexOutput, title.Replace(Environment.NewLine, " "), outputDescription.PinType);
-			_elementProperties = moduleInfo.CreateElementProperties(this, instanceModelFactory1.CreateModel(outputDescription));
+			_elementProperties = moduleInfo.CreateElementProperties(this, modelFactory.CreateModel(outputDescription));
 
 			descriptor = $"{Resources.String64}{title} {_deviceModuleModel.Name}";
 			// Execution order is one-based: output index 0 gives order 1.

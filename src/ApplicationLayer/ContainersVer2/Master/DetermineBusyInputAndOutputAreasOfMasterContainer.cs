@@ -49,10 +49,10 @@ internal sealed class DetermineBusyInputAndOutputAreasOfMasterContainer
                                      .ToDictionary(item => item.Key);
 
         // A direction with no nodes yields the default pair, which GetSize turns into zero.
-        var parameterDescriptorInputNode = grouped.TryGetValue(true, out var res) ? res.LastOrDefault() : default;
+        var parameterDescriptorInputNode = grouped.TryGetValue(true, out var inputNodes) ? inputNodes.LastOrDefault() : default;
         var inputBusyArea = GetSize(parameterDescriptorInputNode);
 
-        var parameterDescriptorOutputNode = grouped.TryGetValue(false, out var res1) ? res1.LastOrDefault() : default;
+        var parameterDescriptorOutputNode = grouped.TryGetValue(false, out var outputNodes) ? outputNodes.LastOrDefault() : default;
         var outputBusyArea = GetSize(parameterDescriptorOutputNode);
 
 

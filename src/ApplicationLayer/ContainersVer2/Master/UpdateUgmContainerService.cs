@@ -46,10 +46,10 @@ namespace ProgramRelayFBD.ApplicationLayer.ContainersVer2.Master
 					// otherwise "1" (slave).
 					descriptorSection.SetDefaultValue(_deviceModelRepository.GetByInterfaceName(interfaceDescription.Name).Any() ? "0" : "1");
 				}
-				foreach (DescriptorSection descriptorSection2 in GetDescriptorSection(interfaceDescription.IntervalBetweenRequests))
+				foreach (DescriptorSection descriptorSection in GetDescriptorSection(interfaceDescription.IntervalBetweenRequests))
 				{
 					// Default interval between requests written as the text "10".
-					descriptorSection2?.SetDefaultValue("10");
+					descriptorSection?.SetDefaultValue("10");
 				}
 			}
 		}

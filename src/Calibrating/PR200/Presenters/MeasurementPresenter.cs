@@ -106,11 +106,11 @@ namespace ProgramRelayFBD.Calibrating.PR200.Presenters
             {
                 channels =_model.Channels;
             }
-            int count1 = channels.Length;
-            double[] values = new double[count1];
+            int channelCount = channels.Length;
+            double[] values = new double[channelCount];
             try
             {
-                for (int j = 0; j < count1; j++)
+                for (int j = 0; j < channelCount; j++)
                 {
 
                     // The channel alone is the index here, without the per-sensor base offset used
@@ -145,7 +145,7 @@ namespace ProgramRelayFBD.Calibrating.PR200.Presenters
                         {
                             throw new InvalidCastException(Resources.String671);
                         }
-                        for (int j = 0; j < count1; j++)
+                        for (int j = 0; j < channelCount; j++)
                         {
                             dataGrid.Rows[j].Cells["MeasurementColumn"].Value = values[j];
                         }

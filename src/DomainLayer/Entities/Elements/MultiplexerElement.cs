@@ -69,9 +69,9 @@ internal sealed class MultiplexerElement
 		// variable.
 		program.Stack.Pop();
 
-		var convertToVar2 =
+		var storeOutputVariable =
 			ConstantElement<int>.Create(FB.TO, variable.Id);
-		convertToVar2.Build(program, containerErrors, synchronization);
+		storeOutputVariable.Build(program, containerErrors, synchronization);
 	}
 
 	internal BaseVariable GetOutputVariable(ProgramCode program)
@@ -96,8 +96,8 @@ internal sealed class MultiplexerElement
 			loadVariableStack.Build(program, containerErrors, synchronization);
 			stackBuild.PushCell(new StackCell(Array.Empty<byte>(), "LOAD" + counter));
 
-			var setting0 = ConstantElement<int>.Create(FB.INTI, 0);
-			setting0.Build(program, containerErrors, synchronization);
+			var loadingZero = ConstantElement<int>.Create(FB.INTI, 0);
+			loadingZero.Build(program, containerErrors, synchronization);
 			stackBuild.PushCell(new StackCell(Array.Empty<byte>(), "STACK_LOAD" + counter));
 
 			var loadingOne = ConstantElement<int>.Create(FB.INTI, (int)Math.Pow(2, counter));

@@ -92,9 +92,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings
                     break;
 
                 case NLightUINotifyData.ItemNotifyRButtonDown:
-                    if (data.Sender is TreeNodeEx treeNodeEx1)
+                    if (data.Sender is TreeNodeEx clickedNode)
                     {
-                        var contextMenu = treeNodeEx1.ContextCommands;
+                        var contextMenu = clickedNode.ContextCommands;
                         if (contextMenu.Count <= 0)
                         {
                             break;
@@ -468,7 +468,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings
 
         private static void UpdateModels(IEnumerable nodes)
         {
-            var sb1 = new System.Text.StringBuilder();
+            var errors = new System.Text.StringBuilder();
             foreach (var paramsContainer in nodes.OfType<TreeNodeEx>().Select(nt => nt.ParamsContainer))
             {
                 // Every container is updated even if an earlier one reports an error; all error
@@ -477,11 +477,11 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.DeviceSettings
 
                 if (!string.IsNullOrEmpty(errResultRead))
                 {
-                    sb1.Append(errResultRead);
+                    errors.Append(errResultRead);
                 }
             }
 
-            var errResult = sb1.ToString();
+            var errResult = errors.ToString();
             if (!string.IsNullOrEmpty(errResult))
             {
                 throw new InvalidOperationException(errResult);

@@ -23,11 +23,11 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.MainFormStates
             return Task.FromResult(false);
         }
 
-        internal virtual void HandleEnableOnlineDebugMode(IFormView form1)
+        internal virtual void HandleEnableOnlineDebugMode(IFormView form)
         {
         }
 
-        internal virtual void HandleDisableOnlineDebugMode(IFormView form1)
+        internal virtual void HandleDisableOnlineDebugMode(IFormView form)
         {
         }
 

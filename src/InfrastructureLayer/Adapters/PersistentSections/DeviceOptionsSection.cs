@@ -65,9 +65,9 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.PersistentSections
 			// set.
 			void OnDeserializeModels()
 			{
-				foreach (IModelInfo item3 in projectSettingsModelRepo.GetAll())
+				foreach (IModelInfo modelInfo in projectSettingsModelRepo.GetAll())
 				{
-					modelInfoDeserialization.OnDeserialize(item3);
+					modelInfoDeserialization.OnDeserialize(modelInfo);
 				}
 			}
 			VersionSection versionSection = section.Object as VersionSection ?? throw new SerializationException(ProgramRelayFBD.Properties.Resources.String563);

@@ -107,8 +107,8 @@ internal class CdmCalibrationStepsFactory : CalibrationStepsFactory
             }).ToArray();
             // All four sets go out in one write; if any single parameter fails, the whole step
             // throws so the user can retry it.
-            var flag = _communication.OpenAndWrite(parameterArray.Concat(parameterArray1).Concat(parameterArray2).Concat(parameterArray3)).Any(r => !r);
-            if (flag)
+            var anyFailed = _communication.OpenAndWrite(parameterArray.Concat(parameterArray1).Concat(parameterArray2).Concat(parameterArray3)).Any(r => !r);
+            if (anyFailed)
                 throw new InvalidOperationException(Properties.Resources.Calibration_CannotWriteMultipleParametersRetry);
         }
 
