@@ -32,8 +32,7 @@ namespace ProgramRelayFBD.Factories
             var moduleDescription = ((Series200System)deviceDescription.DeviceFamily).DeviceModules
                 .FirstOrDefault(item =>
                     {
-                        var ret = string.Equals(item.HardwareDev, moduleInfo.HardwareDev, StringComparison.OrdinalIgnoreCase);
-                        return ret;
+                        return string.Equals(item.HardwareDev, moduleInfo.HardwareDev, StringComparison.OrdinalIgnoreCase);
                     });
             if (moduleDescription == null)
             {

@@ -136,8 +136,7 @@ namespace ProgramRelayFBD.Factories {
 
       // StrokeStyle and DefaultStrokeStyle get the same stroke, so the pin line starts in its type
       // colour.
-      var pinLinePath = new NMyLinePath(startX, startY, endX, endY) {UniqueId = uniqueId, Name = name, Style = new Connector.NMyStyle {DefaultStrokeStyle = strokeStyle, StrokeStyle = strokeStyle}};
-      return pinLinePath;
+      return new NMyLinePath(startX, startY, endX, endY) {UniqueId = uniqueId, Name = name, Style = new Connector.NMyStyle {DefaultStrokeStyle = strokeStyle, StrokeStyle = strokeStyle}};
     }
 
     /// <summary>

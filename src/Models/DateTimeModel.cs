@@ -114,8 +114,7 @@ namespace ProgramRelayFBD.Models
 
         public DateTimeModelSnapshot CreateSnapshot()
         {
-            var snapshot = new DateTimeModelSnapshot(this._dateTime, this._correction);
-            return snapshot;
+            return new DateTimeModelSnapshot(this._dateTime, this._correction);
         }
 
         public INodeContainer CreateNodeContainer(IModuleHost host)

@@ -429,8 +429,7 @@ public class MacroFromNodesCommandsBuilder
         }
 
         var variableDescriptor = vdc.GetVariableDescriptors().FirstOrDefault();
-        var title = variableDescriptor?.NameVariable;
-        return title;
+        return variableDescriptor?.NameVariable;
     }
 
     private static IEnumerable<BaseVariableInfo> GetVariables(NNodeList nodes)

@@ -41,7 +41,6 @@ public static class MacroFromNodesCommandsBuilderAsync
     /// </summary>
     public static Task<MacroFromNodesCommandsBuilder> AsAsync(this MacroFromNodesCommandsBuilder builder)
     {
-        var task = Task.FromResult(builder);
-        return task;
+        return Task.FromResult(builder);
     }
 }

@@ -16,8 +16,7 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications
         public bool IsSatisfied(RemoteNetworkVariableInfo entity)
         {
             // Any read function other than None counts as set.
-            var result = entity.VariableModel.ReadFunction != Owen.ProgrammableRelay.Rs485ReadFunction.None;
-            return result;
+            return entity.VariableModel.ReadFunction != Owen.ProgrammableRelay.Rs485ReadFunction.None;
         }
 
         #endregion

@@ -16,8 +16,7 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.Specifications
         public bool IsSatisfied(RemoteNetworkVariableInfo entity)
         {
             // Any write function other than None counts as set.
-            var result = entity.VariableModel.WriteFunction != Owen.ProgrammableRelay.Rs485WriteFunction.None;
-            return result;
+            return entity.VariableModel.WriteFunction != Owen.ProgrammableRelay.Rs485WriteFunction.None;
         }
 
         #endregion

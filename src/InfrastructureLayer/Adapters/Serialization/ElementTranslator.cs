@@ -38,8 +38,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization
                         // nothing, and repeated ids are added again.
                         return AddToConnectedElementCollection(variable, variableReading.ConnectedElements, connectedElements);
                     case VariableWritingElementStoreModel variableWriting:
-                        var varStore = ElementVarSTORE.FromSnapshot(variableWriting.CreateElementSnapshot());
-                        return varStore;
+                        return ElementVarSTORE.FromSnapshot(variableWriting.CreateElementSnapshot());
                     case ElementInputStoreModel input:
                         // The saved index is passed with the element data because the input
                         // snapshot is built from both.
@@ -110,8 +109,7 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.Serialization
                         var reading = ElementNetReading.FromSnapshot(netReading.CreateElementSnapshot());
                         return AddToConnectedElementCollection(reading, netReading.ConnectedElements, connectedElements);
                     case NetworkVariableWritingElementStoreModel netWriting:
-                        var net = ElementNetWriting.FromSnapshot(netWriting.CreateElementSnapshot());
-                        return net;
+                        return ElementNetWriting.FromSnapshot(netWriting.CreateElementSnapshot());
                     case ElementMacroStoreModel elementMacro:
                         return ElementMacro.FromSnapshot(elementMacro.CreateElementMacroSnapshot());
                     case MacroInputStoreModel macroInputStoreModel:

@@ -46,7 +46,6 @@ public class TextPrimitiveStoreModel : BasePrimitiveStoreModel
    public NTextPrimitive CreatePrimitive()
    {
       // A missing style record leaves Style as null instead of an empty style.
-      var result = new NTextPrimitive(Text, X, Y, Width, Height) { Name = Name, Style = TextStyleModel != null ? new NStyle { TextStyle = TextStyleModel.CreateTextStyle() } : null };
-      return result;
+      return new NTextPrimitive(Text, X, Y, Width, Height) { Name = Name, Style = TextStyleModel != null ? new NStyle { TextStyle = TextStyleModel.CreateTextStyle() } : null };
    }
 }
