@@ -8,12 +8,9 @@ using System.Threading.Tasks;
 using Nevron.GraphicsCore;
 using Owen.ProgrammableRelay;
 using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
-using ProgramRelayFBD.DomainLayer;
 using ProgramRelayFBD.DomainLayer.Interfaces;
 using ProgramRelayFBD.Factories;
 using ProgramRelayFBD.Factories.ElementBuilders;
-using ProgramRelayFBD.InfrastructureLayer;
-using ProgramRelayFBD.InfrastructureLayer.Adapters;
 using Xunit;
 
 namespace ProgramRelayFBD.Tests.Scheme
@@ -56,13 +53,7 @@ namespace ProgramRelayFBD.Tests.Scheme
             project.ActiveLayer.AddChild(ai9);
             Type(ai9, "MaximumMeasuring", "20");
             Type(ai9, "MinimumMeasuring", "4");
-            var targets = new DeviceTargetRepository();
-            targets.AddTarget(new DeviceTarget(relay12a, null));
-            var saving = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
-            await saving.Store(project);
-            var opening = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
-            opening.Deserialize(saving.Serialize());
-            var opened = (await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!))!;
+            var opened = (await SchemeRoundTripTests.SavedAndOpened(project))!;
 
             var input = opened.ActiveLayer.Nodes.OfType<ElementInputAnalogue>().First();
             Type(input, "MinimumMeasuring", "5");

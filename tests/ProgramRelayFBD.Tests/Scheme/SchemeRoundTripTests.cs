@@ -143,14 +143,8 @@ namespace ProgramRelayFBD.Tests.Scheme
             };
             foreach (var block in blocks)
                 document.ActiveLayer.AddChild(block);
-            var targets = new DeviceTargetRepository();
-            targets.AddTarget(new DeviceTarget(document.DeviceDescription, null));
-            var saving = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
 
-            await saving.Store(document);
-            var opening = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
-            opening.Deserialize(saving.Serialize());
-            var opened = (await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!))!;
+            var opened = (await SavedAndOpened(document))!;
 
             Assert.Equal(Kinds(document), Kinds(opened));
             Assert.Equal(3, opened.ActiveLayer.Nodes.OfType<Connector>().Count(wire => wire.StartPlug.InwardPort != null && wire.EndPlug.InwardPort != null));
@@ -162,15 +156,20 @@ namespace ProgramRelayFBD.Tests.Scheme
         {
             var (document, _, _) = Project();
             document.DeviceDescription.Dev = "Relay8";
+
+            Assert.NotNull(await SavedAndOpened(document));
+        }
+
+        /// <summary>The project saved, as File > Save stores it, and opened again from that store by another repository.</summary>
+        internal static async Task<DrawingDocument?> SavedAndOpened(DrawingDocument document)
+        {
             var targets = new DeviceTargetRepository();
             targets.AddTarget(new DeviceTarget(document.DeviceDescription, null));
             var saving = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
-
             await saving.Store(document);
             var opening = new DrawingDocumentRepository(targets, new ProjectSettingsModelRepository());
             opening.Deserialize(saving.Serialize());
-
-            Assert.NotNull(await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!));
+            return await opening.LoadProjectDocumentWithoutVariableReferences(null!, null!);
         }
 
         /// <summary>
