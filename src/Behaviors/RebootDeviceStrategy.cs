@@ -78,8 +78,7 @@ namespace ProgramRelayFBD.Behaviors
         public bool WaitingReboot(Device device, int time, WaitHandle wait)
         {
             var deviceName = device.Dev.Value;
-            // Exceptions skip the delay, so failed attempts come back without the one-second
-            // pause.
+            // Every failed attempt, also one that throws, is followed by the one-second pause.
             while (time-- >= 0)
             {
                 try
@@ -89,18 +88,6 @@ namespace ProgramRelayFBD.Behaviors
                             StringComparison.OrdinalIgnoreCase))
                     {
                         return true;
-                    }
-
-                    if (wait != null)
-                    {
-                        if (wait.WaitOne(1000))
-                        {
-                            return true;
-                        }
-                    }
-                    else
-                    {
-                        Thread.Sleep(1000);
                     }
                 }
                 catch (ArgumentException)
@@ -114,6 +101,18 @@ namespace ProgramRelayFBD.Behaviors
                 }
                 catch (UnauthorizedAccessException)
                 {
+                }
+
+                if (wait != null)
+                {
+                    if (wait.WaitOne(1000))
+                    {
+                        return true;
+                    }
+                }
+                else
+                {
+                    Thread.Sleep(1000);
                 }
             }
 

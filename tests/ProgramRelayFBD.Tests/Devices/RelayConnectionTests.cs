@@ -111,6 +111,21 @@ namespace ProgramRelayFBD.Tests.Devices
         }
 
         [Fact]
+        public void WaitingForAReboot_PausesASecondAfterEachAttempt_WhileTheRelayRefusesItsConnection()
+        {
+            var relay = RelayProcess.Start("relay8.tag");
+            using var device = new Device { ConnectionService = new EthernetConnectionService() };
+            device.TcpManager.SetNewCommunication(IPAddress.Loopback, relay.TcpPort);
+            Assert.True(device.OpenAndTestConnection());
+
+            // The relay restarts: while it is away, each attempt to connect to it fails with a port error.
+            relay.Dispose();
+            var watch = Stopwatch.StartNew();
+            Assert.False(new ProgramRelayFBD.Behaviors.RebootDeviceStrategy().WaitingReboot(device, 2, null));
+            Assert.True(watch.ElapsedMilliseconds >= 2900, watch.ElapsedMilliseconds + " ms");
+        }
+
+        [Fact]
         public async Task OnlineDebugging_StartsOnlyOnTheProgramTheLoaderWrote_CheckedByItsHash()
         {
             var code = Enumerable.Range(1, 21).Select(i => (byte)(i * 7)).ToArray();
