@@ -150,7 +150,7 @@ public sealed class EthernetConnectionService : BaseConnectionService, IConnectT
 
     public override async Task<RealDateTime> ReadDateTimeAsync(Device device, TimeContainer container, CancellationToken cancellationToken)
     {
-        // Null until created so the finally block only disposes a master that was obtained.
+        // The master is the shared one of TcpManager, which owns it: it is not disposed here.
         IModbusMaster? master = null;
         try
         {
@@ -165,11 +165,6 @@ public sealed class EthernetConnectionService : BaseConnectionService, IConnectT
         {
             // IO and state errors are reported as the device being offline, with an empty message.
             throw new DeviceOfflineException(string.Empty, e);
-        }
-        finally
-        {
-            // Disposes the shared master obtained from TcpManager.
-            master?.Dispose();
         }
     }
 
@@ -188,10 +183,6 @@ public sealed class EthernetConnectionService : BaseConnectionService, IConnectT
         catch (Exception e) when (e is IOException or InvalidOperationException)
         {
             throw new DeviceOfflineException(string.Empty, e);
-        }
-        finally
-        {
-            master?.Dispose();
         }
     }
 
