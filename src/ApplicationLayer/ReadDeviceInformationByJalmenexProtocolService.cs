@@ -229,9 +229,13 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
         if (deviceDescription.GetAnalogOutputCount() > 0)
         {
             var result = new List<string>();
-            // The map is rebuilt for every device with analog outputs, so after a scan over
-            // several slots it holds the types of the last such device.
-            _typeOutputs = new Dictionary<int, TypeInputEnum>();
+            var typeOutputs = new Dictionary<int, TypeInputEnum>();
+            // Only the main device's types are kept for the export, so a scan over several slots
+            // leaves them in the map and not those of a module in a slot.
+            if (device == _device)
+            {
+                _typeOutputs = typeOutputs;
+            }
 
             var outputParameter = new Parameter("POU", typeof(TypeOutputEnum), Resources.String278);
 
@@ -256,13 +260,13 @@ internal sealed class ReadDeviceInformationByJalmenexProtocolService : IReadDevi
                     switch (typeOutputEnum)
                     {
                         case TypeOutputEnum.TOE_DISC:
-                            _typeOutputs[i] = TypeInputEnum.Discret;
+                            typeOutputs[i] = TypeInputEnum.Discret;
                             result.Add(formattedString + Resources.String255);
                             break;
                         case TypeOutputEnum.TOE_ANLG:
                         // Both analog codes map to the same project type.
                         case TypeOutputEnum.TOE_ANALOG:
-                            _typeOutputs[i] = TypeInputEnum.Analogue;
+                            typeOutputs[i] = TypeInputEnum.Analogue;
                             result.Add(formattedString + Resources.String256);
                             break;
 
