@@ -186,8 +186,6 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects
             switch (variableType)
             {
                 case VariableType.Bit:
-                // DateTimeVar maps to UNSIGNED of size 1, which SizeOf turns into 1 byte.
-                case VariableType.DateTimeVar:
                     return 1;
 
                 case VariableType.Word:
@@ -196,6 +194,7 @@ namespace ProgramRelayFBD.DomainLayer.ContainersVer2.ValueObjects
                     return 2;
 
                 case VariableType.DWord:
+                case VariableType.DateTimeVar:
                 case VariableType.FloatVar:
                     return 4;
 
