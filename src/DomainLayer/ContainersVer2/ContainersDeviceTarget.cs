@@ -22,9 +22,9 @@ public sealed class ContainersDeviceTarget : BaseDeviceTarget
         base(deviceDescription)
     {
         Image = deviceImage;
-        // The result of the specification check is discarded, so an unsatisfied description does
-        // not stop construction.
-        InOutDescriptionVariableIndexSpecification.Instance.IsSatisfied(deviceDescription);
+        // A description whose inputs or outputs do not each have their own variable index is refused.
+        if (!InOutDescriptionVariableIndexSpecification.Instance.IsSatisfied(deviceDescription))
+            throw new ArgumentException(null, nameof(deviceDescription));
         _extractDeviceResourcesService = extractDeviceResourcesService;
         _deployUtilsCommand = deployUtilsCommand;
         _cleanupDeploymentCommand = cleanupDeploymentCommand;
