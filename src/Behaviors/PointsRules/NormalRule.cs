@@ -26,8 +26,8 @@ namespace ProgramRelayFBD.Behaviors.PointsRules
 
         protected override IEnumerable<NPointF> RunRule(IEnumerable<NPointF> source)
         {
-            // The untouched copy is used for neighbour lookups, because targetPoints is spliced
-            // while the loop walks it.
+            // The copy is used for neighbour lookups, because targetPoints is spliced while the
+            // loop walks it; it is taken again after each splice, so its indices match.
             var sourcePoints = source.ToList();
             var targetPoints = sourcePoints.ToList();
 
@@ -54,6 +54,7 @@ namespace ProgramRelayFBD.Behaviors.PointsRules
 
                 var list = points.ToList();
                 targetPoints.InsertRange(index, list);
+                sourcePoints = targetPoints.ToList();
 
                 // Stepping to the last inserted point makes it the start of the next pair, so
                 // shared vertices are checked once. For two points the index advances by one.

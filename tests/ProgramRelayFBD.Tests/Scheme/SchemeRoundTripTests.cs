@@ -30,8 +30,8 @@ namespace ProgramRelayFBD.Tests.Scheme
     /// <summary>
     /// A scheme of a relay's project as the editor makes it (an input and an output of the device, blocks from the library
     /// and the element toolbar, wires and a feedback wire): the analyzer and the elements build it into the program, a click
-    /// on a block keeps its wires, a dragged block's wires still start and end at their pins, deleting a block takes its
-    /// wires and asks for a new build, a wire taken off the scheme leaves the input it fed, and the project's repository
+    /// on a block keeps its wires, a dragged block's wires still start and end at their pins and run in straight legs,
+    /// deleting a block takes its wires and asks for a new build, a wire taken off the scheme leaves the input it fed, and the project's repository
     /// saves it and opens it again with every block and wire.
     /// </summary>
     public class SchemeRoundTripTests
@@ -83,6 +83,28 @@ namespace ProgramRelayFBD.Tests.Scheme
 
             Assert.All(wires, wire => Assert.Equal(wire.StartPlug.InwardPort.Location, wire.StartPoint));
             Assert.All(wires, wire => Assert.Equal(wire.EndPlug.InwardPort.Location, wire.EndPoint));
+        }
+
+        [Fact]
+        public void DraggedWiredBlock_KeepsItsWiresInStraightLegs()
+        {
+            var (document, and, wires) = Project();
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new AtOnce());
+            try
+            {
+                new ConnectorPointsService(document, new INService[] { document.EventSinkService }, new LineRule(new NormalRule()), true);
+                and.Location = new NPointF(and.Location.X + 30, and.Location.Y + 40);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+
+            // A leg within 1.25 of vertical or horizontal is straight, as the scheme's rule counts it; a wire bent in two
+            // places after the move keeps no slanted leg.
+            Assert.All(wires, wire => Assert.All(wire.Points.Zip(wire.Points.Skip(1), (from, to) => (from, to)),
+                leg => Assert.True(Math.Abs(leg.from.X - leg.to.X) < 1.25f || Math.Abs(leg.from.Y - leg.to.Y) < 1.25f)));
         }
 
         /// <summary>Runs what is posted to it at once, as the window's own context runs it after the move.</summary>
