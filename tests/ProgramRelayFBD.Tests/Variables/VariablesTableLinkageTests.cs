@@ -111,6 +111,33 @@ namespace ProgramRelayFBD.Tests.Variables
             Assert.All(element.Primitives.Nodes.OfType<NPathPrimitive>(), line => Assert.Same(NativeMethods.StyleHighlight, line.Style.StrokeStyle));
         }
 
+        [Fact]
+        public void AnotherVariableRemoved_ThePickedVariablesReferencesStillFollowTheScheme()
+        {
+            var drawing = new DrawingDocument.Builder<DrawingDocument>(new DeviceDescription()).GetResult();
+            var variable = new VariableInfo(VariableType.Bool) { NameVariable = "Pump1" };
+            var other = new VariableInfo(VariableType.Bool) { NameVariable = "Pump2" };
+            drawing.ManagerInfoVariables.Add(variable);
+            drawing.ManagerInfoVariables.Add(other);
+            using var tree = new PanelTree();
+            using var references = new NTreeView();
+            var panel = new VariablesListPresenter(Fake.Of<IScrollToElementFacade>(), null!,
+                Fake.Of<IDeviceDescriptor>(new Dictionary<string, object> { ["GetDeviceDescription"] = new DeviceDescription() }))
+            {
+                View = Fake.Of<IVariablesListView>(new Dictionary<string, object> { ["get_VariablesView"] = tree, ["get_RefencesView"] = references })
+            };
+            panel.SetManagers(new[] { drawing.ManagerInfoVariables });
+            panel.SelectedNode = tree.Nodes.Single(node => node.Tag == variable);
+
+            // The other variable is deleted in the table, then the picked one is used on the scheme.
+            drawing.ManagerInfoVariables.Remove(other);
+            var element = VariableElementFactory.Instance.CreateReadingElement(string.Empty);
+            drawing.ActiveLayer.AddChild(element);
+            ((ElementVariable.PropertyElementVar)element.Property).VariableDescriptor = variable;
+
+            Assert.Equal(1, references.Nodes.Count);
+        }
+
         /// <summary>The panel's tree, with the pointer resting on its first node.</summary>
         private sealed class PanelTree : TreeViewDragDrop
         {

@@ -267,14 +267,12 @@ namespace ProgramRelayFBD.InfrastructureLayer.Adapters.VariableListPanel
 				{
 					_view.VariablesView.Nodes.Remove(node);
 				}
-				// Unsubscribes the selected variable even when it is not the one removed; it is
-				// not re-subscribed until the next selection.
-				UnregisterCurrentVariable();
-				
-				// The reference list is cleared only if it belongs to the removed variable.
+				// The selected variable is unsubscribed and its reference list cleared only if it
+				// is the removed variable.
 				BaseVariableInfo selectedVariable = (BaseVariableInfo)_selectedNode?.Tag;
 				if (selectedVariable?.UniqueId == guid)
 				{
+					UnregisterCurrentVariable();
 					_view.RefencesView.Nodes.Clear();
 				}
 				node.Dispose();
