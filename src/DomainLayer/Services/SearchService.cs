@@ -103,15 +103,14 @@ namespace ProgramRelayFBD.DomainLayer.Services
 			if (_serviceStatus == ServiceStatus.Active)
 				return;
 
-			// Highlighting runs before the status becomes Active, yet HiglightElements returns
-			// early unless Active, so here only the scroll takes visible effect.
+			// The status becomes Active first, as HiglightElements returns early unless Active.
+			_serviceStatus = ServiceStatus.Active;
+
 			if (_foundElements.Any())
 			{
 				HiglightElements();
 				ScrollToElement(_foundElements.First().UniqueId);
 			}
-
-			_serviceStatus = ServiceStatus.Active;
 		}
 
 		public void Stop()
@@ -139,8 +138,8 @@ namespace ProgramRelayFBD.DomainLayer.Services
 			if (_serviceStatus != ServiceStatus.Paused)
 				return;
 
-			HiglightElements();
 			_serviceStatus = ServiceStatus.Active;
+			HiglightElements();
 		}
 		
 		/// <summary>

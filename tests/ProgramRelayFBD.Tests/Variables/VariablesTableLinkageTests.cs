@@ -138,6 +138,27 @@ namespace ProgramRelayFBD.Tests.Variables
             Assert.Equal(1, references.Nodes.Count);
         }
 
+        [Fact]
+        public void FoundElement_IsMarkedAgainWhenTheSearchResumesOrStarts()
+        {
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay8.tag"), new NoNetworkDevices(), null, null, null, null);
+            using var view = new DrawingView(null, null, project, null, null);
+            var element = VariableElementFactory.Instance.CreateReadingElement(string.Empty);
+            project.ActiveLayer.AddChild(element);
+            var search = (SearchService)project.GetServiceOfType(typeof(SearchService));
+
+            search.FindElementById(element.UniqueId);
+            search.Pause();
+            search.Resume();
+            Assert.All(element.Primitives.Nodes.OfType<NPathPrimitive>(), line => Assert.Same(NativeMethods.StyleHighlight, line.Style.StrokeStyle));
+
+            // A search made while the service is stopped is marked when it starts.
+            search.Stop();
+            search.FindElementById(element.UniqueId);
+            search.Start();
+            Assert.All(element.Primitives.Nodes.OfType<NPathPrimitive>(), line => Assert.Same(NativeMethods.StyleHighlight, line.Style.StrokeStyle));
+        }
+
         /// <summary>The panel's tree, with the pointer resting on its first node.</summary>
         private sealed class PanelTree : TreeViewDragDrop
         {
