@@ -41,11 +41,10 @@ namespace ProgramRelayFBD.ApplicationLayer.ST
 			}
 
 			var tabByDrawingDocument = _mainPresenter.GetTabByDrawingDocumentId(_stFunctionElement.Drawing.UniqueId);
-			// With no tab open for the drawing, the element's function is opened through the edit
-			// service.
+			// With no tab open for the drawing, the project's drawing is opened in a new tab.
 			if (tabByDrawingDocument is null)
 			{
-				_editFunctionService.EditByFunctionId(_stFunctionElement.FunctionUId);
+				_mainPresenter.AddTabOfProjectDocument(_projectDocument, Properties.Resources.TitleProject, false);
 			}
 			else
 			{

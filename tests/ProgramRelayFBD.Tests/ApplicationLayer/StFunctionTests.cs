@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using Owen.ProgrammableRelay;
+using ProgramRelayFBD.ApplicationLayer.SchemeEditor;
 using ProgramRelayFBD.ApplicationLayer.ST;
+using ProgramRelayFBD.DomainLayer.ElementBuilders;
+using ProgramRelayFBD.DomainLayer.SchemeModels.Elements;
 using ProgramRelayFBD.DomainLayer.ST;
 using ProgramRelayFBD.InfrastructureLayer.Adapters.ST;
 using ProgramRelayFBD.InfrastructureLayer.Details.DI_Inject_Modules;
@@ -59,6 +63,28 @@ namespace ProgramRelayFBD.Tests.ApplicationLayer
             var compileAll = new CompileAllFunctionsService(new StContextProcessorProxy(null!));
 
             Assert.Null(Record.Exception(() => compileAll.Compile(new GeneratorDefaultFactory(null).CreateGenerator(relay12), new CompiledFunctionRepository())));
+        }
+
+        [Fact]
+        public void UsageShownOnASchemeWithNoTab_OpensNoFunctionEditor()
+        {
+            var project = ProjectFactory.Create(ShippedDevices.Load("relay8.tag"), new NoNetworkDevices(), null, null, null, null);
+            var function = CreateFunction("Scale");
+            var block = StFunctionElement.Create(function.Name, function.Id, StFunctionElementDirectorFactory.Create(function), function.LastModificationId);
+            project.ActiveLayer.AddChild(block);
+            var editors = new FunctionEditors();
+
+            new ShowUsageOnSchemeCommand(block, project, Fake.Of<IMainPresenter>(), editors).Execute();
+
+            Assert.Empty(editors.Opened);
+        }
+
+        /// <summary>The function editors, which note each function opened.</summary>
+        private sealed class FunctionEditors : IEditFunctionService
+        {
+            public List<Guid> Opened { get; } = new List<Guid>();
+
+            public void EditByFunctionId(Guid functionId) => Opened.Add(functionId);
         }
     }
 }
