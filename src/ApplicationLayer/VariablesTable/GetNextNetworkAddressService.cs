@@ -56,6 +56,8 @@ namespace ProgramRelayFBD.ApplicationLayer.VariablesTable
             if (freeRegisters.Count == 0)
                 return false;
 
+            // A Float takes two registers, so its second register must be a candidate too.
+            var typeSize = variableType == VariableType.Float ? 2u : 1u;
             register = freeRegisters[0];
             for (var index = 0; index < freeRegisters.Count; index++)
             {
@@ -65,9 +67,9 @@ namespace ProgramRelayFBD.ApplicationLayer.VariablesTable
                     .Select(v => v.Bit)
                     .ToList();
 
-                // A register whose 16 bits (0..15) are all taken is skipped; if it is the last
-                // candidate, there is no address.
-                if (usedBits.Count > 15)
+                // A register whose 16 bits (0..15) are all taken is skipped, and so is one that the
+                // type would overrun; if it is the last candidate, there is no address.
+                if (usedBits.Count > 15 || !freeRegisters.Contains(currentRegister + typeSize - 1))
                 {
                     if (index == freeRegisters.Count - 1)
                         return false;
@@ -76,7 +78,7 @@ namespace ProgramRelayFBD.ApplicationLayer.VariablesTable
 
                 register = currentRegister;
                 // Takes the lowest unused bit; a non-Bool variable also gets bit 0 of the first
-                // free register.
+                // free register with room for it.
                 for (uint bitNumber = 0; bitNumber <= 15; bitNumber++)
                 {
                     if (!usedBits.Contains(bitNumber))

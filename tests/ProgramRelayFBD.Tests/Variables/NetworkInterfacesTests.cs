@@ -115,6 +115,27 @@ namespace ProgramRelayFBD.Tests.Variables
         }
 
         [Fact]
+        public void NewFloatNetworkVariable_TakesTwoFreeRegisters_NotTheOneLeftBetweenTwoInts()
+        {
+            var (relay12, _, _, host) = NewRelay12Project();
+            var line = new InterfaceModulesProxy(host).GetModuleInterfaces().Select(module => module.CreateModel(new DeviceInfo(0))).First();
+            var device = (IRs485DeviceInfo)line.GetModelChildren().Single();
+            // Three Int network variables at registers 0, 1 and 2, of which the one at 1 is deleted.
+            foreach (var register in new[] { 0u, 2u })
+            {
+                var variable = device.CreateVariableModel(VariableType.Int);
+                variable.Name = "netInt" + register;
+                variable.Register = register;
+                host.GetVariableCollectionController().AddVariableDescriptorFromModel(device, variable, host);
+            }
+            var storages = relay12.Architecture.GetNetworkDescriptions();
+
+            new GetNextNetworkAddressService().GetNextAddress(storages, device.GetDeviceVariables(), VariableType.Float, out var next, out _);
+
+            Assert.Equal(3u, next);
+        }
+
+        [Fact]
         public void VariablesTable_GivesTheRelaysOwnLineItsNetworkVariables_AndThePolledLineTheRemoteDevicesPage()
         {
             var (relay12, project, settings, host) = NewRelay12Project();
