@@ -83,6 +83,8 @@ namespace ProgramRelayFBD.ApplicationLayer
 			if(registerList.Count == 0)
 				return false;
 
+			// A Float takes two registers, so its second register must be a candidate too.
+			var typeSize = (variableType == VariableType.Float) ? 2u : 1u;
 			register = registerList[0];
 			for(var j = 0; j < registerList.Count; j++)
 			{
@@ -92,8 +94,9 @@ namespace ProgramRelayFBD.ApplicationLayer
 					            (v.Register == registerList[idx]))
 					.Select(item => item.Bit));
 
-				// Sixteen used bits mean the register is full; move to the next candidate.
-				if(bits.Count > 15)
+				// Sixteen used bits mean the register is full, and a type that would overrun the
+				// candidates does not fit; move to the next candidate.
+				if(bits.Count > 15 || !registerList.Contains(registerList[j] + typeSize - 1))
 				{
 					if(j == registerList.Count - 1)
 						return false;

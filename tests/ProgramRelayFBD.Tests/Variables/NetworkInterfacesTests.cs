@@ -130,8 +130,12 @@ namespace ProgramRelayFBD.Tests.Variables
             }
             var storages = relay12.Architecture.GetNetworkDescriptions();
 
+            // As the network variables page duplicates a Float, and the other search of the same addresses.
+            new GetFreeModbusAddressService().GetForSelfDevice(VariableType.Float, device.GetDeviceVariables().Select(NetworkVariableData.FromRs485Variable),
+                storages, out var free, out _);
             new GetNextNetworkAddressService().GetNextAddress(storages, device.GetDeviceVariables(), VariableType.Float, out var next, out _);
 
+            Assert.Equal(3u, free);
             Assert.Equal(3u, next);
         }
 
