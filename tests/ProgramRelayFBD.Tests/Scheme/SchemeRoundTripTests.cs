@@ -65,7 +65,7 @@ namespace ProgramRelayFBD.Tests.Scheme
         }
 
         [Fact]
-        public void DraggedWiredBlock_KeepsItsWiresStartingAtTheirPins()
+        public void DraggedWiredBlock_KeepsItsWiresStartingAtTheirPins_InStraightLegs()
         {
             var (document, and, wires) = Project();
             var context = SynchronizationContext.Current;
@@ -83,24 +83,6 @@ namespace ProgramRelayFBD.Tests.Scheme
 
             Assert.All(wires, wire => Assert.Equal(wire.StartPlug.InwardPort.Location, wire.StartPoint));
             Assert.All(wires, wire => Assert.Equal(wire.EndPlug.InwardPort.Location, wire.EndPoint));
-        }
-
-        [Fact]
-        public void DraggedWiredBlock_KeepsItsWiresInStraightLegs()
-        {
-            var (document, and, wires) = Project();
-            var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new AtOnce());
-            try
-            {
-                new ConnectorPointsService(document, new INService[] { document.EventSinkService }, new LineRule(new NormalRule()), true);
-                and.Location = new NPointF(and.Location.X + 30, and.Location.Y + 40);
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(context);
-            }
-
             // A leg within 1.25 of vertical or horizontal is straight, as the scheme's rule counts it; a wire bent in two
             // places after the move keeps no slanted leg.
             Assert.All(wires, wire => Assert.All(wire.Points.Zip(wire.Points.Skip(1), (from, to) => (from, to)),

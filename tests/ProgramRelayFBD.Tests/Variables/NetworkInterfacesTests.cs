@@ -120,7 +120,7 @@ namespace ProgramRelayFBD.Tests.Variables
             var (relay12, _, _, host) = NewRelay12Project();
             var line = new InterfaceModulesProxy(host).GetModuleInterfaces().Select(module => module.CreateModel(new DeviceInfo(0))).First();
             var device = (IRs485DeviceInfo)line.GetModelChildren().Single();
-            // Three Int network variables at registers 0, 1 and 2, of which the one at 1 is deleted.
+            // Int network variables at registers 0 and 2, as left when the one at 1 between them is deleted.
             foreach (var register in new[] { 0u, 2u })
             {
                 var variable = device.CreateVariableModel(VariableType.Int);
