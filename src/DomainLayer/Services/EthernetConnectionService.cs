@@ -150,14 +150,13 @@ public sealed class EthernetConnectionService : BaseConnectionService, IConnectT
 
     public override async Task<RealDateTime> ReadDateTimeAsync(Device device, TimeContainer container, CancellationToken cancellationToken)
     {
-        // The master is the shared one of TcpManager, which owns it: it is not disposed here.
-        IModbusMaster? master = null;
         try
         {
             await TryConnectIfNeededAsync(device, cancellationToken);
 
             var service = CreateTimeContainer(CreateModbusConnection(device), container);
-            master = CreateModbusMaster(device, DefaultTimeout);
+            // The master is the shared one of TcpManager, which owns it: it is not disposed here.
+            var master = CreateModbusMaster(device, DefaultTimeout);
             var time = await service.GetTime(master);
             return new RealDateTime(time.DateTime, time.TimeZoneOffset);
         }
@@ -170,14 +169,13 @@ public sealed class EthernetConnectionService : BaseConnectionService, IConnectT
 
     public override async Task WriteDateTimeAsync(RealDateTime dateTime, Device device, TimeContainer container, CancellationToken cancellationToken)
     {
-        IModbusMaster? master = null;
         try
         {
             await TryConnectIfNeededAsync(device, cancellationToken);
 
             var service = CreateTimeContainer(CreateModbusConnection(device), container);
             var time = new MxTime(dateTime.Date, dateTime.TimeZone);
-            master = CreateModbusMaster(device, DefaultTimeout);
+            var master = CreateModbusMaster(device, DefaultTimeout);
             await service.SetTime(master, time);
         }
         catch (Exception e) when (e is IOException or InvalidOperationException)
